@@ -1,0 +1,57 @@
+using System;
+using NodeCanvas.Framework;
+using ParadoxNotion.Design;
+using UnityEngine;
+
+namespace TalviNex.NodeCanvas.Generated
+{
+    /// <summary>
+    /// Editor node that joins two blackboard strings and stores the result.
+    /// </summary>
+    [Category("✫ TalviNex/System/String")]
+    [Name("[GEF] Concat($string, $string) (string)")]
+    [Description("[자동 생성됨] String의 메서드 Concat을(를) 호출합니다.\n(System.String)")]
+    public class GEF_string_Concat_string_string : ActionTask
+    {
+        [ParadoxNotion.Design.Header("입력")]
+        [Name("(▼) str0")]
+        [Tooltip("'string' 타입의 인자입니다.")]
+        public BBParameter<string> Arg_str0;
+
+        [Name("(▼) str1")]
+        [Tooltip("'string' 타입의 인자입니다.")]
+        public BBParameter<string> Arg_str1;
+
+        [Name("(▲) 반환 값")]
+        [Tooltip("('string' 타입) 메서드의 실행 결과 값을 지정한 파라미터에 저장합니다.")]
+        public BBParameter<string> ReturnTarget;
+
+        protected override string info
+        {
+            get { return "String.Concat(" + Arg_str0 + ", " + Arg_str1 + ") → " + ReturnTarget; }
+        }
+
+        protected override void OnExecute()
+        {
+            try
+            {
+                var _str0 = Arg_str0.value;
+                var _str1 = Arg_str1.value;
+                // Uses the string + operator, so a null input counts as empty. For example, "ab" +
+                // null gives "ab", and two nulls give "" rather than null.
+                var returnValue = _str0 + _str1;
+                // The result is stored only after the join succeeds. ReturnTarget is overwritten
+                // on every run.
+                ReturnTarget.value = returnValue;
+                EndAction(true);
+            }
+            catch (Exception e)
+            {
+                // Any exception is logged with the agent name, and the node then ends with
+                // failure.
+                Debug.LogError("[GEF : Concat($string, $string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                EndAction(false);
+            }
+        }
+    }
+}

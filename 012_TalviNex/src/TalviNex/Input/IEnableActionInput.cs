@@ -1,0 +1,10 @@
+namespace TalviNex.Input
+{
+    /// <summary>
+    /// Reports whether action input is currently allowed for the player.
+    /// </summary>
+    public interface IEnableActionInput
+    {
+        bool IsEnableAction { get; }
+    }
+}

@@ -1,0 +1,26 @@
+using QFSW.QC;
+using TalviNex.UI.Hud;
+using UnityEngine;
+
+namespace TalviNex
+{
+	public static partial class SystemCommands
+	{
+		private static void ForceResume()
+		{
+			// Forces the game to resume even when pause requests are still outstanding.
+			PauseController.ForceResume();
+		}
+
+		private static void ForceHUDShow()
+		{
+			HUDVisibilityController.Reset(true);
+		}
+
+		private static void PrintPauseResumeLog()
+		{
+			// Prints recorded pause and resume call stacks, to trace who paused the game.
+			UnityEngine.Debug.Log(PauseController.PauseResumeCallStackLogs);
+		}
+	}
+}

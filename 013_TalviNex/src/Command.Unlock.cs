@@ -1,0 +1,19 @@
+using QFSW.QC;
+
+namespace TalviNex
+{
+	public static partial class SystemCommands
+	{
+#if QUANTUM_CONSOLE
+		private static void UnlockMiniMap(string sceneName)
+		{
+			TalviNex.Core.MiniMap.MiniMapDataHandler.UnlockMap(sceneName);
+		}
+
+		private static void SetGameLevelUpdated(string gameLevelName)
+		{
+			TalviNex.Core.MiniMap.MiniMapDataHandler.SetGameLevelUpdated(gameLevelName);
+		}
+#endif // #if QUANTUM_CONSOLE
+	}
+}

@@ -1,0 +1,29 @@
+using QFSW.QC;
+using TalviNex.AssetIngredients.GridBuildingSystem;
+using UnityEngine;
+
+namespace TalviNex.GridBuildingSystem
+{
+	internal static class GridBuildingCheats
+	{
+		/// <summary>
+		/// Gives every registered prop the same amount.
+		/// </summary>
+		private static void GivePropAll(int amount = 1)
+		{
+			foreach (IGridBuildingAsset asset in PropDatabase.AllGridBuildingAssets)
+			{
+				GiveProp(asset.ID, amount);
+			}
+		}
+		private static void GiveProp(string id, int amount = 1)
+		{
+			// The lookup includes inactive children, so props are added even if the inventory
+			// owner is disabled.
+			PropDataInventoryOwner inventoryOwner =
+				PlayerCharacterFinder.GameObject.GetComponentInChildren<PropDataInventoryOwner>(true);
+
+			inventoryOwner.Inventory.Add(id, amount);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace TalviNex.Core.ContentDatabase.Puzzle
+{
+	public enum SignalType
+	{
+		/// <summary>
+		/// Value 0 is the no-signal default.
+		/// </summary>
+		[InspectorName("없음")]
+		None = 0,
+
+		[InspectorName("파랑")]
+		Blue = 1,
+
+		[InspectorName("노랑")]
+		Yellow = 2,
+	}
+}

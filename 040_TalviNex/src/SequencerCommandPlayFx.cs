@@ -1,0 +1,19 @@
+using PixelCrushers.DialogueSystem;
+using PixelCrushers.DialogueSystem.SequencerCommands;
+using UnityEngine;
+
+namespace TalviNex
+{
+    // 이펙트 재생
+    public class SequencerCommandPlayFx : SequencerCommand
+    {
+        public void Awake()
+        {
+            // Plays the named state on the PlayerFx Animator.
+            var animationName = GetParameterAs<string>(0, "");
+            Component playerfx = (Component)GetSubject("PlayerFx");
+            // Stop is never called here, so the command stays running.
+            playerfx.GetComponent<Animator>().Play(animationName);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using TalviNex.Tool.ToolController;
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+namespace TalviNex
+{
+}

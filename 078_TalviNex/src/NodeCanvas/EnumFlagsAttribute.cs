@@ -1,0 +1,8 @@
+using ParadoxNotion.Design;
+
+namespace TalviNex.NodeCanvas
+{
+    public class EnumFlagsAttribute : DrawerAttribute
+    {
+    }
+}

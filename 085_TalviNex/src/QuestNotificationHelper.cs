@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.Localization;
+using PixelCrushers.QuestMachine;
+
+namespace TalviNex
+{
+    public class QuestNotificationHelper : MonoBehaviour
+    {
+        /// <summary>
+        /// Posts a high-priority notice on the main path when a quest is accepted.
+        /// </summary>
+        public void NotifyAccept(Quest quest)
+        {
+            NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest));
+        }
+
+        /// <summary>
+        /// The true argument marks the message as a completion notice.
+        /// </summary>
+        public void NotifyComplete(Quest quest)
+        {
+            NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest, true));
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using TalviNex.UI.Core;
+using UnityEngine.Localization.Components;
+using UnityEngine;
+
+namespace TalviNex
+{
+    public class DeliveryViewerUI : MonoBehaviour, IUIController
+    {
+        [SerializeField] LocalizeStringEvent _titleText;
+        [SerializeField] LocalizeStringEvent _conditionText;
+        [SerializeField] DeliveryOfferingView _offeringView;
+        [SerializeField] DeliveryRewardView _rewardView;
+
+        public bool IsOpened { get; private set; }
+
+        void Start()
+        {
+            // The panel starts hidden to match IsOpened being false.
+            if (gameObject.activeSelf) gameObject.SetActive(false);
+            _offeringView.Initialize();
+        }
+
+        #region IUIController Methods
+
+        void IUIController.Open(IUIData data)
+        {
+            // A second Open while open is ignored, so the views are not set up again.
+            if (IsOpened) return;
+            if (data is not DeliveryUIData deliveryUIData) return;
+
+            gameObject.SetActive(true);
+
+            _titleText.StringReference = deliveryUIData.DeliveryData.DeliveryName;
+            // The condition text shows only for deliveries that are not instant.
+            _conditionText.gameObject.SetActive(deliveryUIData.IsInstantDelivery == false);
+
+            _offeringView.SetUp(deliveryUIData, null, null);
+            _rewardView.SetUp(deliveryUIData.Client, deliveryUIData.DeliveryData);
+
+            IsOpened = true;
+        }
+
+        void IUIController.Close()
+        {
+            if (!IsOpened) return;
+
+            gameObject.SetActive(false);
+            IsOpened = false;
+        }
+
+        void IUIController.ReceiveExtraData(IUIData extraData)
+        {
+        }
+        #endregion
+        
+        /// <summary>
+        /// Show and Hide change only visibility, not IsOpened, so a hidden panel still counts as
+        /// open and Open stays ignored until Close runs.
+        /// </summary>
+        public void Show() => gameObject.SetActive(true);
+        public void Hide() => gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,11 @@
+using TalviNex.UI.Core.UVMP;
+
+namespace TalviNex.UI.IndividualNPCQuest.Views
+{
+    /// <summary>
+    /// Marker view type with no behaviour of its own.
+    /// </summary>
+    public class QuestProgressIndicatorUIView : UIView
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using TalviNex.UI.Core.UVMP.Shared;
+using TalviNex.UI.Core.UVMP.Shared.FancyScrollView;
+
+namespace TalviNex.UI.MailBox.ViewModels
+{
+    public interface IMailListPresenter : IFancyScrollPresenter
+    {
+        void OnCellUpdate(IMailListItemPresenter childPresenter);
+        /// <summary>
+        /// Discard at next refresh
+        /// </summary>
+        /// <param name="dataIndex"></param>
+        void QueueDiscardMail(int dataIndex);
+    }
+}

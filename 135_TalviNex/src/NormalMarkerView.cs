@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TalviNex
+{
+    /// <summary>
+    /// No behaviour beyond the base view.
+    /// </summary>
+    public class NormalMarkerView : MinimapMarkerView
+    {
+    }
+}
