@@ -1,0 +1,32 @@
+// Stand-in for Opsive.UltimateInventorySystem.Crafting.CraftingRecipe (Opsive UIS): ingredients and default output of a craft.
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using UnityEngine;
+
+namespace Opsive.UltimateInventorySystem.Crafting
+{
+    public class CraftingRecipe : ScriptableObject, IObjectWithID
+    {
+        [SerializeField] protected uint m_ID;
+        [SerializeField] protected CraftingIngredients m_Ingredients = new CraftingIngredients();
+        [SerializeField] protected CraftingOutput m_DefaultOutput = new CraftingOutput();
+
+        public uint ID { get => m_ID; internal set => m_ID = value; }
+        public CraftingIngredients Ingredients { get => m_Ingredients; set => m_Ingredients = value; }
+        public CraftingOutput DefaultOutput { get => m_DefaultOutput; set => m_DefaultOutput = value; }
+
+        public ItemAmount? MainItemAmountOutput => m_DefaultOutput != null && m_DefaultOutput.ItemAmounts.Count > 0 ? m_DefaultOutput.ItemAmounts[0] : (ItemAmount?)null;
+
+        public static CraftingRecipe Create(string name, CraftingIngredients ingredients, CraftingOutput output, uint id = 0)
+        {
+            var recipe = CreateInstance<CraftingRecipe>();
+            recipe.name = name;
+            recipe.m_ID = id != 0 ? id : RandomID.Generate();
+            recipe.m_Ingredients = ingredients ?? new CraftingIngredients();
+            recipe.m_DefaultOutput = output ?? new CraftingOutput();
+            return recipe;
+        }
+
+        public override string ToString() => name;
+    }
+}
