@@ -42,7 +42,7 @@ namespace TalviNex
             _onStartFade.Invoke();
             
             // WaitForSeconds uses scaled time, so these delays stretch or stop with
-            // Time.timeScale.
+            // UnityEngine.Time.timeScale.
             yield return new WaitForSeconds(startDelay);
             
             yield return ScreenTransition.FadeOutCoroutine(outDuration);

@@ -99,7 +99,7 @@ namespace TalviNex
             // Scrolling is frame-rate independent and clamped to 0..1. For example, speed 2 with
             // input 1 over a 0.016 s frame adds 0.032.
             _scrollRect.verticalNormalizedPosition = Mathf.Clamp(
-                _scrollRect.verticalNormalizedPosition + _inputDirection * _scrollSpeed * Time.deltaTime
+                _scrollRect.verticalNormalizedPosition + _inputDirection * _scrollSpeed * UnityEngine.Time.deltaTime
                 , 0f, 1f);
         }
     }    

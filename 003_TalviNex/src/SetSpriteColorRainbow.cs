@@ -30,7 +30,7 @@ namespace TalviNex
         private void Update()
         {
             // At speed 1, the hue completes one full cycle per second.
-            _hue += Time.deltaTime * _speed;
+            _hue += UnityEngine.Time.deltaTime * _speed;
             
             // Wraps the hue into [0,1), so for example 1.2 becomes 0.2.
             _hue = Mathf.Repeat(_hue, 1f);

@@ -315,7 +315,7 @@ namespace TalviNex
             
             while (true)
             {
-                time += Time.deltaTime;
+                time += UnityEngine.Time.deltaTime;
 
                 if (_containsDietEffect)
                 {

@@ -69,7 +69,7 @@ namespace TalviNex
             {
                 _rootTransform.position = Vector3.MoveTowards(_rootTransform.position,
                     _path.vectorPath[_waypointIndex],
-                    _moveSpeed * Time.deltaTime);
+                    _moveSpeed * UnityEngine.Time.deltaTime);
             }
         }
         

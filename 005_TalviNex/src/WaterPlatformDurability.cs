@@ -191,7 +191,7 @@ namespace TalviNex
             // Fades the water surface to transparent over one second.
             while (t > 0f)
             {
-                t -= Time.deltaTime;
+                t -= UnityEngine.Time.deltaTime;
                 _waterSurfaceBuffer.color = Color.Lerp(waterSurfaceSourceColor, new Color(1, 1, 1, 0), 1f - (t / fadeDuration));
                 yield return new WaitForEndOfFrame();
             }

@@ -170,7 +170,7 @@ namespace TalviNex
 
             // UpdateForceSleepTimeline leaves timeScale at 0. It is restored here on every sleep
             // path, not only forced sleep, so the game never stays frozen.
-            Time.timeScale = 1f;
+            UnityEngine.Time.timeScale = 1f;
 
             Graph.SendGlobalEvent("OnEndFadeOut", null, this);
 
@@ -304,7 +304,7 @@ namespace TalviNex
             }
 
             // 딜레이 걸기 전에 강제로 멈추기
-            Time.timeScale = 0;
+            UnityEngine.Time.timeScale = 0;
             _playerAnimator.enabled = false;
 
             Vector3 offset = Vector3.up * 0.75f;
@@ -353,7 +353,7 @@ namespace TalviNex
 
                 NotificationCenter.VerifyAll();
 
-                forceSleepFaderTime -= Time.unscaledDeltaTime;
+                forceSleepFaderTime -= UnityEngine.Time.unscaledDeltaTime;
                 yield return null;
             }
 

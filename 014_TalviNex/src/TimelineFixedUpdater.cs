@@ -63,7 +63,7 @@ namespace TalviNex
             // by up to one fixed timestep before Stop.
             while (_playableDirector.duration >= _playableDirector.time)
             {
-                _playableDirector.time += Time.fixedDeltaTime;
+                _playableDirector.time += UnityEngine.Time.fixedDeltaTime;
                 _playableDirector.Evaluate();
                 yield return waitForFixedUpdate;
             }

@@ -222,7 +222,7 @@ namespace TalviNex
             _bottleRigidbody.position = Vector2.MoveTowards(
                 _bottleRigidbody.position,
                 _path.vectorPath[_waypointIndex],
-                _moveSpeed * Time.deltaTime);
+                _moveSpeed * UnityEngine.Time.deltaTime);
         }
 
         private void OnCollisionEnter2D(Collision2D _)

@@ -79,7 +79,7 @@ namespace TalviNex
                 _updateTime = 0;
             }
 
-            _updateTime += Time.deltaTime;
+            _updateTime += UnityEngine.Time.deltaTime;
         }
 
         private void UpdateAnimation()

@@ -58,7 +58,7 @@ namespace TalviNex
             var deltaPos = (Vector2)Front.transform.position - (Vector2)transform.position;
             // The step grows with the gap: at speed 5, 60 fps and a 3-unit gap it is about 0.083 +
             // 0.03 units, so a far follower catches up faster.
-            transform.Translate((deltaPos.normalized * (_moveSpeed * Time.deltaTime + deltaPos.magnitude * 0.01f)));
+            transform.Translate((deltaPos.normalized * (_moveSpeed * UnityEngine.Time.deltaTime + deltaPos.magnitude * 0.01f)));
         }
 
         /// <summary> 어떤 점이 타원 안에 있는지 확인함 </summary>

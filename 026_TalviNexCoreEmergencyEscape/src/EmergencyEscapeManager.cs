@@ -82,7 +82,7 @@ namespace TalviNex.Core.EmergencyEscape
                     // Unscaled time keeps the cooldown running while the game is paused or
                     // time-scaled, and clamping at zero ends it at exactly 0 so the final ceiling
                     // change to 0 is reported.
-                    CurrentCooldown = Mathf.Max(0, CurrentCooldown - Time.unscaledDeltaTime);
+                    CurrentCooldown = Mathf.Max(0, CurrentCooldown - UnityEngine.Time.unscaledDeltaTime);
                 }
             }
             

@@ -74,7 +74,7 @@ namespace TalviNex
 
             // Example: speed 10 at a 0.02 s step moves 0.2 units; the clamp below caps any step at
             // 0.6 units.
-            var moveAmount = inputVec * (_speed * Time.fixedDeltaTime);
+            var moveAmount = inputVec * (_speed * UnityEngine.Time.fixedDeltaTime);
 
             // 프레임 버퍼로 이동할 때는 프레임에서 너무 먼 거리를 이동해서는 안되는거 같다.
             moveAmount = Vector2.ClampMagnitude(moveAmount, _maxMovementMagnitude);

@@ -102,7 +102,7 @@ namespace TalviNex.EntityEnvironmentVFX
 
 			// Even with no edits, the block is re-applied once per _refreshInterval, so
 			// _WorldPositionY keeps up with a moving barrier.
-			_refreshTime += Time.deltaTime;
+			_refreshTime += UnityEngine.Time.deltaTime;
 
 			if (_refreshTime >= _refreshInterval)
 			{

@@ -72,7 +72,7 @@ namespace TalviNex
 
             _pauseActivationTracking = false;
             _attractionSpotActivated = false;
-            _lastActivationTime = Time.time;
+            _lastActivationTime = UnityEngine.Time.time;
             // The first wait lies between 0 and max minus min, so the first spot can come sooner
             // than later ones. Example: min 10 and max 30 gives 0 to 20 seconds.
             _activationInterval = Random.Range(0f, _maxInterval - _minInterval);
@@ -84,7 +84,7 @@ namespace TalviNex
             // Stays paused while fishing, so no spot appears or expires mid-cast.
             if (_pauseActivationTracking) return;
 
-            float time = Time.time;
+            float time = UnityEngine.Time.time;
 
             // 삽입 시간이 되면 위치 하나 선택
             if (!_attractionSpotActivated && time >= _lastActivationTime + _activationInterval)
@@ -117,7 +117,7 @@ namespace TalviNex
 
             // The next cycle is timed from the moment of hiding, with a fresh interval and
             // duration.
-            _lastActivationTime = Time.time;
+            _lastActivationTime = UnityEngine.Time.time;
             _activationInterval = Random.Range(_minInterval, _maxInterval);
             _activationDuration = Random.Range(_minDuration, _maxDuration);
 

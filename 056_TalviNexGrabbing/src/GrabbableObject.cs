@@ -700,7 +700,7 @@ namespace TalviNex.Grabbing
                 // t is capped at ThrowingDuration, so the last step covers only the leftover time.
                 // Summed over the loop, the rates add up to 1, which moves the container exactly
                 // ThrowingDistance.
-                t = Mathf.Min(t + Time.fixedDeltaTime, ThrowingDuration);
+                t = Mathf.Min(t + UnityEngine.Time.fixedDeltaTime, ThrowingDuration);
                 // rate is this step's share of the whole flight. For example, with fixedDeltaTime
                 // 0.02 and ThrowingDuration 0.5, each full step is 0.04, or 4% of
                 // ThrowingDistance.

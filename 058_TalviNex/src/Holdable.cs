@@ -171,7 +171,7 @@ namespace TalviNex
             switch (_state)
             {
                 case HoldState.Ready:
-                    _readyElapsedTime += Time.deltaTime;
+                    _readyElapsedTime += UnityEngine.Time.deltaTime;
 
                     // HoldStartTime is 0, so Ready turns into Increase on the first Update after
                     // Press.
@@ -184,7 +184,7 @@ namespace TalviNex
                 case HoldState.Increase:
                     // The rate is 1/HoldingTime per second, so a full hold from 0 takes
                     // HoldingTime seconds.
-                    Progress += 1 / _holdingTime * Time.deltaTime;
+                    Progress += 1 / _holdingTime * UnityEngine.Time.deltaTime;
 
                     if (Progress >= _durationRatiosPerStage[_currentStage])
                     {
@@ -217,7 +217,7 @@ namespace TalviNex
                     if (_reduceTime <= 0)
                         Progress = _resetPoint;
                     else
-                        Progress -= 1 / _reduceTime * Time.deltaTime;
+                        Progress -= 1 / _reduceTime * UnityEngine.Time.deltaTime;
 
                     if (Progress <= _resetPoint)
                     {

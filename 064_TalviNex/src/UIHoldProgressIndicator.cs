@@ -83,7 +83,7 @@ namespace TalviNex
         {
             if (_isPressed)
             {
-                _tick += _useUnscaleTime ? Time.unscaledDeltaTime : Time.deltaTime;
+                _tick += _useUnscaleTime ? UnityEngine.Time.unscaledDeltaTime : UnityEngine.Time.deltaTime;
 
                 // _onStartHold fires once per press, on the first frame after the delay.
                 if (_tick >= _displayTime)

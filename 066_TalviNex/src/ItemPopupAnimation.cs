@@ -116,7 +116,7 @@ namespace TalviNex
             // velocity. With _height 4 and gravity -9.8 the arc lasts roughly 0.8 seconds.
             while (true)
             {
-                float deltaTime = isSimulation ? SIMULATION_DELTA_TIME : Time.deltaTime;
+                float deltaTime = isSimulation ? SIMULATION_DELTA_TIME : UnityEngine.Time.deltaTime;
                 
                 height += highestHeight * deltaTime;
                 highestHeight += _gravity * deltaTime;

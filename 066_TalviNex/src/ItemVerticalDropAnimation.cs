@@ -56,7 +56,7 @@ namespace TalviNex
             
             while (true)
             {
-                float deltaTime = isSimulation ? SIMULATION_DELTA_TIME : Time.deltaTime;
+                float deltaTime = isSimulation ? SIMULATION_DELTA_TIME : UnityEngine.Time.deltaTime;
                 
                 // The position is updated with the old velocity before gravity is applied, so the
                 // first tick does not move at all.

@@ -53,11 +53,11 @@ namespace TalviNex
             while (elapsedTime < duration)
             {
                 yield return null;
-                elapsedTime += Time.deltaTime;
-                transform.Translate((Vector2)translation * Time.deltaTime);
+                elapsedTime += UnityEngine.Time.deltaTime;
+                transform.Translate((Vector2)translation * UnityEngine.Time.deltaTime);
                 // Spin direction follows horizontal travel: moving right turns clockwise, left
                 // anticlockwise.
-                _spriteRenderer.transform.Rotate(Vector3.forward, Mathf.Sign(translation.x) * (-360 * rotationSpeed * Time.deltaTime));
+                _spriteRenderer.transform.Rotate(Vector3.forward, Mathf.Sign(translation.x) * (-360 * rotationSpeed * UnityEngine.Time.deltaTime));
             }
             
             // Reaching the full duration explodes with no hit object.

@@ -193,9 +193,9 @@ namespace TalviNex
                }
                // Only one open per frame is allowed, so two interact triggers firing together
                // cannot stack UIs or pause twice.
-               if (_openRequestedFrames == Time.frameCount)
+               if (_openRequestedFrames == UnityEngine.Time.frameCount)
                     return;
-               _openRequestedFrames = Time.frameCount;
+               _openRequestedFrames = UnityEngine.Time.frameCount;
                // The default UI name uses the shared inventory page with trading against the main
                // collection; any other name gets its own UI data carrying both inventories.
                if (uiName == nameof(ItemStorageBox))
@@ -232,9 +232,9 @@ namespace TalviNex
                {
                     return _disableFilters.Any(x => x(item));
                }
-               if (_openRequestedFrames == Time.frameCount)
+               if (_openRequestedFrames == UnityEngine.Time.frameCount)
                     return;
-               _openRequestedFrames = Time.frameCount;
+               _openRequestedFrames = UnityEngine.Time.frameCount;
                PauseController.Pause(PauseType.Popup, new(this));
                var inventoryUIData = UI.NewInventory.Shared.InventoryPageOptions.CreateDefault<BasicItemReceiverInventoryPageOptions>();
                inventoryUIData.TradingInventoryItemCollection = _inventory.MainItemCollection;

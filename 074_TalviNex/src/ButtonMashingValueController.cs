@@ -66,7 +66,7 @@ namespace TalviNex
             if (_isMashing)
             {
                 // E.g. MinusValue 20 at 0.05s per frame takes 1 off each frame.
-                CurrentValue -= MinusValue * Time.deltaTime;
+                CurrentValue -= MinusValue * UnityEngine.Time.deltaTime;
                 _onValueChanged.Invoke(NormalizedCurrentValue);
             }
         }

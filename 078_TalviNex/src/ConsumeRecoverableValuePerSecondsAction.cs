@@ -25,7 +25,7 @@ namespace TalviNex
         protected override void OnExecute()
         {
             // A rate of 10 over a 0.02 s frame spends 0.2; consumption is never forced.
-            _recoverableValue.value.Consume(ConsumePerSecondsValue.value * Time.deltaTime, false);
+            _recoverableValue.value.Consume(ConsumePerSecondsValue.value * UnityEngine.Time.deltaTime, false);
             EndAction();
         }
     }

@@ -55,7 +55,7 @@ namespace TalviNex
         {
             // Starting from the init time means the first noise comes only after one full
             // interval.
-            _elapsedTime = Time.time;
+            _elapsedTime = UnityEngine.Time.time;
 
             return null;
         }
@@ -63,9 +63,9 @@ namespace TalviNex
         protected override void OnExecute()
         {
             // Between intervals the action still ends successfully, just without noise.
-            if (Time.time > _elapsedTime + Second.value)
+            if (UnityEngine.Time.time > _elapsedTime + Second.value)
             {
-                _elapsedTime = Time.time;
+                _elapsedTime = UnityEngine.Time.time;
                 Generate();
             }
 

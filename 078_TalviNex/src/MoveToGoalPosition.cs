@@ -124,7 +124,7 @@ namespace TalviNex
                 // Speed is kept within 0 to 100 and each step within 0.6 units; at speed 5 and a
                 // 0.02 s step it moves 0.1 units, while 100 would give 2 and is cut to 0.6.
                 speed = Mathf.Clamp(speed, 0, 100f);
-                Vector2 velocity = direction * speed * Time.fixedDeltaTime;
+                Vector2 velocity = direction * speed * UnityEngine.Time.fixedDeltaTime;
                 velocity = Vector2.ClampMagnitude(velocity, 0.6f);
                 agent.position += velocity;
             }

@@ -190,7 +190,7 @@ namespace TalviNex
             if (_fixedUpdateMover == false)
             {
                 speed = Mathf.Clamp(speed, 0, 100f);
-                Vector2 velocity = direction * speed * Time.fixedDeltaTime;
+                Vector2 velocity = direction * speed * UnityEngine.Time.fixedDeltaTime;
                 velocity = Vector2.ClampMagnitude(velocity, 0.6f);
                 agent.position += velocity;
             }

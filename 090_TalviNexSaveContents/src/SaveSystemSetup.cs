@@ -94,7 +94,7 @@ namespace TalviNex.Save.Contents
 
             // 팝업을 닫고 잠시 대기
             yield return popupInst.Close();
-            // Realtime wait, so the pause still runs when Time.timeScale is zero.
+            // Realtime wait, so the pause still runs when UnityEngine.Time.timeScale is zero.
             yield return new WaitForSecondsRealtime(0.3f);
         }
     }

@@ -112,7 +112,7 @@ namespace TalviNex
         {
             float scrollPosition;
             
-            float GetDeltaTime() => _useUnscaleTime ? Time.unscaledDeltaTime : Time.deltaTime;
+            float GetDeltaTime() => _useUnscaleTime ? UnityEngine.Time.unscaledDeltaTime : UnityEngine.Time.deltaTime;
             bool IsScrolling() => _moveDistance > 0f;
             
             while (true)

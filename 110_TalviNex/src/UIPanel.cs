@@ -143,7 +143,7 @@ namespace TalviNex
             // per panel.
             if (_isRootPanel)
             {
-                _navigationalUIStack.Update(Time.deltaTime);
+                _navigationalUIStack.Update(UnityEngine.Time.deltaTime);
             }
         }
 

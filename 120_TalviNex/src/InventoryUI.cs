@@ -377,7 +377,7 @@ namespace TalviNex
         {
             if (_isOpened)
             {
-                _uiStack.Update(Time.deltaTime);
+                _uiStack.Update(UnityEngine.Time.deltaTime);
             }
         }
 

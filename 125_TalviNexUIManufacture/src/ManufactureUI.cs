@@ -66,7 +66,7 @@ namespace TalviNex.UI.Manufacture
         /// </summary>
         private void Update()
         {
-            _uiStack.Update(Time.deltaTime);
+            _uiStack.Update(UnityEngine.Time.deltaTime);
             if (_uiStack.IsEmpty())
             {
                 Close();

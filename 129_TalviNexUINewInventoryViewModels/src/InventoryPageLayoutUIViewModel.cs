@@ -110,7 +110,7 @@ namespace TalviNex.UI.NewInventory.ViewModels
             IEnumerator equipmentTransition()
             {
                 // SetUpdate(true) runs the tween on unscaled time, so the slide still plays while
-                // Time.timeScale is 0; the snap-to-pixel flag keeps the panel on whole pixels.
+                // UnityEngine.Time.timeScale is 0; the snap-to-pixel flag keeps the panel on whole pixels.
                 yield return rectTransform.DOAnchorPos(toAnchor.anchoredPosition, duration, true)
                     .SetEase(easing)
                     .SetUpdate(true)

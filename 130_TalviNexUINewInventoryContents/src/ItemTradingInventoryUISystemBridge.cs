@@ -305,7 +305,7 @@ namespace TalviNex.UI.NewInventory.Contents
             float time = 0;
             while (time < _submitHoldPerformDuration)
             {
-                var deltaTime = Time.unscaledDeltaTime;
+                var deltaTime = UnityEngine.Time.unscaledDeltaTime;
                 time += deltaTime;
 
                 _submitInputProgressView.SetProgress(time / _submitHoldPerformDuration, 0.1f, 1f);

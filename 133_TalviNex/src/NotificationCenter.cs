@@ -87,11 +87,11 @@ namespace TalviNex
             {
                 if (notification.TickUpdateMode == GameNotification.UpdateMode.NormalUpdate)
                 {
-                    notification.Tick(Time.deltaTime);
+                    notification.Tick(UnityEngine.Time.deltaTime);
                 }
                 else
                 {
-                    notification.Tick(Time.unscaledDeltaTime);
+                    notification.Tick(UnityEngine.Time.unscaledDeltaTime);
                 }
             }
         }

@@ -37,7 +37,7 @@ namespace TalviNex
         {
             if (_enableTween)
             {
-                UpdateTween(Time.deltaTime);
+                UpdateTween(UnityEngine.Time.deltaTime);
             }
         }
 

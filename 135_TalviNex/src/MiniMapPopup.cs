@@ -253,7 +253,7 @@ namespace TalviNex
             Vector3 localPosition = _mapImageView.rectTransform.anchoredPosition;
             // Movement is scaled by deltaTime, so speed is _moveSpeed UI units per second
             // independent of frame rate.
-            Vector3 localOffset = new Vector3(_direction.x, _direction.y, 0) * (_moveSpeed * Time.deltaTime);
+            Vector3 localOffset = new Vector3(_direction.x, _direction.y, 0) * (_moveSpeed * UnityEngine.Time.deltaTime);
             Vector3 nextPosition = localPosition + localOffset;
             _mapImageView.rectTransform.anchoredPosition = nextPosition;
         }

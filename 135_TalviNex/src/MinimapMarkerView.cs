@@ -24,7 +24,7 @@ namespace TalviNex
                 _animator.runtimeAnimatorController = iconAnimatorData.IconAnimatorController;
                 // Updates the animator once immediately so the first animated frame is applied
                 // before the native-size step below.
-                _animator.Update(Time.deltaTime);
+                _animator.Update(UnityEngine.Time.deltaTime);
             }
             rectTransform.pivot = iconData.Pivot;
             // The scale is reset after reparenting so the marker does not keep a scale inherited

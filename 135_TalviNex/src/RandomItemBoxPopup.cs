@@ -134,7 +134,7 @@ namespace TalviNex
             // effect runs from about 2.37 s down to about 1.75 s plus the transition clip.
             while(!_skipThisProcess && time <= 0.62f)
             {
-                time += Time.deltaTime;
+                time += UnityEngine.Time.deltaTime;
                 yield return null;
             }
             _canSkipThisProcess = false;

@@ -27,7 +27,7 @@ namespace TalviNex
             if (IsOpened)
             {
                 // Unscaled time keeps counting while the pause is in effect.
-                _deltaTimeSinceOpen += Time.unscaledDeltaTime;
+                _deltaTimeSinceOpen += UnityEngine.Time.unscaledDeltaTime;
             }
         }
 

@@ -117,7 +117,7 @@ namespace TalviNex
             // Duration is measured in scaled time.
             while (elapsedTime < duration)
             {
-                elapsedTime += Time.deltaTime;
+                elapsedTime += UnityEngine.Time.deltaTime;
                 yield return null;
             }
 

@@ -210,12 +210,12 @@ namespace TalviNex
             {
                 // Wear is distance travelled this frame times the rate; e.g. 4 u/s over 0.02 s at
                 // boost rate 3 costs 0.24 durability.
-                ConsumeDurability(_driverRigidbody.velocity.magnitude * Time.deltaTime *
+                ConsumeDurability(_driverRigidbody.velocity.magnitude * UnityEngine.Time.deltaTime *
                     (isBoosting ? _boostDurabilityConsumeRate : _defaultDurabilityConsumeRate));
             }
             else
             {
-                _breakdownImpulseDeltaTime += Time.deltaTime;
+                _breakdownImpulseDeltaTime += UnityEngine.Time.deltaTime;
                 if (_breakdownImpulseDeltaTime >= _breakdownImpulseTargetTime)
                 {
                     // The shove follows the input direction, so with no input there is no shove
@@ -238,7 +238,7 @@ namespace TalviNex
             if (isBraking)
             {
                 // Braking lowers speed linearly by the target speed per second, never below zero.
-                _speed = Mathf.Max(_speed - (targetSpeed * Time.deltaTime), 0);
+                _speed = Mathf.Max(_speed - (targetSpeed * UnityEngine.Time.deltaTime), 0);
             }
             else
             {

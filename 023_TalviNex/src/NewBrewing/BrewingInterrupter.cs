@@ -66,7 +66,7 @@ namespace TalviNex.NewBrewing
             
             if (_safeModeOn)
             {
-                _safeTimeTick += Time.deltaTime;
+                _safeTimeTick += UnityEngine.Time.deltaTime;
                 
                 if (_safeTimeTick >= InvincibleTime)
                 {

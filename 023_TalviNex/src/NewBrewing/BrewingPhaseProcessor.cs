@@ -109,7 +109,7 @@ namespace TalviNex.NewBrewing
 
             // Delays the first interrupter check until InterrupterStartTime has passed, on top of
             // the normal check cycle.
-            _lastInterrupterCheckTime = Time.time + BrewingStep.BrewingPhase.InterrupterStartTime;
+            _lastInterrupterCheckTime = UnityEngine.Time.time + BrewingStep.BrewingPhase.InterrupterStartTime;
             while (!IsEnded())
             {
                 yield return OnPhaseUpdate();
@@ -177,7 +177,7 @@ namespace TalviNex.NewBrewing
                 if (_interrupterQueue.Count > 0
                     && _currentInterrupter == null
                     && CanInterrupterCheck()
-                    && Time.time - _lastInterrupterCheckTime >= BrewingStep.BrewingPhase.InterrupterCheckCycle)
+                    && UnityEngine.Time.time - _lastInterrupterCheckTime >= BrewingStep.BrewingPhase.InterrupterCheckCycle)
                 {
                     var probability = BrewingStep.BrewingPhase.GetInterrupterOccurProbability(Recipe.Difficulty);
                     // Each check that passes the cycle rolls once, and the timer resets whether or
@@ -199,7 +199,7 @@ namespace TalviNex.NewBrewing
                         yield return _currentInterrupter.Start();
                     }
 
-                    _lastInterrupterCheckTime = Time.time;
+                    _lastInterrupterCheckTime = UnityEngine.Time.time;
                 }
 
                 _currentInterrupter?.CheckInvincibleMode();
@@ -212,7 +212,7 @@ namespace TalviNex.NewBrewing
 
                     // After an interrupter ends, the cooldown is added before the next check cycle
                     // begins.
-                    _lastInterrupterCheckTime = Time.time + BrewingStep.BrewingPhase.InterrupterCooldown;
+                    _lastInterrupterCheckTime = UnityEngine.Time.time + BrewingStep.BrewingPhase.InterrupterCooldown;
                 }
 
                 yield return null;
@@ -233,7 +233,7 @@ namespace TalviNex.NewBrewing
         protected virtual bool CanInterrupterCheck() => false;
         protected void RefreshInterrupterCheckTime(float additionalTime)
         {
-            _lastInterrupterCheckTime = Time.time + additionalTime;
+            _lastInterrupterCheckTime = UnityEngine.Time.time + additionalTime;
         }
         #endregion
     }
@@ -346,7 +346,7 @@ namespace TalviNex.NewBrewing
 
             // InitialCursorSpeed is the time for one sweep: 120 degrees / InitialCursorSpeed
             // seconds. For example, a value of 2 gives 60 degrees per second.
-            _angle += _initialCursorSign * ARC_RANGE * 2 * (1f / _phaseData.InitialCursorSpeed) * Time.deltaTime;
+            _angle += _initialCursorSign * ARC_RANGE * 2 * (1f / _phaseData.InitialCursorSpeed) * UnityEngine.Time.deltaTime;
             if (_angle > ARC_RANGE)
             {
                 _angle = ARC_RANGE;
@@ -375,12 +375,12 @@ namespace TalviNex.NewBrewing
             // back toward positive ones.
             var sign = FlowHandler.FireControl_InputAction.IsPressed() ? -1 : 1;
             _gravity += sign * acceleration
-                * (_phaseData.CursorAccelerationAmount + AdditionalCursorSpeed) * Time.deltaTime;
+                * (_phaseData.CursorAccelerationAmount + AdditionalCursorSpeed) * UnityEngine.Time.deltaTime;
             _gravity = Mathf.Clamp(
                     _gravity,
                     -acceleration * (_phaseData.CursorSpeed + AdditionalCursorSpeed),
                     acceleration * (_phaseData.CursorSpeed + AdditionalCursorSpeed));
-            _angle += _gravity * Time.deltaTime;
+            _angle += _gravity * UnityEngine.Time.deltaTime;
             _angle = Mathf.Clamp(_angle, -ARC_RANGE, ARC_RANGE);
             // Hitting either edge cancels the velocity so the cursor does not stick against the
             // edge.
@@ -394,11 +394,11 @@ namespace TalviNex.NewBrewing
             FlowHandler.Animator.SetFloat("FirePower", fireLevel);
             if (fireLevel == _goalData.FireLevel)
             {
-                AddProgress(1f / _phaseData.TimeToSuccess * Time.deltaTime);
+                AddProgress(1f / _phaseData.TimeToSuccess * UnityEngine.Time.deltaTime);
             }
             else if (_allowPenaltyTime <= 0)
             {
-                AddScore(-Time.deltaTime * _phaseData.ScoreDecreaseAmountPerSecond);
+                AddScore(-UnityEngine.Time.deltaTime * _phaseData.ScoreDecreaseAmountPerSecond);
 
                 if (Score <= 0)
                 {
@@ -407,7 +407,7 @@ namespace TalviNex.NewBrewing
             }
             else
             {
-                _allowPenaltyTime -= Time.deltaTime;
+                _allowPenaltyTime -= UnityEngine.Time.deltaTime;
             }
 
             if (IsSucceed())

@@ -77,7 +77,7 @@ namespace TalviNex.NewBrewing
 
         public override void Update()
         {
-            _time += Time.deltaTime;
+            _time += UnityEngine.Time.deltaTime;
         }
 
         /// <summary>

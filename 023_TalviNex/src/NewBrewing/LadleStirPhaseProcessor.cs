@@ -164,7 +164,7 @@ namespace TalviNex.NewBrewing
             {
                 if (_allowPenaltyTime <= 0)
                 {
-                    AddScore(-Time.deltaTime * _phaseData.ScoreDecreaseAmountPerSecond);
+                    AddScore(-UnityEngine.Time.deltaTime * _phaseData.ScoreDecreaseAmountPerSecond);
 
                     if (Score <= 0)
                     {
@@ -173,14 +173,14 @@ namespace TalviNex.NewBrewing
                 }
                 else
                 {
-                    _allowPenaltyTime -= Time.deltaTime;
+                    _allowPenaltyTime -= UnityEngine.Time.deltaTime;
                 }
             }
             else
             {
                 // The progress rate grows with speed up to 2×. For example, a whirlpool push can
                 // raise the speed to 1.5, which fills progress 1.5 times faster.
-                AddProgress(Time.deltaTime * (1f / _phaseData.TimeToSuccess) * Mathf.Min(Mathf.Abs(_stirringSpeed), 2f));
+                AddProgress(UnityEngine.Time.deltaTime * (1f / _phaseData.TimeToSuccess) * Mathf.Min(Mathf.Abs(_stirringSpeed), 2f));
 
                 if (IsSucceed())
                 {

@@ -84,7 +84,7 @@ namespace TalviNex.NewBrewing
         {
             if (!_startProcess) return;
             
-            _baseTime += Time.deltaTime;
+            _baseTime += UnityEngine.Time.deltaTime;
             
             // Holding still fades the interrupter sprite out and counts up the held time; any
             // movement fades it back in and resets the count to zero.
@@ -108,7 +108,7 @@ namespace TalviNex.NewBrewing
                     _interrupterFadeOutTween = _flowHandler.Ladle_InterrupterSpriteRenderer.DOFade(0f, 0.3f);
                 }
 
-                _keepStopStateTime += Time.deltaTime;
+                _keepStopStateTime += UnityEngine.Time.deltaTime;
             }
             else
             {

@@ -50,7 +50,7 @@ namespace TalviNex.NewBrewing
 
         public override void Update()
         {
-            _time += Time.deltaTime;
+            _time += UnityEngine.Time.deltaTime;
         }
 
         public override IEnumerator End()

@@ -146,7 +146,7 @@ namespace TalviNex.GridBuildingSystem
             if (!Mathf.Approximately(_moveDirection.x, 0f) || !Mathf.Approximately(_moveDirection.y, 0f))
             {
                 // Unscaled time keeps repeats running when the time scale is zero.
-                var currentTime = Time.unscaledTime;
+                var currentTime = UnityEngine.Time.unscaledTime;
 
                 var direction = _moveDirection;
                 if (direction != Vector2.zero)

@@ -30,13 +30,13 @@ namespace TalviNex.Manufacture.Module
         IEnumerator CheckTime(float endTime)
         {
             // The counter starts at the current game time and adds frame deltas, so endTime is an
-            // absolute Time.time value. A duration alone would end the timer at once.
-            var elapsedTime = Time.time;
+            // absolute UnityEngine.Time.time value. A duration alone would end the timer at once.
+            var elapsedTime = UnityEngine.Time.time;
 
             //타이머가 실행되는 시간 동안 실행할 코드
             while (elapsedTime <= endTime)
             {
-                elapsedTime += Time.deltaTime;
+                elapsedTime += UnityEngine.Time.deltaTime;
                 yield return null;
             }
 

@@ -125,7 +125,7 @@ namespace TalviNex.NodeCanvas
             else
             {
                 CurrentAngle.value = LerpAngle(_angleA, _angleB, progress) * Mathf.Rad2Deg;
-                _time += Time.deltaTime;
+                _time += UnityEngine.Time.deltaTime;
             }
         }
 
@@ -142,7 +142,7 @@ namespace TalviNex.NodeCanvas
                 // Step example: Speed 90, deltaTime 0.5 and 30 degrees left gives a 45 degree
                 // step, which is clamped to the 30 remaining, and the action ends.
                 var relativeAngle = GetRelativeAngle(_angleA, _angleB);
-                var targetDiff = Speed.value * Mathf.Deg2Rad * Mathf.Sign(relativeAngle) * Time.deltaTime;
+                var targetDiff = Speed.value * Mathf.Deg2Rad * Mathf.Sign(relativeAngle) * UnityEngine.Time.deltaTime;
                 var comparableDiff = Mathf.Abs(relativeAngle) <= Mathf.Abs(targetDiff) ? relativeAngle : targetDiff;
                 _angleA += comparableDiff;
                 CurrentAngle.value = _angleA * Mathf.Rad2Deg;

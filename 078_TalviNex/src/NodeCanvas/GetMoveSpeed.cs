@@ -51,7 +51,7 @@ namespace TalviNex.NodeCanvas
                 IsMoving.SetValue(true);
                 // Uses only the current deltaTime, so uneven frame times skew the estimate. For
                 // example, 0.5 units over 5 frames at 0.02 s each gives 0.5 / 0.1 = 5 units/s.
-                Speed.SetValue(distance * (1f / (FrameCount.value * Time.deltaTime)));
+                Speed.SetValue(distance * (1f / (FrameCount.value * UnityEngine.Time.deltaTime)));
             }
             else
             {

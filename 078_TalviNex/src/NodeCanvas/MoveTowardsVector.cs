@@ -28,7 +28,7 @@ namespace TalviNex.NodeCanvas
                 EndAction();
                 return;
             }
-            agent.position = Vector3.MoveTowards(agent.position, Target.value, Speed.value * Time.deltaTime);
+            agent.position = Vector3.MoveTowards(agent.position, Target.value, Speed.value * UnityEngine.Time.deltaTime);
 
             // Without waiting, only one step is taken per execution.
             if (WaitActionFinish == false)

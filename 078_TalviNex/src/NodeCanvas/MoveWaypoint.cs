@@ -82,7 +82,7 @@ namespace TalviNex.NodeCanvas
             else
             {
                 Move(_t);
-                _t += Time.deltaTime / _duration;
+                _t += UnityEngine.Time.deltaTime / _duration;
                 return false;
             }
         }

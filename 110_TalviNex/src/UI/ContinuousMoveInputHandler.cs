@@ -87,7 +87,7 @@ namespace TalviNex.UI
             if (!Mathf.Approximately(_move.x, 0) || !Mathf.Approximately(_move.y, 0))
             {
                 // Unscaled time keeps repeats working while timeScale is 0.
-                var time = Time.unscaledTime;
+                var time = UnityEngine.Time.unscaledTime;
                 var move = _move;
                 
                 var moveDirection = EventSystems.MoveDirection.None;

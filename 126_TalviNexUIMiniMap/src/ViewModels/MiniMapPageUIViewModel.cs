@@ -241,7 +241,7 @@ namespace TalviNex.UI.MiniMap.ViewModels
             // The input is already negated in GetInputDirection, so the map image moves against
             // the stick and the view seems to pan toward the pressed direction. Speed is
             // frame-rate independent.
-            var delta = new Vector3(_direction.x, _direction.y, 0) * (_moveSpeed * Time.deltaTime);
+            var delta = new Vector3(_direction.x, _direction.y, 0) * (_moveSpeed * UnityEngine.Time.deltaTime);
             _mapImageView.rectTransform.anchoredPosition = (Vector3)_mapImageView.rectTransform.anchoredPosition + delta;
 
             if (_markerInfos.Count > 0)

@@ -69,7 +69,7 @@ namespace TalviNex.UI.PotionSelector.Views
             float delta = 0;
             // Toggles once per second: for the second half of each second the arrows shift 1 unit
             // toward each other, giving a blink-free bob that ignores time scale.
-            if (Time.unscaledTime % 1f > 0.5f)
+            if (UnityEngine.Time.unscaledTime % 1f > 0.5f)
             {
                 delta = 1;
             }

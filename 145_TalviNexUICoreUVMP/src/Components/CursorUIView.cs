@@ -314,8 +314,8 @@ namespace TalviNex.UI.Core.UVMP.Components
             IEnumerator _CoPlay_T()
             {
                 // Unscaled time keeps the transition running while the game is paused through
-                // Time.timeScale.
-                for (var time = 0.0f; time < startTransition.DurationSeconds; time += Time.unscaledDeltaTime)
+                // UnityEngine.Time.timeScale.
+                for (var time = 0.0f; time < startTransition.DurationSeconds; time += UnityEngine.Time.unscaledDeltaTime)
                 {
                     var (fillSprite, outlineSprite) = startTransition.EvaluateSprite((defaultFillSprite, defaultOutlineSprite), time);
                     _fill                           = fillSprite;

@@ -148,7 +148,7 @@ namespace TalviNex.VisualControl
                 float ratio = elapsedTime / time;
                 Lerp(ratio, turnOn);
 
-                elapsedTime += Time.deltaTime;  
+                elapsedTime += UnityEngine.Time.deltaTime;  
                 // Elapsed time uses scaled delta time, so a time scale of 0 freezes the fade.
                 yield return new WaitForEndOfFrame();
             }

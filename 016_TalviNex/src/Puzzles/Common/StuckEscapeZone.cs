@@ -37,7 +37,7 @@ namespace TalviNex.Puzzles.Common
             }
 
             // Entering again resets the timer and the refusal count.
-            _enteredTime = Time.time;
+            _enteredTime = UnityEngine.Time.time;
             _repeatCount = 1;
         }
 
@@ -50,7 +50,7 @@ namespace TalviNex.Puzzles.Common
                 return;
             }
 
-            var durationTime = Time.time - _enteredTime;
+            var durationTime = UnityEngine.Time.time - _enteredTime;
 
             if (_activateTeleport)
             {
@@ -71,13 +71,13 @@ namespace TalviNex.Puzzles.Common
                     _popupContents,
                     _popupLeftButtonText, () =>
                     {
-                        _enteredTime = Time.time;
+                        _enteredTime = UnityEngine.Time.time;
                         _activateTeleport = true;
                         _showingPopup = false;
                     },
                     _popupRightButtonText, () =>
                     {
-                        _enteredTime = Time.time;
+                        _enteredTime = UnityEngine.Time.time;
                         ++_repeatCount;
                         _showingPopup = false;
                     },

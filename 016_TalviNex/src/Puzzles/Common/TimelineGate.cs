@@ -92,7 +92,7 @@ namespace TalviNex.Puzzles.Common
 
             _exitPlayableDirector.Play();
             // The exit timeline's length is awaited in scaled time, so this wait follows
-            // Time.timeScale while paused.
+            // UnityEngine.Time.timeScale while paused.
             yield return new WaitForSeconds((float)_exitPlayableDirector.duration);
 
             PauseController.Resume(pauseType, pauseResumeExecuteInfo);

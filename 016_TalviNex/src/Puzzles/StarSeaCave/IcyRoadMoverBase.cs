@@ -16,7 +16,7 @@ namespace TalviNex.Puzzles.StarSeaCave
         /// Distance for one physics step. With the default speed of 5 and a fixedDeltaTime of 0.02,
         /// this is 0.1 units along _direction.
         /// </summary>
-        protected Vector2 _moveDelta => _direction * (_speed * Time.fixedDeltaTime);
+        protected Vector2 _moveDelta => _direction * (_speed * UnityEngine.Time.fixedDeltaTime);
 
         protected Rigidbody2D _rigidbody;
         protected Vector2 _direction;

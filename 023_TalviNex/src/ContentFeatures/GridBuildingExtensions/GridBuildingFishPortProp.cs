@@ -101,15 +101,15 @@ namespace TalviNex.ContentFeatures.GridBuildingExtensions
         {
             if (_backgroundIndexedSpriteSelector)
             {
-                // The frame index advances twice a second from the seed; e.g. seed 37 at Time.time
+                // The frame index advances twice a second from the seed; e.g. seed 37 at UnityEngine.Time.time
                 // 3.4 shows frame 37 + 6 = 43.
                 _backgroundIndexedSpriteSelector.Index
-                    = _randomSeedBackgroundIndex + Mathf.FloorToInt(Time.time * 2);
+                    = _randomSeedBackgroundIndex + Mathf.FloorToInt(UnityEngine.Time.time * 2);
             }
             if (_foregroundIndexedSpriteSelector)
             {
                 _foregroundIndexedSpriteSelector.Index
-                    = _randomSeedForegroundIndex + Mathf.FloorToInt(Time.time * 2);
+                    = _randomSeedForegroundIndex + Mathf.FloorToInt(UnityEngine.Time.time * 2);
             }
         }
 

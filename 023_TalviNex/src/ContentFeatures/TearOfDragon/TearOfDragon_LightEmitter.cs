@@ -150,7 +150,7 @@ namespace TalviNex.ContentFeatures.TearOfDragon
             float distance = difference.magnitude;
 
             // 대상 거리 갱신
-            _smoothDistance = this.ExponentialDecay(_smoothDistance, distance, Time.deltaTime, 8);
+            _smoothDistance = this.ExponentialDecay(_smoothDistance, distance, UnityEngine.Time.deltaTime, 8);
 
             // With min 0.5 and max 2.5, a smoothed distance of 1.5 gives 0.5 of the range, so half
             // of max intensity.

@@ -89,7 +89,7 @@ namespace TalviNex.Core.Reform
             // The window counts scaled game time, so pausing or slowing time stretches it.
             while (_time < _accelerateTime)
             {
-                _time += Time.deltaTime;
+                _time += UnityEngine.Time.deltaTime;
                 yield return null;
             }
 

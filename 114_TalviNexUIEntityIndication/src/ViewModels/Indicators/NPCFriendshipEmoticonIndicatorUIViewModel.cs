@@ -88,7 +88,7 @@ namespace TalviNex.UI.EntityIndication.ViewModels.Indicators
             }
             
             // Uses scaled time, so the window does not run down while timeScale is 0.
-            _activatedTime += Time.deltaTime;
+            _activatedTime += UnityEngine.Time.deltaTime;
             
             if (_activatedTime >= ACTIVATE_DURATION)
             {

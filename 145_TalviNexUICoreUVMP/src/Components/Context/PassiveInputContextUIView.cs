@@ -145,9 +145,9 @@ namespace TalviNex.UI.Core.UVMP.Components.Context
                 return;
             }
 
-            // Unscaled time keeps auto-repeat and hold timing running while Time.timeScale is 0,
+            // Unscaled time keeps auto-repeat and hold timing running while UnityEngine.Time.timeScale is 0,
             // for example on a paused screen.
-            float deltaTime = Time.unscaledDeltaTime;
+            float deltaTime = UnityEngine.Time.unscaledDeltaTime;
             for (int i = 0; i < _inputProcessors.Count; i++)
             {
                 _inputProcessors[i].UpdateState(deltaTime);

@@ -18,7 +18,7 @@ namespace TalviNex.Utility
         private void Update()
         {
             // Unscaled, so pausing with timeScale 0 does not skew the reading.
-            _totalDeltaTime += Time.unscaledDeltaTime;
+            _totalDeltaTime += UnityEngine.Time.unscaledDeltaTime;
             ++_frameCounter;
             if (_frameCounter >= _frameAverageFrequency)
             {

@@ -410,7 +410,7 @@ namespace TalviNex.Utility
             var checkTime = 0f;
             while (true)
             {
-                checkTime += speed > 0 ? Time.deltaTime * speed : Time.deltaTime;
+                checkTime += speed > 0 ? UnityEngine.Time.deltaTime * speed : UnityEngine.Time.deltaTime;
 
                 // Lerps from the current rotation each frame, so the turn eases out rather than
                 // moving at a constant rate.

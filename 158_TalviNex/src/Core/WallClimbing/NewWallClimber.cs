@@ -169,7 +169,7 @@ namespace TalviNex.Core.WallClimbing
                 case ClimberState.Climbing:
                     // This timer gates slipping so a slip cannot begin in the first
                     // _slippingDelayOnStartClimb seconds of a climb.
-                    _elapsedTimeSinceClimbingStart += Time.fixedDeltaTime;
+                    _elapsedTimeSinceClimbingStart += UnityEngine.Time.fixedDeltaTime;
 
                     UpdateZHeight(_climbingColliderInfo);
 
@@ -413,10 +413,10 @@ namespace TalviNex.Core.WallClimbing
 
         void UpdateSlipping()
         {
-            _slippingCurrentVelocity += _slippingAcceleration * Time.fixedDeltaTime;
+            _slippingCurrentVelocity += _slippingAcceleration * UnityEngine.Time.fixedDeltaTime;
             _slippingCurrentVelocity = Mathf.Min(_slippingCurrentVelocity, _slippingMaxSpeed);
 
-            float deltaVelocity = _slippingCurrentVelocity * Time.fixedDeltaTime;
+            float deltaVelocity = _slippingCurrentVelocity * UnityEngine.Time.fixedDeltaTime;
 
             int iteration = 0;
             // The sub-step count is taken before the 0.2 clamp, so a fast slip is split into steps
