@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.Collider2D (Unity Physics2D module): shape settings kept; no contacts are simulated, so
+// overlap and cast queries find nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public bool usedByComposite { get; set; }
+        public bool usedByEffector { get; set; }
+        public Vector2 offset { get; set; }
+        public float density { get; set; } = 1f;
+        public PhysicsMaterial2D sharedMaterial { get; set; }
+        public LayerMask includeLayers { get; set; }
+        public LayerMask excludeLayers { get; set; }
+        public int shapeCount => 1;
+        public float friction => sharedMaterial != null ? sharedMaterial.friction : 0.4f;
+        public float bounciness => sharedMaterial != null ? sharedMaterial.bounciness : 0f;
+        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        public CompositeCollider2D composite => usedByComposite ? GetComponentInParent<CompositeCollider2D>() : null;
+        public virtual Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
+        public bool OverlapPoint(Vector2 point) => false;
+        public bool IsTouching(Collider2D collider) => false;
+        public bool IsTouching(ContactFilter2D contactFilter) => false;
+        public bool IsTouching(Collider2D collider, ContactFilter2D contactFilter) => false;
+        public bool IsTouchingLayers(int layerMask = -1) => false;
+        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results) => 0;
+        public int OverlapCollider(ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        public int Overlap(ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        public int Overlap(ContactFilter2D contactFilter, Collider2D[] results) => 0;
+        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) => 0;
+        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) => 0;
+        public int Cast(Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) { results.Clear(); return 0; }
+        public int Raycast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
+        public int Raycast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
+        public int Raycast(Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity) { results.Clear(); return 0; }
+        public int GetContacts(ContactPoint2D[] contacts) => 0;
+        public int GetContacts(List<ContactPoint2D> contacts) { contacts.Clear(); return 0; }
+        public int GetContacts(Collider2D[] colliders) => 0;
+        public int GetContacts(List<Collider2D> colliders) { colliders.Clear(); return 0; }
+        public int GetContacts(ContactFilter2D contactFilter, List<Collider2D> colliders) { colliders.Clear(); return 0; }
+        public ColliderDistance2D Distance(Collider2D collider) => Physics2D.Distance(this, collider);
+        public Vector2 ClosestPoint(Vector2 position) => Physics2D.ClosestPoint(position, this);
+    }
+}
