@@ -14,5 +14,6 @@ namespace Opsive.UltimateInventorySystem.Crafting
         public CraftingOutput(ItemAmounts itemAmounts) => m_ItemAmounts = itemAmounts ?? new ItemAmounts();
 
         public ItemAmounts ItemAmounts => m_ItemAmounts;
+        public ItemAmount? MainItemAmount => m_ItemAmounts.Count > 0 ? m_ItemAmounts[0] : (ItemAmount?)null;
     }
 }

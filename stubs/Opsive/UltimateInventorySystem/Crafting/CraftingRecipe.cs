@@ -15,7 +15,7 @@ namespace Opsive.UltimateInventorySystem.Crafting
         public CraftingIngredients Ingredients { get => m_Ingredients; set => m_Ingredients = value; }
         public CraftingOutput DefaultOutput { get => m_DefaultOutput; set => m_DefaultOutput = value; }
 
-        public ItemAmount? MainItemAmountOutput => m_DefaultOutput != null && m_DefaultOutput.ItemAmounts.Count > 0 ? m_DefaultOutput.ItemAmounts[0] : (ItemAmount?)null;
+        public ItemAmount? MainItemAmountOutput => m_DefaultOutput?.MainItemAmount;
 
         public static CraftingRecipe Create(string name, CraftingIngredients ingredients, CraftingOutput output, uint id = 0)
         {
