@@ -24,6 +24,7 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
 
         public event Action<ItemInfo, ItemStack> OnItemAdded;
         public event Action<ItemInfo> OnItemRemoved;
+        public event Action OnItemCollectionUpdate;
 
         public string Name { get => m_Name; set => m_Name = value; }
         public void SetName(string name) => m_Name = name;
@@ -119,6 +120,7 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
 
         public virtual void UpdateCollection()
         {
+            OnItemCollectionUpdate?.Invoke();
             EventHandler.ExecuteEvent(this, c_OnUpdateEvent);
             if (m_Inventory == null) return;
             EventHandler.ExecuteEvent(m_Inventory, c_OnInventoryUpdateEvent);
