@@ -10,10 +10,11 @@ namespace Opsive.UltimateInventorySystem.Core.DataStructures
     {
         [UnityEngine.SerializeField] protected T[] m_Array;
 
-        public AmountsArray() { m_Array = Array.Empty<T>(); }
-        public AmountsArray(T[] array) { m_Array = array ?? Array.Empty<T>(); }
-        public AmountsArray(IEnumerable<T> items) { m_Array = items == null ? Array.Empty<T>() : new List<T>(items).ToArray(); }
+        public AmountsArray() { m_Array = System.Array.Empty<T>(); }
+        public AmountsArray(T[] array) { m_Array = array ?? System.Array.Empty<T>(); }
+        public AmountsArray(IEnumerable<T> items) { m_Array = items == null ? System.Array.Empty<T>() : new List<T>(items).ToArray(); }
 
+        public T[] Array => m_Array;
         public int Count => m_Array.Length;
         public T this[int index] { get => m_Array[index]; set => m_Array[index] = value; }
 
