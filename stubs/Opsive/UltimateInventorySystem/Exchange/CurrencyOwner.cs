@@ -8,7 +8,7 @@ namespace Opsive.UltimateInventorySystem.Exchange
     {
         public const string c_OnUpdateEvent = "CurrencyOwner_OnUpdate";
 
-        protected CurrencyCollection m_CurrencyAmount;
+        [System.NonSerialized] protected CurrencyCollection m_CurrencyAmount;
 
         public CurrencyCollection CurrencyAmount {
             get {

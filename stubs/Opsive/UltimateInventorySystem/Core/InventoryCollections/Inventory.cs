@@ -10,11 +10,11 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
 {
     public class Inventory : MonoBehaviour, IInventory
     {
-        [SerializeField] protected List<ItemCollection> m_ItemCollections = new List<ItemCollection>();
+        [SerializeField] protected List<ItemCollection> m_ItemCollections = new List<ItemCollection> { new ItemCollection { Name = "Default", Purpose = ItemCollectionPurpose.Main } };
         [SerializeField] protected int m_MaxItemAmount = 99;
         protected List<IItemRestriction> m_ItemRestrictions = new List<IItemRestriction>();
-        protected ItemUser m_ItemUser;
-        protected bool m_Initialized;
+        [System.NonSerialized] protected ItemUser m_ItemUser;
+        [System.NonSerialized] protected bool m_Initialized;
 
         public IReadOnlyList<ItemCollection> ItemCollectionsReadOnly => m_ItemCollections;
         public IReadOnlyList<IItemRestriction> ItemRestrictions => m_ItemRestrictions;
@@ -50,7 +50,6 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
         {
             if (m_Initialized && !force) return;
             Deserialize();
-            if (m_ItemCollections.Count == 0) m_ItemCollections.Add(new ItemCollection { Name = "Default", Purpose = ItemCollectionPurpose.Main });
             foreach (var c in m_ItemCollections) c?.Initialize(this, force);
             foreach (var r in m_ItemRestrictions) r?.Initialize(this, force);
             m_Initialized = true;
