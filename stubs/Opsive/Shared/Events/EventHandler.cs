@@ -1,6 +1,8 @@
 // Stand-in for Opsive.Shared.Events.EventHandler (Opsive shared): named events, global or per target object.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace Opsive.Shared.Events
 {
@@ -31,10 +33,10 @@ namespace Opsive.Shared.Events
             target ??= s_Global;
             if (!s_Events.TryGetValue(target, out var byName) || !byName.TryGetValue(name, out var list)) return;
             foreach (var d in list.ToArray()) {
-                switch (d) {
-                    case Action a: a(); break;
-                    default: d.DynamicInvoke(args); break;
-                }
+                if (d is Action a) { if (args.Length == 0) a(); continue; }
+                if (d.GetType().GetMethod("Invoke").GetParameters().Length != args.Length) continue;
+                try { d.DynamicInvoke(args); }
+                catch (TargetInvocationException e) when (e.InnerException != null) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
         }
 
