@@ -10,7 +10,14 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
         [SerializeField] protected Inventory m_Inventory;
         [SerializeField] protected CurrencyOwner m_CurrencyOwner;
 
-        public uint ID { get => m_ID; set => m_ID = value; }
+        public uint ID {
+            get => m_ID;
+            set {
+                InventorySystemManager.InventoryIdentifierRegister.Unregister(this);
+                m_ID = value;
+                InventorySystemManager.InventoryIdentifierRegister.Register(this);
+            }
+        }
 
         public Inventory Inventory {
             get {
