@@ -36,19 +36,7 @@ namespace Opsive.UltimateInventorySystem.Core
         public AttributeCollection Attributes => m_ItemAttributes;
         public IReadOnlyList<ItemCollection> ItemCollections => m_ItemCollections ??= new List<ItemCollection>();
 
-        public IEnumerable<ItemCategory> ItemCategories {
-            get {
-                var seen = new HashSet<ItemCategory>();
-                var pending = new Stack<ItemCategory>();
-                if (Category != null) pending.Push(Category);
-                while (pending.Count > 0) {
-                    var c = pending.Pop();
-                    if (!seen.Add(c)) continue;
-                    yield return c;
-                    foreach (var parent in c.Parents) pending.Push(parent);
-                }
-            }
-        }
+        public IReadOnlyList<ItemCategory> ItemCategories => Category != null ? new[] { Category } : Array.Empty<ItemCategory>();
         public ItemCollection ItemCollection => m_ItemCollections != null && m_ItemCollections.Count > 0 ? m_ItemCollections[m_ItemCollections.Count - 1] : null;
 
         IItemDefinition IItemIdentifier.GetItemDefinition() => ItemDefinition;
