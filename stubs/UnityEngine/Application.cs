@@ -66,6 +66,7 @@ namespace UnityEngine
             if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
             if (quitRequested) return;
             quitRequested = true; quitExitCode = exitCode;
+            foreach (var mb in PlayerLoopRunner.s_Behaviours.ToArray()) if (!mb.m_Destroyed) Lifecycle.Call(mb, "OnApplicationQuit");
             quitting?.Invoke();
         }
         internal static void ResetQuit() { quitRequested = false; quitExitCode = 0; }

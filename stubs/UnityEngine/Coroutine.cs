@@ -19,11 +19,11 @@ namespace UnityEngine
 
         internal void Stop() { if (m_Done) return; m_Done = true; m_Owner?.m_Coroutines.Remove(this); }
 
-        internal bool IsReady(PlayerLoopRunner.Phase phase) => !m_Done && phase == m_WaitPhase && (m_Ready == null || m_Ready());
+        internal bool IsReady(PlayerLoopRunner.Phase phase) => !m_Done && phase == m_WaitPhase && (phase == PlayerLoopRunner.Phase.EndOfFrame || Time.frameCount > m_WaitFrame) && (m_Ready == null || m_Ready());
+        int m_WaitFrame;
 
         internal void Step(PlayerLoopRunner.Phase phase)
         {
-            if (phase != PlayerLoopRunner.Phase.Immediate && !IsReady(phase)) return;
             m_Ready = null;
             while (!m_Done)
             {
@@ -49,6 +49,6 @@ namespace UnityEngine
                 }
             }
         }
-        void Wait(PlayerLoopRunner.Phase phase, Func<bool> ready) { m_WaitPhase = phase; m_Ready = ready; }
+        void Wait(PlayerLoopRunner.Phase phase, Func<bool> ready) { m_WaitPhase = phase; m_Ready = ready; m_WaitFrame = Time.frameCount; }
     }
 }

@@ -146,6 +146,21 @@ namespace UnityEngine
             }
         }
 
+        public static void RunInitializeMethods(RuntimeInitializeLoadType loadType, params Assembly[] assemblies)
+        {
+            foreach (var a in assemblies)
+            {
+                Type[] types; try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (var t in types)
+                    foreach (var m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                        if (attr == null || attr.loadType != loadType || m.GetParameters().Length != 0 || m.ContainsGenericParameters) continue;
+                        try { m.Invoke(null, null); } catch (Exception e) { Report(e); }
+                    }
+            }
+        }
+
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
         public static void RunSeconds(float seconds) { var end = Time.unscaledTime + seconds; while (Time.unscaledTime < end - 1e-6f) Frame(); }
         public static bool RunUntil(Func<bool> condition, int maxFrames = 10000)

@@ -38,9 +38,14 @@ namespace UnityEngine.Events
                 var callArgs = p.HasArgument ? new[] { p.Argument } : args;
                 var mi = ms.FirstOrDefault(m => m.GetParameters().Length == callArgs.Length) ?? ms.FirstOrDefault(m => m.GetParameters().Length == 0);
                 if (mi == null) { var pr = p.Target.GetType().GetProperty(p.Method); if (pr != null && callArgs.Length == 1) pr.SetValue(p.Target, callArgs[0]); continue; }
-                mi.Invoke(p.Target, mi.GetParameters().Length == 0 ? null : callArgs);
+                Unwrap(() => mi.Invoke(p.Target, mi.GetParameters().Length == 0 ? null : callArgs));
             }
-            foreach (var d in m_Calls.ToArray()) d.DynamicInvoke(args);
+            foreach (var d in m_Calls.ToArray()) Unwrap(() => d.DynamicInvoke(args));
+        }
+        static void Unwrap(Action a)
+        {
+            try { a(); }
+            catch (TargetInvocationException e) when (e.InnerException != null) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
 
         internal UnityEventBase CloneFor(Func<Object, Object> remap)
