@@ -91,7 +91,8 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponentInternal(typeof(T), true);
         internal Component AddComponentInternal(Type type, bool activate)
         {
-            if (type == typeof(Transform)) return m_Transform;
+            if (type == typeof(Transform) || type == typeof(RectTransform) && m_Transform is RectTransform) return m_Transform;
+            if (type == typeof(RectTransform)) return ReplaceTransform();
             if (type.IsAbstract || type.IsInterface) { Debug.LogError("Cannot add component of abstract type " + type.Name); return null; }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
@@ -102,6 +103,18 @@ namespace UnityEngine
             m_Components.Add(c);
             if (activate) Lifecycle.Added(c);
             return c;
+        }
+
+        RectTransform ReplaceTransform()
+        {
+            var old = m_Transform; var rt = new RectTransform { m_GameObject = this };
+            rt.localPosition = old.localPosition; rt.localRotation = old.localRotation; rt.localScale = old.localScale;
+            rt.m_Parent = old.m_Parent;
+            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rt;
+            foreach (var c in old.m_Children) { c.m_Parent = rt; rt.m_Children.Add(c); }
+            m_Components[m_Components.IndexOf(old)] = rt;
+            m_Transform = rt; old.MarkDestroyed();
+            return rt;
         }
 
         public Component GetComponent(Type type) { foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c; return null; }

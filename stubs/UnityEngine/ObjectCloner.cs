@@ -123,7 +123,9 @@ namespace UnityEngine
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
         {
+            if (src is ISerializationCallbackReceiver rs) try { rs.OnBeforeSerialize(); } catch (Exception e) { PlayerLoopRunner.Report(e); }
             foreach (var f in FieldsOf(src.GetType())) f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
+            if (dst is ISerializationCallbackReceiver rd) try { rd.OnAfterDeserialize(); } catch (Exception e) { PlayerLoopRunner.Report(e); }
         }
 
         static object CloneValue(object v, Dictionary<object, object> map, int depth)

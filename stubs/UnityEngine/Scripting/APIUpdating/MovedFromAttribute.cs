@@ -7,6 +7,6 @@ namespace UnityEngine.Scripting.APIUpdating
     public class MovedFromAttribute : Attribute
     {
         public MovedFromAttribute(bool autoUpdateAPI, string sourceNamespace = null, string sourceAssembly = null, string sourceClassName = null) { }
-        public MovedFromAttribute(string sourceNamespace) { }
+        public MovedFromAttribute(string sourceNamespace, string sourceAssemblyName = null, string sourceClassName = null) { }
     }
 }
