@@ -15,6 +15,7 @@ namespace UnityEngine
         static string Ctx(Object context) => context is null ? "" : " (" + (context ? context.name : "null") + ")";
         static void Write(LogType type, object message, Object context)
         {
+            if (!unityLogger.IsLogTypeAllowed(type)) return;
             var text = (message == null ? "Null" : message.ToString()) + Ctx(context);
             LogMessage?.Invoke(text, type == LogType.Exception ? text : "", type);
             Application.RaiseLog(text, "", type);
@@ -50,7 +51,7 @@ namespace UnityEngine
         sealed class Logger : ILogger
         {
             public bool logEnabled { get; set; } = true;
-            public LogType filterLogType { get; set; } = LogType.Log;
+            public LogType filterLogType { get; set; } = LogType.Exception;
             public void Log(LogType logType, object message) { if (logEnabled) Write(logType, message, null); }
             public void Log(LogType logType, object message, Object context) { if (logEnabled) Write(logType, message, context); }
             public void Log(object message) => Log(LogType.Log, message);
@@ -58,7 +59,7 @@ namespace UnityEngine
             public void LogError(string tag, object message) => Log(LogType.Error, tag + ": " + message);
             public void LogException(Exception exception) => Log(LogType.Exception, exception);
             public void LogFormat(LogType logType, string format, params object[] args) => Log(logType, string.Format(format, args));
-            public bool IsLogTypeAllowed(LogType logType) => logEnabled;
+            public bool IsLogTypeAllowed(LogType logType) => logEnabled && (logType == LogType.Exception || filterLogType == LogType.Exception || logType <= filterLogType);
         }
     }
 
