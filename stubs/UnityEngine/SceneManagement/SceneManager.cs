@@ -46,7 +46,7 @@ namespace UnityEngine.SceneManagement
         internal static SceneData SceneForNewObjects => s_Building ?? s_Active;
         internal static IEnumerable<SceneData> AllLoaded(bool includeDontDestroy = true)
         {
-            foreach (var s in s_Loaded.ToArray()) yield return s;
+            foreach (var s in s_Loaded.ToArray()) if (s.m_Loaded) yield return s;
             if (includeDontDestroy) yield return s_DontDestroy;
         }
 
@@ -73,12 +73,14 @@ namespace UnityEngine.SceneManagement
         }
         public static void MoveGameObjectToScene(GameObject go, Scene scene) { if (go != null && scene.m_Data != null) go.MoveToScene(scene.m_Data); }
 
+        internal static string PathOf(int buildIndex) => buildIndex >= 0 && buildIndex < s_BuildList.Count ? "Assets/Scenes/" + s_BuildList[buildIndex] + ".unity" : "";
+        internal static int IndexOf(string scenePath) => s_BuildList.IndexOf(System.IO.Path.GetFileNameWithoutExtension(scenePath ?? ""));
         static string NameOf(int buildIndex) => buildIndex >= 0 && buildIndex < s_BuildList.Count ? s_BuildList[buildIndex] : "Scene" + buildIndex;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(new AsyncOperation(), () => DoLoad(sceneName, mode));
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
         public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { LoadScene(sceneName, parameters.loadSceneMode); return default; }
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
@@ -86,7 +88,9 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
-            Queue(op, () => DoLoad(sceneName, mode));
+            var d = NewData(sceneName);
+            s_Loaded.Add(d);
+            Queue(op, () => DoLoad(d, sceneName, mode));
             return op;
         }
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
@@ -98,7 +102,7 @@ namespace UnityEngine.SceneManagement
             if (scene.m_Data == null || !s_Loaded.Contains(scene.m_Data)) { Debug.LogError("Scene to unload is invalid"); return null; }
             var op = new AsyncOperation();
             var d = scene.m_Data;
-            Queue(op, () => DoUnload(d));
+            Queue(op, () => { if (d.m_Loaded) DoUnload(d); else s_Loaded.Remove(d); });
             return op;
         }
         [Obsolete] public static bool UnloadScene(string sceneName) { var s = GetSceneByName(sceneName); if (!s.IsValid()) return false; DoUnload(s.m_Data); return true; }
@@ -118,11 +122,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        static void DoLoad(string sceneName, LoadSceneMode mode)
+        static void DoLoad(SceneData d, string sceneName, LoadSceneMode mode)
         {
-            if (mode == LoadSceneMode.Single) foreach (var s in s_Loaded.ToArray()) DoUnload(s, true);
-            var d = NewData(sceneName);
-            s_Loaded.Add(d);
+            if (mode == LoadSceneMode.Single) foreach (var s in s_Loaded.ToArray()) if (s.m_Loaded) DoUnload(s, true);
             var scene = new Scene(d);
             s_Builders.TryGetValue(d.m_Name, out var build);
             if (build == null) s_Builders.TryGetValue(sceneName, out build);
@@ -140,12 +142,13 @@ namespace UnityEngine.SceneManagement
         {
             if (!s_Loaded.Contains(d)) return;
             foreach (var r in d.m_Roots.ToArray()) if (Object.IsAlive(r)) r.DestroyNow();
+            d.m_Roots.Clear();
             d.m_Loaded = false;
             s_Loaded.Remove(d);
             sceneUnloaded?.Invoke(new Scene(d));
             if (s_Active == d && !forSingleLoad)
             {
-                var next = s_Loaded.FirstOrDefault();
+                var next = s_Loaded.FirstOrDefault(x => x.m_Loaded);
                 if (next == null) { next = NewData("Untitled"); next.m_Loaded = true; s_Loaded.Add(next); }
                 s_Active = next;
                 activeSceneChanged?.Invoke(new Scene(d), new Scene(next));
