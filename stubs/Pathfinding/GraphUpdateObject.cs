@@ -6,6 +6,7 @@ namespace Pathfinding
     public class GraphUpdateObject
     {
         public Bounds bounds;
+        public GraphUpdateShape shape;
         public bool updatePhysics = true;
         public bool resetPenaltyOnPhysics = true;
         public bool updateErosion = true;

@@ -40,6 +40,13 @@ namespace UnityEngine
         public int GetContacts(Collider2D[] colliders) => 0;
         public int GetContacts(List<Collider2D> colliders) { colliders.Clear(); return 0; }
         public int GetContacts(ContactFilter2D contactFilter, List<Collider2D> colliders) { colliders.Clear(); return 0; }
+        public Mesh CreateMesh(bool useBodyPosition, bool useBodyRotation)
+        {
+            var b = bounds; var m = new Mesh();
+            m.vertices = new[] { new Vector3(b.min.x, b.min.y), new Vector3(b.max.x, b.min.y), new Vector3(b.max.x, b.max.y), new Vector3(b.min.x, b.max.y) };
+            m.triangles = new[] { 0, 1, 2, 2, 3, 0 };
+            return m;
+        }
         public ColliderDistance2D Distance(Collider2D collider) => Physics2D.Distance(this, collider);
         public Vector2 ClosestPoint(Vector2 position) => Physics2D.ClosestPoint(position, this);
     }

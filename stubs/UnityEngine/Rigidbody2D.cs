@@ -56,6 +56,12 @@ namespace UnityEngine
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) { }
         public Vector2 GetPoint(Vector2 point) => transform.InverseTransformPoint(point);
         public Vector2 GetRelativePoint(Vector2 relativePoint) => transform.TransformPoint(relativePoint);
+        public ColliderDistance2D Distance(Collider2D collider)
+        {
+            ColliderDistance2D best = default; bool any = false;
+            foreach (var c in GetComponentsInChildren<Collider2D>()) { var d = Physics2D.Distance(c, collider); if (!any || d.distance < best.distance) { best = d; any = true; } }
+            return best;
+        }
         public bool IsTouching(Collider2D collider) => false;
         public bool IsTouchingLayers(int layerMask = -1) => false;
         public bool OverlapPoint(Vector2 point) => false;
