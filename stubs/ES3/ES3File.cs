@@ -29,7 +29,7 @@ public class ES3File
     {
         if (settings.location != ES3.Location.Cache) return new ES3File(settings, true);
         if (!cache.TryGetValue(settings.FullPath, out var file))
-            cache[settings.FullPath] = file = new ES3File(settings, true);
+            cache[settings.FullPath] = file = new ES3File(settings, false);
         return file;
     }
 

@@ -51,13 +51,13 @@ namespace DG.Tweening
         internal override void ApplyValue(float eased, int loopIndex, float loopTime)
         {
             float lt = duration <= 0 ? 0 : eased * duration;
-            if (completedLoops != lastLoop && loopType != LoopType.Yoyo)
+            int loop = isComplete ? System.Math.Max(0, loops - 1) : completedLoops;
+            if (loop != lastLoop)
             {
-                if (completedLoops > lastLoop && lastTime < duration) Forward(duration);
-                lastLoop = completedLoops;
-                if (!isComplete) { Backward(0); lastTime = -1; }
+                if (loopType == LoopType.Yoyo && lastLoop % 2 == 1) Backward(0); else Forward(duration);
+                if (loopType != LoopType.Yoyo) { Backward(0); lastTime = -1; }
+                lastLoop = loop;
             }
-            lastLoop = completedLoops;
             if (lt >= lastTime) Forward(lt); else Backward(lt);
         }
 
