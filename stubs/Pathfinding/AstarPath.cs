@@ -1,4 +1,5 @@
-// Stand-in for AstarPath (A* Pathfinding Project, global namespace): the graph host; graphs keep their names, scans notify graph modifiers, nearest-node queries answer the point itself.
+// Stand-in for AstarPath (A* Pathfinding Project, global namespace): the active pathfinder; keeps its graphs and tag
+// names, applies nothing on graph updates, and hands path results back once per frame.
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
@@ -6,48 +7,37 @@ using UnityEngine;
 public class AstarPath : MonoBehaviour
 {
     public static AstarPath active;
-
     public NavGraph[] graphs = new NavGraph[0];
-    public string[] tagNames;
-    public readonly List<GraphUpdateObject> graphUpdates = new List<GraphUpdateObject>();
+    public string[] tagNames = new string[32];
+    public bool isScanning { get; private set; }
 
-    void Awake()
+    internal static readonly List<(Seeker seeker, Path path)> Pending = new List<(Seeker, Path)>();
+    static AstarPath()
     {
-        if (active == null) active = this;
+        PlayerLoopRunner.BeforeUpdate += () =>
+        {
+            var batch = Pending.ToArray(); Pending.Clear();
+            foreach (var (seeker, path) in batch) if (seeker != null) seeker.Complete(path);
+        };
     }
 
-    void OnDestroy()
-    {
-        if (active == this) active = null;
-    }
-
-    public void Scan() => Scan(graphs);
-    public void Scan(NavGraph graphToScan) => Scan(new[] { graphToScan });
-
-    public void Scan(NavGraph[] graphsToScan)
-    {
-        foreach (var m in GraphModifier.active.ToArray()) m.OnPreScan();
-        if (graphsToScan != null) foreach (var g in graphsToScan) g?.Scan();
-        foreach (var m in GraphModifier.active.ToArray()) m.OnPostScan();
-        foreach (var m in GraphModifier.active.ToArray()) m.OnLatePostScan();
-    }
-
-    public void UpdateGraphs(GraphUpdateObject ob)
-    {
-        graphUpdates.Add(ob);
-        foreach (var m in GraphModifier.active.ToArray()) m.OnGraphsPostUpdate();
-    }
-
-    public void UpdateGraphs(Bounds bounds) => UpdateGraphs(new GraphUpdateObject(bounds));
-
-    public NNInfo GetNearest(Vector3 position) => new NNInfo(new GraphNode { position = position });
+    void Awake() { active = this; }
+    void OnDestroy() { if (active == this) active = null; }
 
     public static string[] FindTagNames()
     {
-        if (active != null && active.tagNames != null) return active.tagNames;
-        var names = new string[32];
-        for (int i = 0; i < names.Length; i++) names[i] = i.ToString();
-        names[0] = "Basic Ground";
+        var names = active != null ? (string[])active.tagNames.Clone() : new string[32];
+        for (int i = 0; i < names.Length; i++) if (string.IsNullOrEmpty(names[i])) names[i] = i.ToString();
         return names;
     }
+    public string[] GetTagNames() => FindTagNames();
+    public NNInfo GetNearest(Vector3 position) => GetNearest(position, null);
+    public NNInfo GetNearest(Vector3 position, NNConstraint constraint) => new NNInfo(new PointNode(position));
+    public void Scan() => Scan(graphs);
+    public void Scan(NavGraph graphToScan) { foreach (var m in FindObjectsOfType<GraphModifier>()) m.OnPostScan(); }
+    public void Scan(NavGraph[] graphsToScan) { foreach (var m in FindObjectsOfType<GraphModifier>()) m.OnPostScan(); }
+    public void UpdateGraphs(Bounds bounds) { }
+    public void UpdateGraphs(GraphUpdateObject ob) { }
+    public void FlushGraphUpdates() { }
+    public static void StartPath(Path path, bool pushToFront = false) { }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Pathfinding.Seeker (A* Pathfinding Project): takes path requests and completes them on its next frame update, calling back with the path.
+// Stand-in for Pathfinding.Seeker (A* Pathfinding Project): starts path requests; each is calculated and handed back on
+// the next frame, as the real pathfinder does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,37 +9,42 @@ namespace Pathfinding
     {
         public int traversableTags = -1;
         public int[] tagPenalties = new int[32];
+        public int graphMask = -1;
         public OnPathDelegate pathCallback;
-
+        public OnPathDelegate preProcessPath;
+        public OnPathDelegate postProcessPath;
         Path _current;
-        readonly List<(Path path, OnPathDelegate cb)> _pending = new List<(Path, OnPathDelegate)>();
+        OnPathDelegate _currentCallback;
 
         public Path GetCurrentPath() => _current;
-        public bool IsDone() => _pending.Count == 0;
-        public void CancelCurrentPathRequest(bool pool = true) => _pending.Clear();
+        public bool IsDone() => _current == null || _current.IsDone();
+        public void CancelCurrentPathRequest(bool pool = true)
+        {
+            if (_current != null && !_current.IsDone()) { _current.FailWithError("Canceled by script"); AstarPath.Pending.Remove((this, _current)); }
+        }
 
-        public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback = null) => StartPath(ABPath.Construct(start, end), callback);
-
+        public Path StartPath(Vector3 start, Vector3 end) => StartPath(start, end, null);
+        public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback) => StartPath(ABPath.Construct(start, end), callback);
+        public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback, int graphMask) => StartPath(start, end, callback);
         public Path StartPath(Path p, OnPathDelegate callback = null)
         {
-            _pending.Clear();
+            CancelCurrentPathRequest();
             p.enabledTags = traversableTags;
-            _pending.Add((p, callback ?? p.callback));
+            p.tagPenalties = tagPenalties;
+            p.PipelineState = PathState.PathQueue;
             _current = p;
+            _currentCallback = callback ?? pathCallback;
+            AstarPath.Pending.Add((this, p));
             return p;
         }
 
-        void Update()
+        internal void Complete(Path p)
         {
-            if (_pending.Count == 0) return;
-            var requests = _pending.ToArray();
-            _pending.Clear();
-            foreach (var (path, cb) in requests)
-            {
-                path.Calculate();
-                pathCallback?.Invoke(path);
-                cb?.Invoke(path);
-            }
+            if (p != _current) return;
+            p.Calculate();
+            postProcessPath?.Invoke(p);
+            _currentCallback?.Invoke(p);
+            p.callback?.Invoke(p);
         }
     }
 }

@@ -1,26 +1,33 @@
-// Stand-in for Bg.WaypointSystemForTimeline.WaypointComponent (waypoint system for Timeline): waypoints and the point at a fraction of the path's length.
+// Stand-in for Bg.WaypointSystemForTimeline.WaypointComponent (BansheeGz waypoint system), with Waypoint: a polyline of world
+// points; GetPoint(t) goes along it by normalized length.
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Bg.WaypointSystemForTimeline
 {
+    [System.Serializable]
+    public class Waypoint
+    {
+        public Vector3 position;
+        public Waypoint() { }
+        public Waypoint(Vector3 position) { this.position = position; }
+    }
+
     public class WaypointComponent : MonoBehaviour
     {
-        public List<Transform> wayPoints = new List<Transform>();
+        public List<Waypoint> wayPoints = new List<Waypoint>();
 
         public Vector3 GetPoint(float t)
         {
             if (wayPoints.Count == 0) return transform.position;
-            float total = 0;
-            for (int i = 1; i < wayPoints.Count; i++) total += Vector3.Distance(wayPoints[i - 1].position, wayPoints[i].position);
-            float target = Mathf.Clamp01(t) * total, walked = 0;
+            if (wayPoints.Count == 1) return wayPoints[0].position;
+            float target = Mathf.Clamp01(t) * WaypointUtility.GetWaypointLength(wayPoints);
             for (int i = 1; i < wayPoints.Count; i++)
             {
-                var a = wayPoints[i - 1].position;
-                var b = wayPoints[i].position;
-                float seg = Vector3.Distance(a, b);
-                if (seg > 0 && walked + seg >= target) return Vector3.Lerp(a, b, (target - walked) / seg);
-                walked += seg;
+                float seg = Vector3.Distance(wayPoints[i - 1].position, wayPoints[i].position);
+                if (target <= seg || i == wayPoints.Count - 1)
+                    return Vector3.Lerp(wayPoints[i - 1].position, wayPoints[i].position, seg > 0 ? Mathf.Clamp01(target / seg) : 1f);
+                target -= seg;
             }
             return wayPoints[wayPoints.Count - 1].position;
         }
