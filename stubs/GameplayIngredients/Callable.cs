@@ -19,8 +19,8 @@ namespace GameplayIngredients
 
         public static void Call(Callable call, GameObject instigator = null)
         {
-            if (call == null) return;
-            if (call.enabled) call.Execute(instigator);
+            if (call != null) call.Execute(instigator);
+            else Debug.LogError("Cannot execute call: Null or Missing");
         }
     }
 }

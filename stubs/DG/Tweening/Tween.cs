@@ -88,7 +88,7 @@ namespace DG.Tweening
             bool complete = loops >= 0 && (duration <= 0 || t >= duration * loops);
             if (complete)
             {
-                completedLoops = loops;
+                completedLoops = Math.Max(0, loops - 1);
                 position = duration;
             }
             else if (duration <= 0)
@@ -104,7 +104,6 @@ namespace DG.Tweening
             isComplete = complete;
             int loopIndex = completedLoops;
             float p = position;
-            if (complete) { loopIndex = Math.Max(0, loops - 1); p = duration; }
             float lt = loopType == LoopType.Yoyo && loopIndex % 2 == 1 ? duration - p : p;
             if (!SafeApply(EaseValue(lt), loopType == LoopType.Incremental ? loopIndex : 0, lt)) return;
             if (completedLoops > prevLoops && !complete) onStepComplete?.Invoke();

@@ -98,11 +98,16 @@ namespace DG.Tweening
         }
 
         public static Sequence Join(this Sequence s, Tween t) => s == null || t == null ? s : s.Insert(s.lastAppendStart, t);
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) => s == null || t == null ? s : s.Insert(atPosition, t);
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
+        {
+            if (s == null || t == null) return s;
+            s.lastAppendStart = atPosition;
+            return s.Insert(atPosition, t);
+        }
 
         public static Sequence AppendInterval(this Sequence s, float interval)
         {
-            if (s != null) { s.lastAppendStart = s.duration; s.duration += interval; }
+            if (s != null) s.duration += interval;
             return s;
         }
 
