@@ -32,7 +32,12 @@ namespace NodeCanvas.BehaviourTrees
     {
         public ActionTask action;
 
-        protected override Status OnExecute(Component agent, IBlackboard blackboard) => action == null ? Status.Optional : action.Execute(agent, blackboard);
+        protected override Status OnExecute(Component agent, IBlackboard blackboard)
+        {
+            if (action == null) return Status.Optional;
+            action.ownerSystem = graph;
+            return action.Execute(agent, blackboard);
+        }
         protected override void OnReset() => action?.Interrupt();
     }
 
@@ -44,6 +49,7 @@ namespace NodeCanvas.BehaviourTrees
         protected override Status OnExecute(Component agent, IBlackboard blackboard)
         {
             if (condition == null) return Status.Optional;
+            condition.ownerSystem = graph;
             condition.Enable(agent, blackboard);
             return condition.Check(agent, blackboard) ? Status.Success : Status.Failure;
         }

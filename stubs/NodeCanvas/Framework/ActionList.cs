@@ -30,6 +30,7 @@ namespace NodeCanvas.Framework
                 for (; _index < actions.Count; _index++)
                 {
                     if (actions[_index] == null) continue;
+                    actions[_index].ownerSystem = ownerSystem;
                     var s = actions[_index].Execute(agent, blackboard);
                     if (s == Status.Running) return;
                     if (s == Status.Failure)
@@ -46,6 +47,7 @@ namespace NodeCanvas.Framework
             foreach (var a in actions)
             {
                 if (a == null || _finished.Contains(a)) continue;
+                a.ownerSystem = ownerSystem;
                 var s = a.Execute(agent, blackboard);
                 if (s == Status.Running) running = true;
                 else

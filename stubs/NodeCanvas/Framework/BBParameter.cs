@@ -108,7 +108,7 @@ namespace NodeCanvas.Framework
                         value = Activator.CreateInstance(ft);
                         f.SetValue(o, value);
                     }
-                    if (value is BBParameter || value is IList || (value != null && !value.GetType().IsValueType && value.GetType().IsSerializable && !(value is UnityEngine.Object)))
+                    if (value is BBParameter || value is IList || (value != null && !value.GetType().IsValueType && value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is UnityEngine.Object)))
                         SetBBFields(value, bb, seen);
                 }
             }

@@ -16,6 +16,7 @@ namespace NodeCanvas.StateMachines
 
         private void Run()
         {
+            actionList.ownerSystem = graph;
             var s = actionList.Execute(graph.agent, graph.blackboard);
             if (s == Status.Running) return;
             if (repeatStateActions) actionList.Interrupt();

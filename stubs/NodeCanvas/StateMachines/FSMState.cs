@@ -20,7 +20,12 @@ namespace NodeCanvas.StateMachines
         {
             status = Status.Running;
             _enterTime = graph.elapsedTime;
-            foreach (var t in GetTransitions()) t.condition?.Enable(graph.agent, graph.blackboard);
+            foreach (var t in GetTransitions())
+            {
+                if (t.condition == null) continue;
+                t.condition.ownerSystem = graph;
+                t.condition.Enable(graph.agent, graph.blackboard);
+            }
             OnEnter();
         }
 
