@@ -158,8 +158,8 @@ namespace NodeCanvas.Framework
         {
             if (o == null) return null;
             var t = o.GetType();
-            if (t.IsPrimitive || t.IsEnum || t.IsPointer || o is string || o is Type || o is MemberInfo || o is Delegate || o is UnityEngine.Object) return o;
             if (map.TryGetValue(o, out var done)) return done;
+            if (t.IsPrimitive || t.IsEnum || t.IsPointer || o is string || o is Type || o is MemberInfo || o is Delegate || o is UnityEngine.Object) return o;
             if (o is Array array)
             {
                 var arrayCopy = (Array)array.Clone();

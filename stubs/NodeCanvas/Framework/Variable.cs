@@ -29,6 +29,9 @@ namespace NodeCanvas.Framework
         internal static object Convert(object o, Type type)
         {
             if (o == null || type.IsInstanceOfType(o)) return o;
+            if (type == typeof(GameObject) && o is Component c) return c.gameObject;
+            if (typeof(Component).IsAssignableFrom(type) && o is GameObject go) return go.GetComponent(type);
+            if (typeof(Component).IsAssignableFrom(type) && o is Component other) return other.GetComponent(type);
             if (type.IsEnum) return Enum.ToObject(type, o);
             return System.Convert.ChangeType(o, type);
         }
