@@ -28,6 +28,7 @@ namespace PixelCrushers.DialogueSystem
             conversantInfo = GetCharacterInfo(conversation.ConversantID, conversant);
             DialogueLua.SetVariable("Actor", actorInfo.Name);
             DialogueLua.SetVariable("Conversant", conversantInfo.Name);
+            DialogueLua.SetCurrentConversation(conversationID);
             var start = initialDialogueEntryID >= 0 ? conversation.GetDialogueEntry(initialDialogueEntryID) : conversation.GetFirstDialogueEntry();
             if (start != null) firstState = GetState(start);
         }

@@ -131,6 +131,10 @@ namespace PixelCrushers.DialogueSystem
             return dialog.Table;
         }
 
+        // Conditions and scripts of the running conversation name its entries as Dialog[id].
+        internal static void SetCurrentConversation(int conversationID) =>
+            Lua.environment.Globals["Dialog"] = GetDialogTable(conversationID);
+
         public static string GetSimStatus(int conversationID, int entryID)
         {
             if (!includeSimStatus) return Untouched;

@@ -11,7 +11,7 @@ namespace PixelCrushers.QuestMachine
         public StringField group = new StringField();
         public StringField questGiverID = new StringField();
         public bool isTrackable = true;
-        [SerializeField] bool m_showInTrackHUD = true;
+        public bool showInTrackHUD = true;
         public bool isProcedurallyGenerated;
         public Quest originalAsset;
         public QuestConditionSet offerConditionSet = new QuestConditionSet();
@@ -24,17 +24,6 @@ namespace PixelCrushers.QuestMachine
         public bool isAsset => !isInstance;
         public bool hasOfferConditions => offerConditionSet != null && offerConditionSet.hasConditions;
         public QuestNode startNode => nodeList.Count > 0 ? nodeList[0] : null;
-
-        public bool showInTrackHUD
-        {
-            get => m_showInTrackHUD;
-            set
-            {
-                if (m_showInTrackHUD == value) return;
-                m_showInTrackHUD = value;
-                QuestMachineMessages.QuestTrackToggleChanged(this, id, value);
-            }
-        }
 
         public QuestState GetState() => m_state;
 
@@ -84,7 +73,7 @@ namespace PixelCrushers.QuestMachine
             copy.group = new StringField(group);
             copy.questGiverID = new StringField(questGiverID);
             copy.m_state = m_state;
-            copy.m_showInTrackHUD = m_showInTrackHUD;
+            copy.showInTrackHUD = showInTrackHUD;
             copy.originalAsset = isInstance ? originalAsset : this;
             copy.offerConditionSet = offerConditionSet?.Clone() ?? new QuestConditionSet();
             copy.stateInfoList = stateInfoList.ConvertAll(x => x.Clone());

@@ -1,4 +1,4 @@
-// Stand-in for PixelCrushers.QuestMachine.QuestJournal (Quest Machine): the quester's list of quests; repaints the quest HUD, also on "Refresh UIs".
+// Stand-in for PixelCrushers.QuestMachine.QuestJournal (Quest Machine): the quester's list of quests; shows and repaints the quest HUD as its quests change.
 namespace PixelCrushers.QuestMachine
 {
     public class QuestJournal : IdentifiableQuestListContainer, IMessageHandler
@@ -7,7 +7,11 @@ namespace PixelCrushers.QuestMachine
         {
             base.OnEnable();
             MessageSystem.AddListener(this, QuestMachineMessages.RefreshUIsMessage, string.Empty);
+            MessageSystem.AddListener(this, QuestMachineMessages.QuestStateChangedMessage, string.Empty);
+            MessageSystem.AddListener(this, QuestMachineMessages.QuestTrackToggleChangedMessage, string.Empty);
         }
+
+        protected virtual void Start() => QuestMachineConfiguration.instance?.questHUD?.Show(this);
 
         protected override void OnDisable()
         {
@@ -17,7 +21,8 @@ namespace PixelCrushers.QuestMachine
 
         public virtual void OnMessage(MessageArgs messageArgs)
         {
-            if (messageArgs.message == QuestMachineMessages.RefreshUIsMessage) RepaintUIs();
+            var quest = messageArgs.sender as Quest ?? (messageArgs.sender as QuestNode)?.quest;
+            if (messageArgs.message == QuestMachineMessages.RefreshUIsMessage || (quest != null && questList.Contains(quest))) RepaintUIs();
         }
 
         public override Quest AddQuest(Quest quest)

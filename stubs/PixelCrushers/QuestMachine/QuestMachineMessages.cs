@@ -5,7 +5,6 @@ namespace PixelCrushers.QuestMachine
     {
         public const string QuestStateChangedMessage = "Quest State Changed";
         public const string QuestTrackToggleChangedMessage = "Quest Track Toggle Changed";
-        public const string QuestCounterChangedMessage = "Quest Counter Changed";
         public const string RefreshUIsMessage = "Refresh UIs";
 
         // Values: the node id (null for the quest itself) and the new state.
@@ -14,10 +13,5 @@ namespace PixelCrushers.QuestMachine
 
         public static void QuestNodeStateChanged(object sender, StringField questID, StringField questNodeID, QuestNodeState state) =>
             MessageSystem.SendMessage(sender, QuestStateChangedMessage, StringField.GetStringValue(questID), questNodeID, state);
-
-        public static void QuestTrackToggleChanged(object sender, StringField questID, bool value) =>
-            MessageSystem.SendMessage(sender, QuestTrackToggleChangedMessage, StringField.GetStringValue(questID), value);
-
-        public static void RefreshUIs(object sender) => MessageSystem.SendMessage(sender, RefreshUIsMessage, string.Empty);
     }
 }

@@ -28,8 +28,7 @@ namespace PixelCrushers.QuestMachine
             if (quest == null || bytes == null || bytes.Length == 0) return;
             using var reader = new BinaryReader(new MemoryStream(bytes), Encoding.UTF8);
             quest.SetStateRaw((QuestState)reader.ReadInt32());
-            var track = reader.ReadBoolean();
-            if (quest.showInTrackHUD != track) quest.showInTrackHUD = track;
+            quest.showInTrackHUD = reader.ReadBoolean();
             var count = reader.ReadInt32();
             for (int i = 0; i < count; i++)
             {
