@@ -55,7 +55,8 @@ namespace PixelCrushers.DialogueSystem
             var subtitle = state.subtitle;
             var hasText = !string.IsNullOrEmpty(subtitle.formattedText.text);
             if (hasText) m_ui?.ShowSubtitle(subtitle);
-            var sequence = string.IsNullOrWhiteSpace(subtitle.sequence) ? (hasText ? "Delay({{end}})" : "None()") : subtitle.sequence;
+            var sequence = string.IsNullOrWhiteSpace(subtitle.sequence) ? (hasText ? "{{default}}" : "None()") : subtitle.sequence;
+            sequence = sequence.Replace("{{default}}", "Delay({{end}})");
             sequence = sequence.Replace("{{end}}", Mathf.Max(2f, subtitle.formattedText.text.Length / 50f).ToString(System.Globalization.CultureInfo.InvariantCulture));
             if (m_sequencer == null)
             {
