@@ -18,15 +18,6 @@ namespace PixelCrushers
             this.values = values;
         }
 
-        public bool hasTarget => target != null;
         public object firstValue => values != null && values.Length > 0 ? values[0] : null;
-        public int intValue => firstValue is int i ? i : 0;
-        public string targetString => target as string;
-
-        public bool IsRequiredSender(string requiredSender)
-        {
-            if (string.IsNullOrEmpty(requiredSender)) return true;
-            return sender is UnityEngine.Component c ? c.name == requiredSender : sender?.ToString() == requiredSender;
-        }
     }
 }

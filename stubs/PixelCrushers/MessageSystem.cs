@@ -17,8 +17,6 @@ namespace PixelCrushers
         static int s_sending;
         static readonly List<Listener> s_removed = new List<Listener>();
 
-        public static bool debug;
-
         public static void AddListener(IMessageHandler listener, string message, string parameter)
         {
             if (listener == null || string.IsNullOrEmpty(message)) return;
@@ -27,17 +25,11 @@ namespace PixelCrushers
             s_listeners.Add(new Listener { handler = listener, message = message, parameter = parameter });
         }
 
-        public static void AddListener(IMessageHandler listener, StringField message, StringField parameter) =>
-            AddListener(listener, StringField.GetStringValue(message), StringField.GetStringValue(parameter));
-
         public static void RemoveListener(IMessageHandler listener, string message, string parameter)
         {
             parameter ??= string.Empty;
             Remove(x => x.handler == listener && x.message == message && x.parameter == parameter);
         }
-
-        public static void RemoveListener(IMessageHandler listener, StringField message, StringField parameter) =>
-            RemoveListener(listener, StringField.GetStringValue(message), StringField.GetStringValue(parameter));
 
         public static void RemoveListener(IMessageHandler listener) => Remove(x => x.handler == listener);
 
@@ -51,7 +43,6 @@ namespace PixelCrushers
         {
             if (string.IsNullOrEmpty(message)) return;
             parameter ??= string.Empty;
-            if (debug) UnityEngine.Debug.Log($"MessageSystem.SendMessage(sender={sender}, target={target}, message={message}, parameter={parameter})");
             var args = new MessageArgs(sender, target, message, parameter, values);
             s_sending++;
             try
@@ -89,12 +80,6 @@ namespace PixelCrushers
 
         public static void SendMessage(object sender, string message, string parameter, params object[] values) =>
             SendMessageWithTarget(sender, null, message, parameter, values);
-
-        public static void SendMessage(object sender, StringField message, StringField parameter, params object[] values) =>
-            SendMessage(sender, StringField.GetStringValue(message), StringField.GetStringValue(parameter), values);
-
-        public static void SendMessage(object sender, string message, int parameter, params object[] values) =>
-            SendMessage(sender, message, parameter.ToString(), values);
 
         // "Message:Parameter:Value1:Value2..." as one string.
         public static void SendCompositeMessage(object sender, string message)

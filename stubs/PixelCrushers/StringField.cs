@@ -20,18 +20,13 @@ namespace PixelCrushers
             textTableFieldID = source.textTableFieldID;
         }
 
-        public static StringField empty => new StringField();
-
         public string value
         {
             get => textTable != null ? textTable.GetFieldTextForLanguage(textTableFieldID, TextTable.currentLanguage) : text;
             set { text = value ?? string.Empty; textTable = null; }
         }
 
-        public bool isEmpty => string.IsNullOrEmpty(value);
-
         public static string GetStringValue(StringField field) => field?.value ?? string.Empty;
-        public static bool IsNullOrEmpty(StringField field) => field == null || field.isEmpty;
 
         public bool Equals(string s) => value == s;
         public override string ToString() => value;

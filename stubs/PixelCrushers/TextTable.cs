@@ -23,9 +23,6 @@ namespace PixelCrushers
         public Dictionary<int, TextTableField> fields = new Dictionary<int, TextTableField>();
         int m_nextFieldID = 1;
 
-        public bool HasField(string fieldName) => GetField(fieldName) != null;
-        public bool HasField(int fieldID) => fields.ContainsKey(fieldID);
-
         public TextTableField GetField(string fieldName)
         {
             foreach (var f in fields.Values) if (f.fieldName == fieldName) return f;
@@ -43,9 +40,6 @@ namespace PixelCrushers
             var f = GetField(fieldName);
             return f != null ? f.GetTextForLanguage(GetLanguageID(language)) : fieldName;
         }
-
-        public string GetFieldText(string fieldName) => GetFieldTextForLanguage(fieldName, currentLanguage);
-        public string GetFieldText(int fieldID) => GetFieldTextForLanguage(fieldID, currentLanguage);
 
         public int AddField(string fieldName)
         {

@@ -23,18 +23,10 @@ namespace PixelCrushers.DialogueSystem
             set => Field.SetValue(fields, "Name", value);
         }
 
-        public string Description
-        {
-            get => LookupValue("Description");
-            set => Field.SetValue(fields, "Description", value);
-        }
-
         public bool FieldExists(string title) => Field.FieldExists(fields, title);
-        public bool IsFieldAssigned(string title) => !string.IsNullOrEmpty(LookupValue(title));
         public string LookupValue(string title) => Field.LookupValue(fields, title);
         public string LookupLocalizedValue(string title) => Field.LookupLocalizedValue(fields, title);
         public int LookupInt(string title) => Field.LookupInt(fields, title);
-        public float LookupFloat(string title) => Field.LookupFloat(fields, title);
         public bool LookupBool(string title) => Field.LookupBool(fields, title);
     }
 }

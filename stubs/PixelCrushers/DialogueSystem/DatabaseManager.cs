@@ -36,11 +36,6 @@ namespace PixelCrushers.DialogueSystem
             DialogueLua.AddDatabase(database);
         }
 
-        public void Remove(DialogueDatabase database)
-        {
-            if (m_loaded.Remove(database)) Rebuild();
-        }
-
         public void Reset(DatabaseResetOptions options)
         {
             if (options == DatabaseResetOptions.RevertToDefault) m_loaded.Clear();

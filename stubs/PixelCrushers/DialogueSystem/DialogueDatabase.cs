@@ -13,8 +13,6 @@ namespace PixelCrushers.DialogueSystem
 
         public Actor GetActor(int id) => actors.Find(x => x.id == id);
         public Actor GetActor(string actorName) => actors.Find(x => x.Name == actorName);
-        public Variable GetVariable(int id) => variables.Find(x => x.id == id);
-        public Variable GetVariable(string variableName) => variables.Find(x => x.Name == variableName);
         public Keyword GetKeyword(int id) => keywords.Find(x => x.id == id);
         public Keyword GetKeyword(string keywordName) => keywords.Find(x => x.Name == keywordName);
         public Conversation GetConversation(int id) => conversations.Find(x => x.id == id);
@@ -26,7 +24,7 @@ namespace PixelCrushers.DialogueSystem
         {
             if (other == null || other == this) return;
             foreach (var a in other.actors) if (GetActor(a.id) == null) actors.Add(a);
-            foreach (var v in other.variables) if (GetVariable(v.id) == null) variables.Add(v);
+            foreach (var v in other.variables) if (!variables.Exists(x => x.id == v.id)) variables.Add(v);
             foreach (var k in other.keywords) if (GetKeyword(k.id) == null) keywords.Add(k);
             foreach (var c in other.conversations) if (GetConversation(c.id) == null) conversations.Add(c);
         }

@@ -8,6 +8,5 @@ namespace PixelCrushers.DialogueSystem
         public static DebugLevel level = DebugLevel.Warning;
         public static bool logInfo => level >= DebugLevel.Info;
         public static bool logWarnings => level >= DebugLevel.Warning;
-        public static bool logErrors => level >= DebugLevel.Error;
     }
 }

@@ -12,8 +12,6 @@ namespace PixelCrushers.DialogueSystem
         public const string WasDisplayed = "WasDisplayed";
         public const string WasOffered = "WasOffered";
 
-        public static bool includeSimStatus = true;
-
         static readonly string[] s_tableNames = { "Actor", "Item", "Location", "Variable", "Conversation", "Keyword" };
 
         internal static void InitializeTables(Script script)
@@ -103,12 +101,7 @@ namespace PixelCrushers.DialogueSystem
         public static void SetVariable(string variable, object value) =>
             GetTable("Variable")[StringToTableIndex(variable)] = Lua.ToLua(value);
 
-        public static bool DoesVariableExist(string variable) => !GetTable("Variable").Get(StringToTableIndex(variable)).IsNil();
-
-        public static Lua.Result GetTableField(string table, string element, string field) =>
-            new Lua.Result(GetOrAddRecord(table, element).Get(StringToTableIndex(field)));
-
-        public static void SetTableField(string table, string element, string field, object value) =>
+        static void SetTableField(string table, string element, string field, object value) =>
             GetOrAddRecord(table, element)[StringToTableIndex(field)] = Lua.ToLua(value);
 
         public static void SetKeywordField(string keyword, string field, object value) => SetTableField("Keyword", keyword, field, value);
@@ -137,7 +130,6 @@ namespace PixelCrushers.DialogueSystem
 
         public static string GetSimStatus(int conversationID, int entryID)
         {
-            if (!includeSimStatus) return Untouched;
             var entry = GetDialogTable(conversationID).Get(entryID);
             var status = entry.Type == DataType.Table ? entry.Table.Get("SimStatus") : DynValue.Nil;
             return status.Type == DataType.String ? status.String : Untouched;
@@ -147,7 +139,6 @@ namespace PixelCrushers.DialogueSystem
 
         public static void SetSimStatus(int conversationID, int entryID, string simStatus)
         {
-            if (!includeSimStatus) return;
             var dialog = GetDialogTable(conversationID);
             var entry = dialog.Get(entryID);
             if (entry.Type != DataType.Table)

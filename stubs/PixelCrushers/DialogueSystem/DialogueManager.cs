@@ -26,10 +26,7 @@ namespace PixelCrushers.DialogueSystem
         public static DialogueDatabase MasterDatabase => masterDatabase;
 
         public static bool isConversationActive => instance != null && instance.isConversationActive;
-        public static bool IsConversationActive => isConversationActive;
         public static string lastConversationStarted => instance != null ? instance.lastConversationStarted : string.Empty;
-        public static int lastConversationID => instance != null ? instance.lastConversationID : -1;
-        public static Transform currentActor => instance?.currentActor;
         public static Transform currentConversant => instance?.currentConversant;
         public static ConversationState currentConversationState => instance?.currentConversationState;
         public static ConversationState CurrentConversationState => currentConversationState;
@@ -43,7 +40,6 @@ namespace PixelCrushers.DialogueSystem
         public static bool isPaused { get; private set; }
 
         public static void AddDatabase(DialogueDatabase database) => databaseManager.Add(database);
-        public static void RemoveDatabase(DialogueDatabase database) => databaseManager.Remove(database);
         public static void ResetDatabase(DatabaseResetOptions databaseResetOptions = DatabaseResetOptions.RevertToDefault) => databaseManager.Reset(databaseResetOptions);
 
         public static void StartConversation(string title, Transform actor = null, Transform conversant = null, int initialDialogueEntryID = -1)
@@ -55,8 +51,6 @@ namespace PixelCrushers.DialogueSystem
             }
             instance.StartConversation(title, actor, conversant, initialDialogueEntryID);
         }
-
-        public static void StopConversation() => instance?.StopConversation();
 
         public static void SetLanguage(string language)
         {

@@ -28,9 +28,6 @@ namespace PixelCrushers.DialogueSystem
         public static int LookupInt(List<Field> fields, string title) =>
             int.TryParse(LookupValue(fields, title), NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : 0;
 
-        public static float LookupFloat(List<Field> fields, string title) =>
-            float.TryParse(LookupValue(fields, title), NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : 0;
-
         public static bool LookupBool(List<Field> fields, string title) =>
             string.Equals(LookupValue(fields, title), "true", StringComparison.OrdinalIgnoreCase);
 
@@ -41,8 +38,6 @@ namespace PixelCrushers.DialogueSystem
             else fields.Add(new Field(title, value, type));
         }
 
-        public static void SetValue(List<Field> fields, string title, int value) => SetValue(fields, title, value.ToString(CultureInfo.InvariantCulture), FieldType.Number);
-        public static void SetValue(List<Field> fields, string title, float value) => SetValue(fields, title, value.ToString(CultureInfo.InvariantCulture), FieldType.Number);
         public static void SetValue(List<Field> fields, string title, bool value) => SetValue(fields, title, value ? "True" : "False", FieldType.Boolean);
 
         internal static string language = string.Empty;

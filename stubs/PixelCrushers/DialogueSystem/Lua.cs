@@ -16,10 +16,6 @@ namespace PixelCrushers.DialogueSystem
 
             public bool HasReturnValue => luaValue != null && !luaValue.IsNil() && luaValue.Type != DataType.Void;
             public bool IsNull => !HasReturnValue;
-            public bool IsString => HasReturnValue && luaValue.Type == DataType.String;
-            public bool IsBool => HasReturnValue && luaValue.Type == DataType.Boolean;
-            public bool IsNumber => HasReturnValue && luaValue.Type == DataType.Number;
-            public bool IsTable => HasReturnValue && luaValue.Type == DataType.Table;
 
             public string AsString => HasReturnValue ? luaValue.CastToString() ?? string.Empty : string.Empty;
 
@@ -31,12 +27,9 @@ namespace PixelCrushers.DialogueSystem
                 : float.TryParse(AsString, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : 0) : 0;
 
             public int AsInt => (int)AsFloat;
-            public Table AsTable => IsTable ? luaValue.Table : null;
 
             public override string ToString() => AsString;
         }
-
-        public static readonly Result noResult = new Result(DynValue.Nil);
 
         static Script s_script;
 
@@ -72,15 +65,10 @@ namespace PixelCrushers.DialogueSystem
             _ = environment;
         }
 
-        public static bool warnRegisteringExistingFunction;
-        public static bool muteExceptions;
-        public static bool wasInvoked;
-
         static DynValue Execute(string luaCode, bool debug, bool allowExceptions)
         {
             if (string.IsNullOrEmpty(luaCode)) return DynValue.Nil;
             if (debug) Debug.Log($"Dialogue System: Lua({luaCode})");
-            wasInvoked = true;
             try
             {
                 return environment.DoString(luaCode);
@@ -88,7 +76,7 @@ namespace PixelCrushers.DialogueSystem
             catch (Exception e)
             {
                 if (allowExceptions) throw;
-                if (!muteExceptions) Debug.LogError($"Dialogue System: Lua code '{luaCode}' threw exception '{(e is InterpreterException ie ? ie.DecoratedMessage ?? e.Message : e.Message)}'");
+                Debug.LogError($"Dialogue System: Lua code '{luaCode}' threw exception '{(e is InterpreterException ie ? ie.DecoratedMessage ?? e.Message : e.Message)}'");
                 return DynValue.Nil;
             }
         }
@@ -113,8 +101,6 @@ namespace PixelCrushers.DialogueSystem
         public static void RegisterFunction(string functionName, object target, MethodInfo method)
         {
             if (string.IsNullOrEmpty(functionName) || method == null) return;
-            if (warnRegisteringExistingFunction && !environment.Globals.Get(functionName).IsNil())
-                Debug.LogWarning($"Dialogue System: Lua function '{functionName}' is already registered.");
             var parameters = method.GetParameters();
             environment.Globals[functionName] = DynValue.NewCallback((ctx, args) =>
             {
@@ -128,9 +114,6 @@ namespace PixelCrushers.DialogueSystem
                 return method.ReturnType == typeof(void) ? DynValue.Nil : ToLua(result);
             }, functionName);
         }
-
-        public static void RegisterFunction(string functionName, Delegate function) =>
-            RegisterFunction(functionName, function?.Target, function?.Method);
 
         public static void UnregisterFunction(string functionName)
         {

@@ -102,8 +102,6 @@ namespace PixelCrushers.DialogueSystem
             isPlaying = false;
         }
 
-        public void StopAllCommands() => Stop();
-
         internal void OnCommandStopped(SequencerCommand command)
         {
             if (!m_active.TryGetValue(command, out var endMessage)) return;

@@ -10,7 +10,6 @@ namespace PixelCrushers.QuestMachine
         public StringField title = new StringField();
         public StringField group = new StringField();
         public StringField questGiverID = new StringField();
-        public bool isTrackable = true;
         public bool showInTrackHUD = true;
         public bool isProcedurallyGenerated;
         public Quest originalAsset;
@@ -21,7 +20,6 @@ namespace PixelCrushers.QuestMachine
         [SerializeField] QuestState m_state = QuestState.WaitingToStart;
 
         public bool isInstance => originalAsset != null;
-        public bool isAsset => !isInstance;
         public bool hasOfferConditions => offerConditionSet != null && offerConditionSet.hasConditions;
         public QuestNode startNode => nodeList.Count > 0 ? nodeList[0] : null;
 
@@ -32,8 +30,6 @@ namespace PixelCrushers.QuestMachine
             while (stateInfoList.Count <= (int)state) stateInfoList.Add(new QuestStateInfo());
             return stateInfoList[(int)state];
         }
-
-        public List<QuestContent> GetContentList(QuestContentCategory category) => GetStateInfo(m_state).GetContentList(category);
 
         public QuestNode GetNode(string nodeID) => string.IsNullOrEmpty(nodeID) ? null : nodeList.Find(n => n.id.value == nodeID);
         public QuestNode GetNode(StringField nodeID) => GetNode(StringField.GetStringValue(nodeID));

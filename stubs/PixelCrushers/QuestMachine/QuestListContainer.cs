@@ -25,30 +25,20 @@ namespace PixelCrushers.QuestMachine
 
         public List<Quest> questList = new List<Quest>();
 
-        public event Action<Quest> questAdded;
-        public event Action<Quest> questRemoved;
-
         public virtual Quest AddQuest(Quest quest)
         {
             if (quest == null) return null;
             var instance = quest.isInstance ? quest : quest.Clone();
             if (!questList.Contains(instance)) questList.Add(instance);
-            questAdded?.Invoke(instance);
             return instance;
         }
 
         public virtual void DeleteQuest(Quest quest)
         {
-            if (quest == null || !questList.Remove(quest)) return;
-            questRemoved?.Invoke(quest);
+            if (quest != null) questList.Remove(quest);
         }
-
-        public void DeleteQuest(string questID) => DeleteQuest(FindQuest(questID));
-        public void DeleteQuest(StringField questID) => DeleteQuest(StringField.GetStringValue(questID));
 
         public Quest FindQuest(string questID) => string.IsNullOrEmpty(questID) ? null : questList.Find(q => q != null && q.id.value == questID);
         public Quest FindQuest(StringField questID) => FindQuest(StringField.GetStringValue(questID));
-        public bool ContainsQuest(string questID) => FindQuest(questID) != null;
-        public bool ContainsQuest(StringField questID) => FindQuest(questID) != null;
     }
 }

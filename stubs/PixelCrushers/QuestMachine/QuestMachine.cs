@@ -13,11 +13,6 @@ namespace PixelCrushers.QuestMachine
             if (quest != null && !string.IsNullOrEmpty(quest.id.value)) s_questAssets[quest.id.value] = quest;
         }
 
-        public static void UnregisterQuestAsset(Quest quest)
-        {
-            if (quest != null) s_questAssets.Remove(quest.id.value);
-        }
-
         public static void UnregisterAllQuestAssets() => s_questAssets.Clear();
 
         public static Quest GetQuestAsset(string questID) => questID != null && s_questAssets.TryGetValue(questID, out var q) ? q : null;
@@ -35,8 +30,6 @@ namespace PixelCrushers.QuestMachine
             s_containers.RemoveAll(c => c == null);
             return s_containers.Find(c => c.id.value == id);
         }
-
-        public static IdentifiableQuestListContainer GetQuestListContainer(StringField id) => GetQuestListContainer(StringField.GetStringValue(id));
 
         // With no id, the first journal registered (the player's).
         public static QuestJournal GetQuestJournal(string id = null)
@@ -71,9 +64,6 @@ namespace PixelCrushers.QuestMachine
 
         public static void SetQuestState(string questID, QuestState state, string questerID = null) =>
             GetQuestInstance(questID, questerID)?.SetState(state);
-
-        public static QuestNodeState GetQuestNodeState(string questID, string questNodeID, string questerID = null) =>
-            GetQuestInstance(questID, questerID)?.GetNode(questNodeID)?.GetState() ?? QuestNodeState.Inactive;
 
         public static void SetQuestNodeState(string questID, string questNodeID, QuestNodeState state, string questerID = null) =>
             GetQuestInstance(questID, questerID)?.GetNode(questNodeID)?.SetState(state);
