@@ -4,7 +4,6 @@ namespace PixelCrushers.QuestMachine
     public class IdentifiableQuestListContainer : QuestListContainer
     {
         public StringField id = new StringField();
-        public StringField displayName = new StringField();
 
         protected virtual void OnEnable() => QuestMachine.RegisterQuestListContainer(this);
         protected virtual void OnDisable() => QuestMachine.UnregisterQuestListContainer(this);
