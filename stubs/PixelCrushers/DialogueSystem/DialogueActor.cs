@@ -12,6 +12,7 @@ namespace PixelCrushers.DialogueSystem
         public class StandardDialogueUISettings
         {
             public SubtitlePanelNumber subtitlePanelNumber = SubtitlePanelNumber.Default;
+            public RuntimeAnimatorController portraitAnimatorController;
         }
 
         [ActorPopup(true)] public string actor;
