@@ -13,8 +13,6 @@ namespace TalviNex
         private MonoBehaviour _owner;
         private Coroutine _coroutine;
 
-        public bool IsDelaying => _coroutine != null;
-
         public void Apply(MonoBehaviour owner, float seconds)
         {
             Release(_owner);
