@@ -1,0 +1,46 @@
+// The Unity player's boot: runs the game's [RuntimeInitializeOnLoadMethod]s in Unity's order around the first scene.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace TalviNex.Player
+{
+    public static class Boot
+    {
+        public static readonly Assembly Game = Assembly.Load("TalviNex");
+
+        static readonly RuntimeInitializeLoadType[] BeforeScene =
+        {
+            RuntimeInitializeLoadType.SubsystemRegistration, RuntimeInitializeLoadType.AfterAssembliesLoaded,
+            RuntimeInitializeLoadType.BeforeSplashScreen, RuntimeInitializeLoadType.BeforeSceneLoad,
+        };
+
+        /// <summary>Boots the stand-in on the game assembly, loads the first scene (built by <paramref name="firstScene"/>) and runs one frame.</summary>
+        public static void Start(string firstScene, Action<Scene> buildFirstScene)
+        {
+            PlayerLoopRunner.Reset();
+            foreach (var phase in BeforeScene) RunInitializers(phase);
+            if (firstScene != null)
+            {
+                SceneManager.RegisterSceneBuilder(firstScene, buildFirstScene);
+                SceneManager.LoadScene(firstScene);
+            }
+            PlayerLoopRunner.Frame();
+            RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
+        }
+
+        static void RunInitializers(RuntimeInitializeLoadType phase)
+        {
+            var methods = Game.GetTypes()
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(m => m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()?.loadType == phase && !m.ContainsGenericParameters);
+            foreach (var m in methods)
+            {
+                try { m.Invoke(null, null); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
+        }
+    }
+}

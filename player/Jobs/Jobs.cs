@@ -1,0 +1,24 @@
+// The jobs reachable from the start: `dotnet run --project player -- <job> [args]`. Each job's setup is a class beside this one.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace TalviNex.Player
+{
+    public static class Jobs
+    {
+        static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
+        {
+            ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+        };
+
+        public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
+
+        public static int Run(string name, string[] args, TextReader input, TextWriter output)
+        {
+            if (!All.TryGetValue(name, out var job)) { output.WriteLine($"unknown job '{name}'; jobs: {string.Join(", ", Names)}"); return 2; }
+            return job(args, input, output);
+        }
+    }
+}
