@@ -54,7 +54,7 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             if (m_Destroyed) return;
-            if (this is Transform) { if (m_GameObject != null) m_GameObject.DestroyNow(); return; }
+            if (this is Transform && m_GameObject != null && !m_GameObject.m_Destroyed) { Debug.LogError($"Can't destroy Transform component of '{name}'. If you want to destroy the game object, please call 'Destroy' on the game object instead."); return; }
             Lifecycle.Destroying(this);
             m_GameObject?.m_Components.Remove(this);
             MarkDestroyed();
