@@ -43,6 +43,7 @@ namespace UnityEngine
                     if (pos.HasValue || !worldStays) t.SetParent(parent, false);
                     else { t.SetParent(parent, false); t.position = srcGo.transform.position; t.rotation = srcGo.transform.rotation; }
                 }
+                else if (!pos.HasValue && srcGo.transform.parent != null) { t.position = srcGo.transform.position; t.rotation = srcGo.transform.rotation; }
                 if (pos.HasValue) { t.position = pos.Value; t.rotation = rot ?? Quaternion.identity; }
                 foreach (var kv in new List<KeyValuePair<object, object>>(map))
                     if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, map, 0);
@@ -161,6 +162,10 @@ namespace UnityEngine
                 map[v] = nd;
                 foreach (DictionaryEntry de in dict) nd[de.Key] = CloneValue(de.Value, map, depth + 1);
                 return nd;
+            }
+            if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
+            {
+                try { var nc = Activator.CreateInstance(type, v); map[v] = nc; return nc; } catch { return v; }
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System") && !(type.Namespace ?? "").StartsWith("Newtonsoft"))
             {
