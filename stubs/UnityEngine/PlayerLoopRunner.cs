@@ -161,6 +161,16 @@ namespace UnityEngine
             }
         }
 
+        public static void FlushSceneLoads() => SceneManager.ProcessPending();
+
+        public static void Boot(string firstScene, params Assembly[] assemblies)
+        {
+            foreach (var t in new[] { RuntimeInitializeLoadType.SubsystemRegistration, RuntimeInitializeLoadType.AfterAssembliesLoaded, RuntimeInitializeLoadType.BeforeSplashScreen, RuntimeInitializeLoadType.BeforeSceneLoad })
+                RunInitializeMethods(t, assemblies);
+            if (!string.IsNullOrEmpty(firstScene)) { SceneManager.LoadScene(firstScene); FlushSceneLoads(); }
+            RunInitializeMethods(RuntimeInitializeLoadType.AfterSceneLoad, assemblies);
+        }
+
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
         public static void RunSeconds(float seconds) { var end = Time.unscaledTime + seconds; while (Time.unscaledTime < end - 1e-6f) Frame(); }
         public static bool RunUntil(Func<bool> condition, int maxFrames = 10000)
