@@ -85,8 +85,7 @@ namespace UnityEngine
             d.localPosition = s.localPosition; d.localRotation = s.localRotation; d.localScale = s.localScale;
             if (s is RectTransform sr && d is RectTransform dr)
             {
-                dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta;
-                dr.localPosition = s.localPosition;
+                dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta; dr.anchoredPosition3D = sr.anchoredPosition3D;
             }
         }
 

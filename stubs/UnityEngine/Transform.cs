@@ -18,16 +18,18 @@ namespace UnityEngine
         internal Transform() { }
 
         public bool hasChanged { get; set; }
-        public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
+        public Vector3 localPosition { get => GetLocalPosition(); set { SetLocalPosition(value); hasChanged = true; } }
+        internal virtual Vector3 GetLocalPosition() => m_LocalPosition;
+        internal virtual void SetLocalPosition(Vector3 value) => m_LocalPosition = value;
         public Quaternion localRotation { get => m_LocalRotation; set { m_LocalRotation = value; hasChanged = true; } }
         public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; hasChanged = true; } }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
-        public Matrix4x4 localToWorldMatrix { get { var m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale); return m_Parent == null ? m : m_Parent.localToWorldMatrix * m; } }
+        public Matrix4x4 localToWorldMatrix { get { var m = Matrix4x4.TRS(localPosition, m_LocalRotation, m_LocalScale); return m_Parent == null ? m : m_Parent.localToWorldMatrix * m; } }
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
         public Vector3 position
         {
-            get => m_Parent == null ? m_LocalPosition : m_Parent.localToWorldMatrix.MultiplyPoint3x4(m_LocalPosition);
+            get => m_Parent == null ? localPosition : m_Parent.localToWorldMatrix.MultiplyPoint3x4(localPosition);
             set => localPosition = m_Parent == null ? value : m_Parent.worldToLocalMatrix.MultiplyPoint3x4(value);
         }
         public Quaternion rotation
@@ -106,7 +108,7 @@ namespace UnityEngine
             }
             if (worldPositionStays)
             {
-                m_LocalPosition = p == null ? wp : p.worldToLocalMatrix.MultiplyPoint3x4(wp);
+                SetLocalPosition(p == null ? wp : p.worldToLocalMatrix.MultiplyPoint3x4(wp));
                 m_LocalRotation = p == null ? wr : Quaternion.Inverse(p.rotation) * wr;
                 var ps = p == null ? Vector3.one : p.lossyScale;
                 m_LocalScale = new Vector3(ps.x != 0 ? ws.x / ps.x : ws.x, ps.y != 0 ? ws.y / ps.y : ws.y, ps.z != 0 ? ws.z / ps.z : ws.z);
