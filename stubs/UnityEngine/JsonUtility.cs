@@ -24,6 +24,7 @@ namespace UnityEngine
                         if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
                         if (!(f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference)))) continue;
                         if (typeof(Object).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(IDictionary).IsAssignableFrom(f.FieldType)) continue;
+                        members.RemoveAll(m => m.Name == f.Name);
                         members.Add(f);
                     }
                 return members;
