@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             if (now)
             {
-                foreach (var c in m_Components.ToArray()) { if (!m_ActiveSelf || m_Destroyed) return; Lifecycle.Activate(c); }
+                foreach (var c in m_Components.ToArray()) { if (!activeInHierarchy) return; Lifecycle.Activate(c); }
                 foreach (var ch in m_Transform.m_Children.ToArray()) if (ch.m_GameObject.m_ActiveSelf && activeInHierarchy) ch.m_GameObject.PropagateActive(true);
             }
             else
