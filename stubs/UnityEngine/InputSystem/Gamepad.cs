@@ -50,6 +50,13 @@ namespace UnityEngine.InputSystem
         protected virtual string WestName => "Button West";
         protected virtual string NorthName => "Button North";
 
+        public float lowFrequencyMotorSpeed { get; private set; }
+        public float highFrequencyMotorSpeed { get; private set; }
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency) { lowFrequencyMotorSpeed = lowFrequency; highFrequencyMotorSpeed = highFrequency; }
+        public void PauseHaptics() { }
+        public void ResumeHaptics() { }
+        public void ResetHaptics() => SetMotorSpeeds(0f, 0f);
+
         public override void MakeCurrent() => current = this;
     }
 }

@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.UI.VerticalLayoutGroup (uGUI).
+namespace UnityEngine.UI
+{
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+}
