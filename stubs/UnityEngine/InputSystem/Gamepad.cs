@@ -5,7 +5,8 @@ namespace UnityEngine.InputSystem
 {
     public class Gamepad : InputDevice
     {
-        public static Gamepad current { get; private set; }
+        private static Gamepad s_Current;
+        public static Gamepad current { get { InputSystem.EnsureInitialized(); return s_Current; } private set => s_Current = value; }
         public ButtonControl buttonSouth { get; }
         public ButtonControl buttonEast { get; }
         public ButtonControl buttonWest { get; }

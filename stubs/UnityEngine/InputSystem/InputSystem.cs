@@ -17,6 +17,7 @@ namespace UnityEngine.InputSystem
         private static readonly List<(InputControl control, float value, bool tap)> s_Queue = new List<(InputControl, float, bool)>();
         private static InputSettings s_Settings;
 
+        internal static void EnsureInitialized() { }
         public static IObservable<InputControl> onAnyButtonPress => s_AnyButton;
         public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
         public static event Action<object, InputActionChange> onActionChange;

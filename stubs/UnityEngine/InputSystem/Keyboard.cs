@@ -10,7 +10,8 @@ namespace UnityEngine.InputSystem
     {
         public const int KeyCount = (int)Key.OEM5;
         private readonly KeyControl[] m_Keys = new KeyControl[KeyCount];
-        public static Keyboard current { get; private set; }
+        private static Keyboard s_Current;
+        public static Keyboard current { get { InputSystem.EnsureInitialized(); return s_Current; } private set => s_Current = value; }
         public AnyKeyControl anyKey { get; }
         public ButtonControl shiftKey { get; }
         public ButtonControl ctrlKey { get; }

@@ -5,7 +5,8 @@ namespace UnityEngine.InputSystem
 {
     public class Mouse : Pointer
     {
-        public static new Mouse current { get; private set; }
+        private static Mouse s_Current;
+        public static new Mouse current { get { InputSystem.EnsureInitialized(); return s_Current; } private set => s_Current = value; }
         public ButtonControl leftButton { get; }
         public ButtonControl rightButton { get; }
         public ButtonControl middleButton { get; }

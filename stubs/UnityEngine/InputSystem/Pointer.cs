@@ -5,7 +5,8 @@ namespace UnityEngine.InputSystem
 {
     public class Pointer : InputDevice
     {
-        public static Pointer current { get; private set; }
+        private static Pointer s_Current;
+        public static Pointer current { get { InputSystem.EnsureInitialized(); return s_Current; } private set => s_Current = value; }
         public DpadControl position { get; }
         public DpadControl delta { get; }
         public ButtonControl press { get; }
