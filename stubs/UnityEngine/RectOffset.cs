@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RectOffset (Unity engine): padding values (left, right, top, bottom).
+// Stand-in for UnityEngine.RectOffset (Unity engine): left/right/top/bottom paddings.
 using System;
 
 namespace UnityEngine
@@ -6,7 +6,7 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        [SerializeField] private int m_Left, m_Right, m_Top, m_Bottom;
+        [SerializeField] int m_Left, m_Right, m_Top, m_Bottom;
         public RectOffset() { }
         public RectOffset(int left, int right, int top, int bottom) { m_Left = left; m_Right = right; m_Top = top; m_Bottom = bottom; }
         public int left { get => m_Left; set => m_Left = value; }
@@ -15,8 +15,8 @@ namespace UnityEngine
         public int bottom { get => m_Bottom; set => m_Bottom = value; }
         public int horizontal => m_Left + m_Right;
         public int vertical => m_Top + m_Bottom;
-        public Rect Add(Rect rect) => new Rect(rect.x - m_Left, rect.y - m_Bottom, rect.width + horizontal, rect.height + vertical);
-        public Rect Remove(Rect rect) => new Rect(rect.x + m_Left, rect.y + m_Bottom, rect.width - horizontal, rect.height - vertical);
+        public Rect Add(Rect rect) => new Rect(rect.x - m_Left, rect.y - m_Top, rect.width + horizontal, rect.height + vertical);
+        public Rect Remove(Rect rect) => new Rect(rect.x + m_Left, rect.y + m_Top, rect.width - horizontal, rect.height - vertical);
         public override string ToString() => $"RectOffset (l:{m_Left} r:{m_Right} t:{m_Top} b:{m_Bottom})";
     }
 }
