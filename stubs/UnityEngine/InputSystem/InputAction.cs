@@ -241,10 +241,13 @@ namespace UnityEngine.InputSystem
             return interaction;
         }
 
-        internal void OnControlChanged(InputControl control)
+        internal void OnControlsChanged(List<InputControl> changedControls)
         {
             if (!m_Enabled) return;
-            var changed = Units().FirstOrDefault(u => UnitUses(u, control), -1);
+            InputControl control = null;
+            var changed = -1;
+            foreach (var c in changedControls)
+                if ((changed = Units().FirstOrDefault(u => UnitUses(u, c), -1)) >= 0) { control = c; break; }
             if (changed < 0) return;
             var best = changed;
             var bestMag = UnitMagnitude(changed);

@@ -135,16 +135,26 @@ namespace UnityEngine.InputSystem
         {
             var device = control.device;
             if (!s_Devices.Contains(device)) AddDevice(device);
-            var before = device.m_AllControls.OfType<ButtonControl>().Where(b => b.isPressed).ToHashSet();
+            var controls = device.m_AllControls;
+            var before = new object[controls.Count];
+            for (var i = 0; i < controls.Count; i++) before[i] = controls[i].ReadValueAsObject();
             control.m_Value = value;
             (control.parent as DpadControl)?.Sync();
             (device as Keyboard)?.SyncModifiers();
-            foreach (var b in device.m_AllControls.OfType<ButtonControl>())
+            var changed = new List<InputControl>();
+            for (var i = 0; i < controls.Count; i++)
             {
-                var pressed = b.isPressed;
-                if (pressed && !before.Contains(b)) b.m_PressedUpdate = s_UpdateCount;
-                else if (!pressed && before.Contains(b)) b.m_ReleasedUpdate = s_UpdateCount;
+                var c = controls[i];
+                if (Equals(before[i], c.ReadValueAsObject())) continue;
+                changed.Add(c);
+                if (!(c is ButtonControl b)) continue;
+                var was = (float)before[i] >= b.pressPointOrDefault;
+                if (b.isPressed && !was) b.m_PressedUpdate = s_UpdateCount;
+                else if (!b.isPressed && was) b.m_ReleasedUpdate = s_UpdateCount;
             }
+            if (changed.Count == 0) return;
+            changed.Remove(control);
+            changed.Insert(0, control);
             device.m_LastUpdate = s_UpdateCount;
             device.lastUpdateTime = Time.unscaledTime;
             device.MakeCurrent();
@@ -152,7 +162,7 @@ namespace UnityEngine.InputSystem
                 s_AnyButton.Publish(control);
             s_OnControlChanged?.Invoke(control);
             InputActionRebindingExtensions.RebindingOperation.OnControlChanged(control);
-            foreach (var action in s_EnabledActions.ToArray()) action.OnControlChanged(control);
+            foreach (var action in s_EnabledActions.ToArray()) action.OnControlsChanged(changed);
         }
     }
 
