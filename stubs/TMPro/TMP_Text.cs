@@ -28,7 +28,7 @@ namespace TMPro
         [SerializeField] protected int m_maxVisibleCharacters = 99999, m_maxVisibleWords = 99999, m_maxVisibleLines = 99999, m_firstVisibleCharacter;
         [SerializeField] protected TMP_SpriteAsset m_spriteAsset;
         [SerializeField] protected Material m_sharedMaterial;
-        protected TMP_TextInfo m_textInfo;
+        [NonSerialized] protected TMP_TextInfo m_textInfo;
 
         public event Action<TMP_TextInfo> OnPreRenderText;
 

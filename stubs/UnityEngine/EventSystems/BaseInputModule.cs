@@ -4,9 +4,9 @@ namespace UnityEngine.EventSystems
     [RequireComponent(typeof(EventSystem))]
     public abstract class BaseInputModule : UIBehaviour
     {
-        private EventSystem m_EventSystem;
-        private AxisEventData m_AxisEventData;
-        private BaseEventData m_BaseEventData;
+        [System.NonSerialized] private EventSystem m_EventSystem;
+        [System.NonSerialized] private AxisEventData m_AxisEventData;
+        [System.NonSerialized] private BaseEventData m_BaseEventData;
 
         protected EventSystem eventSystem => m_EventSystem != null ? m_EventSystem : m_EventSystem = GetComponent<EventSystem>();
 

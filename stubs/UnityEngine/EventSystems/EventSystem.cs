@@ -10,9 +10,9 @@ namespace UnityEngine.EventSystems
         [SerializeField] private GameObject m_FirstSelected;
         [SerializeField] private bool m_sendNavigationEvents = true;
         [SerializeField] private int m_DragThreshold = 10;
-        private GameObject m_CurrentSelected;
-        private bool m_SelectionGuard;
-        private BaseInputModule m_CurrentInputModule;
+        [System.NonSerialized] private GameObject m_CurrentSelected;
+        [System.NonSerialized] private bool m_SelectionGuard;
+        [System.NonSerialized] private BaseInputModule m_CurrentInputModule;
 
         public static EventSystem current
         {

@@ -17,11 +17,11 @@ namespace UnityEngine.InputSystem
         [SerializeField] private bool m_NeverAutoSwitchControlSchemes;
         [SerializeField] private PlayerNotifications m_NotificationBehavior;
         [SerializeField] private InputSystemUIInputModule m_UIInputModule;
-        private InputActionMap m_CurrentActionMap;
-        private InputActionAsset m_Subscribed;
-        private bool m_InputActive, m_Enabled;
-        private InputUser m_User;
-        private string m_CurrentControlScheme;
+        [NonSerialized] private InputActionMap m_CurrentActionMap;
+        [NonSerialized] private InputActionAsset m_Subscribed;
+        [NonSerialized] private bool m_InputActive, m_Enabled;
+        [NonSerialized] private InputUser m_User;
+        [NonSerialized] private string m_CurrentControlScheme;
 
         public event Action<InputAction.CallbackContext> onActionTriggered;
         public event Action<PlayerInput> onControlsChanged;

@@ -9,7 +9,7 @@ namespace UnityEngine.Localization
     public class LocalizedAsset<TObject> : LocalizedReference where TObject : Object
     {
         public delegate void ChangeHandler(TObject value);
-        private readonly List<ChangeHandler> m_Handlers = new List<ChangeHandler>();
+        [NonSerialized] private readonly List<ChangeHandler> m_Handlers = new List<ChangeHandler>();
 
         public event ChangeHandler AssetChanged
         {

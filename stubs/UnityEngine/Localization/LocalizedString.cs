@@ -14,8 +14,8 @@ namespace UnityEngine.Localization
         public delegate void ChangeHandler(string value);
 
         [SerializeReference] private List<VariableNameValuePair> m_LocalVariables = new List<VariableNameValuePair>();
-        private readonly List<ChangeHandler> m_ChangeHandlers = new List<ChangeHandler>();
-        private bool m_Subscribed;
+        [NonSerialized] private readonly List<ChangeHandler> m_ChangeHandlers = new List<ChangeHandler>();
+        [NonSerialized] private bool m_Subscribed;
 
         [Serializable]
         internal class VariableNameValuePair { public string name; [SerializeReference] public IVariable variable; }
@@ -23,7 +23,7 @@ namespace UnityEngine.Localization
         public LocalizedString() { }
         public LocalizedString(TableReference tableReference, TableEntryReference entryReference) { SetReference(tableReference, entryReference); }
 
-        public IList<object> Arguments { get; set; }
+        [field: NonSerialized] public IList<object> Arguments { get; set; }
         public bool HasChangeHandler => m_ChangeHandlers.Count > 0;
 
         public event ChangeHandler StringChanged

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
         [SerializeField] private Vector4 m_RaycastPadding;
-        private CanvasRenderer m_CanvasRenderer;
+        [System.NonSerialized] private CanvasRenderer m_CanvasRenderer;
 
         public static Material defaultGraphicMaterial => null;
         public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }

@@ -17,7 +17,7 @@ namespace UnityEngine.UI
         [SerializeField] private SpriteState m_SpriteState;
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-        private bool isPointerInside, isPointerDown, hasSelection;
+        [System.NonSerialized] private bool isPointerInside, isPointerDown, hasSelection;
 
         public static Selectable[] allSelectablesArray => s_Selectables.ToArray();
         public static int allSelectableCount => s_Selectables.Count;

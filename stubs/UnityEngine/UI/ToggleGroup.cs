@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         [SerializeField] private bool m_AllowSwitchOff;
-        protected List<Toggle> m_Toggles = new List<Toggle>();
+        [System.NonSerialized] protected List<Toggle> m_Toggles = new List<Toggle>();
 
         public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
 

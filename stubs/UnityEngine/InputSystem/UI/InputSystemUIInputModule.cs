@@ -8,7 +8,7 @@ namespace UnityEngine.InputSystem.UI
     {
         private sealed class NavigationState { public MoveDirection lastDirection = MoveDirection.None; public int consecutive; public float lastTime; }
         private static readonly NavigationState s_DefaultState = new NavigationState();
-        private readonly NavigationState m_State = new NavigationState();
+        [System.NonSerialized] private readonly NavigationState m_State = new NavigationState();
 
         [SerializeField] private InputActionAsset m_ActionsAsset;
         [SerializeField] private InputActionReference m_MoveAction, m_SubmitAction, m_CancelAction, m_PointAction, m_LeftClickAction, m_RightClickAction, m_MiddleClickAction, m_ScrollWheelAction;

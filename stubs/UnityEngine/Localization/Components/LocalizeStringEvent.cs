@@ -9,7 +9,7 @@ namespace UnityEngine.Localization.Components
     {
         [SerializeField] private LocalizedString m_StringReference = new LocalizedString();
         [SerializeField] private UnityEventString m_UpdateString = new UnityEventString();
-        private LocalizedString m_Subscribed;
+        [System.NonSerialized] private LocalizedString m_Subscribed;
 
         public LocalizedString StringReference
         {

@@ -10,7 +10,7 @@ namespace UnityEngine.Localization.Components
     {
         [SerializeField] private TReference m_LocalizedAssetReference = new TReference();
         [SerializeField] private TEvent m_UpdateAsset = new TEvent();
-        private bool m_Subscribed;
+        [System.NonSerialized] private bool m_Subscribed;
 
         public TReference AssetReference
         {
