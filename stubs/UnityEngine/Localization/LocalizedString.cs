@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine.Localization.Settings;
+using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.Localization.SmartFormat.Core.Extensions;
 using UnityEngine.Localization.SmartFormat.PersistentVariables;
 using UnityEngine.Localization.Tables;
@@ -62,6 +63,9 @@ namespace UnityEngine.Localization
             if (IsEmpty) return string.Empty;
             return LocalizationSettings.StringDatabase.Resolve(TableReference, TableEntryReference, LocaleOverride, FallbackState, arguments, this);
         }
+
+        public AsyncOperationHandle<string> GetLocalizedStringAsync() => LocalizationSettings.Completed(GetLocalizedString());
+        public AsyncOperationHandle<string> GetLocalizedStringAsync(params object[] arguments) => LocalizationSettings.Completed(GetLocalizedString(arguments));
 
         object IVariable.GetSourceValue(ISelectorInfo selector) => GetLocalizedString();
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Localization.Settings.LocalizationSettings (Localization): the selected and project locales, the available locales, the string and asset databases; SelectedLocaleChanged when the locale changes.
 using System;
 using System.Collections.Generic;
+using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine.Localization.Settings
 {
@@ -64,6 +65,16 @@ namespace UnityEngine.Localization.Settings
                 i.m_SelectedLocale = value;
                 i.m_SelectedLocaleChanged?.Invoke(value);
             }
+        }
+
+        public static AsyncOperationHandle<LocalizationSettings> InitializationOperation => Completed(Instance);
+        public static AsyncOperationHandle<Locale> SelectedLocaleAsync => Completed(SelectedLocale);
+
+        internal static AsyncOperationHandle<T> Completed<T>(T value)
+        {
+            var op = new AddressableOperation();
+            op.Finish(value, null);
+            return new AsyncOperationHandle<T>(op);
         }
 
         public Locale GetSelectedLocale() => SelectedLocale;
