@@ -16,6 +16,7 @@ namespace UnityEngine.InputSystem
         private static readonly ObserverList<InputControl> s_AnyButton = new ObserverList<InputControl>();
         private static readonly List<(InputControl control, float value, bool tap)> s_Queue = new List<(InputControl, float, bool)>();
         private static InputSettings s_Settings;
+        private static Gamepad s_GamepadPrototype;
 
         internal static void EnsureInitialized() { }
         public static IObservable<InputControl> onAnyButtonPress => s_AnyButton;
@@ -73,6 +74,7 @@ namespace UnityEngine.InputSystem
         {
             { "up", "upArrow" }, { "down", "downArrow" }, { "left", "leftArrow" }, { "right", "rightArrow" },
             { "esc", "escape" }, { "return", "enter" }, { "ret", "enter" }, { "bs", "backspace" }, { "del", "delete" },
+            { "shift", "leftShift" }, { "ctrl", "leftCtrl" }, { "alt", "leftAlt" },
         };
 
         // The player's hand on the device: "space", "down", "esc", "f3", "<Gamepad>/buttonSouth", "<Gamepad>/leftStick/up", "<Mouse>/leftButton".
@@ -83,7 +85,10 @@ namespace UnityEngine.InputSystem
             if (!control.Contains('/'))
             {
                 if (s_Aliases.TryGetValue(control, out var alias)) control = alias;
-                return InputControlPath.TryFindChild(GetOrAddDevice("Keyboard"), control) ?? InputControlPath.TryFindChild(GetOrAddDevice("Gamepad"), control);
+                var key = InputControlPath.TryFindChild(GetOrAddDevice("Keyboard"), control);
+                if (key != null) return key;
+                s_GamepadPrototype ??= new Gamepad();
+                return InputControlPath.TryFindChild(s_GamepadPrototype, control) == null ? null : InputControlPath.TryFindChild(GetOrAddDevice("Gamepad"), control);
             }
             var parts = control.TrimStart('/').Split(new[] { '/' }, 2);
             var device = GetOrAddDevice(parts[0].Trim('<', '>'));
