@@ -34,6 +34,8 @@ namespace UnityEngine.InputSystem
             buttonEast = Button("buttonEast", EastName);
             buttonWest = Button("buttonWest", WestName);
             buttonNorth = Button("buttonNorth", NorthName);
+            buttonSouth.m_Usages = new[] { "PrimaryAction", "Submit" };
+            buttonEast.m_Usages = new[] { "Back", "Cancel" };
             leftStick = Stick<StickControl>("leftStick", "Left Stick");
             rightStick = Stick<StickControl>("rightStick", "Right Stick");
             leftShoulder = Button("leftShoulder", "Left Shoulder");

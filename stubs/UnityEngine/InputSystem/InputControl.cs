@@ -8,6 +8,8 @@ namespace UnityEngine.InputSystem
     public abstract class InputControl
     {
         internal readonly List<InputControl> m_Children = new List<InputControl>();
+        internal string[] m_Usages = System.Array.Empty<string>();
+        public ReadOnlyArray<string> usages => new ReadOnlyArray<string>(m_Usages);
         public string name { get; internal set; }
         public string displayName { get; internal set; }
         public string shortDisplayName { get; internal set; }

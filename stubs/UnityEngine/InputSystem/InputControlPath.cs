@@ -31,7 +31,7 @@ namespace UnityEngine.InputSystem
         }
 
         private static bool NameMatches(string component, InputControl control) =>
-            component == Wildcard || string.Equals(component, control.name, StringComparison.OrdinalIgnoreCase)
+            component == Wildcard || (component.StartsWith("{") && Array.Exists(control.m_Usages, u => string.Equals("{" + u + "}", component, StringComparison.OrdinalIgnoreCase))) || string.Equals(component, control.name, StringComparison.OrdinalIgnoreCase)
             || (component.StartsWith("#(") && string.Equals(component.Substring(2).TrimEnd(')'), control.displayName, StringComparison.OrdinalIgnoreCase));
 
         internal static InputControl TryFindChild(InputControl root, string path)

@@ -28,6 +28,8 @@ namespace UnityEngine.InputSystem
                 var controlName = n.StartsWith("Digit") ? n.Substring(5) : n.StartsWith("OEM") ? n : char.ToLowerInvariant(n[0]) + n.Substring(1);
                 m_Keys[(int)k - 1] = Add(new KeyControl { layout = "Key", keyCode = k }, controlName);
             }
+            this[Key.Enter].m_Usages = this[Key.NumpadEnter].m_Usages = new[] { "Submit" };
+            this[Key.Escape].m_Usages = new[] { "Back", "Cancel" };
             shiftKey = Add(new ButtonControl { layout = "Button", synthetic = true }, "shift", "Shift");
             ctrlKey = Add(new ButtonControl { layout = "Button", synthetic = true }, "ctrl", "Control");
             altKey = Add(new ButtonControl { layout = "Button", synthetic = true }, "alt", "Alt");
