@@ -21,7 +21,7 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_Name, m_Path, m_Tag;
+        internal int m_Name, m_Path, m_Tag, m_Played;
         internal float m_Length, m_Time, m_Speed;
         internal bool m_Loop;
         public int fullPathHash => m_Path;
@@ -33,7 +33,7 @@ namespace UnityEngine
         public float speed => m_Speed;
         public float speedMultiplier => 1f;
         public bool loop => m_Loop;
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_Name || h == m_Path; }
+        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_Name || h == m_Path || h == m_Played; }
         public bool IsTag(string tag) => Animator.StringToHash(tag) == m_Tag;
     }
 
@@ -183,7 +183,7 @@ namespace UnityEngine
             return new AnimatorStateInfo
             {
                 m_Name = StringToHash(l.stateName ?? ""), m_Path = StringToHash(layerPath), m_Length = LengthOf(l.stateName),
-                m_Time = l.time, m_Speed = speed, m_Loop = clip != null && clip.isLooping
+                m_Time = l.time, m_Speed = speed, m_Played = l.hash, m_Loop = clip != null && clip.isLooping
             };
         }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;

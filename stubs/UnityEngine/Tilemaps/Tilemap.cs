@@ -8,10 +8,10 @@ namespace UnityEngine.Tilemaps
     {
         public enum Orientation { XY = 0, XZ = 1, YX = 2, YZ = 3, ZX = 4, ZY = 5, Custom = 6 }
 
-        class Cell { public TileBase tile; public TileData data; public GameObject instance; }
+        [System.Serializable] class Cell { public TileBase tile; public TileData data; public GameObject instance; }
         readonly Dictionary<Vector3Int, Cell> _cells = new Dictionary<Vector3Int, Cell>();
         BoundsInt _bounds;
-        ITilemap _itilemap;
+        [System.NonSerialized] ITilemap _itilemap;
 
         public Color color { get; set; } = Color.white;
         public Vector3 tileAnchor { get; set; } = new Vector3(0.5f, 0.5f, 0f);
