@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Rendering.Universal.Light2D (URP 2D): light settings kept; lights nothing.
 namespace UnityEngine.Rendering.Universal
 {
-    public sealed class Light2D : Behaviour
+    public sealed class Light2D : MonoBehaviour
     {
         public enum LightType { Parametric = 0, Freeform = 1, Sprite = 2, Point = 3, Global = 4 }
         public LightType lightType { get; set; } = LightType.Point;
