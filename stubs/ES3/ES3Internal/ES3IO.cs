@@ -50,7 +50,7 @@ namespace ES3Internal
                 {
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly && !f.IsPublic) continue;
+                        if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
                         if (f.IsPublic || f.IsDefined(typeof(UnityEngine.SerializeField)) || f.IsDefined(typeof(UnityEngine.SerializeReference)) || f.IsDefined(typeof(JsonPropertyAttribute)))
                             members.Add(f);
                     }
