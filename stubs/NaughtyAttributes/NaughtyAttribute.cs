@@ -104,12 +104,6 @@ namespace NaughtyAttributes
         public InlineButtonAttribute(string text, string methodName, float width = 0) { Text = text; MethodName = methodName; Width = width; }
     }
 
-    public class SpaceAttribute : NaughtyAttribute
-    {
-        public float Height { get; }
-        public SpaceAttribute(float height = 8) { Height = height; }
-    }
-
     public abstract class ConditionAttribute : NaughtyAttribute
     {
         public string[] Conditions { get; }
