@@ -13,11 +13,7 @@ public class ES3File
     public ES3Settings settings;
     JObject root = new JObject();
 
-    public ES3File() : this(new ES3Settings()) { }
-    public ES3File(string filePath) : this(new ES3Settings(filePath)) { }
-    public ES3File(string filePath, ES3Settings settings) : this(new ES3Settings(filePath, settings)) { }
     public ES3File(ES3Settings settings) : this(settings, true) { }
-    public ES3File(bool syncWithFile) : this(new ES3Settings(), syncWithFile) { }
 
     public ES3File(ES3Settings settings, bool syncWithFile)
     {
@@ -101,11 +97,8 @@ public class ES3File
     public void Clear() => root = new JObject();
 
     public void Sync() => WriteDisk(settings, root);
-    public void Sync(string filePath) => WriteDisk(new ES3Settings(filePath, settings), root);
     public void Sync(ES3Settings settings) => WriteDisk(settings, root);
 
     public byte[] LoadRawBytes() => settings.encoding.GetBytes(root.ToString());
-    public string LoadRawString() => root.ToString();
     public void SaveRaw(byte[] bytes) => root = Parse(settings.encoding.GetString(bytes));
-    public void SaveRaw(string str) => root = Parse(str);
 }

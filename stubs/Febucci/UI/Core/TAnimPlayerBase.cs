@@ -1,5 +1,4 @@
-// Stand-in for Febucci.UI.Core.TAnimPlayerBase (Febucci Text Animator): the typewriter; ShowText sets the text, which is shown at once and reported as shown.
-using TMPro;
+// Stand-in for Febucci.UI.Core.TAnimPlayerBase (Febucci Text Animator): the typewriter; ShowText sets the text through its TextAnimator, shown at once and reported as shown.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -13,10 +12,11 @@ namespace Febucci.UI.Core
         public bool useTypeWriter = true;
         public bool isShowingText { get; protected set; }
 
+        public TextAnimator textAnimator => TryGetComponent(out TextAnimator t) ? t : gameObject.AddComponent<TextAnimator>();
+
         public virtual void ShowText(string text)
         {
-            var label = GetComponent<TMP_Text>();
-            if (label != null) label.text = text;
+            textAnimator.SetText(text, false);
             onTypewriterStart.Invoke();
             SkipTypewriter();
         }
