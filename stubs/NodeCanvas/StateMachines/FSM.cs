@@ -1,5 +1,5 @@
 // Stand-in for NodeCanvas.StateMachines.FSM (NodeCanvas): a finite state machine graph entering its start state, updating the
-// current state each frame and moving along the first transition that passes.
+// current state each frame and moving along the first transition that passes; it stops when a state without transitions finishes.
 using System;
 using System.Linq;
 using NodeCanvas.Framework;
@@ -43,6 +43,10 @@ namespace NodeCanvas.StateMachines
                 return;
             }
             _current.Update();
+            if (_current != null && _current.outConnections.Count == 0 && (_current.status == Status.Success || _current.status == Status.Failure))
+            {
+                Stop(_current.status == Status.Success);
+            }
         }
 
         protected override void OnGraphStoped()
