@@ -96,7 +96,7 @@ namespace NodeCanvas.Framework
                 foreach (var item in list) SetBBFields(item, bb, seen);
                 return;
             }
-            for (var t = o.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            for (var t = o.GetType(); t != null && t != typeof(object) && t != typeof(ActionTask) && t != typeof(ConditionTask); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
