@@ -1,4 +1,4 @@
-// Stand-in for PixelCrushers.QuestMachine.QuestMachineConfiguration (Quest Machine): the scene component holding quest assets and UIs; polls Lua conditions each frame.
+// Stand-in for PixelCrushers.QuestMachine.QuestMachineConfiguration (Quest Machine): the scene component registering its quest databases, holding the quest HUD; polls Lua conditions each frame.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,13 +8,14 @@ namespace PixelCrushers.QuestMachine
     {
         public static QuestMachineConfiguration instance { get; private set; }
 
-        public List<Quest> questAssets = new List<Quest>();
+        public List<QuestDatabase> questDatabases = new List<QuestDatabase>();
         public IQuestHUD questHUD { get; set; }
 
         protected virtual void Awake()
         {
             if (instance == null) instance = this;
-            foreach (var quest in questAssets) QuestMachine.RegisterQuestAsset(quest);
+            foreach (var database in questDatabases)
+                if (database != null) foreach (var quest in database.questAssets) QuestMachine.RegisterQuestAsset(quest);
         }
 
         protected virtual void OnDestroy()
