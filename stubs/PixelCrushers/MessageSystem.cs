@@ -50,6 +50,11 @@ namespace PixelCrushers
                 foreach (var listener in s_listeners.ToArray())
                 {
                     if (s_removed.Contains(listener) || listener.message != message) continue;
+                    if (listener.handler is UnityEngine.Object o && o == null)
+                    {
+                        s_removed.Add(listener);
+                        continue;
+                    }
                     if (!string.IsNullOrEmpty(listener.parameter) && listener.parameter != parameter) continue;
                     if (target != null && !IsTarget(listener.handler, target)) continue;
                     try { listener.handler.OnMessage(args); }
