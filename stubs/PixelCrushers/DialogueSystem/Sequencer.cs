@@ -166,7 +166,7 @@ namespace PixelCrushers.DialogueSystem
                     DialogueManager.instance?.OnConversationContinueAll();
                     break;
                 case "SetActive":
-                    var go = SequencerTools.FindSpecifier(P(0)) ?? FindInactive(P(0));
+                    var go = SequencerTools.FindSpecifier(P(0));
                     if (go != null) go.SetActive(!string.Equals(P(1), "false", StringComparison.OrdinalIgnoreCase));
                     break;
                 case "SendMessage":
@@ -178,12 +178,6 @@ namespace PixelCrushers.DialogueSystem
             }
             if (!string.IsNullOrEmpty(q.endMessage)) Message(q.endMessage);
             return true;
-        }
-
-        static GameObject FindInactive(string name)
-        {
-            foreach (Transform t in FindObjectsOfType(typeof(Transform), true)) if (t.name == name) return t.gameObject;
-            return null;
         }
 
         // "Name(a, b)@1.5->Message(X); required Other()@Message(Y)"

@@ -12,8 +12,15 @@ namespace PixelCrushers.DialogueSystem
             if (string.Equals(specifier, "listener", System.StringComparison.OrdinalIgnoreCase)) return listener;
             var registered = CharacterInfo.GetRegisteredActorTransform(specifier);
             if (registered != null) return registered;
-            var go = GameObject.Find(specifier);
+            var go = GameObject.Find(specifier) ?? FindInactive(specifier);
             return go != null ? go.transform : defaultSubject;
+        }
+
+        // Like the Dialogue System's hard find, inactive objects are found too.
+        static GameObject FindInactive(string name)
+        {
+            foreach (Transform t in Object.FindObjectsOfType(typeof(Transform), true)) if (t.name == name) return t.gameObject;
+            return null;
         }
 
         public static GameObject FindSpecifier(string specifier)
