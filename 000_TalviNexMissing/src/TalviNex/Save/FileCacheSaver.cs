@@ -82,9 +82,9 @@ namespace TalviNex.Save
         {
             var metadata = new SaveMetadata
             {
-                Version = ES3.Load("System_SavedGameVersion", (string)null, settings),
-                InGameTime = JsonUtility.ToJson(ES3.Load("System_GameTime", default(GameDateTime), settings)),
-                QuestData = JsonUtility.ToJson(ES3.Load("Player_Quest_Current_TopPriority_Title", default(CurrentTopPriorityQuestData), settings)),
+                Version = ES3.Load<string>("System_SavedGameVersion", null, settings),
+                InGameTime = JsonUtility.ToJson(ES3.Load<GameDateTime>("System_GameTime", default, settings)),
+                QuestData = JsonUtility.ToJson(ES3.Load<CurrentTopPriorityQuestData>("Player_Quest_Current_TopPriority_Title", default, settings)),
                 SystemTimeTick = systemTimeTick,
                 SaveFileHistory = history,
             };
