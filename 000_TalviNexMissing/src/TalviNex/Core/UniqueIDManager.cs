@@ -5,8 +5,8 @@ namespace TalviNex.Core
 {
     /// <summary>
     /// Ids of scene objects that stay the same from one session to the next, so their state can
-    /// be saved under them: the scene and the path of the object in it ("Scene/Root/Child"), with
-    /// the sibling index added where siblings share a name.
+    /// be saved under them: the id of the object's UniqueIDReference, else the scene and the path
+    /// of the object in it ("Scene/Root/Child", with the sibling index where siblings share a name).
     /// </summary>
     public static class UniqueIDManager
     {
@@ -19,6 +19,12 @@ namespace TalviNex.Core
                 return null;
             }
 
+            var reference = gameObject.GetComponent<UniqueIDReference>();
+            return reference ? reference.ID : GetPathID(gameObject);
+        }
+
+        internal static string GetPathID(GameObject gameObject)
+        {
             var names = new List<string>();
             for (var transform = gameObject.transform; transform; transform = transform.parent)
             {
@@ -31,11 +37,12 @@ namespace TalviNex.Core
         }
 
         /// <summary>
-        /// The id of the object's parent; empty for an object at the root of its scene.
+        /// The id of the nearest UniqueIDReference at or above the object; empty when there is none.
         /// </summary>
         public static string GetUniqueIDFromParent(Transform transform)
         {
-            return transform && transform.parent ? GetUniqueID(transform.parent.gameObject) : string.Empty;
+            var reference = transform ? transform.GetComponentInParent<UniqueIDReference>() : null;
+            return reference ? reference.ID : string.Empty;
         }
 
         private static string GetNameInParent(Transform transform)
