@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace TalviNex
+{
+    /// <summary>
+    /// A tab of the settings menu; its highlight shows while it is the selected one.
+    /// </summary>
+    public class SettingTab : MonoBehaviour
+    {
+        [SerializeField] private GameObject _highlight;
+        [SerializeField] private UnityEvent _onSelect = new UnityEvent();
+
+        public bool IsSelected { get; private set; }
+
+        public void Select()
+        {
+            IsSelected = true;
+            if (_highlight) _highlight.SetActive(true);
+            _onSelect.Invoke();
+        }
+
+        public void Deselect()
+        {
+            IsSelected = false;
+            if (_highlight) _highlight.SetActive(false);
+        }
+    }
+}
