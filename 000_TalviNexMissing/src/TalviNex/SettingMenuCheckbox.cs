@@ -9,11 +9,9 @@ namespace TalviNex
     {
         [SerializeField] private GameObject _checkMark;
 
-        public bool Value { get; private set; }
-
         public void SetValue(bool value)
         {
-            Value = value;
+
             if (_checkMark) _checkMark.SetActive(value);
         }
     }

@@ -11,18 +11,14 @@ namespace TalviNex
         [SerializeField] private GameObject _highlight;
         [SerializeField] private UnityEvent _onSelect = new UnityEvent();
 
-        public bool IsSelected { get; private set; }
-
         public void Select()
         {
-            IsSelected = true;
             if (_highlight) _highlight.SetActive(true);
             _onSelect.Invoke();
         }
 
         public void Deselect()
         {
-            IsSelected = false;
             if (_highlight) _highlight.SetActive(false);
         }
     }
