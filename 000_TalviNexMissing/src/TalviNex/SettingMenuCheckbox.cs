@@ -11,7 +11,6 @@ namespace TalviNex
 
         public void SetValue(bool value)
         {
-
             if (_checkMark) _checkMark.SetActive(value);
         }
     }
