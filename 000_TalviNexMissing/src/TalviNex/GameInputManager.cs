@@ -21,7 +21,7 @@ namespace TalviNex
         [SerializeField]
         private InputActionAsset _inputActions;
 
-        private PlayerInput _playerInput;
+        private UnityEngine.InputSystem.PlayerInput _playerInput;
         private InputSystemUIInputModule _uiInputModule;
         private readonly List<string> _previousActionMapContainer = new List<string>();
         private readonly List<InputAction> _blockedActions = new List<InputAction>();
@@ -31,7 +31,7 @@ namespace TalviNex
 
         private static GameInputManager Instance => Manager.Get<GameInputManager>();
 
-        public static PlayerInput PlayerInput => Instance._playerInput;
+        public static UnityEngine.InputSystem.PlayerInput PlayerInput => Instance._playerInput;
 
         public static IEnumerable<string> PreviousActionMapContainer => Instance._previousActionMapContainer;
 
@@ -39,7 +39,7 @@ namespace TalviNex
 
         private void Awake()
         {
-            _playerInput = GetComponent<PlayerInput>() ?? gameObject.AddComponent<PlayerInput>();
+            _playerInput = GetComponent<UnityEngine.InputSystem.PlayerInput>() ?? gameObject.AddComponent<UnityEngine.InputSystem.PlayerInput>();
             if (_playerInput.actions == null && _inputActions != null)
             {
                 _playerInput.actions = _inputActions;
