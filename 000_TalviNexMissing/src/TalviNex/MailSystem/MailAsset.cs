@@ -1,3 +1,4 @@
+using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Exchange;
 using PixelCrushers.DialogueSystem;
@@ -9,21 +10,24 @@ using UnityEngine.Localization;
 namespace TalviNex.MailSystem
 {
     /// <summary>
-    /// The content of one mail, loaded by address "Mails/{ID}.asset": who wrote it, its localized texts, what it
-    /// carries, and Lua scripts run when it is sent, fully received and closed.
+    /// One mail as written: who sends it, its text, what comes attached, and the Lua run when it
+    /// is sent, fully received and closed. Loaded by its address (Mails/ID.asset).
     /// </summary>
-    [CreateAssetMenu(menuName = "TalviNex/Mail System/Mail")]
+    [CreateAssetMenu(menuName = "TalviNex/Mail/Mail Asset")]
     public class MailAsset : ScriptableObject
     {
+        /// <summary>
+        /// The order is the order of the mail box's type icons.
+        /// </summary>
         public enum MailType
         {
-            Letter,
-            Box,
-            FriendshipReward,
-            Migration,
             MailBoxMail,
             BoxMail,
             MailBoxEventMail,
+            FriendshipReward,
+            Migration,
+            Letter,
+            Box,
         }
 
         [SerializeField] private MailType _type;
@@ -36,12 +40,7 @@ namespace TalviNex.MailSystem
         [SerializeField, TextArea] private string _onMailSentScript;
         [SerializeField, TextArea] private string _onFullyReceivedScript;
         [SerializeField, TextArea] private string _onMailClosedScript;
-        [Tooltip("The closed script runs only the first time the mail is read.")]
-        [SerializeField] private bool _runClosedScriptOnlyWhenNew = true;
 
-        /// <summary>
-        /// The catalog ID, which is also the asset's name.
-        /// </summary>
         public string ID => name;
         public MailType Type => _type;
         public string Author => _author;
@@ -52,18 +51,19 @@ namespace TalviNex.MailSystem
         public ObjectWithAmount<Currency>[] AttachedCurrencies => _attachedCurrencies;
 
         /// <summary>
-        /// One item picked at random from the author's friendship reward items, or from the attached items when
-        /// the table has none for the author.
+        /// One of the items the author may give as a friendship reward (from the friendship
+        /// reward table, else from this mail's own attachments), or null when there is none.
         /// </summary>
         public ObjectWithAmount<ItemDefinition> GetRandomAttachedItem()
         {
-            ObjectWithAmount<ItemDefinition>[] candidates = null;
             var table = ContentDatabaseHandler.GetTable<FriendshipRewardMailItemTable>();
-            if (table == null || !table.TryGetRandomAttachedItem(_author, out candidates) || candidates == null || candidates.Length == 0)
-                candidates = _attachedItems;
-
+            var candidates = table && table.TryGetRandomAttachedItem(_author, out var items) && items != null && items.Length > 0
+                ? items
+                : _attachedItems;
             if (candidates == null || candidates.Length == 0)
+            {
                 return null;
+            }
 
             return candidates[Random.Range(0, candidates.Length)];
         }
@@ -72,18 +72,24 @@ namespace TalviNex.MailSystem
 
         public void RunOnFullyReceivedScript() => RunScript(_onFullyReceivedScript);
 
+        /// <summary>
+        /// The closing Lua sees whether the mail was read for the first time as the variable
+        /// "IsNewMail".
+        /// </summary>
         public void RunOnMailClosedAction(bool isNewMail)
         {
-            if (_runClosedScriptOnlyWhenNew && !isNewMail)
-                return;
+            if (string.IsNullOrWhiteSpace(_onMailClosedScript)) return;
 
+            DialogueLua.SetVariable("IsNewMail", isNewMail);
             RunScript(_onMailClosedScript);
         }
 
         private static void RunScript(string script)
         {
             if (!string.IsNullOrWhiteSpace(script))
+            {
                 Lua.Run(script);
+            }
         }
     }
 }
