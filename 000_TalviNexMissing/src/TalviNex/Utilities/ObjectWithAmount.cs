@@ -4,7 +4,7 @@ using UnityEngine;
 namespace TalviNex.Utilities
 {
     /// <summary>
-    /// A thing and how many of it (an item definition, a currency, a name...).
+    /// An object paired with an amount (an item definition, a currency, or their names when saved).
     /// </summary>
     [Serializable]
     public class ObjectWithAmount<T>
@@ -13,12 +13,14 @@ namespace TalviNex.Utilities
         [SerializeField] private int _amount;
 
         public T Object => _object;
-        public int Amount => _amount;
+        public int Amount { get => _amount; set => _amount = value; }
 
-        public ObjectWithAmount(T obj, int amount)
+        public ObjectWithAmount(T @object, int amount)
         {
-            _object = obj;
+            _object = @object;
             _amount = amount;
         }
+
+        public override string ToString() => $"{_object} x{_amount}";
     }
 }
