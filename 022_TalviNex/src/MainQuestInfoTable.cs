@@ -44,19 +44,19 @@ namespace TalviNex
             private Sprite _uiBackgroundImage;
 
             [SerializeField]
-            private List<Quest> _quests;
+            private List<PixelCrushers.QuestMachine.Quest> _quests;
 
             /// <summary>
             /// Lazy iterator: a fresh instance is made per quest on every enumeration, so
             /// enumerating twice yields two sets of copies, each of which the caller must destroy.
             /// </summary>
-            public IEnumerable<Quest> FetchQuestInstances()
+            public IEnumerable<PixelCrushers.QuestMachine.Quest> FetchQuestInstances()
             {
-                foreach (Quest quest in _quests)
+                foreach (PixelCrushers.QuestMachine.Quest quest in _quests)
                 {
                     // 원본 퀘스트는 로컬라이징 리소스의 생명주기 문제로 Destroy()를 호출할 수 없음
                     // 따라서 퀘스트를 복사한 다음 그 복사본을 실행시킴. 사용이 끝나면 복본을 Destroy() 시킬 것
-                    Quest questInstance = QuestMachine.GetQuestInstance(quest.id.value);
+                    PixelCrushers.QuestMachine.Quest questInstance = QuestMachine.GetQuestInstance(quest.id.value);
                     // Quests whose instance cannot be created are skipped without notice, so the
                     // sequence may hold fewer items than _quests.
                     if (questInstance)

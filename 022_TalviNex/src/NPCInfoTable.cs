@@ -40,7 +40,7 @@ namespace TalviNex
             public class DetailInfo
             {
                 [field: SerializeField]
-                public Quest Quest { get; internal set; }
+                public PixelCrushers.QuestMachine.Quest Quest { get; internal set; }
 
                 [field: SerializeField]
                 public LocalizedString Name { get; internal set; }
@@ -110,7 +110,7 @@ namespace TalviNex
                 {
                     if (item.Quest)
                     {
-                        Quest questInstance = QuestMachine.GetQuestInstance(item.Quest.id.value);
+                        PixelCrushers.QuestMachine.Quest questInstance = QuestMachine.GetQuestInstance(item.Quest.id.value);
                         if (questInstance)
                         {
                             // A new DetailInfo is built so that the stored entry keeps pointing at
@@ -173,7 +173,7 @@ namespace TalviNex
         /// Returns the first NPC that lists the quest, matched by quest ID rather than by
         /// reference, so a runtime copy of a quest still finds its NPC.
         /// </summary>
-        public bool TryGetNPCInfo(Quest quest, out Field field)
+        public bool TryGetNPCInfo(PixelCrushers.QuestMachine.Quest quest, out Field field)
         {
             foreach (Field item in _records)
             {

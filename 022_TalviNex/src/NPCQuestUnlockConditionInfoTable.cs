@@ -41,7 +41,7 @@ namespace TalviNex
         private class UnlockConditionInfo
         {
             [SerializeField]
-            internal Quest _quest;
+            internal PixelCrushers.QuestMachine.Quest _quest;
 
             [SerializeField]
             internal List<LuaCondition> _conditions;

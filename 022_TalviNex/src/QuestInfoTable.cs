@@ -47,13 +47,13 @@ namespace TalviNex
 
             public bool UseManualSorting => _useManualSorting;
 
-            public bool IsEqual(Quest quest)
+            public bool IsEqual(PixelCrushers.QuestMachine.Quest quest)
             {
                 // Compares quest IDs and is false if either side is null.
                 return _quest && quest && _quest.id.value == quest.id.value;
             }
 
-            public QuestInfo(Quest quest)
+            public QuestInfo(PixelCrushers.QuestMachine.Quest quest)
             {
                 _quest = quest;
                 _synopsysText = new LocalizedString();
@@ -74,7 +74,7 @@ namespace TalviNex
             }
 
             [SerializeField]
-            private Quest _quest;
+            private PixelCrushers.QuestMachine.Quest _quest;
 
             [SerializeField]
             private bool _useManualSorting;
@@ -89,7 +89,7 @@ namespace TalviNex
             private RewardType[] _rewardTypes;
         }
 
-        public QuestInfoModel GetQuestInfoModel(Quest quest)
+        public QuestInfoModel GetQuestInfoModel(PixelCrushers.QuestMachine.Quest quest)
         {
             // Returns null when the table has no entry for this quest.
             QuestInfo info = Array.Find(_questInfos, x => x.IsEqual(quest));

@@ -30,6 +30,6 @@ namespace TalviNex {
         /// null.
         /// </summary>
         [BoxGroup("Quest"), ShowIf("Type", PostType.Quest)]
-        public Quest Quest;
+        public PixelCrushers.QuestMachine.Quest Quest;
     }    
 }

@@ -15,7 +15,7 @@ namespace TalviNex
         /// Any exception while logging is caught and reported, so logging never breaks the quest
         /// state change that triggered it.
         /// </summary>
-        public void WriteLog(Quest quest)
+        public void WriteLog(PixelCrushers.QuestMachine.Quest quest)
         {
             try
             {
@@ -45,7 +45,7 @@ namespace TalviNex
         }
 
 
-        public static void WriteLog(string status, string questID, string questType, Quest quest)
+        public static void WriteLog(string status, string questID, string questType, PixelCrushers.QuestMachine.Quest quest)
         {
             ILogSchema log = null;
             // Delivery quests are logged only through the potion path. When their data is not

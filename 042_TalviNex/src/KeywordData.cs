@@ -22,7 +22,7 @@ namespace TalviNex {
         public LocalizedString Description;
         public Sprite Icon;
 
-        public Quest RelatedQuest = null;
+        public PixelCrushers.QuestMachine.Quest RelatedQuest = null;
         /// <summary>
         /// Only actors listed here are recorded as contacts when the keyword is asked about them.
         /// </summary>

@@ -72,7 +72,7 @@ namespace TalviNex
         public void OnMessage(MessageArgs messageArgs)
         {
             // Only messages sent by a Quest are handled.
-            if (messageArgs.sender is not Quest quest) return;
+            if (messageArgs.sender is not PixelCrushers.QuestMachine.Quest quest) return;
 
             var questID = quest.id.value;
             if (messageArgs.message == "Quest State Changed")

@@ -23,7 +23,7 @@ namespace TalviNex
         /// <summary>
         /// QuestData 인스턴스를 필요한 정보를 가지고 있는 퀘스트로 세팅합니다.
         /// </summary>
-        public static bool SetQuestData(this QuestData questData, Quest quest)
+        public static bool SetQuestData(this QuestData questData, PixelCrushers.QuestMachine.Quest quest)
         {
             // Potion delivery quests are refused here and go through SetDeliveryQuestData instead.
             if (DeliveryQuestUtility.IsPotionDeliveryQuest(quest)) return false;
@@ -44,7 +44,7 @@ namespace TalviNex
         /// <summary>
         /// Quest 인스턴스를 기반으로 SubQuestData 인스턴스를 세팅합니다.(데이터 셋팅만 해당하며, 추가하지는 않습니다.) 
         /// </summary>
-        private static bool SetQuestDataByQuest(this QuestData questData, Quest quest)
+        private static bool SetQuestDataByQuest(this QuestData questData, PixelCrushers.QuestMachine.Quest quest)
         {
             // Fields are set before the type and state checks, so a false return still leaves ID,
             // title and summary filled.
@@ -60,7 +60,7 @@ namespace TalviNex
             return true;
         }
 
-        private static bool SetDeliveryQuestDataByQuest(this DeliveryQuestData questData, Quest quest)
+        private static bool SetDeliveryQuestDataByQuest(this DeliveryQuestData questData, PixelCrushers.QuestMachine.Quest quest)
         {
             var potionDeliveryData = DeliveryQuestUtility.GetDeliveryData(quest) as PotionDeliveryData;
             if (potionDeliveryData == null)
@@ -91,7 +91,7 @@ namespace TalviNex
 
         #region Methods : Util
 
-        private static string GetQuestSummary(Quest quest)
+        private static string GetQuestSummary(PixelCrushers.QuestMachine.Quest quest)
         {
             var questInstance = QuestMachine.GetQuestInstance(quest.id);
             // Inactive quests show node 1's text, not node 0's.
@@ -102,7 +102,7 @@ namespace TalviNex
             return GetQuestNodeBodyText(questInstance, nodeIndex);
         }
 
-        private static int GetCurrentNodeIndex(Quest quest)
+        private static int GetCurrentNodeIndex(PixelCrushers.QuestMachine.Quest quest)
         {
             // The table is looked up once and cached for the lifetime of the static class.
             if (!_questInfoTable)
@@ -120,7 +120,7 @@ namespace TalviNex
             return questNodeList.IndexOf(currentQuestNode);
         }
                 
-        private static string GetQuestNodeBodyText(Quest quest, int nodeIndex)
+        private static string GetQuestNodeBodyText(PixelCrushers.QuestMachine.Quest quest, int nodeIndex)
         {
             if (!_questInfoTable)
             {
@@ -150,7 +150,7 @@ namespace TalviNex
             return string.Empty;
         }
         
-        private static bool SetQuestType(this QuestData questData, Quest quest)
+        private static bool SetQuestType(this QuestData questData, PixelCrushers.QuestMachine.Quest quest)
         {
             // Type is chosen by substring on the table field name, checked in this order, so a
             // name containing both "Main" and "Side" maps to Main.
@@ -225,14 +225,14 @@ namespace TalviNex
             return string.Empty;
         }
         
-        private static bool SetQuestDataState(this QuestData questData, Quest quest)
+        private static bool SetQuestDataState(this QuestData questData, PixelCrushers.QuestMachine.Quest quest)
         {
             // Regular quests read state through QuestMachine.GetQuestState by ID.
             var questState = QuestMachine.GetQuestState(quest.id);
             return SetQuestDataStateByQuestState(questData, questState);
         }
 
-        private static bool SetDeliveryQuestState(this DeliveryQuestData questData, Quest quest)
+        private static bool SetDeliveryQuestState(this DeliveryQuestData questData, PixelCrushers.QuestMachine.Quest quest)
         {
             // NOTE: TakeOnly 옵션이 켜져 있을 때는 GetQuestState()로 가져온 상태가 [Unassigned] 인 상태가 되는데
             //       이때 퀘스트 UI 가 작동하지 않습니다. 따라서 이런 경우에는 GetState()를 호출해 상태값 값을 가져옵니다.

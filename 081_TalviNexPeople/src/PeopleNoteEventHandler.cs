@@ -123,14 +123,14 @@ namespace TalviNex.People
             // Only the broadcast form of the message is handled, meaning the one with no quest
             // node ID in firstValue; node-level state changes are ignored.
             if (messageArgs.firstValue != null) return;
-            if (messageArgs.sender is not Quest quest) return;
+            if (messageArgs.sender is not PixelCrushers.QuestMachine.Quest quest) return;
             // values is read as an object array whose second element is the new quest state, so
             // only a transition to Successful updates the notebook.
             if ((QuestState)((object[])messageArgs.values)[1] != QuestState.Successful) return;
             UpdateMetadata(quest);
         }
 
-        private void UpdateMetadata(Quest quest)
+        private void UpdateMetadata(PixelCrushers.QuestMachine.Quest quest)
         {
             if (!ContentDatabaseHandler.GetTable<NPCInfoTable>().TryGetNPCInfo(quest, out var tableField))
                 return;

@@ -8,7 +8,7 @@ namespace TalviNex
     [CreateAssetMenu(menuName = "TalviNex/Storyline/QuestInformation", order = -900)]
     public class QuestInformation : ScriptableObject
     {
-        public Quest Quest;
+        public PixelCrushers.QuestMachine.Quest Quest;
 
         public LocalizedString Description;
         public LocalizedString Client;

@@ -9,7 +9,7 @@ namespace TalviNex
         /// <summary>
         /// Posts a high-priority notice on the main path when a quest is accepted.
         /// </summary>
-        public void NotifyAccept(Quest quest)
+        public void NotifyAccept(PixelCrushers.QuestMachine.Quest quest)
         {
             NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest));
         }
@@ -17,7 +17,7 @@ namespace TalviNex
         /// <summary>
         /// The true argument marks the message as a completion notice.
         /// </summary>
-        public void NotifyComplete(Quest quest)
+        public void NotifyComplete(PixelCrushers.QuestMachine.Quest quest)
         {
             NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest, true));
         }

@@ -8,9 +8,9 @@ namespace TalviNex
     public class QuestStateMessageListener : MonoBehaviour, IMessageHandler
     {
         [SerializeField]
-        private UnityEvent<Quest> _onQuestStateActive = new();
+        private UnityEvent<PixelCrushers.QuestMachine.Quest> _onQuestStateActive = new();
         [SerializeField]
-        private UnityEvent<Quest> _onQuestStateSuccess = new();
+        private UnityEvent<PixelCrushers.QuestMachine.Quest> _onQuestStateSuccess = new();
         [SerializeField]
         private UnityEvent _onQuestNodeStateActive = new();
 
@@ -19,7 +19,7 @@ namespace TalviNex
             // 퀘스트
             if (messageArgs.firstValue is null)
             {
-                if (messageArgs.sender is not Quest quest)
+                if (messageArgs.sender is not PixelCrushers.QuestMachine.Quest quest)
                 {
                     return;
                 }

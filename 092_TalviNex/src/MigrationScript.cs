@@ -346,12 +346,12 @@ namespace TalviNex
 
 		protected struct QuestDataForMigration
 		{
-			public Quest Quest;
+			public PixelCrushers.QuestMachine.Quest Quest;
 			public QuestListContainer.SaveData QuestSaveData;
 			public string QuestDataKey;
 			public int QuestIndex;
 
-			public QuestDataForMigration(Quest quest, QuestListContainer.SaveData questSaveData, string questDataKey,
+			public QuestDataForMigration(PixelCrushers.QuestMachine.Quest quest, QuestListContainer.SaveData questSaveData, string questDataKey,
 				int questIndex)
 			{
 				Quest = quest;
@@ -1079,11 +1079,11 @@ namespace TalviNex
 		/// the same instance, so changes made to it are kept until PostMigration writes them.
 		/// Returns null if no saved quest list contains the ID.
 		/// </summary>
-		protected Quest GetQuest(string questID)
+		protected PixelCrushers.QuestMachine.Quest GetQuest(string questID)
 		{
 			if (_changedQuestDataList.ContainsKey(questID)) return _changedQuestDataList[questID].Quest;
 
-			SetQuestDataForMigration(questID, out Quest questInstance);
+			SetQuestDataForMigration(questID, out PixelCrushers.QuestMachine.Quest questInstance);
 			return questInstance;
 		}
 
@@ -1091,7 +1091,7 @@ namespace TalviNex
 		{
 			if (_changedQuestDataList.ContainsKey(questID)) return _changedQuestDataList[questID];
 
-			SetQuestDataForMigration(questID, out Quest _);
+			SetQuestDataForMigration(questID, out PixelCrushers.QuestMachine.Quest _);
 			return _changedQuestDataList[questID];
 		}
 
@@ -1099,7 +1099,7 @@ namespace TalviNex
 		/// Caches the quest together with its container key and its index, which
 		/// SetQuestDataToGameData needs to write the bytes back to the same slot.
 		/// </summary>
-		private void SetQuestDataForMigration(string questID, out Quest questInstance)
+		private void SetQuestDataForMigration(string questID, out PixelCrushers.QuestMachine.Quest questInstance)
 		{
 			var questAsset = QuestMachine.GetQuestAsset(questID);
 
@@ -1125,7 +1125,7 @@ namespace TalviNex
 
 		private QuestNode GetQuestNode(string questID, string nodeID)
 		{
-			Quest quest = GetQuest(questID);
+			PixelCrushers.QuestMachine.Quest quest = GetQuest(questID);
 
 			return quest != null ? quest.GetNode(nodeID) : null;
 		}
@@ -1135,7 +1135,7 @@ namespace TalviNex
 		/// </summary>
 		protected bool CheckQuestState(string questID, QuestState questState)
 		{
-			Quest quest = GetQuest(questID);
+			PixelCrushers.QuestMachine.Quest quest = GetQuest(questID);
 
 			return quest == null ? questState == QuestState.Unassigned : quest.GetState() == questState;
 		}
@@ -1147,7 +1147,7 @@ namespace TalviNex
 
 		protected void SetQuestState(string questID, QuestState questNodeState)
 		{
-			Quest quest = GetQuest(questID);
+			PixelCrushers.QuestMachine.Quest quest = GetQuest(questID);
 
 			if (quest == null) return;
 
@@ -1236,9 +1236,9 @@ namespace TalviNex
 			}
 		}
 
-		protected Quest GetQuestInPlayerStoryData(string questID)
+		protected PixelCrushers.QuestMachine.Quest GetQuestInPlayerStoryData(string questID)
 		{
-			SetQuestDataForMigrationInPlayerStoryData(questID, out Quest questInstance);
+			SetQuestDataForMigrationInPlayerStoryData(questID, out PixelCrushers.QuestMachine.Quest questInstance);
 			return questInstance;
 		}
 
@@ -1246,7 +1246,7 @@ namespace TalviNex
 		/// The same as SetQuestDataForMigration, but it looks only in the "Player" record. It adds
 		/// to the same cache, so requesting an ID that is already cached throws.
 		/// </summary>
-		private void SetQuestDataForMigrationInPlayerStoryData(string questID, out Quest questInstance)
+		private void SetQuestDataForMigrationInPlayerStoryData(string questID, out PixelCrushers.QuestMachine.Quest questInstance)
 		{
 			var questAsset = QuestMachine.GetQuestAsset(questID);
 

@@ -39,7 +39,7 @@ namespace TalviNex
             yield break;
         }
 
-        private CurrentTopPriorityQuestData FindTopPriorityQuestTitle(List<Quest> quests)
+        private CurrentTopPriorityQuestData FindTopPriorityQuestTitle(List<PixelCrushers.QuestMachine.Quest> quests)
         {
             CurrentTopPriorityQuestData data = new CurrentTopPriorityQuestData();
             // With no active quest the saved data keeps int.MaxValue and an empty title, which

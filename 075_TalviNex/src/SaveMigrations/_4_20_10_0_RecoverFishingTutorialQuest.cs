@@ -133,7 +133,7 @@ namespace TalviNex.SaveMigrations
                 Debug.Log($"[_4_20_10_0_RecoverFishingTutorialQuest] 퀘스트 진행 상황을 되돌리는 중...");
 
                 // 퀘스트 진행 상황 되돌리기
-                Quest quest_learnFishingQuest = GetQuest(Quests.LearnFishing.ID);
+                PixelCrushers.QuestMachine.Quest quest_learnFishingQuest = GetQuest(Quests.LearnFishing.ID);
                 // GetQuest may return null when the quest asset cannot be found; the remaining
                 // resets still run so the letter can be replayed.
                 if (quest_learnFishingQuest != null)

@@ -9,7 +9,7 @@ namespace TalviNex
     [PublicAPI]
     public static class QuestExtension
     {
-        public static bool CheckLuaConditionSet(this Quest quest)
+        public static bool CheckLuaConditionSet(this PixelCrushers.QuestMachine.Quest quest)
         {
             if (quest.hasOfferConditions)
             {

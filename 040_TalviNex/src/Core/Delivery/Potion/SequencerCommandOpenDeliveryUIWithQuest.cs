@@ -21,7 +21,7 @@ namespace TalviNex.Core.Delivery.Potion
             string prevSuccessText = SequencerUtility.ParseParameterForLuaCode(GetParameter(1), "");
 
             // Delivery System 커스텀 - Sequencer Command - MOD START
-            DeliveryData deliveryData = DeliveryQuestUtility.GetDeliveryDataFromQuestID(questDatabaseName, out Quest currentQuest);
+            DeliveryData deliveryData = DeliveryQuestUtility.GetDeliveryDataFromQuestID(questDatabaseName, out PixelCrushers.QuestMachine.Quest currentQuest);
             // A quest without delivery data ends the command without opening any UI.
             if (!deliveryData) { Stop(); return; }
 

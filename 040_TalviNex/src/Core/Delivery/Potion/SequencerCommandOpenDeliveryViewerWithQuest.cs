@@ -20,7 +20,7 @@ namespace TalviNex.Core.Delivery.Potion
             string okButtonText = SequencerUtility.ParseParameterForLuaCode(GetParameter(1), "");
 
             // Delivery System 커스텀 - Sequencer Command - MOD START
-            DeliveryData deliveryData = DeliveryQuestUtility.GetDeliveryDataFromQuestID(deliveryDataID, out Quest currentQuest);
+            DeliveryData deliveryData = DeliveryQuestUtility.GetDeliveryDataFromQuestID(deliveryDataID, out PixelCrushers.QuestMachine.Quest currentQuest);
             // If the quest has no delivery data, the command ends without showing the viewer.
             if (!deliveryData) { Stop(); return; }
 

@@ -58,7 +58,7 @@ namespace TalviNex.Core.Delivery.Potion
             }
 
             object arg = args.sender;
-            Quest quest = arg as Quest;
+            PixelCrushers.QuestMachine.Quest quest = arg as PixelCrushers.QuestMachine.Quest;
 
             if (quest is null || !quest.IsPotionDeliveryQuest())
             {
@@ -118,7 +118,7 @@ namespace TalviNex.Core.Delivery.Potion
             // 모든 절차적으로 생성된 퀘스트를 삭제
             for (int i = 0; i < _questGiver.questList.Count; i++)
             {
-                Quest quest = _questGiver.questList[i];
+                PixelCrushers.QuestMachine.Quest quest = _questGiver.questList[i];
 
                 if (DestroyQuest(quest))
                 {
@@ -151,7 +151,7 @@ namespace TalviNex.Core.Delivery.Potion
             {
                 // The data pool is narrowed to entries that list this giver; i counts only quests
                 // actually added, so skipped entries don't leave gaps in the index.
-                Quest quest = deliveryQuest.Generate(_questGiver.id.value, deliveryQuestGroup.Tag, _deliveryDataPool.Where(x => x.IsContainsQuestGiver(_questGiver.id.value)).ToArray(), i);
+                PixelCrushers.QuestMachine.Quest quest = deliveryQuest.Generate(_questGiver.id.value, deliveryQuestGroup.Tag, _deliveryDataPool.Where(x => x.IsContainsQuestGiver(_questGiver.id.value)).ToArray(), i);
 
                 // 해당 납품에서 사용될 수 있는 퀘스트 목록이 하나도 없으면 null임. 1개라도 있으면 Quest를 반환함
                 if (quest)
@@ -162,7 +162,7 @@ namespace TalviNex.Core.Delivery.Potion
             }
         }
 
-        public bool DestroyQuest(Quest quest)
+        public bool DestroyQuest(PixelCrushers.QuestMachine.Quest quest)
         {
             if (!quest.IsPotionDeliveryQuest())
             {
@@ -186,7 +186,7 @@ namespace TalviNex.Core.Delivery.Potion
                 return;
             }
 
-            foreach (Quest quest in _questGiver.questList)
+            foreach (PixelCrushers.QuestMachine.Quest quest in _questGiver.questList)
             {
                 if (quest.GetPotionDeliveryQuestGroupTag().Equals(questGroupTag))
                 {
@@ -222,7 +222,7 @@ namespace TalviNex.Core.Delivery.Potion
 
         private bool HasProceduralQuest()
         {
-            foreach (Quest quest in _questGiver.questList)
+            foreach (PixelCrushers.QuestMachine.Quest quest in _questGiver.questList)
             {
                 if (quest.IsPotionDeliveryQuest())
                 {
@@ -248,7 +248,7 @@ namespace TalviNex.Core.Delivery.Potion
             return group;
         }
 
-        public void RetrieveQuest(Quest quest)
+        public void RetrieveQuest(PixelCrushers.QuestMachine.Quest quest)
         {
             // Only an accepted (Active) quest can be taken back; every other state returns without
             // changes.
@@ -276,7 +276,7 @@ namespace TalviNex.Core.Delivery.Potion
             SetQuestStateWithinSameQuestGroup(quest.GetPotionDeliveryQuestGroupTag(), QuestState.WaitingToStart);
 
             // 퀘스트를 초기 상태로 리셋시킴
-            void ResetQuest(Quest quest)
+            void ResetQuest(PixelCrushers.QuestMachine.Quest quest)
             {
                 quest.SetState(QuestState.WaitingToStart, true);
 

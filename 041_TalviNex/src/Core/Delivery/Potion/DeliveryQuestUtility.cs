@@ -10,7 +10,7 @@ namespace TalviNex.Core.Delivery.Potion
 {
     public static class DeliveryQuestUtility
     {
-        public static void SetDeliveryData(this Quest self, DeliveryData deliveryData, string groupTag)
+        public static void SetDeliveryData(this PixelCrushers.QuestMachine.Quest self, DeliveryData deliveryData, string groupTag)
         {
             // The delivery data is held in a container action on the WaitingToStart state, created
             // on first use and reused afterwards.
@@ -38,7 +38,7 @@ namespace TalviNex.Core.Delivery.Potion
             container.QuestGroupTag = groupTag;                  
         }            
 
-        public static DeliveryData GetDeliveryData(this Quest self)
+        public static DeliveryData GetDeliveryData(this PixelCrushers.QuestMachine.Quest self)
         {
             var container = GetPotionDeliveryQuestDataContainer(self);
 
@@ -50,7 +50,7 @@ namespace TalviNex.Core.Delivery.Potion
             return container.DeliveryData;
         }
 
-        public static string GetPotionDeliveryQuestGroupTag(this Quest self)
+        public static string GetPotionDeliveryQuestGroupTag(this PixelCrushers.QuestMachine.Quest self)
         {
             var container = GetPotionDeliveryQuestDataContainer(self);
 
@@ -62,7 +62,7 @@ namespace TalviNex.Core.Delivery.Potion
             return string.Empty;
         }
 
-        public static bool IsPotionDeliveryQuest(this Quest self)
+        public static bool IsPotionDeliveryQuest(this PixelCrushers.QuestMachine.Quest self)
         {
             // A quest counts as a potion delivery quest only when it is procedurally generated and
             // carries delivery data.
@@ -79,19 +79,19 @@ namespace TalviNex.Core.Delivery.Potion
             return true;
         }
 
-        public static PotionDeliveryQuestDataContainer GetPotionDeliveryQuestDataContainer(Quest quest)
+        public static PotionDeliveryQuestDataContainer GetPotionDeliveryQuestDataContainer(PixelCrushers.QuestMachine.Quest quest)
         {
             return GetDataContainerQuestActionList(quest).OfType<PotionDeliveryQuestDataContainer>().FirstOrDefault();
         }
 
-        private static List<QuestAction> GetDataContainerQuestActionList(Quest quest)
+        private static List<QuestAction> GetDataContainerQuestActionList(PixelCrushers.QuestMachine.Quest quest)
         {
             // All container lookups and additions use the WaitingToStart action list, so the
             // container has to live there to be found.
             return quest.GetStateInfo(QuestState.WaitingToStart).actionList;
         }
 
-        public static DeliveryData GetDeliveryDataFromQuestID(string questID, out Quest quest)
+        public static DeliveryData GetDeliveryDataFromQuestID(string questID, out PixelCrushers.QuestMachine.Quest quest)
         {
             quest = QuestMachine.GetQuestInstance(questID);
 

@@ -12,7 +12,7 @@ namespace TalviNex.Core.Delivery.Potion
         [SerializeField]
         [AllowNesting]
         [Label("퀘스트 템플릿")]
-        private Quest _questTemplate;
+        private PixelCrushers.QuestMachine.Quest _questTemplate;
 
         [SerializeReference, SubclassSelector]
         [AllowNesting]
@@ -33,7 +33,7 @@ namespace TalviNex.Core.Delivery.Potion
         /// Builds one quest for a giver from the template; returns null when no choice logic is set
         /// or it picks nothing from the pool.
         /// </summary>
-        public Quest Generate(string questGiverID, string groupTag, IReadOnlyList<PotionDeliveryData> pool, int index)
+        public PixelCrushers.QuestMachine.Quest Generate(string questGiverID, string groupTag, IReadOnlyList<PotionDeliveryData> pool, int index)
         {
             PotionDeliveryData deliveryData = _deliveryDataChoiceLogic?.Choose(pool);
 

@@ -42,7 +42,7 @@ namespace TalviNex.Core.Delivery.Potion
         [LuaMethod(null, "플레이어가 해당 물약 납품 Quest를 받을 수 있는지 판단하여 결과를 반환합니다.")]
         private static bool CanAcceptPotionDeliveryQuest(string questID)
         {
-            DeliveryQuestUtility.GetDeliveryDataFromQuestID(questID, out Quest quest);
+            DeliveryQuestUtility.GetDeliveryDataFromQuestID(questID, out PixelCrushers.QuestMachine.Quest quest);
 
             if (quest == null)
             {
@@ -60,7 +60,7 @@ namespace TalviNex.Core.Delivery.Potion
         [LuaMethod(null, "이미 받은 물약 납품 퀘스트를 포기합니다.")]
         private static void AbandonPotionDeliveryQuest(string questID)
         {
-            DeliveryQuestUtility.GetDeliveryDataFromQuestID(questID, out Quest quest);
+            DeliveryQuestUtility.GetDeliveryDataFromQuestID(questID, out PixelCrushers.QuestMachine.Quest quest);
 
             if (quest == null)
             {

@@ -26,7 +26,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
         [SerializeField] private TextMeshProUGUI _questSummaryView;
         [SerializeField] private ItemSlotUIView[] _itemSlotUIViews;
 
-        private Quest _questInstance;
+        private PixelCrushers.QuestMachine.Quest _questInstance;
         
         public string Title
         {
