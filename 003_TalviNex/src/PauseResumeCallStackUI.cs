@@ -69,7 +69,7 @@ namespace TalviNex
 
         private void Update()
         {
-            if (CheatController.Enable && Input.GetKeyDown(KeyCode.F10))
+            if (CheatController.Enable && UnityEngine.Input.GetKeyDown(KeyCode.F10))
             {
                 if (_isShowing)
                 {

@@ -13,7 +13,7 @@ namespace TalviNex.Cat
     public class AdoptedCatSpawner : MonoBehaviour
     {
         [SerializeField, ReadOnly] internal string _sceneName;
-        [SerializeField] internal NodeCanvas.StateMachines.FSM _catFirstSchedule;
+        [SerializeField] internal global::NodeCanvas.StateMachines.FSM _catFirstSchedule;
 
         public Action OnCreate;
 
@@ -76,7 +76,7 @@ namespace TalviNex.Cat
             // instead of being spawned again.
             if (_spawnedCat != null)
             {
-                _spawnedCat.GetComponent<NodeCanvas.StateMachines.FSMOwner>().RestartBehaviour();
+                _spawnedCat.GetComponent<global::NodeCanvas.StateMachines.FSMOwner>().RestartBehaviour();
                 _spawnedCat.GetComponent<CatController>().OnCreated();
                 _spawnedCat.GetComponent<CatController>().SendFirstCatScheduleToFSM(_catFirstSchedule);
                 OnCreate?.Invoke();

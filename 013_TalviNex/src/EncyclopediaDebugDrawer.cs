@@ -45,7 +45,7 @@ namespace TalviNex
 			if (!Cheat.CheatController.Enable)
 				return;
 
-			if (Input.GetKeyDown(KeyCode.F2))
+			if (UnityEngine.Input.GetKeyDown(KeyCode.F2))
 			{
 				_show = !_show;
 

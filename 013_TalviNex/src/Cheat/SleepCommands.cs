@@ -12,7 +12,7 @@ namespace TalviNex.Cheat
 				return;
 			}
 
-			if (Input.GetKeyDown(KeyCode.F5))
+			if (UnityEngine.Input.GetKeyDown(KeyCode.F5))
 			{
 				// F5 jumps the clock to the forced sleep time, only while cheats are enabled.
 				SleepUtility.SetTimeToForceSleepTime();

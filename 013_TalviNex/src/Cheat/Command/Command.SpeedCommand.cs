@@ -30,11 +30,11 @@ namespace TalviNex.Cheat.Command
 			// Hotkeys are ignored unless cheats are enabled.
 			if (CheatController.Enable)
 			{
-				if (Input.GetKeyDown(KeyCode.V))
+				if (UnityEngine.Input.GetKeyDown(KeyCode.V))
 				{
 					EnableCheat();
 				}
-				else if (Input.GetKeyUp(KeyCode.V))
+				else if (UnityEngine.Input.GetKeyUp(KeyCode.V))
 				{
 					DisableCheat();
 				}

@@ -12,7 +12,7 @@ namespace TalviNex.UI.BrewingFlowUI.Views
         /// Expects GoalData to be a FireControlPhaseGoalData; any other type makes goalData null
         /// and the next line throws.
         /// </summary>
-        public override void SetContent(Core.ContentDatabase.Brewing.Data.BrewingRecipe.BrewingStep step)
+        public override void SetContent(TalviNex.Core.ContentDatabase.Brewing.Data.BrewingRecipe.BrewingStep step)
         {
             var goalData = step.GoalData as FireControlPhaseGoalData;
             

@@ -18,7 +18,7 @@ namespace TalviNex.UI.BrewingFlowUI.Views
             if(!_contentParentView) _contentParentView = transform;
         }
 
-        public override void SetContent(Core.ContentDatabase.Brewing.Data.BrewingRecipe.BrewingStep step)
+        public override void SetContent(TalviNex.Core.ContentDatabase.Brewing.Data.BrewingRecipe.BrewingStep step)
         {
             var goalData = step.GoalData as IngredientSelectPhaseGoalData;
             

@@ -12,7 +12,7 @@ namespace TalviNex.UI.BrewingFlowUI.Views
         [SerializeField] private Sprite _clockwiseIcon;
         [SerializeField] private Sprite _counterClockwiseIcon;
         
-        public override void SetContent(Core.ContentDatabase.Brewing.Data.BrewingRecipe.BrewingStep step)
+        public override void SetContent(TalviNex.Core.ContentDatabase.Brewing.Data.BrewingRecipe.BrewingStep step)
         {
             // Expects GoalData to be a LadleStirPhaseGoalData; any other type makes goalData null
             // and the next line throws.
