@@ -5,7 +5,7 @@ using NaughtyAttributes;
 using TalviNex.Camera;
 using TalviNex.EntityEnvironmentVFX.ShaderController.Buffer;
 using TalviNex.Interaction;
-using TalviNex.StatusEffect;
+using static TalviNex.StatusEffect;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Utility;

@@ -14,7 +14,7 @@ using TalviNex.Save.Utility;
 using TalviNex.Sleep;
 using TalviNex.Stamina.Action;
 using TalviNex.Time;
-using TalviNex.Tool;
+using static TalviNex.Tool;
 using TalviNex.UI.Notification;
 using System;
 using System.Collections;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using QFSW.QC;
 using TalviNex.Item.Potion.Effect;
-using TalviNex.StatusEffect;
+using static TalviNex.StatusEffect;
 using UnityEngine;
 
 namespace TalviNex

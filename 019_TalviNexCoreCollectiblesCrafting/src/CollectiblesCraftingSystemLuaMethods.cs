@@ -1,5 +1,5 @@
 using UnityEngine;
-using TalviNex.LuaUtility;
+using static TalviNex.LuaUtility;
 
 namespace TalviNex.Core.CollectiblesCraftingSystem
 {

@@ -5,7 +5,7 @@ using TalviNex;
 using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.Core.DataAnalytics;
 using TalviNex.LevelTheme;
-using TalviNex.GameLevel;
+using static TalviNex.GameLevel;
 using TalviNex.GameLevel.UI;
 using TalviNex.StatsAndAchievement;
 using TalviNex.UI.Notification;

@@ -1,7 +1,7 @@
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Crafting;
-using TalviNex.LuaUtility;
+using static TalviNex.LuaUtility;
 using UnityEngine;
 
 namespace TalviNex

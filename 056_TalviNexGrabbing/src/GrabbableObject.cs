@@ -5,7 +5,7 @@ using NaughtyAttributes;
 using TalviNex.Grabbing.Data;
 using TalviNex.Interaction;
 using TalviNex.Layered2DSystem;
-using TalviNex.StatusEffect;
+using static TalviNex.StatusEffect;
 using TalviNex.Utilities;
 using UnityEngine;
 using UnityEngine.Events;

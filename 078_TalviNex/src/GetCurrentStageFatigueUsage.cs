@@ -1,7 +1,7 @@
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using TalviNex;
-using TalviNex.Tool;
+using static TalviNex.Tool;
 using TalviNex.Utility;
 using UnityEngine;
 

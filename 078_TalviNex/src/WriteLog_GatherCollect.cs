@@ -2,7 +2,7 @@ using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using TalviNex;
 using TalviNex.Creature;
-using TalviNex.Tool;
+using static TalviNex.Tool;
 using UnityEngine;
 
 namespace TalviNex

@@ -6,7 +6,7 @@ using Opsive.UltimateInventorySystem.Crafting;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.Manufacture;
-using TalviNex.NotificationCenter;
+using static TalviNex.NotificationCenter;
 using UnityEngine;
 using UnityEngine.Localization;
 using TalviNex.LevelTheme;

@@ -1,7 +1,7 @@
 using System.Linq;
 using Opsive.UltimateInventorySystem.Crafting;
 using TalviNex.Encyclopedia.Runtime;
-using TalviNex.GlobalVariable;
+using static TalviNex.GlobalVariable;
 using TalviNex.LevelTheme;
 using TalviNex.MF.Runtime;
 using TalviNex.UI.Core.UVMP.Components;

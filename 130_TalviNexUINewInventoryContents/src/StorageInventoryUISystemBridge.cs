@@ -7,7 +7,7 @@ using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Core;
 using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.HUD;
-using TalviNex.PauseController;
+using static TalviNex.PauseController;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.UI.Core.UVMP.Shared.UltimateInventorySystem;
 using TalviNex.UI.Notification;

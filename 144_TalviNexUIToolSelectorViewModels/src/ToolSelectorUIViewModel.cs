@@ -1,9 +1,9 @@
 using NaughtyAttributes;
 using TalviNex.Input;
-using TalviNex.PauseController;
+using static TalviNex.PauseController;
 using TalviNex.UI.Core.UVMP;
 using TalviNex.UI.ToolSelector.Views;
-using TalviNex.Tool;
+using static TalviNex.Tool;
 using TalviNex.Tool.ToolController;
 using Opsive.Shared.Events;
 using System.Collections;

@@ -1,6 +1,6 @@
 using System.Collections;
 using Opsive.UltimateInventorySystem.Core;
-using TalviNex.Encyclopedia;
+using static TalviNex.Encyclopedia;
 using TalviNex.UI;
 using UnityEngine;
 

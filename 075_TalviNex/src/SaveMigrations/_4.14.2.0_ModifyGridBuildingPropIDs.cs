@@ -1,6 +1,6 @@
 #region
 
-using TalviNex.SaveMigration;
+using static TalviNex.SaveMigration;
 
 #endregion
 

@@ -4,7 +4,7 @@ using NodeCanvas.Framework;
 using NodeCanvas.Framework.Internal;
 using ParadoxNotion;
 using ParadoxNotion.Design;
-using TalviNex.Tool;
+using static TalviNex.Tool;
 
 namespace TalviNex.NodeCanvas
 {

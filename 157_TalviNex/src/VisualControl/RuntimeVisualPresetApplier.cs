@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using static Rendering.VolumePreset;
-using TalviNex.GameLevelTransistor;
+using static TalviNex.GameLevelTransistor;
 
 namespace TalviNex.VisualControl
 {

@@ -14,7 +14,7 @@ using TalviNex.AudioControl;
 using TalviNex.UI.Ingredient;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.GridBuildingSystem;
-using TalviNex.GridBuildingSystem.PropData;
+using static TalviNex.GridBuildingSystem.PropData;
 using TalviNex.Time;
 using TalviNex.UI.MailBox;
 using TalviNex.UI.Manufacture;

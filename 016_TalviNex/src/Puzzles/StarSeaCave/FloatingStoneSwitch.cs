@@ -5,7 +5,7 @@ using NaughtyAttributes;
 using TalviNex.AudioControl;
 using TalviNex.Core.Animation;
 using TalviNex.Grabbing;
-using TalviNex.ObjectIdentifier;
+using static TalviNex.ObjectIdentifier;
 using TalviNex.Utility;
 using UnityEngine;
 using UnityEngine.Events;

@@ -9,7 +9,7 @@ using TalviNex.Core.ContentDatabase.Puzzle;
 using TalviNex.Core.EventTriggerArea;
 using TalviNex.Grabbing;
 using TalviNex.Grabbing.Data;
-using TalviNex.StatusEffect;
+using static TalviNex.StatusEffect;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;

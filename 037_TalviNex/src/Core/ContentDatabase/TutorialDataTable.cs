@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using NaughtyAttributes;
 using UnityEngine.Localization;
-using TalviNex.GlobalVariable;
+using static TalviNex.GlobalVariable;
 using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.GlobalVariable.Extensions;
 using UnityEngine.Serialization;

@@ -4,7 +4,7 @@ using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
-using TalviNex.Core.ContentDatabase.InventoryPredefinedRule;
+using static TalviNex.Core.ContentDatabase.InventoryPredefinedRule;
 using TalviNex.UI.Brewing;
 using TalviNex.UI.BrewingInformation;
 using TalviNex.UI.BrewingInformation.Views;

@@ -1,5 +1,5 @@
 using System;
-using TalviNex.Core.ContentDatabase.InventoryPredefinedRule;
+using static TalviNex.Core.ContentDatabase.InventoryPredefinedRule;
 using TalviNex.UI.Core.UVMP;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Manufacture;

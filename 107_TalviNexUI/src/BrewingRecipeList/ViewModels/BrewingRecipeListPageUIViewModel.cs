@@ -6,7 +6,7 @@ using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
 using TalviNex.LevelTheme;
 using TalviNex.UI.BrewingRecipeList.Views;
-using TalviNex.LuaUtility;
+using static TalviNex.LuaUtility;
 using TalviNex.SceneManagement;
 using TalviNex.UI;
 using TalviNex.UI.Brewing.ViewModels;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using TalviNex.Encyclopedia;
+using static TalviNex.Encyclopedia;
 using TalviNex.LevelTheme;
 using TalviNex.UI.Encyclopedia.ViewModels;
 using DataType = TalviNex.Encyclopedia.DataType;

@@ -7,7 +7,7 @@ using TalviNex.Creature;
 using TalviNex.Interaction;
 using TalviNex.Time;
 using TMPro;
-using TalviNex.StatusEffect;
+using static TalviNex.StatusEffect;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 using TriInspector;
 using UnityEngine;
-using TalviNex.StatusEffect;
+using static TalviNex.StatusEffect;
 using System;
 using System.Collections.Generic;
 using TalviNex.UI.Core.UVMP;

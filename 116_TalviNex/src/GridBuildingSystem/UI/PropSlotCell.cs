@@ -5,7 +5,7 @@ using NaughtyAttributes;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.CollectiblesCraftingSystem;
 using TalviNex.Item;
-using TalviNex.UI.NameIndicator;
+using static TalviNex.UI.NameIndicator;
 using TalviNex.UI.Reform;
 using Opsive.UltimateInventorySystem.Core;
 using TMPro;

@@ -8,7 +8,7 @@ using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Exchange;
 using PixelCrushers.DialogueSystem;
 using TalviNex.Commerce;
-using TalviNex.Commerce.GeneralTransaction;
+using static TalviNex.Commerce.GeneralTransaction;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.LuaScript;
 using TalviNex.Quest;

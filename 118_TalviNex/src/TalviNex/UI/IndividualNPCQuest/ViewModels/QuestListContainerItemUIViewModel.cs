@@ -1,7 +1,7 @@
 using System;
 using NaughtyAttributes;
 using PixelCrushers.DialogueSystem;
-using TalviNex.Encyclopedia;
+using static TalviNex.Encyclopedia;
 using TalviNex.LevelTheme;
 using TalviNex.UI.Core.UVMP.Components;
 using TMPro;
