@@ -6,7 +6,7 @@ using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.Core.DataAnalytics;
 using TalviNex.LevelTheme;
 using static TalviNex.GameLevel;
-using TalviNex.GameLevel.UI;
+using static TalviNex.GameLevel;
 using TalviNex.StatsAndAchievement;
 using TalviNex.UI.Notification;
 using System;

@@ -32,7 +32,7 @@ namespace TalviNex
         /// <param name="id">가져올 변수의 Id</param>
         /// <typeparam name="T">가져올 예상 타입</typeparam>
         /// <returns>값</returns>
-        public static T Get<T>(int id)
+        public static T Get<T>(this int id)
         {
             // Returns default(T) and logs an error on an unused id, an out-of-range id or a type
             // mismatch; it never throws for these.

@@ -1,4 +1,4 @@
-using TalviNex.Tool.ToolController;
+using static TalviNex.ToolController;
 using UnityEngine;
 using UnityEngine.InputSystem;
 

@@ -43,7 +43,7 @@ namespace TalviNex.Manufacture
         protected override IEnumerator OnStartCraft()
         {
             var pauseResumeExecuteInfo = new PauseResumeExecuteInfo(this);
-            PauseController.PauseController.Pause(PauseType.Crafting, pauseResumeExecuteInfo);
+            PauseController.Pause(PauseType.Crafting, pauseResumeExecuteInfo);
             
             AnimatorModule.SetPlayerActive(false);
             AnimatorModule.SetCutscenePlayerActive(true);
@@ -66,7 +66,7 @@ namespace TalviNex.Manufacture
             WriteLog(PropObject, CrafterModule);
             CrafterModule.TryGiveResult();
             
-            PauseController.PauseController.Resume(PauseType.Crafting, pauseResumeExecuteInfo);
+            PauseController.Resume(PauseType.Crafting, pauseResumeExecuteInfo);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using NaughtyAttributes;
-using TalviNex.GlobalVariable.Extensions;
+using static TalviNex.GlobalVariable;
 using TalviNex.UI.Core.UVMP.Components.Context;
 using TalviNex.UI.Note.ViewModels;
 using TalviNex.UI.Note.Shared;

@@ -42,14 +42,14 @@ namespace TalviNex.UI.Manufacture
                 var maxPercentage = themeType is >= LevelThemeType.Halloween and <= LevelThemeType.Christmas
                     ? 50
                     : 40;
-                var isUnLocked = Encyclopedia.Encyclopedia.IsThemeRewardReachedByID($"{id}-creature-{maxPercentage}");
+                var isUnLocked = TalviNex.Encyclopedia.IsThemeRewardReachedByID($"{id}-creature-{maxPercentage}");
                 // The notice is shown only when locked and not suppressed; the result is the same
                 // either way.
                 if (!isUnLocked && !withOutNotify)
                 {
                     var notEnoughText = _notEnoughThemePercentageText.GetLocalizedStringSafe();
                     
-                    NotificationCenter.NotificationCenter.Notify(NotificationPath.System, Priority.High, new SystemMessageFormat(notEnoughText));
+                    NotificationCenter.Notify(NotificationPath.System, Priority.High, new SystemMessageFormat(notEnoughText));
                 }
                 if (!isUnLocked)
                 {
@@ -62,7 +62,7 @@ namespace TalviNex.UI.Manufacture
                     return true;
                 }
                 
-                return Encyclopedia.Encyclopedia.IsATierQualified(creatureInfo.DataIdentifier);
+                return TalviNex.Encyclopedia.IsATierQualified(creatureInfo.DataIdentifier);
             }
             return false;
         }

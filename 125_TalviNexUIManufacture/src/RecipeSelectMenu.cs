@@ -1,6 +1,6 @@
 using System.Linq;
 using Opsive.UltimateInventorySystem.Crafting;
-using TalviNex.Encyclopedia.Runtime;
+using static TalviNex.Encyclopedia;
 using static TalviNex.GlobalVariable;
 using TalviNex.LevelTheme;
 using TalviNex.MF.Runtime;

@@ -664,7 +664,7 @@ namespace TalviNex.UI.NewInventory.Contents
 
             // Paused with this bridge as the owner; OnDisconnect resumes with the same owner, so
             // the two must stay paired.
-            PauseController.PauseController.Pause(PauseType.UI, new PauseResumeExecuteInfo(this, null));
+            PauseController.Pause(PauseType.UI, new PauseResumeExecuteInfo(this, null));
         }
 
         protected override void OnDisconnect()
@@ -683,7 +683,7 @@ namespace TalviNex.UI.NewInventory.Contents
 
             UIContext.RequestShowHUD(HUDType.CurrencyIndicator);
 
-            PauseController.PauseController.Resume(PauseType.UI, new PauseResumeExecuteInfo(this, null));
+            PauseController.Resume(PauseType.UI, new PauseResumeExecuteInfo(this, null));
         }
 
         protected override void OnLayoutChanged()

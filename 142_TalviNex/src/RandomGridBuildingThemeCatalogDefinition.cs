@@ -1,4 +1,4 @@
-using GlobalVariable;
+using static TalviNex.GlobalVariable;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Exchange;
 using TalviNex.Core.ContentDatabase;
@@ -8,7 +8,7 @@ using TalviNex.LevelTheme;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Encyclopedia = TalviNex.Encyclopedia.Encyclopedia;
+using Encyclopedia = TalviNex.Encyclopedia;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -4,7 +4,7 @@ using static TalviNex.PauseController;
 using TalviNex.UI.Core.UVMP;
 using TalviNex.UI.ToolSelector.Views;
 using static TalviNex.Tool;
-using TalviNex.Tool.ToolController;
+using static TalviNex.ToolController;
 using Opsive.Shared.Events;
 using System.Collections;
 using UnityEngine;
@@ -43,7 +43,7 @@ namespace TalviNex.UI.ToolSelector.ViewModels
         {
             base.OnEnable();
 
-            PauseController.PauseController.OnInputPause += Hide;
+            PauseController.OnInputPause += Hide;
             EventHandler.RegisterEvent("ToolSelectorHUDClose", Hide);
             PlayerInputController.OpenToolSelectorPerformed += PlayerInputController_OpenToolSelectorPerformed;
             PlayerInputController.ToolControllerNavigatePerformed += PlayerInputController_ToolControllerNavigatePerformed;
@@ -56,7 +56,7 @@ namespace TalviNex.UI.ToolSelector.ViewModels
         {
             base.OnDisable();
 
-            PauseController.PauseController.OnInputPause -= Hide;
+            PauseController.OnInputPause -= Hide;
             EventHandler.UnregisterEvent("ToolSelectorHUDClose", Hide);
             PlayerInputController.OpenToolSelectorPerformed -= PlayerInputController_OpenToolSelectorPerformed;
             PlayerInputController.ToolControllerNavigatePerformed -= PlayerInputController_ToolControllerNavigatePerformed;

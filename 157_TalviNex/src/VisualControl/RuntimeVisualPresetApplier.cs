@@ -83,13 +83,13 @@ namespace TalviNex.VisualControl
         private void OnEnable()
         {
             TimeManager.OnTimeChanged += InitializeLerpProperties;
-            GameLevelTransistor.GameLevelTransistor.OnEnterGameLevelCompleted += ChangeVisualImmediately;
+            GameLevelTransistor.OnEnterGameLevelCompleted += ChangeVisualImmediately;
         }           
 
         private void OnDisable()
         {
             TimeManager.OnTimeChanged -= InitializeLerpProperties;
-            GameLevelTransistor.GameLevelTransistor.OnEnterGameLevelCompleted -= ChangeVisualImmediately;
+            GameLevelTransistor.OnEnterGameLevelCompleted -= ChangeVisualImmediately;
         }
 
         private void ChangeVisualImmediately(string scene, GameObject traveler)

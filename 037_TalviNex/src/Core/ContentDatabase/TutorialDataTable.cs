@@ -4,7 +4,7 @@ using NaughtyAttributes;
 using UnityEngine.Localization;
 using static TalviNex.GlobalVariable;
 using TalviNex.Core.ContentDatabase.Localization;
-using TalviNex.GlobalVariable.Extensions;
+using static TalviNex.GlobalVariable;
 using UnityEngine.Serialization;
 
 namespace TalviNex.Core.ContentDatabase

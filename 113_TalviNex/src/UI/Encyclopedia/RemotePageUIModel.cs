@@ -41,17 +41,17 @@ namespace TalviNex.UI.Encyclopedia
 
         IReadOnlyList<ListItemPointer> GetListViewItems(int categoryIndex, LevelThemeType themeType)
         {
-            return TalviNex.Encyclopedia.Encyclopedia.GetThemeContents(themeType, CategoryType).Select(model => new ListItemPointer(categoryIndex, model)).ToArray();
+            return TalviNex.Encyclopedia.GetThemeContents(themeType, CategoryType).Select(model => new ListItemPointer(categoryIndex, model)).ToArray();
         }
 
         public float GetThemeProgress()
         {
-            return TalviNex.Encyclopedia.Encyclopedia.GetThemeProgress(LevelThemeModel.ThemeType, CategoryType);
+            return TalviNex.Encyclopedia.GetThemeProgress(LevelThemeModel.ThemeType, CategoryType);
         }
 
         public float GetThemeProgressTotal()
         {
-            return TalviNex.Encyclopedia.Encyclopedia.GetThemeProgressTotal(LevelThemeModel.ThemeType, CategoryType);
+            return TalviNex.Encyclopedia.GetThemeProgressTotal(LevelThemeModel.ThemeType, CategoryType);
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace TalviNex.UI.Encyclopedia
         {            
             float totalProgressAmount = GetThemeProgressTotal();
             
-            return TalviNex.Encyclopedia.Encyclopedia.GetThemeRewards(LevelThemeModel.ThemeType, CategoryType).Select(rewardModel => new ThemeProgressRewardUIModel
+            return TalviNex.Encyclopedia.GetThemeRewards(LevelThemeModel.ThemeType, CategoryType).Select(rewardModel => new ThemeProgressRewardUIModel
             {
                 Percentage = rewardModel.Percentage,
                 Position = (rewardModel.Percentage / 100f) * totalProgressAmount,

@@ -48,7 +48,7 @@ namespace TalviNex.UI.EntityIndication.ViewModels.Indicators
         }
 
         // 상태효과 적용 — 인디케이터 추가 후 갱신
-        void StatusEffectHandler_Apply(TalviNex.StatusEffect.StatusEffect effect)
+        void StatusEffectHandler_Apply(TalviNex.StatusEffect effect)
         {
             var newIndicator = Instantiate(IndicatorPrefab, parent:IndicatorContainer, worldPositionStays:false);
             newIndicator.Initialize(effect);
@@ -59,7 +59,7 @@ namespace TalviNex.UI.EntityIndication.ViewModels.Indicators
         }
 
         // 상태효과 해제 — 해당 인디케이터 제거 후 갱신
-        void StatusEffectHandler_Release(TalviNex.StatusEffect.StatusEffect effect)
+        void StatusEffectHandler_Release(TalviNex.StatusEffect effect)
         {
             // Effects are matched by reference; an unknown effect is ignored rather than throwing.
             var indexInIndicatorList = Indicators.FindIndex(x => x.StatusEffect == effect);
@@ -76,7 +76,7 @@ namespace TalviNex.UI.EntityIndication.ViewModels.Indicators
         }
 
         // 상태효과 사용 — 해당 인디케이터의 사용 횟수 텍스트 갱신
-        void StatusEffectHandler_Use(TalviNex.StatusEffect.StatusEffect effect)
+        void StatusEffectHandler_Use(TalviNex.StatusEffect effect)
         {
             var indexInIndicatorList = Indicators.FindIndex(x => x.StatusEffect == effect);
 
