@@ -8,7 +8,7 @@ using PixelCrushers.DialogueSystem;
 using PixelCrushers.QuestMachine;
 using TalviNex;
 using TalviNex.Time;
-using TalviNex.Utility;
+using Utility = TalviNex.Utility.Utility;
 
 
 public static class StorylineControlCommands

@@ -56,7 +56,7 @@ namespace TalviNex
                 if (_uiController.ActionPlayer.Skip())
                     return;
             
-                EventHandler.ExecuteEvent("EncyclopediaToggleRecipeOutput");
+                Opsive.Shared.Events.EventHandler.ExecuteEvent("EncyclopediaToggleRecipeOutput");
             }
         }
 

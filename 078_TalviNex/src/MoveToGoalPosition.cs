@@ -15,7 +15,7 @@ namespace TalviNex
         public BBParameter<float> Speed = 5f;
         public BBParameter<float> ReachDistance = 0.25f;
 
-        [Header("Animator가 없으면 그래프 소유자로부터 가져옵니다.")]
+        [UnityEngine.Header("Animator가 없으면 그래프 소유자로부터 가져옵니다.")]
         public BBParameter<Animator> Animator;
 
         public BBParameter<string> AnimationName;

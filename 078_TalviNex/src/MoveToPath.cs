@@ -19,7 +19,7 @@ namespace TalviNex
         public BBParameter<float> ReachDistance;
         public BBParameter<float> Speed;
 
-        [Header("Animator가 없으면 그래프 소유자로부터 가져옵니다.")]
+        [UnityEngine.Header("Animator가 없으면 그래프 소유자로부터 가져옵니다.")]
         public BBParameter<Animator> Animator;
 
         public BBParameter<string> AnimationName;

@@ -101,12 +101,12 @@ namespace TalviNex
         {
             // Listens only while enabled; the handler flips the shared toggle once for each
             // enabled view receiving the event.
-            EventHandler.RegisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
+            Opsive.Shared.Events.EventHandler.RegisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
         }
 
         private void OnDisable()
         {
-            EventHandler.UnregisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
+            Opsive.Shared.Events.EventHandler.UnregisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
         }
 
         private void OnToggleRecipeOutputPerformed()

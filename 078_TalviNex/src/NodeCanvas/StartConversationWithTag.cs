@@ -61,7 +61,7 @@ namespace TalviNex.NodeCanvas {
         /// </summary>
         private void SetConversationTagVariable(string value) {
             var fsmOwner = agent.GetComponent<FSMOwner>();
-            if (!fsmOwner.TryGetVariable("_currentConversationTag", out Variable variable)) {
+            if (!fsmOwner.TryGetVariable("_currentConversationTag", out global::NodeCanvas.Framework.Variable variable)) {
                 variable = fsmOwner.blackboard.AddVariable("_currentConversationTag", typeof(string));
             }
             variable.value = value;

@@ -259,7 +259,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
         {
             PlayerInputController.OpenPotionSelectorPerformed += Open;
             PauseController.OnInputPause += Close;
-            EventHandler.RegisterEvent("PotionSelectorHUDClose", Close);
+            Opsive.Shared.Events.EventHandler.RegisterEvent("PotionSelectorHUDClose", Close);
 
             _legacyQuickSlotController.Inventory.OnInventoryUpdated += UpdateContent;
             _holdingItemInputController.AllowEquipThrowableItemStateChanged += UpdateContent;
@@ -268,7 +268,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
         {
             PlayerInputController.OpenPotionSelectorPerformed -= Open;
             PauseController.OnInputPause -= Close;
-            EventHandler.UnregisterEvent("PotionSelectorHUDClose", Close);
+            Opsive.Shared.Events.EventHandler.UnregisterEvent("PotionSelectorHUDClose", Close);
 
             _legacyQuickSlotController.Inventory.OnInventoryUpdated -= UpdateContent;
             _holdingItemInputController.AllowEquipThrowableItemStateChanged -= UpdateContent;
