@@ -43,7 +43,7 @@ namespace TalviNex
             Show();
         }
 
-        private void PlayerEquipment_ItemAmountChanged(ItemSlot sender, ItemInfo itemInfo)
+        private void PlayerEquipment_ItemAmountChanged(Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot sender, ItemInfo itemInfo)
         {
             UpdateAttributeIcon();
         }

@@ -15,9 +15,9 @@ namespace TalviNex
     /// </summary>
     public class EquipmentInventory : Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory
     {
-        public delegate void EquippedCallback(ItemSlot sender, ItemInfo itemInfo);
-        public delegate void UnequippedCallback(ItemSlot sender, ItemInfo itemInfo);
-        public delegate void ItemAmountChangedCallback(ItemSlot sender, ItemInfo itemInfo);
+        public delegate void EquippedCallback(Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot sender, ItemInfo itemInfo);
+        public delegate void UnequippedCallback(Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot sender, ItemInfo itemInfo);
+        public delegate void ItemAmountChangedCallback(Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot sender, ItemInfo itemInfo);
         
         private ItemSlotCollection _cachedItemSlotCollection;
         
@@ -108,7 +108,7 @@ namespace TalviNex
 
         private void SlotCollection_ItemAdded(ItemInfo originalItemInfo, ItemStack addedItemStack)
         {
-            if (!TryGetItemSlotByStack(addedItemStack, out ItemSlot itemSlot))
+            if (!TryGetItemSlotByStack(addedItemStack, out Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot itemSlot))
             {
                 return;
             }
@@ -137,7 +137,7 @@ namespace TalviNex
         private void SlotCollection_ItemRemoved(ItemInfo removedItemInfo)
         {
             ItemStack removedStack = removedItemInfo.ItemStack;
-            if (!TryGetItemSlotByStack(removedStack, out ItemSlot itemSlot)) 
+            if (!TryGetItemSlotByStack(removedStack, out Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot itemSlot)) 
             {
                 return;
             }
@@ -191,7 +191,7 @@ namespace TalviNex
             _cachedItemStackAmounts[itemStack] = amount;
         }
         
-        private bool TryGetItemSlotByStack(ItemStack targetStack, out ItemSlot targetItemSlot)
+        private bool TryGetItemSlotByStack(ItemStack targetStack, out Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot targetItemSlot)
         {
             targetItemSlot = default;
             
@@ -206,7 +206,7 @@ namespace TalviNex
 
             // GetSlot may return no slot, for example when the stack is not in any slot, and the
             // caller then ignores the event.
-            ItemSlot? addedItemSlot = itemSlotSet.GetSlot(slotIndex);
+            Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot? addedItemSlot = itemSlotSet.GetSlot(slotIndex);
             if (!addedItemSlot.HasValue)
             {
                 return false;
@@ -234,7 +234,7 @@ namespace TalviNex
             return _itemSlotCollection.GetItemInfoAtSlot(slotIndex);
         }
 
-        public bool TryGetSuitableSlotByItem(ItemInfo itemInfo, out ItemSlot itemSlot)
+        public bool TryGetSuitableSlotByItem(ItemInfo itemInfo, out Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot itemSlot)
         {
             itemSlot = default;
             
@@ -439,15 +439,15 @@ namespace TalviNex
             return Mathf.Max(TalviNex.GlobalVariable.Get<int>(UnlockedSlotCountGlobalVariableID), 0);
         }
         
-        public IEnumerable<ItemSlot> GetUnlockedItemSlots()
+        public IEnumerable<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot> GetUnlockedItemSlots()
         {
             int unlockedSlotsCount = GetUnlockedItemSlotsCount();
             if (!ItemSlotSet || unlockedSlotsCount == 0)
             {
-                return Enumerable.Empty<ItemSlot>();
+                return Enumerable.Empty<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot>();
             }
 
-            IReadOnlyList<ItemSlot> itemSlots = ItemSlotSet.ItemSlots;
+            IReadOnlyList<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot> itemSlots = ItemSlotSet.ItemSlots;
             // When every slot is unlocked, the list itself is returned instead of a lazy Take.
             if(unlockedSlotsCount == itemSlots.Count)
             {

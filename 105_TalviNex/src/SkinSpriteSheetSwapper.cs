@@ -101,7 +101,7 @@ namespace TalviNex
             return item.TryGetAttributeValue("SkinSheet", out assets, true, true);
         }
 
-        private void EquipmentInventory_Equipped(ItemSlot slot, ItemInfo info)
+        private void EquipmentInventory_Equipped(Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot slot, ItemInfo info)
         {
             // Events from other slots are ignored.
             if (slot.Name != _targetSlotName)
@@ -117,7 +117,7 @@ namespace TalviNex
             ApplySwapPairAssets(swapPairAssets);
         }
         
-        private void EquipmentInventory_Unequipped(ItemSlot slot, ItemInfo info)
+        private void EquipmentInventory_Unequipped(Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot slot, ItemInfo info)
         {
             if (slot.Name != _targetSlotName)
             {

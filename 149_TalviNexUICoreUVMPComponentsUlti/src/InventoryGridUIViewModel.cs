@@ -51,7 +51,7 @@ namespace TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem
         }
 
         private List<ItemStack> _itemStacks = new List<ItemStack>();
-        private List<ItemSlot> _itemSlots = new List<ItemSlot>();
+        private List<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot> _itemSlots = new List<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot>();
         private bool _hasItemSlots = false;
 
         private List<IInventoryGridItemPresenter> _itemPresenters = new List<IInventoryGridItemPresenter>();
@@ -72,7 +72,7 @@ namespace TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem
             }
         }
 
-        public IReadOnlyList<ItemSlot> ItemSlots
+        public IReadOnlyList<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot> ItemSlots
         {
             get => _itemSlots;
         }
@@ -218,7 +218,7 @@ namespace TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem
             RefreshViewData(true);
         }
 
-        public void SetItemSlots(IEnumerable<ItemSlot> itemSlots)
+        public void SetItemSlots(IEnumerable<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemSlot> itemSlots)
         {
             if (itemSlots == null) {
                 ClearItemSlots();
