@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NaughtyAttributes;
 using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.UI.WishItemIngredient.ViewModels;
 using TalviNex.UI.WishList.ViewModels;
 using TMPro;
