@@ -39,5 +39,14 @@ namespace TalviNex.Core.Animation
                 yield return null;
             }
         }
+
+        /// <summary>
+        /// Whether the state (short name or full path hash) is the current one on <paramref name="layer"/>.
+        /// </summary>
+        public static bool IsStatePlaying(this Animator animator, int stateHash, int layer = 0)
+        {
+            var info = animator.GetCurrentAnimatorStateInfo(layer);
+            return info.shortNameHash == stateHash || info.fullPathHash == stateHash;
+        }
     }
 }
