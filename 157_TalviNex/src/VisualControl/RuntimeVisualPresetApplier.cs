@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using static Rendering.VolumePreset;
-using TalviNex.GameLevelTransistor;
+using static TalviNex.GameLevelTransistor;
 
 namespace TalviNex.VisualControl
 {
@@ -83,13 +83,13 @@ namespace TalviNex.VisualControl
         private void OnEnable()
         {
             TimeManager.OnTimeChanged += InitializeLerpProperties;
-            GameLevelTransistor.GameLevelTransistor.OnEnterGameLevelCompleted += ChangeVisualImmediately;
+            GameLevelTransistor.OnEnterGameLevelCompleted += ChangeVisualImmediately;
         }           
 
         private void OnDisable()
         {
             TimeManager.OnTimeChanged -= InitializeLerpProperties;
-            GameLevelTransistor.GameLevelTransistor.OnEnterGameLevelCompleted -= ChangeVisualImmediately;
+            GameLevelTransistor.OnEnterGameLevelCompleted -= ChangeVisualImmediately;
         }
 
         private void ChangeVisualImmediately(string scene, GameObject traveler)

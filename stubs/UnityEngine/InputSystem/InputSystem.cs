@@ -16,7 +16,9 @@ namespace UnityEngine.InputSystem
         private static readonly ObserverList<InputControl> s_AnyButton = new ObserverList<InputControl>();
         private static readonly List<(InputControl control, float value, bool tap)> s_Queue = new List<(InputControl, float, bool)>();
         private static InputSettings s_Settings;
+        private static Gamepad s_GamepadPrototype;
 
+        internal static void EnsureInitialized() { }
         public static IObservable<InputControl> onAnyButtonPress => s_AnyButton;
         public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
         public static event Action<object, InputActionChange> onActionChange;
@@ -72,6 +74,7 @@ namespace UnityEngine.InputSystem
         {
             { "up", "upArrow" }, { "down", "downArrow" }, { "left", "leftArrow" }, { "right", "rightArrow" },
             { "esc", "escape" }, { "return", "enter" }, { "ret", "enter" }, { "bs", "backspace" }, { "del", "delete" },
+            { "shift", "leftShift" }, { "ctrl", "leftCtrl" }, { "alt", "leftAlt" },
         };
 
         // The player's hand on the device: "space", "down", "esc", "f3", "<Gamepad>/buttonSouth", "<Gamepad>/leftStick/up", "<Mouse>/leftButton".
@@ -82,7 +85,10 @@ namespace UnityEngine.InputSystem
             if (!control.Contains('/'))
             {
                 if (s_Aliases.TryGetValue(control, out var alias)) control = alias;
-                return InputControlPath.TryFindChild(GetOrAddDevice("Keyboard"), control) ?? InputControlPath.TryFindChild(GetOrAddDevice("Gamepad"), control);
+                var key = InputControlPath.TryFindChild(GetOrAddDevice("Keyboard"), control);
+                if (key != null) return key;
+                s_GamepadPrototype ??= new Gamepad();
+                return InputControlPath.TryFindChild(s_GamepadPrototype, control) == null ? null : InputControlPath.TryFindChild(GetOrAddDevice("Gamepad"), control);
             }
             var parts = control.TrimStart('/').Split(new[] { '/' }, 2);
             var device = GetOrAddDevice(parts[0].Trim('<', '>'));
@@ -134,16 +140,26 @@ namespace UnityEngine.InputSystem
         {
             var device = control.device;
             if (!s_Devices.Contains(device)) AddDevice(device);
-            var before = device.m_AllControls.OfType<ButtonControl>().Where(b => b.isPressed).ToHashSet();
+            var controls = device.m_AllControls;
+            var before = new object[controls.Count];
+            for (var i = 0; i < controls.Count; i++) before[i] = controls[i].ReadValueAsObject();
             control.m_Value = value;
             (control.parent as DpadControl)?.Sync();
             (device as Keyboard)?.SyncModifiers();
-            foreach (var b in device.m_AllControls.OfType<ButtonControl>())
+            var changed = new List<InputControl>();
+            for (var i = 0; i < controls.Count; i++)
             {
-                var pressed = b.isPressed;
-                if (pressed && !before.Contains(b)) b.m_PressedUpdate = s_UpdateCount;
-                else if (!pressed && before.Contains(b)) b.m_ReleasedUpdate = s_UpdateCount;
+                var c = controls[i];
+                if (Equals(before[i], c.ReadValueAsObject())) continue;
+                changed.Add(c);
+                if (!(c is ButtonControl b)) continue;
+                var was = (float)before[i] >= b.pressPointOrDefault;
+                if (b.isPressed && !was) b.m_PressedUpdate = s_UpdateCount;
+                else if (!b.isPressed && was) b.m_ReleasedUpdate = s_UpdateCount;
             }
+            if (changed.Count == 0) return;
+            changed.Remove(control);
+            changed.Insert(0, control);
             device.m_LastUpdate = s_UpdateCount;
             device.lastUpdateTime = Time.unscaledTime;
             device.MakeCurrent();
@@ -151,7 +167,7 @@ namespace UnityEngine.InputSystem
                 s_AnyButton.Publish(control);
             s_OnControlChanged?.Invoke(control);
             InputActionRebindingExtensions.RebindingOperation.OnControlChanged(control);
-            foreach (var action in s_EnabledActions.ToArray()) action.OnControlChanged(control);
+            foreach (var action in s_EnabledActions.ToArray()) action.OnControlsChanged(changed);
         }
     }
 
