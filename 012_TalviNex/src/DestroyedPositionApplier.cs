@@ -1,5 +1,4 @@
 using TalviNex;
-using TalviNex.Gate.Runtime.Shared;
 
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using QFSW.QC;
-using TalviNex.UI.Hud;
 using UnityEngine;
 
 namespace TalviNex

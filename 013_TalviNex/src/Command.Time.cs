@@ -1,5 +1,4 @@
 using QFSW.QC;
-using TalviNex.GameTimer;
 using TalviNex.Time;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using TalviNex_Core.DataAnalytics.Runtime;
 using System;
 using System.Collections.Generic;
 

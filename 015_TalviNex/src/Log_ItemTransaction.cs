@@ -1,4 +1,3 @@
-using TalviNex_Core.DataAnalytics.Runtime;
 
 namespace TalviNex
 {

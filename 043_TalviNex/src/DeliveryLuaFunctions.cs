@@ -1,5 +1,5 @@
 using PixelCrushers.DialogueSystem;
-using TalviNex.Delivery;
+using TalviNex.Core.Delivery;
 
 namespace TalviNex
 {

@@ -1,6 +1,4 @@
 using PixelCrushers.DialogueSystem;
-using TalviNex.Core.Manageable;
-using TalviNex.Entities;
 
 namespace TalviNex
 {

@@ -1,6 +1,6 @@
 using GameplayIngredients;
 
-using LuaUtility;
+using static TalviNex.LuaUtility;
 
 using Luna.Support;
 

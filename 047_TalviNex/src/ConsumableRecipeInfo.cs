@@ -7,9 +7,7 @@ using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Tables;
 using ReadOnlyAttribute = TalviNex.Utility.Attribute.ReadOnlyAttribute;
-using TalviNex.SceneManagement.UIManager;
 using Opsive.UltimateInventorySystem.Crafting;
-using TalviNex.Core.DataAnalytics;
 using NaughtyAttributes;
 using Random = UnityEngine.Random;
 

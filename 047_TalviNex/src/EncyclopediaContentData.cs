@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TalviNex.LevelTheme;
-using TalviNex.Core.SyncedResources;
 using ReadOnlyAttribute = TalviNex.Utility.Attribute.ReadOnlyAttribute;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using TalviNex.UI.Inventory.Views;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;

@@ -1,4 +1,3 @@
-using static TalviNex.ToolController;
 using UnityEngine;
 using UnityEngine.InputSystem;
 

@@ -4,7 +4,6 @@ using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Crafting;
 using Opsive.UltimateInventorySystem.Crafting.Processors;
-using TalviNex.Content.InGameLog;
 using TalviNex.Utility;
 
 namespace TalviNex

@@ -1,6 +1,5 @@
 using System;
 using TalviNex.Layered2DSystem;
-using TalviNex.PixelGrid;
 using UnityEngine;
 
 namespace TalviNex

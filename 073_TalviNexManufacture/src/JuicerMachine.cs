@@ -1,6 +1,6 @@
 using System.Collections;
 using NaughtyAttributes;
-using PauseController;
+using static TalviNex.PauseController;
 using TalviNex.Core.ContentDatabase.Workbench;
 using TalviNex.Manufacture.Module;
 using TalviNex.Manufacture.Module.Progression;

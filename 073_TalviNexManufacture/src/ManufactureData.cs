@@ -1,5 +1,5 @@
 using Opsive.UltimateInventorySystem.Crafting;
-using TalviNex.UI.UVMP;
+using TalviNex.UI.Core.UVMP;
 
 namespace TalviNex.Manufacture
 {

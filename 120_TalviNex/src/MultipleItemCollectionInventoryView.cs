@@ -5,7 +5,6 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
-using static TalviNex.UI.UIExtensions;
 
 namespace TalviNex
 {

@@ -2,7 +2,6 @@ using System;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Exchange;
-using TalviNex.Core.SyncedResources;
 
 namespace TalviNex.UI.NewInventory.Shared
 {

@@ -1,5 +1,4 @@
 using TalviNex.UI.Core;
-using TalviNex.UI.Popup.Variables;
 using UnityEngine;
 
 namespace TalviNex

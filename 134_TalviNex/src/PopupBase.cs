@@ -1,4 +1,3 @@
-using TalviNex.PlayerInput;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,7 +1,6 @@
 using System;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
-using TalviNex.Extension.Opsive;
 using UnityEngine;
 using Item = Opsive.UltimateInventorySystem.Core.Item;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Exchange;
 using Opsive.UltimateInventorySystem.UI.Panels.Catalogs;
-using TalviNex.Core.LevelTheme;
+using TalviNex.LevelTheme;
 using UnityEngine;
 
 namespace TalviNex

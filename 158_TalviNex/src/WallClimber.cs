@@ -1,4 +1,4 @@
-using TalviNex.Core.Layered2DSystem;
+using TalviNex.Layered2DSystem;
 using UnityEngine;
 using NaughtyAttributes;
 

@@ -1,5 +1,4 @@
 using QFSW.QC;
-using TalviNex.AssetIngredients.GridBuildingSystem;
 using UnityEngine;
 
 namespace TalviNex.GridBuildingSystem

@@ -1,4 +1,3 @@
-using TalviNex.Core.Addressable;
 using NaughtyAttributes;
 using System.Linq;
 using UnityEngine;

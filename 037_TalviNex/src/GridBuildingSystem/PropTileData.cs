@@ -1,4 +1,3 @@
-using TalviNex.Core.Addressable;
 using TalviNex.GridBuildingSystem.Utility;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using TalviNex.Core.Addressable;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Serialization;

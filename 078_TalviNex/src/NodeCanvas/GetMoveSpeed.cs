@@ -1,8 +1,6 @@
 using NodeCanvas.Framework;
 using NodeCanvas.Tasks.Actions;
 using ParadoxNotion.Design;
-using TalviNex.InteractSchedule;
-using TalviNex.Stamina;
 using UnityEngine;
 
 namespace TalviNex.NodeCanvas

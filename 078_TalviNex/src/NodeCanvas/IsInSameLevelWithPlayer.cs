@@ -1,7 +1,6 @@
 using NodeCanvas.Framework;
 using NodeCanvas.Framework.Internal;
 using ParadoxNotion.Design;
-using TalviNex.Characters;
 using UnityEngine;
 
 namespace TalviNex.NodeCanvas

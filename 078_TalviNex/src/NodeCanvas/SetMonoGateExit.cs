@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
-using TalviNex.Scene;
 
 namespace TalviNex.NodeCanvas
 {

@@ -1,5 +1,4 @@
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Core.MiniMap;
 using TalviNex.UI.Core.UVMP.Components;
 using UnityEngine;
 using UnityEngine.UI;

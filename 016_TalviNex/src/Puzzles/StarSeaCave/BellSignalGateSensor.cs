@@ -1,7 +1,6 @@
 using DialogueSystem;
 using NaughtyAttributes;
 using TalviNex.Interaction;
-using TalviNex.SceneReference;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TalviNex.Core.LevelThemeType;
+using TalviNex.LevelTheme;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,6 +1,6 @@
 using System;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Core.LevelThemeType;
+using TalviNex.LevelTheme;
 using UnityEngine;
 
 namespace TalviNex.Core.ContentDatabase

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TalviNex.Core.LevelThemeType;
+using TalviNex.LevelTheme;
 using TriInspector;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.Serialization;
-using TalviNex.EntityEnvironmentVFX.GameDataAsset;
 
 namespace TalviNex.EntityEnvironmentVFX.ShaderController.Entity
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TalviNex.UI.CoreProvider;
 using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,4 @@
-using GridBuildingSystem;
+using TalviNex.GridBuildingSystem;
 using SeltelinUIMVP.ViewModel;
 
 namespace TalviNex.UI.WishList.ViewModels
