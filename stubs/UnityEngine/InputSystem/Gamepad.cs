@@ -5,7 +5,8 @@ namespace UnityEngine.InputSystem
 {
     public class Gamepad : InputDevice
     {
-        public static Gamepad current { get; private set; }
+        private static Gamepad s_Current;
+        public static Gamepad current { get { InputSystem.EnsureInitialized(); return s_Current; } private set => s_Current = value; }
         public ButtonControl buttonSouth { get; }
         public ButtonControl buttonEast { get; }
         public ButtonControl buttonWest { get; }
@@ -33,6 +34,8 @@ namespace UnityEngine.InputSystem
             buttonEast = Button("buttonEast", EastName);
             buttonWest = Button("buttonWest", WestName);
             buttonNorth = Button("buttonNorth", NorthName);
+            buttonSouth.m_Usages = new[] { "PrimaryAction", "Submit" };
+            buttonEast.m_Usages = new[] { "Back", "Cancel" };
             leftStick = Stick<StickControl>("leftStick", "Left Stick");
             rightStick = Stick<StickControl>("rightStick", "Right Stick");
             leftShoulder = Button("leftShoulder", "Left Shoulder");
@@ -49,6 +52,13 @@ namespace UnityEngine.InputSystem
         protected virtual string EastName => "Button East";
         protected virtual string WestName => "Button West";
         protected virtual string NorthName => "Button North";
+
+        public float lowFrequencyMotorSpeed { get; private set; }
+        public float highFrequencyMotorSpeed { get; private set; }
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency) { lowFrequencyMotorSpeed = lowFrequency; highFrequencyMotorSpeed = highFrequency; }
+        public void PauseHaptics() { }
+        public void ResumeHaptics() { }
+        public void ResetHaptics() => SetMotorSpeeds(0f, 0f);
 
         public override void MakeCurrent() => current = this;
     }
