@@ -6,7 +6,6 @@ using Opsive.Shared.Events;
 using PixelCrushers;
 using TalviNex.GDK;
 using TalviNex.Title.ViewModels;
-using TalviNex.UI.Title.Models;
 using TalviNex.UI.Title.ViewModels;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -15,7 +14,7 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using TalviNex.Core.Animation;
-using UVMP = TalviNex.UI.UVMP;
+using UVMP = TalviNex.UI.Core.UVMP;
 
 namespace TalviNex
 {

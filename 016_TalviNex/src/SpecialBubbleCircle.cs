@@ -1,4 +1,3 @@
-using Cutscene;
 using DG.Tweening;
 using NaughtyAttributes;
 using PixelCrushers.DialogueSystem;

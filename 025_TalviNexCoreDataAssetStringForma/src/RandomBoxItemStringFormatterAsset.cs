@@ -2,7 +2,6 @@ using NaughtyAttributes;
 using Opsive.UltimateInventorySystem.Core;
 using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.Core.DataAsset.StringFormatters;
-using TalviNex.Core.SyncedResources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

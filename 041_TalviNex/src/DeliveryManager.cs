@@ -5,7 +5,6 @@ using NaughtyAttributes;
 
 using PixelCrushers;
 
-using Shared.Runtime.TalviNex.LuaUtility;
 
 using UnityEngine;
 using UnityEngine.Localization;

@@ -1,5 +1,4 @@
 using NaughtyAttributes;
-using TalviNex.UI.Notification;
 using UnityEngine;
 using UnityEngine.Localization;
 

@@ -5,12 +5,10 @@ using Opsive.UltimateInventorySystem.UI.Panels;
 using System;
 using System.Collections.Generic;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.UI.UVMP;
-using TalviNex.UI.UVMP.UltimateInventorySystem;
+using TalviNex.UI.Core.UVMP;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static TalviNex.UI.UIExtensions;
 
 namespace TalviNex
 {

@@ -1,5 +1,3 @@
-using TalviNex.MF.Runtime;
-using TalviNex.SyncedResources;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Opsive.Shared.Utility;
-using TalviNex.MF.Runtime;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

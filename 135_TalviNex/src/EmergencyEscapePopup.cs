@@ -1,5 +1,4 @@
 using System;
-using TalviNex.Core.Zone;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization;

@@ -1,4 +1,3 @@
-using TalviNex.SceneManagement;
 using UnityEngine;
 
 namespace TalviNex.Cheat

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using TalviNex.LineDraw;
 using UnityEngine.Events;
 
 namespace TalviNex.UI

@@ -1,4 +1,3 @@
-using DialogueSystem;
 using NaughtyAttributes;
 using TalviNex.Interaction;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Opsive.Shared.Events;
 using Opsive.UltimateInventorySystem;
-using TalviNex.GameplayIngredientsExtension;
 using TalviNex.Input;
 using TalviNex.Layered2DSystem;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FarmingSystem;
 using UnityEngine;
 
 namespace TalviNex.Core.ContentDatabase

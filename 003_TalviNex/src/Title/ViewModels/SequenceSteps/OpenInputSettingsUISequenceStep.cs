@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using NaughtyAttributes;
 using TalviNex.UI.Core.UVMP.Components;
-using TalviNex.UI.Popup;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization;

@@ -1,5 +1,4 @@
 using TalviNex.GridBuildingSystem;
-using SeltelinUIMVP.ViewModel;
 
 namespace TalviNex.UI.WishList.ViewModels
 {

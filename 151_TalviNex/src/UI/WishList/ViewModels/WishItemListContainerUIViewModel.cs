@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using GameplayIngredients;
-using SeltelinUIMVP.View;
-using SeltelinUIMVP.ViewModel;
 using NaughtyAttributes;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
