@@ -5,13 +5,6 @@ namespace ParadoxNotion.Internal
     internal partial class AOTDummy
     {
         /// <summary>
-        /// Only its static type matters: each cast below needs some object expression, and this
-        /// single field gives one to all of them without creating any value; no code shown here
-        /// ever assigns it, so it stays null.
-        /// </summary>
-        private object o;
-
-        /// <summary>
         /// This method is never called; it only has to compile. Under ahead-of-time compilation,
         /// generic code over value types cannot be produced at runtime, so each AddVariable
         /// instantiation must appear in compiled code for graph variables of that type to work.

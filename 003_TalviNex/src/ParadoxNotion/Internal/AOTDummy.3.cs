@@ -25,15 +25,6 @@ using TalviNex.VisualControl;
 
 namespace ParadoxNotion.Internal {
     partial class AOTDummy {
-#pragma warning disable CS0414, CS0649
-        /// <summary>
-        /// This field is never assigned; it exists only so every cast below has a source
-        /// expression. Its value never matters because the method below is never meant to run.
-        /// </summary>
-        object o;
-
-#pragma warning restore CS0414, CS0649
-
         /// <summary>
         /// Never called at runtime. Its body only names each closed generic AddVariable&lt;T&gt; so
         /// the ahead-of-time compiler emits native code for it; on platforms without runtime code

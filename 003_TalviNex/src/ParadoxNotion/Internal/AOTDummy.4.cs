@@ -8,13 +8,8 @@ namespace ParadoxNotion.Internal
     /// Deleting this class, or a line in it, compiles cleanly and still works in the editor, but a
     /// graph that later reads a variable of a removed type can fail at runtime on such a platform.
     /// </summary>
-    internal class AOTDummy
+    internal partial class AOTDummy
     {
-        /// <summary>
-        /// This field is not read or written by the method below.
-        /// </summary>
-        object o;
-
         /// <summary>
         /// Each statement names one closed instantiation of GetVariableValue with a null blackboard
         /// and a null name. Because the method is never invoked, those arguments are never

@@ -3,13 +3,6 @@ using NodeCanvas.Framework;
 namespace ParadoxNotion.Internal{
 	internal partial class AOTDummy {
 		/// <summary>
-		/// This field is never assigned, so it stays null. That is harmless because the method
-		/// below is never called; the field only gives each call an argument of the right static
-		/// type.
-		/// </summary>
-		object o;
-
-		/// <summary>
 		/// Nothing calls this method. Its body only has to compile, so that an ahead-of-time
 		/// compiler such as IL2CPP emits native code for each closed GetVariable&lt;T&gt; listed
 		/// here. Generic methods over value types cannot share one compiled body the way reference
