@@ -8,7 +8,7 @@ using TalviNex.Interaction;
 using static TalviNex.StatusEffect;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Utility;
+using TalviNex.Utility;
 
 namespace TalviNex
 {

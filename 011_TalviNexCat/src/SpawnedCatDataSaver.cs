@@ -159,12 +159,12 @@ namespace TalviNex.Cat
                 SaveFunction.Save(GARDEN_SPAWNED_DATA_SAVE_KEY, id);
             }
 
-            SaveData(VillageZone.A, VILLAGE_A_DATA_SAVE_KEY, VILLAGE_A_BOWL_SAVE_KEY);
-            SaveData(VillageZone.B, VILLAGE_B_DATA_SAVE_KEY, VILLAGE_B_BOWL_SAVE_KEY);
-            SaveData(VillageZone.C, VILLAGE_C_DATA_SAVE_KEY, VILLAGE_C_BOWL_SAVE_KEY);
+            SaveData(Utility.VillageZone.A, VILLAGE_A_DATA_SAVE_KEY, VILLAGE_A_BOWL_SAVE_KEY);
+            SaveData(Utility.VillageZone.B, VILLAGE_B_DATA_SAVE_KEY, VILLAGE_B_BOWL_SAVE_KEY);
+            SaveData(Utility.VillageZone.C, VILLAGE_C_DATA_SAVE_KEY, VILLAGE_C_BOWL_SAVE_KEY);
         }
 
-        private void SaveData(VillageZone villageZone, string villageDataSaveKey, string bowlDataSaveKey)
+        private void SaveData(Utility.VillageZone villageZone, string villageDataSaveKey, string bowlDataSaveKey)
         {
             // The indexer requires every VillageZone used here to already be in the dictionary.
             var villageData = _catSpawnDataManager.CatSpawnDataWithVillage[villageZone];
@@ -214,12 +214,12 @@ namespace TalviNex.Cat
                 _catSpawnDataManager.SpawnDataAtGarden = _catDataTable.GetCatDataAsset(gardenSpawnedCatId);
             }
 
-            LoadData(VillageZone.A, VILLAGE_A_DATA_SAVE_KEY, VILLAGE_A_BOWL_SAVE_KEY);
-            LoadData(VillageZone.B, VILLAGE_B_DATA_SAVE_KEY, VILLAGE_B_BOWL_SAVE_KEY);
-            LoadData(VillageZone.C, VILLAGE_C_DATA_SAVE_KEY, VILLAGE_C_BOWL_SAVE_KEY);
+            LoadData(Utility.VillageZone.A, VILLAGE_A_DATA_SAVE_KEY, VILLAGE_A_BOWL_SAVE_KEY);
+            LoadData(Utility.VillageZone.B, VILLAGE_B_DATA_SAVE_KEY, VILLAGE_B_BOWL_SAVE_KEY);
+            LoadData(Utility.VillageZone.C, VILLAGE_C_DATA_SAVE_KEY, VILLAGE_C_BOWL_SAVE_KEY);
         }
 
-        private void LoadData(VillageZone villageZone, string villageDataSaveKey, string bowlDataSaveKey)
+        private void LoadData(Utility.VillageZone villageZone, string villageDataSaveKey, string bowlDataSaveKey)
         {
             var villageData = _catSpawnDataManager.CatSpawnDataWithVillage[villageZone];
             // A missing or unreadable key gives null spawn data and no bowl item, which overwrites

@@ -9,7 +9,7 @@ namespace TalviNex
     public class ConversationBehaviour : PlayableBehaviour
     {
         private PlayableDirector _director;
-        [SerializeField, ConversationSelector] private string _conversationID;
+        [SerializeField, NodeCanvas.ConversationSelector] private string _conversationID;
         [NonSerialized] public double EndTime;
         private bool _played;
         private Playable _rootPlayable => _director.playableGraph.GetRootPlayable(0);

@@ -23,7 +23,7 @@ namespace TalviNex
 
         public readonly bool IsVariant;
         public ItemDefinition Item => IsVariant ? Data.VariantItem : Data.Item;
-        public string LocalizedName => ContentDatabase.InventoryPredefinedRule.Default.GetItemName(Item);
+        public string LocalizedName => Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemName(Item);
 
         public float Size { get; private set; }
 

@@ -77,8 +77,8 @@ namespace TalviNex
         [SerializeField, ShowIf("<Type>k__BackingField", FishType.Fish), NaughtyAttributes.Label("특수 개체 도감 보상"), BoxGroup("시스템 데이터")]
         public ItemDefinition _variantRewardItem;
 
-        public string LocalizedName => ContentDatabase.InventoryPredefinedRule.Default.GetItemName(Item);
-        public string LocalizedDescription => ContentDatabase.InventoryPredefinedRule.Default.GetItemDescription(Item);
+        public string LocalizedName => Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemName(Item);
+        public string LocalizedDescription => Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemDescription(Item);
         public Sprite FishImage => Type == FishType.Fish ? _fishImage : null;
 
         /// <summary>

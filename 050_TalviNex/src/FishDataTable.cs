@@ -7,7 +7,7 @@ using UnityEngine.Serialization;
 
 namespace TalviNex
 {
-    public class FishDataTable : ContentDatabase.ContentTableBase
+    public class FishDataTable : Core.ContentDatabase.ContentTableBase
     {
         /// <summary>
         /// The rename attribute keeps the data from the old field name when existing assets are

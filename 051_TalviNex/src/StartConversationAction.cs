@@ -15,7 +15,7 @@ namespace TalviNex
     [DefaultExecutionOrder(100)]
     public class StartConversationAction : ActionBase
     {
-        [ConversationSelector]
+        [NodeCanvas.ConversationSelector]
         public string ConversationTitle;
         /// <summary>
         /// An entry ID of -1 starts the conversation at its default entry.

@@ -135,11 +135,11 @@ namespace TalviNex
             if (currentItem != null)
             {
                 _itemIconImage.gameObject.SetActive(true);
-                _itemIconImage.sprite = ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(currentItem.Value.Item);
+                _itemIconImage.sprite = Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(currentItem.Value.Item);
                 // Native size follows each icon's own sprite dimensions, so icons of different
                 // sizes display unscaled.
                 _itemIconImage.SetNativeSize();
-                _itemNameText.text = ContentDatabase.InventoryPredefinedRule.Default.GetItemName(currentItem.Value.Item);
+                _itemNameText.text = Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemName(currentItem.Value.Item);
                 _itemNameText.gameObject.SetActive(true);
 
                 // A count is shown only for stacks of two or more; a single item shows none.

@@ -39,7 +39,7 @@ namespace TalviNex
         public void UpdateIcon()
         {
             // Throws if no ItemObject was assigned or found in a parent.
-            _spriteRenderer.sprite = ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(_itemObject.Item);
+            _spriteRenderer.sprite = Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(_itemObject.Item);
         }
     }
 }

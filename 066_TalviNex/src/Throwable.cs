@@ -32,7 +32,7 @@ namespace TalviNex
 
             _item = item;
             _targetLayers = targetLayers;
-            _spriteRenderer.sprite = ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(item);
+            _spriteRenderer.sprite = Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(item);
         }
 
         public void StartMove(float rotationSpeed, float duration, Vector3 direction, float speed, float heightOffset)

@@ -28,7 +28,7 @@ namespace TalviNex
             public LocalizedString TableTitle;
         }
 
-        [SerializeField, EnumFlags]
+        [SerializeField, NodeCanvas.EnumFlags]
         private DisplayableCategory _allowedCategories;
 
         [SerializeField, Space]

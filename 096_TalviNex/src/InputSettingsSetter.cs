@@ -134,7 +134,7 @@ namespace TalviNex
                 // their original binding instead of keeping a stale override.
                 playerInput.actions.RemoveAllBindingOverrides(); // 기존 오버라이드 제거
 
-                foreach (var group in ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
+                foreach (var group in Core.ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
                 {
                     foreach (var info in group.KeyBindingInfos)
                     {
@@ -169,7 +169,7 @@ namespace TalviNex
         {
             // Mathf.Repeat wraps the index into 0..Count-1, so cycling past either end works: with
             // 3 presets, -1 becomes 2 and 3 becomes 0.
-            _selectedInputPresetIndex = (int)Mathf.Repeat(inputPresetIndex, ContentDatabase.InputPresetTableAsset.Table.InputPresets.Count);
+            _selectedInputPresetIndex = (int)Mathf.Repeat(inputPresetIndex, Core.ContentDatabase.InputPresetTableAsset.Table.InputPresets.Count);
             ApplyCurrentInputPreset();
         }
         
@@ -187,13 +187,13 @@ namespace TalviNex
 
             void LoadOverridesFromPreset()
             {
-                IReadOnlyCollection<InputPreset> inputPresets = ContentDatabase.InputPresetTableAsset.Table.InputPresets;
+                IReadOnlyCollection<InputPreset> inputPresets = Core.ContentDatabase.InputPresetTableAsset.Table.InputPresets;
 
                 // Index 0 of an empty preset list also ends up here. In that case the default and
                 // draft sets are left as they were.
                 if (_selectedInputPresetIndex < 0 || _selectedInputPresetIndex >= inputPresets.Count)
                 {
-                    Debug.LogError($"[{nameof(InputSettingsSetter)}] {_selectedInputPresetIndex}은 입력 프리셋의 범위인 0 ~ {inputPresets.Count - 1}을 넘어갑니다.", ContentDatabase.InputPresetTableAsset.Table);
+                    Debug.LogError($"[{nameof(InputSettingsSetter)}] {_selectedInputPresetIndex}은 입력 프리셋의 범위인 0 ~ {inputPresets.Count - 1}을 넘어갑니다.", Core.ContentDatabase.InputPresetTableAsset.Table);
                     return;
                 }
                 
@@ -232,7 +232,7 @@ namespace TalviNex
         // 작업 중인 오버라이드에 오버라이드 엔트리 추가
         public static DraftResult TrySetDraft(string id, OverrideEntry entry)
         {
-            var tableAsset = ContentDatabase.KeyBindingTableAsset.Table; // ContentDatabase에서 키 바인딩 테이블 가져옴
+            var tableAsset = Core.ContentDatabase.KeyBindingTableAsset.Table; // ContentDatabase에서 키 바인딩 테이블 가져옴
             
             // 룩업 테이블 검사
             if (!_bindingLookup.TryGetValue(id, out BindingMeta meta))
@@ -483,7 +483,7 @@ namespace TalviNex
         {
             _bindingLookup.Clear();
 
-            foreach (KeyBindingGroup group in ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
+            foreach (KeyBindingGroup group in Core.ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
             {
                 foreach (KeyBindingInfo keyBindingInfo in group.KeyBindingInfos)
                 {
@@ -598,7 +598,7 @@ namespace TalviNex
         {
             _loadConflictCandidateIds.Clear();
             
-            foreach (KeyBindingGroup keyBindingGroup in ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
+            foreach (KeyBindingGroup keyBindingGroup in Core.ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
             {
                 // Paths are grouped case-insensitively, so the same key written in different case
                 // counts as a duplicate.
@@ -620,7 +620,7 @@ namespace TalviNex
                         
                         string commonPath = GetEffectivePath(commonInfo);
                         
-                        foreach (KeyBindingGroup keyBindingGroupForReadOnly in ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
+                        foreach (KeyBindingGroup keyBindingGroupForReadOnly in Core.ContentDatabase.KeyBindingTableAsset.Table.KeyBindingGroups)
                         {
                             if (keyBindingGroupForReadOnly == keyBindingGroup)
                                 continue;
@@ -706,7 +706,7 @@ namespace TalviNex
         // 드래프트에 등록된 값에서 중복되지 않은 ID면 후보에서 빠짐
         private static bool IsStillConflictCandidate(string targetId)
         {
-            var tableAsset = ContentDatabase.KeyBindingTableAsset.Table;
+            var tableAsset = Core.ContentDatabase.KeyBindingTableAsset.Table;
             
             StringComparer comparer = StringComparer.OrdinalIgnoreCase;
 

@@ -185,7 +185,7 @@ namespace TalviNex
             // Keeps only ingredients that are themselves crafted: each one is mapped to the
             // crafting recipe of the same name, and those without one are dropped.
             Opsive.UltimateInventorySystem.Crafting.CraftingRecipe[] craftingRecipes = ingredients
-                .Where(ingredient => ContentDatabase.InventoryPredefinedRule.Default
+                .Where(ingredient => Core.ContentDatabase.InventoryPredefinedRule.Default
                                          .GetItemAssetName(ingredient)
                                          .EndsWith(itemNameSuffix))
                 .Select(FetchIngredients)

@@ -57,7 +57,7 @@ namespace TalviNex
             }
             
             _currentWishListItemBoxItemSlotView.SetItem(brewingItemResult);
-            _currentWishListItemBoxItemNameTextView.SetText(ContentDatabase.InventoryPredefinedRule.Default.GetItemName(brewingItemResult));
+            _currentWishListItemBoxItemNameTextView.SetText(Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemName(brewingItemResult));
             _currentWishListItemBoxQuantityTextView.SetText("×" + requireBrewingItemCount);
 
             // The asset name, not the localized display name, is what the amount event carries as
@@ -85,7 +85,7 @@ namespace TalviNex
                 _completeTextCanvasGroupView.alpha = 0;
 
                 _appliedWishListItemBoxItemSlotView.SetItem(brewingItemResult);
-                _appliedWishListItemBoxItemNameTextView.SetText(ContentDatabase.InventoryPredefinedRule.Default.GetItemName(brewingItemResult));
+                _appliedWishListItemBoxItemNameTextView.SetText(Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemName(brewingItemResult));
                 _appliedWishListItemBoxQuantityTextView.SetText("×" + requireBrewingItemRemainCount);
             }
 

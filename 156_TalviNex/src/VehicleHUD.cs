@@ -102,7 +102,7 @@ namespace TalviNex
         {
             IVehicle vehicle = vehicleController.Vehicle;
             Item item = vehicleController.VehicleData;
-            Sprite itemIcon = ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(item);
+            Sprite itemIcon = Core.ContentDatabase.InventoryPredefinedRule.Default.GetItemIcon(item);
             _vehicleActiveIcon.sprite = itemIcon;
             _vehicleActiveIcon.SetNativeSize();
 

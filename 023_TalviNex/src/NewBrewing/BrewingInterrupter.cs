@@ -94,8 +94,8 @@ namespace TalviNex.NewBrewing
 
     public abstract partial class BrewingInterrupter<TProcessor, TPhaseData, TGoalData> : BrewingInterrupter
         where TProcessor : BrewingPhaseProcessor
-        where TPhaseData : BrewingPhase.BrewingPhaseData
-        where TGoalData : GoalData.BrewingPhaseGoalData
+        where TPhaseData : Core.ContentDatabase.Brewing.Data.BrewingPhase.BrewingPhaseData
+        where TGoalData : Core.ContentDatabase.Brewing.Data.GoalData.BrewingPhaseGoalData
     {
         protected TProcessor _processor { get; }
 

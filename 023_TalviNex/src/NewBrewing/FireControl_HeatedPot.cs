@@ -12,7 +12,7 @@ namespace TalviNex.NewBrewing
     /// Overheats the pot: tints cursor and gauge, adds cursor speed and shakes the gauge until
     /// HeatedPot_Duration passes.
     /// </summary>
-    internal class FireControl_HeatedPot : BrewingInterrupter<FireControlPhaseProcessor, BrewingPhase.FireControlPhaseData, GoalData.FireControlPhaseGoalData>
+    internal class FireControl_HeatedPot : BrewingInterrupter<FireControlPhaseProcessor, Core.ContentDatabase.Brewing.Data.BrewingPhase.FireControlPhaseData, Core.ContentDatabase.Brewing.Data.GoalData.FireControlPhaseGoalData>
     {
         private const float HEATING_ANIMATION_TIME = 1f;
         

@@ -9,7 +9,7 @@ namespace TalviNex.NewBrewing
     /// <summary>
     /// Scrambles the gauge section numbers so that no section shows its own number.
     /// </summary>
-    internal class FireControl_ShuffleNumber : BrewingInterrupter<FireControlPhaseProcessor, BrewingPhase.FireControlPhaseData, GoalData.FireControlPhaseGoalData>
+    internal class FireControl_ShuffleNumber : BrewingInterrupter<FireControlPhaseProcessor, Core.ContentDatabase.Brewing.Data.BrewingPhase.FireControlPhaseData, Core.ContentDatabase.Brewing.Data.GoalData.FireControlPhaseGoalData>
     {
         private static readonly Color HEATED_COLOR = new Color(160 / 255f, 60 / 255f, 58 / 255f);
         

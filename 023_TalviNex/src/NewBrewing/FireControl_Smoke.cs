@@ -7,7 +7,7 @@ namespace TalviNex.NewBrewing
     /// <summary>
     /// Turns smoke particles on for Smoke_Duration seconds.
     /// </summary>
-    internal class FireControl_Smoke : BrewingInterrupter<FireControlPhaseProcessor, BrewingPhase.FireControlPhaseData, GoalData.FireControlPhaseGoalData>
+    internal class FireControl_Smoke : BrewingInterrupter<FireControlPhaseProcessor, Core.ContentDatabase.Brewing.Data.BrewingPhase.FireControlPhaseData, Core.ContentDatabase.Brewing.Data.GoalData.FireControlPhaseGoalData>
     {
         public override float Weight
         {

@@ -9,7 +9,7 @@ namespace TalviNex.NewBrewing
     /// The water hardens and the player must mash a button up to ButtonMashing_HitCount hits to
     /// break it.
     /// </summary>
-    internal class LadleStir_ButtonMashing : BrewingInterrupter<LadleStirPhaseProcessor, BrewingPhase.LadleStirPhaseData, GoalData.LadleStirPhaseGoalData>
+    internal class LadleStir_ButtonMashing : BrewingInterrupter<LadleStirPhaseProcessor, Core.ContentDatabase.Brewing.Data.BrewingPhase.LadleStirPhaseData, Core.ContentDatabase.Brewing.Data.GoalData.LadleStirPhaseGoalData>
     {
         public override float Weight
         {

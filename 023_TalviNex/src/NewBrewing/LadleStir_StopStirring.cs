@@ -10,7 +10,7 @@ namespace TalviNex.NewBrewing
     /// The player must stop stirring: past Duration seconds, and having held still for longer than
     /// KeepStopStateDuration.
     /// </summary>
-    internal class LadleStir_StopStirring : BrewingInterrupter<LadleStirPhaseProcessor, BrewingPhase.LadleStirPhaseData, GoalData.LadleStirPhaseGoalData>
+    internal class LadleStir_StopStirring : BrewingInterrupter<LadleStirPhaseProcessor, Core.ContentDatabase.Brewing.Data.BrewingPhase.LadleStirPhaseData, Core.ContentDatabase.Brewing.Data.GoalData.LadleStirPhaseGoalData>
     {
         public override float Weight
         {

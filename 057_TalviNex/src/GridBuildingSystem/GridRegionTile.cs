@@ -10,7 +10,7 @@ namespace TalviNex.GridBuildingSystem
     /// </summary>
     public class GridRegionTile : Tile
     {
-        [field: SerializeField, EnumFlags] public GridRegion Region { get; private set; }
+        [field: SerializeField, NodeCanvas.EnumFlags] public GridRegion Region { get; private set; }
 
     }
 }

@@ -8,7 +8,7 @@ namespace TalviNex.Core.IndividualNPCQuest
     public class SetConversationDataQuestAction : QuestAction
     {
         [FormerlySerializedAs("_conversationDropdownTitle")] 
-        [ConversationSelector]
+        [NodeCanvas.ConversationSelector]
         [SerializeField] private string _conversationTitle;
         
         [SerializeField] private int _conversationEntryID;

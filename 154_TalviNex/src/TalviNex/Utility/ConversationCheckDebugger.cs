@@ -6,7 +6,7 @@ namespace TalviNex.Utility
     public class ConversationCheckDebugger : MonoBehaviour
     {
         [SerializeField]
-        [ConversationSelector]
+        [NodeCanvas.ConversationSelector]
         private string _conversationTitle;
 
         /// <summary>

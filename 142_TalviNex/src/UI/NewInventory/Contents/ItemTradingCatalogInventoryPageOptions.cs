@@ -5,7 +5,7 @@ using UnityEngine;
 namespace TalviNex.UI.NewInventory.Contents
 {
     [Serializable]
-    public class ItemTradingCatalogInventoryPageOptions : InventoryPageOptions
+    public class ItemTradingCatalogInventoryPageOptions : Shared.InventoryPageOptions
     {
         public ItemDefinition[] Catalogs;
         public GameObject OwnerObject;

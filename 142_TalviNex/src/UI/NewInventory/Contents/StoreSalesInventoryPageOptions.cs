@@ -8,7 +8,7 @@ using UnityEngine;
 namespace TalviNex.UI.NewInventory.Contents
 {
     [Serializable]
-    public class StoreSalesInventoryPageOptions : InventoryPageOptions
+    public class StoreSalesInventoryPageOptions : Shared.InventoryPageOptions
     {
         /// <summary>
         /// Callbacks let the caller own stock, pricing and the transaction; this options object

@@ -17,7 +17,7 @@ using UnityEngine.Events;
 using UnityEngine.Localization;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using WishList.ViewModels;
+using TalviNex.UI.WishList.ViewModels;
 
 namespace TalviNex.UI.WishList.ViewModels
 {
