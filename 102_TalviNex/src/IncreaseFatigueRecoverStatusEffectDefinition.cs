@@ -16,7 +16,7 @@ namespace TalviNex
         public float DefaultIncreaseRecoverPercent = 1f;
 
         public override StatusEffect Create(
-            GiverType typeOfGiver,
+            StatusEffect.GiverType typeOfGiver,
             object objectOfGiver,
             float? duration,
             int? usageCount,

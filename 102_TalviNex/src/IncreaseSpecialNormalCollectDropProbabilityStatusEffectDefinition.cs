@@ -11,7 +11,7 @@ namespace TalviNex
         public float DefaultDropProbability = 5f;
         
         public override StatusEffect Create(
-            GiverType typeOfGiver,
+            StatusEffect.GiverType typeOfGiver,
             object objectOfGiver,
             float? duration,
             int? usageCount,

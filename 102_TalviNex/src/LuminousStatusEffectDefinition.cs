@@ -13,7 +13,7 @@ namespace TalviNex
         public Color DefaultColor = Color.white;
         
         public override StatusEffect Create(
-            GiverType typeOfGiver,
+            StatusEffect.GiverType typeOfGiver,
             object objectOfGiver,
             float? duration,
             int? usageCount,

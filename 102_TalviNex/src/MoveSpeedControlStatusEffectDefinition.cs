@@ -10,7 +10,7 @@ namespace TalviNex
         public float DefaultMultipliedMoveSpeed;
         
         public override StatusEffect Create(
-            GiverType typeOfGiver,
+            StatusEffect.GiverType typeOfGiver,
             object objectOfGiver,
             float? duration,
             int? usageCount,

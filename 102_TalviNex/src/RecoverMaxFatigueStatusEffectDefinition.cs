@@ -8,7 +8,7 @@ namespace TalviNex
     {
         public float DefaultRecoverAmount = 30f;
 
-        public override StatusEffect Create(GiverType typeOfGiver, object objectOfGiver, float? duration,
+        public override StatusEffect Create(StatusEffect.GiverType typeOfGiver, object objectOfGiver, float? duration,
             int? usageCount, params object[] args)
         {
             return new RecoverMaxFatigueStatusEffect(this, typeOfGiver, objectOfGiver, duration, usageCount, args);

@@ -10,7 +10,7 @@ namespace TalviNex
     {
         public float DefaultReduceUsagePercent = 50f;
         
-        public override StatusEffect Create(GiverType typeOfGiver, object objectOfGiver, float? duration, int? usageCount, params object[] args)
+        public override StatusEffect Create(StatusEffect.GiverType typeOfGiver, object objectOfGiver, float? duration, int? usageCount, params object[] args)
         {
             return new ReduceFatigueUsageStatusEffect(this, typeOfGiver, objectOfGiver, duration, usageCount, args);
         }

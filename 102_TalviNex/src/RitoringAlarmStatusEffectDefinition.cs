@@ -5,7 +5,7 @@ namespace TalviNex
     [CreateAssetMenu(menuName = "TalviNex/StatusEffect/RitoringAlarmStatusEffectDefinition", order = -700)]
     public class RitoringAlarmStatusEffectDefinition : FoodStatusEffectDefinition 
     {
-        public override StatusEffect Create(GiverType typeOfGiver, object objectOfGiver, float? duration,
+        public override StatusEffect Create(StatusEffect.GiverType typeOfGiver, object objectOfGiver, float? duration,
             int? usageCount, params object[] args)
         {
             return new RitoringAlarmStatusEffect(this, typeOfGiver, objectOfGiver, duration, usageCount, args);

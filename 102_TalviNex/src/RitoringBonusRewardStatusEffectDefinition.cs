@@ -7,7 +7,7 @@ namespace TalviNex
     {
         public int RitoringBonusRewardQuantity = default;
         
-        public override StatusEffect Create(GiverType typeOfGiver, object objectOfGiver, float? duration,
+        public override StatusEffect Create(StatusEffect.GiverType typeOfGiver, object objectOfGiver, float? duration,
             int? usageCount, params object[] args)
         {
             return new RitoringBonusRewardStatusEffect(this, typeOfGiver, objectOfGiver, duration, usageCount, args);

@@ -16,7 +16,7 @@ namespace TalviNex
         public float DefaultRecoverValue = 0;
         public Operation DefaultRecoverOperation;
 
-        public override StatusEffect Create(GiverType typeOfGiver, object objectOfGiver,
+        public override StatusEffect Create(StatusEffect.GiverType typeOfGiver, object objectOfGiver,
             float? duration, int? usageCount, params object[] args)
         {
             return new StaminaStatusEffect(this, typeOfGiver, objectOfGiver, duration, usageCount, args);

@@ -11,7 +11,7 @@ namespace TalviNex
     {
         public string DefaultStunAnimationStateName = "Standing";
         
-        public override StatusEffect Create(GiverType typeOfGiver, object objectOfGiver, float? duration,
+        public override StatusEffect Create(StatusEffect.GiverType typeOfGiver, object objectOfGiver, float? duration,
             int? usageCount, params object[] args)
         {
             return new StunStatusEffect(this, typeOfGiver, objectOfGiver, duration, usageCount, args);
