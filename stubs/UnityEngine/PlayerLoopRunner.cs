@@ -89,6 +89,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            UnitySynchronizationContext.Install();
             var step = FrameStep;
             Time.frameCount++;
             Time.unscaledDeltaTime = step;
@@ -110,6 +111,7 @@ namespace UnityEngine
             foreach (var mb in s_Behaviours.ToArray())
                 if (!mb.m_Started && !mb.m_Destroyed && mb.isActiveAndEnabled) { mb.m_Started = true; Lifecycle.CallStart(mb); }
 
+            UnitySynchronizationContext.s_Main.ExecuteTasks();
             BeforeUpdate?.Invoke();
             var snapshot = s_Behaviours.ToArray();
             Each(snapshot, mb => mb.m_Started, "Update");
@@ -148,6 +150,7 @@ namespace UnityEngine
 
         public static void RunInitializeMethods(RuntimeInitializeLoadType loadType, params Assembly[] assemblies)
         {
+            UnitySynchronizationContext.Install();
             foreach (var a in assemblies)
             {
                 Type[] types; try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
@@ -181,6 +184,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            UnitySynchronizationContext.Install();
             foreach (var s in SceneManager.AllLoaded(true).ToArray()) foreach (var r in s.m_Roots.ToArray()) if (Object.IsAlive(r)) r.DestroyNow();
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear(); s_DelayedDestroy.Clear(); s_Pending.Clear();
             s_Suspend = 0; Exceptions.Clear();
