@@ -99,7 +99,7 @@ namespace UnityEngine
                     if (req != null && req != typeof(Transform) && !req.IsAbstract && GetComponent(req) == null) AddComponentInternal(req, activate);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
-            c.name = name;
+            ObjectCloner.FillDefaults(c);
             m_Components.Add(c);
             if (activate) Lifecycle.Added(c);
             return c;

@@ -121,6 +121,29 @@ namespace UnityEngine
             return !t.IsAbstract && !t.IsInterface && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(IDictionary).IsAssignableFrom(t);
         }
 
+        // Unity's serializer never leaves a serialized string, array, List or [Serializable] class field null.
+        internal static void FillDefaults(object o, int depth = 0)
+        {
+            if (depth > 7) return;
+            foreach (var f in FieldsOf(o.GetType()))
+            {
+                if (f.DeclaringType.Assembly == s_StubAssembly || f.IsDefined(typeof(SerializeReference)) || f.GetValue(o) != null) continue;
+                var t = f.FieldType;
+                object v = null;
+                if (t == typeof(string)) v = "";
+                else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
+                else if (!t.IsValueType && !t.IsAbstract && !t.IsInterface && !typeof(Object).IsAssignableFrom(t) && !t.ContainsGenericParameters
+                    && (typeof(UnityEventBase).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System")))
+                {
+                    var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                    try { v = ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t); } catch { v = null; }
+                    if (v != null) FillDefaults(v, depth + 1);
+                }
+                if (v != null) f.SetValue(o, v);
+            }
+        }
+
         static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
         {
             if (src is ISerializationCallbackReceiver rs) try { rs.OnBeforeSerialize(); } catch (Exception e) { PlayerLoopRunner.Report(e); }

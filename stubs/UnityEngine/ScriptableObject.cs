@@ -20,6 +20,7 @@ namespace UnityEngine
         {
             if (type.IsAbstract) { Debug.LogError("Instance of " + type.Name + " couldn't be created because it is abstract."); return null; }
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            ObjectCloner.FillDefaults(so);
             so.Initialize();
             return so;
         }
