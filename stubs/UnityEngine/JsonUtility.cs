@@ -72,7 +72,9 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            return JsonConvert.DeserializeObject(json, type, s_Settings);
+            var result = JsonConvert.DeserializeObject(json, type, s_Settings);
+            if (result != null && !type.IsPrimitive && type != typeof(string)) ObjectCloner.FillDefaults(result);
+            return result;
         }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
