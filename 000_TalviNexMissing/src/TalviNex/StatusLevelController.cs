@@ -10,7 +10,7 @@ namespace TalviNex
     {
         private const string VARIABLE_PREFIX = "StatusLevel_";
 
-        public static int GetStatusLevel(string statusName) => DialogueLua.GetVariable(VARIABLE_PREFIX + statusName).asInt;
+        public static int GetStatusLevel(string statusName) => DialogueLua.GetVariable(VARIABLE_PREFIX + statusName).AsInt;
 
         public static void IncreaseStatusLevel(string statusName, int amount)
         {
