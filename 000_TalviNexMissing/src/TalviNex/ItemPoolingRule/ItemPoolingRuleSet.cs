@@ -7,21 +7,23 @@ using UnityEngine;
 namespace TalviNex.ItemPoolingRule
 {
     /// <summary>
-    /// An item pool described by rules: starting from every item definition of the inventory database, each rule
-    /// in order filters what the one before handed on.
+    /// A pool of item definitions: every definition of the inventory database, narrowed by the
+    /// rules in order.
     /// </summary>
     [Serializable]
     public class ItemPoolingRuleSet
     {
-        [SerializeReference] private List<ItemPoolingRuleBase> _rules = new List<ItemPoolingRuleBase>();
+        [SerializeReference] private ItemPoolingRuleBase[] _rules = new ItemPoolingRuleBase[0];
 
         public IEnumerable<ItemDefinition> RequestPooledResult()
         {
-            IEnumerable<ItemDefinition> result = InventorySystemManager.ItemDefinitionRegister.GetAll().ToList();
+            IEnumerable<ItemDefinition> result = InventorySystemManager.ItemDefinitionRegister.GetAll().ToArray();
             foreach (var rule in _rules)
             {
                 if (rule != null)
-                    result = rule.Filter(result).ToList();
+                {
+                    result = rule.Filter(result).ToArray();
+                }
             }
 
             return result;

@@ -1,7 +1,7 @@
 namespace TalviNex.UI
 {
     /// <summary>
-    /// The data one tab of a TabController shows; each ITabView knows its own Data type.
+    /// What one tab of a TabController shows; each tab view takes its own kind.
     /// </summary>
     public interface ITabData
     {
