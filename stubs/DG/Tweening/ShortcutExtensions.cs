@@ -98,10 +98,14 @@ namespace DG.Tweening
 
         internal static TweenerCore<Vector3, Path, PathOptions> PathTween(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3[] waypoints, float duration, PathType pathType, object target)
         {
-            var t = new TweenerCore<Vector3, Path, PathOptions>(getter, setter, new Path(pathType, waypoints), duration)
+            var t = new TweenerCore<Vector3, Path, PathOptions>(getter, setter, new Path(pathType, waypoints), duration) { distance = (a, p) => p.Length(a) };
+            int waypoint = -1;
+            t.lerp = (a, p, f) =>
             {
-                lerp = (a, p, f) => p.Evaluate(a, Mathf.Clamp01(f)),
-                distance = (a, p) => p.Length(a)
+                f = Mathf.Clamp01(f);
+                int index = p.WaypointIndex(a, f);
+                if (index != waypoint) { waypoint = index; t.onWaypointChange?.Invoke(index); }
+                return p.Evaluate(a, f);
             };
             t.target = target;
             return t;

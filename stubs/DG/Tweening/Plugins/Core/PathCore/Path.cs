@@ -30,6 +30,21 @@ namespace DG.Tweening.Plugins.Core.PathCore
             return list;
         }
 
+        public int WaypointIndex(Vector3 from, float t)
+        {
+            float target = Length(from) * t, walked = 0;
+            int index = 0;
+            var prev = from;
+            foreach (var p in Points(from))
+            {
+                walked += (p - prev).magnitude;
+                if (walked > target + 1e-5f) break;
+                index++;
+                prev = p;
+            }
+            return index;
+        }
+
         public Vector3 Evaluate(Vector3 from, float t)
         {
             var pts = Points(from);
