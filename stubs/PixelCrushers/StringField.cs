@@ -27,6 +27,7 @@ namespace PixelCrushers
         }
 
         public static string GetStringValue(StringField field) => field?.value ?? string.Empty;
+        public static implicit operator string(StringField field) => field?.value;
 
         public bool Equals(string s) => value == s;
         public override string ToString() => value;

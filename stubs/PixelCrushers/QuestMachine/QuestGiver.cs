@@ -1,7 +1,17 @@
-// Stand-in for PixelCrushers.QuestMachine.QuestGiver (Quest Machine): a character's list of quests to offer.
+// Stand-in for PixelCrushers.QuestMachine.QuestGiver (Quest Machine): a character's list of quests to offer, and giving one to a quester.
 namespace PixelCrushers.QuestMachine
 {
     public class QuestGiver : IdentifiableQuestListContainer
     {
+        // The quest leaves the giver's list for the quester's journal and becomes active.
+        public Quest GiveQuestToQuester(Quest quest, string questerID = null)
+        {
+            var journal = QuestMachine.GetQuestJournal(questerID);
+            if (quest == null || journal == null) return null;
+            questList.Remove(quest);
+            var instance = journal.AddQuest(quest);
+            instance.SetState(QuestState.Active);
+            return instance;
+        }
     }
 }
