@@ -1,4 +1,3 @@
-using TalviNex.Tool.ToolController;
 using UnityEngine;
 using UnityEngine.InputSystem;
 

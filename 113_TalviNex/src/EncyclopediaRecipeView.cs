@@ -101,12 +101,12 @@ namespace TalviNex
         {
             // Listens only while enabled; the handler flips the shared toggle once for each
             // enabled view receiving the event.
-            EventHandler.RegisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
+            Opsive.Shared.Events.EventHandler.RegisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
         }
 
         private void OnDisable()
         {
-            EventHandler.UnregisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
+            Opsive.Shared.Events.EventHandler.UnregisterEvent("EncyclopediaToggleRecipeOutput", OnToggleRecipeOutputPerformed);
         }
 
         private void OnToggleRecipeOutputPerformed()
@@ -185,7 +185,7 @@ namespace TalviNex
             // Keeps only ingredients that are themselves crafted: each one is mapped to the
             // crafting recipe of the same name, and those without one are dropped.
             Opsive.UltimateInventorySystem.Crafting.CraftingRecipe[] craftingRecipes = ingredients
-                .Where(ingredient => ContentDatabase.InventoryPredefinedRule.Default
+                .Where(ingredient => Core.ContentDatabase.InventoryPredefinedRule.Default
                                          .GetItemAssetName(ingredient)
                                          .EndsWith(itemNameSuffix))
                 .Select(FetchIngredients)

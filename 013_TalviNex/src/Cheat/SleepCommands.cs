@@ -1,4 +1,3 @@
-using TalviNex.SceneManagement;
 using UnityEngine;
 
 namespace TalviNex.Cheat
@@ -12,7 +11,7 @@ namespace TalviNex.Cheat
 				return;
 			}
 
-			if (Input.GetKeyDown(KeyCode.F5))
+			if (UnityEngine.Input.GetKeyDown(KeyCode.F5))
 			{
 				// F5 jumps the clock to the forced sleep time, only while cheats are enabled.
 				SleepUtility.SetTimeToForceSleepTime();

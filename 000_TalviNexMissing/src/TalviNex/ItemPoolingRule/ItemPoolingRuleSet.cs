@@ -7,23 +7,21 @@ using UnityEngine;
 namespace TalviNex.ItemPoolingRule
 {
     /// <summary>
-    /// A pool of item definitions: every definition of the inventory database, narrowed by the
-    /// rules in order.
+    /// An item pool described by rules: starting from every item definition of the inventory database, each rule
+    /// in order filters what the one before handed on.
     /// </summary>
     [Serializable]
     public class ItemPoolingRuleSet
     {
-        [SerializeReference] private ItemPoolingRuleBase[] _rules = new ItemPoolingRuleBase[0];
+        [SerializeReference] private List<ItemPoolingRuleBase> _rules = new List<ItemPoolingRuleBase>();
 
         public IEnumerable<ItemDefinition> RequestPooledResult()
         {
-            IEnumerable<ItemDefinition> result = InventorySystemManager.ItemDefinitionRegister.GetAll().ToArray();
+            IEnumerable<ItemDefinition> result = InventorySystemManager.ItemDefinitionRegister.GetAll().ToList();
             foreach (var rule in _rules)
             {
                 if (rule != null)
-                {
-                    result = rule.Filter(result).ToArray();
-                }
+                    result = rule.Filter(result).ToList();
             }
 
             return result;

@@ -26,6 +26,8 @@ namespace TalviNex.MailSystem
             MailBoxEventMail,
             FriendshipReward,
             Migration,
+            Letter,
+            Box,
         }
 
         [SerializeField] private MailType _type;

@@ -1,7 +1,7 @@
 namespace TalviNex.UI
 {
     /// <summary>
-    /// What one tab of a TabController shows; each tab view takes its own kind.
+    /// The data one tab of a TabController shows; each ITabView knows its own Data type.
     /// </summary>
     public interface ITabData
     {

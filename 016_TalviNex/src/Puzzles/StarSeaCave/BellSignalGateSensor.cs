@@ -1,7 +1,5 @@
-using DialogueSystem;
 using NaughtyAttributes;
 using TalviNex.Interaction;
-using TalviNex.SceneReference;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 using NaughtyAttributes;
 using UnityEngine.Localization;
-using TalviNex.GlobalVariable;
+using static TalviNex.GlobalVariable;
 using TalviNex.Core.ContentDatabase.Localization;
-using TalviNex.GlobalVariable.Extensions;
+using static TalviNex.GlobalVariable;
 using UnityEngine.Serialization;
 
 namespace TalviNex.Core.ContentDatabase

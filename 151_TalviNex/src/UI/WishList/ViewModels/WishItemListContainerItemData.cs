@@ -1,5 +1,4 @@
-using GridBuildingSystem;
-using SeltelinUIMVP.ViewModel;
+using TalviNex.GridBuildingSystem;
 
 namespace TalviNex.UI.WishList.ViewModels
 {

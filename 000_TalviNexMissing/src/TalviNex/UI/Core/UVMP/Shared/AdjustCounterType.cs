@@ -1,21 +1,21 @@
 namespace TalviNex.UI.Core.UVMP.Shared
 {
     /// <summary>
-    /// How a quantity counter of the UI is used, which decides its limits and how it shows.
+    /// Which kind of amount an adjust counter edits; the counter's labels and the list's limits follow it.
     /// </summary>
     public enum AdjustCounterType
     {
         NONE,
         Basic,
         LimitedAmount,
-        Item,
-        ItemPicker,
-        Delivery,
-        DeliveryReform,
-        Store,
-        Repair,
         Lumpsum,
         Division,
         Pleasure,
+        Item,
+        ItemPicker,
+        Repair,
+        Delivery,
+        DeliveryReform,
+        Store,
     }
 }
