@@ -28,8 +28,8 @@ namespace TalviNex
         [SerializeField] private AnimationClip _forceSleepAnimation;
         [SerializeField] private TeleportAction _level0HouseTeleportActions;
         [SerializeField] private TeleportAction _level1HouseTeleportActions;
-        [SerializeField][GlobalVariableSelector(GlobalVariableData.Type.Bool)] private int ForceSleepGlobalVariable;
-        [SerializeField][GlobalVariableSelector(GlobalVariableData.Type.Bool)] private int HouseLevelGlobalVariable;
+        [SerializeField][GlobalVariableSelector(GlobalVariableData.Type.Boolean)] private int ForceSleepGlobalVariable;
+        [SerializeField][GlobalVariableSelector(GlobalVariableData.Type.Boolean)] private int HouseLevelGlobalVariable;
         [SerializeField] private GameObject _keyGuideHiderObject;
         [SerializeField] private ForceSleepFader _forceSleepFader;
         [SerializeField] private ActionBase _releaseAllGridBuildingResourcesAction;

@@ -40,7 +40,7 @@ namespace TalviNex.Cat
 
         [FormerlySerializedAs("_isUnlockedCatInteractionWithPlayerGlobalVariableID")]
         [AllowNesting][SerializeField][Label("고양이 기능 해금 글로벌 변수")]
-        [GlobalVariableSelector(GlobalVariableData.Type.Bool, true, false, "")]
+        [GlobalVariableSelector(GlobalVariableData.Type.Boolean, true, false, "")]
         int _isUnlockedInteractionWithPlayerGlobalVariableID;
         public bool IsInteractionWithPlayerUnlocked => GlobalVariable.Get<bool>(_isUnlockedInteractionWithPlayerGlobalVariableID);
 

@@ -47,7 +47,7 @@ namespace TalviNex.Cat
 								if (presentInfo.ItemDefinition.ID == updatedItemId)
 								{
 									var presentRank = presentInfo.PresentRank;
-									return presentRank is PresentRank.Like or PresentRank.HighLike;
+									return presentRank is PresentRank.Like or PresentRank.Love;
 								}
 								return false;
 							});

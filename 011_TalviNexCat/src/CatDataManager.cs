@@ -181,7 +181,7 @@ namespace TalviNex.Cat
 
             var cataDataAsset = GetCatDataAsset(catData.ID);
             NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.LeftTop, Priority.High,
-                new EncyclopediaMessageFormat(cataDataAsset.NotificationIcon, name, superscript, EncyclopediaSingleLineUI.FrameType.Default, true));
+                new EncyclopediaMessageFormat(cataDataAsset.NotificationIcon, name, superscript, EncyclopediaSingleLineUI.FrameType.Normal, true));
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace TalviNex.Cat
             // own.
             _signalSpriteRenderer.enabled = state switch
             {
-                GiveUpCatManager.AdoptedCatState.None => false,
+                GiveUpCatManager.AdoptedCatState.Happy => false,
                 _ => true
             };
             // A state with no matching sprite keeps the sprite from before instead of clearing it.

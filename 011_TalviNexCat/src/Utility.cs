@@ -33,7 +33,7 @@ namespace TalviNex.Cat
         {
             { PresentRank.Love, CAT_ACTION_EAT_FOOD_LEVEL3 },
             { PresentRank.Like, CAT_ACTION_EAT_FOOD_LEVEL2 },
-            { PresentRank.Normal, CAT_ACTION_EAT_FOOD_LEVEL1 },
+            { PresentRank.Neutral, CAT_ACTION_EAT_FOOD_LEVEL1 },
             { PresentRank.Dislike, CAT_ACTION_EAT_FOOD_LEVEL1 },
             { PresentRank.Hate, CAT_ACTION_EAT_FOOD_LEVEL1 },
         };
@@ -41,7 +41,7 @@ namespace TalviNex.Cat
         {
             { PresentRank.Love, CAT_FRIENDSHIP_ACTION_LEVEL3 },
             { PresentRank.Like, CAT_FRIENDSHIP_ACTION_LEVEL2 },
-            { PresentRank.Normal, CAT_FRIENDSHIP_ACTION_LEVEL1 },
+            { PresentRank.Neutral, CAT_FRIENDSHIP_ACTION_LEVEL1 },
             { PresentRank.Dislike, CAT_FRIENDSHIP_ACTION_LEVEL1 },
             { PresentRank.Hate, CAT_FRIENDSHIP_ACTION_LEVEL1 },
         };

@@ -39,7 +39,7 @@ namespace TalviNex
 						GREEN_FOREST,
 					LevelThemeType.RainbowForest =>
 						RAINBOW_FOREST,
-					LevelThemeType.StarseaCave =>
+					LevelThemeType.StarSeaCave =>
 						STARSEA_CAVE,
 					_ =>
 						-1

@@ -33,10 +33,10 @@ namespace TalviNex
 				      .ToArray();
 			}
 
-			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.CREATURE));
-			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.POTION));
-			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.CANDY));
-			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.CONSUMABLE));
+			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.Creature));
+			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.Potion));
+			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.Candy));
+			_cachedEncyclopediaIDs.Add(GetEncyclopediaIDs(Encyclopedia.DataType.Consumable));
 		}
 		
 		private void Update()

@@ -209,7 +209,7 @@ namespace TalviNex
                             statsAndAchievementManager.UnlockAchievement("ACH_UNLOCK_ALL_ENCYCLOPEDIA_RAINBOWFOREST");
                             break;
 
-                        case LevelThemeType.StarseaCave:
+                        case LevelThemeType.StarSeaCave:
                             statsAndAchievementManager.UnlockAchievement("ACH_UNLOCK_ALL_ENCYCLOPEDIA_STARSEACAVE");
                             break;
                     }

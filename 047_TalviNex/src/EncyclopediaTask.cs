@@ -46,7 +46,7 @@ namespace TalviNex
                         Encyclopedia.SetTaskDirty(info.DataIdentifier, this);
                         string myName = LocalizedName.GetLocalizedString();
                         string rank = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(info.Container.GetTierCharacter(CurrentTier));
-                        NotificationCenter.Notify(NotificationPath.TopRight, Priority.Highest, new EncyclopediaMessageFormat(info.NotificationIcon, myName, rank, EncyclopediaSingleLineUI.FrameType.Default, true));
+                        NotificationCenter.Notify(NotificationPath.TopRight, Priority.Highest, new EncyclopediaMessageFormat(info.NotificationIcon, myName, rank, EncyclopediaSingleLineUI.FrameType.Normal, true));
                         isUpdated = true;
                     }
 

@@ -114,7 +114,7 @@ namespace TalviNex
 
             if ((time == FishAppearanceTime.Night && isNightTime) ||
                 (time == FishAppearanceTime.Day && !isNightTime) ||
-                time == FishAppearanceTime.Always)
+                time == FishAppearanceTime.All)
                 return true;
 
             return false;

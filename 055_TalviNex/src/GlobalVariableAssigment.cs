@@ -118,7 +118,7 @@ namespace TalviNex
                 new GlobalVariableBoolAssignOperation().Operate(
                     _boolAssignOperator, _lhsVariableId, _isRhsVariable ? GlobalVariable.Get<bool>(_rhsVariableId) : _boolRhsValue);
             }
-            else if (type == GlobalVariableData.Type.Integer)
+            else if (type == GlobalVariableData.Type.Int)
             {
                 new GlobalVariableIntAssignOperation().Operate(
                     _intAssignOperator, _lhsVariableId, _isRhsVariable ? GlobalVariable.Get<int>(_rhsVariableId) : _intRhsValue);

@@ -114,7 +114,7 @@ namespace TalviNex
                         bool rhsValue = _isRhsVariable ? GlobalVariable.Get<bool>(_rhsVariableId) : _boolComparator;
                         return new GlobalVariableBoolComparisonOperation(_boolComparison, (bool)lhsValue, rhsValue).Operate();
                     }
-                case GlobalVariableData.Type.Integer:
+                case GlobalVariableData.Type.Int:
                     {
                         int rhsValue = _isRhsVariable ? GlobalVariable.Get<int>(_rhsVariableId) : _intComparator;
                         return new GlobalVariableIntComparisonOperation(_intComparison, (int)lhsValue, rhsValue).Operate();

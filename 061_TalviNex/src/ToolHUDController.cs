@@ -186,7 +186,7 @@ namespace TalviNex
             }
 
             // The bait marker shows only while the fishing tool is held and bait is equipped.
-            _toolAttributeIconView.enabled = _toolController.CurrentToolType == Tool.Type.Fishing && InventoryUtility.IsBaitEquipped();
+            _toolAttributeIconView.enabled = _toolController.CurrentToolType == Tool.Type.FishingRod && InventoryUtility.IsBaitEquipped();
         }
     }
 }

@@ -48,7 +48,7 @@ namespace TalviNex
         public ItemSlotSet ItemSlotSet => _itemSlotCollection?.ItemSlotSet;
         
         [field: SerializeField]
-        [field: TalviNex.GlobalVariableSelector(TalviNex.GlobalVariableData.Type.GlobalInt, true, true, "")]
+        [field: TalviNex.GlobalVariableSelector(TalviNex.GlobalVariableData.Type.Int, true, true, "")]
         public int UnlockedSlotCountGlobalVariableID { get; private set; }
 
         private void OnValidate()

@@ -19,7 +19,7 @@ namespace TalviNex
         protected override void OnMigrate()
         {
             // Entry 1 of conversation 2700 being pending counts as the first talk having happened.
-            bool isProcedde = CheckSimStatus(ID_CHANGE_WITCH_CATALOG_FIRST_TALK, 1, SimStatus.OnPending);
+            bool isProcedde = CheckSimStatus(ID_CHANGE_WITCH_CATALOG_FIRST_TALK, 1, SimStatus.WasOffered);
             if (isProcedde)
             {
                 // A missing variable counts as not activated, the same as false.

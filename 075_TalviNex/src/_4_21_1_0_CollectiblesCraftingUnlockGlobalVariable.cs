@@ -37,7 +37,7 @@ namespace TalviNex
             // Both parts are required: quest progress without the tutorial conversation leaves the
             // unlock variable untouched.
             if ((isCraftingComplete || isSofaCraftingInbox) &&
-                CheckSimStatus(CRAFTING_TUTORIAL_CONVERSATION_ID, CRAFTING_TUTORIAL_CONVERSATION_ENTRY_ID, SimStatus.OnPending))
+                CheckSimStatus(CRAFTING_TUTORIAL_CONVERSATION_ID, CRAFTING_TUTORIAL_CONVERSATION_ENTRY_ID, SimStatus.WasOffered))
             {
                 SetGlobalVariable(UNLOCK_CRAFTING_GLOVAL_VARIABLE_ID, true);
             }

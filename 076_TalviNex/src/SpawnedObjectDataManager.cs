@@ -86,7 +86,7 @@ namespace TalviNex
                 newObjStatus.SpotIndex = spotIndex;
                 // Flags are combined with OR, so the Unique flag added below sits together with
                 // Normal or Additional.
-                newObjStatus.Type |= result.IsAdditional ? SpawnedObjectType.Additional : SpawnedObjectType.Normal;
+                newObjStatus.Type |= result.IsAdditional ? SpawnedObjectType.Additional : SpawnedObjectType.None;
 
                 if (_spawnerType == SpawnerType.Creature
                     && ((CreatureSpawnData)spawnData).UniqueSpawnObject == result.OriginalObject)

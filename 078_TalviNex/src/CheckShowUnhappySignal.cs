@@ -46,15 +46,15 @@ namespace TalviNex
             // Stage_0 fails. Any state not listed still returns true without setting a title.
             switch (_giveUpCatManager.CurrentState)
             {
-                case GiveUpCatManager.AdoptedCatState.Stage_0:
+                case GiveUpCatManager.AdoptedCatState.Happy:
                     return false;
-                case GiveUpCatManager.AdoptedCatState.First:
+                case GiveUpCatManager.AdoptedCatState.FirstUnhappySignal:
                     SelectedConversationTitle.SetValue(FirstSignalConversationTitle.value);
                     break;
-                case GiveUpCatManager.AdoptedCatState.Second:
+                case GiveUpCatManager.AdoptedCatState.SecondUnhappySignal:
                     SelectedConversationTitle.SetValue(SecondSignalConversationTitle.value);
                     break;
-                case GiveUpCatManager.AdoptedCatState.Third:
+                case GiveUpCatManager.AdoptedCatState.SuggestGiveUp:
                     // The third stage uses the give-up suggestion conversation, not a third
                     // signal.
                     SelectedConversationTitle.SetValue(SuggestGiveUpConversationTitle.value);

@@ -52,7 +52,7 @@ namespace TalviNex
             string id = entity != null ? entity.ID : agent.name;
             string name = agent.name;
             string sceneName = GameLevel.GetMainSceneName(agent.gameObject.scene.name);
-            EntityRarityType rarityType = entity != null ? entity.RarityType : EntityRarityType.Common;
+            EntityRarityType rarityType = entity != null ? entity.RarityType : EntityRarityType.Basic;
 
             LogManager.Write(new Log_GatherCollect(id, name, sceneName, ItemID.value.name, ItemCount.value, rarityType.ToString()));
             EndAction();

@@ -142,7 +142,7 @@ namespace TalviNex
                         
                         // Only Normal entries are pushed to the Input System; ReadOnly and setting
                         // entries keep their table paths.
-                        if (info.Type != KeyBindingInfo.InfoType.Normal)
+                        if (info.Type != KeyBindingInfo.InfoType.Rebind)
                             continue;
                         
                         if (!inputControlInfo)
@@ -501,8 +501,8 @@ namespace TalviNex
                     
                     if (_bindingLookup.TryGetValue(id, out BindingMeta existingMeta))
                     {
-                        bool existingIsNormal = existingMeta.Info.Type == KeyBindingInfo.InfoType.Normal;
-                        bool newIsNormal = keyBindingInfo.Type == KeyBindingInfo.InfoType.Normal;
+                        bool existingIsNormal = existingMeta.Info.Type == KeyBindingInfo.InfoType.Rebind;
+                        bool newIsNormal = keyBindingInfo.Type == KeyBindingInfo.InfoType.Rebind;
 
                         // 첫 값이 일반 바인딩이거나 새 값이 일반 바인딩이 아니면 넘어감
                         if (existingIsNormal || !newIsNormal) 
@@ -629,7 +629,7 @@ namespace TalviNex
                             {
                                 InputControlInfo readOnlyInputControlInfo = readOnlyInfo.InputControlInfo;
                                 
-                                if (readOnlyInfo.Type != KeyBindingInfo.InfoType.Normal)
+                                if (readOnlyInfo.Type != KeyBindingInfo.InfoType.Rebind)
                                     continue;
                                 
                                 if (!readOnlyInputControlInfo)
@@ -785,7 +785,7 @@ namespace TalviNex
                         {
                             InputControlInfo inputControlInfo = info.InputControlInfo;
                             
-                            if (info.Type != KeyBindingInfo.InfoType.Normal)
+                            if (info.Type != KeyBindingInfo.InfoType.Rebind)
                                 continue;
 
                             if (!inputControlInfo)

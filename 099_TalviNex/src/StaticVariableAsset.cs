@@ -24,7 +24,7 @@ namespace TalviNex
         /// <summary>
         /// The selector limits this ID to Bool global variables, matching AlreadyPlaySRankTutorial.
         /// </summary>
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)]
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)]
         internal int _alreadyPlaySRankTutorialVariableID;
 
         // inventory

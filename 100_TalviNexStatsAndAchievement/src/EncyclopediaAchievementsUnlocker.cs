@@ -70,7 +70,7 @@ namespace TalviNex.StatsAndAchievement {
                 // placeholder value.
                 var value = Enum.GetValues(typeof(Encyclopedia.DataType)) as Encyclopedia.DataType[];
                 _allEncyclopediaDataType =
-                    value.Where(x => x != Encyclopedia.DataType.None && x != Encyclopedia.DataType.Record)
+                    value.Where(x => x != Encyclopedia.DataType.Unknown && x != Encyclopedia.DataType.Record)
                         .ToArray();
             }
 

@@ -9,7 +9,7 @@ namespace TalviNex.StatsAndAchievement {
     public class NPCFriendshipAchievementsUnlocker : IAchievementsUnlocker {
         public void Unlock(StatsAndAchievementManager manager) {
             var maxFriendshipLevel = FriendshipHandler.GetAllCharacterData()
-                .Where(x => x.Item2.Type == FriendshipData.DataType.Character)
+                .Where(x => x.Item2.Type == FriendshipData.DataType.NPC)
                 .Select(x => x.Item2.Level).Distinct()
                 .Max();
             // The tiers are nested: level 3 grants the LV1, LV2 and LV3 achievements.

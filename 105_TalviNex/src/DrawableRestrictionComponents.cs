@@ -109,7 +109,7 @@ namespace TalviNex
     public class RestrictCatDrawingOneTime : DrawingRestriction
     {
         [SerializeField]
-        [GlobalVariableSelector(GlobalVariableData.Type.Bool, true)]
+        [GlobalVariableSelector(GlobalVariableData.Type.Boolean, true)]
         [Label("고양이 상호작용 가능 여부")]
         private int _unlockedCatDrawing;
         

@@ -184,7 +184,7 @@ namespace TalviNex
             target?.DrawingComplete(targetID);
             // Only common-rarity Drawables start a cooldown. Cats and unique creatures can be
             // drawn again at once.
-            if((target as Drawable)?.EntityKindIdentifier.RarityType == EntityRarityType.Common)
+            if((target as Drawable)?.EntityKindIdentifier.RarityType == EntityRarityType.Basic)
             {
                 _coolTimeController.StartCheckQuillCoolTime(targetID);
             }

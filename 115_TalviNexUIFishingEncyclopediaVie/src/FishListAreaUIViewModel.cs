@@ -240,9 +240,9 @@ namespace TalviNex.UI.FishingEncyclopedia.ViewModels
 		{
 			switch (levelThemeType)
 			{
-				case LevelThemeType.Green:
+				case LevelThemeType.GreenForest:
 					return GlobalVariable.Get<bool>(_greenForestThemeUnlocked);
-				case LevelThemeType.Rainbow:
+				case LevelThemeType.RainbowForest:
 					return GlobalVariable.Get<bool>(_rainbowForestThemeUnlocked);
 				case LevelThemeType.StarSeaCave:
 					return GlobalVariable.Get<bool>(_starSeaCaveThemeUnlocked);

@@ -152,7 +152,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
             
             switch (keyBindingInfo.Type)
             {
-                case KeyBindingInfo.InfoType.ResetOptionKeyBinding:
+                case KeyBindingInfo.InfoType.Reset:
                     ApplyResetView();
                     break;
                 case KeyBindingInfo.InfoType.InputPreset:

@@ -122,13 +122,13 @@ namespace TalviNex.UI.InputSettings.ViewModels
             switch (keyBindingInfo.Type)
             {
                 // 키 리바인딩 UI 표시
-                case KeyBindingInfo.InfoType.KeyBinding:
+                case KeyBindingInfo.InfoType.Rebind:
                 {
                     StartInteractiveRebind(keyBindingInfo);
                     break;
                 }
                 // 읽기 전용 키 리바인딩 UI 표시
-                case KeyBindingInfo.InfoType.ReadOnlyKeyBinding:
+                case KeyBindingInfo.InfoType.ReadOnly:
                 {
                     NotifyReadOnlyRestrictionMessage(id);
                     break;
@@ -160,7 +160,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
             // When the ID also belongs to an editable binding in some group, the hint names that
             // group and binding so the player knows where to change it.
             if (InputSettingsSetter.TryGetBindingGroupAndInfo(id, out KeyBindingGroup group, out KeyBindingInfo info) &&
-                info.Type == KeyBindingInfo.InfoType.KeyBinding)
+                info.Type == KeyBindingInfo.InfoType.Rebind)
             {
                 string groupName = group.DisplayName?.GetLocalizedStringSafe();
                 string bindingName = info.DisplayName?.GetLocalizedStringSafe();
@@ -304,7 +304,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                 // 결과에 따른 UI 표시
                 switch (draftResult.Result) {
                     // 성공 - 성공 알림 및 UI 갱신
-                    case InputSettingsSetter.DraftEvalResult.Success: {
+                    case InputSettingsSetter.DraftEvalResult.Ok: {
                         // FinalizeStep is invoked before the refresh event so listeners read the
                         // committed binding, not the old one.
                         draftResult.FinalizeStep?.Invoke();
@@ -356,7 +356,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 같은 공통 키로 대체했다는 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.BlockedByCommon: {
+                    case InputSettingsSetter.DraftEvalResult.BlockedByCommonConflict: {
                         NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByCommonConflictMessage?.GetLocalizedStringSafe()));
 
                         draftResult.FinalizeStep?.Invoke();
@@ -366,7 +366,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 읽기 전용으로 차단됐다는 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.BlockedByReadOnly: {
+                    case InputSettingsSetter.DraftEvalResult.BlockedByReadOnlyConflict: {
 
                         // An early return here skips FinishRebinding, so the row stays in the
                         // listening state and the operation and clone are never disposed.
@@ -435,7 +435,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                         // 같은 그룹인 충돌 ID 리스트 만들기
                         if (InputSettingsSetter.TryGetBindingGroupAndInfo(inputControlInfo.ID, out KeyBindingGroup group, out KeyBindingInfo info)) {
                             var conflictedInfo = group.KeyBindingInfos
-                                .Where(info => info.Type == KeyBindingInfo.InfoType.ReadOnlyKeyBinding)
+                                .Where(info => info.Type == KeyBindingInfo.InfoType.ReadOnly)
 								.FirstOrDefault(info => info.InputControlInfo.ID == conflictedID);
 
                             if (conflictedInfo == null)

@@ -93,7 +93,7 @@ namespace TalviNex.UI.Manufacture
                     }
                     var additionalOutputAmount =
                         CreatureAdditionalOutputTableAsset.CalculateAdditionalOutputAmount(fathersRecipeItemDefinition,
-                            CreatureAdditionalOutputTableAsset.RequesterType.Fathers);
+                            CreatureAdditionalOutputTableAsset.RequesterType.Incubator);
                    
                     return _incubatorStateInfo.MachineSpec.OutputAmount + additionalOutputAmount;
                 }

@@ -136,7 +136,7 @@ namespace TalviNex.UI.NewDelivery.Shared
         {
             // The same owner is passed to Pause and to Resume, presumably so the resume matches
             // this pause.
-            PauseController.Pause(PauseType.ALL, new(this));
+            PauseController.Pause(PauseType.All, new(this));
             GameInputManager.DeactivatePlayerInput();
             yield return UIContext.PlayBlinkEffect(Refresh);
         }
@@ -149,13 +149,13 @@ namespace TalviNex.UI.NewDelivery.Shared
         {
             if (sequence is null)
             {
-                PauseController.Resume(PauseType.ALL, new(this));
+                PauseController.Resume(PauseType.All, new(this));
                 GameInputManager.ActivatePlayerInput();
                 yield break;
             }
 
             yield return sequence;
-            PauseController.Resume(PauseType.ALL, new(this));
+            PauseController.Resume(PauseType.All, new(this));
             GameInputManager.ActivatePlayerInput();
         }
 

@@ -244,7 +244,7 @@ namespace TalviNex.UI.NewInventory.Contents
                 if (predicateCoallback == null)
                     return true;
 
-                return predicateCoallback.Invoke(InventoryPageOptions.InventoryType.Equipment, predicateTarget);
+                return predicateCoallback.Invoke(InventoryPageOptions.InventoryType.PlayerEquipment, predicateTarget);
             }
             #endregion
         }

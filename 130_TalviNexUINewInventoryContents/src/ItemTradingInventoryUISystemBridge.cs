@@ -132,7 +132,7 @@ namespace TalviNex.UI.NewInventory.Contents
             UIContext.OnToggleItemInfoPressed += Page_ToggleItemInfoPressed;
             UIContext.OnToggleTradingInventoryPressed += Page_ToggleTradingInventoryPressed;
 
-            _cancelSubmitInputProcessor = PassiveInputProcessor.Create(UIContext.SubmitActionReference, PassiveInputType.Release);
+            _cancelSubmitInputProcessor = PassiveInputProcessor.Create(UIContext.SubmitActionReference, PassiveInputType.ReleaseButton);
             _cancelSubmitInputProcessor.OnProcessed += CancelSubmitInputProcessor_Released;
             _cancelSubmitInputProcessor.HookEvent();
 
@@ -656,7 +656,7 @@ namespace TalviNex.UI.NewInventory.Contents
                 if (predicateFunc is null)
                     return true;
 
-                return predicateFunc.Invoke(InventoryPageOptions.InventoryType.Player, predicateTarget);
+                return predicateFunc.Invoke(InventoryPageOptions.InventoryType.PlayerInventory, predicateTarget);
             }
 
             protected override void OnDragBegin(ItemCollection dataSource, int selectedIndex)

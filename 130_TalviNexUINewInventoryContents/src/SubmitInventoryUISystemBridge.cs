@@ -58,7 +58,7 @@ namespace TalviNex.UI.NewInventory.Contents
             // 페이지 레이아웃 설정 (프리펩)
             SetLayout("submit");
             // HUD 숨기기
-            UIContext.RequestHideHUD(HUDType.AllHUD);
+            UIContext.RequestHideHUD(HUDType.All);
         }
 
         /// <inheritdoc/>
@@ -73,7 +73,7 @@ namespace TalviNex.UI.NewInventory.Contents
             _options = null;
 
             // HUD 보이기
-            UIContext.RequestShowHUD(HUDType.AllHUD);
+            UIContext.RequestShowHUD(HUDType.All);
         }
 
         /// <inheritdoc/>

@@ -28,7 +28,7 @@ namespace TalviNex
         {
             // An empty slot and a public post share the normal hints; every other post type gets
             // the quest hints.
-            if (slot.Post == null || slot.Post.Type == Post.PostType.Public)
+            if (slot.Post == null || slot.Post.Type == Post.PostType.Normal)
             {
                 Show(_normalKeyGuideGroup);
                 return;

@@ -65,7 +65,7 @@ namespace TalviNex
                     _rewardIconSetter.Setup(questInfo.RewardIcons);
                 }
             }
-            else if (post.Type == Post.PostType.Public)
+            else if (post.Type == Post.PostType.Normal)
             {
                 _title.StringReference = post.Title;
                 _rewardPanel.SetActive(false);

@@ -69,7 +69,7 @@ namespace TalviNex
             }
             
             _sortKeyGuideText.StringReference =
-                _keywordListUIViewModel.SortOption == KeywordListUIViewModel.SortMode.Ascending ?
+                _keywordListUIViewModel.SortOption == KeywordListUIViewModel.SortMode.AcquiredTimeAsc ?
                     _ascendingKeyGuideText : _descendingKeyGuideText;
         }
 
@@ -112,7 +112,7 @@ namespace TalviNex
             _keywordListUIViewModel.Sort();
 
             _sortKeyGuideText.StringReference =
-                _keywordListUIViewModel.SortOption == KeywordListUIViewModel.SortMode.Ascending ?
+                _keywordListUIViewModel.SortOption == KeywordListUIViewModel.SortMode.AcquiredTimeAsc ?
                     _ascendingKeyGuideText : _descendingKeyGuideText;
         }
     }

@@ -143,7 +143,7 @@ namespace TalviNex.UI.Reform
                 case ReformType.Color: 
                     FetchColorReformContextData();
                     break;
-                case ReformType.BroomStickType:
+                case ReformType.BroomstickType:
                     FetchBroomstickTypeReformContextData();
                     break;
             }
@@ -190,7 +190,7 @@ namespace TalviNex.UI.Reform
             IEnumerable<INewDeliveryItemPickerItemUISchema> result = _currentReformType switch
             {
                 ReformType.Color => CreateColorPickList(),
-                ReformType.BroomStickType => CreateBroomstickTypePickList(),
+                ReformType.BroomstickType => CreateBroomstickTypePickList(),
                 _ => throw new InvalidOperationException()
             };
             return result;
@@ -439,7 +439,7 @@ namespace TalviNex.UI.Reform
             yield return _currentReformType switch
             {
                 ReformType.Color => _colorReformEffectSequenceCoroutine,
-                ReformType.BroomStickType => _broomstickReformEffectSequenceCoroutine,
+                ReformType.BroomstickType => _broomstickReformEffectSequenceCoroutine,
                 _ => null
             };
             _exitCallback?.Invoke(_reformedItemInfo);

@@ -413,7 +413,7 @@ namespace TalviNex
                 _quantitySelector.Open();
 
                 // Waits frame by frame until the selector closes or gets an answer.
-                while (!_quantitySelector.IsClosed && _quantitySelector.Selection == QuantitySelectResponse.UserSelection.None)
+                while (!_quantitySelector.IsClosed && _quantitySelector.Selection == QuantitySelectResponse.UserSelection.NotSelectedYet)
                 {
                     yield return null;
                 }

@@ -451,7 +451,7 @@ namespace TalviNex
             _confirmMenu.Open();
 
             // Polls the confirm menu the same way as the quantity picker.
-            while (!_confirmMenu.IsClosed && _confirmMenu.Selection == UserConfirmMenu.UserSelection.NotSelectedYet)
+            while (!_confirmMenu.IsClosed && _confirmMenu.Selection == UserConfirmMenu.UserSelection.None)
                 yield return null;
 
             if (_confirmMenu.IsClosed || _confirmMenu.Selection != UserConfirmMenu.UserSelection.Yes)

@@ -182,7 +182,7 @@ namespace TalviNex.NewBrewing
 
             if (_brewingFlowPageViewModel)
             {
-                _brewingFlowPageViewModel.CurrentIngredientState = BrewingFlowPageUIViewModel.IngredientState.None;
+                _brewingFlowPageViewModel.CurrentIngredientState = BrewingFlowPageUIViewModel.IngredientState.Nothing;
             }
 
             if (!IsEnded())

@@ -198,7 +198,7 @@ namespace TalviNex.NewBrewing
 
         internal static int GoalDirectionToDirection(LadleDirection goalDirection)
         {
-            return goalDirection == LadleDirection.Clockwise ? 1 : -1;
+            return goalDirection == LadleDirection.ClockWise ? 1 : -1;
         }
 
         #region Util

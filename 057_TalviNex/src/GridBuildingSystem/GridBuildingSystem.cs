@@ -146,7 +146,7 @@ namespace TalviNex.GridBuildingSystem
         {
             // Entry pauses as CutScene but resumes as Event at the end. Exit does the reverse, so
             // the two pause types are held across the whole mode.
-            PauseController.Pause(PauseType.CutScene, _pauseResumeExecuteInfo);
+            PauseController.Pause(PauseType.Cutscene, _pauseResumeExecuteInfo);
      
             EnterObjectAnimator.Play(EnterObjectAnimationName);
             yield return EnterObjectAnimator.WaitForCompletion(EnterObjectAnimationName);
@@ -205,7 +205,7 @@ namespace TalviNex.GridBuildingSystem
             EnterObjectLight.TurnOff();
             EnterInteractionGuide.SetActive(true);
             
-            PauseController.Resume(PauseType.CutScene, _pauseResumeExecuteInfo);
+            PauseController.Resume(PauseType.Cutscene, _pauseResumeExecuteInfo);
         }
     }
 }

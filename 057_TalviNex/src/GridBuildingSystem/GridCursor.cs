@@ -264,7 +264,7 @@ namespace TalviNex.GridBuildingSystem
             UpdateKeyGuide();
         }
 
-        public void SetHoldingPropData(PropData propData, PropRotation direction = PropRotation.Rot0, bool isStorable = true, string instanceID = "")
+        public void SetHoldingPropData(PropData propData, PropRotation direction = PropRotation.Front, bool isStorable = true, string instanceID = "")
         {
             HoldingPropData.SetProp(propData, direction, isStorable, instanceID);
         }

@@ -16,13 +16,13 @@ namespace TalviNex.GridBuildingSystem
         [SerializeField, BoxGroup("Border")] private Transform _leftDownCornerTransform;
         [SerializeField, BoxGroup("Border")] private Transform _downEdgeTransform;
 
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Integer), BoxGroup("우측 확장 정보")] private int _rightExpandLevelID;
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Int), BoxGroup("우측 확장 정보")] private int _rightExpandLevelID;
         [SerializeField, BoxGroup("우측 확장 정보")] private List<int> _rightExpandCellValues;
 
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Integer), BoxGroup("좌측 확장 정보")] private int _leftExpandLevelID;
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Int), BoxGroup("좌측 확장 정보")] private int _leftExpandLevelID;
         [SerializeField, BoxGroup("좌측 확장 정보")] private List<int> _leftExpandCellValues;
 
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Integer), BoxGroup("하단 확장 정보")] private int _bottomExpandLevelID;
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Int), BoxGroup("하단 확장 정보")] private int _bottomExpandLevelID;
         [SerializeField, BoxGroup("하단 확장 정보")] private List<int> _bottomExpandCellValues;
         
         

@@ -13,7 +13,7 @@ namespace TalviNex.Input
         /// <summary>
         /// ID of a bool global variable that must be true before the map can be opened.
         /// </summary>
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)]
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)]
         private int _minimapUnlockGlobalVariableID;
 
         public Vector2 MovementInputAmount { get; private set; } = Vector2.zero;

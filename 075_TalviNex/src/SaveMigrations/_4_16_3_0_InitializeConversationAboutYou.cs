@@ -26,15 +26,15 @@ namespace TalviNex.SaveMigrations
 
         protected override void OnMigrate()
         {
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ALVIN_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ARDEN_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ARIN_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ENITE_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_KYLA_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_REX_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ROY_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_RUBRUM_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
-            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_VINCH_BASIC_ABOUTYOU_ID, SimStatus.UnWatched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ALVIN_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ARDEN_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ARIN_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ENITE_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_KYLA_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_REX_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_ROY_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_RUBRUM_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
+            ChangeAllDialogueEntriesSimStatusInConversation(CONVERSATION_VINCH_BASIC_ABOUTYOU_ID, SimStatus.Untouched);
         }
     }
 }

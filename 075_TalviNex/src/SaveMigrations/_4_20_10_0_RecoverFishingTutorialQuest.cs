@@ -98,7 +98,7 @@ namespace TalviNex.SaveMigrations
         {
             // 1) 로지의 편지를 읽었지만 '편지 받기' 대화를 아직 실행하지 않았을 때
 
-            var hasLetter_letterRosie = CheckMailState(MAIL_CATALOG_ID_FISHING, Mail.MailState.Read);
+            var hasLetter_letterRosie = CheckMailState(MAIL_CATALOG_ID_FISHING, Mail.MailState.Seen);
             // True when the receive-letter conversation has not run yet, meaning the player read
             // the mail but never triggered its conversation.
             var simStatus_receiveLetter = CheckSimStatus(

@@ -55,7 +55,7 @@ namespace TalviNex.SaveMigrations
                     
                 int conversationID = record.ConversationID;
                 int conversationEntry = record.ConversationEntry;
-                if (!CheckSimStatus(conversationID, conversationEntry, SimStatus.Read))
+                if (!CheckSimStatus(conversationID, conversationEntry, SimStatus.WasDisplayed))
                     continue;
                     
                 SetTutorialUnlockData(record);
@@ -101,13 +101,13 @@ namespace TalviNex.SaveMigrations
             {
                 // Reading any one of the seven friendship store entries is enough to unlock it;
                 // KYLA's entry is written out as 9, the same as its constant.
-                if (CheckSimStatus(ALVIN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, ALVIN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.Read)
-                    || CheckSimStatus(KYLA_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, 9, SimStatus.Read)
-                    || CheckSimStatus(ROY_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, ROY_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.Read)
-                    || CheckSimStatus(RUBRUM_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, RUBRUM_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.Read)
-                    || CheckSimStatus(VINCH_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, VINCH_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.Read)
-                    || CheckSimStatus(ARDEN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, ARDEN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.Read)
-                    || CheckSimStatus(CLALA_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, CLALA_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.Read))
+                if (CheckSimStatus(ALVIN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, ALVIN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.WasDisplayed)
+                    || CheckSimStatus(KYLA_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, 9, SimStatus.WasDisplayed)
+                    || CheckSimStatus(ROY_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, ROY_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.WasDisplayed)
+                    || CheckSimStatus(RUBRUM_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, RUBRUM_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.WasDisplayed)
+                    || CheckSimStatus(VINCH_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, VINCH_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.WasDisplayed)
+                    || CheckSimStatus(ARDEN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, ARDEN_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.WasDisplayed)
+                    || CheckSimStatus(CLALA_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ID, CLALA_FRIENDSHIP_STORE_UNLOCK_DIALOGUE_ENTRY, SimStatus.WasDisplayed))
                 {
                     SetTutorialUnlockData(friendshipStoreUnlockTutorialRecord);
                 }
@@ -118,8 +118,8 @@ namespace TalviNex.SaveMigrations
             {
                 // Either wishlist entry unlocks it; the literals 2 and 3 match the ENTRY
                 // constants.
-                if (CheckSimStatus(BADGRASSPOTION_WISHLIST_UNLOCK_DIALOGUE_ID, 2, SimStatus.Read)
-                    || CheckSimStatus(REMOVE_HONEYPUMPKIN_WISHLIST_UNLOCK_DIALOGUE_ID, 3, SimStatus.Read))
+                if (CheckSimStatus(BADGRASSPOTION_WISHLIST_UNLOCK_DIALOGUE_ID, 2, SimStatus.WasDisplayed)
+                    || CheckSimStatus(REMOVE_HONEYPUMPKIN_WISHLIST_UNLOCK_DIALOGUE_ID, 3, SimStatus.WasDisplayed))
                 {
                     SetTutorialUnlockData(wishListTutorialRecord);
                 }

@@ -27,7 +27,7 @@ namespace TalviNex.NodeCanvas
         {
             // 각 매개변수 획득
             agent.OnPopped += EndAction;
-            BubbleCarrierOptions bubbleCarrierOptions = new(BubbleActivateAnimationSpeed.value, CarrySpeed.value, CarryEase.value, CalculatePath(), BubbleCarrier.RequestSource.ManuallyMethod);
+            BubbleCarrierOptions bubbleCarrierOptions = new(BubbleActivateAnimationSpeed.value, CarrySpeed.value, CarryEase.value, CalculatePath(), BubbleCarrier.RequestSource.Manual);
             agent.CarryManually(bubbleCarrierOptions);
         }
         /// <summary>

@@ -19,10 +19,10 @@ namespace TalviNex.NodeCanvas
             // throws, so the task never ends for it.
             switch (State.value)
             {
-                case ActivationSetter.State.On:
+                case ActivationSetter.State.Activate:
                     NPCActivator.ActivateAll();
                     break;
-                case ActivationSetter.State.Off:
+                case ActivationSetter.State.Deactivate:
                     NPCActivator.DeactivateAll();
                     break;
                 default:

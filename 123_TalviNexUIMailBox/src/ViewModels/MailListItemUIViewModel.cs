@@ -36,8 +36,8 @@ namespace TalviNex.UI.MailBox.ViewModels
 			{
 				_state = value;
 				IsReceivedToday = value.HasFlag(MailState.ReceivedToday);
-				HaveRead = value.HasFlag(MailState.Readed);
-				HasItem = value.HasFlag(MailState.HasAttach);
+				HaveRead = value.HasFlag(MailState.Seen);
+				HasItem = value.HasFlag(MailState.ContainsItem);
 			}
 		}
 

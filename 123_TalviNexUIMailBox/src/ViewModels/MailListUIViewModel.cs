@@ -202,15 +202,15 @@ namespace TalviNex.UI.MailBox.ViewModels
             switch (category)
             {
                 case MailListCategoryType.Unread:
-                    filtered = query.Where(pointer => !pointer.Model.State.HasFlag(Mail.MailState.Read));
+                    filtered = query.Where(pointer => !pointer.Model.State.HasFlag(Mail.MailState.Seen));
                     break;
 
                 case MailListCategoryType.Parcel:
-                    filtered = query.Where(pointer => pointer.Model.State.HasFlag(Mail.MailState.HasParcel));
+                    filtered = query.Where(pointer => pointer.Model.State.HasFlag(Mail.MailState.ContainsItem));
                     break;
 
                 case MailListCategoryType.Archive:
-                    filtered = query.Where(pointer => pointer.Model.State.HasFlag(Mail.MailState.Read));
+                    filtered = query.Where(pointer => pointer.Model.State.HasFlag(Mail.MailState.Seen));
                     break;
 
                 case MailListCategoryType.All:
@@ -307,7 +307,7 @@ namespace TalviNex.UI.MailBox.ViewModels
             }
 
             // True when the mail was unread before this open, read before it is marked read below.
-            bool wasDataRead = !fetchedModelData.State.HasFlag(Mail.MailState.Read);
+            bool wasDataRead = !fetchedModelData.State.HasFlag(Mail.MailState.Seen);
 
             if (!MailBoxData.TryMarkAsReadMailAtIndex(currentPointer.DataIndex, currentPointer.IsMigration))
             {

@@ -88,8 +88,8 @@ namespace TalviNex.UI.NewDelivery.ViewModels
 		{
 			_type = type;
 
-			_deliveryContainerView.SetActive(type == NewDeliveryInputFormType.Delivery);
-			_itemPickerContainerView.SetActive(type == NewDeliveryInputFormType.ItemPicker);
+			_deliveryContainerView.SetActive(type == NewDeliveryInputFormType.SubmitItems);
+			_itemPickerContainerView.SetActive(type == NewDeliveryInputFormType.PickItems);
 		}
 
 		/// <summary>
@@ -102,10 +102,10 @@ namespace TalviNex.UI.NewDelivery.ViewModels
 			GameObject selected;
 			switch (Type)
 			{
-				case NewDeliveryInputFormType.Delivery:
+				case NewDeliveryInputFormType.SubmitItems:
 					selected = _deliveryListViewModel.gameObject;
 					break;
-				case NewDeliveryInputFormType.ItemPicker:
+				case NewDeliveryInputFormType.PickItems:
 					selected = _itemPickerViewModel.gameObject;
 					break;
 				default:
@@ -126,7 +126,7 @@ namespace TalviNex.UI.NewDelivery.ViewModels
 		/// </summary>
 		public void SetSubmitItemsData(IEnumerable<INewDeliveryItemUISchema> data, AdjustCounterType type, bool keepCurrentIndex = false)
 		{
-			Type = NewDeliveryInputFormType.Delivery;
+			Type = NewDeliveryInputFormType.SubmitItems;
 			_deliveryListViewModel.LoadData(data, type, keepCurrentIndex);
 
 			_itemPickerViewModel.UnloadData();
@@ -148,7 +148,7 @@ namespace TalviNex.UI.NewDelivery.ViewModels
 		/// </summary>
 		public void SetPickItemsData(IEnumerable<INewDeliveryItemPickerItemUISchema> pickItemsData)
 		{
-			Type = NewDeliveryInputFormType.ItemPicker;
+			Type = NewDeliveryInputFormType.PickItems;
 			_itemPickerViewModel.SetData(pickItemsData);
 		}
 

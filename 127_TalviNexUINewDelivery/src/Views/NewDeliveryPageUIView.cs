@@ -126,9 +126,9 @@ namespace TalviNex.UI.NewDelivery.Views
 
             // Clearing the other inputs stops close or navigation that was held during submit from
             // firing once submit ends.
-            _passiveInputContextView.ResetInput(_closeInput, PassiveInputType.Button);
-            _passiveInputContextView.ResetInput(_navigateMoveInput, PassiveInputType.DoubleAxis);
-            _passiveInputContextView.ResetInput(_navigateCategoryMoveInput, PassiveInputType.SingleAxis);
+            _passiveInputContextView.ResetInput(_closeInput, PassiveInputType.PressButton);
+            _passiveInputContextView.ResetInput(_navigateMoveInput, PassiveInputType.NavigateDoubleAxis);
+            _passiveInputContextView.ResetInput(_navigateCategoryMoveInput, PassiveInputType.NavigateSingleAxis);
 
             // Subscribers get the processor so they can read hold state themselves.
             OnSubmitPerformed?.Invoke(sender);

@@ -237,7 +237,7 @@ namespace TalviNex.UI.PotionSelector.Views
                 // otherwise it is shown Disabled.
                 if (isAvailable && amount > 0)
                 {
-                    resultState = ItemSlotUIViewState.Default;
+                    resultState = ItemSlotUIViewState.Normal;
                 }
                 else
                 {

@@ -16,7 +16,7 @@ namespace TalviNex.Puzzles.StarSeaCave
         private string _saveKey => $"FloatingStone_{Core.UniqueIDManager.GetUniqueID(this)}";
         
         [SerializeField] private bool _useGlobalVariable;
-        [ShowIf(nameof(_useGlobalVariable)), GlobalVariableSelector(GlobalVariableData.Type.Bool)]
+        [ShowIf(nameof(_useGlobalVariable)), GlobalVariableSelector(GlobalVariableData.Type.Boolean)]
         [SerializeField] private int _unlockID;
         
         [SerializeField] private FloatingStone _floatingStone;

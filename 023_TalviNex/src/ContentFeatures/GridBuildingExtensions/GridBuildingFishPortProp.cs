@@ -157,7 +157,7 @@ namespace TalviNex.ContentFeatures.GridBuildingExtensions
             {
                 LevelTheme.LevelThemeType.GreenForest => _greenForest_BackgroundIndexedSprites,
                 LevelTheme.LevelThemeType.RainbowForest => _rainbowForest_BackgroundIndexedSprites,
-                LevelTheme.LevelThemeType.StarSeaCage => _starSeaCave_BackgroundIndexedSprites,
+                LevelTheme.LevelThemeType.StarSeaCave => _starSeaCave_BackgroundIndexedSprites,
                 _ => _greenForest_BackgroundIndexedSprites
             };
             // Any theme without its own assets falls back to the GreenForest assets, the same as
@@ -166,7 +166,7 @@ namespace TalviNex.ContentFeatures.GridBuildingExtensions
             {
                 LevelTheme.LevelThemeType.GreenForest => _greenForest_ForegroundIndexedSprites,
                 LevelTheme.LevelThemeType.RainbowForest => _rainbowForest_ForegroundIndexedSprites,
-                LevelTheme.LevelThemeType.StarSeaCage => _starSeaCave_ForegroundIndexedSprites,
+                LevelTheme.LevelThemeType.StarSeaCave => _starSeaCave_ForegroundIndexedSprites,
                 _ => _greenForest_ForegroundIndexedSprites
             };
 

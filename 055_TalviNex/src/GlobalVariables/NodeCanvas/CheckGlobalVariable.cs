@@ -46,7 +46,7 @@ namespace TalviNex.GlobalVariables.NodeCanvas
                             comparison = GlobalVariableBoolComparisonOperation.ComparisonDisplayNames[(int)Comparison.BoolComparison];
                             break;
 
-                        case GlobalVariableData.Type.Integer:
+                        case GlobalVariableData.Type.Int:
                             comparison = GlobalVariableIntComparisonOperation.ComparisonDisplayNames[(int)Comparison.IntComparison];
                             break;
 
@@ -73,7 +73,7 @@ namespace TalviNex.GlobalVariables.NodeCanvas
                                 rhsString = Comparison.BoolComparator.ToString();
                                 break;
 
-                            case GlobalVariableData.Type.Integer:
+                            case GlobalVariableData.Type.Int:
                                 rhsString = Comparison.IntComparator.ToString();
                                 break;
 

@@ -35,7 +35,7 @@ namespace TalviNex.GlobalVariables.NodeCanvas
                             comparison = GlobalVariableBoolAssignOperation.OperatorDisplayNames[(int)Assignment.BoolAssignOperator];
                             break;
 
-                        case GlobalVariableData.Type.Integer:
+                        case GlobalVariableData.Type.Int:
                             comparison = GlobalVariableIntAssignOperation.OperatorDisplayNames[(int)Assignment.IntAssignOperator];
                             break;
 
@@ -61,7 +61,7 @@ namespace TalviNex.GlobalVariables.NodeCanvas
                                 rhsString = Assignment.BoolRhsValue.ToString();
                                 break;
 
-                            case GlobalVariableData.Type.Integer:
+                            case GlobalVariableData.Type.Int:
                                 rhsString = Assignment.IntRhsValue.ToString();
                                 break;
 

@@ -20,7 +20,7 @@ namespace TalviNex.UI.BrewingFlowUI.Views
             
             // Any direction other than CW shows the counter-clockwise icon.
             _stirDirectionIconView.sprite =
-                goalData.GoalDirection == LadleStirPhaseGoalData.LadleDirection.CW
+                goalData.GoalDirection == LadleStirPhaseGoalData.LadleDirection.ClockWise
                     ? _clockwiseIcon
                     : _counterClockwiseIcon;
             

@@ -89,7 +89,7 @@ namespace TalviNex.UI.BrewingPage.ViewModels
             // Pauses and hides the HUD here; the return callback resumes and shows them again
             // after reopening.
             PauseController.Pause(PauseType.UI, new(this));
-            HUDVisibilityController.Hide(HUDType.ALL);
+            HUDVisibilityController.Hide(HUDType.All);
 
             UIManager.GetRootUI("DefaultUI").Open(
                 "NewDelivery",
@@ -125,7 +125,7 @@ namespace TalviNex.UI.BrewingPage.ViewModels
             // Waits one frame after opening before showing the HUD and resuming.
             yield return null;
 
-            HUDVisibilityController.Show(HUDType.ALL);
+            HUDVisibilityController.Show(HUDType.All);
             PauseController.Resume(PauseType.UI, new(this));
         }
     }

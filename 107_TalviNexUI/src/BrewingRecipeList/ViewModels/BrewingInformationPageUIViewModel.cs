@@ -161,16 +161,16 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             // Difficulties outside these four cases leave the previous icon in place.
             switch (brewingRecipe.Difficulty)
             {
-                case BrewingDifficulty.Easy:
+                case BrewingDifficulty.Level1:
                     _difficultyIconView.sprite = _level1Sprite;
                     break;
-                case BrewingDifficulty.Normal:
+                case BrewingDifficulty.Level2:
                     _difficultyIconView.sprite = _level2Sprite;
                     break;
-                case BrewingDifficulty.Hard:
+                case BrewingDifficulty.Level3:
                     _difficultyIconView.sprite = _level3Sprite;
                     break;
-                case BrewingDifficulty.VeryHard:
+                case BrewingDifficulty.Level4:
                     _difficultyIconView.sprite = _level4Sprite;
                     break;
             }

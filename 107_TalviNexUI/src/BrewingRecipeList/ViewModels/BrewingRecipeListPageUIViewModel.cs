@@ -125,7 +125,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             {
                 LevelThemeType.GreenForest => _isGreenForestUnlocked,
                 LevelThemeType.RainbowForest => _isRainbowForestUnlocked,
-                LevelThemeType.Cave => _isStarSeaCaveUnlocked,
+                LevelThemeType.StarSeaCave => _isStarSeaCaveUnlocked,
                 LevelThemeType.Common => true,
                 _ => false,
             };

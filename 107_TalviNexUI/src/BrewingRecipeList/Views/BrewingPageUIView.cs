@@ -13,14 +13,14 @@ namespace TalviNex.UI.BrewingRecipeList.Views
         {
             GameInputManager.SwitchCurrentActionMapWithBinding("UI.Manufacture");
             PauseController.Pause(PauseType.UI, new(this));
-            HUDVisibilityController.Hide(HUDType.ALL);
+            HUDVisibilityController.Hide(HUDType.All);
         }
 
         protected override void OnClose()
         {
             GameInputManager.SwitchCurrentActionMapToPreviousActionMap();
             PauseController.Resume(PauseType.UI, new(this));
-            HUDVisibilityController.Show(HUDType.ALL);
+            HUDVisibilityController.Show(HUDType.All);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace TalviNex.UI.LadleStirStep.ViewModels
             _sequenceTextView.text = sequence.ToString();
 
             // Any direction other than Clockwise shows the counter-clockwise sprite.
-            if(data.GoalDirection == LadleStirPhaseGoalData.LadleDirection.Clockwise)
+            if(data.GoalDirection == LadleStirPhaseGoalData.LadleDirection.ClockWise)
                 _ladleStirDirectionView.sprite = _clockWiseStirSprite;
             else
                 _ladleStirDirectionView.sprite = _counterClockWiseStirSprite;

@@ -236,8 +236,8 @@ namespace TalviNex.UI.WishList
                     // otherwise it is a raw Ingredient.
                     var isManufacturedItem =
                         InventorySystemManager.GetCraftingRecipe(itemDefinitionAmount.ItemDefinition.name)
-                            ? IngredientType.Manufactured
-                            : IngredientType.Ingredient;
+                            ? IngredientType.ManufacturedItem
+                            : IngredientType.CollectedItem;
 
                     var newItemData = new WishItemIngredientListContainerItemData(
                         isManufacturedItem,

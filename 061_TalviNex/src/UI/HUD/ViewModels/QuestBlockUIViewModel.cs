@@ -154,7 +154,7 @@ namespace TalviNex.UI.HUD.ViewModels
             ConsolidateQuestPageUIViewModel.CategoryPageType page = fieldName switch
             {
                 string category when category.Contains("Main") || category.Contains("Tutorial") => ConsolidateQuestPageUIViewModel.CategoryPageType.Main,
-                string category when category.Contains("People") => ConsolidateQuestPageUIViewModel.CategoryPageType.NPC,
+                string category when category.Contains("People") => ConsolidateQuestPageUIViewModel.CategoryPageType.People,
                 _ => ConsolidateQuestPageUIViewModel.CategoryPageType.Others,
             };
             

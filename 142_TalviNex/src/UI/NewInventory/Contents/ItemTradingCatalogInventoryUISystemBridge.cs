@@ -91,7 +91,7 @@ namespace TalviNex.UI.NewInventory.Contents
             // 5. 시각 설정
             SetLayout("item-trading-catalog");
 
-            UIContext.RequestHideHUD(HUDType.ALL);
+            UIContext.RequestHideHUD(HUDType.All);
             // Must stay paired with the Resume in OnDisconnect using the same owner name, so the
             // same blocking pause is released.
             PauseController.Pause(PauseType.BLOCKING, new(this, _options.OwnerObjectName));
@@ -106,7 +106,7 @@ namespace TalviNex.UI.NewInventory.Contents
             _storeDialogueView.gameObject.SetActive(false);
             UnloadPresenters();
 
-            UIContext.RequestShowHUD(HUDType.ALL);
+            UIContext.RequestShowHUD(HUDType.All);
             // Runs before _options is cleared, because the owner name must match the one used for
             // Pause.
             PauseController.Resume(PauseType.BLOCKING, new(this, _options.OwnerObjectName));

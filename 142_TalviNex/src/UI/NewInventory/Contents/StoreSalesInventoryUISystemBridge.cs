@@ -89,7 +89,7 @@ namespace TalviNex.UI.NewInventory.Contents
 
             // 도입부 UI 설정
             SetLayout("submit");
-            UIContext.RequestHideHUD(HUDType.ALL);
+            UIContext.RequestHideHUD(HUDType.All);
             // Pause and Resume use the same owner info, so OnDisconnect must run with _options
             // still set and before it is cleared.
             PauseController.Pause(PauseType.Menu, new PauseResumeExecuteInfo(this, _options.OwnerObjectName));
@@ -108,7 +108,7 @@ namespace TalviNex.UI.NewInventory.Contents
             _storeDialogueView.gameObject.SetActive(false);
             // UI System 상태 초기화
             UnloadPresenters();
-            UIContext.RequestShowHUD(HUDType.ALL);
+            UIContext.RequestShowHUD(HUDType.All);
             PauseController.Resume(PauseType.Menu, new PauseResumeExecuteInfo(this, _options.OwnerObjectName));
 
             // 데이터 초기화
@@ -170,7 +170,7 @@ namespace TalviNex.UI.NewInventory.Contents
         // 아이템에 대한 데이터 조회 메서드
         private int GetStock(ItemStack model) => _options?.OnGetStock(model) ?? 0;
         private Price GetPrice(ItemStack model) => _options?.OnGetPrice(model) ?? Price.NotAvailable;
-        private bool IsSellable(ItemStack model) => _options?.OnPredicateAvailableItem(InventoryPageOptions.InventoryType.Player, model) ?? false;
+        private bool IsSellable(ItemStack model) => _options?.OnPredicateAvailableItem(InventoryPageOptions.InventoryType.PlayerInventory, model) ?? false;
         /// <summary>
         /// Without options every lookup degrades to a harmless default: zero stock, no price, not
         /// sellable, an invalid report.
@@ -227,7 +227,7 @@ namespace TalviNex.UI.NewInventory.Contents
                     _quantitySelectorView.Quantity = 1;
                     _quantitySelectorView.Open();
 
-                    yield return new WaitUntil(() => _quantitySelectorView.IsClosed || _quantitySelectorView.Selection != QuantitySelectResponse.UserSelection.Waiting);
+                    yield return new WaitUntil(() => _quantitySelectorView.IsClosed || _quantitySelectorView.Selection != QuantitySelectResponse.UserSelection.NotSelectedYet);
                     // Closing the selector by any path counts as cancelling, as does any choice
                     // other than Confirm.
                     if (_quantitySelectorView.IsClosed || _quantitySelectorView.Selection != QuantitySelectResponse.UserSelection.Confirm)
@@ -265,7 +265,7 @@ namespace TalviNex.UI.NewInventory.Contents
                 // speaks.
                 _confirmMenuView.Open();
                 yield return offerDialogue;
-                yield return new WaitUntil(() => _confirmMenuView.IsClosed || _confirmMenuView.Selection != UserConfirmMenu.UserSelection.Waiting);
+                yield return new WaitUntil(() => _confirmMenuView.IsClosed || _confirmMenuView.Selection != UserConfirmMenu.UserSelection.None);
                 if (_confirmMenuView.IsClosed || _confirmMenuView.Selection != UserConfirmMenu.UserSelection.Yes)
                 {
                     _confirmMenuView.Close();

@@ -203,7 +203,7 @@ namespace TalviNex.UI.WishList.ViewModels
                 // for an output quantity of 4 shows 12.
                 return data.Original_IngredientDefinitionAmounts.Select(x => new WishItemIngredientListContainerItemData(
                         InventorySystemManager.GetCraftingRecipe(x.ItemDefinition.name)
-                            ? IngredientType.CraftableItem
+                            ? IngredientType.ManufacturedItem
                             : IngredientType.CollectedItem, x.ItemDefinition,
                         x.Amount * data.OutputItemQuantity))
                     .ToArray();

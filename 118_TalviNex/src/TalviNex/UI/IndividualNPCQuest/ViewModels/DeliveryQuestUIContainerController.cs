@@ -52,7 +52,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
 
                 for (int i = successQuestQuantity; i < successQuestQuantity + inprogressQuestQuantity; ++i)
                 {
-                    _questProgressIndicatorUIViewModel.SetIndicatorStateAtIndex(i, ProgressIndicator.Progress.Inprogress);
+                    _questProgressIndicatorUIViewModel.SetIndicatorStateAtIndex(i, ProgressIndicator.Progress.InProgress);
                 }
             }
         }

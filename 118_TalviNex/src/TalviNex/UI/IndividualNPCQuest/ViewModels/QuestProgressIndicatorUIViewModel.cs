@@ -19,7 +19,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
             foreach (var indicator in _questProgressIndicators)
             {
                 // Resets every marker to None without changing how many there are.
-                indicator.SetProgress(ProgressIndicator.Progress.None);
+                indicator.SetProgress(ProgressIndicator.Progress.Disable);
             }
         }
 
