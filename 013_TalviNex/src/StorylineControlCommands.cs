@@ -103,8 +103,8 @@ public static class StorylineControlCommands
             GiveQuestAndSetState("청소, 마을 찾기", QuestState.Active);
             // The Active quest from the lines above keeps its node states, so each node is set
             // here in turn.
-            SetQuestNodeState("청소, 마을 찾기", "00_기차로 돌아가자", QuestNodeState.Successful);
-            SetQuestNodeState("청소, 마을 찾기", "01_주변을 살펴보자", QuestNodeState.Successful);
+            SetQuestNodeState("청소, 마을 찾기", "00_기차로 돌아가자", QuestNodeState.True);
+            SetQuestNodeState("청소, 마을 찾기", "01_주변을 살펴보자", QuestNodeState.True);
             SetQuestNodeState("청소, 마을 찾기", "02_마녀의 집 청소", QuestNodeState.Active);
             SetQuestNodeState("청소, 마을 찾기", "03_마을 위치 찾기", QuestNodeState.Active);
             SetQuestNodeState("청소, 마을 찾기", "04_완료 확인", QuestNodeState.Active);
@@ -176,7 +176,7 @@ public static class StorylineControlCommands
             // This is made Active before its nodes are set, so the node calls below act on a quest
             // the player holds.
             GiveQuestAndSetState("거대 가시덩굴 제거 방법 찾기", QuestState.Active);
-            SetQuestNodeState("거대 가시덩굴 제거 방법 찾기", "00_거대 가시덩굴을 없앨 방법 찾기", QuestNodeState.Successful);
+            SetQuestNodeState("거대 가시덩굴 제거 방법 찾기", "00_거대 가시덩굴을 없앨 방법 찾기", QuestNodeState.True);
             SetQuestNodeState("거대 가시덩굴 제거 방법 찾기", "01_러브럼 다리 치료", QuestNodeState.Active);
             // The order of these calls does not matter, since each one gives its own quest and
             // sets its state.
@@ -349,10 +349,10 @@ public static class StorylineControlCommands
             StoryLineClearPart(15);
             
             GiveQuestAndSetState("마을 살피기", QuestState.Active);
-            SetQuestNodeState("마을 살피기", "000_마을 둘러보기", QuestNodeState.Successful);
-            SetQuestNodeState("마을 살피기", "001_러브럼 찾기", QuestNodeState.Successful);
-            SetQuestNodeState("마을 살피기", "002_에니트 찾기", QuestNodeState.Successful);
-            SetQuestNodeState("마을 살피기", "003_내일 다시 찾아오기", QuestNodeState.Successful);
+            SetQuestNodeState("마을 살피기", "000_마을 둘러보기", QuestNodeState.True);
+            SetQuestNodeState("마을 살피기", "001_러브럼 찾기", QuestNodeState.True);
+            SetQuestNodeState("마을 살피기", "002_에니트 찾기", QuestNodeState.True);
+            SetQuestNodeState("마을 살피기", "003_내일 다시 찾아오기", QuestNodeState.True);
             SetQuestNodeState("마을 살피기", "004_에니트와 대화", QuestNodeState.Active);
             // The start time is stored before the 24 hour jump below. The stored value is
             // therefore one day behind the clock once this case ends.
@@ -380,17 +380,17 @@ public static class StorylineControlCommands
             // be closed.
             StoryLineClearPart(0);
             // This is the node that part 0 left Active.
-            SetQuestNodeState("마을 살피기", "004_에니트와 대화", QuestNodeState.Successful);
+            SetQuestNodeState("마을 살피기", "004_에니트와 대화", QuestNodeState.True);
             GiveQuestAndSetState("카일라 집의 가시덩굴 제거", QuestState.Active);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "100_카일라 가시덩굴 확인", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_0_아르덴과 대화", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_1_에니트와 대화", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_2_러브럼과 대화", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "000_마을 사람들과 대화", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_마녀의 집에 있는 책 살피기", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "이벤트 체크", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "002_가시덩굴 살피기", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "003_가시덩굴의 핵 찾기", QuestNodeState.Successful);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "100_카일라 가시덩굴 확인", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_0_아르덴과 대화", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_1_에니트와 대화", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_2_러브럼과 대화", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "000_마을 사람들과 대화", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "001_마녀의 집에 있는 책 살피기", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "이벤트 체크", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "002_가시덩굴 살피기", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "003_가시덩굴의 핵 찾기", QuestNodeState.True);
             // This node is left Active as the place to stop. Part 2 closes the nodes that follow
             // it.
             SetQuestNodeState("카일라 집의 가시덩굴 제거", "004_마녀학교 편지쓰기", QuestNodeState.Active);
@@ -405,8 +405,8 @@ public static class StorylineControlCommands
             StoryLineClearPart(1);
             // Part 2 closes these nodes by name. The Active node left by part 1 has a different
             // name and is not changed here.
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "004_달의 기름 조제하기", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 집의 가시덩굴 제거", "005_가시덩굴 제거", QuestNodeState.Successful);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "004_달의 기름 조제하기", QuestNodeState.True);
+            SetQuestNodeState("카일라 집의 가시덩굴 제거", "005_가시덩굴 제거", QuestNodeState.True);
             GiveQuestAndSetState("카일라에게 편지 보내기", QuestState.Active);
             SetQuestNodeState("카일라에게 편지 보내기", "000_에니트와 대화", QuestNodeState.Active);
             // This runs before Visit_Last is set below, so the visit is stamped with the time
@@ -429,8 +429,8 @@ public static class StorylineControlCommands
         case 3:
             StoryLineClearPart(2);
             // This closes the node that part 2 left Active.
-            SetQuestNodeState("카일라에게 편지 보내기", "000_에니트와 대화", QuestNodeState.Successful);
-            SetQuestNodeState("카일라에게 편지 보내기", "001_아우레아에게 편지 전달", QuestNodeState.Successful);
+            SetQuestNodeState("카일라에게 편지 보내기", "000_에니트와 대화", QuestNodeState.True);
+            SetQuestNodeState("카일라에게 편지 보내기", "001_아우레아에게 편지 전달", QuestNodeState.True);
             GiveQuestAndSetState("카일라 이사 완료", QuestState.Active);
             SetQuestNodeState("카일라 이사 완료", "000_카일라와 대화", QuestNodeState.Active);
             
@@ -448,8 +448,8 @@ public static class StorylineControlCommands
         case 4:
             StoryLineClearPart(3);
             // This closes the node that part 3 left Active.
-            SetQuestNodeState("카일라 이사 완료", "000_카일라와 대화", QuestNodeState.Successful);
-            SetQuestNodeState("카일라 이사 완료", "001_카일라 집 완성", QuestNodeState.Successful);
+            SetQuestNodeState("카일라 이사 완료", "000_카일라와 대화", QuestNodeState.True);
+            SetQuestNodeState("카일라 이사 완료", "001_카일라 집 완성", QuestNodeState.True);
             GiveQuestAndSetState("마을 복구", QuestState.Active);
             GiveQuestAndSetState("카일라 집짓기 도와주기", QuestState.Successful);
             GiveQuestAndSetState("카일라 선물주기", QuestState.Successful);
@@ -467,11 +467,11 @@ public static class StorylineControlCommands
             // run for it.
             StoryLineClearPart(1);
             GiveQuestAndSetState("가로등 수리", QuestState.Active);
-            SetQuestNodeState("가로등 수리", "000_에니트와 대화", QuestNodeState.Successful);
-            SetQuestNodeState("가로등 수리", "001_아르덴과 대화", QuestNodeState.Successful);
-            SetQuestNodeState("가로등 수리", "002_다른사람과 대화", QuestNodeState.Successful);
-            SetQuestNodeState("가로등 수리", "003_별별주스 조제법", QuestNodeState.Successful);
-            SetQuestNodeState("가로등 수리", "004_별별주스 조제", QuestNodeState.Successful);
+            SetQuestNodeState("가로등 수리", "000_에니트와 대화", QuestNodeState.True);
+            SetQuestNodeState("가로등 수리", "001_아르덴과 대화", QuestNodeState.True);
+            SetQuestNodeState("가로등 수리", "002_다른사람과 대화", QuestNodeState.True);
+            SetQuestNodeState("가로등 수리", "003_별별주스 조제법", QuestNodeState.True);
+            SetQuestNodeState("가로등 수리", "004_별별주스 조제", QuestNodeState.True);
             SetQuestNodeState("가로등 수리", "005_별별주스 주기", QuestNodeState.Active);
             break;
             
@@ -505,7 +505,7 @@ public static class StorylineControlCommands
         // the player holds.
         SetQuestState(questID, state);
         if (state == QuestState.Successful)
-            SetAllQuestNodeStates(questID, QuestNodeState.Successful);
+            SetAllQuestNodeStates(questID, QuestNodeState.True);
     }
     
     private static void SetQuestState(string questID, QuestState state)

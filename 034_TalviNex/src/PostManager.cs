@@ -17,7 +17,7 @@ namespace TalviNex {
         /// A quest post counts only if its quest is set, its Lua conditions hold, and its state is
         /// Active or Unassigned.
         /// </summary>
-        public static List<Post> PublishableQuestPosts => _questPosts.FindAll(x => x.Quest != null && QuestMachine.GetQuestInstance(x.Quest.id).CheckLuaConditionSet() && (QuestMachine.GetQuestInstance(x.Quest.id).GetState() == QuestState.Active || QuestMachine.GetQuestInstance(x.Quest.id).GetState() == QuestState.Unassigned));
+        public static List<Post> PublishableQuestPosts => _questPosts.FindAll(x => x.Quest != null && QuestMachine.GetQuestInstance(x.Quest.id).CheckLuaConditionSet() && (QuestMachine.GetQuestInstance(x.Quest.id).GetState() == QuestState.Active || QuestMachine.GetQuestInstance(x.Quest.id).GetState() == QuestState.WaitingToStart));
 
         /// <summary>
         /// Runs before the first scene loads, so the lists exist before any caller reads them.

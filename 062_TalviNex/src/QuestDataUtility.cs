@@ -248,7 +248,7 @@ namespace TalviNex
         {
             switch (questState)
             {
-                case QuestState.Unassigned:
+                case QuestState.WaitingToStart:
                     questData.QuestDataState = QuestDataState.WaitToStart;
                     return true;
                 case QuestState.Active:
@@ -257,7 +257,7 @@ namespace TalviNex
                 case QuestState.Abandoned:
                     questData.QuestDataState = QuestDataState.Disable;
                     return true;
-                case QuestState.Success:
+                case QuestState.Successful:
                     questData.QuestDataState = QuestDataState.Success;
                     return true;
                 default:

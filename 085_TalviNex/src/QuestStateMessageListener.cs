@@ -31,7 +31,7 @@ namespace TalviNex
                 {
                     _onQuestStateActive.Invoke(quest);
                 }
-                else if (questState == QuestState.Success)
+                else if (questState == QuestState.Successful)
                 {
                     _onQuestStateSuccess.Invoke(quest);
                 }

@@ -1137,7 +1137,7 @@ namespace TalviNex
 		{
 			PixelCrushers.QuestMachine.Quest quest = GetQuest(questID);
 
-			return quest == null ? questState == QuestState.Unassigned : quest.GetState() == questState;
+			return quest == null ? questState == QuestState.WaitingToStart : quest.GetState() == questState;
 		}
 
 		protected void SetQuestNodeState(string questID, string nodeID, QuestNodeState questNodeState)

@@ -73,13 +73,13 @@ namespace TalviNex.SaveMigrations
             foreach (var questID in _performFriendshipLuaActionAtSuccessQuestID)
             {
                 var quest = GetQuestInPlayerStoryData(questID);
-                if (quest == null || quest.GetState() != QuestState.Success ||
+                if (quest == null || quest.GetState() != QuestState.Successful ||
                     quest == null)
                 {
                     continue;
                 }
 
-                var luaQuestActionList = quest.stateInfoList[(int)QuestState.Success].actionList.
+                var luaQuestActionList = quest.stateInfoList[(int)QuestState.Successful].actionList.
                     FindAll(x => x is LuaQuestAction);
                 if (!luaQuestActionList.Any())
                 {

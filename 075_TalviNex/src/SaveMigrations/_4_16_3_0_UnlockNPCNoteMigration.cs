@@ -38,7 +38,7 @@ namespace TalviNex.SaveMigrations
 
             // The bare numbers are global variable IDs set when this quest is finished; they are
             // kept as literals alongside the named IDs below.
-            if (CheckQuestState(KYLA_MOVE_COMPLETE, PixelCrushers.QuestMachine.QuestState.Success))
+            if (CheckQuestState(KYLA_MOVE_COMPLETE, PixelCrushers.QuestMachine.QuestState.Successful))
             {
                 SetGlobalVariable(258, true);
                 SetGlobalVariable(260, true);
@@ -51,7 +51,7 @@ namespace TalviNex.SaveMigrations
                 SetGlobalVariable(2054, true);
             }
 
-            if (CheckQuestState(RECOVER_VILLAGE_A, PixelCrushers.QuestMachine.QuestState.Success))
+            if (CheckQuestState(RECOVER_VILLAGE_A, PixelCrushers.QuestMachine.QuestState.Successful))
             {
                 SetGlobalVariable(268, true);
                 SetGlobalVariable(2051, true);
@@ -59,9 +59,9 @@ namespace TalviNex.SaveMigrations
 
             // Finishing any one of the three quests is enough; each character is unlocked only if
             // their own active flag is already true, and a missing flag counts as false.
-            if (CheckQuestState(WHOS_COMING_BACK_1, PixelCrushers.QuestMachine.QuestState.Success) ||
-                CheckQuestState(WHOS_COMING_BACK_2, PixelCrushers.QuestMachine.QuestState.Success) ||
-                CheckQuestState(WHOS_COMING_BACK_3, PixelCrushers.QuestMachine.QuestState.Success))
+            if (CheckQuestState(WHOS_COMING_BACK_1, PixelCrushers.QuestMachine.QuestState.Successful) ||
+                CheckQuestState(WHOS_COMING_BACK_2, PixelCrushers.QuestMachine.QuestState.Successful) ||
+                CheckQuestState(WHOS_COMING_BACK_3, PixelCrushers.QuestMachine.QuestState.Successful))
             {
                 if (GetGlobalVariable<bool>(IS_ACTIVE_VINCH_GLOBAL_VARIABLE_ID, false))
                 {

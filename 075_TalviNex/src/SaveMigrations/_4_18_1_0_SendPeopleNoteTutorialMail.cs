@@ -31,7 +31,7 @@ namespace TalviNex.SaveMigrations
 
         protected override void OnMigrate()
         {
-            if (GetQuest(COMPLETE_KYLA_MOVE_QUEST_ID).GetState() == QuestState.Success)
+            if (GetQuest(COMPLETE_KYLA_MOVE_QUEST_ID).GetState() == QuestState.Successful)
             {
                 InitializeMigrationMailData();
                 MailCatalogContainer mailCatalogContainer = Resources.Load<MailCatalogContainer>("MailCatalogContainer/MailCatalogContainer");

@@ -121,7 +121,7 @@ namespace TalviNex.SaveMigrations
             // The null check inside the parentheses is redundant after the first test, but the
             // expression stays correct: a missing quest or an Unassigned one both count.
             var isLearnFishingDeniedOrNotAccessed = learnFishingQuest == null
-                || (learnFishingQuest != null && learnFishingQuest.GetState() is QuestState.Unassigned);
+                || (learnFishingQuest != null && learnFishingQuest.GetState() is QuestState.WaitingToStart);
             var simStatus_FirstTalkWithNPCAfterQuestComplete = CheckSimStatus(
                     RosieConversations_WelcomeRosie.LETTER_ROSIE,
                     MIG_ENTRY, SIM_STATUS_WAS_RUN);
@@ -140,7 +140,7 @@ namespace TalviNex.SaveMigrations
                 {
                     // SetStateRaw sets the state directly; every node is forced to Inactive so no
                     // partial progress survives the rollback.
-                    quest_learnFishingQuest.SetStateRaw(QuestState.Unassigned);
+                    quest_learnFishingQuest.SetStateRaw(QuestState.WaitingToStart);
                     quest_learnFishingQuest.GetNode(Quests.LearnFishing.Nodes.MEET_THE_ROSIE)
                         ?.SetStateRaw(QuestNodeState.Inactive);
                     quest_learnFishingQuest.GetNode(Quests.LearnFishing.Nodes.TALK_TO_ROSIE)
