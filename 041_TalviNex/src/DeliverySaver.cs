@@ -2,7 +2,6 @@ using Opsive.Shared.Inventory;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.SaveSystem;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Save.Core;
 
 
 namespace TalviNex

@@ -1,13 +1,9 @@
 using renvelio.Common;
-using Rendering;
 using TalviNex.Time;
-using TalviNex.Time.EventData;
 using TalviNex.UI;
-using TalviNex.Utility.Attribute.Runtime;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
-using static Rendering.VolumePreset;
 using static TalviNex.GameLevelTransistor;
 
 namespace TalviNex.VisualControl

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using QFSW.QC;
-using TalviNex.Core.Data.Friendship.Serialization;
 using TalviNex.Friendship;
 using UnityEngine;
 
