@@ -21,7 +21,7 @@ namespace TalviNex
         private void Awake()
         {
             // Priority and Order place this among other savables during save and load.
-            Priority = OrderableOperation.Priority.BigImportance;
+            Priority = OrderableOperation.Priority.VeryHigh;
             Order = 8;
 
             // RequireComponent guarantees the handler is on this object.

@@ -15,7 +15,7 @@ namespace TalviNex
         protected override void OnEnable()
         {
             Order = 4;
-            Priority = OrderableOperation.Priority.Normal;
+            Priority = OrderableOperation.Priority.VeryHigh;
             
             base.OnEnable();
         }

@@ -81,10 +81,10 @@ namespace TalviNex
             yield return OnBeforeLoadingStart?.Invoke(savedDataSource);
             yield return OnLoadingStart?.Invoke(savedDataSource);
 
-            // Normal priority operations run before Gameplay loads, High before Storyline and
-            // Tutorial, and the default after them; changing this order changes which scenes exist
+            // VeryHigh priority operations run before Gameplay loads, High before Storyline and
+            // Tutorial, and Low after them; changing this order changes which scenes exist
             // when each operation runs.
-            yield return SaveOperationHandler.ExecuteLoadOperations(OrderableOperation.Priority.Normal); // 게임플레이 씬 로드 직전 
+            yield return SaveOperationHandler.ExecuteLoadOperations(OrderableOperation.Priority.VeryHigh); // 게임플레이 씬 로드 직전 
             yield return LoadGameplayScene();
 
             // 개별 게임 씬에 넣어둔 로드 시작 콜백을 실행시킵니다
@@ -92,7 +92,7 @@ namespace TalviNex
             yield return SaveOperationHandler.ExecuteLoadOperations(OrderableOperation.Priority.High); // GameLevel 로드 직전
             yield return LoadEssentialScenes();
 
-            yield return SaveOperationHandler.ExecuteLoadOperations(); // GameLevel 로드 직후 ( __root__ 등 )
+            yield return SaveOperationHandler.ExecuteLoadOperations(OrderableOperation.Priority.Low); // GameLevel 로드 직후 ( __root__ 등 )
 
             // History loads after all scenes and operations, so nothing earlier in the load sees
             // the restored history.
