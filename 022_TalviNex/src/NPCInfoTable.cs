@@ -87,7 +87,7 @@ namespace TalviNex
                         return true;
                     }
 
-                    double day = Utility.GetElapsedDay(Utility.StringToDateTime(lastReadTime), TimeManager.CurrentTime);
+                    double day = Time.Utility.GetElapsedDay(Time.Utility.StringToDateTime(lastReadTime), TimeManager.CurrentTime);
 
                     // Unread again once at least a whole day has passed since the stored read
                     // time, measured against game time from TimeManager; for example, 0.9 days is

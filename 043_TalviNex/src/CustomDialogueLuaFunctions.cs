@@ -116,7 +116,7 @@ namespace TalviNex
         {
             // Throws if the named object has no children; only the first child's activeSelf is
             // read.
-            return Utility.FindFromAllGameObjects(name).transform.GetChild(0).gameObject.activeSelf;
+            return Utility.Utility.FindFromAllGameObjects(name).transform.GetChild(0).gameObject.activeSelf;
         }
 
         [LuaMethod]

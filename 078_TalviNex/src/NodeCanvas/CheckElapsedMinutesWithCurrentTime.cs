@@ -23,7 +23,7 @@ namespace TalviNex.NodeCanvas
         {
             // The elapsed minutes are cast to int, which drops any fractional minute before the
             // comparison.
-            return OperationTools.Compare((int)Utility.GetElapsedMinute(this.TimeToCompare.value, TimeManager.CurrentTime), this.ComparingMinute.value, this.CheckType);
+            return OperationTools.Compare((int)Time.Utility.GetElapsedMinute(this.TimeToCompare.value, TimeManager.CurrentTime), this.ComparingMinute.value, this.CheckType);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace TalviNex
 
 		public static T GetComponentThroughParentsAndChildren<T>(this Transform transform)
 		{
-			return Utility.GetComponentThroughParentsAndChildren<T>(transform);
+			return Utility.Utility.GetComponentThroughParentsAndChildren<T>(transform);
 		}
 
 		public static T[] GetComponentsWithTag<T>(this Transform transform, string findTag, bool includeSelf = true) where T : Component
@@ -114,7 +114,7 @@ namespace TalviNex
 		{
 			var components = new List<T>();
 			var allChildren = new List<Transform>();
-			Utility.GetAllChildren(transform, ref allChildren, includeSelf);
+			Utility.Utility.GetAllChildren(transform, ref allChildren, includeSelf);
 
 			foreach (var child in allChildren)
 			{
