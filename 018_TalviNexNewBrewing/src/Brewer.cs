@@ -33,7 +33,7 @@ namespace TalviNex.NewBrewing
             // A recipe is blocked when its uses are spent, or when it has an encyclopedia entry
             // type that is not yet unlocked.
             bool current = Encyclopedia.GetData(recipe.ID).UseCount == 0;
-            bool previous = Encyclopedia.GetDataType(recipe.ID) != DataType.None && !Encyclopedia.IsUnlocked(recipe.ID);
+            bool previous = Encyclopedia.GetDataType(recipe.ID) != Encyclopedia.DataType.Unknown && !Encyclopedia.IsUnlocked(recipe.ID);
             return current || previous;
         }
 
