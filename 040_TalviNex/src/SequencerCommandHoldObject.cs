@@ -14,7 +14,7 @@ namespace TalviNex
         /// </summary>
         public void Awake()
         {
-            Debug.LogWarning($"[{nameof(SequencerCommandHoldObject)}] 이 기능은 {nameof(TalviNex)}.{nameof(Grabbing)}.{nameof(DialogueSystem)}으로 이전되어야 합니다.");
+            Debug.LogWarning($"[{nameof(SequencerCommandHoldObject)}] 이 기능은 {nameof(TalviNex)}.{nameof(Grabbing)}.{nameof(Grabbing.DialogueSystem)}으로 이전되어야 합니다.");
             ObjectGrabberLuaCommands.HoldObject(GetParameter(0), GetParameter(1));
             Stop();
         }
