@@ -73,7 +73,7 @@ namespace TalviNex.NewBrewing
                 InventoryUtility.RemoveItem(inventory, new ItemInfo(ingredient, quantity));
             }
 
-            InventoryUtility.AddItemWithFailsafe(inventory, new ItemInfo(recipe.OutputItem, quantity));
+            InventoryUtility.AddItemWithFailsafe(inventory, new ItemInfo(recipe.OutputItem, quantity), null);
 
             // Only consumable recipe entries lose a use, once per call whatever the quantity, and
             // the count never goes below zero.

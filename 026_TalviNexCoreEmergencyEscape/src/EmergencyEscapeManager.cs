@@ -9,7 +9,7 @@ namespace TalviNex.Core.EmergencyEscape
     public class EmergencyEscapeManager : MonoBehaviour
     {
         [SerializeField] private int _maxEscapeCount;
-        [SerializeField, GlobalVariableSelector(requireVariableType: GlobalVariableData.Type.Int)]
+        [SerializeField, GlobalVariableSelector(allowType: GlobalVariableData.Type.Int)]
         private int _remainEscapeCountID;
         [SerializeField] private float _escapeCooldown;
         private float _currentCooldown;

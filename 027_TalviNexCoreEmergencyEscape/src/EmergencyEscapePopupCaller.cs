@@ -13,12 +13,12 @@ namespace TalviNex.Core.EmergencyEscape
             // The popup receives the cooldown event itself, so it can follow later cooldown
             // changes while open.
             EmergencyEscapePopup.Show(
-                forceShow: true,
+                hideOtherUIs: true,
                 remainCount: manager.RemainEscapeCount,
-                cooldown: manager.CurrentCeilCooldown,
+                coolDown: manager.CurrentCeilCooldown,
                 manager.ExitPositionExist,
                 manager.OnCeilCooldownChanged,
-                onEscapeClicked: () =>
+                executeCallback: () =>
                 {
                     // The menu panel is closed before Escape runs, so the player is moved out with
                     // the menu already gone.

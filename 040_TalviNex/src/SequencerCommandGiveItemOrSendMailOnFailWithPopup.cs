@@ -48,7 +48,7 @@ namespace TalviNex
             ItemPopup.Show(true, itemInfo, () =>
             {
                 // The mail failsafe handles whatever part the inventory cannot hold.
-                InventoryUtility.AddItemWithFailsafe(failsafe: new MailAddItemFailsafe(), itemInfo: itemInfo);
+                InventoryUtility.AddItemWithFailsafe(inventory: null, addItemFailsafe: new MailAddItemFailsafe(), itemInfo: itemInfo);
 
                 Stop();
             }, condition: InventoryUtility.CanAddItem(itemInfo: itemInfo) < itemInfo.Amount);

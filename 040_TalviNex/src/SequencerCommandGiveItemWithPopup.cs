@@ -37,7 +37,7 @@ namespace TalviNex
             {
                 // The item is added only after the popup closes. The command stays running until
                 // then, so the conversation waits for the player.
-                InventoryUtility.AddItemWithFailsafe(failsafe: new AddItemFailsafeDropItem(), itemInfo: itemInfo);
+                InventoryUtility.AddItemWithFailsafe(inventory: null, addItemFailsafe: new AddItemFailsafeDropItem(), itemInfo: itemInfo);
 
                 Stop();
             });

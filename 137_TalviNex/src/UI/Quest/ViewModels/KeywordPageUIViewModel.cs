@@ -12,7 +12,7 @@ namespace TalviNex.UI.Quest.ViewModels
         [SerializeField, Label("키워드 타이틀")]
         private LocalizedString _titleText;
 
-        [SerializeField, GlobalVariableSelector(globalVariableType: GlobalVariableData.Type.Boolean)]
+        [SerializeField, GlobalVariableSelector(allowType: GlobalVariableData.Type.Boolean)]
         [Label("키워드 기능 해금 여부")]
         private int _featureUnlockGlobalVariableID;
 
