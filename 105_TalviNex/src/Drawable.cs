@@ -57,7 +57,7 @@ namespace TalviNex
         [field: SerializeField] public float RequiredTime { get; private set; } = 2;
 
         [SerializeField] private ObjectIdentifier _identifier;
-        public EntityKindIdentifier EntityKindIdentifier => _identifier;
+        public EntityKindIdentifier EntityKindIdentifier => _identifier as EntityKindIdentifier;
         
         /// <summary>
         /// Not read anywhere in this class; the decay rate used in Drawing is the literal 0.25 per
@@ -70,7 +70,7 @@ namespace TalviNex
         /// Empty when no identifier was assigned or found in a parent, so cooldown and encyclopedia
         /// lookups then use an empty key.
         /// </summary>
-        string IDrawable.ID => _identifier != null ? _identifier.ID : string.Empty;
+        public string ID => _identifier != null ? _identifier.ID : string.Empty;
         public float Progress { get; private set; }
         public bool IsDrawing { get; private set; }
 

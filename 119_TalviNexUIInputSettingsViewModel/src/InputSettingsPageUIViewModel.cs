@@ -126,7 +126,7 @@ namespace TalviNex.UI.InputSettings.ViewModels {
                 OneButtonPopup.Show(
                 true,
                 _saveNotAllowedContentText,
-                uvmpButtonText: null,
+                buttonText: null,
                 () => {
                     BlockDeviceChange = false;
                     _oneButtonPopupKeyGuideGroup.Hide();

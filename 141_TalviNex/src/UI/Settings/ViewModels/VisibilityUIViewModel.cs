@@ -18,7 +18,7 @@ namespace TalviNex.UI.Settings.ViewModels
         [InfoBox("설정 중에 UI를 끌 오브젝트를 추가하시면 됩니다.")]
         [InfoBox("Hide 시점에 이미 비활성화된 UI는 포함되지 않습니다.\n" +
                  "선택되면 비활성화, 선택이 풀리면 활성화되기에 Hide와 Show 사이에 활성화, 비활성화된 내용은 무시됩니다.", EInfoBoxType.Warning, order = 1)]
-        [Label("적용할 오브젝트")]
+        [@Label("적용할 오브젝트")]
         private GameObject[] _targetViews;
         
         /// <summary>
