@@ -203,7 +203,7 @@ namespace TalviNex.UI.Manufacture
         private void RecipeSelectMenu_OnRecipeSelected(RecipeSlot recipeSlot)
         {
             // Locked recipes do nothing when submitted, and no unlock notice is shown.
-            if (!recipeSlot.IsRecipeUnLocked(unlockNotify: false))
+            if (!recipeSlot.IsRecipeUnLocked(withOutNotify: true))
                 return;
             
             // Resets the Start action so the same press that submitted the slot does not also

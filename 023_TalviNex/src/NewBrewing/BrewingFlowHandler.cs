@@ -346,7 +346,7 @@ namespace TalviNex.NewBrewing
                     Brew();
 
                     yield return BrewingSuccessPopup.Show(
-                        showAdditionalInformaiton: true, recipe.OutputItem, quantity, bonusAmount, score, isAutoBrewing);
+                        hideOtherUIs: true, recipe.OutputItem, quantity, bonusAmount, score, isAutoBrewing);
                 }
                 else
                 {
@@ -382,7 +382,7 @@ namespace TalviNex.NewBrewing
                         recipe.ID,
                         new BrewingResultReport(
                             score: score, 
-                            itemQuantity: quantity));
+                            quantity: quantity));
 
                     return brewed;
                 }
@@ -526,7 +526,7 @@ namespace TalviNex.NewBrewing
                         // bonus is also passed on its own.
                         Log(recipe, _statsMetadata, quantity + bonusAmount, bonusAmount, isAutoBrewing, true, score, PropID);
                         yield return BrewingSuccessPopup.Show(
-                            showAdditionalInformaiton: true, recipe.OutputItem, quantity, bonusAmount, score, isAutoBrewing);
+                            hideOtherUIs: true, recipe.OutputItem, quantity, bonusAmount, score, isAutoBrewing);
 
                         var wishListData = _wishListRegisterManager.GetWishListData(recipe.OutputItem.name);
                         if (wishListData is not null)
@@ -568,7 +568,7 @@ namespace TalviNex.NewBrewing
 
                         Log(recipe, _statsMetadata, 0, 0, isAutoBrewing, false, score, PropID);
                         yield return BrewingFailurePopup.Show(
-                            showAdditionalInformaiton: true, recipe.OutputItem, quantity, isAutoBrewing, itemDefinitionAmounts, remainingIngredients);
+                            hideOtherUIs: true, recipe.OutputItem, quantity, isAutoBrewing, itemDefinitionAmounts, remainingIngredients);
 
                         _playerAnimator.Play("Standing");
                         UnlockAchievement();

@@ -231,7 +231,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
             // The slot array is sized once from the view; UpdateContent fills at most this many
             // potions per theme and ignores the rest.
             _slotPotionInfos = new PotionSelectorSlotModel[_view.SlotCount];
-            _view.Close(immediately: true);
+            _view.Close(skipAnimation: true);
 
             // Goes through SetSelectedThemeIndex, so the index is wrapped and only kept if theme 0
             // is unlocked; otherwise it stays at its default of 0.
@@ -468,7 +468,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
                 return;
             }
 
-            _view.Close(immediately: false);
+            _view.Close(skipAnimation: false);
 
             UnloadTutorialData();
         }
