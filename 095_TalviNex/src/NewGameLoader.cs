@@ -34,7 +34,7 @@ namespace TalviNex
             onCompleteLoadingCallback?.Invoke();
 
             // 4월 2일 - 해당 함수가 호출된 현재 시간으로 세이브 및 플레이어 영역 진입 시간이 기록됩니다.
-            SaveHistory.InitializeAsNewGame();
+            Save.SaveHistory.InitializeAsNewGame();
         }
 
         IEnumerator StartPrologue()

@@ -12,7 +12,8 @@ namespace Cinemachine
         public UpdateMethod m_UpdateMethod = UpdateMethod.SmartUpdate;
         public bool m_IgnoreTimeScale;
         public Camera OutputCamera => GetComponent<Camera>();
-        public bool IsBlending => false;
+        public bool IsBlending => ActiveBlend != null;
+        public CinemachineBlend ActiveBlend { get; set; }
         public ICinemachineCamera ActiveVirtualCamera => CinemachineCore.Instance.TopCamera();
         public GameObject ActiveVirtualCameraGameObject => ActiveVirtualCamera?.VirtualCameraGameObject;
         public bool IsLive(ICinemachineCamera vcam) => vcam != null && vcam == ActiveVirtualCamera;

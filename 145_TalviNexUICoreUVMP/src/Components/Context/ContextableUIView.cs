@@ -29,7 +29,7 @@ namespace TalviNex.UI.Core.UVMP.Components.Context
         {
             // The check waits one frame because the EventSystem may not have set the new selection
             // yet when deselect fires.
-            this.StartCoroutine(this.MoveNextFrame());
+            this.StartCoroutine(MoveNextFrame());
             
             IEnumerator MoveNextFrame()
             {
