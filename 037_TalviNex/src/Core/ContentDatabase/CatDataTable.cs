@@ -32,9 +32,9 @@ namespace TalviNex.Core.ContentDatabase
         }
 
         // 마을 언락 여부를 나타내는 글로벌 변수 아이디 값
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)] private int _isVillageAUnlockedCheckID;
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)] private int _isVillageBUnlockedCheckID;
-        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)] private int _isVillageCUnlockedCheckID;
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)] private int _isVillageAUnlockedCheckID;
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)] private int _isVillageBUnlockedCheckID;
+        [SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)] private int _isVillageCUnlockedCheckID;
 
         [SerializeField]
         private List<CatDataAssetWithWeight> _catDataList;

@@ -27,13 +27,13 @@ namespace TalviNex.Core.ContentDatabase
         /// <summary>
         /// These IDs name bool global variables that gate crafting for each category.
         /// </summary>
-        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)]
+        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)]
         public int GridBuildingPropCraftUnlockGlobalVariableID { get; private set; }
 
-        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)]
+        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)]
         public int BroomstickCraftUnlockGlobalVariableID { get; private set; }
 
-        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Bool)]
+        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean)]
         public int EllieSkinCraftUnlockGlobalVariableID { get; private set; }
 
         /// <summary> 아이템 제작법 정상 등록 시 표시할 시스템 메시지입니다. </summary>

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using GlobalVariableSystem;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Exchange;
 using Opsive.UltimateInventorySystem.ItemActionSystem;
-using TalviNex.Core.ItemPoolingRule.Core;
 using TalviNex.GridBuildingSystem;
 using UnityEngine;
 using CreateAssetMenuAttribute = UnityEngine.CreateAssetMenuAttribute;

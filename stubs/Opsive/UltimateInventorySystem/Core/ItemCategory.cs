@@ -40,16 +40,16 @@ namespace Opsive.UltimateInventorySystem.Core
             if (parent != null && parent != this && !m_Parents.Contains(parent)) m_Parents.Add(parent);
         }
 
-        public bool InherentlyContains(ItemCategory other)
+        public bool InherentlyContains(ItemCategory other, bool includeThis = true)
         {
             if (other is null) return false;
-            if (other == this) return true;
+            if (other == this) return includeThis;
             foreach (var parent in other.m_Parents)
                 if (InherentlyContains(parent)) return true;
             return false;
         }
 
-        public bool InherentlyContains(ItemDefinition itemDefinition) => itemDefinition is not null && InherentlyContains(itemDefinition.Category);
+        public bool InherentlyContains(ItemDefinition itemDefinition, bool includeThis = true) => itemDefinition is not null && InherentlyContains(itemDefinition.Category, includeThis);
         public bool InherentlyContains(Item item) => item != null && InherentlyContains(item.ItemDefinition);
 
         public AttributeBase GetCategoryAttribute(string name) => FindAttribute(c => c.m_CategoryAttributes, name);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TalviNex.Utility.ObjectWithAmount;
 using TriInspector;
 using UnityEngine;
 using UnityEngine.Scripting.APIUpdating;

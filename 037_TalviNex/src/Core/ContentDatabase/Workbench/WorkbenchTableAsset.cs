@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TalviNex.Utility.ObjectWithAmount;
 using UnityEngine;
 using UnityEngine.Scripting.APIUpdating;
 using UnityEngine.Serialization;
