@@ -6,7 +6,7 @@ namespace TalviNex
     public class ObjectIdentifier : MonoBehaviour
     {
         [SerializeField]
-        [CreatureIDAttribute(isReadOnly: true)]
+        [CreatureIDAttribute(isAllowedToModify: false)]
         protected string _ID = string.Empty;
         public string ID => _ID;
 

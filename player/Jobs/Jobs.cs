@@ -10,6 +10,8 @@ namespace TalviNex.Player
     {
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
+            ["contenttables"] = ContentTablesJob.Run,
+            ["prices"] = PricesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 

@@ -101,7 +101,7 @@ namespace TalviNex.Core.ContentDatabase
 
 
         /// <summary>
-        /// Matches only on the exact runtime type. The assetName value affects only the cache key.
+        /// Matches the exact runtime type and, when one is given, the asset name.
         /// </summary>
         internal static ContentTableBase GetTable(Type tableType, string assetName)
         {
@@ -120,7 +120,7 @@ namespace TalviNex.Core.ContentDatabase
             {
                 value = table.Tables.FirstOrDefault(
                     table =>
-                        table.GetType() == tableType);
+                        table.GetType() == tableType && (assetName == null || table.name == assetName));
                 
 
                 // Misses are not cached, so a missing table is searched for again on every call.

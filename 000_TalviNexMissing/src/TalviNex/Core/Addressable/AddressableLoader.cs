@@ -6,42 +6,52 @@ using UnityEngine.ResourceManagement.AsyncOperations;
 namespace TalviNex.Core.Addressable
 {
     /// <summary>
-    /// Loads assets of one type by their Addressables address, once each, and keeps them until the caches are released.
+    /// Loads assets of one kind by address when first asked for, keeps them, and lets them all go
+    /// at once (e.g. when a level with many of them is left).
     /// </summary>
     public class AddressableLoader<T> where T : Object
     {
         private readonly string _name;
-        private readonly Dictionary<string, AsyncOperationHandle<T>> _caches = new();
+        private readonly Dictionary<string, AsyncOperationHandle<T>> _handles = new Dictionary<string, AsyncOperationHandle<T>>();
 
-        public AddressableLoader(string name) => _name = name;
+        public AddressableLoader(string name)
+        {
+            _name = name;
+        }
 
+        /// <summary>
+        /// Null for an empty address or one that loads nothing.
+        /// </summary>
         public T Fetch(string address)
         {
             if (string.IsNullOrEmpty(address))
-                return null;
-
-            if (!_caches.TryGetValue(address, out var handle))
             {
-                handle = Addressables.LoadAssetAsync<T>(address);
-                handle.WaitForCompletion();
-                if (handle.Status != AsyncOperationStatus.Succeeded)
-                {
-                    Debug.LogError($"[{_name}] '{address}' 주소의 리소스를 불러오지 못했습니다.");
-                    Addressables.Release(handle);
-                    return null;
-                }
-
-                _caches[address] = handle;
+                return null;
             }
 
-            return handle.Result;
+            if (!_handles.TryGetValue(address, out var handle))
+            {
+                handle = Addressables.LoadAssetAsync<T>(address);
+                _handles.Add(address, handle);
+            }
+
+            var asset = handle.WaitForCompletion();
+            if (!asset)
+            {
+                Debug.LogWarning($"[{_name}] Nothing is loaded from '{address}'.");
+            }
+
+            return asset;
         }
 
         public void ReleaseAllCaches()
         {
-            foreach (var handle in _caches.Values)
+            foreach (var handle in _handles.Values)
+            {
                 Addressables.Release(handle);
-            _caches.Clear();
+            }
+
+            _handles.Clear();
         }
     }
 }

@@ -141,13 +141,9 @@ namespace TalviNex.Core.ContentDatabase.Localization
             return GetLocalizedStringSafe(TABLE_ITEM, key, locale);
         }
 
-        /// <summary>
-        /// This reads the same "_Description" entry as GetItemDescription, so both return the same
-        /// text.
-        /// </summary>
         internal static string GetItemName(string key, Locale locale = null)
         {
-            return GetItemString(key + "_Description", locale);
+            return GetItemString(key + "_Name", locale);
         }
 
         internal static string GetItemDescription(string key, Locale locale = null)

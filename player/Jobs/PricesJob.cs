@@ -1,0 +1,64 @@
+// Job 20 (037 part): item prices, per-merchant sell multipliers and trading scores from their tables.
+using System.IO;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.AttributeSystem;
+using TalviNex.Core.ContentDatabase;
+using static TalviNex.Core.ContentDatabase.MerchantItemTradingTableAsset;
+using static TalviNex.Core.ContentDatabase.ShopSellMultiplierTableAsset;
+
+namespace TalviNex.Player
+{
+    public static class PricesJob
+    {
+        public static ItemDefinition Gem, Herb, Shell;
+
+        public static void Setup()
+        {
+            InventorySystemManager.Clear();
+            var valuable = ItemCategory.Create("Valuable");
+            var herbs = ItemCategory.Create("Herbs", 0, false, false, valuable);
+            Gem = Define("Gem", valuable);
+            Herb = Define("Herb", herbs);
+            Shell = Define("Shell", valuable);
+            var record = typeof(ShopSellMultiplierRecord);
+            Rows.Database(
+                Rows.Asset<ItemPriceTableAsset>("ItemPriceTableAsset", "_priceInfos", new object[] { Price(Gem, 1000, 0), Price(Herb, 50, 30) }),
+                Rows.Asset<ShopSellMultiplierTableAsset>("ShopSellMultiplierTableAsset", "_defaultSaleMultiplier", 0.5f, "_records", new object[] {
+                    Rows.Make<ShopSellMultiplierRecord>("_id", "Anna",
+                        "_itemDefinitionMultiplierInfos", new[] { Rows.Make(Rows.Nested(record, "ItemDefinitionMultiplierInfo"), "_itemDefinition", Gem, "_multiplier", 0.8f) },
+                        "_itemCategoryMultiplierInfos", new[] { Rows.Make(Rows.Nested(record, "ItemCategoryMultiplierInfo"), "_itemCategory", valuable, "_multiplier", 0.6f) }) }),
+                Rows.Asset<IntrinsicValueDataTable>("IntrinsicValueDataTable", "ValuableItemCategory", valuable,
+                    "_records", new object[] { Rows.Make<IntrinsicValueDataRecord>("ID", "Gem", "Value", 800), Rows.Make<IntrinsicValueDataRecord>("ID", "Herb", "Value", 48) }),
+                Rows.Asset<MerchantItemTradingTableAsset>("MerchantItemTradingTableAsset", "_records", new object[] {
+                    Rows.Make<Record>("ID", "Anna", "Offers", new object[] { Rows.Make<TradeOfferInfo>("OfferingItem", Gem, "TradeOfferScoreFormula", ItemTradingScoreFormula.Type.GivingOffer,
+                        "Rules", new object[] {
+                            Rows.Make<Rule>("ScoreFormula", ItemTradingScoreFormula.Type.NormalIngredients, "ItemDefinitions", new object[] { Herb }, "ItemCategories", new object[0]),
+                            Rows.Make<Rule>("ScoreFormula", ItemTradingScoreFormula.Type.OneItemTenPoint, "ItemDefinitions", new object[0], "ItemCategories", new object[] { valuable }) }) }) }));
+        }
+
+        static ItemDefinition Define(string name, ItemCategory category)
+        {
+            var definition = ItemDefinition.Create(name, category);
+            definition.Attributes.SetAttribute(new Attribute<string>("IntrinsicValueKey", name));
+            InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
+        }
+
+        static object Price(ItemDefinition item, int purchase, int sale) =>
+            Rows.Make(Rows.Nested(typeof(ItemPriceTableAsset), "EssentialItemPriceInfo"), "Item", item, "PurchasePrice", purchase, "SalePrice", sale);
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            var prices = ContentDatabaseHandler.GetTable<ItemPriceTableAsset>(null);
+            foreach (var definition in new[] { Gem, Herb, Shell })
+            {
+                var multiplier = ShopSellMultiplierTableAsset.GetMultiplier("Anna", InventorySystemManager.CreateItem(definition));
+                output.WriteLine($"{definition.name}: buy {prices.GetItemPrice(definition, true, multiplier)}, Anna's sell multiplier {multiplier}, sell {prices.GetItemPrice(definition, false, multiplier)}, Bob's multiplier {ShopSellMultiplierTableAsset.GetMultiplier("Bob", InventorySystemManager.CreateItem(definition))}");
+            }
+            var offer = MerchantItemTradingTableAsset.Table["Anna"].Offers[0];
+            output.WriteLine($"Anna offers {offer.OfferingItem.name} for {offer.EvaluatedRequireScorePerItem} points; each Herb gives {offer.EvaluateGiveScore(Herb)}, Gem {offer.EvaluateGiveScore(Gem)}, Shell (no intrinsic value) {offer.EvaluateGiveScore(Shell)}");
+            return 0;
+        }
+    }
+}

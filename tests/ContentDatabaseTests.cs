@@ -1,0 +1,61 @@
+using System.IO;
+using System.Reflection;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.Core.ContentDatabase.Localization;
+using TalviNex.Player;
+using UnityEngine.Localization.Settings;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class ContentDatabaseTests
+    {
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ContentTablesAreFoundByTypeAndNameAndRowsByKey()
+        {
+            var text = Run("contenttables");
+            Assert.Contains("GetTable<ShopSellMultiplierTableAsset>(): ShopSellMultiplierTableAsset\n", text);
+            Assert.Contains("(\"ShopSellMultiplierTableAsset_Event\"): ShopSellMultiplierTableAsset_Event", text);
+            Assert.Contains("QueryUniqueKeyTable<ShopSellMultiplierRecord>: Anna, Bob", text);
+            Assert.Contains("Gem: 800, Iron: none", text);
+            Assert.Contains("IntrinsicValueEvaluator Herb: 40", text);
+        }
+
+        [Fact]
+        public void GetTableByTypeSearchesTheAssetName()
+        {
+            ContentTablesJob.Setup();
+            var getTable = typeof(ContentDatabaseHandler).GetMethod("GetTable", BindingFlags.Static | BindingFlags.NonPublic, new[] { typeof(System.Type), typeof(string) });
+            var table = (ContentTableBase)getTable.Invoke(null, new object[] { typeof(ShopSellMultiplierTableAsset), "ShopSellMultiplierTableAsset_Event" });
+            Assert.Equal("ShopSellMultiplierTableAsset_Event", table.name);
+            Assert.Null(getTable.Invoke(null, new object[] { typeof(ShopSellMultiplierTableAsset), "Missing" }));
+        }
+
+        [Fact]
+        public void ItemNameAndDescriptionReadTheirOwnEntries()
+        {
+            LocalizationSettings.StringDatabase.AddEntry(StringTableResources.TABLE_ITEM, "Gem_Name", "Gem");
+            LocalizationSettings.StringDatabase.AddEntry(StringTableResources.TABLE_ITEM, "Gem_Description", "A shining stone");
+            string Call(string name) => (string)typeof(StringTableResources).GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "Gem", null });
+            Assert.Equal("Gem", Call("GetItemName"));
+            Assert.Equal("A shining stone", Call("GetItemDescription"));
+        }
+
+        [Fact]
+        public void PricesMultipliersAndTradingScoresFollowTheirRules()
+        {
+            var text = Run("prices");
+            Assert.Contains("Gem: buy 1000, Anna's sell multiplier 0.8, sell 800, Bob's multiplier 0.5", text);
+            Assert.Contains("Herb: buy 50, Anna's sell multiplier 0.6, sell 30,", text);
+            Assert.Contains("Shell: buy 0,", text);
+            Assert.Contains("Anna offers Gem for 100 points; each Herb gives 7, Gem 10, Shell (no intrinsic value) 0", text);
+        }
+    }
+}
