@@ -33,7 +33,7 @@ namespace TalviNex.NewBrewing
             // A recipe is blocked when its uses are spent, or when it has an encyclopedia entry
             // type that is not yet unlocked.
             bool current = Encyclopedia.GetData(recipe.ID).UseCount == 0;
-            bool previous = Encyclopedia.GetDataType(recipe.ID) != DataType.None && !Encyclopedia.IsUnlocked(recipe.ID);
+            bool previous = Encyclopedia.GetDataType(recipe.ID) != Encyclopedia.DataType.Unknown && !Encyclopedia.IsUnlocked(recipe.ID);
             return current || previous;
         }
 
@@ -73,7 +73,7 @@ namespace TalviNex.NewBrewing
                 InventoryUtility.RemoveItem(inventory, new ItemInfo(ingredient, quantity));
             }
 
-            InventoryUtility.AddItemWithFailsafe(inventory, new ItemInfo(recipe.OutputItem, quantity));
+            InventoryUtility.AddItemWithFailsafe(inventory, new ItemInfo(recipe.OutputItem, quantity), null);
 
             // Only consumable recipe entries lose a use, once per call whatever the quantity, and
             // the count never goes below zero.
