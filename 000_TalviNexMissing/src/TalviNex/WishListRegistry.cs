@@ -5,12 +5,13 @@ using UnityEngine.Events;
 namespace TalviNex
 {
     /// <summary>
-    /// Lets a recipe shown in the UI be put on (or taken off) the wish list. Subclasses say which recipe the
-    /// view shows and may refuse recipes the player can't have yet.
+    /// Put beside a recipe view: RegisterRecipe adds the recipe it shows to the wish list, or takes it off when it
+    /// is already there, and raises _onRegisterRecipe with the key either way.
     /// </summary>
     public abstract class WishListRegistry : MonoBehaviour
     {
-        [SerializeField] protected UnityEvent<string> _onRegisterRecipe = new UnityEvent<string>();
+        [SerializeField]
+        protected UnityEvent<string> _onRegisterRecipe = new UnityEvent<string>();
 
         protected WishListRegisterManager _wishListRegisterManager => Manager.Get<WishListRegisterManager>();
 
@@ -23,9 +24,6 @@ namespace TalviNex
             Register();
         }
 
-        /// <summary>
-        /// Registers the recipe, or takes it off the list when it is already on it.
-        /// </summary>
         protected void Register()
         {
             var key = GetRecipeKey();
@@ -34,9 +32,13 @@ namespace TalviNex
 
             var manager = _wishListRegisterManager;
             if (manager.IsRegistered(key, WishListType))
+            {
                 manager.Unregister(key);
+            }
             else
+            {
                 manager.Register(key, WishListType);
+            }
 
             _onRegisterRecipe?.Invoke(key);
         }
