@@ -11,7 +11,7 @@ namespace TalviNex.UI.Core.UVMP.Shared
     {
         public TPresenter UIContext { get; private set; }
 
-        public bool IsConnected => UIContext != null;
+        public bool HasContext => UIContext != null;
 
         public abstract string RequiredDataTypeName { get; }
 
@@ -19,7 +19,7 @@ namespace TalviNex.UI.Core.UVMP.Shared
 
         internal void Connect(TPresenter presenter, IUIData viewData)
         {
-            if (IsConnected)
+            if (HasContext)
                 Disconnect();
 
             UIContext = presenter;
@@ -28,7 +28,7 @@ namespace TalviNex.UI.Core.UVMP.Shared
 
         internal void Disconnect()
         {
-            if (!IsConnected)
+            if (!HasContext)
                 return;
 
             OnDisconnect();
