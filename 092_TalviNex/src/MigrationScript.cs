@@ -440,7 +440,7 @@ namespace TalviNex
 			return value != null;
 		}
 
-		protected T Load<T>(string key, T defaultValue) => ES3.Load(key, defaultValue, _settings);
+		protected T Load<T>(string key, T defaultValue = default) => ES3.Load(key, defaultValue, _settings);
 
 		protected void Save<T>(string key, T value) => ES3.Save(key, value, _settings);
 
@@ -568,7 +568,7 @@ namespace TalviNex
 			ES3.Save("System_Variables_String", _globalVariableStringTypeCache, _settings);
 		}
 
-		protected T GetGlobalVariable<T>(int id, T defaultValue)
+		protected T GetGlobalVariable<T>(int id, T defaultValue = default)
 		{
 			if (TryGetGlobalVariable(id, out T value)) return value;
 
