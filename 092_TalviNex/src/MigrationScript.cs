@@ -626,6 +626,18 @@ namespace TalviNex
 			return false;
 		}
 
+		/// <summary>
+		/// Writes to the cache that matches T, as TryGetGlobalVariable reads it; any other T logs a
+		/// warning and writes nothing.
+		/// </summary>
+		protected void SetGlobalVariable<T>(int id, T value)
+		{
+			if (value is bool boolValue) _globalVariableBoolTypeCache[id] = boolValue;
+			else if (value is int intValue) _globalVariableIntTypeCache[id] = intValue;
+			else if (typeof(T) == typeof(string)) _globalVariableStringTypeCache[id] = value as string;
+			else Debug.LogWarning($"[Migration] {GlobalVariableUtility.GetVariableIdString(id)} 값을 저장할 수 없습니다! 저장하려는 값의 타입이 {typeof(T)} 입니다.");
+		}
+
 		protected void RemoveGlobalVariable(int id)
 		{
 			_globalVariableBoolTypeCache.Remove(id);
