@@ -11,7 +11,7 @@ namespace TalviNex
         /// </summary>
         public void NotifyAccept(PixelCrushers.QuestMachine.Quest quest)
         {
-            NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest));
+            NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest, false));
         }
 
         /// <summary>
