@@ -1,21 +1,21 @@
 namespace TalviNex.UI.Core.UVMP.Shared
 {
     /// <summary>
-    /// Which kind of amount an adjust counter edits; the counter's labels and the list's limits follow it.
+    /// How a quantity counter of the UI is used, which decides its limits and how it shows.
     /// </summary>
     public enum AdjustCounterType
     {
         NONE,
         Basic,
         LimitedAmount,
-        Lumpsum,
-        Division,
-        Pleasure,
         Item,
         ItemPicker,
-        Repair,
         Delivery,
         DeliveryReform,
         Store,
+        Repair,
+        Lumpsum,
+        Division,
+        Pleasure,
     }
 }
