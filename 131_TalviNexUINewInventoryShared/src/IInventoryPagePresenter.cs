@@ -1,5 +1,4 @@
 using TalviNex.Core.ContentDatabase;
-using TalviNex.HUD;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.UI.Core.UVMP.Shared.UltimateInventorySystem;
 using UnityEngine;

@@ -6,7 +6,6 @@ using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Exchange;
 using Opsive.UltimateInventorySystem.Exchange.InventoryCollections;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.PlayerInput;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.UI.Core.UVMP.Shared.FancyScrollView;
 using TalviNex.UI.Core.UVMP.Shared.UltimateInventorySystem;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using LuaUtility.Attribute;
 using GameplayIngredients;
 using PixelCrushers.QuestMachine;
 using Opsive.UltimateInventorySystem.UI.Item;

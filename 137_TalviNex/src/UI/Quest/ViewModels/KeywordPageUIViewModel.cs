@@ -1,7 +1,5 @@
 using GameplayIngredients;
 using NaughtyAttributes;
-using TalviNex.UI.Notification.Data;
-using TalviNex.UI.Notification.ViewModels;
 using UnityEngine;
 using UnityEngine.Localization;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using NaughtyAttributes;
-using TalviNex.HUD;
 using TalviNex.UI.Core.UVMP;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using SeltelinUIMVP.ViewModel;
 using NaughtyAttributes;
 using TalviNex.UI.Core.UVMP;
 using UnityEngine;
