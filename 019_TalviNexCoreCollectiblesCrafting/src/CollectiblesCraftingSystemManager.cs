@@ -119,7 +119,7 @@ namespace TalviNex.Core.CollectiblesCraftingSystem // Assembly Definition: Talvi
             if (IsRegistered(recipeData))
             {
                 Debug.Log($"[제작 시스템] {recipeItem} 수집물품에 대응하는 레시피는 이미 등록되어 있습니다.");
-                if (notify) NotificationCenter.Notify(NotificationPath.DarkSystemMessage, Priority.High, new SystemMessageFormat(_commonDataTable.GetLocalizedAlreadyRegisteredRecipeSystemMessage()));
+                if (notify) NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(_commonDataTable.GetLocalizedAlreadyRegisteredRecipeSystemMessage()));
                 return false;
             }
             // The already-registered case returns above, so this overload's TryAdd check rarely
@@ -162,7 +162,7 @@ namespace TalviNex.Core.CollectiblesCraftingSystem // Assembly Definition: Talvi
             // costs nothing.
             InventoryUtility.RemoveItem(_playerInventory, new ItemInfo(recipeItemInfo, 1));
             var name = InventoryPredefinedRule.Default.GetItemName(recipeItemInfo.Item);
-            if (notify) NotificationCenter.Notify(NotificationPath.DarkSystemMessage, Priority.High, new SystemMessageFormat(_commonDataTable.GetLocalizedRegisterRecipeSuccessfullySystemMessage(name)));
+            if (notify) NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(_commonDataTable.GetLocalizedRegisterRecipeSuccessfullySystemMessage(name)));
             return true;
         }
 

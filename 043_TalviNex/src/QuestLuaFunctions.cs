@@ -16,7 +16,7 @@ namespace TalviNex
         {
             // The message is queued on the HUD path at high priority, so it may be shown ahead of
             // lower-priority HUD notices.
-            NotificationCenter.Notify(NotificationPath.HUD, Priority.High, new QuestHeaderMessageFormat(questID));
+            NotificationCenter.Notify(NotificationPath.QuestHeaderMessage, Priority.High, new QuestHeaderMessageFormat(questID));
         }
     }
 }

@@ -229,7 +229,7 @@ namespace TalviNex
 			var superscript = StaticVariable.UnlockNotificationSuperscript.GetLocalizedString();
 
 			NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.DataDependency,
-									  Priority.Normal,
+									  Priority.Default,
 									  new EncyclopediaMessageFormat(encyclopediaInfo.NotificationIcon, name, superscript));
 			SetLatestPage(encyclopediaInfo);
 			EndCheckThemeProgression(data);
@@ -283,7 +283,7 @@ namespace TalviNex
 				var superscript = StaticVariable.AdditionalUnlockNotificationSuperscript.GetLocalizedString();
 
 				NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.DataDependency,
-										  Priority.Normal,
+										  Priority.Default,
 										  new EncyclopediaMessageFormat(info.NotificationIcon, name, superscript));
 				CountUpEvent?.Invoke();
 			}
@@ -871,7 +871,7 @@ namespace TalviNex
 
             var notificationArgs = new RankUpMessageFormat(reward.IconSprite, rewardName, superscript);
             NotificationCenter.Notify<INotificationArgument>(NotificationPath.Episode,
-                                      Priority.Normal,
+                                      Priority.Default,
                                       notificationArgs);
         }
 

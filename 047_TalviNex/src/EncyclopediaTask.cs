@@ -46,7 +46,7 @@ namespace TalviNex
                         Encyclopedia.SetTaskDirty(info.DataIdentifier, this);
                         string myName = LocalizedName.GetLocalizedString();
                         string rank = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(info.Container.GetTierCharacter(CurrentTier));
-                        NotificationCenter.Notify(NotificationPath.TopRight, Priority.Highest, new EncyclopediaMessageFormat(info.NotificationIcon, myName, rank, EncyclopediaSingleLineUI.FrameType.Normal, true));
+                        NotificationCenter.Notify(NotificationPath.TopRight, Priority.Urgent, new EncyclopediaMessageFormat(info.NotificationIcon, myName, rank, EncyclopediaSingleLineUI.FrameType.Normal, true));
                         isUpdated = true;
                     }
 
@@ -62,7 +62,7 @@ namespace TalviNex
                         {
                             var rank = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(
                                     info.Container.GetTierCharacter(rankNow));
-                            NotificationCenter.Notify(NotificationPath.TopRight, Priority.Highest,
+                            NotificationCenter.Notify(NotificationPath.TopRight, Priority.Urgent,
                                 new EncyclopediaMessageFormat(info.NotificationIcon, rank, string.Empty,
                                     EncyclopediaSingleLineUI.FrameType.Disabled, true));
                         }
@@ -71,7 +71,7 @@ namespace TalviNex
                             string category = Encyclopedia.GetLocalizedNotificationName(info);
                             string rank = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(
                                     info.Container.GetTierCharacter(rankNow));
-                            NotificationCenter.NotifyToCenter(Priority.Highest,
+                            NotificationCenter.NotifyToCenter(Priority.Urgent,
                                 new RankUpMessageFormat(info.NotificationIcon, category, rank));
                             // Records only the first page ever to reach the top rank.
                             if (string.IsNullOrEmpty(StaticVariable.FirstSRankID))

@@ -42,7 +42,7 @@ namespace TalviNex
                 // The player is told there were not enough slots whenever something had to be
                 // dropped.
                 var localizedMessage = new LocalizedString("UI", "SM_NotEnoughSlot");
-                NotificationCenter.Notify(NotificationPath.System, Priority.Medium, new SystemMessageFormat(localizedMessage.GetLocalizedString()));
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(localizedMessage.GetLocalizedString()));
             }
             // Succeed to Get item
             else {
@@ -79,7 +79,7 @@ namespace TalviNex
             var remainedItem = itemInfo.Amount - addedCount;
             if (remainedItem > 0) {
                 var localizedMessage = new LocalizedString("UI", "SM_NotEnoughSlot");
-                NotificationCenter.Notify(NotificationPath.System, Priority.Medium,
+                NotificationCenter.Notify(NotificationPath.System, Priority.Default,
                     new SystemMessageFormat(localizedMessage.GetLocalizedString()));
             }
             // Succeed to Get item

@@ -83,7 +83,7 @@ namespace TalviNex
              }
             }
 
-            NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.Default, Priority.High,
+            NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.AcquirementItemMessage, Priority.High,
                 new AcquireMessageFormat(icon, string.Format("+{0:#,###;-#,###;0}", (int)value), true));
 
             DataAnalyticsManager.Instance.CustomLog_GetCurrency(currencyName, value);
@@ -395,7 +395,7 @@ namespace TalviNex
                         NotificationType.Storage_NoKeyGuide => new AcquireStorageMessageFormat(
                             rule.GetItemIcon(itemInfo.Item), itemName, false)
                     };
-                    NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.Default, Priority.High, data);
+                    NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.AcquirementItemMessage, Priority.High, data);
                 }
 
                 if (sendMessage)

@@ -48,7 +48,7 @@ namespace TalviNex
             if (!InventoryUtility.HasEmptyStack(InventoryUtility.PlayerInventory.MainItemCollection))
             {
                 LocalizedString msg = new LocalizedString("UI", "SM_NotEnoughSlot");
-                NotificationCenter.Notify(NotificationPath.PlayAreaTopLeft, Priority.Critical, new SystemMessageFormat(msg.GetLocalizedString()));
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Urgent, new SystemMessageFormat(msg.GetLocalizedString()));
                 return;
             }
 

@@ -223,21 +223,21 @@ namespace TalviNex
             // ingredient message.
             if (!CollectiblesCraftingSystemManager.IsIngredientsSufficient(recipeData) || !CollectiblesCraftingSystemManager.IsMoneySufficient(recipeData))
             {
-                NotificationCenter.Notify(NotificationPath.Ingame, Priority.High, new SystemMessageFormat(_localizedIngredientRequiredNotification.GetLocalizedString()));
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(_localizedIngredientRequiredNotification.GetLocalizedString()));
                 return;
             }
             // The result is negated here, so crafting goes ahead only when IsInventoryFull returns
             // true.
             if (!CollectiblesCraftingSystemManager.IsInventoryFull(recipeData))
             {
-                NotificationCenter.Notify(NotificationPath.Ingame, Priority.High, new SystemMessageFormat(_localizedInventoryFullNotification.GetLocalizedString()));
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(_localizedInventoryFullNotification.GetLocalizedString()));
                 return;
             }
             // The failure message shows only when TryCraft fails and also yields no item; a
             // failure that still gives an item continues.
             if (!CollectiblesCraftingSystemManager.TryCraft(recipeData, out ItemInfo? outputItemInfo) && !outputItemInfo.HasValue)
             {
-                NotificationCenter.Notify(NotificationPath.Ingame, Priority.High, new SystemMessageFormat(_localizedFailCraftingNotification.GetLocalizedString()));
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(_localizedFailCraftingNotification.GetLocalizedString()));
                 return;
             }
 

@@ -164,11 +164,11 @@ namespace TalviNex.UI.InputSettings.ViewModels
             {
                 string groupName = group.DisplayName?.GetLocalizedStringSafe();
                 string bindingName = info.DisplayName?.GetLocalizedStringSafe();
-                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyEditHintMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyEditHintMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                 return;
             }
 
-            NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyRestrictionMessage?.GetLocalizedStringSafe()));
+            NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyRestrictionMessage?.GetLocalizedStringSafe()));
         }
 
         private class DataModelPointer
@@ -283,7 +283,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                 }
             }).OnCancel(a =>
             {
-                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_rebindingCanceledMessage?.GetLocalizedStringSafe()));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_rebindingCanceledMessage?.GetLocalizedStringSafe()));
                 FinishRebinding();
             }).OnComplete(a => 
             {
@@ -357,7 +357,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                     // 같은 공통 키로 대체했다는 메시지 표시
                     case InputSettingsSetter.DraftEvalResult.BlockedByCommonConflict: {
-                        NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByCommonConflictMessage?.GetLocalizedStringSafe()));
+                        NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByCommonConflictMessage?.GetLocalizedStringSafe()));
 
                         draftResult.FinalizeStep?.Invoke();
 
@@ -398,13 +398,13 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                             if (overlapCount == 1)
                             {
-                                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                             }
                             else
                             {
                                 // The third argument counts the other conflicts: with 3 read-only
                                 // conflicts, one is named and 2 is passed.
-                                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictsMessage?.GetLocalizedStringSafe(groupName, bindingName, overlapCount - 1)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictsMessage?.GetLocalizedStringSafe(groupName, bindingName, overlapCount - 1)));
                             }
                         }
                         // 너무 이상한 타입일 경우엔 에러 표시
@@ -450,7 +450,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                             if (overlapCount == 1)
                             {
-                                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                             }
                             else
                             {
@@ -546,7 +546,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
             // 초기화 할 게 없음
             else
             {
-                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_nothingToResetMessage?.GetLocalizedStringSafe()));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_nothingToResetMessage?.GetLocalizedStringSafe()));
             }
         }
 

@@ -94,7 +94,7 @@ namespace TalviNex
 				else
 				{
 					NotificationCenter.Notify(NotificationPath.PopupCenter,
-					                          Priority.Middle,
+					                          Priority.Default,
 					                          new SystemMessageFormat(_disableSlotSubmitSystemMessage.GetLocalizedString()));
 				}
 			}

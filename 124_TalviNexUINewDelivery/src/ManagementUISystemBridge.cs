@@ -487,8 +487,8 @@ namespace TalviNex.UI.NewDelivery
             // consumed.
             if (inputValue == 0)
             {
-                NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.AdditionalMessage,
-                                                               Priority.Mid,
+                NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.SystemMessage,
+                                                               Priority.Default,
                                                                new SystemMessageFormat(_failureString.GetLocalizedString()));
                 return;
             }

@@ -49,7 +49,7 @@ namespace TalviNex.UI.Manufacture
                 {
                     var notEnoughText = _notEnoughThemePercentageText.GetLocalizedStringSafe();
                     
-                    NotificationCenter.Notify(NotificationPath.System, Priority.High, new SystemMessageFormat(notEnoughText));
+                    NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(notEnoughText));
                 }
                 if (!isUnLocked)
                 {

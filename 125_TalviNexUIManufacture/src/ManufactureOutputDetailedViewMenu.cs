@@ -82,7 +82,7 @@ namespace TalviNex.UI.Manufacture
             else
             {
                 var systemMessageFormat = new SystemMessageFormat(_cantText.GetLocalizedString());
-                NotificationCenter.Notify(NotificationPath.SYSTEM, Priority.NORMAL, systemMessageFormat);
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, systemMessageFormat);
             }
         }
 

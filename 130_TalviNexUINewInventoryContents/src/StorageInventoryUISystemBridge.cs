@@ -843,7 +843,7 @@ namespace TalviNex.UI.NewInventory.Contents
 
         private void NotifySystemMessage(string message)
         {
-            NotificationCenter.Notify(NotificationPath.Log, Priority.Medium, new SystemMessageFormat(message));
+            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(message));
         }
 
 

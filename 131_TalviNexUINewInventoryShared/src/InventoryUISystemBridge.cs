@@ -203,7 +203,7 @@ namespace TalviNex.UI.NewInventory.Shared
         /// <param name="soundName"></param>
         public void NotifySystemMessage(string message, string soundName = null)
         {
-            NotificationCenter.Notify(NotificationPath.UI, Priority.Message, new SystemMessageFormat(message, soundName));
+            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Message, new SystemMessageFormat(message, soundName));
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace TalviNex.GridBuildingSystem
                 // translations follow the project fallback settings.
                 string message = LocalizationSettings.StringDatabase.GetLocalizedString(_succeedSystemMessageTableReference, _succeedSystemMessageTableEntryReference,
                     LocalizationSettings.SelectedLocale, FallbackBehavior.UseProjectSettings, prop.Name);
-                NotificationCenter.Notify(NotificationPath.PlayAreaTopLeft, Priority.Critical, new SystemMessageFormat(message));
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Urgent, new SystemMessageFormat(message));
                 
                 // The refresh runs only on the success path.
                 inventoryUIController.Refresh();

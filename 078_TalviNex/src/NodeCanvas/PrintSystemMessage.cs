@@ -17,7 +17,7 @@ namespace TalviNex.NodeCanvas {
             // The string is looked up synchronously at run time, so the message uses the current
             // locale.
             NotificationCenter.Notify(NotificationPath.System,
-                                        Priority.Highest,
+                                        Priority.Urgent,
                                         new SystemMessageFormat(new LocalizedString(TableName.value, EntryName.value).GetLocalizedString()));
             EndAction();
         }

@@ -41,7 +41,7 @@ namespace TalviNex
                 
                 if (successInsertCount < itemInfo.Amount)
                 {
-                    NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.System, Priority.Low,
+                    NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.SystemMessage, Priority.Low,
                         new SystemMessageFormat(_insertFailureNotificationText.GetLocalizedString()));
                 }
 

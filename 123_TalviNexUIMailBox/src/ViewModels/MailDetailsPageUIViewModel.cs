@@ -345,7 +345,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 			}
 			else
 			{
-				NotificationCenter.Notify(NotificationPath.System, Priority.High, new SystemMessageFormat(StringTableResources.GetSystemMessage("NotEnoughSlot")));
+				NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(StringTableResources.GetSystemMessage("NotEnoughSlot")));
 			}
 		}
 

@@ -247,7 +247,7 @@ namespace TalviNex.UI.NewDelivery
                 }
                 case SubmitResult.Failure:
                 {
-                    NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.ToastPopup, Priority.Important, new SystemMessageFormat(_failureString.GetLocalizedString()));
+                    NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(_failureString.GetLocalizedString()));
                     return;
                 }
                 case SubmitResult.Stashed:

@@ -346,7 +346,7 @@ namespace TalviNex.UI.WishList.ViewModels
             transform.DOScaleY(0f, 0.2f).SetEase(Ease.Linear).SetUpdate(true).OnComplete(() =>
             {
                 _unregisterItemMessage.Arguments = new object[] { _data.WishListData.OutputName ?? "" };
-                NotificationCenter.Notify(NotificationPath.ItemStatusNotification, Priority.High, new SystemMessageFormat(_unregisterItemMessage.GetLocalizedString()));
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(_unregisterItemMessage.GetLocalizedString()));
                 GameInputManager.ActivatePlayerInput();
 
                 _canvasGroupView.alpha = 1;
