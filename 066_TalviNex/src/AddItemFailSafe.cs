@@ -79,7 +79,7 @@ namespace TalviNex
             var remainedItem = itemInfo.Amount - addedCount;
             if (remainedItem > 0) {
                 var localizedMessage = new LocalizedString("UI", "SM_NotEnoughSlot");
-                NotificationCenter.Notify(NotificationPath.System, Priority.Default,
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default,
                     new SystemMessageFormat(localizedMessage.GetLocalizedString()));
             }
             // Succeed to Get item

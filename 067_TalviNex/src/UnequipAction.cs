@@ -38,7 +38,7 @@ namespace TalviNex
             if (!InventoryUtility.PlayerEquipment.TryUnequip(itemInfo, InventoryUtility.PlayerInventory.MainItemCollection))
             {
                 NotificationCenter.Notify(
-                    NotificationPath.PlayAreaTopLeft, Priority.Urgent,
+                    NotificationPath.SystemMessage, Priority.Urgent,
                     new SystemMessageFormat(
                         StringTableResources.GetSystemMessage(
                             FailureSystemMessageKey

@@ -45,7 +45,7 @@ namespace TalviNex
             if (vehicle == null)
             {
                 NotificationCenter.Notify(
-                    NotificationPath.PlayAreaTopLeft, Priority.Urgent,
+                    NotificationPath.SystemMessage, Priority.Urgent,
                     new SystemMessageFormat(
                         LocalizationSettings.StringDatabase.GetLocalizedString(TABLE_UI, EMPTY_VEHICLE_KEY)
                     )
@@ -58,7 +58,7 @@ namespace TalviNex
             if (Mathf.Approximately(vehicle.MaxValue, vehicle.CurrentValue))
             {
                 NotificationCenter.Notify(
-                    NotificationPath.PlayAreaTopLeft, Priority.Urgent,
+                    NotificationPath.SystemMessage, Priority.Urgent,
                     new SystemMessageFormat(
                         LocalizationSettings.StringDatabase.GetLocalizedString(TABLE_UI, MAX_VEHICLE_DURABILITY_KEY)
                     )

@@ -93,7 +93,7 @@ namespace TalviNex
 				}
 				else
 				{
-					NotificationCenter.Notify(NotificationPath.PopupCenter,
+					NotificationCenter.Notify(NotificationPath.SystemMessage,
 					                          Priority.Default,
 					                          new SystemMessageFormat(_disableSlotSubmitSystemMessage.GetLocalizedString()));
 				}

@@ -414,13 +414,13 @@ namespace TalviNex.UI.Reform
             // spent.
             if (_itemInfoContext.Item.ItemDefinitionID == _selectedVariationData.Key)
             {
-                NotificationCenter.Notify(NotificationPath.Dialog, Priority.System,
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.System,
                     new SystemMessageFormat(_currentReformTypeData.LocalizedAlreadySelectedNotification));
                 return;
             }
             if (ReformSystem.TryReform(_currentReformType, _itemInfoContext, _selectedVariationData.Key, out _reformedItemInfo) == false && _reformedItemInfo.HasValue == false)
             {
-                NotificationCenter.Notify(NotificationPath.Dialog, Priority.System,
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.System,
                     new SystemMessageFormat(_currentReformTypeData.LocalizedIngredientRequiredNotification));
                 return;
             }

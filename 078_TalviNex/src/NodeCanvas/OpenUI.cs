@@ -21,7 +21,7 @@ namespace TalviNex.NodeCanvas
             // The address splits into a root UI and an inner path; UIData may be null and is
             // passed through unchanged.
             var uiInfo = UIManager.ParseUIAddress(TargetUI.value);
-            uiInfo.rootUI.Open(uiInfo.internalUIPath, UIData.value);
+            uiInfo.rootUI.Open(uiInfo.uiID, UIData.value);
             EndAction();
         }
     }

@@ -16,7 +16,7 @@ namespace TalviNex.NodeCanvas {
         protected override void OnExecute() {
             // The string is looked up synchronously at run time, so the message uses the current
             // locale.
-            NotificationCenter.Notify(NotificationPath.System,
+            NotificationCenter.Notify(NotificationPath.SystemMessage,
                                         Priority.Urgent,
                                         new SystemMessageFormat(new LocalizedString(TableName.value, EntryName.value).GetLocalizedString()));
             EndAction();

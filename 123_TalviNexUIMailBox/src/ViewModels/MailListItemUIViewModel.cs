@@ -180,7 +180,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 			Type = resourceAsset.Type;
 			// The author key is looked up in the actor table; no match leaves the icon null and
 			// hides it.
-			var actor = ContentDatabaseHandler.QueryUniqueKeyTable<string, ActorResource>(kvPair => kvPair.primaryKey == resourceAsset.Author).FirstOrDefault();
+			var actor = ContentDatabaseHandler.QueryUniqueKeyTable<string, ActorResource>(kvPair => kvPair.key == resourceAsset.Author).FirstOrDefault();
 			AuthorIcon = actor?.Icon;
 			AuthorName = StringTableResources.GetActorName(resourceAsset.Author);
 			Title = resourceAsset.Preface.GetLocalizedString();

@@ -681,7 +681,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
         private void NotifySystemMessage(LocalizedString messageString)
         {
             NotificationCenter.Notify(
-                NotificationPath.Default, Priority.Supporting,
+                NotificationPath.SystemMessage, Priority.Supporting,
                 new SystemMessageFormat(messageString.GetLocalizedString()));
         }
 

@@ -274,7 +274,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             _bellSignalGateFX.PlayFX();
 
             // 종이 모두 울렸다는 시스템 메시지 표시
-            NotificationCenter.Notify(NotificationPath.System, Priority.Related,
+            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Related,
                 new SystemMessageFormat(_unlockMessage.GetLocalizedStringSafe()));
 
             _onUnlocked?.Invoke(this);

@@ -125,7 +125,7 @@ namespace TalviNex.UI.HUD.ViewModels
                 .SetEase(_removeTransitionEase)
                 .OnComplete(() =>
                 {
-                    NotificationCenter.Notify(NotificationPath.HUDNotification, Priority.Default,
+                    NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default,
                         new SystemMessageFormat(_questUnregisteredMessage.GetLocalizedString()));
                     
                     GameInputManager.ActivatePlayerInput();
