@@ -11,7 +11,7 @@ namespace TalviNex
             // Null or any other data type is ignored, leaving the title text unchanged.
             if (data is DisplayTable.ExtraData)
             {
-                var e = data as DisplayTable.ExtraData;
+                var e = (DisplayTable.ExtraData)data;
                 _tableTitle.StringReference = e.TableTitle;
             }
         }

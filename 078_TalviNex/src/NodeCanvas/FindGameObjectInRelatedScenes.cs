@@ -41,7 +41,7 @@ namespace TalviNex.NodeCanvas
         /// </summary>
         protected override bool FindGameObject(string objectName, string sceneName)
         {
-            string[] relatedScenes = Utility.Utility.FindRelatedScenes(sceneName, false, "#");
+            var relatedScenes = Utility.Utility.FindRelatedScenes(sceneName, false, "#");
             foreach (string relatedScene in relatedScenes)
             {
                 GameObject result = Utility.Utility.FindGameObjectInScene(objectName, relatedScene);

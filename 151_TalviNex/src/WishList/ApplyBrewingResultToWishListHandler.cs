@@ -66,8 +66,8 @@ namespace TalviNex.WishList
             // returns.
             PauseController.Pause(PauseType.PauseMenu, new PauseResumeExecuteInfo(this));
             var outputUltimateItemDefinition = InventorySystemManager.GetItemDefinition(wishListData.RecipeKey);
-            yield return ApplyBrewingResultToWishListPopup.Show(registerWishListToggle: true,
-                itemData: outputUltimateItemDefinition, outputCount: 1, wantedItemCount: wishListData.Amount, onClose: () =>
+            yield return ApplyBrewingResultToWishListPopup.Show(hideOtherUIs: true,
+                item: outputUltimateItemDefinition, brewingResultQuantity: 1, wishListRegisteredQuantity: wishListData.Amount, closedCallback: () =>
                 {
                     _onWishListPopupClosed?.Invoke(wishListData.RecipeKey);
                 }

@@ -33,7 +33,7 @@ namespace TalviNex.NodeCanvas.Interaction
             
             // An empty filter never matches, so zero cannot pass as a match.
             return CompareTag.value != 0 &&
-                   (CompareTag.value & agent.TargetInteractable.InteractionType) > 0;
+                   (CompareTag.value & (InteractionTypeFilter)agent.TargetInteractable.InteractionType) > 0;
         }
     }
 }
