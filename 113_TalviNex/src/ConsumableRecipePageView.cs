@@ -3,7 +3,6 @@ using DG.Tweening;
 using JetBrains.Annotations;
 using TalviNex.UI.Core;
 using TMPro;
-using UnityConstants;
 using UnityEngine;
 using UnityEngine.Localization.Components;
 using UnityEngine.UI;
@@ -116,7 +115,7 @@ namespace TalviNex
 
             var encyclopediaData = Encyclopedia.GetData(info.DataIdentifier);
             // Viewing clears the new and updated flags that UpdateCategoriesNewIndicator reads.
-            encyclopediaData.UnlockLevel = Encyclopedia.UnlockLevel.Checked;
+            encyclopediaData.UnlockLevel = Encyclopedia.UnlockLevel.UnlockCompletely;
             encyclopediaData.IsDataUpdated = 0;
             
             _onSetUpCompleted?.Invoke(info.DataIdentifier);

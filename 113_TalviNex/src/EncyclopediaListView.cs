@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 
-using StaticVariables;
 
 using TalviNex.Core.Animation;
 

@@ -91,7 +91,7 @@ namespace TalviNex
                 var isUnlocked = Encyclopedia.IsUnlocked(encyclopediaData.UnlockLevel);
                 // The entry is unlocked but still shows its covers until UnlockLevel reaches
                 // Unlocked; the cover animation is what moves it there.
-                var isUnlockCompleted = (int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.Unlocked;
+                var isUnlockCompleted = (int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.UnlockCompletely;
 
                 _leftCover.gameObject.SetActive(!(isUnlocked && isUnlockCompleted));
                 _rightCover.gameObject.SetActive(!(isUnlocked && isUnlockCompleted));
@@ -126,7 +126,7 @@ namespace TalviNex
 
             // The entry is marked Unlocked only after both covers finish, so a page closed part
             // way plays the unlock again next time.
-            data.UnlockLevel = Encyclopedia.UnlockLevel.Unlocked;
+            data.UnlockLevel = Encyclopedia.UnlockLevel.UnlockCompletely;
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace TalviNex
 
             ResetPageCoverAnimation();
             
-            data.UnlockLevel = Encyclopedia.UnlockLevel.Unlocked;
+            data.UnlockLevel = Encyclopedia.UnlockLevel.UnlockCompletely;
         }
 
         private void ResetPageCoverAnimation()
@@ -159,7 +159,7 @@ namespace TalviNex
                 _newIndicator.SetActive(Encyclopedia.IsUnlockedNow(encyclopediaData.UnlockLevel));
                 // The update marker only shows on fully unlocked pages; a first unlock shows the
                 // new marker instead.
-                _updateIndicator.SetActive((int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.Unlocked && encyclopediaData.IsUpdated);
+                _updateIndicator.SetActive((int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.UnlockCompletely && encyclopediaData.IsUpdated);
                 // Clears the per-item update bits; this must run after subclasses have read them
                 // during their own set-up.
                 encyclopediaData.IsDataUpdated = 0;

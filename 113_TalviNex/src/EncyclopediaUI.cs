@@ -6,15 +6,10 @@ using Coffee.UIParticle;
 using DG.Tweening;
 using NaughtyAttributes;
 using Opsive.Shared.Events;
-using TalviNex.ActionGraph;
-using TalviNex.ActionGraph.DataControl;
 using TalviNex.LevelTheme;
-using TalviNex.PlayerInput;
 using TalviNex.UI.Core;
 using TalviNex.UI.Core.UVMP.Components.Prompt;
 using TalviNex.UI.Encyclopedia.Views;
-using TalviNex.UI.Notification;
-using UnityConstants;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -172,9 +167,9 @@ namespace TalviNex
             
             // The recipe category tab is shown only when at least one recipe has been used; this
             // has to happen before AutoConfigure so navigation skips the hidden tab.
-            int validPageCount = Encyclopedia.GetEnumerableFromType(Encyclopedia.DataType.Recipe)
+            int validPageCount = Encyclopedia.GetEnumerableFromType(Encyclopedia.DataType.Potion)
                 .Count(x => x.data.UseCount > 0);
-            _categories.FirstOrDefault(x => x.CategoryType == Encyclopedia.DataType.Recipe)
+            _categories.FirstOrDefault(x => x.CategoryType == Encyclopedia.DataType.Potion)
                 ?.gameObject.SetActive(validPageCount > 0);
             _categoryNavigationConfigure.AutoConfigure();
 
@@ -380,7 +375,7 @@ namespace TalviNex
 
         public bool CanOpenRemotePage()
         {
-            return _categories[CurrentCategoryIndex].CategoryType != Encyclopedia.DataType.Recipe;
+            return _categories[CurrentCategoryIndex].CategoryType != Encyclopedia.DataType.Potion;
         }
 
         private bool CanRegisterCategory(int currentCategoryIndex)
@@ -403,7 +398,7 @@ namespace TalviNex
             {
                 IEncyclopediaPage[] page = null;
 
-                if (contentData.DataType != Encyclopedia.DataType.Recipe)
+                if (contentData.DataType != Encyclopedia.DataType.Potion)
                 {
                     page = QueryCategoryPages(contentData).ToArray();
                 }
@@ -469,7 +464,7 @@ namespace TalviNex
                     // A UseCount of -1 is treated like a used entry; only a count of 0 hides the
                     // badge.
                     if (encyclopediaData.UseCount == -1 || encyclopediaData.UseCount > 0)
-                        return encyclopediaData?.UnlockLevel == Encyclopedia.UnlockLevel.CanCheck;
+                        return encyclopediaData?.UnlockLevel == Encyclopedia.UnlockLevel.Unlock;
                 }
                 return false;
             }

@@ -146,7 +146,7 @@ namespace TalviNex.UI.InputSettings.ViewModels {
             TwoButtonPopup.Show(
                 true,
                 _saveConfirmContentText,
-                uvmpButtonText: null,
+                leftButtonText: null,
                 () => {
                     _twoButtonPopupKeyGuideGroup.Hide();
                     // Overrides are applied before CloseView, because CloseView discards any draft
@@ -157,7 +157,7 @@ namespace TalviNex.UI.InputSettings.ViewModels {
                     // rebuild the list that was just cleared.
                     BlockDeviceChange = false;
                 },
-                noButtonText: null,
+                rightButtonText: null,
                 () => {
                     // 로드 충돌 해결 팝업 체인으로 진입 중이면 draft를 유지한 채 닫지 않는다.
                     if ( InputSettingsSetter.IsLoadConflictResolutionActive ) {
@@ -173,10 +173,7 @@ namespace TalviNex.UI.InputSettings.ViewModels {
                     CloseView();
                     BlockDeviceChange = false;
                 },
-                onHovered: null,
-                separated: false,
-                navigatable: false,
-                popupTitleText: _saveConfirmTitleText
+                title: _saveConfirmTitleText
             );
         }
 

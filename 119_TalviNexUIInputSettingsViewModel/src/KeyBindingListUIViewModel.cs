@@ -164,11 +164,11 @@ namespace TalviNex.UI.InputSettings.ViewModels
             {
                 string groupName = group.DisplayName?.GetLocalizedStringSafe();
                 string bindingName = info.DisplayName?.GetLocalizedStringSafe();
-                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyEditHintMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_readOnlyEditHintMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                 return;
             }
 
-            NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyRestrictionMessage?.GetLocalizedStringSafe()));
+            NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_readOnlyRestrictionMessage?.GetLocalizedStringSafe()));
         }
 
         private class DataModelPointer
@@ -283,7 +283,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                 }
             }).OnCancel(a =>
             {
-                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_rebindingCanceledMessage?.GetLocalizedStringSafe()));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_rebindingCanceledMessage?.GetLocalizedStringSafe()));
                 FinishRebinding();
             }).OnComplete(a => 
             {
@@ -318,7 +318,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 중복된 키를 대체 시도 - confirm 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.RequiresCommonConfirm: {
+                    case InputSettingsSetter.DraftEvalResult.NeedsConfirm: {
                         // Runs only if the player confirms replacing the shared binding. The popup
                         // outlives the rebind operation, so FinishRebinding below has already run
                         // by then and this refreshes the view itself.
@@ -340,8 +340,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                         TwoButtonPopup.Show(_twoButtonPopupPrefab, true,
                             _needsConfirmCommonContentText,
-                            onConfirm: RetryChoice,
-                            onCancel: () =>
+                            leftButtonText: null, leftButtonCallback: RetryChoice,
+                            rightButtonText: null, rightButtonCallback: () =>
                             {
                                 _inputSettingsPageViewModel.BlockDeviceChange = false;
                                 _twoButtonPopupKeyGuideGroup.Hide();
@@ -357,7 +357,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                     // 같은 공통 키로 대체했다는 메시지 표시
                     case InputSettingsSetter.DraftEvalResult.BlockedByCommonConflict: {
-                        NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByCommonConflictMessage?.GetLocalizedStringSafe()));
+                        NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByCommonConflictMessage?.GetLocalizedStringSafe()));
 
                         draftResult.FinalizeStep?.Invoke();
 
@@ -398,13 +398,13 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                             if (overlapCount == 1)
                             {
-                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                             }
                             else
                             {
                                 // The third argument counts the other conflicts: with 3 read-only
                                 // conflicts, one is named and 2 is passed.
-                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictsMessage?.GetLocalizedStringSafe(groupName, bindingName, overlapCount - 1)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByReadOnlyConflictsMessage?.GetLocalizedStringSafe(groupName, bindingName, overlapCount - 1)));
                             }
                         }
                         // 너무 이상한 타입일 경우엔 에러 표시
@@ -422,7 +422,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 읽기 전용을 무시하며 대체 - confirm 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.RequiresReadOnlyConfirm: {
+                    case InputSettingsSetter.DraftEvalResult.BlockedByCurrentGroupReadOnlyConflict: {
                         // As in the blocked case, returning here leaves the listening state and
                         // operation open.
                         if (overlapCount <= 0)
@@ -450,7 +450,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                             if (overlapCount == 1)
                             {
-                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                             }
                             else
                             {
@@ -523,7 +523,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                 TwoButtonPopup.Show(_twoButtonPopupPrefab, true,
                     _resetConfirmContentText,
-                    onConfirm: () =>
+                    leftButtonText: null, leftButtonCallback: () =>
                     {
                         // Reset is done by re-applying the currently selected preset, which
                         // discards draft overrides.
@@ -535,7 +535,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                         _inputSettingsPageViewModel.BlockDeviceChange = false;
                         _twoButtonPopupKeyGuideGroup.Hide();
                     },
-                    onCancel: () =>
+                    rightButtonText: null, rightButtonCallback: () =>
                     {
                         _inputSettingsPageViewModel.BlockDeviceChange = false;
                         _twoButtonPopupKeyGuideGroup.Hide();
@@ -546,7 +546,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
             // 초기화 할 게 없음
             else
             {
-                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_nothingToResetMessage?.GetLocalizedStringSafe()));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_nothingToResetMessage?.GetLocalizedStringSafe()));
             }
         }
 
@@ -557,8 +557,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
             // 프리셋 팝업 나옴
             InputPresetPopup.Show(true, false, InputSettingsSetter.SelectedInputPresetIndex, 
-                onConfirm: ConfirmChangeInputPreset,
-                onCancel: () => {
+                submitCallback: ConfirmChangeInputPreset,
+                cancelCallback: () => {
                     _inputSettingsPageViewModel.BlockDeviceChange = false;
                 } 
             );
@@ -585,8 +585,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                 TwoButtonPopup.Show(_twoButtonPopupPrefab, true,
                     _inputPresetConfirmContentText,
-                    onConfirm: RetryChoice, 
-                    onCancel: TryChangeInputPreset,
+                    leftButtonText: null, leftButtonCallback: RetryChoice, 
+                    rightButtonText: null, rightButtonCallback: TryChangeInputPreset,
                     title: _inputPresetConfirmTitleText
                 );
             }

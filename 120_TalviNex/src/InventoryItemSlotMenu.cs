@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.UI;
 using TalviNex.UI.Core.UVMP.Components;
-using TalviNex.UI.Localization;
-using TalviNex.UI.Notification;
 using System;
 using System.Linq;
 using TMPro;
@@ -12,8 +10,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Label = NaughtyAttributes.LabelAttribute;
-using Space = NaughtyAttributes.SpaceAttribute;
-using Header = UnityEngine.HeaderAttribute;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -16,6 +16,7 @@ namespace TalviNex
         [Flags]
         public enum TooltipItems
         {
+            None = 0,
             Hold = 1,
             Information = 2,
             SlotArrange = 4,
@@ -25,6 +26,9 @@ namespace TalviNex
             Insert = 64,
             InsertAll = 128,
             Drop = 256,
+            ItemStorageBoxInsert = 512,
+            ItemStorageBoxInsertSingle = 1024,
+            ItemStorageBoxInsertMore = 2048,
             /// <summary>
             /// -1 sets every bit, so it matches every entry, including types added later.
             /// </summary>
@@ -41,7 +45,10 @@ namespace TalviNex
             Use = 32,
             Insert = 64,
             InsertAll = 128,
-            Drop = 256
+            Drop = 256,
+            ItemStorageBoxInsert = 512,
+            ItemStorageBoxInsertSingle = 1024,
+            ItemStorageBoxInsertMore = 2048
         }
 
         [Header("모든 메뉴 아이템이 할당될 부모 Transform")]

@@ -276,7 +276,7 @@ namespace TalviNex
             }
 
             _keyGuideObject.SetActive(false);
-            LockTooltips = InventoryTooltipMenuItems.TooltipItems.Nothing;
+            LockTooltips = InventoryTooltipMenuItems.TooltipItems.None;
             LockItemSlotSwap = false;
 
             // Forcing NormalMode runs before LockItemSlotSwap is read, and the lock was cleared
@@ -409,7 +409,7 @@ namespace TalviNex
             // the last refresh are overwritten.
             foreach (var matrixElement in _matrixInventoryMediation!.GetSequentially())
             {
-                _inventoryItemSlotMenu.SetVisibility(matrixElement.OneDimensionalIndex, !matrixElement.IsEmpty);
+                _inventoryItemSlotMenu.SetVisibility(matrixElement.OneDimensionalIndex, !matrixElement.IsEmpty, true, false);
                 // The filter applies only to filled cells in picker mode. Empty cells and all
                 // other modes stay enabled.
                 if (_inventoryControlMode == InventoryControlMode.PickerMode && PickerEnableFilter != null && !matrixElement.IsEmpty)

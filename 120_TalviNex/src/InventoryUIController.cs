@@ -53,7 +53,7 @@ namespace TalviNex
         {
             // Locks are reset on every open so settings from a previous picker session do not
             // carry over.
-            _inventoryUI.LockTooltips = InventoryTooltipMenuItems.TooltipItems.Nothing;
+            _inventoryUI.LockTooltips = InventoryTooltipMenuItems.TooltipItems.None;
             _inventoryUI.LockItemSlotSwap = false;
 
             _isPickerMode = false;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static TalviNex.UI.UIExtensions;
+using TalviNex.UI;
 
 namespace TalviNex
 {

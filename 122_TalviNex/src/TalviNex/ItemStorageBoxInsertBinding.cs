@@ -16,7 +16,7 @@ namespace TalviNex
         [SerializeField] private UnityEvent<ItemInfo> OnAction = null;
         
         public virtual InventoryTooltipMenuItems.TooltipItems TooltipItem =>
-            InventoryTooltipMenuItems.TooltipItems.ItemStorageBoxInsertSingle;
+            InventoryTooltipMenuItems.TooltipItems.ItemStorageBoxInsert;
 
         public virtual void SetUp(ItemInfo itemInfo)
         {

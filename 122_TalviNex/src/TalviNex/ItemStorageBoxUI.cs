@@ -53,7 +53,7 @@ namespace TalviNex
                 _userInventory = itemStorageBoxUIData.UserInventory;
                 _storageInventory = itemStorageBoxUIData.StorageInventory;
                 _userInventoryView.SetUp(_userInventory, itemStorageBoxUIData.DisableFilter);
-                _storageInventoryView.SetUp(_storageInventory);
+                _storageInventoryView.SetUp(_storageInventory, null);
                 _closeCallback = itemStorageBoxUIData.CloseCallback;
                 _putInCallback = itemStorageBoxUIData.PutInCallback;
                 _putOutCallback = itemStorageBoxUIData.PutOutCallback;
@@ -189,13 +189,13 @@ namespace TalviNex
             {
                 // The pane losing focus is put into this control mode before the other pane takes
                 // focus.
-                _userInventoryView.ChangeControlMode(InventoryViewBase.ControlMode.SwitchToNewSelecedItemCollection);
+                _userInventoryView.ChangeControlMode(InventoryViewBase.ControlMode.Select);
                 _storageInventoryView.Focus();
                 SetFocusOverlay(false);
             }
             else
             {
-                _storageInventoryView.ChangeControlMode(InventoryViewBase.ControlMode.SwitchToNewSelecedItemCollection);
+                _storageInventoryView.ChangeControlMode(InventoryViewBase.ControlMode.Select);
                 _userInventoryView.Focus();
                 SetFocusOverlay(true);
             }

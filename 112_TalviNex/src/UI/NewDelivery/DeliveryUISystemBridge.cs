@@ -11,15 +11,10 @@ using TalviNex.Core;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.Delivery;
 using TalviNex.Core.Delivery.Potion;
-using TalviNex.HUD;
-using TalviNex.Item;
-using TalviNex.PlayerInput;
 using TalviNex.UI.Core;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.UI.NewDelivery.Shared;
 using TalviNex.UI.NewDelivery.Shared.Models;
-using TalviNex.UI.Notification;
-using TalviNex.UI.Popup;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;
@@ -299,7 +294,7 @@ namespace TalviNex.UI.NewDelivery
                         // Only Candy items count toward collection progress; a missing task entry
                         // is skipped by the null check, but the entry must have a task at index
                         // INDEXOF_POTION_USAGE_COUNT_TASK.
-                        Encyclopedia.GetTaskData(itemDefinition.name)?.Tasks[INDEXOF_POTION_USAGE_COUNT_TASK].AddScore(offer.InputAmount);
+                        TalviNex.Encyclopedia.GetTaskData(itemDefinition.name)?.Tasks[INDEXOF_POTION_USAGE_COUNT_TASK].AddScore(offer.InputAmount);
                     }
                 }
             }
@@ -363,6 +358,14 @@ namespace TalviNex.UI.NewDelivery
             }
         }
         
+        // 납품을 완료한 경우: 성공 연출 뒤 입력을 돌려주고 페이지를 닫습니다 (OnClose가 완료를 알림).
+        private IEnumerator AfterDeliveryCompleteSequence(float startDelay = 0.5f)
+        {
+            yield return new WaitForSeconds(startDelay);
+            GameInputManager.UnblockInputActionMap();
+            UIContext.ClosePage();
+        }
+
         protected override void OnClose()
         {
             // Reports whether the delivery finished; a screen closed after stashing only reports
