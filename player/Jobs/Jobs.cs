@@ -11,6 +11,7 @@ namespace TalviNex.Player
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
             ["contenttables"] = ContentTablesJob.Run,
+            ["credits"] = CreditsJob.Run,
             ["prices"] = PricesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };

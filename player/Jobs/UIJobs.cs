@@ -1,0 +1,33 @@
+// Shared setup of the UI jobs (110-122): components added with their serialized fields set (before the object is
+// activated, as a scene loads them), child objects, and the input maps the pages switch between.
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+namespace TalviNex.Player
+{
+    public static class UIJobs
+    {
+        public static T Add<T>(GameObject go, params object[] fields) where T : Component
+        {
+            var c = go.AddComponent<T>();
+            for (int i = 0; i < fields.Length; i += 2) Rows.Set(c, (string)fields[i], fields[i + 1]);
+            return c;
+        }
+
+        public static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>Gives the game's input manager an action asset with these (empty) maps and starts on the first.</summary>
+        public static void InputMaps(params string[] maps)
+        {
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            foreach (var map in maps) asset.AddActionMap(map);
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding(maps[0], false);
+        }
+    }
+}
