@@ -22,5 +22,13 @@ namespace TalviNex.Tests
             Assert.Contains("closed: active False, alpha 0, map Gameplay", text);
             Assert.Contains("scene: Title", text);
         }
+
+        [Fact]
+        public void IndicatorGroupShowsTheQualifiedIndicatorOfHighestPriority()
+        {
+            var text = Run("indicators");
+            Assert.Contains("start: none\nrefreshed: [talk bubble]\nafter 2 s: none\nholding: [hold gauge]\n", text);
+            Assert.Contains("input paused: none\nresumed: [hold gauge]\nhold completed: [talk bubble]\nafter 2 s: none", text);
+        }
     }
 }

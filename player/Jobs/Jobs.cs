@@ -12,6 +12,7 @@ namespace TalviNex.Player
         {
             ["contenttables"] = ContentTablesJob.Run,
             ["credits"] = CreditsJob.Run,
+            ["indicators"] = IndicatorsJob.Run,
             ["prices"] = PricesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
