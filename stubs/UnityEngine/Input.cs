@@ -13,6 +13,7 @@ namespace UnityEngine
             if (pressed && s_Held.Add(key)) s_Down[key] = Time.frameCount + 1;
             else if (!pressed && s_Held.Remove(key)) s_Up[key] = Time.frameCount + 1;
         }
+        internal static void Reset() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); }
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.TryGetValue(key, out var f) && f == Time.frameCount;
         public static bool GetKeyUp(KeyCode key) => s_Up.TryGetValue(key, out var f) && f == Time.frameCount;

@@ -191,6 +191,8 @@ namespace UnityEngine
             Time.Reset();
             SceneManager.Reset();
             Application.ResetQuit();
+            Input.Reset();
+            UnitySynchronizationContext.s_Main.Clear();
         }
     }
 

@@ -25,6 +25,8 @@ namespace UnityEngine
         }
         public override SynchronizationContext CreateCopy() => this;
 
+        internal void Clear() { lock (m_Queue) m_Queue.Clear(); }
+
         internal void ExecuteTasks()
         {
             while (true)
