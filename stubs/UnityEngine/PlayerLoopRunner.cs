@@ -27,6 +27,7 @@ namespace UnityEngine
         static readonly List<Object> s_DestroyQueue = new List<Object>();
         static readonly List<(Object obj, float time)> s_DelayedDestroy = new List<(Object, float)>();
         static readonly List<Component> s_Pending = new List<Component>();
+        static readonly List<ScriptableObject> s_PendingAssets = new List<ScriptableObject>();
         static int s_Suspend, s_Seq;
 
         public static bool Suspended => s_Suspend > 0;
@@ -34,10 +35,13 @@ namespace UnityEngine
         public static void EndBuild()
         {
             if (s_Suspend == 0 || --s_Suspend > 0) return;
+            var assets = s_PendingAssets.ToArray(); s_PendingAssets.Clear();
+            foreach (var a in assets) if (Object.IsAlive(a)) a.Initialize();
             var pending = s_Pending.ToArray(); s_Pending.Clear();
             foreach (var c in pending) if (Object.IsAlive(c) && c.m_GameObject != null && c.m_GameObject.activeInHierarchy) Lifecycle.Activate(c);
         }
         public static void Build(Action build) { BeginBuild(); try { build(); } finally { EndBuild(); } }
+        internal static void AddPendingAsset(ScriptableObject so) => s_PendingAssets.Add(so);
         internal static void AddPending(Component c) { if (!s_Pending.Contains(c)) s_Pending.Add(c); }
 
         public static GameObject NewPrefab(string name, params Type[] components)
@@ -186,7 +190,7 @@ namespace UnityEngine
         {
             UnitySynchronizationContext.Install();
             foreach (var s in SceneManager.AllLoaded(true).ToArray()) foreach (var r in s.m_Roots.ToArray()) if (Object.IsAlive(r)) r.DestroyNow();
-            s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear(); s_DelayedDestroy.Clear(); s_Pending.Clear();
+            s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear(); s_DelayedDestroy.Clear(); s_Pending.Clear(); s_PendingAssets.Clear();
             s_Suspend = 0; Exceptions.Clear();
             Time.Reset();
             SceneManager.Reset();

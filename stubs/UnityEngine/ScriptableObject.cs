@@ -21,7 +21,7 @@ namespace UnityEngine
             if (type.IsAbstract) { Debug.LogError("Instance of " + type.Name + " couldn't be created because it is abstract."); return null; }
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             ObjectCloner.FillDefaults(so);
-            so.Initialize();
+            if (PlayerLoopRunner.Suspended) PlayerLoopRunner.AddPendingAsset(so); else so.Initialize();
             return so;
         }
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
