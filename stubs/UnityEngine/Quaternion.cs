@@ -34,7 +34,7 @@ namespace UnityEngine
             }
             set => this = Euler(value);
         }
-        static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; return a; }
+        static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; return a + 0f; }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
