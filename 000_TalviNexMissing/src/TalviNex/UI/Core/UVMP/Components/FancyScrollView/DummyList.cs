@@ -9,7 +9,7 @@ namespace TalviNex.UI.Core.UVMP.Components.FancyScrollView
     /// which index they show and ask their presenter for the data. Count is the number of slots to display (padded
     /// with empty slots); DataCount is the number of real entries. Both are read live through the given delegates.
     /// </summary>
-    public sealed class DummyList : IList<int>, IDisposable
+    public class DummyList : IList<int>, IDisposable
     {
         Func<int> _getCount;
         Func<int> _getDataCount;
