@@ -298,7 +298,7 @@ namespace TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem
 
             amount = Mathf.Min(amount, itemStack.Amount);
             var item = itemStack.Item;
-            var moved = amount > 0 ? InventoryUtility.AddItem(desiredItemCollection, new ItemInfo(item, amount)) : 0;
+            int moved = amount > 0 ? InventoryUtility.AddItem(desiredItemCollection, new ItemInfo(item, amount)) : 0;
             if (moved > 0)
                 _itemCollection.RemoveItem(new ItemInfo(moved, item, _itemCollection, itemStack));
             return moved;
