@@ -39,7 +39,7 @@ namespace TalviNex
             // Formats the time with two digits each, e.g. 8 and 0 become "08:00".
             text.Arguments = new object[]{ $"{_wakeUpHour:00}:{_wakeUpMinute:00}" };
 
-            TwoButtonPopup.Show(_twoButtonPopupPrefab, true, text, null, _fadeInOutHelper.Fade, null);
+            TwoButtonPopup.Show(_twoButtonPopupPrefab, true, text, null, _fadeInOutHelper.Fade, null, null);
         }
         
         /// <summary>
