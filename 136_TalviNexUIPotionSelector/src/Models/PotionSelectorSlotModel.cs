@@ -67,7 +67,7 @@ namespace TalviNex.UI.PotionSelector.Models
             // This is the parent's own count at first; LoadChildInfo then adds each child's count,
             // so Amount is the total across the family.
             Amount = owner.GetItemCount(sourcePotionDefinition);
-            IsUnlocked = Encyclopedia.IsUnlocked(sourcePotionDefinition.name);
+            IsUnlocked = TalviNex.Encyclopedia.IsUnlocked(sourcePotionDefinition.name);
             IsAvailable = PotionUsageRestrictionManager.IsAvailable(currentSceneName, sourcePotionDefinition);
             
             LoadChildInfo(owner);

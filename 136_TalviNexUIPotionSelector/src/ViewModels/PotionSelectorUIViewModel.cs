@@ -63,7 +63,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
             {
                 foreach (var potionDefinition in PotionDefinitions)
                 {
-                    if (Encyclopedia.IsUnlocked(potionDefinition.name))
+                    if (TalviNex.Encyclopedia.IsUnlocked(potionDefinition.name))
                     {
                         return true;
                     }

@@ -189,7 +189,7 @@ namespace TalviNex.UI.Brewing.ViewModels
         {
             // Tier 2 or higher uses the improved loss. For example, an improved loss of 3 over 4
             // brews costs 12.
-            var tier = Encyclopedia.GetTaskTier(recipe.ID);
+            var tier = TalviNex.Encyclopedia.GetTaskTier(recipe.ID);
 
             var lossAmount   = (tier >= 2 ? _improvedDurabilityLoss : _defaultDurabilityLoss) * brewingCount;
 

@@ -45,7 +45,7 @@ namespace TalviNex.UI.BrewingPage.ViewModels
                 // Example: a stats max of 5 with 2 uses gives 2.
                 int maxCraftingQuantity = _contextData.StatsData.MaxCraftingQuantity;
                 
-                if (Encyclopedia.TryGetData(_contextData.SelectedBrewingRecipe.ID, out EncyclopediaData data)
+                if (TalviNex.Encyclopedia.TryGetData(_contextData.SelectedBrewingRecipe.ID, out EncyclopediaData data)
                     && data.Info is ConsumableRecipeInfo)
                 {
                     maxCraftingQuantity = UnityEngine.Mathf.Min(maxCraftingQuantity, data.UseCount);

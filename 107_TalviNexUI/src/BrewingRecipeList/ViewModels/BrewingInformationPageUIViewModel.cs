@@ -106,7 +106,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             // 1 there is nothing to adjust.
             _adjustCounterUIViewModel.IsFocused = _maxBrewingCount > 1;
 
-            int taskTier = Encyclopedia.GetTaskTier(brewingRecipe.ID);
+            int taskTier = TalviNex.Encyclopedia.GetTaskTier(brewingRecipe.ID);
             // Auto brewing is allowed only for task tiers 1 through 4; tier 0 or anything above 4
             // leaves manual brewing as the only option.
             bool isAutoBrewable = 0 < taskTier && taskTier <= 4;

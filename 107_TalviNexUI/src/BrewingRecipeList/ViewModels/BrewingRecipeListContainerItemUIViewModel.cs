@@ -95,7 +95,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             _recipeView.Initialize();
             // A recipe whose ID contains "#Important" is treated as unlocked even before it is
             // unlocked in the encyclopedia.
-            _isUnLock = Encyclopedia.IsUnlocked(recipe.name) || recipe.ID.Contains("#Important");
+            _isUnLock = TalviNex.Encyclopedia.IsUnlocked(recipe.name) || recipe.ID.Contains("#Important");
             Sprite outputSprite = recipe.OutputItem.GetItemIcon();
             if (_isUnLock)
             {
@@ -105,7 +105,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
                 _recipeView.SetName(recipe.OutputItem.GetItemName());
                 _recipeView.SetVisibility(RecipeSlotView.RecipeSlotViewElement.Icon, true);
                 _recipeView.SetVisibility(RecipeSlotView.RecipeSlotViewElement.Name, true);
-                _recipeRankImageView.enabled = Encyclopedia.IsCTierQualified(recipe.ID);
+                _recipeRankImageView.enabled = TalviNex.Encyclopedia.IsCTierQualified(recipe.ID);
             }
             else
             {

@@ -106,7 +106,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             // Consumable recipes are capped at their remaining use count; for example, a maximum
             // of 10 with 3 uses left opens the page with a maximum of 3.
             int recommendedBrewingCount = MaxBrewingCount;
-            if (Encyclopedia.TryGetData(_modelList[index].BrewingRecipe.ID, out var data, true) && data.Info is ConsumableRecipeInfo)
+            if (TalviNex.Encyclopedia.TryGetData(_modelList[index].BrewingRecipe.ID, out var data, true) && data.Info is ConsumableRecipeInfo)
             { 
                 recommendedBrewingCount = Mathf.Min(recommendedBrewingCount, data.UseCount);
             }

@@ -192,7 +192,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
         {
             // Array.Find returns null when no brewing content exists, and reading Pages would then
             // throw. Page order here is encyclopedia order.
-            return Array.Find(Encyclopedia.ContentData.Contents, x => x.DataType == Encyclopedia.DataType.Brewing).Pages.Select(x => x.name);
+            return Array.Find(TalviNex.Encyclopedia.ContentData.Contents, x => x.DataType == TalviNex.Encyclopedia.DataType.Brewing).Pages.Select(x => x.name);
         }
 
         private IEnumerable<string> GetConsumableRecipeNames()
@@ -200,8 +200,8 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             return GetAllConsumableRecipeNames()
                 .Where(recipeName =>
                 {
-                    var data = Encyclopedia.GetData(recipeName);
-                    return data != null && Encyclopedia.IsUnlocked(recipeName) && data.UseCount > 0;
+                    var data = TalviNex.Encyclopedia.GetData(recipeName);
+                    return data != null && TalviNex.Encyclopedia.IsUnlocked(recipeName) && data.UseCount > 0;
                 });
         }
         
@@ -210,10 +210,10 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             return GetAllConsumableRecipeNames()
                 .Where(recipeName =>
                 {
-                    var data = Encyclopedia.GetData(recipeName);
+                    var data = TalviNex.Encyclopedia.GetData(recipeName);
                     // This is the exact negation of the filter in GetConsumableRecipeNames, so
                     // every brewing page name lands in exactly one of the two sets.
-                    return data == null || !Encyclopedia.IsUnlocked(recipeName) || !(data.UseCount > 0);
+                    return data == null || !TalviNex.Encyclopedia.IsUnlocked(recipeName) || !(data.UseCount > 0);
                 });
         }
         
@@ -239,7 +239,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             // recipe must be registered in the encyclopedia to appear in any category. Order is by
             // entry type, then by the entry's page index within that type.
             currentRecipes = currentRecipes
-                .Select(recipe => (recipe, Encyclopedia.GetData(InventoryPredefinedRule.GetEssentialName(recipe.ID))))
+                .Select(recipe => (recipe, TalviNex.Encyclopedia.GetData(InventoryPredefinedRule.GetEssentialName(recipe.ID))))
                 .Where(pair => pair.Item2 != null)
                 .OrderBy(pair => pair.Item2.Type)
                 .ThenBy(pair => pair.Item2 is { } x ? x.LocalPageIndex : int.MaxValue)

@@ -299,7 +299,7 @@ namespace TalviNex.UI.NewDelivery
                         // Only Candy items count toward collection progress; a missing task entry
                         // is skipped by the null check, but the entry must have a task at index
                         // INDEXOF_POTION_USAGE_COUNT_TASK.
-                        Encyclopedia.GetTaskData(itemDefinition.name)?.Tasks[INDEXOF_POTION_USAGE_COUNT_TASK].AddScore(offer.InputAmount);
+                        TalviNex.Encyclopedia.GetTaskData(itemDefinition.name)?.Tasks[INDEXOF_POTION_USAGE_COUNT_TASK].AddScore(offer.InputAmount);
                     }
                 }
             }

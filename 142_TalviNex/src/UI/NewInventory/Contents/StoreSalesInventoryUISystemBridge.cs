@@ -289,7 +289,7 @@ namespace TalviNex.UI.NewInventory.Contents
                     // 포션 사용 횟수 과제 점수 증가
                     if (targetItemCategory.Equals(InventorySystemManager.GetItemCategory("Candy")))
                     {
-                        var potionTaskData = Encyclopedia.GetTaskData(targetItemName);
+                        var potionTaskData = TalviNex.Encyclopedia.GetTaskData(targetItemName);
                         if (potionTaskData != null)
                         {
                             // Index 1 is the potion-usage counter; task data with fewer than two

@@ -161,7 +161,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
 
             if (_questType == QuestType.NaninoshChallenge)
             {
-                var levelThemes = Encyclopedia.ContentData.LevelThemes;
+                var levelThemes = TalviNex.Encyclopedia.ContentData.LevelThemes;
                 int index = levelThemeType.ToOrderIndex();
 
                 // An out-of-range order index falls back to the first theme, so an empty theme
