@@ -24,7 +24,7 @@ namespace TalviNex.UI.Manufacture
         /// The identifier is only unique per instance once Initialize has set the postfix; before
         /// that it ends with an empty postfix.
         /// </summary>
-        string IUiIdentifier.UiIdentifier => "NGG_RecipeSelectMenu_" + _uiidPosfix;
+        public string UiIdentifier => "NGG_RecipeSelectMenu_" + _uiidPosfix;
 
         [Header("레시피의 모든 슬롯을 관리하는 객체")] [SerializeField]
         private RecipeSlots _recipeSlots;

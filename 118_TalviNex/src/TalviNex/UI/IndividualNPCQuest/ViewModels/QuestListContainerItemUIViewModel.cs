@@ -63,7 +63,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                 {
                     QuestType.Main => _mainQuestColor,
                     QuestType.Side => _sideQuestColor,
-                    QuestType.NPC => _npcQuestColor,
+                    QuestType.Npc => _npcQuestColor,
                     QuestType.Tutorial => _tutorialQuestColor,
                     _ => _questTypeImageView.color,
                 };
