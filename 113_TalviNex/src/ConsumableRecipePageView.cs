@@ -116,7 +116,7 @@ namespace TalviNex
 
             var encyclopediaData = Encyclopedia.GetData(info.DataIdentifier);
             // Viewing clears the new and updated flags that UpdateCategoriesNewIndicator reads.
-            encyclopediaData.UnlockLevel = Encyclopedia.UnlockLevel.Checked;
+            encyclopediaData.UnlockLevel = Encyclopedia.UnlockLevel.UnlockCompletely;
             encyclopediaData.IsDataUpdated = 0;
             
             _onSetUpCompleted?.Invoke(info.DataIdentifier);

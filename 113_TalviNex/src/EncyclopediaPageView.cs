@@ -90,8 +90,8 @@ namespace TalviNex
                 var encyclopediaData = Encyclopedia.GetData(info.DataIdentifier);
                 var isUnlocked = Encyclopedia.IsUnlocked(encyclopediaData.UnlockLevel);
                 // The entry is unlocked but still shows its covers until UnlockLevel reaches
-                // Unlocked; the cover animation is what moves it there.
-                var isUnlockCompleted = (int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.Unlocked;
+                // UnlockCompletely; the cover animation is what moves it there.
+                var isUnlockCompleted = (int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.UnlockCompletely;
 
                 _leftCover.gameObject.SetActive(!(isUnlocked && isUnlockCompleted));
                 _rightCover.gameObject.SetActive(!(isUnlocked && isUnlockCompleted));
@@ -124,13 +124,13 @@ namespace TalviNex
 
             yield return sequence.WaitForCompletion();
 
-            // The entry is marked Unlocked only after both covers finish, so a page closed part
+            // The entry is marked UnlockCompletely only after both covers finish, so a page closed part
             // way plays the unlock again next time.
-            data.UnlockLevel = Encyclopedia.UnlockLevel.Unlocked;
+            data.UnlockLevel = Encyclopedia.UnlockLevel.UnlockCompletely;
         }
 
         /// <summary>
-        /// Skipping gives the same end state as a full play: covers gone and the entry Unlocked.
+        /// Skipping gives the same end state as a full play: covers gone and the entry UnlockCompletely.
         /// </summary>
         private void SkipUnlockAnimation(EncyclopediaData data)
         {
@@ -139,7 +139,7 @@ namespace TalviNex
 
             ResetPageCoverAnimation();
             
-            data.UnlockLevel = Encyclopedia.UnlockLevel.Unlocked;
+            data.UnlockLevel = Encyclopedia.UnlockLevel.UnlockCompletely;
         }
 
         private void ResetPageCoverAnimation()
@@ -159,7 +159,7 @@ namespace TalviNex
                 _newIndicator.SetActive(Encyclopedia.IsUnlockedNow(encyclopediaData.UnlockLevel));
                 // The update marker only shows on fully unlocked pages; a first unlock shows the
                 // new marker instead.
-                _updateIndicator.SetActive((int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.Unlocked && encyclopediaData.IsUpdated);
+                _updateIndicator.SetActive((int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.UnlockCompletely && encyclopediaData.IsUpdated);
                 // Clears the per-item update bits; this must run after subclasses have read them
                 // during their own set-up.
                 encyclopediaData.IsDataUpdated = 0;

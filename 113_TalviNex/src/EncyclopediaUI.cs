@@ -469,7 +469,7 @@ namespace TalviNex
                     // A UseCount of -1 is treated like a used entry; only a count of 0 hides the
                     // badge.
                     if (encyclopediaData.UseCount == -1 || encyclopediaData.UseCount > 0)
-                        return encyclopediaData?.UnlockLevel == Encyclopedia.UnlockLevel.CanCheck;
+                        return encyclopediaData?.UnlockLevel == Encyclopedia.UnlockLevel.Unlock;
                 }
                 return false;
             }
