@@ -58,7 +58,7 @@ namespace TalviNex
             InventoryPredefinedRule interpreter = InventoryPredefinedRule.Default;
 
             _itemSlotUIView.SetSprite(interpreter.GetItemIcon(itemDefinitionAmount.ItemDefinition));
-            _itemSlotUIView.SetState(ItemSlotUIViewState.Valid);
+            _itemSlotUIView.SetState(ItemSlotUIViewState.Normal);
             _ingredientNameView.text = interpreter.GetItemName(itemDefinitionAmount.ItemDefinition);
             // Reads the player inventory directly, so the count reflects holdings at the time
             // content is set.

@@ -89,11 +89,11 @@ namespace TalviNex.UI.Manufacture
             // required.
             if (possessedCount < requireCount)
             {
-                _itemSlotUIView.SetState(ItemSlotUIViewState.Error);
+                _itemSlotUIView.SetState(ItemSlotUIViewState.Deficient);
             }
             else
             {
-                _itemSlotUIView.SetState(ItemSlotUIViewState.Display);
+                _itemSlotUIView.SetState(ItemSlotUIViewState.Normal);
             }
         }
 

@@ -208,7 +208,7 @@ namespace TalviNex.UI.PotionSelector.Views
         {
             // Out-of-range indexes and a missing definition return Unlearned without styling a
             // slot.
-            ItemSlotUIViewState resultState = ItemSlotUIViewState.Unlearned;
+            ItemSlotUIViewState resultState = ItemSlotUIViewState.Locked;
 
             if (slotIndex < 0 || slotIndex >= _itemSlotViews.Length) return resultState;
 
@@ -224,7 +224,7 @@ namespace TalviNex.UI.PotionSelector.Views
             // Locked potions show the item without amount and hide the name behind "???".
             if (!isUnlocked)
             {
-                resultState = ItemSlotUIViewState.Unlearned;                
+                resultState = ItemSlotUIViewState.Locked;                
                 itemSlotView.SetItem(itemDefinition);
                 itemSlotView.SetTooltipText("???");
             }

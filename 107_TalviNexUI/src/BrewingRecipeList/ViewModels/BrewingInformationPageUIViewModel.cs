@@ -211,7 +211,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             int itemCount = InventoryUtility.PlayerInventory.GetItemCount(itemDefinition);
 
             itemSlotUIView.SetItem(itemDefinition, itemCount, outputAmount);
-            itemSlotUIView.SetState(itemCount < outputAmount ? ItemSlotUIViewState.Deactive : ItemSlotUIViewState.Active);
+            itemSlotUIView.SetState(itemCount < outputAmount ? ItemSlotUIViewState.Deficient : ItemSlotUIViewState.Normal);
 
             if (!item.TryGetComponent(out Image image))
             {
@@ -276,7 +276,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
                     return false;
                 }
 
-                if (itemSlotUIView != null && itemSlotUIView.State == ItemSlotUIViewState.Deactive)
+                if (itemSlotUIView != null && itemSlotUIView.State == ItemSlotUIViewState.Deficient)
                 {
                     return false;
                 }

@@ -87,7 +87,7 @@ namespace TalviNex.UI.BrewingFlowUI.Views
                 // Missing; 0 or fewer marks it Disabled.
                 var remainedItemAmount = originalIngredient.Amount - resultIngredient.Amount;
                 
-                resultSlot.SetState(remainedItemAmount > 0 ? ItemSlotUIViewState.Missing : ItemSlotUIViewState.Disabled);
+                resultSlot.SetState(remainedItemAmount > 0 ? ItemSlotUIViewState.Deficient : ItemSlotUIViewState.Disabled);
             }
 
             _button.SubmitEvent.AddListener(delegate

@@ -218,14 +218,14 @@ namespace TalviNex.UI.Quest.ViewModels
                     itemSlots.SetSprite(itemIcon, null);
                     itemSlots.ClearAmountTotal();
                     itemSlots.SetState(UltimateInventorySystem
-                        .ItemSlotUIViewState.Filled);
+                        .ItemSlotUIViewState.Normal);
                 }
                 else
                 {
                     itemSlots.SetSprite(itemIcon, null);
                     itemSlots.ClearAmountTotal();
                     itemSlots.SetState(
-                        UltimateInventorySystem.ItemSlotUIViewState.Empty);
+                        UltimateInventorySystem.ItemSlotUIViewState.Hidden);
                 }
             }
         }

@@ -87,7 +87,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                     }
                     else
                     {
-                        _itemSlotUIViews[slotIndex].SetState(ItemSlotUIViewState.Empty);
+                        _itemSlotUIViews[slotIndex].SetState(ItemSlotUIViewState.Hidden);
                         _itemSlotUIViews[slotIndex].IconOpacity = 0f;
                     }
                 }
@@ -110,7 +110,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                     }
                     else
                     {
-                        _itemSlotUIViews[slotIndex].SetState(ItemSlotUIViewState.Empty);
+                        _itemSlotUIViews[slotIndex].SetState(ItemSlotUIViewState.Hidden);
                         _itemSlotUIViews[slotIndex].IconOpacity = 0f;
                     }
                 }
