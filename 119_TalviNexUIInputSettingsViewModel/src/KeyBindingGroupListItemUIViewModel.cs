@@ -114,7 +114,7 @@ namespace TalviNex.UI.InputSettings.ViewModels {
 
             // Only entries of type Key are checked. Any one changed override adds the " *" suffix,
             // for example "Move *".
-            if ( keyBindingGroup.KeyBindingInfos.Where(x => x.Type == KeyBindingInfo.InfoType.Key)
+            if ( keyBindingGroup.KeyBindingInfos.Where(x => x.Type == KeyBindingInfo.InfoType.Rebind)
                                                 .Any(x => InputSettingsSetter.HasOverrideChange(x.InputControlInfo.ID)) ) {
                 _nameLabelView.text += " *";
             }
@@ -131,7 +131,7 @@ namespace TalviNex.UI.InputSettings.ViewModels {
                 var controlInfo = keyBindingInfo.InputControlInfo;
                 // Entries with no control info, or that are not keys, are skipped so that their ID
                 // is never read.
-                if ( !controlInfo || keyBindingInfo.Type != KeyBindingInfo.InfoType.Key )
+                if ( !controlInfo || keyBindingInfo.Type != KeyBindingInfo.InfoType.Rebind )
                     continue;
 
                 if ( InputSettingsSetter.IsPendingRebind( controlInfo.ID ) ||

@@ -140,7 +140,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
             _nameLabelView.text = keyBindingInfo.DisplayName.GetLocalizedStringSafe();
             
             // A trailing " *" marks an input control row whose binding differs from its default.
-            if (keyBindingInfo.Type == KeyBindingInfo.InfoType.InputControl && InputSettingsSetter.HasOverrideChange(keyBindingInfo.InputControlInfo.ID))
+            if (keyBindingInfo.Type == KeyBindingInfo.InfoType.Rebind && InputSettingsSetter.HasOverrideChange(keyBindingInfo.InputControlInfo.ID))
             {
                 _nameLabelView.text += " *";
             }
@@ -268,7 +268,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
         private bool IsPending(KeyBindingInfo keyBindingInfo)
         {
-            if (keyBindingInfo.Type != KeyBindingInfo.InfoType.InputControl)
+            if (keyBindingInfo.Type != KeyBindingInfo.InfoType.Rebind)
                 return false;
 
             var inputControlBinding = keyBindingInfo.InputControlInfo;
@@ -283,7 +283,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
         private bool IsLoadConflictCandidate(KeyBindingInfo keyBindingInfo)
         {
-            if (keyBindingInfo.Type != KeyBindingInfo.InfoType.InputControl)
+            if (keyBindingInfo.Type != KeyBindingInfo.InfoType.Rebind)
                 return false;
 
             var inputControlBinding = keyBindingInfo.InputControlInfo;
