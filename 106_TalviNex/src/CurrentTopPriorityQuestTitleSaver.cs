@@ -19,7 +19,7 @@ namespace TalviNex
         protected override void OnEnable()
         {
             // Sets the save order before base.OnEnable runs, so the base class sees this priority.
-            Priority = TalviNex.Save.OrderableOperation.Priority.SkillPoints;
+            Priority = TalviNex.Save.OrderableOperation.Priority.High;
             base.OnEnable();
         }
 
