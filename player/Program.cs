@@ -46,17 +46,27 @@ namespace TalviNex.Player
             if (Application.quitRequested) output.WriteLine("[quit]");
         }
 
-        /// <summary>The screen's stand-in: prints the text of every active UI text component, in hierarchy order.</summary>
+        /// <summary>The screen's stand-in: prints the text of every visible UI text component, in hierarchy order; "> " marks
+        /// the text of the selected object.</summary>
         public static void Dump(TextWriter output)
         {
             foreach (var text in ScreenTexts()) output.WriteLine(text);
         }
 
-        public static string[] ScreenTexts() => UnityEngine.Object.FindObjectsOfType<Component>()
-            .Where(c => c is Behaviour b ? b.isActiveAndEnabled : c.gameObject.activeInHierarchy)
-            .Where(c => c.GetType().Namespace is "UnityEngine.UI" or "TMPro")
-            .Select(c => c.GetType().GetProperty("text")?.GetValue(c) as string)
-            .Where(t => !string.IsNullOrEmpty(t))
-            .ToArray();
+        public static string[] ScreenTexts()
+        {
+            var selected = UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject;
+            return UnityEngine.Object.FindObjectsOfType<Component>()
+                .Where(c => c is Behaviour b ? b.isActiveAndEnabled : c.gameObject.activeInHierarchy)
+                .Where(c => c.GetType().Namespace is "UnityEngine.UI" or "TMPro" && Visible(c))
+                .Select(c => (c, text: c.GetType().GetProperty("text")?.GetValue(c) as string))
+                .Where(t => !string.IsNullOrEmpty(t.text))
+                .Select(t => selected != null && t.c.transform.IsChildOf(selected.transform) ? "> " + t.text : t.text)
+                .ToArray();
+        }
+
+        /// <summary>Not faded out: neither the graphic's colour nor an enclosing canvas group is fully transparent.</summary>
+        static bool Visible(Component c) => !(c is UnityEngine.UI.Graphic g && g.color.a <= 0f)
+            && c.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f);
     }
 }

@@ -1,0 +1,66 @@
+// Scene building in code: UI objects and prefabs, with the view pieces a scene or prefab file would hold (serialized values: Rows.Set).
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class Setup
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        /// <summary>Reads a serialized field anywhere in the target's class chain.</summary>
+        public static object Get(object target, string field)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(field, Fields) is FieldInfo f) return f.GetValue(target);
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>A UI object under <paramref name="parent"/> with the given components, their empty references filled.</summary>
+        public static GameObject Obj(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            if (parent != null) go.transform.SetParent(parent, false);
+            foreach (var t in components) Fill(go.AddComponent(t), 2);
+            return go;
+        }
+
+        public static T Add<T>(Transform parent, string name = null) where T : Component =>
+            Obj(name ?? typeof(T).Name, parent, typeof(T)).GetComponent<T>();
+
+        /// <summary>A prefab (an inactive asset object) registered in Resources under <paramref name="path"/>.</summary>
+        public static GameObject Prefab(string path, Action<GameObject> build)
+        {
+            GameObject go = null;
+            PlayerLoopRunner.Build(() => { go = new GameObject(path.Split('/').Last(), typeof(RectTransform)); build(go); PlayerLoopRunner.MakeAsset(go); });
+            Resources.Unregister(path);
+            Resources.Register(path, go);
+            return go;
+        }
+
+        /// <summary>Fills each empty serialized reference to a UI component or object with a child made for it (the view
+        /// pieces a prefab would hold); prefabs and templates are left to the caller.</summary>
+        public static Component Fill(Component c, int depth)
+        {
+            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(Fields))
+                {
+                    if (f.IsStatic || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    var ft = f.FieldType == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : f.FieldType;
+                    if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
+                    if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || f.Name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0) continue;
+                    if (ft == typeof(GameObject)) { f.SetValue(c, Obj(f.Name.TrimStart('_'), c.transform)); continue; }
+                    if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.IsGenericTypeDefinition || typeof(GameplayIngredients.Manager).IsAssignableFrom(ft)) continue;
+                    if (depth <= 0 && (ft.Namespace ?? "").StartsWith("TalviNex")) continue;
+                    var child = new GameObject(f.Name.TrimStart('_'), typeof(RectTransform));
+                    child.transform.SetParent(c.transform, false);
+                    var added = child.GetComponent(ft) ?? child.AddComponent(ft);
+                    if ((ft.Namespace ?? "").StartsWith("TalviNex")) Fill(added, depth - 1);
+                    f.SetValue(c, added);
+                }
+            return c;
+        }
+    }
+}
