@@ -57,5 +57,24 @@ namespace TalviNex.Tests
             Assert.Contains("Shell: buy 0,", text);
             Assert.Contains("Anna offers Gem for 100 points; each Herb gives 7, Gem 10, Shell (no intrinsic value) 0", text);
         }
+
+        [Fact]
+        public void ReformTablesLeadVariantsToTheirSourceRow()
+        {
+            var text = Run("reform");
+            Assert.Contains("colour: ingredient Dye for Furniture; 101 source True, 102 source False, 999 registered False", text);
+            Assert.Contains("colour 102: source Chair needs 2, variations 102 Red, 103 Blue", text);
+            Assert.Contains("broomstick: ingredient Feather for Broomstick; keys 201, 202; 202 source Oak Broom, variations 202 Speedy", text);
+        }
+
+        [Fact]
+        public void WorkbenchStatsAndRandomBoxWeights()
+        {
+            var text = Run("workbench");
+            Assert.Contains("JuicerProp: 착즙기 level 2, quantity 3, speed 1.5, high speed True, extra operation True, accelerator 3", text);
+            Assert.Contains("PotProp: 마녀 솥 level 1, quantity 5, speed 1, high speed False, extra operation False, accelerator none", text);
+            Assert.Contains("BrokenProp: no workbench stats", text);
+            Assert.Matches(@"Lamp \(Rare\) (8\d|9\d|10\d|11\d),", text);
+        }
     }
 }

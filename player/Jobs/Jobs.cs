@@ -12,6 +12,8 @@ namespace TalviNex.Player
         {
             ["contenttables"] = ContentTablesJob.Run,
             ["prices"] = PricesJob.Run,
+            ["reform"] = ReformJob.Run,
+            ["workbench"] = WorkbenchJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 

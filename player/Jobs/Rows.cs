@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using TalviNex.Core.ContentDatabase;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -22,7 +23,9 @@ namespace TalviNex.Player
 
         public static T Make<T>(params object[] fields) => (T)Make(typeof(T), fields);
 
-        public static object Make(Type type, params object[] fields) => Load(Activator.CreateInstance(type, true), fields);
+        /// <summary>A serialized class as Unity loads it: through its parameterless constructor, or none where it has none.</summary>
+        public static object Make(Type type, params object[] fields) =>
+            Load(type.GetConstructor(Any, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type), fields);
 
         public static Type Nested(Type outer, string name) => outer.GetNestedType(name, Any);
 
