@@ -1,6 +1,5 @@
 using System;
 using GameplayIngredients;
-using TalviNex.SceneManagement;
 using UnityEngine;
 
 namespace TalviNex

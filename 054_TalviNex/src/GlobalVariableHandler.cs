@@ -122,6 +122,27 @@ namespace TalviNex
         }
 
         /// <summary>
+        /// 전역변수의 값을 설정합니다. T must match the variable's stored type, as in GetVariable.
+        /// </summary>
+        internal void SetVariable<T>(int id, T value)
+        {
+            int index = GlobalVariableUtility.IdToIndex(id);
+
+            if (!CanUse(index))
+            {
+                Debug.LogError($"[GV] 변수 id='{id}'가 잘못됐습니다.");
+                return;
+            }
+
+            if (value is bool boolValue && _boolVariables.ContainsKey(id)) _boolVariables[id] = boolValue;
+            else if (value is int intValue && _intVariables.ContainsKey(id)) _intVariables[id] = intValue;
+            else if (typeof(T) == typeof(string) && _stringVariables.ContainsKey(id)) _stringVariables[id] = value as string;
+            else
+                Debug.LogError(
+                    $"[GV] 변수 {GlobalVariableUtility.GetVariableIdString(id)}를 잘못된 타입으로 접근했습니다! 해당 변수는 {GetVariableType(index)} 타입 입니다. ");
+        }
+
+        /// <summary>
         /// 전역변수의 값을 가져옵니다.\n
         /// 타입을 모르는 경우 사용합니다.
         /// </summary>
