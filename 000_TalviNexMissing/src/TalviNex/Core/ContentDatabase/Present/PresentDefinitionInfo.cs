@@ -1,0 +1,15 @@
+using System;
+using Opsive.UltimateInventorySystem.Core;
+
+namespace TalviNex.Core.ContentDatabase
+{
+    /// <summary>
+    /// How much a character likes one item given as a present.
+    /// </summary>
+    [Serializable]
+    public class PresentDefinitionInfo
+    {
+        public ItemDefinition ItemDefinition;
+        public PresentRank PresentRank = PresentRank.Neutral;
+    }
+}
