@@ -1,35 +1,30 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameplayIngredients;
 using Opsive.UltimateInventorySystem.Core;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Save;
+using TalviNex.Core.ContentDatabase.Brewing.Data;
 using UnityEngine;
 
 namespace TalviNex
 {
     /// <summary>
-    /// The player's wish list: recipes (potions by brewing recipe ID, collectibles by output item name) with the
-    /// amount wished, plus the keys whose entry changed since the player last looked at it. Saved with the game.
+    /// The player's wish list: recipes registered with how many of their output are wanted. A potion entry is
+    /// keyed by its brewing recipe, a collectible entry by its output item. Entries whose amount changed outside
+    /// the wish list page (e.g. by brewing) are marked changed until the page shows them.
     /// </summary>
-    [ManagerDefaultPrefab("WishListRegisterManager")]
     public class WishListRegisterManager : Manager
     {
-        /// <summary>
-        /// Callers name the two kinds of entry in several ways; the aliases keep one value per kind.
-        /// </summary>
         public enum WishListType
         {
-            Potion = 0,
-            CollectibleCraft = 1,
-
-            Recipe = Potion,
-            Main = Potion,
-            CraftingRecipe = CollectibleCraft,
-            Collectible = CollectibleCraft,
-            Ordered = CollectibleCraft,
+            Recipe,
+            CraftingRecipe,
+            Potion,
+            Collectible,
+            CollectibleCraft,
+            Main,
+            Ordered,
         }
 
         [Serializable]
@@ -39,10 +34,6 @@ namespace TalviNex
             public WishListType Type;
             public int Amount;
 
-            public WishListData()
-            {
-            }
-
             public WishListData(string recipeKey, WishListType type, int amount)
             {
                 RecipeKey = recipeKey;
@@ -51,74 +42,57 @@ namespace TalviNex
             }
         }
 
-        [Serializable]
-        private class SaveData
-        {
-            public List<WishListData> WishListDataList = new List<WishListData>();
-            public List<string> ChangedWishListDataList = new List<string>();
-        }
-
-        private const string WISH_LIST_SAVE_KEY = "System_WishList_Data";
+        private const int MAX_AMOUNT = 99;
 
         private readonly List<WishListData> _wishListDataList = new List<WishListData>();
         private readonly List<string> _changedWishListDataList = new List<string>();
-
-        private OrderableOperation _saveOperation;
-        private OrderableOperation _loadOperation;
 
         public event Action<string> OnRegistered;
         public event Action<string> OnUnregistered;
         public event Action OnWishListDataChanged;
 
+        /// <summary>
+        /// The entries in the order they were registered.
+        /// </summary>
         public IReadOnlyList<WishListData> WishListDataList => _wishListDataList;
-        public List<string> ChangedWishListDataList => _changedWishListDataList;
 
-        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
-        private static void CreateOnStart()
+        /// <summary>
+        /// The keys of the entries marked changed.
+        /// </summary>
+        public IReadOnlyList<string> ChangedWishListDataList => _changedWishListDataList;
+
+        /// <summary>
+        /// Registry types name what registered the entry (a potion recipe page, a crafting catalog); entries are
+        /// kept as the kind of output they make.
+        /// </summary>
+        private static WishListType ToEntryType(WishListType type) => type switch
         {
-            // Created up front so that its load operation is registered before any save is loaded.
-            TryGet(out WishListRegisterManager _);
+            WishListType.Recipe => WishListType.Potion,
+            WishListType.CraftingRecipe => WishListType.Collectible,
+            WishListType.CollectibleCraft => WishListType.Collectible,
+            _ => type,
+        };
+
+        public bool IsRegistered(string key, WishListType type)
+        {
+            var entryType = ToEntryType(type);
+            return _wishListDataList.Any(data => data.RecipeKey == key && data.Type == entryType);
         }
 
-        private void OnEnable()
+        public bool Register(string key, WishListType type, int amount = 1)
         {
-            _saveOperation = new OrderableOperation(Save, OrderableOperation.PredefinedOrder.Recipe, OrderableOperation.Priority.High);
-            _loadOperation = new OrderableOperation(Load, OrderableOperation.PredefinedOrder.Recipe, OrderableOperation.Priority.High);
-            SaveOperationHandler.RegisterOperationToEvent(_saveOperation, _loadOperation);
-        }
+            if (string.IsNullOrEmpty(key) || _wishListDataList.Any(data => data.RecipeKey == key))
+                return false;
 
-        private void OnDisable()
-        {
-            SaveOperationHandler.UnregisterOperationToEvent(_saveOperation, _loadOperation);
-        }
-
-        public bool IsRegistered(string key) => GetWishListData(key) != null;
-
-        public bool IsRegistered(string key, WishListType type) =>
-            _wishListDataList.Any(x => x.RecipeKey == key && x.Type == type);
-
-        public void Register(string key, WishListType type, int amount = 1)
-        {
-            if (string.IsNullOrEmpty(key) || amount <= 0)
-                return;
-
-            var data = _wishListDataList.FirstOrDefault(x => x.RecipeKey == key);
-            if (data != null)
-            {
-                data.Amount = Mathf.Max(data.Amount, amount);
-            }
-            else
-            {
-                _wishListDataList.Add(new WishListData(key, type, amount));
-            }
-
+            _wishListDataList.Add(new WishListData(key, ToEntryType(type), Mathf.Clamp(amount, 1, MAX_AMOUNT)));
             OnRegistered?.Invoke(key);
             OnWishListDataChanged?.Invoke();
+            return true;
         }
 
         public void Unregister(string key)
         {
-            if (_wishListDataList.RemoveAll(x => x.RecipeKey == key) == 0)
+            if (_wishListDataList.RemoveAll(data => data.RecipeKey == key) == 0)
                 return;
 
             _changedWishListDataList.Remove(key);
@@ -127,146 +101,133 @@ namespace TalviNex
         }
 
         /// <summary>
-        /// Adds the potion recipe of every item a delivery asks for, wishing as many as are asked.
-        /// </summary>
-        public void RegisterDeliveryPotionRecipe(ISlotItem[] offeringItems)
-        {
-            if (offeringItems == null)
-                return;
-
-            var table = BrewingRecipeDataTableAsset.Table;
-            foreach (var slotItem in offeringItems)
-            {
-                if (slotItem is not SlotItemAmount itemAmount || itemAmount.ItemDefinition == null || table == null)
-                    continue;
-
-                var recipe = table.Values.FirstOrDefault(x => x != null && x.OutputItem == itemAmount.ItemDefinition);
-                if (recipe == null)
-                    continue;
-
-                Register(recipe.ID, WishListType.Potion, Mathf.Max(1, slotItem.Amount));
-                CheckWishListDataIsChanged(recipe.ID);
-            }
-        }
-
-        /// <summary>
-        /// The entry under the key, or the potion entry whose recipe makes the item of that name; null if none.
+        /// The entry with this key, or whose potion recipe makes the item of this name; null when there is none.
         /// </summary>
         public WishListData GetWishListData(string key)
         {
-            if (string.IsNullOrEmpty(key))
-                return null;
-
-            var data = _wishListDataList.FirstOrDefault(x => x.RecipeKey == key);
-            if (data != null)
-                return data;
-
-            var table = BrewingRecipeDataTableAsset.Table;
-            if (table == null)
-                return null;
-
-            return _wishListDataList.FirstOrDefault(x => x.Type == WishListType.Potion
-                && table.TryGetBrewingRecipe(x.RecipeKey, out var recipe)
-                && recipe.OutputItem != null && recipe.OutputItem.name == key);
+            return _wishListDataList.FirstOrDefault(data => data.RecipeKey == key)
+                   ?? _wishListDataList.FirstOrDefault(data => GetOutputItem(data)?.name == key);
         }
 
         public void SetWishListDataAmount(string key, int amount)
         {
             var data = _wishListDataList.FirstOrDefault(x => x.RecipeKey == key);
-            if (data == null || data.Amount == amount)
+            if (data == null)
                 return;
 
-            data.Amount = amount;
+            data.Amount = Mathf.Clamp(amount, 1, MAX_AMOUNT);
             OnWishListDataChanged?.Invoke();
         }
 
         /// <summary>
-        /// Marks the entry as changed (unread) or clears that mark.
+        /// Marks the entry as changed, or clears the mark.
         /// </summary>
         public void CheckWishListDataIsChanged(string key, bool isChanged = true)
         {
-            bool wasChanged = _changedWishListDataList.Contains(key);
-            if (isChanged && !wasChanged && IsRegistered(key))
-                _changedWishListDataList.Add(key);
-            else if (!isChanged && wasChanged)
-                _changedWishListDataList.Remove(key);
-            else
+            var changed = isChanged && _wishListDataList.Any(data => data.RecipeKey == key);
+            if (changed == _changedWishListDataList.Contains(key))
                 return;
 
+            if (changed)
+                _changedWishListDataList.Add(key);
+            else
+                _changedWishListDataList.Remove(key);
             OnWishListDataChanged?.Invoke();
         }
 
         /// <summary>
-        /// Whether any wished recipe needs the item of that name, directly or as part of a crafted ingredient.
+        /// Registers the potion recipes of the items a delivery asks for, each with the amount asked.
         /// </summary>
-        public bool IsRequiredIngredient(string itemName)
+        public void RegisterDeliveryPotionRecipe(IEnumerable<ISlotItem> offeringItems)
         {
-            if (string.IsNullOrEmpty(itemName))
-                return false;
+            var recipes = BrewingRecipeDataTableAsset.Table;
+            if (offeringItems == null || !recipes)
+                return;
 
-            return _wishListDataList.Any(x => GetIngredients(x).Any(ingredient => ingredient.name == itemName));
+            foreach (var offering in offeringItems.OfType<SlotItemAmount>())
+            {
+                var recipe = recipes.Values.FirstOrDefault(x => x && x.OutputItem == offering.ItemDefinition);
+                if (recipe)
+                    Register(recipe.ID, WishListType.Potion, offering.Amount);
+            }
         }
 
+        public bool IsRequiredIngredient(string itemDefinitionName) =>
+            IsAnyWishedIngredients(InventorySystemManager.GetItemDefinition(itemDefinitionName));
+
+        /// <summary>
+        /// Whether any entry needs the item, as an ingredient of its recipe or of the recipe of one of those
+        /// ingredients.
+        /// </summary>
         public bool IsAnyWishedIngredients(ItemDefinition itemDefinition)
         {
-            return itemDefinition != null && IsRequiredIngredient(itemDefinition.name);
+            if (!itemDefinition)
+                return false;
+
+            foreach (var data in _wishListDataList)
+            {
+                foreach (var ingredient in GetIngredients(data))
+                {
+                    if (ingredient == itemDefinition)
+                        return true;
+
+                    var craftingRecipe = ingredient ? InventorySystemManager.GetCraftingRecipe(ingredient.name) : null;
+                    if (craftingRecipe != null && craftingRecipe.Ingredients.ItemDefinitionAmounts.Any(x => x.ItemDefinition == itemDefinition))
+                        return true;
+                }
+            }
+
+            return false;
+        }
+
+        private static ItemDefinition GetOutputItem(WishListData data)
+        {
+            if (data.Type == WishListType.Potion)
+            {
+                var recipes = BrewingRecipeDataTableAsset.Table;
+                return recipes && recipes.TryGetBrewingRecipe(data.RecipeKey, out var recipe) ? recipe.OutputItem : null;
+            }
+
+            return InventorySystemManager.GetItemDefinition(data.RecipeKey);
         }
 
         private static IEnumerable<ItemDefinition> GetIngredients(WishListData data)
         {
-            IEnumerable<ItemDefinition> direct = Enumerable.Empty<ItemDefinition>();
             if (data.Type == WishListType.Potion)
             {
-                var table = BrewingRecipeDataTableAsset.Table;
-                if (table != null && table.TryGetBrewingRecipe(data.RecipeKey, out var recipe))
-                    direct = recipe.Ingredients;
-            }
-            else
-            {
-                var table = CollectiblesCraftingRecipeDataTableAsset.Table;
-                var output = InventorySystemManager.GetItemDefinition(data.RecipeKey);
-                if (table != null && output != null && table.TryGetRecipe(output, out var recipe))
-                    direct = recipe.Ingredients.Select(x => x.ItemDefinition);
+                var recipes = BrewingRecipeDataTableAsset.Table;
+                return recipes && recipes.TryGetBrewingRecipe(data.RecipeKey, out var recipe)
+                    ? recipe.Ingredients.Where(x => x)
+                    : Enumerable.Empty<ItemDefinition>();
             }
 
-            foreach (var ingredient in direct)
-            {
-                if (ingredient == null)
-                    continue;
-
-                yield return ingredient;
-
-                var craftingRecipe = InventorySystemManager.GetCraftingRecipe(ingredient.name);
-                if (craftingRecipe == null)
-                    continue;
-
-                foreach (var part in craftingRecipe.Ingredients.ItemDefinitionAmounts)
-                    yield return part.ItemDefinition;
-            }
+            var table = CollectiblesCraftingRecipeDataTableAsset.Table;
+            var output = InventorySystemManager.GetItemDefinition(data.RecipeKey);
+            return table && output && table.TryGetRecipe(output, out var craftingRecipe)
+                ? craftingRecipe.Ingredients.Select(x => x.ItemDefinition)
+                : Enumerable.Empty<ItemDefinition>();
         }
 
-        private IEnumerator Save()
-        {
-            SaveFunction.Save(WISH_LIST_SAVE_KEY, new SaveData
-            {
-                WishListDataList = new List<WishListData>(_wishListDataList),
-                ChangedWishListDataList = new List<string>(_changedWishListDataList),
-            });
-            yield break;
-        }
+        /// <summary>
+        /// The entries and changed marks as saved, replacing the current ones.
+        /// </summary>
+        internal (WishListData[] Entries, string[] Changed) GetSaveData() => (_wishListDataList.ToArray(), _changedWishListDataList.ToArray());
 
-        private IEnumerator Load()
+        internal void LoadSaveData(IEnumerable<WishListData> entries, IEnumerable<string> changed)
         {
             _wishListDataList.Clear();
             _changedWishListDataList.Clear();
-            if (SaveFunction.Load(WISH_LIST_SAVE_KEY, out SaveData saveData) && saveData != null)
-            {
-                _wishListDataList.AddRange(saveData.WishListDataList.Where(x => x != null));
-                _changedWishListDataList.AddRange(saveData.ChangedWishListDataList);
-            }
-
+            if (entries != null)
+                _wishListDataList.AddRange(entries.Where(x => x != null && !string.IsNullOrEmpty(x.RecipeKey)));
+            if (changed != null)
+                _changedWishListDataList.AddRange(changed.Where(key => _wishListDataList.Any(x => x.RecipeKey == key)));
             OnWishListDataChanged?.Invoke();
-            yield break;
+        }
+
+        [RuntimeInitializeOnLoadMethod]
+        private static void CreateSaver()
+        {
+            new GameObject(nameof(WishListSaver)).AddComponent<WishListSaver>();
         }
     }
 }
