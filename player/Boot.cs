@@ -17,7 +17,7 @@ namespace TalviNex.Player
             RuntimeInitializeLoadType.BeforeSplashScreen, RuntimeInitializeLoadType.BeforeSceneLoad,
         };
 
-        /// <summary>Boots the stand-in on the game assembly, loads the first scene (built by <paramref name="firstScene"/>) and runs one frame.</summary>
+        /// <summary>Boots the stand-in on the game assembly and loads the first scene (built by <paramref name="buildFirstScene"/>).</summary>
         public static void Start(string firstScene, Action<Scene> buildFirstScene)
         {
             PlayerLoopRunner.Reset();
@@ -27,7 +27,7 @@ namespace TalviNex.Player
                 SceneManager.RegisterSceneBuilder(firstScene, buildFirstScene);
                 SceneManager.LoadScene(firstScene);
             }
-            PlayerLoopRunner.Frame();
+            PlayerLoopRunner.FlushSceneLoads();
             RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
         }
 
