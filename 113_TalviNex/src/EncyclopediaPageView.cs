@@ -90,7 +90,7 @@ namespace TalviNex
                 var encyclopediaData = Encyclopedia.GetData(info.DataIdentifier);
                 var isUnlocked = Encyclopedia.IsUnlocked(encyclopediaData.UnlockLevel);
                 // The entry is unlocked but still shows its covers until UnlockLevel reaches
-                // Unlocked; the cover animation is what moves it there.
+                // UnlockCompletely; the cover animation is what moves it there.
                 var isUnlockCompleted = (int) encyclopediaData.UnlockLevel >= (int) Encyclopedia.UnlockLevel.UnlockCompletely;
 
                 _leftCover.gameObject.SetActive(!(isUnlocked && isUnlockCompleted));
@@ -124,13 +124,13 @@ namespace TalviNex
 
             yield return sequence.WaitForCompletion();
 
-            // The entry is marked Unlocked only after both covers finish, so a page closed part
+            // The entry is marked UnlockCompletely only after both covers finish, so a page closed part
             // way plays the unlock again next time.
             data.UnlockLevel = Encyclopedia.UnlockLevel.UnlockCompletely;
         }
 
         /// <summary>
-        /// Skipping gives the same end state as a full play: covers gone and the entry Unlocked.
+        /// Skipping gives the same end state as a full play: covers gone and the entry UnlockCompletely.
         /// </summary>
         private void SkipUnlockAnimation(EncyclopediaData data)
         {

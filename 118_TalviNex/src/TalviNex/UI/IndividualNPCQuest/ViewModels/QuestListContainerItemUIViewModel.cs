@@ -63,7 +63,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                 {
                     QuestType.Main => _mainQuestColor,
                     QuestType.Side => _sideQuestColor,
-                    QuestType.NPC => _npcQuestColor,
+                    QuestType.Npc => _npcQuestColor,
                     QuestType.Tutorial => _tutorialQuestColor,
                     _ => _questTypeImageView.color,
                 };
@@ -161,7 +161,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
 
             if (_questType == QuestType.NaninoshChallenge)
             {
-                var levelThemes = Encyclopedia.ContentData.LevelThemes;
+                var levelThemes = TalviNex.Encyclopedia.ContentData.LevelThemes;
                 int index = levelThemeType.ToOrderIndex();
 
                 // An out-of-range order index falls back to the first theme, so an empty theme
