@@ -30,5 +30,19 @@ namespace TalviNex.Tests
             Assert.Contains("start: none\nrefreshed: [talk bubble]\nafter 2 s: none\nholding: [hold gauge]\n", text);
             Assert.Contains("input paused: none\nresumed: [hold gauge]\nhold completed: [talk bubble]\nafter 2 s: none", text);
         }
+
+        [Fact]
+        public void RootUIOpensSaveProgressAroundASaveAndPanelsMoveTheSelection()
+        {
+            var text = Run("screens");
+            Assert.Contains("ParseUIAddress: DefaultUI SaveProgress; opened: False", text);
+            Assert.Contains("save begins: DefaultUI has an opened UI True, input paused True", text);
+            Assert.Contains("saving: alpha 1, texts Saving...", text);
+            Assert.Contains("save ends: alpha 0, input paused False", text);
+            Assert.Contains("menu opened: selected Play", text);
+            Assert.Contains("options opened: selected Back, menu active True", text);
+            Assert.Contains("options closed: selected Play, options active False", text);
+            Assert.Contains("menu closed: selected none", text);
+        }
     }
 }

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Label = NaughtyAttributes.LabelAttribute;
+using Header = UnityEngine.HeaderAttribute;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

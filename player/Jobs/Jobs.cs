@@ -14,6 +14,7 @@ namespace TalviNex.Player
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
             ["prices"] = PricesJob.Run,
+            ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },

@@ -27,9 +27,9 @@ namespace TalviNex.UI.EntityIndication.ViewModels.Rules
         public Interactable Interactable { get; private set; }
 
         /// <summary>
-        /// Falls back to InteractionType.Invalid when no Interactable is assigned.
+        /// Falls back to no type (0) when no Interactable is assigned.
         /// </summary>
-        private InteractionType _interactionType => Interactable ? Interactable.InteractionType : InteractionType.Invalid;
+        private InteractionType _interactionType => Interactable ? Interactable.InteractionType : default(InteractionType);
 
         protected override void OnInitialize(EntityIndicatorUIViewModel indicator)
         {
