@@ -44,5 +44,15 @@ namespace TalviNex.Tests
             Assert.Contains("options closed: selected Play, options active False", text);
             Assert.Contains("menu closed: selected none", text);
         }
+
+        [Fact]
+        public void PopupTakesSelectionAndMapUntilSubmittedThenGivesThemBack()
+        {
+            var text = Run("popup");
+            Assert.Contains("before: selected Play, map Gameplay", text);
+            Assert.Contains("shown: selected OK, map UI, background True, texts ", text);
+            Assert.Contains("OK | Notice | Could not save.", text);
+            Assert.Contains("submitted: callback True, popup gone True, selected Play, map Gameplay", text);
+        }
     }
 }

@@ -13,6 +13,7 @@ namespace TalviNex.Player
             ["contenttables"] = ContentTablesJob.Run,
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
+            ["popup"] = PopupJob.Run,
             ["prices"] = PricesJob.Run,
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
