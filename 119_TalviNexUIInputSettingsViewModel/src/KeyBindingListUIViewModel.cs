@@ -122,13 +122,13 @@ namespace TalviNex.UI.InputSettings.ViewModels
             switch (keyBindingInfo.Type)
             {
                 // 키 리바인딩 UI 표시
-                case KeyBindingInfo.InfoType.KeyBinding:
+                case KeyBindingInfo.InfoType.Rebind:
                 {
                     StartInteractiveRebind(keyBindingInfo);
                     break;
                 }
                 // 읽기 전용 키 리바인딩 UI 표시
-                case KeyBindingInfo.InfoType.ReadOnlyKeyBinding:
+                case KeyBindingInfo.InfoType.ReadOnly:
                 {
                     NotifyReadOnlyRestrictionMessage(id);
                     break;
@@ -160,15 +160,15 @@ namespace TalviNex.UI.InputSettings.ViewModels
             // When the ID also belongs to an editable binding in some group, the hint names that
             // group and binding so the player knows where to change it.
             if (InputSettingsSetter.TryGetBindingGroupAndInfo(id, out KeyBindingGroup group, out KeyBindingInfo info) &&
-                info.Type == KeyBindingInfo.InfoType.KeyBinding)
+                info.Type == KeyBindingInfo.InfoType.Rebind)
             {
                 string groupName = group.DisplayName?.GetLocalizedStringSafe();
                 string bindingName = info.DisplayName?.GetLocalizedStringSafe();
-                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyEditHintMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_readOnlyEditHintMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                 return;
             }
 
-            NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_readOnlyRestrictionMessage?.GetLocalizedStringSafe()));
+            NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_readOnlyRestrictionMessage?.GetLocalizedStringSafe()));
         }
 
         private class DataModelPointer
@@ -283,7 +283,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                 }
             }).OnCancel(a =>
             {
-                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_rebindingCanceledMessage?.GetLocalizedStringSafe()));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_rebindingCanceledMessage?.GetLocalizedStringSafe()));
                 FinishRebinding();
             }).OnComplete(a => 
             {
@@ -304,7 +304,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                 // 결과에 따른 UI 표시
                 switch (draftResult.Result) {
                     // 성공 - 성공 알림 및 UI 갱신
-                    case InputSettingsSetter.DraftEvalResult.Success: {
+                    case InputSettingsSetter.DraftEvalResult.Ok: {
                         // FinalizeStep is invoked before the refresh event so listeners read the
                         // committed binding, not the old one.
                         draftResult.FinalizeStep?.Invoke();
@@ -318,7 +318,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 중복된 키를 대체 시도 - confirm 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.RequiresCommonConfirm: {
+                    case InputSettingsSetter.DraftEvalResult.NeedsConfirm: {
                         // Runs only if the player confirms replacing the shared binding. The popup
                         // outlives the rebind operation, so FinishRebinding below has already run
                         // by then and this refreshes the view itself.
@@ -340,8 +340,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                         TwoButtonPopup.Show(_twoButtonPopupPrefab, true,
                             _needsConfirmCommonContentText,
-                            onConfirm: RetryChoice,
-                            onCancel: () =>
+                            leftButtonText: null, leftButtonCallback: RetryChoice,
+                            rightButtonText: null, rightButtonCallback: () =>
                             {
                                 _inputSettingsPageViewModel.BlockDeviceChange = false;
                                 _twoButtonPopupKeyGuideGroup.Hide();
@@ -356,8 +356,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 같은 공통 키로 대체했다는 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.BlockedByCommon: {
-                        NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByCommonConflictMessage?.GetLocalizedStringSafe()));
+                    case InputSettingsSetter.DraftEvalResult.BlockedByCommonConflict: {
+                        NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByCommonConflictMessage?.GetLocalizedStringSafe()));
 
                         draftResult.FinalizeStep?.Invoke();
 
@@ -366,7 +366,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 읽기 전용으로 차단됐다는 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.BlockedByReadOnly: {
+                    case InputSettingsSetter.DraftEvalResult.BlockedByReadOnlyConflict: {
 
                         // An early return here skips FinishRebinding, so the row stays in the
                         // listening state and the operation and clone are never disposed.
@@ -398,13 +398,13 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                             if (overlapCount == 1)
                             {
-                                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                             }
                             else
                             {
                                 // The third argument counts the other conflicts: with 3 read-only
                                 // conflicts, one is named and 2 is passed.
-                                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictsMessage?.GetLocalizedStringSafe(groupName, bindingName, overlapCount - 1)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByReadOnlyConflictsMessage?.GetLocalizedStringSafe(groupName, bindingName, overlapCount - 1)));
                             }
                         }
                         // 너무 이상한 타입일 경우엔 에러 표시
@@ -422,7 +422,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                     break;
 
                     // 읽기 전용을 무시하며 대체 - confirm 메시지 표시
-                    case InputSettingsSetter.DraftEvalResult.RequiresReadOnlyConfirm: {
+                    case InputSettingsSetter.DraftEvalResult.BlockedByCurrentGroupReadOnlyConflict: {
                         // As in the blocked case, returning here leaves the listening state and
                         // operation open.
                         if (overlapCount <= 0)
@@ -435,7 +435,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                         // 같은 그룹인 충돌 ID 리스트 만들기
                         if (InputSettingsSetter.TryGetBindingGroupAndInfo(inputControlInfo.ID, out KeyBindingGroup group, out KeyBindingInfo info)) {
                             var conflictedInfo = group.KeyBindingInfos
-                                .Where(info => info.Type == KeyBindingInfo.InfoType.ReadOnlyKeyBinding)
+                                .Where(info => info.Type == KeyBindingInfo.InfoType.ReadOnly)
 								.FirstOrDefault(info => info.InputControlInfo.ID == conflictedID);
 
                             if (conflictedInfo == null)
@@ -450,7 +450,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                             if (overlapCount == 1)
                             {
-                                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
+                                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_blockedByReadOnlyConflictMessage?.GetLocalizedStringSafe(groupName, bindingName)));
                             }
                             else
                             {
@@ -523,7 +523,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                 TwoButtonPopup.Show(_twoButtonPopupPrefab, true,
                     _resetConfirmContentText,
-                    onConfirm: () =>
+                    leftButtonText: null, leftButtonCallback: () =>
                     {
                         // Reset is done by re-applying the currently selected preset, which
                         // discards draft overrides.
@@ -535,7 +535,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
                         _inputSettingsPageViewModel.BlockDeviceChange = false;
                         _twoButtonPopupKeyGuideGroup.Hide();
                     },
-                    onCancel: () =>
+                    rightButtonText: null, rightButtonCallback: () =>
                     {
                         _inputSettingsPageViewModel.BlockDeviceChange = false;
                         _twoButtonPopupKeyGuideGroup.Hide();
@@ -546,7 +546,7 @@ namespace TalviNex.UI.InputSettings.ViewModels
             // 초기화 할 게 없음
             else
             {
-                NotificationCenter.Notify(NotificationPath.SystemBroadcast, Priority.RefreshAndDoNotQueue, new SystemMessageFormat(_nothingToResetMessage?.GetLocalizedStringSafe()));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Urgent, new SystemMessageFormat(_nothingToResetMessage?.GetLocalizedStringSafe()));
             }
         }
 
@@ -557,8 +557,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
             // 프리셋 팝업 나옴
             InputPresetPopup.Show(true, false, InputSettingsSetter.SelectedInputPresetIndex, 
-                onConfirm: ConfirmChangeInputPreset,
-                onCancel: () => {
+                submitCallback: ConfirmChangeInputPreset,
+                cancelCallback: () => {
                     _inputSettingsPageViewModel.BlockDeviceChange = false;
                 } 
             );
@@ -585,8 +585,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
 
                 TwoButtonPopup.Show(_twoButtonPopupPrefab, true,
                     _inputPresetConfirmContentText,
-                    onConfirm: RetryChoice, 
-                    onCancel: TryChangeInputPreset,
+                    leftButtonText: null, leftButtonCallback: RetryChoice, 
+                    rightButtonText: null, rightButtonCallback: TryChangeInputPreset,
                     title: _inputPresetConfirmTitleText
                 );
             }

@@ -93,7 +93,7 @@ namespace TalviNex.UI.Manufacture
                     }
                     var additionalOutputAmount =
                         CreatureAdditionalOutputTableAsset.CalculateAdditionalOutputAmount(fathersRecipeItemDefinition,
-                            CreatureAdditionalOutputTableAsset.RequesterType.Fathers);
+                            CreatureAdditionalOutputTableAsset.RequesterType.Incubator);
                    
                     return _incubatorStateInfo.MachineSpec.OutputAmount + additionalOutputAmount;
                 }
@@ -238,7 +238,7 @@ namespace TalviNex.UI.Manufacture
             else
             {
                 var systemMessageFormat = new SystemMessageFormat(_cantText.GetLocalizedString());
-                NotificationCenter.Notify(NotificationPath.SYSTEM, Priority.NORMAL, systemMessageFormat);
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, systemMessageFormat);
             }
         }
 

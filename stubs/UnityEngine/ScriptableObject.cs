@@ -20,7 +20,8 @@ namespace UnityEngine
         {
             if (type.IsAbstract) { Debug.LogError("Instance of " + type.Name + " couldn't be created because it is abstract."); return null; }
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.Initialize();
+            ObjectCloner.FillDefaults(so);
+            if (PlayerLoopRunner.Suspended) PlayerLoopRunner.AddPendingAsset(so); else so.Initialize();
             return so;
         }
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));

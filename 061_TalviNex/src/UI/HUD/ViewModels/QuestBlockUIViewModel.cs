@@ -125,7 +125,7 @@ namespace TalviNex.UI.HUD.ViewModels
                 .SetEase(_removeTransitionEase)
                 .OnComplete(() =>
                 {
-                    NotificationCenter.Notify(NotificationPath.HUDNotification, Priority.Normal,
+                    NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default,
                         new SystemMessageFormat(_questUnregisteredMessage.GetLocalizedString()));
                     
                     GameInputManager.ActivatePlayerInput();
@@ -154,7 +154,7 @@ namespace TalviNex.UI.HUD.ViewModels
             ConsolidateQuestPageUIViewModel.CategoryPageType page = fieldName switch
             {
                 string category when category.Contains("Main") || category.Contains("Tutorial") => ConsolidateQuestPageUIViewModel.CategoryPageType.Main,
-                string category when category.Contains("People") => ConsolidateQuestPageUIViewModel.CategoryPageType.NPC,
+                string category when category.Contains("People") => ConsolidateQuestPageUIViewModel.CategoryPageType.People,
                 _ => ConsolidateQuestPageUIViewModel.CategoryPageType.Others,
             };
             

@@ -1,7 +1,5 @@
 using GameplayIngredients;
 using NaughtyAttributes;
-using TalviNex.UI.Notification.Data;
-using TalviNex.UI.Notification.ViewModels;
 using UnityEngine;
 using UnityEngine.Localization;
 
@@ -12,7 +10,7 @@ namespace TalviNex.UI.Quest.ViewModels
         [SerializeField, Label("키워드 타이틀")]
         private LocalizedString _titleText;
 
-        [SerializeField, GlobalVariableSelector(globalVariableType: GlobalVariableData.Type.Bool)]
+        [SerializeField, GlobalVariableSelector(allowType: GlobalVariableData.Type.Boolean)]
         [Label("키워드 기능 해금 여부")]
         private int _featureUnlockGlobalVariableID;
 
