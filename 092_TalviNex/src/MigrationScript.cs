@@ -440,7 +440,7 @@ namespace TalviNex
 			return value != null;
 		}
 
-		protected T Load<T>(string key, T defaultValue) => ES3.Load(key, defaultValue, _settings);
+		protected T Load<T>(string key, T defaultValue = default) => ES3.Load(key, defaultValue, _settings);
 
 		protected void Save<T>(string key, T value) => ES3.Save(key, value, _settings);
 
@@ -568,7 +568,7 @@ namespace TalviNex
 			ES3.Save("System_Variables_String", _globalVariableStringTypeCache, _settings);
 		}
 
-		protected T GetGlobalVariable<T>(int id, T defaultValue)
+		protected T GetGlobalVariable<T>(int id, T defaultValue = default)
 		{
 			if (TryGetGlobalVariable(id, out T value)) return value;
 
@@ -624,6 +624,18 @@ namespace TalviNex
 				$"[Migration] {GlobalVariableUtility.GetVariableIdString(id)} 값을 불러올 수 없습니다!. 불러오려는 값의 타입이 {typeof(T)} 입니다.");
 			variable = default;
 			return false;
+		}
+
+		/// <summary>
+		/// Writes to the cache that matches T, as TryGetGlobalVariable reads it; any other T logs a
+		/// warning and writes nothing.
+		/// </summary>
+		protected void SetGlobalVariable<T>(int id, T value)
+		{
+			if (value is bool boolValue) _globalVariableBoolTypeCache[id] = boolValue;
+			else if (value is int intValue) _globalVariableIntTypeCache[id] = intValue;
+			else if (typeof(T) == typeof(string)) _globalVariableStringTypeCache[id] = value as string;
+			else Debug.LogWarning($"[Migration] {GlobalVariableUtility.GetVariableIdString(id)} 값을 저장할 수 없습니다! 저장하려는 값의 타입이 {typeof(T)} 입니다.");
 		}
 
 		protected void RemoveGlobalVariable(int id)

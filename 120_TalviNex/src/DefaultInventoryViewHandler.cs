@@ -93,8 +93,8 @@ namespace TalviNex
 				}
 				else
 				{
-					NotificationCenter.Notify(NotificationPath.PopupCenter,
-					                          Priority.Middle,
+					NotificationCenter.Notify(NotificationPath.SystemMessage,
+					                          Priority.Default,
 					                          new SystemMessageFormat(_disableSlotSubmitSystemMessage.GetLocalizedString()));
 				}
 			}

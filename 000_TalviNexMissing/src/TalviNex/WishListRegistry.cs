@@ -5,13 +5,12 @@ using UnityEngine.Events;
 namespace TalviNex
 {
     /// <summary>
-    /// Put beside a recipe view: RegisterRecipe adds the recipe it shows to the wish list, or takes it off when it
-    /// is already there, and raises _onRegisterRecipe with the key either way.
+    /// Lets a recipe shown in the UI be put on (or taken off) the wish list. Subclasses say which recipe the
+    /// view shows and may refuse recipes the player can't have yet.
     /// </summary>
     public abstract class WishListRegistry : MonoBehaviour
     {
-        [SerializeField]
-        protected UnityEvent<string> _onRegisterRecipe = new UnityEvent<string>();
+        [SerializeField] protected UnityEvent<string> _onRegisterRecipe = new UnityEvent<string>();
 
         protected WishListRegisterManager _wishListRegisterManager => Manager.Get<WishListRegisterManager>();
 
@@ -24,6 +23,9 @@ namespace TalviNex
             Register();
         }
 
+        /// <summary>
+        /// Registers the recipe, or takes it off the list when it is already on it.
+        /// </summary>
         protected void Register()
         {
             var key = GetRecipeKey();
@@ -32,13 +34,9 @@ namespace TalviNex
 
             var manager = _wishListRegisterManager;
             if (manager.IsRegistered(key, WishListType))
-            {
                 manager.Unregister(key);
-            }
             else
-            {
                 manager.Register(key, WishListType);
-            }
 
             _onRegisterRecipe?.Invoke(key);
         }
