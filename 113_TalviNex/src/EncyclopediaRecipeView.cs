@@ -43,7 +43,7 @@ namespace TalviNex
         private static bool _rawIngredientVisibility;
 
         [Header("Reference")]
-        [HorizontalLine(2f, order = 1, color: EColor.Gray)]
+        [HorizontalLine(2f, color: EColor.Gray, order = 1)]
         [SerializeField]
         private ItemAmountsView _juicerIngredients;
 
@@ -80,7 +80,7 @@ namespace TalviNex
         private Image[] _miniGameIconImages;
 
         [Header("Data")]
-        [HorizontalLine(2f, order = 1, color: EColor.Gray)]
+        [HorizontalLine(2f, color: EColor.Gray, order = 1)]
         [Obsolete("이 리소스들은 더 이상 사용되지 않습니다.")]
         [SerializeField]
         private Sprite[] _firePowerIcons;

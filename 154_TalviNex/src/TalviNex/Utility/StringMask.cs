@@ -36,7 +36,7 @@ namespace TalviNex.Utility
     {
         public string[] Options { get; }
 
-        public StringMaskDataAttribute(string[] options)
+        public StringMaskDataAttribute(params string[] options)
         {
             Options = options;
         }
