@@ -63,12 +63,12 @@ namespace TalviNex
         /// </summary>
         /// <param name="action">실행할 액션</param>
         /// <returns>작업 결과가 포함된 Task 타입</returns>
-        public static Task InvokeAsync(Action action)
+        public static System.Threading.Tasks.Task InvokeAsync(Action action)
         {
             if (IsMainThread)
             {
                 action();
-                return Task.CompletedTask;
+                return System.Threading.Tasks.Task.CompletedTask;
             }
             
             // Continuations run asynchronously so awaiting code does not resume inline on the main

@@ -11,7 +11,7 @@ namespace TalviNex
         /// <summary>
         /// InG 보류 로그들을 아웃박스 로그로 변환하는 메서드.
         /// </summary>
-        public static async Task MakeInGameLogOutboxesAsync()
+        public static async System.Threading.Tasks.Task MakeInGameLogOutboxesAsync()
         {
             // Each IG pending file belongs to one save file, so they can be moved in parallel.
             string[] pendingFilePaths = DataAnalyticsUtils.GetInGamePendingFiles();
@@ -21,13 +21,13 @@ namespace TalviNex
 
             // If any path check throws, the combined task faults, even though the other moves
             // still finish.
-            await Task.WhenAll(pendingFilePaths.Select(MovePendingFileAsOutboxFileAsync));
+            await System.Threading.Tasks.Task.WhenAll(pendingFilePaths.Select(MovePendingFileAsOutboxFileAsync));
         }
 
         /// <summary>
         /// 글로벌 보류 로그를 아웃박스 로그로 변환하는 메서드.
         /// </summary>
-        public static async Task MakeGlobalLogOutboxAsync()
+        public static async System.Threading.Tasks.Task MakeGlobalLogOutboxAsync()
         {
             string globalLogPendingFilePath = DataAnalyticsUtils.GetGlobalLogPendingFile();
 
@@ -38,7 +38,7 @@ namespace TalviNex
         }
 
         // 보류 로그 파일의 내용을 아웃박스 파일에 이어 붙인다
-        private static async Task AppendPendingFileToOutboxFileAsync(string pendingFilePath)
+        private static async System.Threading.Tasks.Task AppendPendingFileToOutboxFileAsync(string pendingFilePath)
         {
             DataAnalyticsUtils.CheckAndThrowExceptionForFilePath(pendingFilePath);
 
@@ -94,7 +94,7 @@ namespace TalviNex
         }
 
         // 보류 로그 파일을 바로 발송하기 위해 옮긴다
-        private static async Task MovePendingFileAsOutboxFileAsync(string pendingFilePath)
+        private static async System.Threading.Tasks.Task MovePendingFileAsOutboxFileAsync(string pendingFilePath)
         {
             DataAnalyticsUtils.CheckAndThrowExceptionForFilePath(pendingFilePath);
 
@@ -105,7 +105,7 @@ namespace TalviNex
             
             try
             {
-                await Task.Run(() =>
+                await System.Threading.Tasks.Task.Run(() =>
                 {
                     // 같은 원본 경로의 출력 파일이 이미 존재하면, 충돌 방지를 위해 기존 파일 제거
                     if (File.Exists(outboxPath))

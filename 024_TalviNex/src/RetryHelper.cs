@@ -29,14 +29,14 @@ namespace TalviNex
                     lastException = e;
                     // The delay also follows the final failure, so 3 failed attempts with 500 ms
                     // wait 1500 ms before throwing.
-                    await Task.Delay(delayMs);
+                    await System.Threading.Tasks.Task.Delay(delayMs);
                 }
             }
 
             throw lastException ?? new Exception($"미상의 이유로 모든 시도 실패함");
         }
 
-        public static async Task RunAsync(Func<Task> action, int maxAttempts, int delayMs)
+        public static async System.Threading.Tasks.Task RunAsync(Func<System.Threading.Tasks.Task> action, int maxAttempts, int delayMs)
         {
             // 반환값이 없는 버전을 반환값이 있는 버전으로 포워딩
             await RunAsync<object>(async () =>

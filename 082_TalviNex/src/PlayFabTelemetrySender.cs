@@ -162,7 +162,7 @@ namespace TalviNex
                     // which wait 180 s twice.
                     if (chunkNumber < chunks.Count())
                     {
-                        await Task.Delay(TimeSpan.FromSeconds(SENDING_DELAY_PER_CHUNK));
+                        await System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(SENDING_DELAY_PER_CHUNK));
                         chunkNumber++;
                     }
 
