@@ -1,6 +1,5 @@
 using GameplayIngredients;
 using PixelCrushers;
-using TalviNex.Core.Util;
 using TalviNex.Time;
 using TalviNex.VisualControl;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;
-using TalviNex.Gate.Runtime.Shared;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;

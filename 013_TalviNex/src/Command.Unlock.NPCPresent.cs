@@ -1,6 +1,5 @@
 using System.Reflection;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Utility.SingletonIngredients;
 using UnityEngine;
 
 namespace TalviNex

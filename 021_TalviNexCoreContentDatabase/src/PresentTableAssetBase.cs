@@ -4,7 +4,6 @@ using Opsive.Shared.Inventory;
 using Opsive.UltimateInventorySystem.ItemTypes;
 using UnityEngine;
 using UnityEngine.Serialization;
-using TalviNex.Core.SyncedResources;
 
 namespace TalviNex.Core.ContentDatabase
 {

@@ -1,7 +1,6 @@
 using TalviNex.Utility.Attribute;
 using UnityEngine;
 using ReadOnlyAttribute = TalviNex.Utility.Attribute.ReadOnlyAttribute;
-using TalviNex.Core.SyncedResources;
 using TalviNex.LevelTheme;
 using Task = TalviNex.Task;
 

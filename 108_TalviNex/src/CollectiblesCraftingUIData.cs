@@ -20,7 +20,6 @@ using UnityEngine.Events;
 using TalviNex.Core.CollectiblesCraftingSystem;
 using System.Collections;
 using UnityEngine;
-using TalviNex.HUD;
 using TalviNex.GridBuildingSystem;
 
 

@@ -1,7 +1,6 @@
 using Coffee.UIEffects;
 using DG.Tweening;
 using TalviNex.LevelTheme;
-using TalviNex.UI.Core.UVMP.Layout;
 using System;
 using System.Collections;
 using System.Linq;

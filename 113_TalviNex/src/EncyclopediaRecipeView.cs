@@ -4,8 +4,6 @@ using System.Linq;
 
 using Coffee.UIEffects;
 
-using Data.Recipe;
-using Data.Variables.Itme;
 
 using NaughtyAttributes;
 

@@ -10,8 +10,6 @@ using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Localization;
-using TalviNex.Brewing;
-using TalviNex.PlayerInput;
 using TalviNex.UI.Core;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.UI.NewDelivery.Shared;

@@ -2,7 +2,6 @@ using NodeCanvas.Framework;
 using NodeCanvas.Framework.Internal;
 using ParadoxNotion;
 using ParadoxNotion.Design;
-using TalviNex.Utility.Adjusting;
 using TalviNex.Utility.Selector;
 using UnityEngine;
 

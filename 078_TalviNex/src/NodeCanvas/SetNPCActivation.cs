@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
-using TalviNex.Characters;
 
 namespace TalviNex.NodeCanvas
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.PlayerInput;
 using TalviNex.UI;
 
 namespace TalviNex.GridBuildingSystem.UI

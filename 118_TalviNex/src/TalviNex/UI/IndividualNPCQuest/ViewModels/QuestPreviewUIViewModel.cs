@@ -1,6 +1,5 @@
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.Delivery.Potion;
-using TalviNex.Core.SyncedResources;
 using TalviNex.UI.Core.UVMP;
 using TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem;
 using PixelCrushers.QuestMachine;
