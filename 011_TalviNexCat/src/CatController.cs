@@ -93,7 +93,7 @@ namespace TalviNex.Cat
 
                 // The manager is resolved lazily and cached after the first call.
                 if (_giveUpCatManager == null) { _giveUpCatManager = Manager.Get<GiveUpCatManager>(); }
-                return ((_giveUpCatManager.CurrentState != GiveUpCatManager.SignalState.NoSignal)
+                return ((_giveUpCatManager.CurrentState != GiveUpCatManager.AdoptedCatState.Happy)
                     && (!_giveUpCatManager.IsSignalChecked));
             }
 

@@ -78,7 +78,7 @@ namespace TalviNex
             _previousPage = _currentPage;
 
             IEncyclopediaPage page = Items[index];
-            EncyclopediaPageType pageType = page?.PageType ?? EncyclopediaPageType.Error;
+            EncyclopediaPageType pageType = page?.PageType ?? EncyclopediaPageType.Empty;
             if (_pageViewPool.TryGet(pageType, out EncyclopediaPageView pageView))
             {
                 pageView.SetUp(index, page, UIData);
