@@ -28,7 +28,7 @@ namespace TalviNex.UI.WishItemIngredient.ViewModels
 			IngredientItemAmount = 0;
 		}
 
-		public WishItemIngredientListContainerItemData(IngredientType ingredientType, ItemDefinition itemDefinition, int ingredientItemAmount, bool isAppliedManufacturedItem)
+		public WishItemIngredientListContainerItemData(IngredientType ingredientType, ItemDefinition itemDefinition, int ingredientItemAmount, bool isAppliedManufacturedItem = false)
 		{
 			IngredientType = ingredientType;
 			IngredientItemDefinition = itemDefinition;
