@@ -27,7 +27,7 @@ namespace TalviNex.UI.NewDelivery.ViewModels
     /// events and keeps the category tabs, the input form and the result preview in step with one
     /// another.
     /// </summary>
-    public class NewDeliveryPageUIViewModel : PageUIViewModel<NewDeliveryPageUIView>, INewDeliveryPagePresenter, IBridgePresenter
+    public class NewDeliveryPageUIViewModel : PageUIViewModel<NewDeliveryPageUIView>, INewDeliveryPageUIBridgePresenter, IBridgePresenter
     {
         protected string _title;
         protected string _contentTitle;

@@ -12,7 +12,7 @@ namespace TalviNex.UI.NewDelivery.ViewModels
     /// Result preview panel. It shows either a sprite icon or a texture, never both, and one of
     /// four detail panels at a time.
     /// </summary>
-    public class NewDeliveryResultInfoUIViewModel : UIViewModel, INewDeliveryResultPresenter
+    public class NewDeliveryResultInfoUIViewModel : UIViewModel, INewDeliveryResultUIBridgePresenter
     {
         [SerializeField] private Sprite _background;
         [SerializeField] private Sprite _resultIcon;
@@ -277,7 +277,7 @@ namespace TalviNex.UI.NewDelivery.ViewModels
         /// <summary>
         /// Every *_Show method hides the other panels first, so only one detail panel is visible.
         /// </summary>
-        public void RewardInfo_Show((Sprite offerIcon, Sprite sealIcon, int? grade)[] rewards)
+        public void RewardInfo_Show((Sprite icon, Sprite value, int? amount)[] rewards)
         {
             HideInfo();
             _rewardInfoView.gameObject.SetActive(true);

@@ -1,8 +1,7 @@
 using FancyScrollView;
 using NaughtyAttributes;
 using TalviNex.UI.GridBuildingSystem.Shared;
-using TalviNex.UI.UVMP.Shared;
-using TalviNex.PlayerInput;
+using TalviNex.UI.Core.UVMP.Shared;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +24,7 @@ namespace TalviNex.GridBuildingSystem.UI
     /// <summary>
     /// 原來的家具選單。
     /// </summary>
-    public class GridBuildingCatalogUI : UIController<IUIData>, IGridBuildingCatalogPagePresenter
+    public class GridBuildingCatalogUI : UIController<IUIData>, IGridBuildingCatalogPageUIBridgePresenter
     {
         [Flags]
         public enum RefreshFlag
