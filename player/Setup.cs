@@ -58,6 +58,8 @@ namespace TalviNex.Player
                     child.transform.SetParent(c.transform, false);
                     var added = child.GetComponent(ft) ?? child.AddComponent(ft);
                     if ((ft.Namespace ?? "").StartsWith("TalviNex")) Fill(added, depth - 1);
+                    if (added is UnityEngine.Localization.Components.LocalizeStringEvent localized)
+                        localized.OnUpdateString.AddPersistentListener(child.AddComponent<TMPro.TextMeshProUGUI>(), "text");
                     f.SetValue(c, added);
                 }
             return c;

@@ -38,8 +38,12 @@ namespace TalviNex.Player
             ("InputSettings", "Input Settings"), ("Credits", "Credits"), ("Quit", "Quit"),
         };
 
+        /// <summary>The player's version (the build's bundle version).</summary>
+        public const string Version = "2.5.0.0";
+
         public static void Start()
         {
+            Application.version = Version;
             Assets();
             Boot.Start(Name, Build);
         }
@@ -47,20 +51,23 @@ namespace TalviNex.Player
         /// <summary>What the game loads from Resources and the string tables, put there before the boot.</summary>
         public static void Assets()
         {
+            Application.version = Version;
             foreach (var (key, text) in Menu) LocalizationSettings.RegisterString(Table, key, text);
             LocalizationSettings.RegisterString(Table, "PressAnyKey", "Press any key");
             LocalizationSettings.RegisterString(Table, "ExpiredSave", "This save was made by an older version and can no longer be loaded.");
             LocalizationSettings.RegisterString(Table, "KeyConflict", "Some keys are bound twice. Please check the input settings.");
             LocalizationSettings.RegisterString(Table, "Preset", "Preset");
 
+            Resources.Unregister("GameLevels");
+            Resources.Register("GameLevels", Rows.Asset<GameLevel>("Train0", "_startupScenes", new[] { "Train0", "Train0_Background" }));
             var actions = InputActions();
             Prefab("GameInputManager", go =>
             {
+                Rows.Set(go.AddComponent<GameInputManager>(), "_inputActions", actions);
                 var input = go.AddComponent<PlayerInput>();
                 input.actions = actions;
                 input.defaultControlScheme = "Keyboard";
                 input.defaultActionMap = "UI";
-                Rows.Set(go.AddComponent<GameInputManager>(), "_inputActions", actions);
             });
             Prefab("CameraManager", go => Fill(go.AddComponent<CameraManager>(), 0));
             Prefab("GameVersionUI", go => Rows.Set(go.AddComponent<GameVersionUI>(), "_versionText", Add<TextMeshProUGUI>(go.transform, "Version")));
@@ -271,7 +278,8 @@ namespace TalviNex.Player
         /// <summary>The scenes the title's menu loads: stand-ins holding what their scripts need for the title's jobs.</summary>
         static void RegisterStandInScenes()
         {
-            foreach (var name in new[] { "Loading", "Gameplay", "Storyline", "Tutorial", "Cinematic_Train" }) SceneManager.RegisterScene(name);
+            foreach (var name in new[] { "Loading", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }) SceneManager.RegisterScene(name);
+            SceneManager.RegisterSceneBuilder("Gameplay", scene => new GameObject("Ellie") { tag = "Player" });
             SceneManager.RegisterSceneBuilder("Credits", scene =>
             {
                 var page = Add<CreditsPageUIView>(null, "CreditsPage");

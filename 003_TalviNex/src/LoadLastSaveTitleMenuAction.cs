@@ -86,10 +86,10 @@ namespace TalviNex
             // fade.
             GameInputManager.DeactivatePlayerInput();
             {
-                // Player input is not reactivated on this path; the popup is shown with input
-                // still deactivated.
+                // Input comes back for the popup, so its button can close it.
                 if (_isLastSaveFileExpired)
                 {
+                    GameInputManager.ActivatePlayerInput();
                     _saveFileExpiredPopup.Show();
                     yield break;
                 }

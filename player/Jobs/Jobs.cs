@@ -13,6 +13,8 @@ namespace TalviNex.Player
             ["contenttables"] = ContentTablesJob.Run,
             ["prices"] = PricesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+            ["title-saved"] = TitleJobs.Saved,
+            ["title-expired"] = TitleJobs.Expired,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
