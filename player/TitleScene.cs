@@ -188,9 +188,10 @@ namespace TalviNex.Player
             black.enabled = false;
             black.color = new Color(0, 0, 0, 0);
 
-            var saveFileLoadUI = SaveFileLoadUI(canvas);
-            var settingUI = Add<SettingUI>(canvas, "SettingUI");
-            var inputSettingsPage = Add<PageUIView>(canvas, "InputSettingsPage");
+            var pages = Obj("PagesCanvas", null, typeof(Canvas)).transform;
+            var saveFileLoadUI = SaveFileLoadUI(pages);
+            var settingUI = SettingUI(pages);
+            var inputSettingsPage = Add<PageUIView>(pages, "InputSettingsPage");
             Add<TextMeshProUGUI>(inputSettingsPage.transform, "Title").text = "Input Settings";
             inputSettingsPage.gameObject.SetActive(false);
             var quiter = Add<ApplicationQuiter>(canvas);
@@ -250,15 +251,34 @@ namespace TalviNex.Player
             inputSettingsPage.OnCloseEvent += _ => Back();
             Cancel(() =>
             {
-                if (settingUI && ((GameObject)Get(settingUI, "_visual")).activeSelf) settingUI.Close();
-                else if (inputSettingsPage && inputSettingsPage.IsOpened) inputSettingsPage.Close();
+                if (inputSettingsPage && inputSettingsPage.IsOpened) inputSettingsPage.Close();
                 else if (saveFileLoadUI && saveFileLoadUI.IsOpened) saveFileLoadUI.Close();
             });
         }
 
+        /// <summary>The settings: one tab with its page of one entry; Cancel on an entry closes the settings.</summary>
+        static SettingUI SettingUI(Transform canvas)
+        {
+            var settingUI = Add<SettingUI>(canvas, "SettingUI");
+            var tabs = (SettingTabController)Get(settingUI, "_settingTabController");
+            tabs.transform.SetParent(((GameObject)Get(settingUI, "_visual")).transform, false);
+            Add<TextMeshProUGUI>(Add<SettingTab>(((GameObject)Get(tabs, "_tabParent")).transform, "DisplayTab").transform, "Label").text = "Display";
+            var page = Add<SettingPage>(((GameObject)Get(tabs, "_pageParent")).transform, "DisplayPage");
+            var scroll = (ScrollRect)Get(page, "_scrollRect");
+            scroll.content = Obj("Content", scroll.transform).GetComponent<RectTransform>();
+            Add<TextMeshProUGUI>(Add<SelectableUiElementWithMove>(scroll.content, "Brightness").transform, "Label").text = "Brightness";
+            ((UnityEngine.Events.UnityEvent)Get(tabs, "_onCancelEvent")).AddPersistentListener(settingUI, "Close");
+            return settingUI;
+        }
+
         static SaveFileLoadUIController SaveFileLoadUI(Transform canvas)
         {
-            GameObject Slot(string path) => Prefab(path, go => Fill(go.AddComponent<SaveFileSlot>(), 1));
+            GameObject Slot(string path) => Prefab(path, go =>
+            {
+                var slot = go.AddComponent<SaveFileSlot>();
+                Rows.Set(slot, "_selectable", go.AddComponent<SelectableUiElement>());
+                Fill(slot, 1);
+            });
             var showMore = Prefab("ShowMoreButton", go => Fill(go.AddComponent<ShowMoreButton>(), 1));
             var controller = Add<SaveFileLoadUIController>(canvas, "SaveFileLoadUI");
             var panel = (SaveFileSlotPanel)Get(controller, "_saveFileSlotPanel");
