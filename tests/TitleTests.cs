@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using TalviNex.Player;
+using TalviNex.Save;
+using TalviNex.Save.Utility;
+using TalviNex.Time;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class TitleTests
+    {
+        /// <summary>A fresh data folder (player prefs, saves): the game's first run.</summary>
+        static void FirstRun() => Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", Guid.NewGuid().ToString("N")));
+
+        static string[] Screen() => Program.ScreenTexts();
+
+        static void Press(string key, float seconds = 0.5f)
+        {
+            InputSystem.QueueKey(key);
+            PlayerLoopRunner.RunSeconds(seconds);
+        }
+
+        /// <summary>Starts the title and goes through the opening (skipped), "press any key", and on a first run the
+        /// terms popup (agreed) and the input preset popup (first preset), up to the menu.</summary>
+        static void ToMenu(bool firstRun = true)
+        {
+            TitleScene.Start();
+            PlayerLoopRunner.RunSeconds(1);
+            Press("space", 1);
+            Press("space", 2);
+            if (firstRun)
+            {
+                Press("enter", 4);
+                Press("enter", 6);
+            }
+            else PlayerLoopRunner.RunSeconds(3);
+        }
+
+        static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
+
+        [Fact]
+        public void OpeningIsSkippedThenPressAnyKeyThenConsentAndPresetThenTheMenu()
+        {
+            FirstRun();
+            TitleScene.Start();
+            PlayerLoopRunner.RunSeconds(1);
+            Assert.DoesNotContain("Press any key", Screen());
+            Press("space", 1.5f);
+            Assert.Contains("Press any key", Screen());
+            Press("space", 2);
+            Assert.Contains("Terms of service", Screen());
+            Press("enter", 4);
+            Assert.True(ConsentManager.IsGranted);
+            Assert.Contains("Preset A: Enter to choose", Screen());
+            Press("right");
+            Press("enter", 6);
+            Assert.Equal(1, InputSettingsSetter.SelectedInputPresetIndex);
+            Assert.Equal(new[] { "> New Game", "Settings", "Input Settings", "Credits", "Quit" }, Screen().SkipWhile(t => t != "> New Game"));
+        }
+
+        [Fact]
+        public void MenuSelectionMovesAndTheLastChosenEntryIsSelectedWhenTheMenuComesBack()
+        {
+            FirstRun();
+            ToMenu();
+            Press("down");
+            Press("down");
+            Assert.Contains("> Input Settings", Screen());
+            Press("enter", 2);
+            Assert.Contains("Input Settings", Screen());
+            Assert.DoesNotContain("New Game", Screen());
+            Press("esc", 2);
+            Assert.Contains("> Input Settings", Screen());
+            Assert.Contains("New Game", Screen());
+        }
+
+        [Fact]
+        public void NewGameLoadsTheGameplayScenesRunsThePrologueAndGivesInputBack()
+        {
+            FirstRun();
+            ToMenu();
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 7, 21, 0, 0));
+            Press("enter", 12);
+            Assert.All(new[] { "Gameplay", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }, s => Assert.True(Loaded(s), s));
+            Assert.False(Loaded("Loading"));
+            Assert.False(Loaded(TitleScene.Name));
+            var now = TimeManager.CurrentTime;
+            Assert.Equal((1, 1, 8), (now.Month, now.Day, now.Hour));
+            Assert.Equal(new Vector3(-64.51f, -118.2f, 0), GameObject.Find("Ellie").transform.position);
+            Assert.True(GameInputManager.PlayerInput.inputIsActive);
+            Assert.StartsWith("NewGame_", SaveHistory.List.Single());
+        }
+
+        [Fact]
+        public void ContinueLoadsTheLastSaveWithItsHistory()
+        {
+            FirstRun();
+            TitleJobs.MakeSave(TitleScene.Version);
+            var history = SaveHistory.List.ToArray();
+            SaveHistory.Clear();
+            ToMenu();
+            Press("down");
+            Assert.Contains("> Continue", Screen());
+            Press("enter", 10);
+            Assert.True(Loaded("Gameplay"));
+            Assert.False(Loaded(TitleScene.Name));
+            Assert.Equal(history, SaveHistory.List);
+            Assert.True(GameInputManager.PlayerInput.inputIsActive);
+        }
+
+        [Fact]
+        public void AnExpiredSaveShowsThePopupInsteadOfLoadingAndThePopupCloses()
+        {
+            FirstRun();
+            TitleJobs.MakeSave(TitleJobs.OldVersion);
+            ToMenu();
+            Press("down");
+            Press("enter", 4);
+            Assert.Contains("This save was made by an older version and can no longer be loaded.", Screen());
+            Press("enter", 3);
+            Assert.DoesNotContain("This save was made by an older version and can no longer be loaded.", Screen());
+            Assert.Contains("> Continue", Screen());
+            Assert.False(Loaded("Gameplay"));
+        }
+
+        [Fact]
+        public void LoadSaveFileListsTheSavesAndLoadsTheChosenOne()
+        {
+            FirstRun();
+            TitleJobs.MakeSave(TitleScene.Version);
+            ToMenu();
+            Press("down");
+            Press("down");
+            Press("enter", 3);
+            Assert.Contains($"> {TitleScene.Version}", Screen());
+            Assert.DoesNotContain("New Game", Screen());
+            Press("enter", 10);
+            Assert.True(Loaded("Gameplay"));
+        }
+
+        [Fact]
+        public void CreditsLoadTheCreditsSceneAndCancelReturnsToTheTitle()
+        {
+            FirstRun();
+            ToMenu();
+            Press("down", 0.1f);
+            Press("down", 0.1f);
+            Press("down", 0.1f);
+            Assert.Contains("> Credits", Screen());
+            Press("enter", 4);
+            Assert.True(Loaded("Credits"));
+            Assert.Contains("Credits", Screen());
+            Press("esc", 4);
+            Assert.True(Loaded(TitleScene.Name));
+            Assert.False(Loaded("Credits"));
+        }
+
+        [Fact]
+        public void QuitEndsTheProgram()
+        {
+            FirstRun();
+            ToMenu();
+            foreach (var _ in Enumerable.Range(0, 4)) Press("down", 0.1f);
+            Press("enter", 1);
+            Assert.True(Application.quitRequested);
+        }
+
+        [Fact]
+        public void ASecondStartSkipsTheConsentAndPresetStepsAndContinueStaysHiddenWithoutSaves()
+        {
+            FirstRun();
+            ToMenu();
+            ToMenu(firstRun: false);
+            Assert.Equal(new[] { "> New Game", "Settings", "Input Settings", "Credits", "Quit" }, Screen().SkipWhile(t => t != "> New Game"));
+        }
+
+        [Fact]
+        public void SaveFilesAreListedOldestFirstSoTheLastIsTheNewest()
+        {
+            FirstRun();
+            Directory.CreateDirectory(SaveFileNameCreator.SaveDirectory);
+            string Write(string name, int minutesAgo)
+            {
+                var path = Path.Combine(SaveFileNameCreator.SaveDirectory, name + SaveFileNameCreator.SAVE_FILE_EXTENSION);
+                File.WriteAllText(path, "");
+                File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(-minutesAgo));
+                return path;
+            }
+            var newest = Write("Save_A", 1);
+            var oldest = Write("Save_C", 30);
+            var middle = Write("Save_B", 10);
+            Assert.Equal(new[] { oldest, middle, newest }, SaveFileGetter.GetAllSaveFiles());
+        }
+    }
+}
