@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.UI;
 using TalviNex.UI.Core.UVMP.Components;
-using TalviNex.UI.Localization;
-using TalviNex.UI.Notification;
 using System;
 using System.Linq;
 using TMPro;
@@ -12,8 +10,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Label = NaughtyAttributes.LabelAttribute;
-using Space = NaughtyAttributes.SpaceAttribute;
-using Header = UnityEngine.HeaderAttribute;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -31,21 +27,21 @@ namespace TalviNex
         /// </summary>
         public string UiIdentifier => "Unique_InventorySlotNavigationGroup";
 
-        [Header("그리드 설정")]
+        [@Header("그리드 설정")]
         [SerializeField]
         private GridLayoutGroup _gridLayoutGroup;
 
         [SerializeField]
         private GridLayoutNavigationAutoConfigure _layoutNavigationAutoConfigure;
 
-        [Header("Slot들이 붙어야하는 부모 Transform")]
+        [@Header("Slot들이 붙어야하는 부모 Transform")]
         [SerializeField]
         private Transform _itemSlotsParentPivot;
 
         [SerializeField]
         private GameObject _inventoryPanelObject;
 
-        [Header("ItemSlot Prefab")]
+        [@Header("ItemSlot Prefab")]
         [SerializeField]
         private InventoryItemSlot _slotPrefab;
 
@@ -105,11 +101,11 @@ namespace TalviNex
 
         internal InventoryPredefinedRule PredefinedRule => _predefinedRule;
 
-        [Header("어떤 슬롯이 Submit 됐을 때 실행됩니다.")]
+        [@Header("어떤 슬롯이 Submit 됐을 때 실행됩니다.")]
         [SerializeField]
         private UnityEvent<InventoryItemSlot> _onSpecificSlotSubmit = new UnityEvent<InventoryItemSlot>();
 
-        [Header("어떤 슬롯이 Select 됐을 때 실행됩니다.")]
+        [@Header("어떤 슬롯이 Select 됐을 때 실행됩니다.")]
         [SerializeField]
         private UnityEvent<InventoryItemSlot> _onSpecificSlotSelect = new UnityEvent<InventoryItemSlot>();
 

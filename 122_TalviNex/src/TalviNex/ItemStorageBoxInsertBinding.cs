@@ -16,7 +16,7 @@ namespace TalviNex
         [SerializeField] private UnityEvent<ItemInfo> OnAction = null;
         
         public virtual InventoryTooltipMenuItems.TooltipItems TooltipItem =>
-            InventoryTooltipMenuItems.TooltipItems.ItemStorageBoxInsertSingle;
+            InventoryTooltipMenuItems.TooltipItems.ItemStorageBoxInsert;
 
         public virtual void SetUp(ItemInfo itemInfo)
         {
@@ -41,7 +41,7 @@ namespace TalviNex
                 
                 if (successInsertCount < itemInfo.Amount)
                 {
-                    NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.System, Priority.Low,
+                    NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.SystemMessage, Priority.Low,
                         new SystemMessageFormat(_insertFailureNotificationText.GetLocalizedString()));
                 }
 
