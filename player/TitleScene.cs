@@ -38,8 +38,12 @@ namespace TalviNex.Player
             ("InputSettings", "Input Settings"), ("Credits", "Credits"), ("Quit", "Quit"),
         };
 
+        /// <summary>The player's version (the build's bundle version).</summary>
+        public const string Version = "2.5.0.0";
+
         public static void Start()
         {
+            Application.version = Version;
             Assets();
             Boot.Start(Name, Build);
         }
@@ -47,20 +51,23 @@ namespace TalviNex.Player
         /// <summary>What the game loads from Resources and the string tables, put there before the boot.</summary>
         public static void Assets()
         {
+            Application.version = Version;
             foreach (var (key, text) in Menu) LocalizationSettings.RegisterString(Table, key, text);
             LocalizationSettings.RegisterString(Table, "PressAnyKey", "Press any key");
             LocalizationSettings.RegisterString(Table, "ExpiredSave", "This save was made by an older version and can no longer be loaded.");
             LocalizationSettings.RegisterString(Table, "KeyConflict", "Some keys are bound twice. Please check the input settings.");
             LocalizationSettings.RegisterString(Table, "Preset", "Preset");
 
+            Resources.Unregister("GameLevels");
+            Resources.Register("GameLevels", Rows.Asset<GameLevel>("Train0", "_startupScenes", new[] { "Train0", "Train0_Background" }));
             var actions = InputActions();
             Prefab("GameInputManager", go =>
             {
+                Rows.Set(go.AddComponent<GameInputManager>(), "_inputActions", actions);
                 var input = go.AddComponent<PlayerInput>();
                 input.actions = actions;
                 input.defaultControlScheme = "Keyboard";
                 input.defaultActionMap = "UI";
-                Rows.Set(go.AddComponent<GameInputManager>(), "_inputActions", actions);
             });
             Prefab("CameraManager", go => Fill(go.AddComponent<CameraManager>(), 0));
             Prefab("GameVersionUI", go => Rows.Set(go.AddComponent<GameVersionUI>(), "_versionText", Add<TextMeshProUGUI>(go.transform, "Version")));
@@ -181,9 +188,10 @@ namespace TalviNex.Player
             black.enabled = false;
             black.color = new Color(0, 0, 0, 0);
 
-            var saveFileLoadUI = SaveFileLoadUI(canvas);
-            var settingUI = Add<SettingUI>(canvas, "SettingUI");
-            var inputSettingsPage = Add<PageUIView>(canvas, "InputSettingsPage");
+            var pages = Obj("PagesCanvas", null, typeof(Canvas)).transform;
+            var saveFileLoadUI = SaveFileLoadUI(pages);
+            var settingUI = SettingUI(pages);
+            var inputSettingsPage = Add<PageUIView>(pages, "InputSettingsPage");
             Add<TextMeshProUGUI>(inputSettingsPage.transform, "Title").text = "Input Settings";
             inputSettingsPage.gameObject.SetActive(false);
             var quiter = Add<ApplicationQuiter>(canvas);
@@ -243,15 +251,34 @@ namespace TalviNex.Player
             inputSettingsPage.OnCloseEvent += _ => Back();
             Cancel(() =>
             {
-                if (settingUI && ((GameObject)Get(settingUI, "_visual")).activeSelf) settingUI.Close();
-                else if (inputSettingsPage && inputSettingsPage.IsOpened) inputSettingsPage.Close();
+                if (inputSettingsPage && inputSettingsPage.IsOpened) inputSettingsPage.Close();
                 else if (saveFileLoadUI && saveFileLoadUI.IsOpened) saveFileLoadUI.Close();
             });
         }
 
+        /// <summary>The settings: one tab with its page of one entry; Cancel on an entry closes the settings.</summary>
+        static SettingUI SettingUI(Transform canvas)
+        {
+            var settingUI = Add<SettingUI>(canvas, "SettingUI");
+            var tabs = (SettingTabController)Get(settingUI, "_settingTabController");
+            tabs.transform.SetParent(((GameObject)Get(settingUI, "_visual")).transform, false);
+            Add<TextMeshProUGUI>(Add<SettingTab>(((GameObject)Get(tabs, "_tabParent")).transform, "DisplayTab").transform, "Label").text = "Display";
+            var page = Add<SettingPage>(((GameObject)Get(tabs, "_pageParent")).transform, "DisplayPage");
+            var scroll = (ScrollRect)Get(page, "_scrollRect");
+            scroll.content = Obj("Content", scroll.transform).GetComponent<RectTransform>();
+            Add<TextMeshProUGUI>(Add<SelectableUiElementWithMove>(scroll.content, "Brightness").transform, "Label").text = "Brightness";
+            ((UnityEngine.Events.UnityEvent)Get(tabs, "_onCancelEvent")).AddPersistentListener(settingUI, "Close");
+            return settingUI;
+        }
+
         static SaveFileLoadUIController SaveFileLoadUI(Transform canvas)
         {
-            GameObject Slot(string path) => Prefab(path, go => Fill(go.AddComponent<SaveFileSlot>(), 1));
+            GameObject Slot(string path) => Prefab(path, go =>
+            {
+                var slot = go.AddComponent<SaveFileSlot>();
+                Rows.Set(slot, "_selectable", go.AddComponent<SelectableUiElement>());
+                Fill(slot, 1);
+            });
             var showMore = Prefab("ShowMoreButton", go => Fill(go.AddComponent<ShowMoreButton>(), 1));
             var controller = Add<SaveFileLoadUIController>(canvas, "SaveFileLoadUI");
             var panel = (SaveFileSlotPanel)Get(controller, "_saveFileSlotPanel");
@@ -271,7 +298,8 @@ namespace TalviNex.Player
         /// <summary>The scenes the title's menu loads: stand-ins holding what their scripts need for the title's jobs.</summary>
         static void RegisterStandInScenes()
         {
-            foreach (var name in new[] { "Loading", "Gameplay", "Storyline", "Tutorial", "Cinematic_Train" }) SceneManager.RegisterScene(name);
+            foreach (var name in new[] { "Loading", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }) SceneManager.RegisterScene(name);
+            SceneManager.RegisterSceneBuilder("Gameplay", scene => new GameObject("Ellie") { tag = "Player" });
             SceneManager.RegisterSceneBuilder("Credits", scene =>
             {
                 var page = Add<CreditsPageUIView>(null, "CreditsPage");

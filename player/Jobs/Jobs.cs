@@ -15,6 +15,8 @@ namespace TalviNex.Player
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+            ["title-saved"] = TitleJobs.Saved,
+            ["title-expired"] = TitleJobs.Expired,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
