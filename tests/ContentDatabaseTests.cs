@@ -76,5 +76,23 @@ namespace TalviNex.Tests
             Assert.Contains("BrokenProp: no workbench stats", text);
             Assert.Matches(@"Lamp \(Rare\) (8\d|9\d|10\d|11\d),", text);
         }
+
+        [Fact]
+        public void CatActionsFollowMergedWeightsAndPathsRunThroughTheGraph()
+        {
+            var text = Run("catdata");
+            Assert.Matches(@"after Up, 1000 picks: Lie_A 1\d\d, Lie_B 3\d\d, Walk_A 1\d\d, Walk_B 3\d\d\n", text);
+            Assert.Matches(@"after Lie, 1000 picks: Lie_A \d+, Lie_B \d+, Sleep_A \d+, Sleep_B \d+, Walk_A 1\d\d, Walk_B 4\d\d\n", text);
+            Assert.Contains("path Sleep -> Rest: Sleep > Lie > Up > Down > Rest; Run -> Sleep: Up > Lie > Sleep", text);
+            Assert.Contains("unlocked cats: Milo, Nabi", text);
+            Assert.Contains("zone B unlocked, cats: Milo, Coco, Nabi", text);
+        }
+
+        [Fact]
+        public void CatPathBetweenUnconnectedActionsIsEmpty()
+        {
+            CatDataJob.Setup();
+            Assert.Empty(CatDataJob.Graph.GetPath(Cat.CatActionDataAsset.CatAction.Sleep, (Cat.CatActionDataAsset.CatAction)99));
+        }
     }
 }

@@ -14,6 +14,7 @@ namespace TalviNex.Player
             ["prices"] = PricesJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
+            ["catdata"] = CatDataJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 
