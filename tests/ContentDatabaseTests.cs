@@ -94,5 +94,15 @@ namespace TalviNex.Tests
             CatDataJob.Setup();
             Assert.Empty(CatDataJob.Graph.GetPath(Cat.CatActionDataAsset.CatAction.Sleep, (Cat.CatActionDataAsset.CatAction)99));
         }
+
+        [Fact]
+        public void PropDatabaseLoadsTheLabelledAssetsAndFindsThemByIdOrItem()
+        {
+            var text = Run("props");
+            Assert.Contains("loaded: 3 assets, props Chair01, Stool01, space materials Floor01", text);
+            Assert.Contains("Chair01: main category furniture, theme forest rarity ratio 0.25, after Left comes Back, before Front Back", text);
+            Assert.Contains("Chair01 Left sprite: loaded, same on the next fetch: True, Floor01 as PropData: False", text);
+            Assert.Contains("item with PropID Stool01: Stool01; item without: False", text);
+        }
     }
 }

@@ -15,6 +15,7 @@ namespace TalviNex.Player
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
             ["catdata"] = CatDataJob.Run,
+            ["props"] = PropsJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 
