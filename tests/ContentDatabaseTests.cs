@@ -104,5 +104,16 @@ namespace TalviNex.Tests
             Assert.Contains("Chair01 Left sprite: loaded, same on the next fetch: True, Floor01 as PropData: False", text);
             Assert.Contains("item with PropID Stool01: Stool01; item without: False", text);
         }
+
+        [Fact]
+        public void KeyBindingAndPresetTablesListTheirEntries()
+        {
+            var text = Run("keybinding");
+            Assert.Contains("allowed controls: <Keyboard>/*, <Gamepad>/*; common groups: 1", text);
+            Assert.Contains("common: Rebind (setting False) Interact on <Keyboard>/e -> Interact, Talk", text);
+            Assert.Contains("group: ReadOnly (setting False) Menu on <Keyboard>/escape -> Pause\n", text);
+            Assert.Contains("group: InputPreset (setting True)", text);
+            Assert.Contains("preset: Interact -> default", text);
+        }
     }
 }

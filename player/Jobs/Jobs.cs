@@ -16,6 +16,7 @@ namespace TalviNex.Player
             ["workbench"] = WorkbenchJob.Run,
             ["catdata"] = CatDataJob.Run,
             ["props"] = PropsJob.Run,
+            ["keybinding"] = KeyBindingJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 
