@@ -115,5 +115,14 @@ namespace TalviNex.Tests
             Assert.Contains("group: InputPreset (setting True)", text);
             Assert.Contains("preset: Interact -> default", text);
         }
+
+        [Fact]
+        public void TargetSearchFindsTargetsInTheConeOrCloseByAndInLineOfSight()
+        {
+            var text = Run("targetsearch");
+            Assert.Contains("in sight: Slime (Small, Basic), Fox (Medium, Unique)\n", text);
+            Assert.Contains("wall gone, searcher moved up: Slime (Small, Basic), Golem (Large, Basic), Bird (Small, Basic)\n", text);
+            Assert.Contains("stopped: 0 targets", text);
+        }
     }
 }

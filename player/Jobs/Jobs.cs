@@ -17,6 +17,7 @@ namespace TalviNex.Player
             ["catdata"] = CatDataJob.Run,
             ["props"] = PropsJob.Run,
             ["keybinding"] = KeyBindingJob.Run,
+            ["targetsearch"] = TargetSearchJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 

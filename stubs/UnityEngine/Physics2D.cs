@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Physics2D (Unity Physics2D module): settings and ignore pairs kept; no simulation, so queries
-// find nothing. Distance is measured between collider bounds.
+// Stand-in for UnityEngine.Physics2D (Unity Physics2D module): settings and ignore pairs kept; no simulation. Distance,
+// OverlapCircle (with a filter) and Raycast work on the live colliders' bounds in the x-y plane; other queries find nothing.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -49,7 +50,31 @@ namespace UnityEngine
         }
         public static Vector2 ClosestPoint(Vector2 position, Collider2D collider) => collider.bounds.ClosestPoint(position);
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => default;
+        static IEnumerable<Collider2D> Colliders(ContactFilter2D f) => Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled && (f.useTriggers || !c.isTrigger)
+            && (!f.useLayerMask || (f.layerMask.value & (1 << c.gameObject.layer)) != 0)
+            && (!f.useDepth || c.transform.position.z >= f.minDepth && c.transform.position.z <= f.maxDepth));
+        static bool Hit(Bounds b, Vector2 o, Vector2 d, out float t)
+        {
+            float near = 0, far = float.PositiveInfinity;
+            for (int i = 0; i < 2; i++)
+            {
+                if (Mathf.Abs(d[i]) < 1e-6f) { if (o[i] < b.min[i] || o[i] > b.max[i]) { t = 0; return false; } continue; }
+                float t1 = (b.min[i] - o[i]) / d[i], t2 = (b.max[i] - o[i]) / d[i];
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            t = near;
+            return near <= far;
+        }
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            RaycastHit2D best = default;
+            var filter = new ContactFilter2D { useTriggers = queriesHitTriggers, useLayerMask = true, layerMask = layerMask, useDepth = true, minDepth = minDepth, maxDepth = maxDepth };
+            foreach (var c in Colliders(filter))
+                if (Hit(c.bounds, origin, direction.normalized, out var t) && t <= distance && (!best || t < best.distance))
+                    best = new RaycastHit2D { collider = c, distance = t, point = origin + direction.normalized * t, fraction = t / distance };
+            return best;
+        }
         public static int Raycast(Vector2 origin, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
         public static int Raycast(Vector2 origin, Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity) { results.Clear(); return 0; }
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => new RaycastHit2D[0];
@@ -74,7 +99,12 @@ namespace UnityEngine
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) => new Collider2D[0];
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => null;
         public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results) => 0;
-        public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, List<Collider2D> results)
+        {
+            results.Clear();
+            results.AddRange(Colliders(contactFilter).Where(c => Vector2.Distance(c.bounds.ClosestPoint(new Vector3(point.x, point.y, c.bounds.center.z)), point) <= radius));
+            return results.Count;
+        }
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) => new Collider2D[0];
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers) => 0;
         public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => null;
