@@ -63,7 +63,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
             {
                 foreach (var potionDefinition in PotionDefinitions)
                 {
-                    if (Encyclopedia.IsUnlocked(potionDefinition.name))
+                    if (TalviNex.Encyclopedia.IsUnlocked(potionDefinition.name))
                     {
                         return true;
                     }
@@ -681,7 +681,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
         private void NotifySystemMessage(LocalizedString messageString)
         {
             NotificationCenter.Notify(
-                NotificationPath.Default, Priority.Supporting,
+                NotificationPath.SystemMessage, Priority.Supporting,
                 new SystemMessageFormat(messageString.GetLocalizedString()));
         }
 
