@@ -124,5 +124,13 @@ namespace TalviNex.Tests
             Assert.Contains("wall gone, searcher moved up: Slime (Small, Basic), Golem (Large, Basic), Bird (Small, Basic)\n", text);
             Assert.Contains("stopped: 0 targets", text);
         }
+
+        [Fact]
+        public void ItemNamesComeFromTheItemTableByAssetName()
+        {
+            var text = Run("itemnames");
+            Assert.Contains("Gem#2: entry Gem_Name, name 'Gem', description 'A shining stone'", text);
+            Assert.Contains("Shell: 'SeaShell'; Missing: none", text);
+        }
     }
 }

@@ -18,6 +18,7 @@ namespace TalviNex.Player
             ["props"] = PropsJob.Run,
             ["keybinding"] = KeyBindingJob.Run,
             ["targetsearch"] = TargetSearchJob.Run,
+            ["itemnames"] = ItemNamesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 
