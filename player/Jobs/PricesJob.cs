@@ -2,6 +2,7 @@
 using System.IO;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
+using Opsive.UltimateInventorySystem.Exchange;
 using TalviNex.Core.ContentDatabase;
 using static TalviNex.Core.ContentDatabase.MerchantItemTradingTableAsset;
 using static TalviNex.Core.ContentDatabase.ShopSellMultiplierTableAsset;
@@ -22,7 +23,11 @@ namespace TalviNex.Player
             Shell = Define("Shell", valuable);
             var record = typeof(ShopSellMultiplierRecord);
             Rows.Database(
-                Rows.Asset<ItemPriceTableAsset>("ItemPriceTableAsset", "_priceInfos", new object[] { Price(Gem, 1000, 0), Price(Herb, 50, 30) }),
+                Rows.Asset<ItemPriceTableAsset>("ItemPriceTableAsset", "_priceInfos", new object[] { Price(Gem, 1000, 0), Price(Herb, 50, 30), Price(Shell, 25, 0) }),
+                Rows.Asset<ItemPriceRuleTableAsset>("ItemPriceRuleTableAsset", "_itemPriceRules", new object[] { new IntrinsicValuePriceRule() }),
+                Rows.Asset<CurrencyInfoTableAsset>("CurrencyInfoTableAsset", "_fields", new object[] { Coin(CurrencyAlias.Money), Coin(CurrencyAlias.WitchMoney), Coin(CurrencyAlias.Ritoring) }),
+                Rows.Asset<NPCMerchantTableAsset>("NPCMerchantTableAsset", "_fields", new SerializableDictionary<string, MerchantInfo> {
+                    ["Anna"] = Rows.Make<MerchantInfo>("Currency", Currency.Create("WitchMoney", (uint)CurrencyAlias.WitchMoney)) }),
                 Rows.Asset<ShopSellMultiplierTableAsset>("ShopSellMultiplierTableAsset", "_defaultSaleMultiplier", 0.5f, "_records", new object[] {
                     Rows.Make<ShopSellMultiplierRecord>("_id", "Anna",
                         "_itemDefinitionMultiplierInfos", new[] { Rows.Make(Rows.Nested(record, "ItemDefinitionMultiplierInfo"), "_itemDefinition", Gem, "_multiplier", 0.8f) },
@@ -35,6 +40,8 @@ namespace TalviNex.Player
                             Rows.Make<Rule>("ScoreFormula", ItemTradingScoreFormula.Type.NormalIngredients, "ItemDefinitions", new object[] { Herb }, "ItemCategories", new object[0]),
                             Rows.Make<Rule>("ScoreFormula", ItemTradingScoreFormula.Type.OneItemTenPoint, "ItemDefinitions", new object[0], "ItemCategories", new object[] { valuable }) }) }) }));
         }
+
+        static CurrencyInfo Coin(CurrencyAlias alias) => Rows.Make<CurrencyInfo>("Currency", Currency.Create(alias.ToString(), (uint)alias));
 
         static ItemDefinition Define(string name, ItemCategory category)
         {
@@ -56,6 +63,9 @@ namespace TalviNex.Player
                 var multiplier = ShopSellMultiplierTableAsset.GetMultiplier("Anna", InventorySystemManager.CreateItem(definition));
                 output.WriteLine($"{definition.name}: buy {prices.GetItemPrice(definition, true, multiplier)}, Anna's sell multiplier {multiplier}, sell {prices.GetItemPrice(definition, false, multiplier)}, Bob's multiplier {ShopSellMultiplierTableAsset.GetMultiplier("Bob", InventorySystemManager.CreateItem(definition))}");
             }
+            var rules = ContentDatabaseHandler.GetTable<ItemPriceRuleTableAsset>(null);
+            var currency = ContentDatabaseHandler.GetTable<CurrencyInfoTableAsset>(null).GetCurrencyInfo("Anna").Currency;
+            output.WriteLine($"Anna's currency: {currency.name}; Gem costs {rules.GetPurchasePrice(Gem, CurrencyAlias.Money).Amount} Money, Herb sells to Anna for {rules.GetSalePrice(Herb, CurrencyAlias.WitchMoney, 0.6f).Amount} WitchMoney, Shell costs {rules.GetPurchasePrice(Shell, CurrencyAlias.Ritoring).Amount} Ritoring");
             var offer = MerchantItemTradingTableAsset.Table["Anna"].Offers[0];
             output.WriteLine($"Anna offers {offer.OfferingItem.name} for {offer.EvaluatedRequireScorePerItem} points; each Herb gives {offer.EvaluateGiveScore(Herb)}, Gem {offer.EvaluateGiveScore(Gem)}, Shell (no intrinsic value) {offer.EvaluateGiveScore(Shell)}");
             return 0;
