@@ -11,7 +11,10 @@ namespace TalviNex.Player
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
             ["contenttables"] = ContentTablesJob.Run,
+            ["credits"] = CreditsJob.Run,
+            ["indicators"] = IndicatorsJob.Run,
             ["prices"] = PricesJob.Run,
+            ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
             ["catdata"] = CatDataJob.Run,
