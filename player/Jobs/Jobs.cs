@@ -18,7 +18,14 @@ namespace TalviNex.Player
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
+            ["catdata"] = CatDataJob.Run,
+            ["props"] = PropsJob.Run,
+            ["keybinding"] = KeyBindingJob.Run,
+            ["targetsearch"] = TargetSearchJob.Run,
+            ["itemnames"] = ItemNamesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+            ["title-saved"] = TitleJobs.Saved,
+            ["title-expired"] = TitleJobs.Expired,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
