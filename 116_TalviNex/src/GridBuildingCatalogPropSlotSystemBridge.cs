@@ -191,7 +191,7 @@ namespace TalviNex
             ItemInfo itemInfo = new ItemInfo(itemDefinition, amount);
             
             // Space is checked before removing props, so a full inventory never loses props.
-            if (inventory.CanAddItem(itemInfo) < amount)
+            if (InventoryUtility.CanAddItem(inventory, itemInfo) < amount)
             {
                 Debug.Log($"[GridBuildingCatalogUI] 인벤토리 공간이 부족하여 '{propID}' 프롭을 아이템화 할 수 없습니다.");
                 _systemMessages.NotifySystemMessage_FailurePropToItemByNotEnoughInventory();
@@ -207,7 +207,7 @@ namespace TalviNex
             
             // The item is added only after Remove succeeds, so props and items are never both lost
             // or both kept.
-            inventory.AddItem(itemInfo, notificationType: InventoryUtility.NotificationType.Item);
+            InventoryUtility.AddItem(inventory, itemInfo, notification: InventoryUtility.NotificationType.Default);
             
             _uiController.Refresh(GridBuildingCatalogUI.RefreshFlag.Refresh);
             

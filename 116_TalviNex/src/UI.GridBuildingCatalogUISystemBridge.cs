@@ -120,7 +120,7 @@ namespace TalviNex
             var filteredItems = items
             .Select(item => new PropSlotData
             {
-                Type = PropSlotData.PropSlotDataType.Prop,
+                Type = PropSlotData.PropSlotDataType.GridBuildingCatalogData,
                 GridBuildingAsset = item.GridBuildingAsset,
                 IsDisabled = uiData.GridSpace.UnplaceableCategory.Contains(item.GridBuildingAsset.SubCategoryGUID),
                 IsPlaced = item.AmountOfUses > 0,

@@ -135,7 +135,7 @@ namespace TalviNex.GridBuildingSystem.UI
                 // reset position.
                 if (_refreshDirty.HasFlag(RefreshFlag.ResetGridIndex))
                 {
-                    _propSlotPresenter.ResetGridIndex();
+                    _propSlotPresenter.ResetGridIndex(false);
                 }
 
                 if (_refreshDirty.HasFlag(RefreshFlag.Refresh))

@@ -12,7 +12,6 @@ using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core;
 using TalviNex.UI.GridBuildingSystem.Shared;
 using TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem;
-using TalviNex.UI.Core.UVMP.ViewModel;
 
 namespace TalviNex.GridBuildingSystem.UI
 {
@@ -73,7 +72,7 @@ namespace TalviNex.GridBuildingSystem.UI
 
                 // Normal slots never show ingredients; other types look up a recipe, and if none
                 // is found the ingredient view keeps whatever state it had before.
-                if(data.Type == PropSlotData.PropSlotDataType.Normal)
+                if(data.Type == PropSlotData.PropSlotDataType.GridBuildingCatalogData)
                 {
                     _craftingIngredientsView.SetActive(false);
                 }

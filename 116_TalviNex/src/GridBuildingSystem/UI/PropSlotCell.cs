@@ -4,7 +4,6 @@ using FancyScrollView;
 using NaughtyAttributes;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.CollectiblesCraftingSystem;
-using TalviNex.Item;
 using static TalviNex.UI.NameIndicator;
 using TalviNex.UI.Reform;
 using Opsive.UltimateInventorySystem.Core;
@@ -14,7 +13,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using TalviNex.Utility.Runtime;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
 
@@ -56,7 +54,7 @@ namespace TalviNex.GridBuildingSystem.UI
         /// </summary>
         public string PropID => _slotData.GridBuildingAsset.ID;
         
-        public PropSlotData.PropSlotDataType Type => _slotData?.Type ?? PropSlotData.PropSlotDataType.Normal;
+        public PropSlotData.PropSlotDataType Type => _slotData?.Type ?? PropSlotData.PropSlotDataType.GridBuildingCatalogData;
 
         bool INameProvider.IsAvailable => !IsEmpty;
         string INameProvider.Name => _slotData?.Name ?? "null";
@@ -99,7 +97,7 @@ namespace TalviNex.GridBuildingSystem.UI
             _slotData = itemData;
             IsEmpty = _slotData == null;
 
-            var isNormal = _slotData?.Type == PropSlotData.PropSlotDataType.Normal;
+            var isNormal = _slotData?.Type == PropSlotData.PropSlotDataType.GridBuildingCatalogData;
             _propThumbnail.gameObject.SetActive(!IsEmpty);
             _propCountText.gameObject.SetActive(!IsEmpty && isNormal);
             // The craftable badge applies only to non-normal slots.

@@ -42,6 +42,9 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
 
         private void AddDeliveryQuestData(List<DeliveryQuestData> deliveryQuestDataList)
         {
+            // Buttons hooked by an earlier open are unhooked, so only this open's first button is selected.
+            foreach (var themeButton in _themeDeliveryQuestButtons)
+                _individualNpcQuestPageUIView.OnShowCompletedEvent -= themeButton.Select;
             foreach (var (themeType, themeQuestDatas) in ClassifyQuestData(deliveryQuestDataList))
             {
                 if (themeQuestDatas.Count > 0)

@@ -55,8 +55,10 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
             if (!firstItem.TryGetComponent<QuestListContainerItemUIViewModel>(out var questListContainerItemUIViewModel))
                 return;
 
-            // Only the first row is hooked, so it gets selected when the page is shown; this adds
-            // one more handler on every data update.
+            // Only the first row is hooked, so it gets selected when the page is shown; the rows
+            // hooked by earlier updates are unhooked first.
+            foreach (var item in _containerItems)
+                _individualNpcQuestPageUIView.OnShowCompletedEvent -= item.Select;
             _individualNpcQuestPageUIView.OnShowCompletedEvent += questListContainerItemUIViewModel.Select;
         }
         
@@ -76,6 +78,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
             _containerItems.Remove(itemViewModel);
             itemViewModel.OnSubmit -= OnItemSubmitted.Invoke;
             itemViewModel.OnSelect -= OnItemSelected.Invoke;
+            _individualNpcQuestPageUIView.OnShowCompletedEvent -= itemViewModel.Select;
         }
         private void UpdatePreviewPage(int index)
         {
