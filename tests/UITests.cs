@@ -1,5 +1,9 @@
 using System.IO;
 using TalviNex.Player;
+using TalviNex.UI.EntityIndication.ViewModels;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Localization;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -53,6 +57,50 @@ namespace TalviNex.Tests
             Assert.Contains("shown: selected OK, map UI, background True, texts ", text);
             Assert.Contains("OK | Notice | Could not save.", text);
             Assert.Contains("submitted: callback True, popup gone True, selected Play, map Gameplay", text);
+        }
+
+        [Fact]
+        public void CreditHeaderLevelIsClampedAndARowWithoutRoleCentresItsNames()
+        {
+            CreditsJob.Setup();
+            CreditsJob.Page.Open();
+            CreditsJob.Header.Level = 7;
+            Assert.Equal(3, CreditsJob.Header.Level);
+            Assert.Equal(CreditsJob.Header.HeaderLevel3Size, CreditsJob.Header.FontSize);
+            var names = new UI.Credits.ViewModels.CreditNamesModel();
+            names.AddName("Ada");
+            CreditsJob.Names.SetContent(names);
+            var column = CreditsJob.Names.GetComponentInChildren<UI.Credits.ViewModels.NameCreditColumnListContainerUIViewModel>();
+            Assert.Equal(TMPro.HorizontalAlignmentOptions.Center, column.NameHorizontalAlignment);
+            Assert.False(column.transform.parent.Find("Role").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void IndicatorRulesAnyModeAndHiddenHud()
+        {
+            IndicatorsJob.Setup();
+            var hold = IndicatorsJob.Group.Indicators[0];
+            hold.CheckAnyRulesQualified = true;
+            EntityIndicatorGroupUIViewModel.RefreshAllIndicatorGroups();
+            Assert.Equal(hold, IndicatorsJob.Group.DisplayingIndicator);
+            HUDVisibilityController.Hide();
+            hold.CheckAnyRulesQualified = false;
+            EntityIndicatorGroupUIViewModel.RefreshAllIndicatorGroups();
+            Assert.Null(IndicatorsJob.Group.DisplayingIndicator);
+        }
+
+        [Fact]
+        public void PopupIgnoresSubmitUntilItsShowAnimationEnds()
+        {
+            PopupJob.Setup();
+            var confirmed = false;
+            var popup = OneButtonPopup.Show(false, new LocalizedString("UI", "SaveFailed"), null, () => confirmed = true);
+            PlayerLoopRunner.RunFrames(2);
+            Assert.False(popup.transform.Find("Background").gameObject.activeSelf);
+            ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunSeconds(1.5f);
+            Assert.False(confirmed);
+            Assert.True(popup != null);
         }
     }
 }
