@@ -70,6 +70,8 @@ namespace TalviNex.Player
                 input.defaultActionMap = "UI";
             });
             Prefab("CameraManager", go => Fill(go.AddComponent<CameraManager>(), 0));
+            Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
+                Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariableMetadataBundle", "_bundle", new object[0])));
             Prefab("GameVersionUI", go => Rows.Set(go.AddComponent<GameVersionUI>(), "_versionText", Add<TextMeshProUGUI>(go.transform, "Version")));
             Prefab("PopupCanvas/PopupCanvas", go => { go.AddComponent<Canvas>(); Fill(go.AddComponent<ViewportBorder>(), 0); });
             Prefab("DefaultPopupPrefabs/OneButtonPopup", go => Popup<OneButtonPopup>(go, "_button"));
