@@ -96,8 +96,8 @@ namespace TalviNex.Player
                 }).ToArray());
             });
 
-            var submit = Rows.Asset<InputControlInfo>("UI_Submit", "_id", "UI/Submit", "_inputControl", "<Keyboard>/enter");
-            var cancel = Rows.Asset<InputControlInfo>("UI_Cancel", "_id", "UI/Cancel", "_inputControl", "<Keyboard>/escape");
+            var submit = Rows.Asset<InputControlInfo>("UI_Submit", "_id", "UI/Submit", "_inputControl", "<Keyboard>/enter", "_useAllActionsFromControl", true);
+            var cancel = Rows.Asset<InputControlInfo>("UI_Cancel", "_id", "UI/Cancel", "_inputControl", "<Keyboard>/escape", "_useAllActionsFromControl", true);
             KeyBindingInfo Info(InputControlInfo control) => Rows.Make<KeyBindingInfo>("_type", KeyBindingInfo.InfoType.Rebind, "_inputControlInfo", control);
             var old = Resources.Load<ContentDatabaseAsset>(ContentDatabaseAsset.ASSET_PATH);
             if (old) foreach (var table in old.Tables) UnityEngine.Object.DestroyImmediate(table);

@@ -181,6 +181,22 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void KeysBoundTwiceShowTheConflictPopupThenTheInputSettingsPageBeforeTheMenu()
+        {
+            FirstRun();
+            ToMenu();
+            PlayerPrefs.SetString("System_Settings_Input", "{\"Version\":2,\"PresetIndex\":0,\"Overrides\":{\"UI/Cancel\":{\"OverridePath\":\"<Keyboard>/enter\"}}}");
+            ToMenu(firstRun: false);
+            Assert.Contains("Some keys are bound twice. Please check the input settings.", Screen());
+            Press("enter", 3);
+            Assert.Contains("Input Settings", Screen());
+            Assert.DoesNotContain("New Game", Screen());
+            Press("enter", 3);
+            Assert.False(InputSettingsSetter.IsLoadConflictResolutionActive);
+            Assert.Contains("> New Game", Screen());
+        }
+
+        [Fact]
         public void SaveFilesAreListedOldestFirstSoTheLastIsTheNewest()
         {
             FirstRun();
