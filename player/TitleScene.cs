@@ -26,7 +26,7 @@ namespace TalviNex.Player
 {
     public static class TitleScene
     {
-        public const string Name = "Title";
+        public const string Name = "TitleScene";
         public const string Table = "Title";
         /// <summary>Length of the opening timeline, in seconds.</summary>
         public const double OpeningDuration = 4;
@@ -308,7 +308,7 @@ namespace TalviNex.Player
                 Add<TextMeshProUGUI>(page.transform, "Credits").text = "Credits";
                 var caller = new GameObject("LoadTitleSceneCaller").AddComponent<LoadTitleSceneCaller>();
                 var titleScene = new SceneReference();
-                Rows.Set(titleScene, "_scenePath", "Assets/Scenes/Title.unity");
+                Rows.Set(titleScene, "_scenePath", "Assets/Scenes/" + Name + ".unity");
                 Rows.Set(caller, "_titleScene", titleScene);
                 page.OnCloseCompletedEvent += _ => caller.Execute();
                 page.Open();

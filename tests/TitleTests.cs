@@ -86,7 +86,12 @@ namespace TalviNex.Tests
             FirstRun();
             ToMenu();
             TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 7, 21, 0, 0));
+            var loads = new System.Collections.Generic.List<string>();
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> record = (scene, _) => loads.Add(scene.name);
+            SceneManager.sceneLoaded += record;
             Press("enter", 12);
+            SceneManager.sceneLoaded -= record;
+            Assert.Equal(new[] { "Loading", "Gameplay", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }, loads);
             Assert.All(new[] { "Gameplay", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }, s => Assert.True(Loaded(s), s));
             Assert.False(Loaded("Loading"));
             Assert.False(Loaded(TitleScene.Name));
@@ -105,9 +110,16 @@ namespace TalviNex.Tests
             var history = SaveHistory.List.ToArray();
             SaveHistory.Clear();
             ToMenu();
+            var runs = new System.Collections.Generic.List<string>();
+            System.Collections.IEnumerator Record(string name) { runs.Add($"{name}: Gameplay {Loaded("Gameplay")}, Tutorial {Loaded("Tutorial")}"); yield break; }
+            var operations = new[] { OrderableOperation.Priority.Low, OrderableOperation.Priority.VeryHigh, OrderableOperation.Priority.High }
+                .Select(p => new OrderableOperation(() => Record(p.ToString()), 0, p)).ToArray();
+            foreach (var o in operations) SaveOperationHandler.RegisterOperationToEvent(o, o);
             Press("down");
             Assert.Contains("> Continue", Screen());
             Press("enter", 10);
+            foreach (var o in operations) SaveOperationHandler.UnregisterOperationToEvent(o, o);
+            Assert.Equal(new[] { "VeryHigh: Gameplay False, Tutorial False", "High: Gameplay True, Tutorial False", "Low: Gameplay True, Tutorial True" }, runs);
             Assert.True(Loaded("Gameplay"));
             Assert.False(Loaded(TitleScene.Name));
             Assert.Equal(history, SaveHistory.List);
