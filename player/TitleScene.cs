@@ -43,7 +43,6 @@ namespace TalviNex.Player
 
         public static void Start()
         {
-            Application.version = Version;
             Assets();
             Boot.Start(Name, Build);
         }
@@ -110,7 +109,7 @@ namespace TalviNex.Player
                 Rows.Asset<InputPresetTableAsset>("InputPresetTableAsset", "_inputPresets", new object[]
                 {
                     new InputPreset { DisplayName = new LocalizedString(Table, "Preset"), OverrideEntries = new InputPreset.OverrideEntry[0] },
-                    new InputPreset { DisplayName = new LocalizedString(Table, "Preset"), OverrideEntries = new[] { new InputPreset.OverrideEntry { ID = "UI/Submit", OverridePath = "<Keyboard>/space" } } },
+                    new InputPreset { DisplayName = new LocalizedString(Table, "Preset"), OverrideEntries = new[] { new InputPreset.OverrideEntry { ID = "UI/Cancel", OverridePath = "<Keyboard>/backspace" } } },
                 }) }));
             Rows.Set(typeof(ContentDatabaseAsset), "_instance", null);
         }

@@ -157,6 +157,19 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void SettingsOpenTheirPageAndCancelOnAnEntryClosesThemBackToTheMenu()
+        {
+            FirstRun();
+            ToMenu();
+            Press("down");
+            Press("enter", 2);
+            Assert.Equal(new[] { "Display", "> Brightness" }, Screen().Skip(1));
+            Press("esc", 2);
+            Assert.DoesNotContain("Brightness", Screen());
+            Assert.Contains("> Settings", Screen());
+        }
+
+        [Fact]
         public void CreditsLoadTheCreditsSceneAndCancelReturnsToTheTitle()
         {
             FirstRun();
