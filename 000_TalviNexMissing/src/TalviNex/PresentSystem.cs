@@ -26,13 +26,13 @@ namespace TalviNex
         private static OrderableOperation _saveOperation;
         private static OrderableOperation _loadOperation;
 
-        public static event Action<string, string> OnPresentUnlocked;
+        public static event Action<string, string> OnSetDynamicPresentData;
 
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
         private static void Initialize()
         {
             _knownPresents.Clear();
-            OnPresentUnlocked = null;
+            OnSetDynamicPresentData = null;
 
             if (_saveOperation != null)
                 SaveOperationHandler.UnregisterOperationToEvent(_saveOperation, _loadOperation);
@@ -59,7 +59,7 @@ namespace TalviNex
                 _knownPresents[characterID] = items = new HashSet<string>();
 
             if (items.Add(itemName))
-                OnPresentUnlocked?.Invoke(characterID, itemName);
+                OnSetDynamicPresentData?.Invoke(characterID, itemName);
         }
 
         private static IEnumerator Save()

@@ -11,5 +11,10 @@ namespace TalviNex.Core.ContentDatabase
     {
         public ItemDefinition ItemDefinition;
         public PresentRank PresentRank = PresentRank.Neutral;
+
+        /// <summary>
+        /// Not listed in the villager's note (and not needed to complete it).
+        /// </summary>
+        public bool HideFromUI;
     }
 }
