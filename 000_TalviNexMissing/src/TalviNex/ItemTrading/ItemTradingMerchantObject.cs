@@ -8,7 +8,7 @@ using TalviNex.Core.ContentDatabase;
 using TalviNex.UI.NewInventory.Contents;
 using UnityEngine;
 
-namespace TalviNex
+namespace TalviNex.ItemTrading
 {
     /// <summary>
     /// A villager who trades items for items: its offers are the record of MerchantItemTradingTableAsset under its
