@@ -8,7 +8,7 @@ namespace TalviNex.UI.Core.UVMP.Components
     /// transition and deactivates it; each step calls its hook for subclasses and raises its event
     /// for the page's view model.
     /// </summary>
-    public class PageUIView : UIView
+    public class PageUIView : UIView, IUIController
     {
         private IEnumerator _transition;
 
@@ -60,6 +60,22 @@ namespace TalviNex.UI.Core.UVMP.Components
             RunTransition(HideRoutine(useTransition));
         }
 
+        /// <summary>
+        /// Plays the show transition again after Hide, while the page stays open.
+        /// </summary>
+        public void Show(bool useTransition = true)
+        {
+            if (!IsOpened) return;
+
+            RunTransition(ShowAgainRoutine(useTransition));
+        }
+
+        void IUIController.Open(IUIData data) => Open(data);
+        void IUIController.Close() => Close();
+        void IUIController.Hide() => Hide();
+        void IUIController.Show() => Show();
+        void IUIController.ReceiveExtraData(IUIData extraData) { }
+
         protected virtual void OnOpen()
         {
         }
@@ -103,6 +119,18 @@ namespace TalviNex.UI.Core.UVMP.Components
 
             _transition = routine;
             StartCoroutine(routine);
+        }
+
+        private IEnumerator ShowAgainRoutine(bool useTransition)
+        {
+            if (useTransition)
+            {
+                yield return OnShowTransition();
+            }
+
+            _transition = null;
+            OnShowCompleted(!useTransition);
+            OnShowCompletedEvent?.Invoke(this);
         }
 
         private IEnumerator ShowRoutine(bool useTransition)
