@@ -3,7 +3,6 @@ using DG.Tweening;
 using JetBrains.Annotations;
 using TalviNex.UI.Core;
 using TMPro;
-using UnityConstants;
 using UnityEngine;
 using UnityEngine.Localization.Components;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.Input.KeyBinding;
 using TalviNex.UI.Core.UVMP.Components.Context;
 using TalviNex.UI.Core.UVMP.Components.FancyScrollView;
-using TalviNex.UI.Notification;
 using System.Linq;
 using TMPro;
 using UnityEngine;

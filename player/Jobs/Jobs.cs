@@ -11,10 +11,20 @@ namespace TalviNex.Player
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
             ["contenttables"] = ContentTablesJob.Run,
+            ["credits"] = CreditsJob.Run,
+            ["indicators"] = IndicatorsJob.Run,
             ["prices"] = PricesJob.Run,
+            ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
+            ["catdata"] = CatDataJob.Run,
+            ["props"] = PropsJob.Run,
+            ["keybinding"] = KeyBindingJob.Run,
+            ["targetsearch"] = TargetSearchJob.Run,
+            ["itemnames"] = ItemNamesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+            ["title-saved"] = TitleJobs.Saved,
+            ["title-expired"] = TitleJobs.Expired,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
