@@ -55,7 +55,7 @@ namespace TalviNex.Tests
             Assert.Contains("Gem: buy 1000, Anna's sell multiplier 0.8, sell 800, Bob's multiplier 0.5", text);
             Assert.Contains("Herb: buy 50, Anna's sell multiplier 0.6, sell 30,", text);
             Assert.Contains("Shell: buy 25,", text);
-            Assert.Contains("Anna's currency: WitchMoney; Gem costs 800 Money, Herb sells to Anna for 6 WitchMoney, Shell costs 4 Ritoring", text);
+            Assert.Contains("Anna's currency: WitchMoney; Gem costs 800 Money, Herb sells to Anna for 6 WitchMoney, Shell costs 4 Ritoring and sells for 15 WitchMoney", text);
             Assert.Contains("Anna offers Gem for 100 points; each Herb gives 7, Gem 10, Shell (no intrinsic value) 0", text);
         }
 

@@ -65,7 +65,7 @@ namespace TalviNex.Player
             }
             var rules = ContentDatabaseHandler.GetTable<ItemPriceRuleTableAsset>(null);
             var currency = ContentDatabaseHandler.GetTable<CurrencyInfoTableAsset>(null).GetCurrencyInfo("Anna").Currency;
-            output.WriteLine($"Anna's currency: {currency.name}; Gem costs {rules.GetPurchasePrice(Gem, CurrencyAlias.Money).Amount} Money, Herb sells to Anna for {rules.GetSalePrice(Herb, CurrencyAlias.WitchMoney, 0.6f).Amount} WitchMoney, Shell costs {rules.GetPurchasePrice(Shell, CurrencyAlias.Ritoring).Amount} Ritoring");
+            output.WriteLine($"Anna's currency: {currency.name}; Gem costs {rules.GetPurchasePrice(Gem, CurrencyAlias.Money).Amount} Money, Herb sells to Anna for {rules.GetSalePrice(Herb, CurrencyAlias.WitchMoney, 0.6f).Amount} WitchMoney, Shell costs {rules.GetPurchasePrice(Shell, CurrencyAlias.Ritoring).Amount} Ritoring and sells for {rules.GetSalePrice(Shell, CurrencyAlias.WitchMoney, 0.6f).Amount} WitchMoney");
             var offer = MerchantItemTradingTableAsset.Table["Anna"].Offers[0];
             output.WriteLine($"Anna offers {offer.OfferingItem.name} for {offer.EvaluatedRequireScorePerItem} points; each Herb gives {offer.EvaluateGiveScore(Herb)}, Gem {offer.EvaluateGiveScore(Gem)}, Shell (no intrinsic value) {offer.EvaluateGiveScore(Shell)}");
             return 0;
