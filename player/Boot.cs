@@ -21,6 +21,9 @@ namespace TalviNex.Player
         public static void Start(string firstScene, Action<Scene> buildFirstScene)
         {
             PlayerLoopRunner.Reset();
+            // The global variables' manager prefab, with no variables (a job fills the bundle it needs).
+            Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
+                Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[0])));
             foreach (var phase in BeforeScene) RunInitializers(phase);
             if (firstScene != null)
             {
