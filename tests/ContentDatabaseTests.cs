@@ -25,6 +25,7 @@ namespace TalviNex.Tests
             Assert.Contains("(\"ShopSellMultiplierTableAsset_Event\"): ShopSellMultiplierTableAsset_Event", text);
             Assert.Contains("QueryUniqueKeyTable<ShopSellMultiplierRecord>: Anna, Bob", text);
             Assert.Contains("Gem: 800, Iron: none", text);
+            Assert.Contains("storage for Chest_Large: 24, for WoodenChest: 12", text);
             Assert.Contains("IntrinsicValueEvaluator Herb: 40", text);
         }
 

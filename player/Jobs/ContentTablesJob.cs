@@ -10,7 +10,9 @@ namespace TalviNex.Player
     {
         public static void Setup() => Rows.Database(
             Rows.Asset<IntrinsicValueDataTable>("IntrinsicValueDataTable", "_records", new object[] { Value("Gem", 800), Value("Herb", 40) }),
-            Sell("ShopSellMultiplierTableAsset", "Anna"), Sell("ShopSellMultiplierTableAsset_Event", "Bob"));
+            Sell("ShopSellMultiplierTableAsset", "Anna"), Sell("ShopSellMultiplierTableAsset_Event", "Bob"),
+            Rows.Asset<StorageTableAsset>("StorageTableAsset", "_storageDictionary", new SerializableDictionary<string, StorageInformation> {
+                ["WoodenChest"] = new StorageInformation(null, 12), ["WoodenChest_Large"] = new StorageInformation(null, 24) }));
 
         static IntrinsicValueDataRecord Value(string id, int value) => Rows.Make<IntrinsicValueDataRecord>("ID", id, "Value", value);
 
@@ -24,6 +26,8 @@ namespace TalviNex.Player
             output.WriteLine($"GetTable<ShopSellMultiplierTableAsset>(\"ShopSellMultiplierTableAsset_Event\"): {ContentDatabaseHandler.GetTable<ShopSellMultiplierTableAsset>("ShopSellMultiplierTableAsset_Event").name}");
             output.WriteLine($"QueryTable<ShopSellMultiplierTableAsset>: {string.Join(", ", ContentDatabaseHandler.QueryTable<ShopSellMultiplierTableAsset>().Select(t => t.name))}");
             output.WriteLine($"QueryUniqueKeyTable<ShopSellMultiplierRecord>: {string.Join(", ", ContentDatabaseHandler.QueryUniqueKeyTable<ShopSellMultiplierRecord>().Select(x => x.key))}");
+            // As the storage description view finds a storage item's row: the first key containing the item's name.
+            output.WriteLine($"storage for Chest_Large: {ContentDatabaseHandler.QueryUniqueKeyTable<StorageInformation>(x => x.Item1.Contains("Chest_Large")).FirstOrDefault()?.Size}, for WoodenChest: {ContentDatabaseHandler.QueryUniqueKeyTable<StorageInformation>(x => x.Item1.Contains("WoodenChest")).FirstOrDefault()?.Size}");
             var values = ContentDatabaseHandler.GetTable<IntrinsicValueDataTable>(null);
             output.WriteLine($"IntrinsicValueDataTable Gem: {ContentDatabaseHandler.GetRecordOrDefault(values, "Gem")?.Value}, Iron: {ContentDatabaseHandler.GetRecordOrDefault(values, "Iron")?.Value.ToString() ?? "none"}");
             IntrinsicValueEvaluator.TryGetIntrinsicValue("Herb", out var herb);
