@@ -171,7 +171,7 @@ namespace TalviNex.Friendship
         }
 
         /// <summary>
-        /// The level must be below MaxLevel. MaxLevel itself and above are ignored.
+        /// The level may be at most MaxLevel. Levels above it are ignored.
         /// </summary>
         [LuaMethod(null, "호감도 레벨을 지정합니다. 최대 레벨보다 높게 올릴 수 없습니다.")]
         public static void SetFriendshipLevel(string characterID, int level)
@@ -180,7 +180,7 @@ namespace TalviNex.Friendship
                 !TryGetFriendshipTable(characterID, out var table))
                 return;
             
-            if (level >= table.MaxLevel) // 이미 최대 레벨이면 올리지 않습니다.
+            if (level > table.MaxLevel) // 최대 레벨보다 높게 올리지 않습니다.
                 return;
             
             data._level = level;

@@ -11,6 +11,7 @@ namespace TalviNex.Player
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
             ["contenttables"] = ContentTablesJob.Run,
+            ["friendship"] = FriendshipJob.Run,
             ["prices"] = PricesJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,

@@ -1,10 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace TalviNex
 {
     /// <summary>
     /// Random numbers beyond UnityEngine.Random: normal (Gaussian) samples kept within a range, points on the unit
-    /// circle.
+    /// circle, a random element of a list.
     /// </summary>
     public static class RandomExtensions
     {
@@ -39,6 +40,11 @@ namespace TalviNex
             Debug.LogWarning($"[{nameof(RandomExtensions)}] 평균 {mean}, 표준편차 {standardDeviation}로 [{min}, {max}] 범위의 값을 얻지 못했습니다.");
             return null;
         }
+
+        /// <summary>
+        /// One element picked uniformly; the list must not be empty.
+        /// </summary>
+        public static T RandomElement<T>(this IList<T> list) => list[Random.Range(0, list.Count)];
 
         public static Vector2 GetPointOnUnitCircle()
         {

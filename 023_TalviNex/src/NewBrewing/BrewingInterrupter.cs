@@ -102,5 +102,12 @@ namespace TalviNex.NewBrewing
         protected TPhaseData _phaseData { get; }
         
         protected TGoalData _goalData { get; }
+
+        protected BrewingInterrupter(BrewingPhaseProcessor processor) : base(processor)
+        {
+            _processor = (TProcessor)processor;
+            _phaseData = (TPhaseData)processor.BrewingStep.BrewingPhase;
+            _goalData = (TGoalData)processor.BrewingStep.GoalData;
+        }
     }
 }

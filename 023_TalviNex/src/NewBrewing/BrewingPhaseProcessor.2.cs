@@ -19,5 +19,11 @@ namespace TalviNex.NewBrewing
         /// 양조 목표 데이터입니다.
         /// </summary>
         protected TGoalData _goalData;
+
+        protected BrewingPhaseProcessor(Core.ContentDatabase.Brewing.Data.BrewingRecipe.BrewingStep step, Core.ContentDatabase.Brewing.Data.BrewingRecipe recipe) : base(step, recipe)
+        {
+            _phaseData = (TPhaseData)step.BrewingPhase;
+            _goalData = (TGoalData)step.GoalData;
+        }
     }
 }

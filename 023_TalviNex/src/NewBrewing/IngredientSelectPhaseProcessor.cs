@@ -112,7 +112,7 @@ namespace TalviNex.NewBrewing
 
             if (_brewingFlowPageViewModel)
             {
-                _brewingFlowPageViewModel.CurrentIngredientState = BrewingFlowPageUIViewModel.IngredientState.PreparingAnimationPlay;
+                _brewingFlowPageViewModel.CurrentIngredientState = BrewingFlowPageUIViewModel.IngredientState.Applying;
             }
 
             var isWrongIngredient = !_goalData.Ingredients.Contains(selectedItem);
@@ -126,7 +126,7 @@ namespace TalviNex.NewBrewing
 
                 if (_brewingFlowPageViewModel)
                 {
-                    _brewingFlowPageViewModel.CurrentIngredientState = BrewingFlowPageUIViewModel.IngredientState.PutInAnimationPlay;
+                    _brewingFlowPageViewModel.CurrentIngredientState = BrewingFlowPageUIViewModel.IngredientState.Rejected;
                 }
                 AddScore(-25f);
 

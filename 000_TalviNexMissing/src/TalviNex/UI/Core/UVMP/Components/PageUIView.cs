@@ -8,7 +8,7 @@ namespace TalviNex.UI.Core.UVMP.Components
     /// transition and deactivates it; each step calls its hook for subclasses and raises its event
     /// for the page's view model.
     /// </summary>
-    public class PageUIView : UIView
+    public class PageUIView : UIView, IUIController
     {
         private IEnumerator _transition;
 
@@ -59,6 +59,12 @@ namespace TalviNex.UI.Core.UVMP.Components
 
             RunTransition(HideRoutine(useTransition));
         }
+
+        void IUIController.Open(IUIData data) => Open(data);
+        void IUIController.Close() => Close();
+        void IUIController.Hide() => Hide();
+        void IUIController.Show() { if (IsOpened) RunTransition(ShowRoutine(true)); }
+        void IUIController.ReceiveExtraData(IUIData extraData) { }
 
         protected virtual void OnOpen()
         {
