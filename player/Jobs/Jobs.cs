@@ -12,9 +12,11 @@ namespace TalviNex.Player
         {
             ["contenttables"] = ContentTablesJob.Run,
             ["friendship"] = FriendshipJob.Run,
+            ["parade"] = ParadeJob.Run,
             ["prices"] = PricesJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
+            ["world"] = WorldJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
         };
 

@@ -1,0 +1,39 @@
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class WorldTests
+    {
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ParadeNodesAndFollowersTrailTheLeader()
+        {
+            var text = Run("parade");
+            Assert.Contains("at Start: Ellie <- Anna; Dog follows: True", text);
+            Assert.Contains("after talking to Bob: Ellie <- Anna <- Bob", text);
+            Assert.Contains("walked 6 right: Ellie (6.00, 0.00), Anna (5.58, 0.00), Bob (5.15, 0.00), Dog (5.00, 0.00), Cat (4.00, 0.00)", text);
+            Assert.Contains("walked 3 up: Ellie (6.00, 3.00), Anna (6.00, 2.55), Bob (5.99, 2.13), Dog (6.00, 2.00), Cat (6.00, 1.00)", text);
+            Assert.Contains("Cat: unfollow event\nAnna leaves the parade: Ellie <- Bob; Anna follows nobody: True", text);
+            Assert.Contains("walked 3 right: Ellie (9.00, 3.00), Anna (6.00, 2.55), Bob (8.54, 3.00), Dog (8.00, 3.00), Cat (6.00, 1.00)", text);
+        }
+
+        [Fact]
+        public void TearLightFollowsPlayerDistanceAnimatorFollowsMovementAndObjectsReset()
+        {
+            var text = Run("world");
+            Assert.Contains("player 3.5 from the tear: light 0.00\nplayer 2.0 from the tear: light 0.37\nplayer 1.0 from the tear: light 1.13\nplayer 0.3 from the tear: light 1.50", text);
+            Assert.Contains("targeted: flash 2.00, then 1.50", text);
+            Assert.Contains("villager walking down: Running True, look (0, -1)", text);
+            Assert.Contains("villager stopped: Standing True", text);
+            Assert.Contains("crates moved and reset: (0.00, 1.00, 0.00), (1.00, 1.00, 0.00)", text);
+        }
+    }
+}
