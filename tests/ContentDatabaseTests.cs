@@ -54,7 +54,8 @@ namespace TalviNex.Tests
             var text = Run("prices");
             Assert.Contains("Gem: buy 1000, Anna's sell multiplier 0.8, sell 800, Bob's multiplier 0.5", text);
             Assert.Contains("Herb: buy 50, Anna's sell multiplier 0.6, sell 30,", text);
-            Assert.Contains("Shell: buy 0,", text);
+            Assert.Contains("Shell: buy 25,", text);
+            Assert.Contains("Anna's currency: WitchMoney; Gem costs 800 Money, Herb sells to Anna for 6 WitchMoney, Shell costs 4 Ritoring", text);
             Assert.Contains("Anna offers Gem for 100 points; each Herb gives 7, Gem 10, Shell (no intrinsic value) 0", text);
         }
 
@@ -75,6 +76,62 @@ namespace TalviNex.Tests
             Assert.Contains("PotProp: 마녀 솥 level 1, quantity 5, speed 1, high speed False, extra operation False, accelerator none", text);
             Assert.Contains("BrokenProp: no workbench stats", text);
             Assert.Matches(@"Lamp \(Rare\) (8\d|9\d|10\d|11\d),", text);
+        }
+
+        [Fact]
+        public void CatActionsFollowMergedWeightsAndPathsRunThroughTheGraph()
+        {
+            var text = Run("catdata");
+            Assert.Matches(@"after Up, 1000 picks: Lie_A 1\d\d, Lie_B 3\d\d, Walk_A 1\d\d, Walk_B 3\d\d\n", text);
+            Assert.Matches(@"after Lie, 1000 picks: Lie_A \d+, Lie_B \d+, Sleep_A \d+, Sleep_B \d+, Walk_A 1\d\d, Walk_B 4\d\d\n", text);
+            Assert.Contains("path Sleep -> Rest: Sleep > Lie > Up > Down > Rest; Run -> Sleep: Up > Lie > Sleep", text);
+            Assert.Contains("unlocked cats: Milo, Nabi", text);
+            Assert.Contains("zone B unlocked, cats: Milo, Coco, Nabi", text);
+        }
+
+        [Fact]
+        public void CatPathBetweenUnconnectedActionsIsEmpty()
+        {
+            CatDataJob.Setup();
+            Assert.Empty(CatDataJob.Graph.GetPath(Cat.CatActionDataAsset.CatAction.Sleep, (Cat.CatActionDataAsset.CatAction)99));
+        }
+
+        [Fact]
+        public void PropDatabaseLoadsTheLabelledAssetsAndFindsThemByIdOrItem()
+        {
+            var text = Run("props");
+            Assert.Contains("loaded: 3 assets, props Chair01, Stool01, space materials Floor01", text);
+            Assert.Contains("Chair01: main category furniture, theme forest rarity ratio 0.25, after Left comes Back, before Front Back", text);
+            Assert.Contains("Chair01 Left sprite: loaded, same on the next fetch: True, Floor01 as PropData: False", text);
+            Assert.Contains("item with PropID Stool01: Stool01; item without: False", text);
+        }
+
+        [Fact]
+        public void KeyBindingAndPresetTablesListTheirEntries()
+        {
+            var text = Run("keybinding");
+            Assert.Contains("allowed controls: <Keyboard>/*, <Gamepad>/*; common groups: 1", text);
+            Assert.Contains("common: Rebind (setting False) Interact on <Keyboard>/e -> Interact, Talk", text);
+            Assert.Contains("group: ReadOnly (setting False) Menu on <Keyboard>/escape -> Pause\n", text);
+            Assert.Contains("group: InputPreset (setting True)", text);
+            Assert.Contains("preset: Interact -> default", text);
+        }
+
+        [Fact]
+        public void TargetSearchFindsTargetsInTheConeOrCloseByAndInLineOfSight()
+        {
+            var text = Run("targetsearch");
+            Assert.Contains("in sight: Slime (Small, Basic), Fox (Medium, Unique)\n", text);
+            Assert.Contains("wall gone, searcher moved up: Slime (Small, Basic), Golem (Large, Basic), Bird (Small, Basic)\n", text);
+            Assert.Contains("stopped: 0 targets", text);
+        }
+
+        [Fact]
+        public void ItemNamesComeFromTheItemTableByAssetName()
+        {
+            var text = Run("itemnames");
+            Assert.Contains("Gem#2: entry Gem_Name, name 'Gem', description 'A shining stone'", text);
+            Assert.Contains("Shell: 'SeaShell'; Missing: none", text);
         }
     }
 }
