@@ -132,8 +132,8 @@ namespace TalviNex
             
             _onOpen.Invoke();
             // Opening the book marks pending encyclopedia and unique-notice notifications as seen.
-            NotificationCenter.Verify<IAcquireMessageFormat>(NotificationPath.Encyclopedia);
-            NotificationCenter.Verify<INotificationArgument>(NotificationPath.UniqueNotice);
+            NotificationCenter.Verify<IAcquireMessageFormat>(NotificationPath.RegistrationMessage);
+            NotificationCenter.Verify<INotificationArgument>(NotificationPath.LargeCenterMessage);
             
             _listView.UIData = data;
 
@@ -438,7 +438,7 @@ namespace TalviNex
                         if (!GlobalVariable.Get<bool>(_rainbowForestUnlockID))
                             continue;
                         break;
-                    case LevelThemeType.StarfishSeaCave1:
+                    case LevelThemeType.StarSeaCave:
                         if (!GlobalVariable.Get<bool>(_starSeaCaveUnlockID))
                             continue;
                         break;

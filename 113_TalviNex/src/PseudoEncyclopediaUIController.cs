@@ -38,7 +38,7 @@ namespace TalviNex
 
             if (!_ui.IsOpened)
             {
-                _ui.Open(new EncyclopediaUIData(false, forceVisibleAllPages));
+                ((IUIController)_ui).Open(new EncyclopediaUIData(false, forceVisibleAllPages));
                 return true;
             }
 
@@ -50,7 +50,7 @@ namespace TalviNex
         /// </summary>
         public void Close()
         {
-            _ui.Close();
+            ((IUIController)_ui).Close();
         }
 
         /// <summary>
