@@ -133,7 +133,7 @@ namespace TalviNex.UI.FishingEncyclopedia.ViewModels
 				_variantIndexedImageUIViewModel.Index = 0;
 				_goalIndexedImageUIViewModel.Index = 0;
 				
-				_itemSlotUIView.SetState(ItemSlotUIViewState.NewNotInTheScreen);
+				_itemSlotUIView.SetState(ItemSlotUIViewState.Hidden);
 				
 				return;
 			}
