@@ -1,13 +1,14 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TalviNex
 {
     /// <summary>
     /// One category tab of the encyclopedia (creatures, potions, ...): drawn selected or not, with marks for
-    /// new and updated pages in it.
+    /// new and updated pages in it. Taking or losing the UI selection selects or deselects it.
     /// </summary>
-    public class EncyclopediaCategoryView : MonoBehaviour
+    public class EncyclopediaCategoryView : MonoBehaviour, ISelectHandler, IDeselectHandler
     {
         [SerializeField] private Encyclopedia.DataType _categoryType;
         [SerializeField] private Image _tabImage;
@@ -39,6 +40,10 @@ namespace TalviNex
             if (_tabImage && _deselectedSprite)
                 _tabImage.sprite = _deselectedSprite;
         }
+
+        void ISelectHandler.OnSelect(BaseEventData eventData) => Select();
+
+        void IDeselectHandler.OnDeselect(BaseEventData eventData) => Deselect();
 
         public void SetNewIndicatorVisibility(bool visible)
         {
