@@ -6,6 +6,7 @@ using Opsive.UltimateInventorySystem.Core.DataStructures;
 using PixelCrushers.DialogueSystem;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.UI.NewInventory.Contents;
+using TalviNex.UI.NewInventory.Shared;
 using UnityEngine;
 
 namespace TalviNex.ItemTrading
@@ -81,14 +82,13 @@ namespace TalviNex.ItemTrading
         /// </summary>
         public void OpenTradingCatalog(Action<ItemDefinition> onSubmit, Action onClose)
         {
-            var options = new ItemTradingCatalogInventoryPageOptions
-            {
-                Catalogs = GetAvailableOffers().Select(x => x.OfferingItem).ToArray(),
-                OwnerObject = gameObject,
-                MerchantObject = GetComponent<StoreMerchantObject>(),
-                OnSubmit = onSubmit,
-                OnClose = onClose,
-            };
+            // Made through the default factory so that the player's inventory and wallets are filled in.
+            var options = InventoryPageOptions.CreateDefault<ItemTradingCatalogInventoryPageOptions>();
+            options.Catalogs = GetAvailableOffers().Select(x => x.OfferingItem).ToArray();
+            options.OwnerObject = gameObject;
+            options.MerchantObject = GetComponent<StoreMerchantObject>();
+            options.OnSubmit = onSubmit;
+            options.OnClose = onClose;
 
             UIManager.GetRootUI("DefaultUI").Open(INVENTORY_UI_ID, options);
         }
@@ -115,16 +115,14 @@ namespace TalviNex.ItemTrading
                 onEnd?.Invoke();
             }
 
-            var options = new TradeDeliveryInventoryPageOptions
-            {
-                OfferingItem = offeringItem,
-                InitialScore = _carriedScores.TryGetValue(offeringItem, out int carried) ? carried : 0,
-                RequiredScorePerItem = Mathf.Max(1, offer.EvaluatedRequireScorePerItem),
-                OnEvaluateGivingItemScore = offer.EvaluateGiveScore,
-                OnTradePerformed = items => PerformTrade(offer, items),
-                OnCancel = End,
-                OnClose = End,
-            };
+            var options = InventoryPageOptions.CreateDefault<TradeDeliveryInventoryPageOptions>();
+            options.OfferingItem = offeringItem;
+            options.InitialScore = _carriedScores.TryGetValue(offeringItem, out int carried) ? carried : 0;
+            options.RequiredScorePerItem = Mathf.Max(1, offer.EvaluatedRequireScorePerItem);
+            options.OnEvaluateGivingItemScore = offer.EvaluateGiveScore;
+            options.OnTradePerformed = items => PerformTrade(offer, items);
+            options.OnCancel = End;
+            options.OnClose = End;
 
             UIManager.GetRootUI("DefaultUI").Open(INVENTORY_UI_ID, options);
         }
