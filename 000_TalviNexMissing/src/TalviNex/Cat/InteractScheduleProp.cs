@@ -20,7 +20,7 @@ namespace TalviNex.Cat
             public string CharacterAnimationName;
             public string ObjectAnimationName;
             public float ScheduleDuration = 10f;
-            public Utility.Utility.LookDirection Direction = Utility.Utility.LookDirection.Down;
+            public global::TalviNex.Utility.Utility.LookDirection Direction = global::TalviNex.Utility.Utility.LookDirection.Down;
         }
 
         [SerializeField] private InteractScheduleData _scheduleData = new InteractScheduleData();

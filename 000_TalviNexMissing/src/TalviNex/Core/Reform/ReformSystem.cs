@@ -160,7 +160,7 @@ namespace TalviNex.Core.Reform
         /// Lets the player pick an item of the bag and opens the reform page for it; onClose runs when the player
         /// leaves the bag.
         /// </summary>
-        public static void OpenReformUI(Action onClose)
+        public static void OpenReformUI(System.Action onClose)
         {
             var rootUI = UIManager.GetRootUI(ROOT_UI_ID);
             var options = InventoryPageOptions.CreateDefault<SubmitInventoryPageOptions>();
