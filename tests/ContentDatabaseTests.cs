@@ -25,6 +25,7 @@ namespace TalviNex.Tests
             Assert.Contains("(\"ShopSellMultiplierTableAsset_Event\"): ShopSellMultiplierTableAsset_Event", text);
             Assert.Contains("QueryUniqueKeyTable<ShopSellMultiplierRecord>: Anna, Bob", text);
             Assert.Contains("Gem: 800, Iron: none", text);
+            Assert.Contains("storage for Chest_Large: 24, for WoodenChest: 12", text);
             Assert.Contains("IntrinsicValueEvaluator Herb: 40", text);
         }
 
@@ -55,7 +56,7 @@ namespace TalviNex.Tests
             Assert.Contains("Gem: buy 1000, Anna's sell multiplier 0.8, sell 800, Bob's multiplier 0.5", text);
             Assert.Contains("Herb: buy 50, Anna's sell multiplier 0.6, sell 30,", text);
             Assert.Contains("Shell: buy 25,", text);
-            Assert.Contains("Anna's currency: WitchMoney; Gem costs 800 Money, Herb sells to Anna for 6 WitchMoney, Shell costs 4 Ritoring", text);
+            Assert.Contains("Anna's currency: WitchMoney; Gem costs 800 Money, Herb sells to Anna for 6 WitchMoney, Shell costs 4 Ritoring and sells for 15 WitchMoney", text);
             Assert.Contains("Anna offers Gem for 100 points; each Herb gives 7, Gem 10, Shell (no intrinsic value) 0", text);
         }
 
