@@ -26,7 +26,7 @@ namespace TalviNex.Player
 {
     public static class TitleScene
     {
-        public const string Name = "Title";
+        public const string Name = "TitleScene";
         public const string Table = "Title";
         /// <summary>Length of the opening timeline, in seconds.</summary>
         public const double OpeningDuration = 4;
@@ -43,7 +43,6 @@ namespace TalviNex.Player
 
         public static void Start()
         {
-            Application.version = Version;
             Assets();
             Boot.Start(Name, Build);
         }
@@ -70,6 +69,8 @@ namespace TalviNex.Player
                 input.defaultActionMap = "UI";
             });
             Prefab("CameraManager", go => Fill(go.AddComponent<CameraManager>(), 0));
+            Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
+                Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariableMetadataBundle", "_bundle", new object[0])));
             Prefab("GameVersionUI", go => Rows.Set(go.AddComponent<GameVersionUI>(), "_versionText", Add<TextMeshProUGUI>(go.transform, "Version")));
             Prefab("PopupCanvas/PopupCanvas", go => { go.AddComponent<Canvas>(); Fill(go.AddComponent<ViewportBorder>(), 0); });
             Prefab("DefaultPopupPrefabs/OneButtonPopup", go => Popup<OneButtonPopup>(go, "_button"));
@@ -94,8 +95,8 @@ namespace TalviNex.Player
                 }).ToArray());
             });
 
-            var submit = Rows.Asset<InputControlInfo>("UI_Submit", "_id", "UI/Submit", "_inputControl", "<Keyboard>/enter");
-            var cancel = Rows.Asset<InputControlInfo>("UI_Cancel", "_id", "UI/Cancel", "_inputControl", "<Keyboard>/escape");
+            var submit = Rows.Asset<InputControlInfo>("UI_Submit", "_id", "UI/Submit", "_inputControl", "<Keyboard>/enter", "_useAllActionsFromControl", true);
+            var cancel = Rows.Asset<InputControlInfo>("UI_Cancel", "_id", "UI/Cancel", "_inputControl", "<Keyboard>/escape", "_useAllActionsFromControl", true);
             KeyBindingInfo Info(InputControlInfo control) => Rows.Make<KeyBindingInfo>("_type", KeyBindingInfo.InfoType.Rebind, "_inputControlInfo", control);
             var old = Resources.Load<ContentDatabaseAsset>(ContentDatabaseAsset.ASSET_PATH);
             if (old) foreach (var table in old.Tables) UnityEngine.Object.DestroyImmediate(table);
@@ -108,7 +109,7 @@ namespace TalviNex.Player
                 Rows.Asset<InputPresetTableAsset>("InputPresetTableAsset", "_inputPresets", new object[]
                 {
                     new InputPreset { DisplayName = new LocalizedString(Table, "Preset"), OverrideEntries = new InputPreset.OverrideEntry[0] },
-                    new InputPreset { DisplayName = new LocalizedString(Table, "Preset"), OverrideEntries = new[] { new InputPreset.OverrideEntry { ID = "UI/Submit", OverridePath = "<Keyboard>/space" } } },
+                    new InputPreset { DisplayName = new LocalizedString(Table, "Preset"), OverrideEntries = new[] { new InputPreset.OverrideEntry { ID = "UI/Cancel", OverridePath = "<Keyboard>/backspace" } } },
                 }) }));
             Rows.Set(typeof(ContentDatabaseAsset), "_instance", null);
         }
@@ -306,7 +307,7 @@ namespace TalviNex.Player
                 Add<TextMeshProUGUI>(page.transform, "Credits").text = "Credits";
                 var caller = new GameObject("LoadTitleSceneCaller").AddComponent<LoadTitleSceneCaller>();
                 var titleScene = new SceneReference();
-                Rows.Set(titleScene, "_scenePath", "Assets/Scenes/Title.unity");
+                Rows.Set(titleScene, "_scenePath", "Assets/Scenes/" + Name + ".unity");
                 Rows.Set(caller, "_titleScene", titleScene);
                 page.OnCloseCompletedEvent += _ => caller.Execute();
                 page.Open();
