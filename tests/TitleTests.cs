@@ -65,6 +65,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheOpeningEndsByItselfWhenNoKeyIsPressed()
+        {
+            FirstRun();
+            TitleScene.Start();
+            PlayerLoopRunner.RunSeconds((float)TitleScene.OpeningDuration - 0.5f);
+            Assert.DoesNotContain("Press any key", Screen());
+            PlayerLoopRunner.RunSeconds(1.5f);
+            Assert.Contains("Press any key", Screen());
+        }
+
+        [Fact]
         public void MenuSelectionMovesAndTheLastChosenEntryIsSelectedWhenTheMenuComesBack()
         {
             FirstRun();
