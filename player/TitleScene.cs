@@ -241,7 +241,7 @@ namespace TalviNex.Player
                 "_titleMenuAction", actions, "_titleSequenceSteps", new ITitleSequenceStep[] { new OpenTermsConsentPopupSequenceStep(), inputStep },
                 "_logoImage", logo, "_fadeOutLogoImage", fadeOutLogo, "_blackBackgroundImage", black, "_menuBackgroundAnimator", menuBackground,
                 "_titleScreenCanvasGroup", titleCanvasGroup, "_keyGuideGroup", keyGuide, "_gradationImage", gradation,
-                "_gradationAnimator", gradationAnimator, "_blockSkipInputTime", 0.5f,
+                "_gradationAnimator", gradationAnimator, "_blockSkipInputTime", 0.3f,
             };
             for (int i = 0; i < fields.Length; i += 2) Rows.Set(title, (string)fields[i], fields[i + 1]);
 
