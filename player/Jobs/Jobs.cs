@@ -11,6 +11,8 @@ namespace TalviNex.Player
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
             ["contenttables"] = ContentTablesJob.Run,
+            ["friendship"] = FriendshipJob.Run,
+            ["parade"] = ParadeJob.Run,
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
             ["popup"] = PopupJob.Run,
@@ -18,6 +20,7 @@ namespace TalviNex.Player
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
+            ["world"] = WorldJob.Run,
             ["catdata"] = CatDataJob.Run,
             ["props"] = PropsJob.Run,
             ["keybinding"] = KeyBindingJob.Run,
