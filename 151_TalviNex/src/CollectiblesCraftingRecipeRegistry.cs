@@ -23,7 +23,7 @@ namespace TalviNex
         public override void RegisterRecipe()
         {
             // Only prop slots have a crafting recipe, so other slot types are ignored.
-            if (_propSlotCell.Type != PropSlotData.PropSlotDataType.Prop)
+            if (_propSlotCell.Type != PropSlotData.PropSlotDataType.CollectiblesCraftingRecipeData)
             {
                 return;
             }

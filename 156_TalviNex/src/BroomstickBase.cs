@@ -96,7 +96,7 @@ namespace TalviNex
                 if (!_vehicleData.ItemDefinition.TryGetAttributeValue<BroomstickType>(
                     "Type",
                     out BroomstickType result))
-                { return BroomstickType.Basic; }
+                { return BroomstickType.Balanced; }
                 return result;
             }
         }
@@ -144,7 +144,7 @@ namespace TalviNex
             {
                 if (_statProfile != null) { return _statProfile; }
 
-                if (Type == BroomstickType.Custom)
+                if (Type == BroomstickType.Unique)
                 {
                     _statProfile = _customStatProfile;
                 }

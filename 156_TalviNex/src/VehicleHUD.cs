@@ -1,6 +1,5 @@
 using Opsive.UltimateInventorySystem.Core;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.PlayerInput;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -12,5 +12,6 @@ namespace UnityEngine
         public float maxParticleSize { get; set; } = 0.5f;
         public Vector3 pivot { get; set; }
         public Vector3 flip { get; set; }
+        public SpriteMaskInteraction maskInteraction { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections;
-using TalviNex.PlayerInput.Entries;
 using TalviNex.UI.Core.UVMP.Shared;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -61,6 +61,8 @@ namespace TalviNex.Time
             return start <= end ? start <= this && this < end : this >= start || this < end;
         }
 
+        public GameTime GetAbsoluteDifference(GameTime other) => new GameTime(Math.Abs(_totalMilliSeconds - other._totalMilliSeconds));
+
         public int CompareTo(GameTime other) => _totalMilliSeconds.CompareTo(other._totalMilliSeconds);
         public bool Equals(GameTime other) => _totalMilliSeconds == other._totalMilliSeconds;
         public override bool Equals(object obj) => obj is GameTime other && Equals(other);

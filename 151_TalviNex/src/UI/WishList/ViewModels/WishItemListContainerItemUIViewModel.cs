@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using GameplayIngredients;
-using SeltelinUIMVP.View;
-using SeltelinUIMVP.ViewModel;
 using NaughtyAttributes;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
@@ -375,7 +373,7 @@ namespace TalviNex.UI.WishList.ViewModels
                 _wishListRegisterManager = GameplayIngredients.Manager.Get<WishListRegisterManager>();
             }
 
-            if (passiveInputProcessor.Type == PassiveInputType.UILeftRightInput)
+            if (passiveInputProcessor.Type == PassiveInputType.NavigateSingleAxis)
             {
                 if (_wishListUIAudioController != null)
                 {

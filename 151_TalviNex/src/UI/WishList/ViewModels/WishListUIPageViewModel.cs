@@ -12,7 +12,7 @@ using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
-using TalviNex.UI.UVMP.UltimateInventorySystem;
+using TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem;
 using TalviNex.UI.WishList.Views;
 using TalviNex.WishList;
 using UnityEngine;
@@ -266,7 +266,7 @@ namespace TalviNex.UI.WishList.ViewModels
 
         public void ChangeWishListType(PassiveInputProcessor inputProcessor)
         {
-            if (inputProcessor.Type != PassiveInputType.TrackDualKeyDevice)
+            if (inputProcessor.Type != PassiveInputType.NavigateDoubleAxis)
                 return;
 
             var signedDoubleAxis = inputProcessor.SignedDoubleAxis;
@@ -292,7 +292,7 @@ namespace TalviNex.UI.WishList.ViewModels
         
         public void ChangeIngredientViewType(PassiveInputProcessor inputProcessor)
         {
-            if (inputProcessor.Type != PassiveInputType.TrackButtonDevice)
+            if (inputProcessor.Type != PassiveInputType.UpdateButton)
                 return;
 
             if (!inputProcessor.IsPressed)
@@ -320,7 +320,7 @@ namespace TalviNex.UI.WishList.ViewModels
             {
                 // Closing goes through the forwarding observer instead of the view, and only while
                 // the view is open.
-                UIInputControlForwardingObserver.NotifyClose(WishListPageUIView.WishList.StringId);
+                UIInputControlForwardingObserver.NotifyClose("HUD/WishList");
             }
         }
     }

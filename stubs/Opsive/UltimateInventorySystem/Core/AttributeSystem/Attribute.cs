@@ -18,7 +18,7 @@ namespace Opsive.UltimateInventorySystem.Core.AttributeSystem
         public T Value => m_OverrideValue;
         public T OverrideValue => m_OverrideValue;
         public T GetValue() => m_OverrideValue;
-        public void SetOverrideValue(T value) => m_OverrideValue = value;
+        public void SetOverrideValue(T value, bool setVariantTypeToOverride = true, bool notify = true) => m_OverrideValue = value;
 
         public override Type GetValueType() => typeof(T);
         public override object GetValueAsObject() => m_OverrideValue;

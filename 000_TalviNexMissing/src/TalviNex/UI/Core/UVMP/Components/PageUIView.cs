@@ -12,7 +12,7 @@ namespace TalviNex.UI.Core.UVMP.Components
     {
         private IEnumerator _transition;
 
-        public bool IsOpened { get; private set; }
+        public bool IsOpened { get; protected set; }
 
         public event Action<IUIData> OnOpenEvent;
         public event Action<PageUIView> OnCloseEvent;

@@ -1,0 +1,7 @@
+namespace TalviNex.Workbench
+{
+    // Marks a component of a workbench prop (one whose stats come from the workbench tables).
+    public interface IWorkbenchPropComponent
+    {
+    }
+}
