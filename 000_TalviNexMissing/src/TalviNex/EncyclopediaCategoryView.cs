@@ -1,17 +1,24 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace TalviNex
 {
     /// <summary>
-    /// A category tab of the encyclopedia (creatures, potions, ...): its highlight while selected and its
-    /// new / updated page badges.
+    /// One category tab of the encyclopedia (creatures, potions, ...): drawn selected or not, with marks for
+    /// new and updated pages in it. Taking or losing the UI selection selects or deselects it.
     /// </summary>
-    public class EncyclopediaCategoryView : MonoBehaviour
+    public class EncyclopediaCategoryView : MonoBehaviour, ISelectHandler, IDeselectHandler
     {
-        [field: SerializeField] public Encyclopedia.DataType CategoryType { get; private set; }
-        [SerializeField] private GameObject _selectedHighlight;
+        [SerializeField] private Encyclopedia.DataType _categoryType;
+        [SerializeField] private Image _tabImage;
+        [SerializeField] private Sprite _selectedSprite;
+        [SerializeField] private Sprite _deselectedSprite;
         [SerializeField] private GameObject _newIndicator;
         [SerializeField] private GameObject _updateIndicator;
+
+        public Encyclopedia.DataType CategoryType => _categoryType;
+        public bool IsSelected { get; private set; }
 
         public void SetUp()
         {
@@ -20,12 +27,34 @@ namespace TalviNex
             SetUpdateIndicatorVisibility(false);
         }
 
-        public void Select() => _selectedHighlight.SetActive(true);
+        public void Select()
+        {
+            IsSelected = true;
+            if (_tabImage && _selectedSprite)
+                _tabImage.sprite = _selectedSprite;
+        }
 
-        public void Deselect() => _selectedHighlight.SetActive(false);
+        public void Deselect()
+        {
+            IsSelected = false;
+            if (_tabImage && _deselectedSprite)
+                _tabImage.sprite = _deselectedSprite;
+        }
 
-        public void SetNewIndicatorVisibility(bool visible) => _newIndicator.SetActive(visible);
+        void ISelectHandler.OnSelect(BaseEventData eventData) => Select();
 
-        public void SetUpdateIndicatorVisibility(bool visible) => _updateIndicator.SetActive(visible);
+        void IDeselectHandler.OnDeselect(BaseEventData eventData) => Deselect();
+
+        public void SetNewIndicatorVisibility(bool visible)
+        {
+            if (_newIndicator)
+                _newIndicator.SetActive(visible);
+        }
+
+        public void SetUpdateIndicatorVisibility(bool visible)
+        {
+            if (_updateIndicator)
+                _updateIndicator.SetActive(visible);
+        }
     }
 }
