@@ -1,0 +1,38 @@
+// Job 34 (023): the title's continue check (ContinueGameChecker) on a fresh data folder: no save, then a save made by
+// this build, then one made by an older build (expired).
+using System;
+using System.IO;
+using TalviNex.Save.Utility;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class ContinueJob
+    {
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexContinue", Guid.NewGuid().ToString("N")));
+            Check("no save", output);
+            TitleJobs.MakeSave(TitleScene.Version);
+            Check("a save of " + TitleScene.Version, output);
+            TitleJobs.MakeSave(TitleJobs.OldVersion);
+            Check("the last save of " + TitleJobs.OldVersion, output);
+            return 0;
+        }
+
+        public static void Check(string saves, TextWriter output)
+        {
+            TitleScene.Assets();
+            Boot.Start(null, null);
+            var checker = new GameObject("ContinueGameChecker").AddComponent<ContinueGameChecker>();
+            var line = saves + ":";
+            checker.OnContinuable.AddListener(() => line += " continuable");
+            checker.OnDiscontinuable.AddListener(() => line += " discontinuable");
+            checker.OnContinueProceed.AddListener(() => line += ", continue proceeds");
+            checker.CheckGameIsContinuable();
+            PlayerLoopRunner.RunSeconds(1);
+            checker.RequestContinueGame();
+            output.WriteLine(line);
+        }
+    }
+}
