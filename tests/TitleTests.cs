@@ -65,6 +65,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheOpeningEndsByItselfWhenNoKeyIsPressed()
+        {
+            FirstRun();
+            TitleScene.Start();
+            PlayerLoopRunner.RunSeconds((float)TitleScene.OpeningDuration - 0.5f);
+            Assert.DoesNotContain("Press any key", Screen());
+            PlayerLoopRunner.RunSeconds(1.5f);
+            Assert.Contains("Press any key", Screen());
+        }
+
+        [Fact]
         public void MenuSelectionMovesAndTheLastChosenEntryIsSelectedWhenTheMenuComesBack()
         {
             FirstRun();
@@ -86,7 +97,12 @@ namespace TalviNex.Tests
             FirstRun();
             ToMenu();
             TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 7, 21, 0, 0));
+            var loads = new System.Collections.Generic.List<string>();
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> record = (scene, _) => loads.Add(scene.name);
+            SceneManager.sceneLoaded += record;
             Press("enter", 12);
+            SceneManager.sceneLoaded -= record;
+            Assert.Equal(new[] { "Loading", "Gameplay", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }, loads);
             Assert.All(new[] { "Gameplay", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }, s => Assert.True(Loaded(s), s));
             Assert.False(Loaded("Loading"));
             Assert.False(Loaded(TitleScene.Name));
@@ -105,9 +121,16 @@ namespace TalviNex.Tests
             var history = SaveHistory.List.ToArray();
             SaveHistory.Clear();
             ToMenu();
+            var runs = new System.Collections.Generic.List<string>();
+            System.Collections.IEnumerator Record(string name) { runs.Add($"{name}: Gameplay {Loaded("Gameplay")}, Tutorial {Loaded("Tutorial")}"); yield break; }
+            var operations = new[] { OrderableOperation.Priority.Low, OrderableOperation.Priority.VeryHigh, OrderableOperation.Priority.High }
+                .Select(p => new OrderableOperation(() => Record(p.ToString()), 0, p)).ToArray();
+            foreach (var o in operations) SaveOperationHandler.RegisterOperationToEvent(o, o);
             Press("down");
             Assert.Contains("> Continue", Screen());
             Press("enter", 10);
+            foreach (var o in operations) SaveOperationHandler.UnregisterOperationToEvent(o, o);
+            Assert.Equal(new[] { "VeryHigh: Gameplay False, Tutorial False", "High: Gameplay True, Tutorial False", "Low: Gameplay True, Tutorial True" }, runs);
             Assert.True(Loaded("Gameplay"));
             Assert.False(Loaded(TitleScene.Name));
             Assert.Equal(history, SaveHistory.List);
@@ -145,6 +168,19 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void SettingsOpenTheirPageAndCancelOnAnEntryClosesThemBackToTheMenu()
+        {
+            FirstRun();
+            ToMenu();
+            Press("down");
+            Press("enter", 2);
+            Assert.Equal(new[] { "Display", "> Brightness" }, Screen().Skip(1));
+            Press("esc", 2);
+            Assert.DoesNotContain("Brightness", Screen());
+            Assert.Contains("> Settings", Screen());
+        }
+
+        [Fact]
         public void CreditsLoadTheCreditsSceneAndCancelReturnsToTheTitle()
         {
             FirstRun();
@@ -178,6 +214,22 @@ namespace TalviNex.Tests
             ToMenu();
             ToMenu(firstRun: false);
             Assert.Equal(new[] { "> New Game", "Settings", "Input Settings", "Credits", "Quit" }, Screen().SkipWhile(t => t != "> New Game"));
+        }
+
+        [Fact]
+        public void KeysBoundTwiceShowTheConflictPopupThenTheInputSettingsPageBeforeTheMenu()
+        {
+            FirstRun();
+            ToMenu();
+            PlayerPrefs.SetString("System_Settings_Input", "{\"Version\":2,\"PresetIndex\":0,\"Overrides\":{\"UI/Cancel\":{\"OverridePath\":\"<Keyboard>/enter\"}}}");
+            ToMenu(firstRun: false);
+            Assert.Contains("Some keys are bound twice. Please check the input settings.", Screen());
+            Press("enter", 3);
+            Assert.Contains("Input Settings", Screen());
+            Assert.DoesNotContain("New Game", Screen());
+            Press("enter", 3);
+            Assert.False(InputSettingsSetter.IsLoadConflictResolutionActive);
+            Assert.Contains("> New Game", Screen());
         }
 
         [Fact]

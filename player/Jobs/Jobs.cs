@@ -16,6 +16,7 @@ namespace TalviNex.Player
             ["parade"] = ParadeJob.Run,
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
+            ["popup"] = PopupJob.Run,
             ["prices"] = PricesJob.Run,
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,

@@ -12,7 +12,7 @@ namespace TalviNex.UI.Core.UVMP.Components
     {
         private IEnumerator _transition;
 
-        public bool IsOpened { get; private set; }
+        public bool IsOpened { get; protected set; }
 
         public event Action<IUIData> OnOpenEvent;
         public event Action<PageUIView> OnCloseEvent;
@@ -60,10 +60,20 @@ namespace TalviNex.UI.Core.UVMP.Components
             RunTransition(HideRoutine(useTransition));
         }
 
+        /// <summary>
+        /// Plays the show transition again after Hide, while the page stays open.
+        /// </summary>
+        public void Show(bool useTransition = true)
+        {
+            if (!IsOpened) return;
+
+            RunTransition(ShowAgainRoutine(useTransition));
+        }
+
         void IUIController.Open(IUIData data) => Open(data);
         void IUIController.Close() => Close();
         void IUIController.Hide() => Hide();
-        void IUIController.Show() { if (IsOpened) RunTransition(ShowRoutine(true)); }
+        void IUIController.Show() => Show();
         void IUIController.ReceiveExtraData(IUIData extraData) { }
 
         protected virtual void OnOpen()
@@ -109,6 +119,18 @@ namespace TalviNex.UI.Core.UVMP.Components
 
             _transition = routine;
             StartCoroutine(routine);
+        }
+
+        private IEnumerator ShowAgainRoutine(bool useTransition)
+        {
+            if (useTransition)
+            {
+                yield return OnShowTransition();
+            }
+
+            _transition = null;
+            OnShowCompleted(!useTransition);
+            OnShowCompletedEvent?.Invoke(this);
         }
 
         private IEnumerator ShowRoutine(bool useTransition)
