@@ -35,5 +35,14 @@ namespace TalviNex.Tests
             Assert.Contains("villager stopped: Standing True", text);
             Assert.Contains("crates moved and reset: (0.00, 1.00, 0.00), (1.00, 1.00, 0.00)", text);
         }
+
+        [Fact]
+        public void ContinueNeedsALastSaveThatHasNotExpired()
+        {
+            var text = Run("continue");
+            Assert.Contains("no save: discontinuable\n", text);
+            Assert.Contains("a save of 2.5.0.0: continuable, continue proceeds\n", text);
+            Assert.Contains("the last save of 2.4.0.0: continuable\n", text);
+        }
     }
 }
