@@ -44,5 +44,14 @@ namespace TalviNex.Tests
             Assert.Contains("a save of 2.5.0.0: continuable, continue proceeds\n", text);
             Assert.Contains("the last save of 2.4.0.0: continuable\n", text);
         }
+
+        [Fact]
+        public void PriceRulesAreCheckedInOrderBeforeThePriceTable()
+        {
+            var text = Run("pricerules");
+            Assert.Contains("Gem: buy 160 WitchMoney, sell at 0.5 80, buy in Money 800", text);
+            Assert.Contains("Herb: buy 10 WitchMoney, sell at 0.5 5, buy in Money 48", text);
+            Assert.Contains("TempLadle: buy 120 WitchMoney, sell at 0.5 0, buy in Money 600", text);
+        }
     }
 }

@@ -17,6 +17,7 @@ namespace TalviNex.Player
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
             ["popup"] = PopupJob.Run,
+            ["pricerules"] = PriceRulesJob.Run,
             ["prices"] = PricesJob.Run,
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
