@@ -53,5 +53,13 @@ namespace TalviNex.Tests
             Assert.Contains("Herb: buy 10 WitchMoney, sell at 0.5 5, buy in Money 48", text);
             Assert.Contains("TempLadle: buy 120 WitchMoney, sell at 0.5 0, buy in Money 600", text);
         }
+
+        [Fact]
+        public void TeardownDropsTheInGameLogsNotSavedYet()
+        {
+            var text = Run("teardown");
+            Assert.Contains("2 friendship logs written and saved: 2 lines in the save's log", text);
+            Assert.Contains("saved again: 2 lines", text);
+        }
     }
 }

@@ -28,6 +28,7 @@ namespace TalviNex.Player
             ["keybinding"] = KeyBindingJob.Run,
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
+            ["teardown"] = TeardownJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
