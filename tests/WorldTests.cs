@@ -59,7 +59,7 @@ namespace TalviNex.Tests
         {
             var text = Run("teardown");
             Assert.Contains("2 friendship logs written and saved: 2 lines in the save's log", text);
-            Assert.Contains("saved again: 2 lines", text);
+            Assert.Contains("saved again: 0 lines", text);
         }
     }
 }

@@ -14,12 +14,11 @@ namespace TalviNex.Player
         {
             Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexTeardown", Guid.NewGuid().ToString("N")));
             Boot.Start(null, null);
-            int Saved()
-            {
-                LogManager.SaveInGameLogs("5A7E0001");
-                var logs = Path.Combine(Application.persistentDataPath, "Logs");
-                return Directory.Exists(logs) ? Directory.GetFiles(logs, "Friendship.jsonl", SearchOption.AllDirectories).Sum(f => File.ReadAllLines(f).Length) : 0;
-            }
+            // The lines the save adds to the in-game log files (under the folder the log storage was given at start).
+            var logs = Path.GetDirectoryName(LogManager.InGameLogPendingPath);
+            int Lines() => Directory.Exists(logs) ? Directory.GetFiles(logs, "Friendship.jsonl", SearchOption.AllDirectories).Sum(f => File.ReadAllLines(f).Length) : 0;
+            int Saved() { var before = Lines(); LogManager.SaveInGameLogs(Guid.NewGuid().ToString("N")); return Lines() - before; }
+            Saved();
             void Write(int n) { for (int i = 0; i < n; i++) LogManager.Write(new Log_Friendship("Anna", "Villager", "Talk", 4, 4 * (i + 1))); }
             Write(2);
             output.WriteLine($"2 friendship logs written and saved: {Saved()} lines in the save's log");
