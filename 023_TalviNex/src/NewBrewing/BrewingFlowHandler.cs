@@ -341,7 +341,7 @@ namespace TalviNex.NewBrewing
                 // the phases, result animations, durability loss and logging.
                 if (ForceSkipFlow)
                 {
-                    Brew();
+                    success = Brew();
 
                     yield return BrewingSuccessPopup.Show(
                         hideOtherUIs: true, recipe.OutputItem, quantity, bonusAmount, score, isAutoBrewing);
@@ -502,7 +502,7 @@ namespace TalviNex.NewBrewing
                             // A task tier of 2 or higher selects the improved durability loss, and
                             // the loss is multiplied per potion, for example 1.5 times 4 potions
                             // removes 6.
-                            bool isNoob = Encyclopedia.GetTaskTier(recipe.OutputItem.name) >= 2;
+                            bool isNoob = Encyclopedia.GetTaskTier(recipe.ID) >= 2;
 
                             float durabilityLoss = isNoob ? _statsData.ImprovedDurabilityLoss : _statsData.DefaultDurabilityLoss;
                             durabilityLoss *= quantity;
