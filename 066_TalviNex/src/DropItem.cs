@@ -3,8 +3,6 @@ using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Recipe;
-using TalviNex.StatsAndAchievement.Manager;
 using TalviNex.Utility;
 using TMPro;
 using UnityEngine;

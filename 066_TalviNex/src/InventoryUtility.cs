@@ -8,15 +8,10 @@ using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Core.Managers;
 using Opsive.UltimateInventorySystem.DropsAndPickups;
 using Opsive.UltimateInventorySystem.Exchange;
-using TalviNex.Animation;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Core.DataAnalytics;
-using TalviNex.Effect;
 using static TalviNex.PauseController;
-using TalviNex.Recipe;
 using static TalviNex.StatusEffect;
 using TalviNex.UI;
-using TalviNex.UI.MainGame.InGameView;
 using UnityEngine;
 
 namespace TalviNex

@@ -42,7 +42,7 @@ namespace TalviNex
         protected override void InvokeActionInternal(ItemInfo itemInfo, ItemUser itemUser)
         {
             // Runs before the free-slot check, so it happens even when the box is not opened.
-            Initialize();
+            Initialize(false);
 
             // 인벤토리에 빈 칸이 없을 경우
             if (!InventoryUtility.HasEmptyStack(InventoryUtility.PlayerInventory.MainItemCollection))
@@ -110,7 +110,7 @@ namespace TalviNex
         /// </summary>
         private void ShowPropItemResultPopup(ItemDefinition itemDefinition, RandomBoxItemPool.WeightGroup groupData, Sprite itemIcon)
         {
-            if (itemDefinition.TryGetAttributeValue(PropDatabase.PropIDAttributeName, out string propID, true))
+            if (itemDefinition.TryGetAttributeValue("PropID", out string propID, true))
             {
                 if (!PropDatabase.TryGet(propID, out IGridBuildingAsset propData))
                     return;
@@ -131,7 +131,7 @@ namespace TalviNex
             if (!_collectiblesCraftingRecipeDataTable.TryGetRecipeByRecipeItem(itemDefinition, out CollectiblesCraftingRecipeData recipeData))
                 return;
 
-            if (recipeData.Output.TryGetAttributeValue(PropDatabase.PropIDAttributeName, out string propID, true))
+            if (recipeData.Output.TryGetAttributeValue("PropID", out string propID, true))
             {
                 if (!PropDatabase.TryGet(propID, out IGridBuildingAsset propData))
                     return;

@@ -28,7 +28,7 @@ namespace TalviNex
             // inventory.
             UIManager.GetRootUI("DefaultUI").GetUIController<InventoryUIController>().Cancel();
             
-            PopupFactory.Show(_popupPrefab);
+            PopupFactory.Show(_popupPrefab, false);
         }
     }
 }

@@ -27,13 +27,12 @@ namespace TalviNex
             // If no box is cached under this id, nothing is sent anywhere.
             if (ItemStorageBoxCache.TryGetValue(_storageId, out var itemStorageBox))
             {
-                // Self becomes Observers, All and Observers stay as they are, and any other value
-                // becomes None.
+                // The player's notifications become the storage ones, the storage ones stay, and
+                // None stays None.
                 notification = notification switch
                 {
-                    InventoryUtility.NotificationType.All => InventoryUtility.NotificationType.All,
-                    InventoryUtility.NotificationType.Self => InventoryUtility.NotificationType.Observers,
-                    InventoryUtility.NotificationType.Observers => InventoryUtility.NotificationType.Observers,
+                    InventoryUtility.NotificationType.Default or InventoryUtility.NotificationType.Storage => InventoryUtility.NotificationType.Storage,
+                    InventoryUtility.NotificationType.Default_NoKeyGuide or InventoryUtility.NotificationType.Storage_NoKeyGuide => InventoryUtility.NotificationType.Storage_NoKeyGuide,
                     _ => InventoryUtility.NotificationType.None
                 };
                 InventoryUtility.AddItem(itemStorageBox.Inventory, itemInfo, null, notification, sendMessage: sendMessage);

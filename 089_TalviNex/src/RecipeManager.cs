@@ -10,7 +10,7 @@ namespace TalviNex
     /// Holds, for each item ID, a map from recipe ID to an unlock byte, where any nonzero value
     /// means unlocked; it persists across scene loads.
     /// </summary>
-    public class RecipeManager : MonoSingleton<RecipeManager>
+    public partial class RecipeManager : MonoSingleton<RecipeManager>
     {
         public Dictionary<uint, Dictionary<uint, byte>> _recipeUnlockState = new();
         public HashSet<uint> _cachedUnlockRecipes = new();

@@ -7,20 +7,11 @@ using UnityEngine;
 namespace TalviNex
 {
     /// <summary>
-    /// The stack-level half of the inventory utility: one adding pass, how much of an item a collection can
+    /// The stack-level half of the inventory utility: how much of an item a collection can
     /// still take, and the stack size a fixed-size collection allows.
     /// </summary>
     public static partial class InventoryUtility
     {
-        /// <summary>
-        /// Adds what one pass of the collection takes and returns what is left over.
-        /// </summary>
-        private static ItemInfo AddItemInternal(ItemCollection itemCollection, ItemInfo itemInfo, ItemStack stackTarget = null)
-        {
-            var added = itemCollection.AddItem(itemInfo, stackTarget);
-            return new ItemInfo(itemInfo, itemInfo.Amount - added.Amount);
-        }
-
         /// <summary>
         /// How many of the item the collection can take, up to the amount asked. A fixed-size collection takes what
         /// fits on its stacks of the same item and on its empty stacks.

@@ -36,7 +36,7 @@ namespace TalviNex.GridBuildingSystem
             
             itemInfo = (1, itemInfo);
             
-            if (itemInfo.Item.ItemDefinition.TryGetAttributeValue(PropDatabase.PropIDAttributeName, out string id, true))
+            if (itemInfo.Item.ItemDefinition.TryGetAttributeValue("PropID", out string id, true))
             {
                 // An unknown prop ID ends the action silently and the item is kept.
                 if (!PropDatabase.TryGet(id, out IGridBuildingAsset prop))

@@ -160,7 +160,7 @@ namespace TalviNex.Manufacture.Module
 
         public void NotifyNotEnoughInventorySpace()
         {
-            NotificationCenter.Notify(AllNotificationPaths.SystemMessage, MessagePriority.High,
+            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High,
                 new SystemMessageFormat(NotEnoughSlotMessage.GetLocalizedString()));
         }
 
@@ -278,7 +278,7 @@ namespace TalviNex.Manufacture.Module
             // The recipe is cleared only when everything has moved. On a partial move the machine
             // stays in crafting with the rest still in the cache.
             if (InventoryUtility.GiveAllItems(CraftCacheInventory.MainItemCollection,
-                    InventoryUtility.PlayerInventory.MainItemCollection, InventoryUtility.NotificationType.ItemPickup))
+                    InventoryUtility.PlayerInventory.MainItemCollection, InventoryUtility.NotificationType.Default))
             {
                 ClearCraftingData();
                 return true;
@@ -359,7 +359,7 @@ namespace TalviNex.Manufacture.Module
             }
             
             var addedAmount = InventoryUtility.AddItem(PlayerInventory, itemInfo, null,
-                InventoryUtility.NotificationType.ItemPickup);
+                InventoryUtility.NotificationType.Default);
 
             if (addedAmount < amount)
             {

@@ -55,6 +55,8 @@ namespace Opsive.UltimateInventorySystem.Core
         }
 
         public T GetAttribute<T>(string name) where T : AttributeBase => GetAttribute(name) as T;
+        public T GetAttribute<T>(string name, bool includeItemDefinitionAttributes, bool includeItemCategoryAttributes = true) where T : AttributeBase
+            => (GetAttribute(name) ?? (includeItemDefinitionAttributes ? ItemDefinition?.GetAttribute(name, includeItemCategoryAttributes) : null)) as T;
         public AttributeCollection GetItemAttributeCollection() => m_ItemAttributes;
 
         public bool HasAttribute(string name) => GetAttribute(name) != null;

@@ -12,6 +12,7 @@ namespace Opsive.UltimateInventorySystem.Core
         public Item Item => m_Item;
         public int Amount => m_Amount;
         public ItemInfo ItemInfo => new ItemInfo(m_Item, m_Amount);
+        protected ItemInfo m_ItemInfo => ItemInfo;
 
         public virtual void SetItem(Item item) => m_Item = item;
 
