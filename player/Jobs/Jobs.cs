@@ -10,12 +10,14 @@ namespace TalviNex.Player
     {
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
+            ["continue"] = ContinueJob.Run,
             ["contenttables"] = ContentTablesJob.Run,
             ["friendship"] = FriendshipJob.Run,
             ["parade"] = ParadeJob.Run,
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
             ["popup"] = PopupJob.Run,
+            ["pricerules"] = PriceRulesJob.Run,
             ["prices"] = PricesJob.Run,
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
@@ -26,6 +28,7 @@ namespace TalviNex.Player
             ["keybinding"] = KeyBindingJob.Run,
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
+            ["teardown"] = TeardownJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
