@@ -23,6 +23,9 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+            ["coroutineevents"] = CoroutineEventsJob.Run,
+            ["zonelighting"] = ZoneLightingJob.Run,
+            ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };

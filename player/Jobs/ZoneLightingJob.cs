@@ -1,0 +1,48 @@
+// Job 29 (157): the player enters a zone; the global light follows its weather's letter-time presets through the day.
+using System.IO;
+using TalviNex.Time;
+using TalviNex.VisualControl;
+using UnityEngine;
+using UnityEngine.Rendering.Universal;
+
+namespace TalviNex.Player
+{
+    public static class ZoneLightingJob
+    {
+        public static Light2D Light;
+
+        static VisualPreset Preset(Color color, float intensity) => Rows.Make<VisualPreset>("_lightData", new LightData(color, intensity));
+
+        public static void Setup()
+        {
+            var letters = Rows.Asset<LetterTimeSet>("LetterTimeSet", "_letterTimes", new object[] {
+                new LetterTime("Morning", 6, 0, 12, 0), new LetterTime("Day", 12, 0, 18, 0), new LetterTime("Night", 18, 0, 6, 0) });
+            var presets = Rows.Asset<LetterTimeDefinedVisualPresets>("ForestNormal", "_letterTimeSet", letters,
+                "_visualPresets", new object[] { Preset(new Color(1f, 0.8f, 0.6f), 0.8f), Preset(Color.white, 1f), Preset(new Color(0.2f, 0.3f, 0.6f), 0.4f) });
+            var zone = Rows.Asset<ZoneVisual>("ForestVisual", "_letterTimeVisualProfileDictionary", new StringLetterTimeVisualProfileDictionary { ["Normal"] = presets });
+            Resources.Register("GroupVisuals/Forest", Rows.Asset<GroupVisual>("Forest", "_zoneVisual", zone,
+                "_sceneReferences", new object[] { Rows.Make<SceneReference>("_scenePath", "Assets/Scenes/Forest.unity") }));
+            Boot.Start("Forest", _ =>
+            {
+                var go = new GameObject("GlobalLight");
+                Light = go.AddComponent<Light2D>();
+                UIJobs.Add<RuntimeVisualPresetApplier>(go, "_light2D", Light);
+            });
+            ZoneVisualSelector.SetCurrentVisual("Forest");
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            output.WriteLine($"zone visual: {ZoneVisualSelector.CurrentZoneVisual?.name}, weather {ZoneVisualSelector.Weather}");
+            foreach (var (h, m) in new[] { (6, 0), (9, 0), (12, 0), (15, 0), (21, 0) })
+            {
+                TimeManager.SetCurrentHourAndMinute(h, m);
+                PlayerLoopRunner.RunSeconds(1.1f);
+                var c = Light.color;
+                output.WriteLine($"{h:00}:{m:00} light ({c.r:0.00}, {c.g:0.00}, {c.b:0.00}) intensity {Light.intensity:0.00}");
+            }
+            return 0;
+        }
+    }
+}
