@@ -1,7 +1,12 @@
+using TalviNex.GridBuildingSystem;
+
 namespace TalviNex.Workbench
 {
-    // Marks a component of a workbench prop (one whose stats come from the workbench tables).
+    /// <summary>
+    /// A part of a workbench that belongs to a placed prop (its PropObject).
+    /// </summary>
     public interface IWorkbenchPropComponent
     {
+        PropObject PropObject { get; }
     }
 }
