@@ -41,5 +41,25 @@ namespace TalviNex.Tests
             Assert.Contains("12:00 light (1.00, 1.00, 1.00) intensity 1.00", text);
             Assert.Contains("21:00 light (0.40, 0.43, 0.60) intensity 0.50", text);
         }
+    
+
+        [Fact]
+        public void BroomstickWearsTwiceAsFastBoostingAndBrakeDragRisesSmoothly()
+        {
+            var text = Run("broomstick");
+            Assert.Contains("type Unique, max durability 3, drag 1.5", text);
+            Assert.Contains("cruise at 2 u/s, 1 frame: speed 2.00, drag 1.50, wear 0.050", text);
+            Assert.Contains("boost at 2 u/s, 1 frame: speed 2.00, drag 1.50, wear 0.100", text);
+            Assert.Contains("drag 3.09", text);
+            Assert.Contains("drag 1.50, wear 0.183, durability 0.000", text);
+            Assert.Contains("repaired 2: durability 2, recovery events 1\nrepaired 5: durability 3", text);
+        }
+
+        [Fact]
+        public void ZoneTitleComesFromTheEntryOrTheSetDefaults()
+        {
+            var text = Run("zonetitle");
+            Assert.Contains("Forest: \"Whispering Forest\", Fade 0.5/0.5 s\nCave: \"Star Sea Cave\", Iris 1.5/0.8 s\nVillage: no entry, Fade 0.5/0.5 s", text);
+        }
     }
 }

@@ -29,6 +29,7 @@ namespace TalviNex
 
         private Rigidbody2D _driverRigidbody;
         private float _dampVelocity = 0f;
+        private float _dragDampVelocity = 0f;
 
         private float _breakdownImpulseDeltaTime = 0f;
         private float _breakdownImpulseTargetTime = 0f;
@@ -246,9 +247,7 @@ namespace TalviNex
                 _speed = Mathf.SmoothDamp(_speed, targetSpeed, ref _dampVelocity, smoothTime);
             }
 
-            // Shares _dampVelocity with the speed SmoothDamp calls, so switching between braking
-            // and not braking carries that velocity over.
-            _driverRigidbody.drag = isBraking ? Mathf.SmoothDamp(_driverRigidbody.drag, _brakeDrag, ref _dampVelocity, 0.65f) : _drag;
+            _driverRigidbody.drag = isBraking ? Mathf.SmoothDamp(_driverRigidbody.drag, _brakeDrag, ref _dragDampVelocity, 0.65f) : _drag;
             _driverRigidbody.AddForce(input * _speed);
         }
 

@@ -29,6 +29,8 @@ namespace TalviNex.Player
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
             ["coroutineevents"] = CoroutineEventsJob.Run,
             ["zonelighting"] = ZoneLightingJob.Run,
+            ["zonetitle"] = ZoneTitleJob.Run,
+            ["broomstick"] = BroomstickJob.Run,
             ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,

@@ -25,7 +25,7 @@ namespace TalviNex.Player
 
         /// <summary>A serialized class as Unity loads it: through its parameterless constructor, or none where it has none.</summary>
         public static object Make(Type type, params object[] fields) =>
-            Load(type.GetConstructor(Any, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type), fields);
+            Load(type.GetConstructor(Any & ~BindingFlags.Static, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type), fields);
 
         public static Type Nested(Type outer, string name) => outer.GetNestedType(name, Any);
 

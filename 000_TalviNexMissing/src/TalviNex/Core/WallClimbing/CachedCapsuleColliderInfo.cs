@@ -33,5 +33,15 @@ namespace TalviNex.Core.WallClimbing
             Top = Offset + Vector2.up * (Size.y * 0.5f);
             Bottom = Offset + Vector2.down * (Size.y * 0.5f);
         }
+
+        /// <summary>
+        /// Gives the collider this cached shape.
+        /// </summary>
+        public void Apply(CapsuleCollider2D collider)
+        {
+            collider.offset = Offset;
+            collider.size = Size;
+            collider.direction = Direction;
+        }
     }
 }
