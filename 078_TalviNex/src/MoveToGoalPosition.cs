@@ -64,7 +64,7 @@ namespace TalviNex
                 router.StopCoroutine(_fixedUpdateCoroutine);
             }
 
-            router.StartCoroutine(OnFixedUpdate());
+            _fixedUpdateCoroutine = router.StartCoroutine(OnFixedUpdate());
         }
 
 

@@ -74,7 +74,7 @@ namespace TalviNex
                 router.StopCoroutine(_fixedUpdateCoroutine);
             }
 
-            router.StartCoroutine(OnFixedUpdate());
+            _fixedUpdateCoroutine = router.StartCoroutine(OnFixedUpdate());
         }
 
         protected override void OnStop(bool interrupted)

@@ -2,6 +2,7 @@ using System;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using TalviNex.Core.SceneTransistor;
+using TalviNex.NodeCanvas;
 using UnityEngine;
 
 namespace TalviNex

@@ -1,6 +1,7 @@
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using TalviNex.Core.SceneTransistor;
+using TalviNex.NodeCanvas;
 using UnityEngine;
 
 namespace TalviNex

@@ -78,7 +78,7 @@ namespace TalviNex.NodeCanvas
                 switch (Select.value)
                 {
                     case SelectionType.Nearest:
-                        return gameObjects.GetNearestElement(agent.position, x => x.transform.position);
+                        return Utility.Utility.GetNearestElement(gameObjects, agent.position, x => x.transform.position);
                     case SelectionType.Random:
                         return  gameObjects.Count > 0 ? gameObjects.RandomElement() : null;
                     default: return null;

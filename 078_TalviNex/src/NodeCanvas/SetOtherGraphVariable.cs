@@ -21,7 +21,7 @@ namespace TalviNex.NodeCanvas
         #region NodeMethod
         protected override void OnExecute()
         {
-            agent.ChangeGraphVariableRecursively(VariableName.value, Value.value);
+            NodeCanvasExtension.ChangeGraphVariableRecursively(agent, VariableName.value, Value.value);
             EndAction(true);
         }
         #endregion

@@ -30,6 +30,8 @@ namespace NodeCanvas.Framework
         public string description => GetType().GetCustomAttribute<DescriptionAttribute>()?.description;
         public string summaryInfo => info;
         protected virtual string info => name;
+        // Agents are never overridden by a blackboard variable here, so there is no parameter name.
+        public string agentParameterName => null;
         protected string agentInfo => _agent != null ? _agent.name : "owner";
 
         protected EventRouter router

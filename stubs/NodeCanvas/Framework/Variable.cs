@@ -32,6 +32,8 @@ namespace NodeCanvas.Framework
             if (type == typeof(GameObject) && o is Component c) return c.gameObject;
             if (typeof(Component).IsAssignableFrom(type) && o is GameObject go) return go.GetComponent(type);
             if (typeof(Component).IsAssignableFrom(type) && o is Component other) return other.GetComponent(type);
+            if (type == typeof(Vector2) && o is Vector3 v3) return (Vector2)v3;
+            if (type == typeof(Vector3) && o is Vector2 v2) return (Vector3)v2;
             if (type.IsEnum) return Enum.ToObject(type, o);
             return System.Convert.ChangeType(o, type);
         }

@@ -6,6 +6,8 @@ namespace TalviNex.Time
 
         public static double GetElapsedHour(GameDateTime startTime, GameDateTime endTime) => (endTime - startTime).TotalHours;
 
+        public static double GetElapsedMinute(this GameDateTime startTime, GameDateTime endTime) => (endTime - startTime).TotalMinutes;
+
         /// <summary>
         /// Reads a date written by GameDateTime.ToString; an unreadable one gives the default date.
         /// </summary>
