@@ -11,12 +11,16 @@ namespace TalviNex.Player
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
             ["contenttables"] = ContentTablesJob.Run,
+            ["friendship"] = FriendshipJob.Run,
+            ["parade"] = ParadeJob.Run,
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
+            ["popup"] = PopupJob.Run,
             ["prices"] = PricesJob.Run,
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
+            ["world"] = WorldJob.Run,
             ["catdata"] = CatDataJob.Run,
             ["props"] = PropsJob.Run,
             ["keybinding"] = KeyBindingJob.Run,
