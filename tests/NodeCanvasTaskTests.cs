@@ -1,4 +1,5 @@
 using System.IO;
+using NodeCanvas.Framework;
 using TalviNex.Player;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,51 @@ namespace TalviNex.Tests
             Assert.Contains("before the first step: Slime: state Idle, heard ''", text);
             Assert.Contains("Slime: state done, heard 'Fox' power 0.28 from (3.00, -2.00, 0.00), angle -33.69", text);
             Assert.Contains("Golem: state Idle, heard ''", text);
+        }
+        [Fact]
+        public void FatigueIsSpentOnlyWhenThereIsEnoughAndNotWhileInvincible()
+        {
+            var text = Run("fatigue");
+            Assert.Contains("from 100: fatigue 20, invincible True, running False", text);
+            Assert.Contains("from 60: fatigue 30, invincible False, running True", text);
+        }
+
+        [Fact]
+        public void PauseStopsTheClockUntilGameTimeIsResumedAndInputStaysPausedUntilItsResume()
+        {
+            var text = Run("pause");
+            Assert.Contains("paused 3 s: input paused True, game time paused True, clock 1000/1/1 08:00:00", text);
+            Assert.Contains("game time resumed 3 s: input paused True, game time paused False, clock 1000/1/1 08:03:00", text);
+            Assert.Contains("input resumed: input paused False", text);
+        }
+
+        [Fact]
+        public void FadeWaitsForItsTweenThenTheLookDirectionIsNormalized()
+        {
+            var text = Run("presentation");
+            Assert.Contains("after 0.5 s: alpha 0.5, state DOFade", text);
+            Assert.Contains("after 1.1 s: alpha 0.0, running False, look (-0.71, 0.71)", text);
+        }
+
+        [Fact]
+        public void GraphVariableSetByNameIsSplitAndComposedAgain()
+        {
+            var text = Run("graphvariables");
+            Assert.Contains("colour RGBA(1.000, 0.500, 0.250, 1.000); channels 1 0.5 0.25 1; dimmed RGBA(1.000, 0.500, 0.250, 0.500)", text);
+        }
+
+        [Fact]
+        public void GatherLogWithoutAnItemCountFailsInsteadOfHoldingTheGraph()
+        {
+            Boot.Start(null, null);
+            var item = ScriptableObject.CreateInstance<Opsive.UltimateInventorySystem.Core.ItemDefinition>();
+            var owner = Graphs.Start(new GameObject("Bush"), new object[] { "Count", 1 }, new WriteLog_GatherCollect { ItemID = item, ItemCount = Graphs.Var<int>("Count") });
+            PlayerLoopRunner.RunFrames(2);
+            Assert.False(owner.isRunning);
+            owner.blackboard.SetVariableValue("Count", 0);
+            owner.StartBehaviour();
+            PlayerLoopRunner.RunFrames(2);
+            Assert.False(owner.isRunning);
         }
     }
 }

@@ -41,8 +41,7 @@ namespace TalviNex
             if (IsNoneOrNull())
             {
                 Debug.LogError("[WriteLog_GatherCollect] 로그로 입력할 아이템 정보가 입력되지 않았습니다.", agent.gameObject);
-                // The action is left running here rather than ended, so the graph does not move
-                // past a bad log call.
+                EndAction(false);
                 return;
             }
 
