@@ -22,4 +22,6 @@ public class SceneReference : IEquatable<SceneReference>
     public override int GetHashCode() => (ScenePath ?? string.Empty).GetHashCode();
 
     public override string ToString() => SceneName;
+
+    public static implicit operator string(SceneReference sceneReference) => sceneReference?.SceneName;
 }

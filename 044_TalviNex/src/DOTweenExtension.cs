@@ -7,7 +7,7 @@ namespace TalviNex
     public static class DOTweenExtension
     {
         //Sprite Renderer
-        public static void FadeAll(SpriteRenderer[] spriteRenderers, float endValue, float duration)
+        public static void FadeAll(this SpriteRenderer[] spriteRenderers, float endValue, float duration)
         {
             foreach (SpriteRenderer renderer in spriteRenderers)
             {

@@ -23,7 +23,7 @@ namespace TalviNex
                 var data = fishData.FishData;
                 // Normal grade entries are always made fixed-probability, since the graded share
                 // in the selection logic skips Normal fish.
-                if (data is {Grade: FishGrade.Normal} && fishData._useFixedProbability == false)
+                if (data is {Grade: FishGrade.None} && fishData._useFixedProbability == false)
                     fishData._useFixedProbability = true;
             }
         }

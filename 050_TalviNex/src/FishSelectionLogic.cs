@@ -71,7 +71,7 @@ namespace TalviNex
                 else
                 {
                     // Normal grade entries without a fixed probability get weight 0.
-                    if (grade != FishGrade.Normal)
+                    if (grade != FishGrade.None)
                     {
                         float gradeProb;
                         float sizeProb;
@@ -125,7 +125,7 @@ namespace TalviNex
             _gradeWeightDictCache.Clear();
 
             // 일반어는 계산에서 제외
-            fishPoolElements = fishPoolElements.Where(e => e.FishData.Grade != FishGrade.Normal && !e.UseFixedProbability);
+            fishPoolElements = fishPoolElements.Where(e => e.FishData.Grade != FishGrade.None && !e.UseFixedProbability);
 
             var fishGradeGroup = fishPoolElements.GroupBy(e => e.FishData.Grade);
 
@@ -151,7 +151,7 @@ namespace TalviNex
                 return _sizeWeightDictCache;
 
             // 일반어는 계산에서 제외
-            fishPoolElements = fishPoolElements.Where(e => e.FishData.Grade != FishGrade.Normal && !e.UseFixedProbability);
+            fishPoolElements = fishPoolElements.Where(e => e.FishData.Grade != FishGrade.None && !e.UseFixedProbability);
 
             // Same split as the grade table, but grouped by shadow size.
             var fishGradeGroup = fishPoolElements.GroupBy(e => e.FishData.ShadowSize);

@@ -15,7 +15,7 @@ namespace TalviNex
         [SerializeField] private bool _useTrigger = true;
         [InfoBox("성능이 그다지 좋지 않음!", EInfoBoxType.Warning)]
         [SerializeField] private LayerMask _collisionLayerMask;
-        [SerializeField] [TagField] [ShowIf("_useTag")] private string _targetTag;
+        [SerializeField] [ParadoxNotion.Design.TagField] [ShowIf("_useTag")] private string _targetTag;
         [SerializeField] private Callable[] _onEnter;
         [SerializeField] private Callable[] _onStay;
         [SerializeField] private Callable[] _onExit;

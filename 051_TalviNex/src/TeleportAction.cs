@@ -7,7 +7,6 @@ using UnityEngine;
 
 namespace TalviNex
 {
-    using SceneManagement;
     using SceneNames = SceneReference;
     
     /// <summary>

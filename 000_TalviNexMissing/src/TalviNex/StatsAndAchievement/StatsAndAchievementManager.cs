@@ -32,14 +32,14 @@ namespace TalviNex.StatsAndAchievement
             onCompleted?.Invoke(true);
         }
 
-        public bool IsAchieved(string id) => PlayerPrefs.GetInt(ACHIEVEMENT_KEY_PREFIX + id, 0) == 1;
+        public bool? IsAchieved(string id) => PlayerPrefs.GetInt(ACHIEVEMENT_KEY_PREFIX + id, 0) == 1;
 
         /// <summary>
         /// Unlocking an achievement already unlocked does nothing.
         /// </summary>
         public void UnlockAchievement(string id)
         {
-            if (string.IsNullOrEmpty(id) || IsAchieved(id))
+            if (string.IsNullOrEmpty(id) || IsAchieved(id) == true)
             {
                 return;
             }

@@ -1,16 +1,22 @@
 // Stand-in for UnityEngine.Rendering.Universal.UniversalAdditionalCameraData (URP), with CameraRenderType and the
-// GetUniversalAdditionalCameraData extension: per-camera URP settings kept.
+// GetUniversalAdditionalCameraData extension, AntialiasingMode/Quality, CameraOverrideOption: per-camera URP settings kept.
 using System.Collections.Generic;
 
 namespace UnityEngine.Rendering.Universal
 {
     public enum CameraRenderType { Base = 0, Overlay = 1 }
+    public enum AntialiasingMode { None, FastApproximateAntialiasing, SubpixelMorphologicalAntiAliasing }
+    public enum AntialiasingQuality { Low, Medium, High }
+    public enum CameraOverrideOption { Off, On, UsePipelineSettings }
 
     public class UniversalAdditionalCameraData : MonoBehaviour
     {
         public CameraRenderType renderType { get; set; }
         public List<Camera> cameraStack { get; } = new List<Camera>();
         public bool renderPostProcessing { get; set; }
+        public AntialiasingMode antialiasing { get; set; }
+        public AntialiasingQuality antialiasingQuality { get; set; } = AntialiasingQuality.High;
+        public CameraOverrideOption requiresDepthOption { get; set; } = CameraOverrideOption.UsePipelineSettings;
         public bool renderShadows { get; set; } = true;
         public bool requiresColorTexture { get; set; }
         public bool requiresDepthTexture { get; set; }
