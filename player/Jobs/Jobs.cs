@@ -28,6 +28,7 @@ namespace TalviNex.Player
             ["itemnames"] = ItemNamesJob.Run,
             ["fishing"] = FishingJob.Run,
             ["gates"] = GatesJob.Run,
+            ["lights"] = LightsJob.Run,
             ["globalvariables"] = GlobalVariablesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
             ["title-saved"] = TitleJobs.Saved,
