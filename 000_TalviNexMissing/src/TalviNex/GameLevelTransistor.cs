@@ -63,6 +63,8 @@ namespace TalviNex
             OnExitGameLevelBegin?.Invoke(previousLevel, traveler);
             if (data.UnloadPreviousLevel)
             {
+                // The traveler rides out the unload of the level it stands in; the teleport puts it in the next one.
+                if (traveler && !traveler.transform.parent) DontDestroyOnLoad(traveler);
                 yield return UnloadLevelScenes(data.Scenes ?? new[] { data.MainScene });
             }
             OnExitGameLevelCompleted?.Invoke(previousLevel, traveler);
