@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Array = System.Array;
-using TalviNex.Core.Stat;
 using FriendshipSaver = TalviNex.Friendship.FriendshipDataContainerSaver;
-using Inventory.ItemStorageBox;
 using Opsive.Shared.Utility;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
@@ -18,14 +16,9 @@ using PixelCrushers;
 using PixelCrushers.QuestMachine;
 using TalviNex.Friendship;
 using TalviNex.GridBuildingSystem;
-using TalviNex.IndividualNPCQuest;
-using TalviNex.Inventory.Saver;
 using TalviNex.LevelTheme;
 using TalviNex.MailSystem;
-using TalviNex.Opsive;
-using TalviNex.SceneManagement;
 using TalviNex.Time;
-using TalviNex.UI.Store;
 using TalviNex.Utilities;
 using UnityEngine;
 
@@ -1621,7 +1614,7 @@ namespace TalviNex
 				var taskScore = GetTaskScore(content.Container);
 
 				// Recipe의 경우, UnlockLevel이 0 초과면 (레시피를 확인한 상태) 해금 보상을 줌
-				if (categoryType == Encyclopedia.DataType.Recipe &&
+				if (categoryType == Encyclopedia.DataType.Consumable &&
 				    Encyclopedia.IsUnlocked(savedContent.Data.UnlockLevel))
 					taskScore += 1;
 

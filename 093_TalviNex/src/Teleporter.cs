@@ -32,10 +32,8 @@ namespace TalviNex
                 if (FindObject(withName.TeleportPositionObjectName, out result,
                         withName.TeleportPositionObjectTag, withName.SceneToTeleport))
                 {
-                    // UseRigidbody is not passed on here, so marker-based teleports always set the
-                    // transform position.
                     Teleport(new TeleportMetaDataWithVector(withName.ObjectToTeleport, result.Value,
-                        withName.SceneToTeleport));
+                        withName.SceneToTeleport, withName.UseRigidbody));
                 }
                 else
                 {

@@ -27,6 +27,9 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+            ["save"] = SaveJob.Run,
+            ["teleport"] = TeleportJob.Run,
+            ["screensettings"] = ScreenSettingsJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };

@@ -287,10 +287,10 @@ namespace TalviNex.SaveMigrations
                 var furnitureID = targetFurniture.Value;
 
                 // 상점 판매 목록에서 제거
-                _ = RemoveItemInAllStoreInventory(furnitureID);
+                RemoveItemInAllStoreInventory(furnitureID);
 
                 // 상인 구매 목록에서 제거
-                _ = RemoveItemInAllMerchantDynamicCatalog(furnitureID);
+                RemoveItemInAllMerchantDynamicCatalog(furnitureID);
             }
         }
     }

@@ -108,7 +108,7 @@ namespace TalviNex.SaveMigrations
             if (hasLetter_letterRosie && simStatus_receiveLetter)
             {
                 // 편지를 읽지 않음으로 설정
-                SetMailState(MAIL_CATALOG_ID_FISHING, Mail.MailState.Unread);
+                SetMailState(MAIL_CATALOG_ID_FISHING, Mail.MailState.None);
                 Debug.Log("[_4_20_10_0_RecoverFishingTutorialQuest] 편지를 읽지 않음으로 설정함.");
 
                 // 로지 더이상 만나지 않음
@@ -153,7 +153,7 @@ namespace TalviNex.SaveMigrations
                         ?.SetStateRaw(QuestNodeState.Inactive);
                 }
 
-                SetMailState(MAIL_CATALOG_ID_FISHING, Mail.MailState.Unread);
+                SetMailState(MAIL_CATALOG_ID_FISHING, Mail.MailState.None);
                 Debug.Log("[_4_20_10_0_RecoverFishingTutorialQuest] 편지를 읽지 않음으로 설정함.");
 
                 SetGlobalVariable(GlobalVariables.Bool.IS_ROSIE_AVAILABLE, false);

@@ -61,7 +61,7 @@ namespace Opsive.Shared.Utility
 
         public static Serialization Serialize(object obj) => new Serialization { Data = JsonConvert.SerializeObject(obj, s_Settings) };
 
-        public void Serialize(object obj, bool serializeUnityObjects, MemberVisibility visibility) => Data = JsonConvert.SerializeObject(obj, s_Settings);
+        public void Serialize(object obj, bool serializeUnityObjects, MemberVisibility visibility = MemberVisibility.Public) => Data = JsonConvert.SerializeObject(obj, s_Settings);
 
         public object DeserializeFields(MemberVisibility visibility = MemberVisibility.Public)
         {

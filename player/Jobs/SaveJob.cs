@@ -1,0 +1,55 @@
+// Jobs (091, 092, 095): J1 saves the current session through CurrentGameSessionSaver (the savers by priority, then the
+// save file) and J2 loads it back through SavedGameLoader, whose SaveMigration first brings a save of an older build to
+// the newest (J3).
+using System.Collections.Generic;
+using System.IO;
+using GameplayIngredients;
+using TalviNex.Save;
+using TalviNex.Save.Utility;
+using TalviNex.Time;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class SaveJob
+    {
+        public static readonly GameDateTime SavedTime = new GameDateTime(1000, 3, 7, 21, 0, 0);
+
+        /// <summary>Saves a session holding <see cref="SavedTime"/> as a build of <paramref name="version"/>, moves the clock on,
+        /// then loads the save back; returns the time after the load and the migrations that ran.</summary>
+        public static (GameDateTime Loaded, List<string> Migrations) SaveAndLoad(string version)
+        {
+            TitleScene.Assets();
+            Boot.Start(null, null);
+            Object.FindObjectOfType<GlobalVariableHandler>().gameObject.AddComponent<GlobalVariableSaver>();
+            TimeManager.SetCurrentTime(SavedTime);
+            Application.version = version;
+            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
+            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
+            PlayerLoopRunner.RunSeconds(1);
+            Application.version = TitleScene.Version;
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 5, 1, 6, 0, 0));
+
+            var migrations = new List<string>();
+            System.Action started = () => migrations.Add("start"), completed = () => migrations.Add("completed");
+            SaveMigration.OnMigratingStart += started;
+            SaveMigration.OnMigratingCompleted += completed;
+            var done = false;
+            Manager.Get<SavedGameLoader>().LoadGame(out _, new SavedDataSource(path), () => done = true);
+            PlayerLoopRunner.RunUntil(() => done, 3000);
+            SaveMigration.OnMigratingStart -= started;
+            SaveMigration.OnMigratingCompleted -= completed;
+            return (TimeManager.CurrentTime, migrations);
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            var version = args.Length > 0 ? args[0] : TitleScene.Version;
+            var (loaded, migrations) = SaveAndLoad(version);
+            output.WriteLine($"saved {SavedTime} as version {version}; loaded back {loaded}");
+            output.WriteLine($"migration: {(migrations.Count == 0 ? "none" : string.Join(", ", migrations))}; " +
+                $"int variables after load: {string.Join(", ", SaveFunction.Load<Dictionary<int, int>>("System_Variables_Int") ?? new Dictionary<int, int>())}");
+            return 0;
+        }
+    }
+}

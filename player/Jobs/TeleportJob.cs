@@ -1,0 +1,47 @@
+// Job (093): Teleporter moves an object to a marker or a position, within its scene or into another loaded scene
+// (under that scene's Environment), as TeleportData asks.
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace TalviNex.Player
+{
+    public static class TeleportJob
+    {
+        /// <summary>A cat in the village, a well beside it, and the forest scene (loaded beside it) with its gate marker.</summary>
+        public static GameObject Setup()
+        {
+            Boot.Start("Village", scene =>
+            {
+                new GameObject("Cat", typeof(Rigidbody2D));
+                new GameObject("Well").transform.position = new Vector3(3, 4, 0);
+            });
+            SceneManager.RegisterSceneBuilder("Forest", scene =>
+            {
+                new GameObject("Environment");
+                new GameObject("ForestGate") { tag = "Respawn" }.transform.position = new Vector3(10, -2, 0);
+            });
+            SceneManager.LoadScene("Forest", LoadSceneMode.Additive);
+            PlayerLoopRunner.FlushSceneLoads();
+            return GameObject.Find("Cat");
+        }
+
+        public static List<string> Run(GameObject cat)
+        {
+            var lines = new List<string>();
+            string Where(Vector3? result) => $"{cat.name} in {cat.scene.name}{(cat.transform.parent ? "/" + cat.transform.parent.name : "")} at {cat.transform.position} (returned {result?.ToString() ?? "none"})";
+            lines.Add("to Well: " + Where(Teleporter.Teleport(new TeleportData(cat, "Well"))));
+            lines.Add("to Forest's ForestGate: " + Where(Teleporter.Teleport(new TeleportData(cat, "ForestGate", "Respawn", "Forest", true))));
+            lines.Add("to (1, 1) in Village: " + Where(Teleporter.Teleport(new TeleportData(cat, new Vector3(1, 1, 0), "Village"))));
+            lines.Add("to Nowhere: " + Where(Teleporter.Teleport(new TeleportData(cat, "Nowhere"))));
+            return lines;
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            foreach (var line in Run(Setup())) output.WriteLine(line);
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TalviNex.Player;
+using TalviNex.Save;
+using UnityEngine;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class SaveTests
+    {
+        [Fact]
+        public void ASavedSessionLoadsBackWhatWasSaved()
+        {
+            var (loaded, _) = SaveJob.SaveAndLoad(TitleScene.Version);
+            var saved = SaveJob.SavedTime;
+            Assert.Equal((saved.Year, saved.Month, saved.Day, saved.Hour, saved.Minute), (loaded.Year, loaded.Month, loaded.Day, loaded.Hour, loaded.Minute));
+        }
+
+        [Fact]
+        public void SaversRunByPriorityThenByOrder()
+        {
+            TitleScene.Assets();
+            Boot.Start(null, null);
+            var runs = new List<string>();
+            IEnumerator Record(string name) { runs.Add(name); yield break; }
+            var operations = new[] { ("Low 1", 1, OrderableOperation.Priority.Low), ("High 2", 2, OrderableOperation.Priority.High),
+                    ("VeryHigh 9", 9, OrderableOperation.Priority.VeryHigh), ("High 1", 1, OrderableOperation.Priority.High) }
+                .Select(o => new OrderableOperation(() => Record(o.Item1), o.Item2, o.Item3)).ToArray();
+            foreach (var o in operations) SaveOperationHandler.RegisterOperationToEvent(o, o);
+            var done = false;
+            IEnumerator Save() { yield return SaveFacade.Save(Path.Combine(Application.persistentDataPath, "order.save")); done = true; }
+            GameplayIngredients.Manager.Get<CurrentGameSessionSaver>().StartCoroutine(Save());
+            PlayerLoopRunner.RunUntil(() => done);
+            foreach (var o in operations) SaveOperationHandler.UnregisterOperationToEvent(o, o);
+            Assert.Equal(new[] { "VeryHigh 9", "High 1", "High 2", "Low 1" }, runs);
+        }
+
+        [Fact]
+        public void TeleportsToMarkersAndPositionsWithinAndAcrossScenes()
+        {
+            var lines = TeleportJob.Run(TeleportJob.Setup());
+            Assert.Equal(new[]
+            {
+                "to Well: Cat in Village at (3.00, 4.00, 0.00) (returned (3.00, 4.00, 0.00))",
+                "to Forest's ForestGate: Cat in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 0.00))",
+                "to (1, 1) in Village: Cat in Village at (1.00, 1.00, 0.00) (returned (1.00, 1.00, 0.00))",
+                "to Nowhere: Cat in Village at (1.00, 1.00, 0.00) (returned none)",
+            }, lines);
+        }
+
+        [Fact]
+        public void ScreenSettingsAreKeptAndAppliedAtTheNextStart()
+        {
+            var lines = ScreenSettingsJob.Run(1280, 720);
+            Assert.Equal("next start: 1280x720 Windowed, brightness 0.25, stretch 1, vsync 0, 60 fps", lines.Last());
+            Assert.StartsWith("changed, not saved: 1600x900 ExclusiveFullScreen", lines[1]);
+        }
+
+        [Fact]
+        public void AResolutionTheScreenDoesNotOfferFallsBackToTheLargest()
+        {
+            Assert.StartsWith("next start: 1920x1080 Windowed", ScreenSettingsJob.Run(1000, 500).Last());
+        }
+    }
+}
