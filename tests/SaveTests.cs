@@ -11,6 +11,9 @@ namespace TalviNex.Tests
 {
     public class SaveTests
     {
+        public SaveTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
         [Fact]
         public void ASavedSessionLoadsBackWhatWasSaved()
         {
@@ -63,6 +66,20 @@ namespace TalviNex.Tests
         public void AResolutionTheScreenDoesNotOfferFallsBackToTheLargest()
         {
             Assert.StartsWith("next start: 1920x1080 Windowed", ScreenSettingsJob.Run(1000, 500).Last());
+        }
+    
+        [Fact]
+        public void RebindingAKeyAppliesItSavesItAndTakesItFromTheEntryThatHadIt()
+        {
+            Assert.Equal(new[]
+            {
+                "preset 0: UI/Submit on <Keyboard>/enter, UI/Cancel on <Keyboard>/escape",
+                "UI/Cancel -> <Keyboard>/q: Ok; waiting for a key: none; unsaved True",
+                "applied: UI/Submit on <Keyboard>/enter, UI/Cancel on <Keyboard>/q",
+                "UI/Cancel -> <Keyboard>/enter: Ok; waiting for a key: UI/Submit; unsaved True",
+                "draft reset: UI/Submit on <Keyboard>/enter, UI/Cancel on <Keyboard>/q; unsaved False",
+                "next start: UI/Submit on <Keyboard>/enter, UI/Cancel on <Keyboard>/q",
+            }, RebindJob.Run());
         }
     }
 }

@@ -770,7 +770,7 @@ namespace TalviNex
 		private void SaveMigrationMailByMaxCount(string catalogID,
 			ItemDefinitionNameWithAmount[] itemWithAmounts, CurrencyNameWithAmount[] currencyWithAmounts)
 		{
-			if (itemWithAmounts.Length + currencyWithAmounts.Length >= _maxItemCount)
+			if (itemWithAmounts.Length + currencyWithAmounts.Length > _maxItemCount)
 			{
 				var takeItemAmount = _maxItemCount - currencyWithAmounts.Length;
 

@@ -30,6 +30,7 @@ namespace TalviNex.Player
             ["save"] = SaveJob.Run,
             ["teleport"] = TeleportJob.Run,
             ["screensettings"] = ScreenSettingsJob.Run,
+            ["rebind"] = RebindJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };
