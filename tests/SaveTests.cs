@@ -81,5 +81,16 @@ namespace TalviNex.Tests
                 "next start: UI/Submit on <Keyboard>/enter, UI/Cancel on <Keyboard>/q",
             }, RebindJob.Run());
         }
+    
+        [Fact]
+        public void StaticVariablesHandOutTheAssetsValuesAndKeepTheirGlobalVariables()
+        {
+            Assert.Equal(new[]
+            {
+                "rank up text: Rank up!; coin icon: set",
+                "before: first S rank '', tutorial played False",
+                "after: first S rank 'Potion_Sunrise', tutorial played True; variables #1 True, #2 Potion_Sunrise",
+            }, StaticVariablesJob.Run());
+        }
     }
 }

@@ -31,6 +31,7 @@ namespace TalviNex.Player
             ["teleport"] = TeleportJob.Run,
             ["screensettings"] = ScreenSettingsJob.Run,
             ["rebind"] = RebindJob.Run,
+            ["staticvariables"] = StaticVariablesJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };
