@@ -46,6 +46,11 @@ namespace TalviNex.Player
             ["zonetitle"] = ZoneTitleJob.Run,
             ["broomstick"] = BroomstickJob.Run,
             ["swim"] = SwimJob.Run,
+            ["save"] = SaveJob.Run,
+            ["teleport"] = TeleportJob.Run,
+            ["screensettings"] = ScreenSettingsJob.Run,
+            ["rebind"] = RebindJob.Run,
+            ["staticvariables"] = StaticVariablesJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };
