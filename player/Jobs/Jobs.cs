@@ -26,6 +26,7 @@ namespace TalviNex.Player
             ["keybinding"] = KeyBindingJob.Run,
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
+            ["stamina"] = StaminaGaugeJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,

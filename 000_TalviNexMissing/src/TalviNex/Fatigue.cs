@@ -32,12 +32,12 @@ namespace TalviNex
         }
 
         /// <summary>
-        /// Raises the maximum by a share of the limit (1 = back to the limit).
+        /// Raises the maximum by a share of the limit (relative; 1 = back to the limit), or sets it to that share.
         /// </summary>
-        public void RecoverMaxFatiguePercent(float percent)
+        public void RecoverMaxFatiguePercent(float percent, bool relative = true)
         {
             EvaluateLimitMaxFatigue(out var limit);
-            RecoverMaxFatigue(limit * percent, true);
+            RecoverMaxFatigue(limit * percent, relative);
         }
 
         /// <summary>

@@ -19,7 +19,19 @@ namespace TalviNex
             new List<(IStatusEffectAppliableModifier, Func<bool>)>();
         private StatusEffectHandler _statusEffectHandler;
 
-        public bool IsInvincible { get; set; }
+        private bool _isInvincible;
+
+        public bool IsInvincible
+        {
+            get => _isInvincible;
+            set
+            {
+                if (_isInvincible == value)
+                    return;
+                _isInvincible = value;
+                OnInvincibilityChanged(value);
+            }
+        }
 
         /// <summary>
         /// The maximum before modifiers.
@@ -128,7 +140,6 @@ namespace TalviNex
                 return false;
 
             _currentValue = Mathf.Max(0f, _currentValue - amount);
-            OnConsumed(amount);
             return true;
         }
 
@@ -140,7 +151,7 @@ namespace TalviNex
             CurrentValue = _currentValue + EvaluateRecover(value);
         }
 
-        protected virtual void OnConsumed(float amount)
+        protected virtual void OnInvincibilityChanged(bool isInvincible)
         {
         }
     }

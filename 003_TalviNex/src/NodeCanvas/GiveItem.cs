@@ -24,7 +24,7 @@ namespace TalviNex.NodeCanvas
                 null,
                 new ItemInfo(ItemDefinition.value, Amount.value),
                 new AddItemFailsafeDropItem(),
-                notification: InventoryUtility.NotificationType.IconNotification
+                notification: InventoryUtility.NotificationType.Default
                 );
 			// Ends with success at once, without checking whether the item was actually added.
 			EndAction(true);
