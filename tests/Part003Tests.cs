@@ -27,5 +27,40 @@ namespace TalviNex.Tests
             Assert.Contains("recovered: frame 32 (NormalFrame), fill 1 (Normal, alpha 1), shown 0, stamina 150/150", text);
             Assert.Contains("max 200: frame 42", text);
         }
+    
+        [Fact]
+        public void GefUnityTasksWriteTheirResultsAndFailOnAnException()
+        {
+            var text = Run("gef-unity");
+            Assert.Contains("UnityEngine_Mathf_Max_float_float: Success, max = 3.5", text);
+            Assert.Contains("UnityEngine_Mathf_CeilToInt_float: Success, f = 2.1, ceil = 3", text);
+            Assert.Contains("string_Concat_string_string_string: Success, name = Talvi-Nex", text);
+            Assert.Contains("UnityEngine_Vector3_Distance_Vector3_Vector3: Success, distance = 5", text);
+            Assert.Contains("UnityEngine_Transform_Find_string: Success, found = Hand", text);
+            Assert.Contains("scene: Forest, tree: True", text);
+            Assert.Contains("DOFade_SpriteRenderer_float_float: Failure", text);
+        }
+
+        [Fact]
+        public void GefMessageTasksRunLuaAndSendMessagesAndEvents()
+        {
+            var text = Run("gef-messages");
+            Assert.Contains("PixelCrushers_DialogueSystem_Lua_Run_string: Success, result = 42", text);
+            Assert.Contains("Lua Gold: 40", text);
+            Assert.Contains("heard: DoorOpened by Anna", text);
+            Assert.Contains("bell: rung\nTalviNex_EventNotifier_Notify_string: Success", text.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void GefGameplayTasksCallTheGameAndFailOnAnException()
+        {
+            var text = Run("gef-gameplay");
+            Assert.Contains("TalviNex_Fatigue_RecoverFatiguePercent_float_bool: Success, fatigue 30/60", text);
+            Assert.Contains("TalviNex_Fatigue_RecoverMaxFatiguePercent_float_bool: Success, fatigue 20/85", text);
+            Assert.Contains("GetElapsedHour_GameDateTime_GameDateTime: Success, hours = 27.5", text);
+            Assert.Contains("GetSpotOfInputIndex_int: Success, spot = Spot2", text);
+            Assert.Contains("GetStatusEffectHandler_GameObject: Success, handler = Effects", text);
+            Assert.Contains("GetStatusEffectHandler_GameObject: Failure", text);
+        }
     }
 }
