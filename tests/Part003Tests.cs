@@ -29,6 +29,17 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void SceneEventHelpersChimeGateFadeAndCycleColours()
+        {
+            var text = Run("scene-events");
+            Assert.Contains("bell chimes: 2", text);
+            // An untagged cat entering first does not keep the witch out of the one-at-a-time gate.
+            Assert.Contains("gate: enter Witch, exit Witch", text);
+            Assert.Contains("fade from 0.0s: start 0.0s cover 0, dark 1.0s cover 1, uncovering 1.5s cover 1, clear 2.0s cover 0, end 2.5s cover 0", text);
+            Assert.Contains("rainbow: RGBA(1.000, 0.000, 0.000, 1.000) RGBA(0.500, 1.000, 0.000, 1.000) RGBA(0.000, 1.000, 1.000, 1.000)", text);
+        }
+
+        [Fact]
         public void GefUnityTasksWriteTheirResultsAndFailOnAnException()
         {
             var text = Run("gef-unity");

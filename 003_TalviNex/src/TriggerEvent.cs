@@ -16,11 +16,11 @@ namespace TalviNex
 
         /// <summary>
         /// With simultaneous contacts disabled, only the first collider to enter is tracked until
-        /// it exits. It is recorded before the tag check, so an untagged collider can block tagged
-        /// ones.
+        /// it exits.
         /// </summary>
         private void OnTriggerEnter2D(Collider2D other)
         {
+            if (!_tagMask.IsInTagMask(other.tag)) return;
             if (!_allowSimultaneous)
 			{
                 if (_checkCollider == null)
@@ -29,7 +29,6 @@ namespace TalviNex
                     return;
 			}
                 
-            if (!_tagMask.IsInTagMask(other.tag)) return;
             _onTriggerEnter.Invoke(other.gameObject);
         }
 

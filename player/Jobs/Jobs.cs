@@ -27,6 +27,7 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["stamina"] = StaminaGaugeJob.Run,
+            ["scene-events"] = SceneEventsJob.Run,
             ["gef-unity"] = GefTasksJob.Unity,
             ["gef-messages"] = GefTasksJob.Messages,
             ["gef-gameplay"] = GefTasksJob.Gameplay,
