@@ -33,9 +33,10 @@ namespace TalviNex.Tests
         {
             var text = Run("scene-events");
             Assert.Contains("bell chimes: 2", text);
+            Assert.Contains("after moving to Forest: arrived True, player at (2.00, 3.00, 0.00)", text);
             // An untagged cat entering first does not keep the witch out of the one-at-a-time gate.
             Assert.Contains("gate: enter Witch, exit Witch", text);
-            Assert.Contains("fade from 0.0s: start 0.0s cover 0, dark 1.0s cover 1, uncovering 1.5s cover 1, clear 2.0s cover 0, end 2.5s cover 0", text);
+            Assert.Contains("fade from 3.0s: start 3.0s cover 0, dark 4.0s cover 1, uncovering 4.5s cover 1, clear 5.0s cover 0, end 5.5s cover 0", text);
             Assert.Contains("rainbow: RGBA(1.000, 0.000, 0.000, 1.000) RGBA(0.500, 1.000, 0.000, 1.000) RGBA(0.000, 1.000, 1.000, 1.000)", text);
         }
 

@@ -35,6 +35,22 @@ namespace TalviNex.Player
             TimeManager.SetCurrentTime(new GameDateTime(1000, 1, 1, 11));
             output.WriteLine($"bell chimes: {DialogueLua.GetVariable("Chimes").AsInt}");
 
+            // The forest holds a greeter that runs its Lua once the player has arrived there.
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Forest", _ =>
+            {
+                var greeter = new GameObject("Greeter");
+                greeter.SetActive(false);
+                var greet = greeter.AddComponent<CustomDialogueSystemTrigger>();
+                greet.trigger = DialogueSystemTriggerEvent.OnAfterPlayerTransition;
+                greet.luaCode = "Variable[\"Arrived\"] = true";
+                greeter.SetActive(true);
+            });
+            var player = new GameObject("Player") { tag = "Player" };
+            Object.DontDestroyOnLoad(player);
+            GlobalCoroutineRunner.StartCoroutine(SceneTransistor.StartTransitRoutine(SceneTransistor.TransitMode.Player, player, "Forest", new Vector3(2, 3, 0)));
+            PlayerLoopRunner.RunSeconds(3f);
+            output.WriteLine($"after moving to {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}: arrived {DialogueLua.GetVariable("Arrived").AsBool}, player at {player.transform.position}");
+
             var area = new GameObject("Gate");
             area.SetActive(false);
             var onEnter = new GameObjectUnityEvent();

@@ -38,7 +38,7 @@ namespace ParadoxNotion.Internal{
 			 // Enums count as value types here too, so UnityEngine.Space and the enums below each
 			 // need their own line.
 			 IBlackboardExtensions.GetVariable<UnityEngine.Space> ((NodeCanvas.Framework.IBlackboard)o, (System.String)(object)o);
-			 IBlackboardExtensions.GetVariable<TalviNex.UIVisibility> ((NodeCanvas.Framework.IBlackboard)o, (System.String)(object)o);
+			 IBlackboardExtensions.GetVariable<global::UIVisibility> ((NodeCanvas.Framework.IBlackboard)o, (System.String)(object)o);
 			 // Several types in this block share the simple name Status. Full qualification keeps
 			 // each line bound to its intended type. The global alias avoids resolving the root
 			 // namespace relative to ParadoxNotion.Internal.
