@@ -29,7 +29,7 @@ namespace TalviNex.Tests
         }
     
         [Fact]
-        public void SceneEventHelpersChimeGateFadeAndCycleColours()
+        public void SceneEventHelpersChimeGateFadeCycleColoursAndFollowParticles()
         {
             var text = Run("scene-events");
             Assert.Contains("bell chimes: 2", text);
@@ -38,6 +38,8 @@ namespace TalviNex.Tests
             Assert.Contains("gate: enter Witch, exit Witch", text);
             Assert.Contains("fade from 3.0s: start 3.0s cover 0, dark 4.0s cover 1, uncovering 4.5s cover 1, clear 5.0s cover 0, end 5.5s cover 0", text);
             Assert.Contains("rainbow: RGBA(1.000, 0.000, 0.000, 1.000) RGBA(0.500, 1.000, 0.000, 1.000) RGBA(0.000, 1.000, 1.000, 1.000)", text);
+            Assert.Contains("glows on 2 sparks: (11.00, 0.00, 0.00) (10.00, 2.00, 0.00)", text);
+            Assert.Contains("glows on 1 spark: (13.00, 3.00, 0.00) hidden", text);
         }
 
         [Fact]

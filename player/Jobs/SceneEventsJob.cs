@@ -1,5 +1,5 @@
 // Job 16 (003): the level designers' scene-event helpers: a dialogue trigger on the hour tick, a tag-masked 2D trigger
-// area, the fade-out/fade-in helper with its events, and the rainbow sprite colour.
+// area, the fade-out/fade-in helper with its events, the rainbow sprite colour and objects riding on particles.
 using System.Collections.Generic;
 using System.IO;
 using PixelCrushers;
@@ -98,7 +98,28 @@ namespace TalviNex.Player
                 PlayerLoopRunner.RunSeconds(0.5f);
             }
             output.WriteLine($"rainbow: {string.Join(" ", colors)}");
+
+            var sparks = new GameObject("Sparks");
+            sparks.transform.position = new Vector3(10, 0, 0);
+            var system = sparks.AddComponent<ParticleSystem>();
+            sparks.AddComponent<AttachGameObjectsToParticles>().m_Prefab = new GameObject("Glow");
+            PlayerLoopRunner.RunFrames(1);
+            system.Emit(new ParticleSystem.EmitParams { position = new Vector3(1, 0, 0) }, 1);
+            system.Emit(new ParticleSystem.EmitParams { position = new Vector3(0, 2, 0) }, 1);
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"glows on 2 sparks: {Glows(sparks)}");
+            system.Clear();
+            system.Emit(new ParticleSystem.EmitParams { position = new Vector3(3, 3, 0) }, 1);
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"glows on 1 spark: {Glows(sparks)}");
             return 0;
+        }
+
+        static string Glows(GameObject sparks)
+        {
+            var glows = new List<string>();
+            foreach (Transform child in sparks.transform) glows.Add(child.gameObject.activeSelf ? child.position.ToString() : "hidden");
+            return string.Join(" ", glows);
         }
     }
 }

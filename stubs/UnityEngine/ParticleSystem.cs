@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity particle module), with its module structs, MinMaxCurve/MinMaxGradient, Particle
-// and the ParticleSystem* enums: play state and module settings kept; no particles are simulated.
+// and the ParticleSystem* enums: play state and module settings kept; emitted particles are kept as emitted (not simulated).
 namespace UnityEngine
 {
     public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5, Mesh = 6, Circle = 10, Edge = 12, SingleSidedEdge = 12, MeshRenderer = 13, SkinnedMeshRenderer = 14, Rectangle = 18, Sprite = 19, SpriteRenderer = 20 }
@@ -145,7 +145,8 @@ namespace UnityEngine
         public bool isEmitting => _playing && !_paused && _settings.emissionEnabled;
         public bool isStopped => !_playing;
         public bool isPaused => _paused;
-        public int particleCount => 0;
+        readonly System.Collections.Generic.List<Particle> _particles = new System.Collections.Generic.List<Particle>();
+        public int particleCount => _particles.Count;
         public float time { get; set; }
         public uint randomSeed { get; set; }
         public bool useAutoRandomSeed { get; set; } = true;
@@ -157,15 +158,20 @@ namespace UnityEngine
         public void Stop() => Stop(true);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) { foreach (var p in Tree(withChildren)) { p._playing = false; p._paused = false; p.time = 0f; } }
         public void Pause(bool withChildren = true) { foreach (var p in Tree(withChildren)) p._paused = true; }
-        public void Clear(bool withChildren = true) { }
-        public void Emit(int count) { }
-        public void Emit(EmitParams emitParams, int count) { }
+        public void Clear(bool withChildren = true) { foreach (var p in Tree(withChildren)) p._particles.Clear(); }
+        public void Emit(int count) => Emit(default, count);
+        public void Emit(EmitParams emitParams, int count) { for (int i = 0; i < count && _particles.Count < main.maxParticles; i++) _particles.Add(new Particle { position = emitParams.position }); }
         public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true) { time = restart ? t : time + t; }
         public bool IsAlive(bool withChildren = true) => _playing;
-        public int GetParticles(Particle[] particles) => 0;
-        public int GetParticles(Particle[] particles, int size) => 0;
-        public int GetParticles(Particle[] particles, int size, int offset) => 0;
-        public void SetParticles(Particle[] particles) { }
-        public void SetParticles(Particle[] particles, int size) { }
+        public int GetParticles(Particle[] particles) => GetParticles(particles, particles.Length, 0);
+        public int GetParticles(Particle[] particles, int size) => GetParticles(particles, size, 0);
+        public int GetParticles(Particle[] particles, int size, int offset)
+        {
+            var n = System.Math.Max(0, System.Math.Min(System.Math.Min(size, particles.Length), _particles.Count - offset));
+            _particles.CopyTo(offset, particles, 0, n);
+            return n;
+        }
+        public void SetParticles(Particle[] particles) => SetParticles(particles, particles.Length);
+        public void SetParticles(Particle[] particles, int size) { _particles.Clear(); _particles.AddRange(System.Linq.Enumerable.Take(particles, size)); }
     }
 }
