@@ -1,5 +1,6 @@
 using System.IO;
 using TalviNex.Player;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -28,6 +29,22 @@ namespace TalviNex.Tests
             Assert.Contains("max 200: frame 42", text);
         }
     
+        [Fact]
+        public void StaminaGaugeHidesAtOnceWhenTheMaximumDropsToZeroAndSpendingNeedsEnoughWithoutForce()
+        {
+            StaminaGaugeJob.Setup();
+            PlayerLoopRunner.RunFrames(2);
+            Assert.False(StaminaGaugeJob.Stamina.Consume(200f, false));
+            Assert.Equal(0f, StaminaGaugeJob.Group.alpha);
+            Assert.True(StaminaGaugeJob.Stamina.Consume(50f, false));
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal(1f, StaminaGaugeJob.Group.alpha);
+            StaminaGaugeJob.Stamina.MaxValue = 0f;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal(0f, StaminaGaugeJob.Group.alpha);
+            Assert.Equal(32f, StaminaGaugeJob.Frame.rectTransform.sizeDelta.y);
+        }
+
         [Fact]
         public void SceneEventHelpersChimeGateFadeCycleColoursAndFollowParticles()
         {
