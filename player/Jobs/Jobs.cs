@@ -26,6 +26,8 @@ namespace TalviNex.Player
             ["keybinding"] = KeyBindingJob.Run,
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
+            ["items"] = ItemsJob.Run,
+            ["buttonmashing"] = ButtonMashingJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,

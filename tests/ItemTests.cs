@@ -1,0 +1,75 @@
+using System.IO;
+using GameplayIngredients;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using TalviNex.Player;
+using TalviNex.StatsAndAchievement;
+using UnityEngine;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class ItemTests
+    {
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ItemsAndCurrencyAreAddedRemovedAndCountedWithinStackSizes()
+        {
+            var text = Run("items");
+            Assert.Contains("can add 25 Apple: 20\n", text);
+            Assert.Contains("added 12 Apple: 12; Apple 12\n", text);
+            Assert.Contains("Gem fits: 0; added 0; Gem 0\n", text);
+            Assert.Contains("story item of 4 Gem when full: Gem 0, pickup kept True\n", text);
+            Assert.Contains("removed 5 Apple: Apple 7; story item of 4 Gem: Gem 3, pickup kept True\n", text);
+            Assert.Contains("money 4500, witch money 30, ritoring 0\n", text);
+        }
+
+        class AllOrNothing : IAddItemFailsafe
+        {
+            public int Added = -1;
+            public bool CancelAddItemIfFailed => true;
+            public void Execute(Inventory inventory, ItemInfo itemInfo, int addedCount, InventoryUtility.NotificationType notification, bool sendMessage) => Added = addedCount;
+        }
+
+        [Fact]
+        public void AFailsafeThatCancelsAddsNothingUnlessAllFitsAndRunsEitherWay()
+        {
+            ItemsJob.Setup(1);
+            var failsafe = new AllOrNothing();
+            InventoryUtility.AddItemWithFailsafe(null, ItemsJob.Info(ItemsJob.Apple, 11), failsafe);
+            Assert.Equal(0, failsafe.Added);
+            Assert.Equal(0, InventoryUtility.GetItemCount(null, ItemsJob.Apple));
+            InventoryUtility.AddItemWithFailsafe(null, ItemsJob.Info(ItemsJob.Apple, 10), failsafe);
+            Assert.Equal(10, failsafe.Added);
+            Assert.Equal(10, InventoryUtility.GetItemCount(null, ItemsJob.Apple));
+        }
+
+        [Fact]
+        public void MoneyOfTenThousandUnlocksBothGoldAchievementsAndWitchMoneyItsOwn()
+        {
+            ItemsJob.Setup();
+            PlayerPrefs.DeleteAll();
+            var achievements = Manager.Get<StatsAndAchievementManager>();
+            InventoryUtility.GiveMoney(4999);
+            Assert.False(achievements.IsAchieved("ACH_HAVE_GOLD_5000"));
+            InventoryUtility.GiveMoney(5001);
+            Assert.True(achievements.IsAchieved("ACH_HAVE_GOLD_5000") && achievements.IsAchieved("ACH_HAVE_GOLD_10000"));
+            InventoryUtility.GiveWitchMoney(5000);
+            Assert.True(achievements.IsAchieved("ACH_HAVE_LUNACOIN_5000"));
+            Assert.False(achievements.IsAchieved("ACH_HAVE_LUNACOIN_10000"));
+        }
+
+        [Fact]
+        public void MashingInTurnFillsTheGaugeToSuccessAndIgnoresPressesOutOfTurn()
+        {
+            var text = Run("buttonmashing");
+            Assert.Contains("start: 40, mashing True\na: 60, mashing True\na: 60, mashing True\nd: 80, mashing True\nd: 80, mashing True\nsuccess\na: 100, mashing False\n", text.Replace("\r", ""));
+        }
+    }
+}
