@@ -71,5 +71,14 @@ namespace TalviNex.Tests
             var text = Run("buttonmashing");
             Assert.Contains("start: 40, mashing True\na: 60, mashing True\na: 60, mashing True\nd: 80, mashing True\nd: 80, mashing True\nsuccess\na: 100, mashing False\n", text.Replace("\r", ""));
         }
+
+        [Fact]
+        public void APotionDrunkIsTakenFromItsStackAndOneThrownBurstsIntoItsProductAtTheTarget()
+        {
+            var text = Run("potions");
+            Assert.Contains("drank one: SlimePotion 2\n", text);
+            Assert.Contains("after 0.5 s: bottle at x 1.5\n", text);
+            Assert.Contains("after 1.5 s: bottle gone True, product at x 3.0\n", text);
+        }
     }
 }
