@@ -80,5 +80,15 @@ namespace TalviNex.Tests
             Assert.Contains("after 0.5 s: bottle at x 1.5\n", text);
             Assert.Contains("after 1.5 s: bottle gone True, product at x 3.0\n", text);
         }
+
+        [Fact]
+        public void EquippingMovesItemsIntoTheirSlotsSwapsBroomsticksAndUnequippingReturnsThem()
+        {
+            var text = Run("equip");
+            Assert.Contains("found: True; is broomstick: True\n", text);
+            Assert.Contains("equip Worm True: broomstick Broom, bait 5; bag: Broom 0, FastBroom 1, Worm 0\n", text);
+            Assert.Contains("equip FastBroom True: broomstick FastBroom, bait 5; bag: Broom 1, FastBroom 0, Worm 0\n", text);
+            Assert.Contains("unequip broomstick True: broomstick none, bait 5; bag: Broom 1, FastBroom 1, Worm 0\n", text);
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["items"] = ItemsJob.Run,
+            ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
             ["buttonmashing"] = ButtonMashingJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },

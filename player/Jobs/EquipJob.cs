@@ -1,0 +1,57 @@
+// Job 23 (066 part): equipment. The player's equipment (inventory ID 2) has a broomstick slot and a bait slot; items
+// equipped move from the bag into their slot, a second broomstick swaps with the first, unequipping returns it.
+using System.IO;
+using System.Linq;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class EquipJob
+    {
+        public static ItemDefinition Broom, FastBroom, Worm;
+
+        public static EquipmentInventory Setup()
+        {
+            ItemsJob.Setup(4);
+            var brooms = ItemCategory.Create("Broomstick", 3204120313);
+            var baits = ItemCategory.Create("Bait", 17);
+            InventorySystemManager.RegisterItemCategory(brooms);
+            InventorySystemManager.RegisterItemCategory(baits);
+            InventorySystemManager.RegisterItemDefinition(Broom = ItemDefinition.Create("Broom", brooms));
+            InventorySystemManager.RegisterItemDefinition(FastBroom = ItemDefinition.Create("FastBroom", brooms));
+            InventorySystemManager.RegisterItemDefinition(Worm = ItemDefinition.Create("Worm", baits));
+            var slots = ScriptableObject.CreateInstance<ItemSlotSet>();
+            slots.AddSlot(new ItemSlot(InventoryUtility.EQUIPMENT_SLOT_NAME_BROOMSTICK, brooms));
+            slots.AddSlot(new ItemSlot(InventoryUtility.EQUIPMENT_SLOT_NAME_BAIT, baits));
+            var go = new GameObject("PlayerEquipment");
+            go.SetActive(false);
+            var equipment = go.AddComponent<EquipmentInventory>();
+            Rows.Set(equipment, "m_ItemCollections", new System.Collections.Generic.List<ItemCollection> { new ItemSlotCollection { Name = "Equipment", ItemSlotSet = slots } });
+            go.AddComponent<InventoryIdentifier>().ID = InventoryUtility.INVENTORY_ID_PLAYER_EQUIPMENT;
+            go.SetActive(true);
+            return equipment;
+        }
+
+        static ItemInfo InBag(ItemDefinition definition) =>
+            InventoryUtility.PlayerInventory.MainItemCollection.GetAllItemStacks().First(s => s.Item != null && s.Item.ItemDefinition == definition).ItemInfo;
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            var equipment = Setup();
+            var player = InventoryUtility.PlayerInventory;
+            foreach (var (definition, amount) in new[] { (Broom, 1), (FastBroom, 1), (Worm, 5) })
+                InventoryUtility.AddItem(player, ItemsJob.Info(definition, amount));
+            string State() => $"broomstick {InventoryUtility.GetBroomstickEquipmentInfo().Item?.name ?? "none"}, bait {InventoryUtility.GetBaitEquipmentInfo().Amount}; bag: " +
+                string.Join(", ", new[] { Broom, FastBroom, Worm }.Select(d => $"{d.name} {InventoryUtility.GetItemCount(null, d)}"));
+            output.WriteLine($"found: {InventoryUtility.PlayerEquipment == equipment}; is broomstick: {InventoryUtility.IsBroomstick(InBag(Broom))}");
+            output.WriteLine($"equip Broom {equipment.TryEquip(InBag(Broom))}: {State()}");
+            output.WriteLine($"equip Worm {equipment.TryEquip(InBag(Worm))}: {State()}");
+            output.WriteLine($"equip FastBroom {equipment.TryEquip(InBag(FastBroom))}: {State()}");
+            output.WriteLine($"unequip broomstick {InventoryUtility.TryUnequipBroomstick(null, player.MainItemCollection)}: {State()}");
+            return 0;
+        }
+    }
+}
