@@ -90,5 +90,12 @@ namespace TalviNex.Tests
             Assert.Contains("equip FastBroom True: broomstick FastBroom, bait 5; bag: Broom 1, FastBroom 0, Worm 0\n", text);
             Assert.Contains("unequip broomstick True: broomstick none, bait 5; bag: Broom 1, FastBroom 1, Worm 0\n", text);
         }
+
+        [Fact]
+        public void TheDoorShowsTheInnerFloorAndTheSecondOuterFloorsTriggerTheOuterShell()
+        {
+            var text = Run("layers");
+            Assert.Contains("through the door: Inside\nup the roof stairs: Walls, Roof\n", text);
+        }
     }
 }

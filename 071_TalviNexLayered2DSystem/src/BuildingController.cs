@@ -13,7 +13,7 @@ namespace TalviNex.Layered2DSystem
     
         public void SetInnerFloor(int floor)
         {
-            // Both methods check against _inners, since floor indexes the inner floors.
+            // Each method checks the floor against its own array.
             if (floor < 0 || floor >= _inners.Length)
             {
                 Debug.LogWarning($"[{nameof(BuildingController)}] '{floor}층'은 범위를 벗어난 값입니다!");
@@ -30,7 +30,7 @@ namespace TalviNex.Layered2DSystem
     
         public void SetOuterFloor(int floor)
         {
-            if (floor < 0 || floor >= _inners.Length)
+            if (floor < 0 || floor >= _outers.Length)
             {
                 Debug.LogWarning($"[{nameof(BuildingController)}] '{floor}층'은 범위를 벗어난 값입니다!");
                 return;

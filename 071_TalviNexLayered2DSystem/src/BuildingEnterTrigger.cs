@@ -22,8 +22,8 @@ namespace TalviNex.Layered2DSystem
             // Any other value of _mode does nothing.
             switch (_mode)
             {
-                // _floor must fall within the controller's inner floors, otherwise it only logs a
-                // warning.
+                // _floor must fall within the controller's inner (or outer) floors, otherwise it only
+                // logs a warning.
                 case Mode.Inner:
                     _controller.SetInnerFloor(_floor);
                     break;

@@ -27,6 +27,7 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["items"] = ItemsJob.Run,
+            ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
             ["buttonmashing"] = ButtonMashingJob.Run,
