@@ -59,7 +59,8 @@ namespace TalviNex.Tests
             InventoryUtility.GiveMoney(4999);
             Assert.False(achievements.IsAchieved("ACH_HAVE_GOLD_5000"));
             InventoryUtility.GiveMoney(5001);
-            Assert.True(achievements.IsAchieved("ACH_HAVE_GOLD_5000") && achievements.IsAchieved("ACH_HAVE_GOLD_10000"));
+            Assert.True(achievements.IsAchieved("ACH_HAVE_GOLD_5000"));
+            Assert.True(achievements.IsAchieved("ACH_HAVE_GOLD_10000"));
             InventoryUtility.GiveWitchMoney(5000);
             Assert.True(achievements.IsAchieved("ACH_HAVE_LUNACOIN_5000"));
             Assert.False(achievements.IsAchieved("ACH_HAVE_LUNACOIN_10000"));
