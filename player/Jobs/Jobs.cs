@@ -11,6 +11,7 @@ namespace TalviNex.Player
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
             ["continue"] = ContinueJob.Run,
+            ["collectibles"] = CollectiblesJob.Run,
             ["contenttables"] = ContentTablesJob.Run,
             ["friendship"] = FriendshipJob.Run,
             ["parade"] = ParadeJob.Run,

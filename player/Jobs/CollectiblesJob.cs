@@ -1,0 +1,92 @@
+// Job 2 (019): collectibles crafting. A recipe item registers its recipe (and is used up), a craft spends the
+// ingredients and the currency for one output item and counts up, the Lua methods read the registrations, and the
+// saver keeps the counts.
+using System.Collections.Generic;
+using System.IO;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using Opsive.UltimateInventorySystem.Exchange;
+using PixelCrushers.DialogueSystem;
+using TalviNex.Core.CollectiblesCraftingSystem;
+using TalviNex.Core.ContentDatabase;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class CollectiblesJob
+    {
+        public static ItemDefinition Chair, ChairRecipe, Wood;
+        public static CollectiblesCraftingRecipeData Recipe;
+
+        public static void Setup()
+        {
+            InventorySystemManager.Clear();
+            _ = InventorySystemManager.Instance;
+            var witchMoney = Currency.Create(InventoryUtility.CURRENCY_NAME_WITCH_MONEY);
+            InventorySystemManager.RegisterCurrency(witchMoney);
+            var furniture = ItemCategory.Create("Furniture");
+            var recipes = ItemCategory.Create("RecipeItems");
+            Chair = Define("Chair", furniture);
+            ChairRecipe = Define("ChairRecipe", recipes);
+            Wood = Define("Wood", ItemCategory.Create("Materials"));
+            Recipe = Rows.Make<CollectiblesCraftingRecipeData>("Type", CollectiblesCraftingRecipeType.GridBuildingProp, "Output", Chair, "RecipeItem", ChairRecipe, "Key", "chair",
+                "Ingredients", new object[] { new ItemDefinitionAmount(Wood, 3) }, "RequiredCurrency", new CurrencyAmount(witchMoney, 50));
+            Rows.Database(
+                Rows.Asset<CollectiblesCraftingRecipeDataTableAsset>("CollectiblesCraftingRecipeDataTableAsset", "_values", new object[] { Recipe },
+                    "_gridBuildingPropCraftabilityTable", new object[0], "_broomstickCraftabilityDataTable", new object[0]),
+                Rows.Asset<CollectiblesCraftingCommonDataTableAsset>("CollectiblesCraftingCommonDataTableAsset", "GridBuildingPropCategory", furniture, "RecipeItemCategory", recipes));
+            if (!Object.FindObjectOfType<NotificationCenter>())
+            {
+                var hub = new GameObject("Notification");
+                hub.SetActive(false);
+                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
+                hub.SetActive(true);
+            }
+            // The player: inventory 1 with a bag of 4 stacks and a purse; the Lua functions registered as the dialogue does.
+            var player = new GameObject("Player");
+            player.SetActive(false);
+            var bag = new FixedSizeItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main };
+            bag.SetNumberOfStacks(4);
+            Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { bag });
+            player.AddComponent<CurrencyOwner>();
+            player.AddComponent<InventoryIdentifier>();
+            player.AddComponent<RegisteredCollectiblesCraftingRecipeDataSaver>();
+            player.SetActive(true);
+            player.GetComponent<Inventory>().Initialize(true);
+            foreach (var (key, _, method) in LuaUtility.FindAllLuaFunction(false)) Lua.RegisterFunction(key, null, method);
+        }
+
+        static ItemDefinition Define(string name, ItemCategory category)
+        {
+            var definition = ItemDefinition.Create(name, category);
+            InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
+        }
+
+        static ItemInfo Info(ItemDefinition definition, int amount) => new ItemInfo(InventorySystemManager.CreateItem(definition), amount);
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            var inventory = InventoryUtility.PlayerInventory;
+            string Held() => $"recipe items {InventoryUtility.GetItemCount(inventory, ChairRecipe)}, wood {InventoryUtility.GetItemCount(inventory, Wood)}, chairs {InventoryUtility.GetItemCount(inventory, Chair)}, money {InventoryUtility.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY)}";
+            InventoryUtility.AddItem(inventory, Info(ChairRecipe, 2));
+            InventoryUtility.AddItem(inventory, Info(Wood, 5));
+            InventoryUtility.PlayerCurrencyOwner.AddCurrency(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), 80);
+            output.WriteLine($"can craft before registering: {CollectiblesCraftingSystemManager.CanCraft(Chair)}");
+            output.WriteLine($"register: {CollectiblesCraftingSystemManager.TryRegisterRecipe(Info(ChairRecipe, 1))}, again: {CollectiblesCraftingSystemManager.TryRegisterRecipe(Info(ChairRecipe, 1))}; {Held()}");
+            output.WriteLine($"Lua GetRegisteredGridBuildingPropCraftingRecipeCount() = {Lua.Run("return GetRegisteredGridBuildingPropCraftingRecipeCount()").AsInt}");
+            output.WriteLine($"craft: {CollectiblesCraftingSystemManager.TryCraft(Recipe, out var crafted)} ({crafted?.Item?.name}); {Held()}");
+            CollectiblesCraftingSystemManager.TryGetCraftCount(Chair, out var count);
+            output.WriteLine($"craft again: {CollectiblesCraftingSystemManager.TryCraft(Recipe, out _)} (wood and money short); crafted {count} time(s)");
+            FriendshipJob.Run(inventory.GetComponent<RegisteredCollectiblesCraftingRecipeDataSaver>().Save());
+            CollectiblesCraftingSystemManager.Initialize();
+            output.Write($"after a new session: registered {CollectiblesCraftingSystemManager.IsRegistered(Chair)}");
+            FriendshipJob.Run(inventory.GetComponent<RegisteredCollectiblesCraftingRecipeDataSaver>().Load());
+            CollectiblesCraftingSystemManager.TryGetCraftCount(Chair, out count);
+            output.WriteLine($"; loaded: registered {CollectiblesCraftingSystemManager.IsRegistered(Chair)}, crafted {count}");
+            return 0;
+        }
+    }
+}
