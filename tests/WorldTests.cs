@@ -26,13 +26,14 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void TearLightFollowsPlayerDistanceAnimatorFollowsMovementAndObjectsReset()
+        public void TearLightFollowsPlayerDistanceAnimatorFollowsMovementFootstepsFollowTerrainAndObjectsReset()
         {
             var text = Run("world");
             Assert.Contains("player 3.5 from the tear: light 0.00\nplayer 2.0 from the tear: light 0.37\nplayer 1.0 from the tear: light 1.13\nplayer 0.3 from the tear: light 1.50", text);
             Assert.Contains("targeted: flash 2.00, then 1.50", text);
             Assert.Contains("villager walking down: Running True, look (0, -1)", text);
             Assert.Contains("villager stopped: Standing True", text);
+            Assert.Contains("footsteps: x -2 speed 0.5: Step_Grass_Light; x -1 speed 1.5: Step_Grass; x 1.5 speed 3: Step_Sand_Heavy;", text);
             Assert.Contains("crates moved and reset: (0.00, 1.00, 0.00), (1.00, 1.00, 0.00)", text);
         }
 
