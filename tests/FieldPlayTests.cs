@@ -61,5 +61,15 @@ namespace TalviNex.Tests
             var text = Run("zonetitle");
             Assert.Contains("Forest: \"Whispering Forest\", Fade 0.5/0.5 s\nCave: \"Star Sea Cave\", Iris 1.5/0.8 s\nVillage: no entry, Fade 0.5/0.5 s", text);
         }
+    
+
+        [Fact]
+        public void WishListMarksARecipeAndBrewingResultsSetOrClearTheWantedAmount()
+        {
+            var text = Run("wishlist");
+            Assert.Contains("before: marker 0, wanted none, changed False\nregistered x3: True, marker 1, wanted 3, changed False\nregistered again: False, marker 1, wanted 3", text);
+            Assert.Contains("brewed 2, 1 still wanted: marker 1, wanted 1, changed True\nasked for 150: marker 1, wanted 99", text);
+            Assert.Contains("popup closed at once for Lamp\nnone left wanted: marker 0, wanted none, changed False, entries 0", text);
+        }
     }
 }

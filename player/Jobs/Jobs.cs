@@ -31,6 +31,7 @@ namespace TalviNex.Player
             ["zonelighting"] = ZoneLightingJob.Run,
             ["zonetitle"] = ZoneTitleJob.Run,
             ["broomstick"] = BroomstickJob.Run,
+            ["wishlist"] = WishListJob.Run,
             ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
