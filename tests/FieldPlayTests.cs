@@ -71,5 +71,15 @@ namespace TalviNex.Tests
             Assert.Contains("brewed 2, 1 still wanted: marker 1, wanted 1, changed True\nasked for 150: marker 1, wanted 99", text);
             Assert.Contains("popup closed at once for Lamp\nnone left wanted: marker 0, wanted none, changed False, entries 0", text);
         }
+    
+
+        [Fact]
+        public void NightFlowerBloomsAtItsDrawnTimeAndStaysOpenUntilTwo()
+        {
+            var text = Run("nightflowers");
+            Assert.Contains("17:00: bloom time 18:00:00, bloomed False, motion Idle_Closed, glow 0.00", text);
+            Assert.Contains("at the bloom time, 3 s later: bloomed True, motion Blooming, glow 0.80", text);
+            Assert.Contains("01:00, not yet bloomed: bloomed True, motion Idle_Bloom, glow 0.80\n03:00: bloomed False, motion Idle_Closed, glow 0.00", text);
+        }
     }
 }

@@ -98,11 +98,11 @@ namespace TalviNex
             {
                 SetBloomLightImmediately(true);
             }
-            else if (currentTime.TimeOfDay <= new GameTime(2) && !_isBloomed)
+            else if (currentTime.TimeOfDay <= new GameTime(2, 0) && !_isBloomed)
             {
                 SetBloomLightImmediately(true);
             }
-            else if(currentTime.TimeOfDay < _startTime && currentTime.TimeOfDay > new GameTime(2))
+            else if(currentTime.TimeOfDay < _startTime && currentTime.TimeOfDay > new GameTime(2, 0))
             {
                 SetBloomLightImmediately(false);
             }

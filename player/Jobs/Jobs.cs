@@ -35,6 +35,7 @@ namespace TalviNex.Player
             ["zonetitle"] = ZoneTitleJob.Run,
             ["broomstick"] = BroomstickJob.Run,
             ["wishlist"] = WishListJob.Run,
+            ["nightflowers"] = NightFlowersJob.Run,
             ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
