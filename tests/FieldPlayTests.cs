@@ -81,5 +81,16 @@ namespace TalviNex.Tests
             Assert.Contains("at the bloom time, 3 s later: bloomed True, motion Blooming, glow 0.80", text);
             Assert.Contains("01:00, not yet bloomed: bloomed True, motion Idle_Bloom, glow 0.80\n03:00: bloomed False, motion Idle_Closed, glow 0.00", text);
         }
+    
+
+        [Fact]
+        public void FallingAnimationFitsTheLandingIntoTheHighLandingDuration()
+        {
+            var text = Run("wallclimb");
+            Assert.Contains("falling: Running, state High, speed 0", text);
+            Assert.Contains("still slipping after 0.5 s: Running, speed 0\nlanded +0.00 s: state High, speed 2.28", text);
+            Assert.Contains("landed +0.53 s: state Finish, speed 2.28\ndone +0.80 s: Success, speed 1", text);
+            Assert.Contains("without a finish clip: Failure", text);
+        }
     }
 }

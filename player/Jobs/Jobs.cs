@@ -36,6 +36,7 @@ namespace TalviNex.Player
             ["broomstick"] = BroomstickJob.Run,
             ["wishlist"] = WishListJob.Run,
             ["nightflowers"] = NightFlowersJob.Run,
+            ["wallclimb"] = WallClimbJob.Run,
             ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,

@@ -52,10 +52,9 @@ namespace TalviNex.Core.WallClimbing.NodeCanvas
 
         protected override void OnExecute()
         {
-            // With any parameter unset the task never ends on its own, because EndAction is never
-            // called.
             if (!_isSetupValid)
             {
+                EndAction(false);
                 return;
             }
 
