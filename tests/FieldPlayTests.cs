@@ -92,5 +92,14 @@ namespace TalviNex.Tests
             Assert.Contains("landed +0.53 s: state Finish, speed 2.28\ndone +0.80 s: Success, speed 1", text);
             Assert.Contains("without a finish clip: Failure", text);
         }
+    
+
+        [Fact]
+        public void AdjustCounterShowsItsRowsClampsAndMarksAShortfall()
+        {
+            var text = Run("adjustcounter");
+            Assert.Contains("lump sum 3 of 4: rows bottom, top , bottom 3 / 4, red\nlump sum 5000 of 4: rows bottom, top , bottom 999 / 4, white", text);
+            Assert.Contains("division 2, stash 4 of 4: rows top+bottom, top 2, bottom 4 / 4, white\ndivision 2, stash 1 of 4: rows top+bottom, top 2, bottom 1 / 4, red", text);
+        }
     }
 }

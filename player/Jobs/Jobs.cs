@@ -37,6 +37,7 @@ namespace TalviNex.Player
             ["wishlist"] = WishListJob.Run,
             ["nightflowers"] = NightFlowersJob.Run,
             ["wallclimb"] = WallClimbJob.Run,
+            ["adjustcounter"] = AdjustCounterJob.Run,
             ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
