@@ -101,5 +101,15 @@ namespace TalviNex.Tests
             Assert.Contains("lump sum 3 of 4: rows bottom, top , bottom 3 / 4, red\nlump sum 5000 of 4: rows bottom, top , bottom 999 / 4, white", text);
             Assert.Contains("division 2, stash 4 of 4: rows top+bottom, top 2, bottom 4 / 4, white\ndivision 2, stash 1 of 4: rows top+bottom, top 2, bottom 1 / 4, red", text);
         }
+    
+
+        [Fact]
+        public void SelectorsPickTheNearestPointByPlanarOrFullDistance()
+        {
+            var text = Run("selectors");
+            Assert.Contains("nearest in 2D: (1.00, 1.00, 9.00), in 3D: (-2.00, 2.00, 0.00)", text);
+            Assert.Contains("bowl position, 2D: (4.00, 5.00, 0.00), 3D: (4.00, 5.00, 6.00)", text);
+            Assert.Contains("20 draws: (4.00, 5.00, 0.00) (4.00, 5.00, 6.00)\nflattened: (4.00, 5.00, 0.00)", text);
+        }
     }
 }

@@ -38,6 +38,7 @@ namespace TalviNex.Player
             ["nightflowers"] = NightFlowersJob.Run,
             ["wallclimb"] = WallClimbJob.Run,
             ["adjustcounter"] = AdjustCounterJob.Run,
+            ["selectors"] = SelectorsJob.Run,
             ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
