@@ -61,5 +61,55 @@ namespace TalviNex.Tests
             var text = Run("zonetitle");
             Assert.Contains("Forest: \"Whispering Forest\", Fade 0.5/0.5 s\nCave: \"Star Sea Cave\", Iris 1.5/0.8 s\nVillage: no entry, Fade 0.5/0.5 s", text);
         }
+    
+
+        [Fact]
+        public void WishListMarksARecipeAndBrewingResultsSetOrClearTheWantedAmount()
+        {
+            var text = Run("wishlist");
+            Assert.Contains("before: marker 0, wanted none, changed False\nregistered x3: True, marker 1, wanted 3, changed False\nregistered again: False, marker 1, wanted 3", text);
+            Assert.Contains("brewed 2, 1 still wanted: marker 1, wanted 1, changed True\nasked for 150: marker 1, wanted 99", text);
+            Assert.Contains("popup closed at once for Lamp\nnone left wanted: marker 0, wanted none, changed False, entries 0", text);
+        }
+    
+
+        [Fact]
+        public void NightFlowerBloomsAtItsDrawnTimeAndStaysOpenUntilTwo()
+        {
+            var text = Run("nightflowers");
+            Assert.Contains("17:00: bloom time 18:00:00, bloomed False, motion Idle_Closed, glow 0.00", text);
+            Assert.Contains("at the bloom time, 3 s later: bloomed True, motion Blooming, glow 0.80", text);
+            Assert.Contains("01:00, not yet bloomed: bloomed True, motion Idle_Bloom, glow 0.80\n03:00: bloomed False, motion Idle_Closed, glow 0.00", text);
+        }
+    
+
+        [Fact]
+        public void FallingAnimationFitsTheLandingIntoTheHighLandingDuration()
+        {
+            var text = Run("wallclimb");
+            Assert.Contains("falling: Running, state High, speed 0", text);
+            Assert.Contains("still slipping after 0.5 s: Running, speed 0\nlanded +0.00 s: state High, speed 2.28", text);
+            Assert.Contains("landed +0.53 s: state Finish, speed 2.28\ndone +0.80 s: Success, speed 1", text);
+            Assert.Contains("without a finish clip: Failure", text);
+        }
+    
+
+        [Fact]
+        public void AdjustCounterShowsItsRowsClampsAndMarksAShortfall()
+        {
+            var text = Run("adjustcounter");
+            Assert.Contains("lump sum 3 of 4: rows bottom, top , bottom 3 / 4, red\nlump sum 5000 of 4: rows bottom, top , bottom 999 / 4, white", text);
+            Assert.Contains("division 2, stash 4 of 4: rows top+bottom, top 2, bottom 4 / 4, white\ndivision 2, stash 1 of 4: rows top+bottom, top 2, bottom 1 / 4, red", text);
+        }
+    
+
+        [Fact]
+        public void SelectorsPickTheNearestPointByPlanarOrFullDistance()
+        {
+            var text = Run("selectors");
+            Assert.Contains("nearest in 2D: (1.00, 1.00, 9.00), in 3D: (-2.00, 2.00, 0.00)", text);
+            Assert.Contains("bowl position, 2D: (4.00, 5.00, 0.00), 3D: (4.00, 5.00, 6.00)", text);
+            Assert.Contains("20 draws: (4.00, 5.00, 0.00) (4.00, 5.00, 6.00)\nflattened: (4.00, 5.00, 0.00)", text);
+        }
     }
 }
