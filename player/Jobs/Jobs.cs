@@ -10,12 +10,14 @@ namespace TalviNex.Player
     {
         static readonly Dictionary<string, Func<string[], TextReader, TextWriter, int>> All = new Dictionary<string, Func<string[], TextReader, TextWriter, int>>
         {
+            ["continue"] = ContinueJob.Run,
             ["contenttables"] = ContentTablesJob.Run,
             ["friendship"] = FriendshipJob.Run,
             ["parade"] = ParadeJob.Run,
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
             ["popup"] = PopupJob.Run,
+            ["pricerules"] = PriceRulesJob.Run,
             ["prices"] = PricesJob.Run,
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
@@ -30,7 +32,13 @@ namespace TalviNex.Player
             ["gates"] = GatesJob.Run,
             ["lights"] = LightsJob.Run,
             ["globalvariables"] = GlobalVariablesJob.Run,
+            ["teardown"] = TeardownJob.Run,
             ["title"] = (args, input, output) => { TitleScene.Start(); Program.Play(input, output); return 0; },
+            ["coroutineevents"] = CoroutineEventsJob.Run,
+            ["zonelighting"] = ZoneLightingJob.Run,
+            ["zonetitle"] = ZoneTitleJob.Run,
+            ["broomstick"] = BroomstickJob.Run,
+            ["swim"] = SwimJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };
