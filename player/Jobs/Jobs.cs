@@ -30,6 +30,7 @@ namespace TalviNex.Player
             ["itemnames"] = ItemNamesJob.Run,
             ["fishing"] = FishingJob.Run,
             ["gates"] = GatesJob.Run,
+            ["actions"] = ActionsJob.Run,
             ["lights"] = LightsJob.Run,
             ["globalvariables"] = GlobalVariablesJob.Run,
             ["teardown"] = TeardownJob.Run,
