@@ -39,6 +39,7 @@ namespace TalviNex.Player
             ["graphvariables"] = GraphVariablesJob.Run,
             ["fishing"] = FishingJob.Run,
             ["gates"] = GatesJob.Run,
+            ["actions"] = ActionsJob.Run,
             ["lights"] = LightsJob.Run,
             ["globalvariables"] = GlobalVariablesJob.Run,
             ["stamina"] = StaminaGaugeJob.Run,
