@@ -1230,12 +1230,13 @@ namespace TalviNex
 
 			foreach (var questData in _changedQuestDataList)
 			{
-				questData.Value.QuestSaveData.staticQuestData[questData.Value.QuestIndex].bytes =
+				var questSaveData = SaveSystem.Deserialize<QuestListContainer.SaveData>(_savedGameData.GetData(questData.Value.QuestDataKey));
+				questSaveData.staticQuestData[questData.Value.QuestIndex].bytes =
 					QuestStateSerializer.Serialize(questData.Value.Quest);
 
 				_savedGameData.SetData(questData.Value.QuestDataKey,
 					_savedGameData.GetDataInfo(questData.Value.QuestDataKey).sceneIndex,
-					SaveSystem.Serialize(questData.Value.QuestSaveData));
+					SaveSystem.Serialize(questSaveData));
 				
 				UnityEngine.Object.Destroy(questData.Value.Quest);
 			}
@@ -1793,6 +1794,8 @@ namespace TalviNex
 		protected void RemoveAllItemInInventory(InventoryType inventoryType, string saveKey,
 			string collectionName = "")
 		{
+			DeserializeInventorySaveData();
+
 			var migrationProcessor = InventoryMigrationProcessor.GetAppropriateMigrationProcessor(inventoryType);
 
 			foreach (ItemAmount itemAmount in GetAllItemAmountsListInInventory(saveKey, collectionName,

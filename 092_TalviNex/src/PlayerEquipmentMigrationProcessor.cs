@@ -98,9 +98,8 @@ namespace TalviNex
                 // Removal always clears emptied slots to ID 0; amount is shared across all IDs, so
                 // an earlier ID can use up the whole request.
                 RemoveItemInCollection(itemCollection, itemID, ref amount, true);
-                // Uses <= 0 so a negative amount, which means remove all, stops after the first ID
-                // in the list.
-                if (amount <= 0)
+                // A negative amount means remove all, so it goes on through every listed ID.
+                if (amount == 0)
                     break;
             }
         }
