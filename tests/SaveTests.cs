@@ -92,5 +92,17 @@ namespace TalviNex.Tests
                 "after: first S rank 'Potion_Sunrise', tutorial played True; variables #1 True, #2 Potion_Sunrise",
             }, StaticVariablesJob.Run());
         }
+    
+        [Fact]
+        public void ASpriteMaskAreaMasksTheBodyThatEntersOnlyWhileItIsInside()
+        {
+            Assert.Equal(new[]
+            {
+                "OnTriggerEnter2D by Hat: body None, recent None, sensor None",
+                "OnTriggerEnter2D by Sensor: body None, recent None, sensor None",
+                "OnTriggerEnter2D by Ellie: body VisibleInsideMask, recent VisibleInsideMask, sensor None",
+                "OnTriggerExit2D by Ellie: body None, recent None, sensor None",
+            }, SpriteMaskJob.Run());
+        }
     }
 }

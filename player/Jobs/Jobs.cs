@@ -32,6 +32,7 @@ namespace TalviNex.Player
             ["screensettings"] = ScreenSettingsJob.Run,
             ["rebind"] = RebindJob.Run,
             ["staticvariables"] = StaticVariablesJob.Run,
+            ["spritemask"] = SpriteMaskJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };
