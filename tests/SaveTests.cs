@@ -48,7 +48,7 @@ namespace TalviNex.Tests
             Assert.Equal(new[]
             {
                 "to Well: Cat in Village at (3.00, 4.00, 0.00) (returned (3.00, 4.00, 0.00))",
-                "to Forest's ForestGate: Cat in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 0.00))",
+                "to Forest's ForestGate: Cat in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 5.00))",
                 "to (1, 1) in Village: Cat in Village at (1.00, 1.00, 0.00) (returned (1.00, 1.00, 0.00))",
                 "to Nowhere: Cat in Village at (1.00, 1.00, 0.00) (returned none)",
             }, lines);

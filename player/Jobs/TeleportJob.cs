@@ -1,5 +1,5 @@
 // Job (093): Teleporter moves an object to a marker or a position, within its scene or into another loaded scene
-// (under that scene's Environment), as TeleportData asks.
+// (under that scene's Environment), as TeleportData asks; with UseRigidbody the body keeps its depth (z).
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -20,7 +20,7 @@ namespace TalviNex.Player
             SceneManager.RegisterSceneBuilder("Forest", scene =>
             {
                 new GameObject("Environment");
-                new GameObject("ForestGate") { tag = "Respawn" }.transform.position = new Vector3(10, -2, 0);
+                new GameObject("ForestGate") { tag = "Respawn" }.transform.position = new Vector3(10, -2, 5);
             });
             SceneManager.LoadScene("Forest", LoadSceneMode.Additive);
             PlayerLoopRunner.FlushSceneLoads();
