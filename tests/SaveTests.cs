@@ -104,5 +104,20 @@ namespace TalviNex.Tests
                 "OnTriggerExit2D by Ellie: body None, recent None, sensor None",
             }, SpriteMaskJob.Run());
         }
+    
+        [Fact]
+        public void TheSpawnerCancelsBeyondItsMaximumAndCountsDownWhenASpawnDisappears()
+        {
+            Assert.Equal(new[]
+            {
+                "spawn at 1: True Slime(Clone) at (1.00, 0.00, 0.00) under SlimeSpawner; count 1/2",
+                "spawn at 2: True Slime(Clone) at (2.00, 0.00, 0.00) under SlimeSpawner; count 2/2",
+                "canceled",
+                "spawn at 3: False; count 2/2",
+                "Slime(Clone) gone",
+                "after one disappears: count 1",
+                "spawn at 4: True Slime(Clone) at (4.00, 0.00, 0.00) under SlimeSpawner; count 2/2",
+            }, SpawnerJob.Run());
+        }
     }
 }

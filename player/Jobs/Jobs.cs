@@ -62,6 +62,7 @@ namespace TalviNex.Player
             ["rebind"] = RebindJob.Run,
             ["staticvariables"] = StaticVariablesJob.Run,
             ["spritemask"] = SpriteMaskJob.Run,
+            ["spawner"] = SpawnerJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };
