@@ -48,7 +48,7 @@ namespace TalviNex.Tests
             Assert.Equal(new[]
             {
                 "to Well: Cat in Village at (3.00, 4.00, 0.00) (returned (3.00, 4.00, 0.00))",
-                "to Forest's ForestGate: Cat in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 0.00))",
+                "to Forest's ForestGate: Cat in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 5.00))",
                 "to (1, 1) in Village: Cat in Village at (1.00, 1.00, 0.00) (returned (1.00, 1.00, 0.00))",
                 "to Nowhere: Cat in Village at (1.00, 1.00, 0.00) (returned none)",
             }, lines);
@@ -91,6 +91,33 @@ namespace TalviNex.Tests
                 "before: first S rank '', tutorial played False",
                 "after: first S rank 'Potion_Sunrise', tutorial played True; variables #1 True, #2 Potion_Sunrise",
             }, StaticVariablesJob.Run());
+        }
+    
+        [Fact]
+        public void ASpriteMaskAreaMasksTheBodyThatEntersOnlyWhileItIsInside()
+        {
+            Assert.Equal(new[]
+            {
+                "OnTriggerEnter2D by Hat: body None, recent None, sensor None",
+                "OnTriggerEnter2D by Sensor: body None, recent None, sensor None",
+                "OnTriggerEnter2D by Ellie: body VisibleInsideMask, recent VisibleInsideMask, sensor None",
+                "OnTriggerExit2D by Ellie: body None, recent None, sensor None",
+            }, SpriteMaskJob.Run());
+        }
+    
+        [Fact]
+        public void TheSpawnerCancelsBeyondItsMaximumAndCountsDownWhenASpawnDisappears()
+        {
+            Assert.Equal(new[]
+            {
+                "spawn at 1: True Slime(Clone) at (1.00, 0.00, 0.00) under SlimeSpawner; count 1/2",
+                "spawn at 2: True Slime(Clone) at (2.00, 0.00, 0.00) under SlimeSpawner; count 2/2",
+                "canceled",
+                "spawn at 3: False; count 2/2",
+                "Slime(Clone) gone",
+                "after one disappears: count 1",
+                "spawn at 4: True Slime(Clone) at (4.00, 0.00, 0.00) under SlimeSpawner; count 2/2",
+            }, SpawnerJob.Run());
         }
     }
 }

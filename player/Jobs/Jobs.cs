@@ -68,6 +68,8 @@ namespace TalviNex.Player
             ["screensettings"] = ScreenSettingsJob.Run,
             ["rebind"] = RebindJob.Run,
             ["staticvariables"] = StaticVariablesJob.Run,
+            ["spritemask"] = SpriteMaskJob.Run,
+            ["spawner"] = SpawnerJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
         };
