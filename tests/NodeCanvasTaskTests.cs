@@ -72,11 +72,12 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void FadeWaitsForItsTweenThenTheLookDirectionIsNormalized()
+        public void FadeWaitsForItsTweenThenLookIsNormalizedAndTheStateMovesToTheHeaviestLayer()
         {
             var text = Run("presentation");
             Assert.Contains("after 0.5 s: alpha 0.5, state DOFade", text);
             Assert.Contains("after 1.1 s: alpha 0.0, running False, look (-0.71, 0.71)", text);
+            Assert.Contains("layer 1: weights 0/1, playing Float True", text);
         }
 
         [Fact]
