@@ -69,6 +69,8 @@ namespace TalviNex.Tests
             Assert.Contains("UnityEngine_Vector3_Distance_Vector3_Vector3: Success, distance = 5", text);
             Assert.Contains("UnityEngine_Transform_Find_string: Success, found = Hand", text);
             Assert.Contains("scene: Forest, tree: True", text);
+            Assert.Contains("leaf alpha after 0.5s: 0.55", text);
+            Assert.Contains("DG_Tweening_DOTween_Kill_System_Object_bool: Success, target = Leaf (UnityEngine.SpriteRenderer), killed = 1\nleaf alpha after the kill: 0.00", text.Replace("\r", ""));
             Assert.Contains("DOFade_SpriteRenderer_float_float: Failure", text);
         }
 

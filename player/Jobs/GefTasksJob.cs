@@ -45,6 +45,12 @@ namespace TalviNex.Player
             output.WriteLine(Run(Agent(), new GEF_UnityEngine_SceneManagement_SceneManager_LoadSceneAsync_string { Arg_sceneName = "Forest", ReturnTarget = Graphs.Var<AsyncOperation>("loading") }, "loading", new AsyncOperation()));
             PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"scene: {SceneManager.GetActiveScene().name}, tree: {GameObject.Find("Tree") != null}");
+            var leaf = new GameObject("Leaf").AddComponent<SpriteRenderer>();
+            output.WriteLine(Run(Agent(), new GEF_DG_Tweening_DOTweenModuleSprite_DOFade_SpriteRenderer_float_float { Arg_target = leaf, Arg_endValue = 0f, Arg_duration = 2f }));
+            PlayerLoopRunner.RunSeconds(0.5f);
+            output.WriteLine($"leaf alpha after 0.5s: {leaf.color.a:0.00}");
+            output.WriteLine(Run(Agent(), new GEF_DG_Tweening_DOTween_Kill_System_Object_bool { Arg_targetOrId = Graphs.Var<object>("target"), Arg_complete = true, ReturnTarget = Graphs.Var<int>("killed") }, "target", leaf, "killed", 0));
+            output.WriteLine($"leaf alpha after the kill: {leaf.color.a:0.00}");
             // No sprite renderer to fade: the tween call throws and the task fails.
             output.WriteLine(Run(Agent(), new GEF_DG_Tweening_DOTweenModuleSprite_DOFade_SpriteRenderer_float_float { Arg_target = (SpriteRenderer)null, Arg_endValue = 0f, Arg_duration = 1f }));
             return 0;
