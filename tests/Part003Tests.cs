@@ -94,6 +94,8 @@ namespace TalviNex.Tests
             Assert.Contains("GetSpotOfInputIndex_int: Success, spot = Spot2", text);
             Assert.Contains("GetStatusEffectHandler_GameObject: Success, handler = Effects", text);
             Assert.Contains("GetStatusEffectHandler_GameObject: Failure", text);
+            Assert.Contains("GiveItem 25 Apple: Success, Apple 20", text);
+            Assert.Contains("dropped: 5 Apple at the player: True", text);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Jobs 23-25 (003 NodeCanvas/Generated): the generated "GEF" tasks, each run as the one state of an FSM on its agent: the
-// task calls its target, writes the return value to the blackboard and ends with success, or failure on an exception.
+// task calls its target, writes the return value to the blackboard and ends with success, or failure on an exception;
+// GiveItem adds to the player inventory and drops what does not fit.
 using System.IO;
 using DG.Tweening;
 using GameplayIngredients;
@@ -83,7 +84,8 @@ namespace TalviNex.Player
 
         public static int Gameplay(string[] args, TextReader input, TextWriter output)
         {
-            Boot.Start("Tasks", _ => { });
+            Setup.Prefab("ItemObjectPrefabs/DropObject", go => Rows.Set(go.AddComponent<DropItem>(), "_icon", go.AddComponent<SpriteRenderer>()));
+            var inventory = ItemsJob.Setup();
             var player = Agent("Player");
             var fatigue = UIJobs.Add<Fatigue>(player, "_maxValue", 60f, "_currentValue", 20f);
             output.WriteLine(Run(player, new GEF_TalviNex_Fatigue_RecoverFatiguePercent_float_bool { Arg_percent = 0.5f, Arg_relative = false }) + $", fatigue {fatigue.CurrentValue}/{fatigue.MaxValue}");
@@ -109,6 +111,12 @@ namespace TalviNex.Player
             output.WriteLine(Run(Agent(), new GEF_TalviNex_StatusEffectUtility_GetStatusEffectHandler_GameObject { Arg_subject = hand, ReturnTarget = Graphs.Var<StatusEffectHandler>("handler") }, "handler", Agent("Unset").AddComponent<StatusEffectHandler>()));
             // No subject: the lookup throws and the task fails.
             output.WriteLine(Run(Agent(), new GEF_TalviNex_StatusEffectUtility_GetStatusEffectHandler_GameObject { Arg_subject = (GameObject)null }));
+            // GiveItem on the player's inventory: what does not fit in the bag of 2 stacks of 10 is dropped.
+            var give = Graphs.Start(inventory.gameObject, new object[0], new global::TalviNex.NodeCanvas.GiveItem { ItemDefinition = ItemsJob.Apple, Amount = 25 });
+            output.WriteLine($"GiveItem 25 Apple: {give.behaviour.currentState?.status}, Apple {InventoryUtility.GetItemCount(null, ItemsJob.Apple)}");
+            PlayerLoopRunner.RunFrames(2);
+            var dropped = Object.FindObjectOfType<DropItem>();
+            output.WriteLine($"dropped: {dropped?.ItemInfo.Amount} {dropped?.ItemInfo.Item?.name} at the player: {dropped?.transform.position == inventory.transform.position}");
             return 0;
         }
     }
