@@ -97,5 +97,22 @@ namespace TalviNex.Tests
             var text = Run("layers");
             Assert.Contains("through the door: Inside\nup the roof stairs: Walls, Roof\n", text);
         }
+
+        [Fact]
+        public void ThePoolingModuleFiltersEveryDefinitionThroughItsRulesInOrder()
+        {
+            var text = Run("pooling");
+            Assert.Contains("no rules: Apple, Broom, FastBroom, Gem, Worm\n", text);
+            Assert.Contains("broomsticks: Broom, FastBroom\n", text);
+            Assert.Contains("Worm and Apple, then food: Apple\n", text);
+        }
+
+        [Fact]
+        public void TheUseActionRunsTheItemsLuaActionWhichTakesOneFromTheStack()
+        {
+            var text = Run("itemactions");
+            Assert.Contains("can use Cookie: True, Apple: False\n", text);
+            Assert.Contains("used twice: Cookie 1, CookiesEaten 2\n", text);
+        }
     }
 }

@@ -27,6 +27,8 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["items"] = ItemsJob.Run,
+            ["itemactions"] = ItemActionsJob.Run,
+            ["pooling"] = PoolingJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
