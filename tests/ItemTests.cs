@@ -114,5 +114,14 @@ namespace TalviNex.Tests
             Assert.Contains("can use Cookie: True, Apple: False\n", text);
             Assert.Contains("used twice: Cookie 1, CookiesEaten 2\n", text);
         }
+
+        [Fact]
+        public void APickupThatDoesNotAllFitDropsTheRestAtThePlayersFeet()
+        {
+            var text = Run("drops");
+            Assert.Contains("dropped: 15 Apple at x 2\n", text);
+            Assert.Contains("picked up: Apple 10; on the ground: 5 Apple at x -1\n", text);
+            Assert.Contains("after making room: Apple 5; on the ground: nothing\n", text);
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["items"] = ItemsJob.Run,
+            ["drops"] = DropsJob.Run,
             ["itemactions"] = ItemActionsJob.Run,
             ["pooling"] = PoolingJob.Run,
             ["layers"] = LayersJob.Run,
