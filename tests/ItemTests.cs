@@ -123,5 +123,11 @@ namespace TalviNex.Tests
             Assert.Contains("picked up: Apple 10; on the ground: 5 Apple at x -1\n", text);
             Assert.Contains("after making room: Apple 5; on the ground: nothing\n", text);
         }
+
+        [Fact]
+        public void AListVariableJoinsItsLocalizedStringsWithItsSeparatorInsideTheText()
+        {
+            Assert.Contains("Bring an apple and a gem to the shop.\n", Run("deliverylists"));
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace TalviNex.Player
             ["targetsearch"] = TargetSearchJob.Run,
             ["itemnames"] = ItemNamesJob.Run,
             ["items"] = ItemsJob.Run,
+            ["deliverylists"] = DeliveryListsJob.Run,
             ["drops"] = DropsJob.Run,
             ["itemactions"] = ItemActionsJob.Run,
             ["pooling"] = PoolingJob.Run,
