@@ -98,5 +98,37 @@ namespace TalviNex.Tests
             var text = Run("layers");
             Assert.Contains("through the door: Inside\nup the roof stairs: Walls, Roof\n", text);
         }
+
+        [Fact]
+        public void ThePoolingModuleFiltersEveryDefinitionThroughItsRulesInOrder()
+        {
+            var text = Run("pooling");
+            Assert.Contains("no rules: Apple, Broom, FastBroom, Gem, Worm\n", text);
+            Assert.Contains("broomsticks: Broom, FastBroom\n", text);
+            Assert.Contains("Worm and Apple, then food: Apple\n", text);
+        }
+
+        [Fact]
+        public void TheUseActionRunsTheItemsLuaActionWhichTakesOneFromTheStack()
+        {
+            var text = Run("itemactions");
+            Assert.Contains("can use Cookie: True, Apple: False\n", text);
+            Assert.Contains("used twice: Cookie 1, CookiesEaten 2\n", text);
+        }
+
+        [Fact]
+        public void APickupThatDoesNotAllFitDropsTheRestAtThePlayersFeet()
+        {
+            var text = Run("drops");
+            Assert.Contains("dropped: 15 Apple at x 2\n", text);
+            Assert.Contains("picked up: Apple 10; on the ground: 5 Apple at x -1\n", text);
+            Assert.Contains("after making room: Apple 5; on the ground: nothing\n", text);
+        }
+
+        [Fact]
+        public void AListVariableJoinsItsLocalizedStringsWithItsSeparatorInsideTheText()
+        {
+            Assert.Contains("Bring an apple and a gem to the shop.\n", Run("deliverylists"));
+        }
     }
 }
