@@ -214,8 +214,7 @@ namespace TalviNex.Manufacture
             if (remainder != 0)
             {
                 Debug.LogWarning($"[{nameof(IncubatorMachine)}] '소요 시간'의 '분'항목은 10분 단위만 사용할 수 있습니다.", this);
-                // The added seconds apply to the local copy, which is then returned.
-                estimateTime.AddSeconds((10 - remainder) * 60);
+                estimateTime += new GameTime((10 - remainder) * 60000L);
             }
 
             return estimateTime;

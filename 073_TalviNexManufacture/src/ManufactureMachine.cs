@@ -10,8 +10,6 @@ using TalviNex.Manufacture.Module;
 using TalviNex.Manufacture.Module.Progression;
 using TalviNex.Save;
 using TalviNex.UI;
-using TalviNex.UI.Notification;
-using TalviNex.UI.UVMP;
 using TalviNex.Workbench;
 using UnityEngine;
 
