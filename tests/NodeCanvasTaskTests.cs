@@ -100,5 +100,36 @@ namespace TalviNex.Tests
             PlayerLoopRunner.RunFrames(2);
             Assert.False(owner.isRunning);
         }
+        [Fact]
+        public void WeaveNodesAreChosenNearestFirstSkippingTheVisitedOnesWhileTheOldestGivesWay()
+        {
+            Boot.Start(null, null);
+            var selector = new GameObject("Nodes").AddComponent<WeaveAroundNodeSelector>();
+            Rows.Set(selector, "_maxDistance", 5f);
+            Rows.Set(selector, "_minDistance", 1f);
+            Rows.Set(selector, "_maxAngle", 90f);
+            Rows.Set(selector, "_startProbability", 100f);
+            foreach (var x in new[] { 2, 3 })
+            {
+                var node = new GameObject("Node" + x).AddComponent<WeaveAroundNode>();
+                node.transform.SetParent(selector.transform);
+                node.transform.position = new Vector3(x, 0);
+            }
+            selector.enabled = false;
+            selector.enabled = true;
+            var mover = new GameObject("Mover").AddComponent<WeaveAroundMover>();
+            Rows.Set(mover, "_visitedNodes", new WeaveAroundNode[1]);
+            mover.SetWeaveAroundNodeSelector(selector);
+            var path = Pathfinding.ABPath.Construct(Vector3.zero, new Vector3(10, 0));
+            path.path.Add(new Pathfinding.PointNode(Vector3.zero));
+            path.path.Add(new Pathfinding.PointNode(new Vector3(10, 0)));
+            var none = new GameObject("None").AddComponent<WeaveAroundNode>();
+            var owner = Graphs.Start(mover.gameObject, new object[] { "Path", path, "A", none, "B", none, "C", none },
+                new SelectWeaveNode { _path = Graphs.Var<Pathfinding.Path>("Path"), _selectedNode = Graphs.Var<WeaveAroundNode>("A") },
+                new SelectWeaveNode { _path = Graphs.Var<Pathfinding.Path>("Path"), _selectedNode = Graphs.Var<WeaveAroundNode>("B") },
+                new SelectWeaveNode { _path = Graphs.Var<Pathfinding.Path>("Path"), _selectedNode = Graphs.Var<WeaveAroundNode>("C") });
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("Node2 Node3 Node2", $"{owner.Get<WeaveAroundNode>("A").name} {owner.Get<WeaveAroundNode>("B").name} {owner.Get<WeaveAroundNode>("C").name}");
+        }
     }
 }
