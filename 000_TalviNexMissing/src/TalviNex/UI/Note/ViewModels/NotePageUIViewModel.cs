@@ -11,12 +11,29 @@ namespace TalviNex.UI.Note.ViewModels
     /// The notebook: one category page at a time. SetCurrentPage opens it (when closed) on a category and,
     /// optionally, one of its entries.
     /// </summary>
-    public class NotePageUIViewModel : PageUIViewModel<NotePageUIView>
+    public class NotePageUIViewModel : PageUIViewModel<NotePageUIView>, IConsolidateUIController
     {
         [SerializeField] private List<ConsolidateNotePageUIViewModel> _pages = new List<ConsolidateNotePageUIViewModel>();
 
         private ConsolidateNotePageUIViewModel.CategoryPage _currentPage;
         private string _pendingListItemID;
+
+        /// <summary>
+        /// Unlocked while any of its categories is; has news while an unlocked category has.
+        /// </summary>
+        public bool IsUnlocked => _pages.Any(x => x && x.IsUnlocked);
+        public bool IsDirty => _pages.Any(x => x && x.IsUnlocked && x.IsDirty);
+
+        protected override void Awake()
+        {
+            base.Awake();
+            ConsolidateUIManager.Register(nameof(ConsolidateUIManager.ConsolidateUIID.Note), this);
+        }
+
+        private void OnDestroy()
+        {
+            ConsolidateUIManager.Unregister(nameof(ConsolidateUIManager.ConsolidateUIID.Note), this);
+        }
 
         public ConsolidateNotePageUIViewModel.CategoryPage CurrentPage => _currentPage;
 

@@ -10,12 +10,29 @@ namespace TalviNex.UI.Quest.ViewModels
     /// The journal page: one category page at a time (main, people, side quests, keywords). Opening shows the
     /// page chosen last; SetCurrentPage switches to a category, optionally on one of its entries.
     /// </summary>
-    public class QuestPageUIViewModel : PageUIViewModel<QuestPageUIView>
+    public class QuestPageUIViewModel : PageUIViewModel<QuestPageUIView>, IConsolidateUIController
     {
         [SerializeField] private List<ConsolidateQuestPageUIViewModel> _pages = new List<ConsolidateQuestPageUIViewModel>();
 
         private ConsolidateQuestPageUIViewModel.CategoryPageType _currentPage;
         private string _pendingListItemID;
+
+        /// <summary>
+        /// Unlocked while any of its categories is; has news while an unlocked category has.
+        /// </summary>
+        public bool IsUnlocked => _pages.Any(x => x && x.IsUnlocked);
+        public bool IsDirty => _pages.Any(x => x && x.IsUnlocked && x.IsDirty);
+
+        protected override void Awake()
+        {
+            base.Awake();
+            ConsolidateUIManager.Register(nameof(ConsolidateUIManager.ConsolidateUIID.Quest), this);
+        }
+
+        private void OnDestroy()
+        {
+            ConsolidateUIManager.Unregister(nameof(ConsolidateUIManager.ConsolidateUIID.Quest), this);
+        }
 
         public ConsolidateQuestPageUIViewModel.CategoryPageType CurrentPage => _currentPage;
 
