@@ -28,21 +28,21 @@ namespace TalviNex
         /// </summary>
         public string UiIdentifier => "Unique_InventorySlotNavigationGroup";
 
-        [Header("그리드 설정")]
+        [@Header("그리드 설정")]
         [SerializeField]
         private GridLayoutGroup _gridLayoutGroup;
 
         [SerializeField]
         private GridLayoutNavigationAutoConfigure _layoutNavigationAutoConfigure;
 
-        [Header("Slot들이 붙어야하는 부모 Transform")]
+        [@Header("Slot들이 붙어야하는 부모 Transform")]
         [SerializeField]
         private Transform _itemSlotsParentPivot;
 
         [SerializeField]
         private GameObject _inventoryPanelObject;
 
-        [Header("ItemSlot Prefab")]
+        [@Header("ItemSlot Prefab")]
         [SerializeField]
         private InventoryItemSlot _slotPrefab;
 
@@ -102,11 +102,11 @@ namespace TalviNex
 
         internal InventoryPredefinedRule PredefinedRule => _predefinedRule;
 
-        [Header("어떤 슬롯이 Submit 됐을 때 실행됩니다.")]
+        [@Header("어떤 슬롯이 Submit 됐을 때 실행됩니다.")]
         [SerializeField]
         private UnityEvent<InventoryItemSlot> _onSpecificSlotSubmit = new UnityEvent<InventoryItemSlot>();
 
-        [Header("어떤 슬롯이 Select 됐을 때 실행됩니다.")]
+        [@Header("어떤 슬롯이 Select 됐을 때 실행됩니다.")]
         [SerializeField]
         private UnityEvent<InventoryItemSlot> _onSpecificSlotSelect = new UnityEvent<InventoryItemSlot>();
 
