@@ -63,7 +63,7 @@ namespace TalviNex
                     continue;
                 }
 
-                data.RecognitionType = data.RecognitionValue >= _recognitionThreshold ? RecognitionType.Recognized : RecognitionType.Noticed;
+                data.RecognitionType = data.RecognitionValue >= _recognitionThreshold ? RecognitionType.FullRecognize : RecognitionType.HalfRecognize;
             }
 
             foreach (var target in _removeBuffer)
@@ -81,9 +81,9 @@ namespace TalviNex
                 if (data.Target == null || !data.Target.IsMatch(preferenceFilter))
                     continue;
 
-                if (recognitionFilter == RecognitionTypeFilter.Noticed && data.RecognitionType != RecognitionType.Noticed)
+                if (recognitionFilter == RecognitionTypeFilter.Noticed && data.RecognitionType != RecognitionType.HalfRecognize)
                     continue;
-                if (recognitionFilter == RecognitionTypeFilter.Recognized && data.RecognitionType != RecognitionType.Recognized)
+                if (recognitionFilter == RecognitionTypeFilter.Recognized && data.RecognitionType != RecognitionType.FullRecognize)
                     continue;
 
                 if (highest == null || data.RecognitionValue > highest.RecognitionValue)
