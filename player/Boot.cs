@@ -34,12 +34,15 @@ namespace TalviNex.Player
             RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
         }
 
+        /// <summary>The game's initializers by phase, found once: every boot runs them again.</summary>
+        static readonly ILookup<RuntimeInitializeLoadType, MethodInfo> Initializers = Game.GetTypes()
+            .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(m => !m.ContainsGenericParameters && m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() != null)
+            .ToLookup(m => m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>().loadType);
+
         static void RunInitializers(RuntimeInitializeLoadType phase)
         {
-            var methods = Game.GetTypes()
-                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                .Where(m => m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()?.loadType == phase && !m.ContainsGenericParameters);
-            foreach (var m in methods)
+            foreach (var m in Initializers[phase])
             {
                 try { m.Invoke(null, null); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
