@@ -74,7 +74,7 @@ namespace TalviNex.Cat
                 .GetComponent<NotePageUIViewModel>().SetCurrentPage(ConsolidateNotePageUIViewModel.CategoryPage.Cat, catData.ID);
 
             CatDataAsset catDataAsset = CatDataManager.GetCatDataAsset(catData.ID);
-            NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.LongMessage, Priority.Tutorial, new EncyclopediaMessageFormat(catDataAsset.NotificationIcon, name, message, EncyclopediaSingleLineUI.FrameType.Acquired));
+            NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.AcquirementItemMessage, Priority.Urgent, new EncyclopediaMessageFormat(catDataAsset.NotificationIcon, name, message, EncyclopediaSingleLineUI.FrameType.Special));
 
             _giveUpCatManager.Initialize();
         }

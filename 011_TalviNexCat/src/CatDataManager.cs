@@ -180,7 +180,7 @@ namespace TalviNex.Cat
             uiController.GetComponent<UI.Note.ViewModels.NotePageUIViewModel>().SetCurrentPage(UI.Note.Shared.ConsolidateNotePageUIViewModel.CategoryPage.Cat, catData.ID);
 
             var cataDataAsset = GetCatDataAsset(catData.ID);
-            NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.LeftTop, Priority.High,
+            NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.AcquirementItemMessage, Priority.High,
                 new EncyclopediaMessageFormat(cataDataAsset.NotificationIcon, name, superscript, EncyclopediaSingleLineUI.FrameType.Normal, true));
         }
 

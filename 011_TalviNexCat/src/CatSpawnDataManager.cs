@@ -44,7 +44,7 @@ namespace TalviNex.Cat
 
             public SpawnedCatBowlData(CatDataAsset catDataAsset, bool isLovingFood, bool isSpawned)
             {
-                IsSpawned = true;
+                IsSpawned = isSpawned;
                 IsLovingFood = isLovingFood;
                 BowlSpawnedCat = catDataAsset;
             }
@@ -168,7 +168,7 @@ namespace TalviNex.Cat
 
         void SetCatSpawnData(Utility.VillageZone villageZone)
         {
-            if (villageZone == Utility.VillageZone.GARDEN)
+            if (villageZone == Utility.VillageZone.A)
             {
                 SetSpawnDataAtGarden();
             }
@@ -294,7 +294,7 @@ namespace TalviNex.Cat
 
         /// <summary>
         /// Returns the first cat, in table order, that ranks the item as Love or Like, together
-        /// with that rank. With no match it returns null and PresentRank.None.
+        /// with that rank. With no match it returns null and PresentRank.Neutral.
         /// </summary>
         string FindCatByPresentItem(ItemDefinition itemDefinition, out PresentRank presentRank)
         {
@@ -302,7 +302,7 @@ namespace TalviNex.Cat
 
             foreach (string catID in catIDs)
             {
-                CatPresentData presentData = _catPresentDataTable.GetPresentData(catID);
+                PresentData presentData = _catPresentDataTable.GetPresentData(catID);
 
                 foreach (PresentDefinitionInfo presentInfo in presentData.PresentDefinitionInfos)
                 {
@@ -316,7 +316,7 @@ namespace TalviNex.Cat
                     return catID;
                 }
             }
-            presentRank = PresentRank.None;
+            presentRank = PresentRank.Neutral;
             return null;
         }
 
