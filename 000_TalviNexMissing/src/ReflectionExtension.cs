@@ -21,6 +21,21 @@ public static class ReflectionExtension
         FindField(target.GetType(), fieldName).SetValue(target, value);
     }
 
+    /// <summary>
+    /// Calls an instance method by name, private ones included, searching the base types too.
+    /// </summary>
+    public static object InvokeMethodWithReflection(this object target, string methodName, params object[] args)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var method = t.GetMethod(methodName, Flags | BindingFlags.DeclaredOnly);
+            if (method != null)
+                return method.Invoke(target, args);
+        }
+
+        throw new MissingMethodException(target.GetType().FullName, methodName);
+    }
+
     private static FieldInfo FindField(Type type, string fieldName)
     {
         for (var t = type; t != null; t = t.BaseType)

@@ -1,5 +1,4 @@
 using QFSW.QC;
-using TalviNex.UI.Hud;
 using UnityEngine;
 
 namespace TalviNex
@@ -26,7 +25,7 @@ namespace TalviNex
 
 				_gameVersionUIObject.SetActive(false);
 				// Inactive key guide groups are included so every guide's children are hidden.
-				var keyGuides = Object.FindObjectsOfType<KeyGuide.KeyGuideGroup>(true);
+				var keyGuides = Object.FindObjectsOfType<KeyGuideGroup>(true);
 				
 				foreach (var keyGuide in keyGuides)
 				{
@@ -46,7 +45,7 @@ namespace TalviNex
 				{
 					_gameVersionUIObject.SetActive(true);
 				}
-				var keyGuides = Object.FindObjectsOfType<KeyGuide.KeyGuideGroup>(true);
+				var keyGuides = Object.FindObjectsOfType<KeyGuideGroup>(true);
 				
 				foreach (var keyGuide in keyGuides)
 				{

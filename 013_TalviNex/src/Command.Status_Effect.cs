@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using QFSW.QC;
-using TalviNex.Item.Potion.Effect;
 using static TalviNex.StatusEffect;
 using UnityEngine;
 
@@ -12,7 +11,7 @@ namespace TalviNex
 		private static void ApplyOthersStatusEffect(string statusEffectName)
 		{
 			StatusEffectUtility.Apply(PlayerCharacterFinder.GameObject, statusEffectName,
-				StatusEffect.GiverType.Other);
+				StatusEffect.GiverType.Other, null, null, null);
 		}
 
 		private static void ApplyPotionStatusEffect(string potionItemName)
@@ -38,13 +37,13 @@ namespace TalviNex
 			var statusEffectName = statusEffectGiveEffect.Definition.Name;
 			// The potion is passed as the source, so the effect is tied to that item.
 			StatusEffectUtility.Apply(gameObject, statusEffectName,
-				StatusEffect.GiverType.Potion, potionItem);
+				StatusEffect.GiverType.Potion, potionItem, null, null);
 		}
 
 		private static void ApplyFoodStatusEffect(string statusEffectName)
 		{
 			StatusEffectUtility.Apply(PlayerCharacterFinder.GameObject, statusEffectName,
-				StatusEffect.GiverType.Food);
+				StatusEffect.GiverType.Food, null, null, null);
 		}
 
 		private static void ReleaseStatusEffect(string statusEffectName)

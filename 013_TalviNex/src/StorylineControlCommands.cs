@@ -539,7 +539,7 @@ public static class StorylineControlCommands
 
     private static void NoQuestNotification()
     {
-        NotificationCenter.Verify<INotificationArgument>(NotificationPath.First);
+        NotificationCenter.Verify<INotificationArgument>(NotificationPath.LargeCenterMessage);
     }
     
 }

@@ -5,6 +5,11 @@ namespace TalviNex
     public partial class RecipeManager
     {
         /// <summary>
+        /// Set by the "unlock-craft" cheat and the crafting UI's lock checker: every recipe counts as unlocked.
+        /// </summary>
+        public static bool ForceUnlock { get; set; }
+
+        /// <summary>
         /// Registers an item the player got as it is (its raw recipe): every recipe state of the item is unlocked.
         /// Items without an entry in the table are left alone.
         /// </summary>
