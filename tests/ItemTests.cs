@@ -109,6 +109,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void FurnitureRulesKeepItemsByTheirPropsThemeRarityAndCategories()
+        {
+            var text = Run("itempools");
+            Assert.Contains("theme sea: Shell01Item\n", text);
+            Assert.Contains("rarity Uncommon: Chair01Item, Table01Item\n", text);
+            Assert.Contains("main category furniture: Chair01Item, Shell01Item\n", text);
+            Assert.Contains("sub category tables: Table01Item\n", text);
+        }
+
+        [Fact]
         public void TheUseActionRunsTheItemsLuaActionWhichTakesOneFromTheStack()
         {
             var text = Run("itemactions");

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using DG.Tweening;
 using NaughtyAttributes;
-using TalviNex.Camera;
 using TalviNex.EntityEnvironmentVFX.ShaderController.Buffer;
 using TalviNex.Interaction;
 using static TalviNex.StatusEffect;

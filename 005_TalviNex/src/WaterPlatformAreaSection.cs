@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Serialization;
-using TalviNex.Utility.SelectableSpot;
 using NaughtyAttributes;
 using System.Collections;
 using System.Collections.Generic;

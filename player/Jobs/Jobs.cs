@@ -52,6 +52,7 @@ namespace TalviNex.Player
             ["drops"] = DropsJob.Run,
             ["itemactions"] = ItemActionsJob.Run,
             ["pooling"] = PoolingJob.Run,
+            ["itempools"] = ItemPoolsJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,

@@ -40,7 +40,7 @@ namespace TalviNex.AudioControl
         /// 우선순위별 오디오 아이디가 등록된 딕셔너리
         /// </summary>
         [SerializeField]
-        private StringToIntSerializableDictionary _priorityDictionary;
+        private StringPrioritySerializableDictionary _priorityDictionary;
 
         /// <summary>
         /// 현재 재생 중인 오디오의 우선순위

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace TalviNex.UI.Core.UVMP.Shared
@@ -44,5 +45,14 @@ namespace TalviNex.UI.Core.UVMP.Shared
         }
 
         protected virtual void OnDestroy() => Disconnect();
+
+        /// <summary>Runs the animation steps one after another on this bridge.</summary>
+        protected Coroutine StartAnimationCoroutine(params IEnumerator[] steps) => StartCoroutine(RunInOrder(steps));
+
+        private static IEnumerator RunInOrder(IEnumerator[] steps)
+        {
+            foreach (var step in steps)
+                yield return step;
+        }
     }
 }
