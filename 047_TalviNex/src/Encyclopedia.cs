@@ -3,12 +3,9 @@ using GameplayIngredients;
 using Opsive.UltimateInventorySystem.Core;
 using TalviNex;
 using TalviNex.Core.ContentDatabase.Localization;
-using TalviNex.Core.DataAnalytics;
 using TalviNex.LevelTheme;
 using static TalviNex.GameLevel;
-using static TalviNex.GameLevel;
 using TalviNex.StatsAndAchievement;
-using TalviNex.UI.Notification;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -110,7 +107,7 @@ namespace TalviNex
                     {
                         Type = category.DataType,
                         Info = info,
-                        TaskGauges = info.Container.Tasks.ToDictionary(x => x, x => 0f)
+                        TaskGauges = info.Container.Tasks.ToDictionary(x => (Task)x, x => 0f)
                     };
 
                     if (info is RecipeInfo itemInfo)
@@ -201,11 +198,11 @@ namespace TalviNex
 
                     switch (currentTheme)
                     {
-                        case LevelThemeType.GreenForestEvent:
+                        case LevelThemeType.GreenForest:
                             statsAndAchievementManager.UnlockAchievement("ACH_UNLOCK_ALL_ENCYCLOPEDIA_GREENFOREST");
                             break;
 
-                        case LevelThemeType.RainbowForestEvent:
+                        case LevelThemeType.RainbowForest:
                             statsAndAchievementManager.UnlockAchievement("ACH_UNLOCK_ALL_ENCYCLOPEDIA_RAINBOWFOREST");
                             break;
 
@@ -228,9 +225,9 @@ namespace TalviNex
 			var name = GetLocalizedNotificationName(encyclopediaInfo);
 			var superscript = StaticVariable.UnlockNotificationSuperscript.GetLocalizedString();
 
-			NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.DataDependency,
+			NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.RegistrationMessage,
 									  Priority.Default,
-									  new EncyclopediaMessageFormat(encyclopediaInfo.NotificationIcon, name, superscript));
+									  new EncyclopediaMessageFormat(encyclopediaInfo.NotificationIcon, name, superscript, EncyclopediaSingleLineUI.FrameType.Normal));
 			SetLatestPage(encyclopediaInfo);
 			EndCheckThemeProgression(data);
 
@@ -282,9 +279,9 @@ namespace TalviNex
 				var name = GetLocalizedNotificationName(info);
 				var superscript = StaticVariable.AdditionalUnlockNotificationSuperscript.GetLocalizedString();
 
-				NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.DataDependency,
+				NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.RegistrationMessage,
 										  Priority.Default,
-										  new EncyclopediaMessageFormat(info.NotificationIcon, name, superscript));
+										  new EncyclopediaMessageFormat(info.NotificationIcon, name, superscript, EncyclopediaSingleLineUI.FrameType.Normal));
 				CountUpEvent?.Invoke();
 			}
 
@@ -870,7 +867,7 @@ namespace TalviNex
                 .GetLocalizedString(managedLevelTheme.Name);
 
             var notificationArgs = new RankUpMessageFormat(reward.IconSprite, rewardName, superscript);
-            NotificationCenter.Notify<INotificationArgument>(NotificationPath.Episode,
+            NotificationCenter.Notify<INotificationArgument>(NotificationPath.LargeCenterMessage,
                                       Priority.Default,
                                       notificationArgs);
         }

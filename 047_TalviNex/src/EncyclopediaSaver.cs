@@ -34,7 +34,7 @@ namespace TalviNex
         {
             // Set before base.OnEnable so the registration sees this order and priority.
             Order = 3;
-            Priority = OrderableOperation.Priority.Medium;
+            Priority = OrderableOperation.Priority.High;
             base.OnEnable();
         }
 

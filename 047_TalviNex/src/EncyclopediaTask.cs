@@ -1,5 +1,4 @@
 using System.Linq;
-using TalviNex.Core.DataAnalytics;
 using TalviNex.LevelTheme;
 using TalviNex.StatsAndAchievement;
 using TalviNex.UI;
@@ -46,7 +45,7 @@ namespace TalviNex
                         Encyclopedia.SetTaskDirty(info.DataIdentifier, this);
                         string myName = LocalizedName.GetLocalizedString();
                         string rank = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(info.Container.GetTierCharacter(CurrentTier));
-                        NotificationCenter.Notify(NotificationPath.TopRight, Priority.Urgent, new EncyclopediaMessageFormat(info.NotificationIcon, myName, rank, EncyclopediaSingleLineUI.FrameType.Normal, true));
+                        NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.RegistrationMessage, Priority.Urgent, new EncyclopediaMessageFormat(info.NotificationIcon, myName, rank, EncyclopediaSingleLineUI.FrameType.Normal, true));
                         isUpdated = true;
                     }
 
@@ -62,16 +61,16 @@ namespace TalviNex
                         {
                             var rank = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(
                                     info.Container.GetTierCharacter(rankNow));
-                            NotificationCenter.Notify(NotificationPath.TopRight, Priority.Urgent,
+                            NotificationCenter.Notify<IAcquireMessageFormat>(NotificationPath.RegistrationMessage, Priority.Urgent,
                                 new EncyclopediaMessageFormat(info.NotificationIcon, rank, string.Empty,
-                                    EncyclopediaSingleLineUI.FrameType.Disabled, true));
+                                    EncyclopediaSingleLineUI.FrameType.Special, true));
                         }
                         else
                         {
                             string category = Encyclopedia.GetLocalizedNotificationName(info);
                             string rank = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(
                                     info.Container.GetTierCharacter(rankNow));
-                            NotificationCenter.NotifyToCenter(Priority.Urgent,
+                            NotificationCenter.Notify<INotificationArgument>(NotificationPath.LargeCenterMessage, Priority.Urgent,
                                 new RankUpMessageFormat(info.NotificationIcon, category, rank));
                             // Records only the first page ever to reach the top rank.
                             if (string.IsNullOrEmpty(StaticVariable.FirstSRankID))
@@ -93,7 +92,7 @@ namespace TalviNex
                                     var manager = GameplayIngredients.Manager.Get<StatsAndAchievementManager>();
                                     switch (level)
                                     {
-                                        case LevelThemeType.FANTASY:
+                                        case LevelThemeType.GreenForest:
                                             switch (dataType)
                                             {
                                                 case Encyclopedia.DataType.Creature:
@@ -108,7 +107,7 @@ namespace TalviNex
                                             }
 
                                             break;
-                                        case LevelThemeType.COLORALL:
+                                        case LevelThemeType.RainbowForest:
                                             switch (dataType)
                                             {
                                                 case Encyclopedia.DataType.Creature:
@@ -123,7 +122,7 @@ namespace TalviNex
                                             }
 
                                             break;
-                                        case LevelThemeType.CAVESTARSEA:
+                                        case LevelThemeType.StarSeaCave:
                                             switch (dataType)
                                             {
                                                 case Encyclopedia.DataType.Creature:

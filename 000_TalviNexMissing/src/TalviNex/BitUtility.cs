@@ -9,6 +9,8 @@ namespace TalviNex
 
         public static int True(int flags, int index) => flags | (1 << index);
 
+        public static int False(int flags, int index) => flags & ~(1 << index);
+
         public static int Set(int flags, int index, bool value) => value ? flags | (1 << index) : flags & ~(1 << index);
     }
 }
