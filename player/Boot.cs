@@ -24,6 +24,9 @@ namespace TalviNex.Player
             // The global variables' manager prefab, with no variables (a job fills the bundle it needs).
             Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
                 Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[0])));
+            // The encyclopedia's content asset, with no pages or themes (a job registers its own and calls Encyclopedia.Reset).
+            Resources.Unregister("Encyclopedia Content Data");
+            Resources.Register("Encyclopedia Content Data", Rows.Asset<EncyclopediaContentData>("Encyclopedia Content Data", "_contents", new object[0], "_levelThemes", new object[0]));
             foreach (var phase in BeforeScene) RunInitializers(phase);
             if (firstScene != null)
             {
