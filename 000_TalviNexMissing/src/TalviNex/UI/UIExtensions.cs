@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,16 +12,34 @@ namespace TalviNex.UI
         /// </summary>
         public static void ScrollToCenter(this ScrollRect scrollRect, RectTransform target, RectTransform.Axis axis)
         {
+            float? normalized = CenteredPosition(scrollRect, target, axis);
+            if (!normalized.HasValue) return;
+            if (axis == RectTransform.Axis.Horizontal) scrollRect.horizontalNormalizedPosition = normalized.Value;
+            else scrollRect.verticalNormalizedPosition = normalized.Value;
+        }
+
+        /// <summary>
+        /// Glides over the duration to where ScrollToCenter would jump, on each axis the scroll rect scrolls.
+        /// </summary>
+        public static Tweener ScrollToCenterWithTween(this ScrollRect scrollRect, RectTransform target, float duration)
+        {
+            Vector2 from = scrollRect.normalizedPosition, to = from;
+            if (scrollRect.horizontal) to.x = CenteredPosition(scrollRect, target, RectTransform.Axis.Horizontal) ?? from.x;
+            if (scrollRect.vertical) to.y = CenteredPosition(scrollRect, target, RectTransform.Axis.Vertical) ?? from.y;
+            return DOVirtual.Float(0f, 1f, duration, t => scrollRect.normalizedPosition = Vector2.Lerp(from, to, t)).SetTarget(scrollRect);
+        }
+
+        static float? CenteredPosition(ScrollRect scrollRect, RectTransform target, RectTransform.Axis axis)
+        {
             var viewport = scrollRect.viewport ? scrollRect.viewport : (RectTransform)scrollRect.transform;
             int i = (int)axis;
             float hidden = scrollRect.content.rect.size[i] - viewport.rect.size[i];
-            if (hidden <= 0f) return;
+            if (hidden <= 0f) return null;
 
             // Distance of the target's middle from the content's start (its left or top edge).
             float offset = axis == RectTransform.Axis.Horizontal ? target.anchoredPosition.x : -target.anchoredPosition.y;
             float normalized = Mathf.Clamp01((offset - viewport.rect.size[i] / 2f) / hidden);
-            if (axis == RectTransform.Axis.Horizontal) scrollRect.horizontalNormalizedPosition = normalized;
-            else scrollRect.verticalNormalizedPosition = 1f - normalized;
+            return axis == RectTransform.Axis.Horizontal ? normalized : 1f - normalized;
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
-using TalviNex.Brewing.Durability.Operations;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
 using TalviNex.Core.ContentDatabase.Localization;
