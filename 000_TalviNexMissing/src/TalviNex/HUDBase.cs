@@ -16,6 +16,8 @@ namespace TalviNex
 
         public virtual bool IsOpened { get; protected set; }
 
+        public bool IsVisible => _isShown;
+
         protected virtual void Awake()
         {
             HUDVisibilityController.OnVisibilityChanged += OnVisibilityChanged;

@@ -45,7 +45,7 @@ namespace TalviNex.GridBuildingSystem
                 {
                     // A held child prop over an existing prop with a region shows as HoldingChild;
                     // everything else placeable shows as Holding.
-                    if (alreadyPlacedProp && alreadyPlacedPropData.Region != GridRegion.None && holdingPropData.PropData.Attributes == PropData.Attribute.Child)
+                    if (alreadyPlacedProp && alreadyPlacedPropData.Region != 0 && holdingPropData.PropData.Attributes == PropData.Attribute.Child)
                     {
                         return CursorState.HoldingChild;
                     }

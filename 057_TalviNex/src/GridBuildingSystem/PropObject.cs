@@ -123,7 +123,7 @@ namespace TalviNex.GridBuildingSystem
                 Animator.SetFloat(_directionProperty, (float)PropRotations.GetIndex(_propTileData.Direction));
             }
             //Collider
-            if (propData.Region == GridRegion.Prop)
+            if (propData.Region == GridRegion.Ground)
             {
                 Collider.enabled = true;
                 Collider.size = bounds.size;

@@ -41,12 +41,12 @@ namespace TalviNex.GridBuildingSystem
             return TileData.GetBounds(Position);
         }
         /// <summary>
-        /// A child must be allowed to act as a base, the parent must be storage equipment, and the
+        /// A child must be a Child prop, the parent a Parent prop, and the
         /// parent can hold only one child.
         /// </summary>
         public bool CanAddChild(PropData child)
         {
-            if (!child.Attributes.HasFlag(PropData.Attribute.CanBeBase))
+            if (!child.Attributes.HasFlag(PropData.Attribute.Child))
             {
                 return false;
             }
@@ -54,7 +54,7 @@ namespace TalviNex.GridBuildingSystem
             {
                 return false;
             }
-            if (!propData.Attributes.HasFlag(PropData.Attribute.StorageEquipment))
+            if (!propData.Attributes.HasFlag(PropData.Attribute.Parent))
             {
                 return false;
             }

@@ -7,9 +7,7 @@ using DG.Tweening;
 using NaughtyAttributes;
 using PixelCrushers;
 using PixelCrushers.QuestMachine;
-using PixelCrushers.QuestMachine.QuestJournalUI;
 using TalviNex.Quest;
-using TalviNex.Core.UI;
 using TalviNex.UI.Core.UVMP;
 using TalviNex.UI.Core.UVMP.Components.Context;
 using TalviNex.UI.Quest.ViewModels;
@@ -150,12 +148,12 @@ namespace TalviNex.UI.HUD.ViewModels
             var fieldName = _questGroupConverter.GetFieldName(QuestInstance.group.value);
             
             // Group names containing "Main" or "Tutorial" open the Main page and "People" opens
-            // the NPC page; anything else opens Others.
+            // the NPC page; anything else opens Side.
             ConsolidateQuestPageUIViewModel.CategoryPageType page = fieldName switch
             {
                 string category when category.Contains("Main") || category.Contains("Tutorial") => ConsolidateQuestPageUIViewModel.CategoryPageType.Main,
                 string category when category.Contains("People") => ConsolidateQuestPageUIViewModel.CategoryPageType.People,
-                _ => ConsolidateQuestPageUIViewModel.CategoryPageType.Others,
+                _ => ConsolidateQuestPageUIViewModel.CategoryPageType.Side,
             };
             
             UIManager.GetRootUI("DefaultUI").GetUIController<QuestPageUIView>().GetComponent<QuestPageUIViewModel>()
