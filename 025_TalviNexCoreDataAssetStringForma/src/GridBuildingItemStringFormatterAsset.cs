@@ -128,7 +128,7 @@ namespace TalviNex.Core.DataAsset.StringFormatters
                 return null;
             }
 
-            if (!PropDatabase.TryGet(propID, out var asset) || !asset)
+            if (!PropDatabase.TryGet(propID, out GridBuildingAsset asset) || !asset)
             {
                 return null;
             }

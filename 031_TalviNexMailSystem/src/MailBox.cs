@@ -89,9 +89,9 @@ namespace TalviNex.MailSystem
       SetUnreadVisibility(unReadMailCount + unReadFixedMailCount > 0);
 
     #region Update Logic
-      int letterCount = unreadMails.Count(p => p.Asset.Type == MailAsset.MailType.Letter);
+      int letterCount = unreadMails.Count(p => p.Asset.Type == MailAsset.MailType.MailBoxMail);
       // Migration mails always count as boxes, whatever their asset type.
-      int boxCount = unreadMails.Count(p => p.Asset.Type == MailAsset.MailType.Box) + unReadFixedMails.Count();
+      int boxCount = unreadMails.Count(p => p.Asset.Type == MailAsset.MailType.BoxMail) + unReadFixedMails.Count();
 
       UpdateStackVisual(LettersSpriteRenderer, LetterSprites, letterCount);
       UpdateStackVisual(BoxesSpriteRenderer, BoxSprites, boxCount);

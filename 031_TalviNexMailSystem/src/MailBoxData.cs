@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
-using TalviNex.Core.FriendshipSystem;
+using TalviNex.Friendship;
 using TalviNex.MailSystem.ModelSchema;
-using TalviNex.Timepass;
+using static TalviNex.Timepass;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 
@@ -228,16 +228,12 @@ namespace TalviNex.MailSystem
         // 내부에서 더 이상 사용하지 않는 카탈로그 Addressable 에셋 릴리스
         private void ReleaseMailAddressableData(string removedMailsCatalogIDs)
         {
-            // The argument is a single string, so Contains here is a substring match on it, not a
-            // list lookup.
-            var removedMails = _normalMails.Concat(_migrationMails).ToList()
-                .FindAll(x => removedMailsCatalogIDs.Contains(x.CatalogID));
-            foreach (var removedMail in removedMails)
+            // Released (and forgotten, so a later mail of the catalog loads it again) only when no
+            // mail of either list still uses the catalog.
+            if (!_normalMails.Concat(_migrationMails).Any(x => x.CatalogID == removedMailsCatalogIDs)
+                && _operationHandleDictionary.Remove(removedMailsCatalogIDs, out var operationHandle))
             {
-                if (_operationHandleDictionary.TryGetValue(removedMail.CatalogID, out var operationHandle))
-                {
-                    operationHandle.Dispose();
-                }
+                operationHandle.Dispose();
             }
         }
 
@@ -382,8 +378,8 @@ namespace TalviNex.MailSystem
                 return false;
             }
 
-            // Clears only the NewMail flag; Seen and other flags are kept.
-            mails[index].State &= ~Mail.MailState.NewMail;
+            // Clears only the ReceivedToday (new mail) flag; Seen and other flags are kept.
+            mails[index].State &= ~Mail.MailState.ReceivedToday;
 
             return true;
         }

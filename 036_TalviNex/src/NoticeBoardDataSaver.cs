@@ -31,6 +31,22 @@ namespace TalviNex
             SaveFunction.Save(UniqueIDManager.GetUniqueID(this), data, false, null);
             yield break;
         }
+
+        public override IEnumerator Load()
+        {
+            // With nothing saved the manager draws a fresh list of posts; saved posts whose asset is
+            // gone are dropped.
+            if (!SaveFunction.Load(UniqueIDManager.GetUniqueID(this), out NoticeBoardSaveData data))
+            {
+                _dataManager.ApplySaveData(null, _dataManager.Level);
+                yield break;
+            }
+
+            var posts = Resources.LoadAll<Post>("Post");
+            var saved = data.PostIds.Select((id, i) => new PostWithIndex { Post = posts.FirstOrDefault(x => x.ID == id), Index = data.Indices[i] })
+                .Where(x => x.Post != null).ToArray();
+            _dataManager.ApplySaveData(saved, data.Level);
+        }
     }
 
     public struct NoticeBoardSaveData

@@ -26,8 +26,6 @@ namespace TalviNex.MailSystem
             MailBoxEventMail,
             FriendshipReward,
             Migration,
-            Letter,
-            Box,
         }
 
         [SerializeField] private MailType _type;

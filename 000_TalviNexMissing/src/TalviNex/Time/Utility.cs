@@ -2,7 +2,7 @@ namespace TalviNex.Time
 {
     public static class Utility
     {
-        public static double GetElapsedDay(GameDateTime startTime, GameDateTime endTime) => (endTime - startTime).TotalDays;
+        public static double GetElapsedDay(this GameDateTime startTime, GameDateTime endTime) => (endTime - startTime).TotalDays;
 
         public static double GetElapsedHour(GameDateTime startTime, GameDateTime endTime) => (endTime - startTime).TotalHours;
 
