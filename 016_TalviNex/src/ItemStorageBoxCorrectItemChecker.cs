@@ -58,7 +58,7 @@ namespace TalviNex
             (
                 inventoryTransferController2,
                 inventoryTransferController,
-                InventoryUtility.NotificationType.RemainingItemsOnlyOnPlayer
+                InventoryUtility.NotificationType.Default
             );
         }
         

@@ -29,7 +29,7 @@ namespace TalviNex
         private void OnStatusEffectApplied(StatusEffect se)
         {
             // 생성된 상태효과가 다이어트 물약 StatusEffectDefinition 의 것과 동일한지 체크
-            if (se.Data == _dietSEDefinition)
+            if (se.Definition == _dietSEDefinition)
             {
                 _hangablePlayer.Weight = Weight.Light;
             }
@@ -38,7 +38,7 @@ namespace TalviNex
         private void OnStatusEffectReleased(StatusEffect se)
         {
             // 해제된 상태효과가 다이어트 물약 StatusEffectDefinition 의 것과 동일한지 체크
-            if (se.Data == _dietSEDefinition)
+            if (se.Definition == _dietSEDefinition)
             {
                 // Releasing the potion always sets Heavy rather than restoring the weight held
                 // before it was applied.

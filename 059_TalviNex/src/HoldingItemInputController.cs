@@ -11,5 +11,12 @@ namespace TalviNex
         private HoldingItemVisualController _holdingItemVisualController;
 
         private void Awake() => TryGetComponent(out _holdingItemVisualController);
+
+        // Drops the hold without using the item: the held item's icon and hint are removed.
+        public void CancelHold()
+        {
+            if (_holdingItemVisualController)
+                _holdingItemVisualController.DisableHoldingItemUI();
+        }
     }
 }

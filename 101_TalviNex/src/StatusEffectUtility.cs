@@ -56,7 +56,7 @@ namespace TalviNex
         /// Searches upward for the owning ObjectParent, then down from it, so any child collider or
         /// part resolves to the same handler.
         /// </summary>
-        public static StatusEffectHandler GetStatusEffectHandler(GameObject subject)
+        public static StatusEffectHandler GetStatusEffectHandler(this GameObject subject)
         {
             var parent = subject.GetComponentInParent<ObjectParent>();
             if(parent != null) 

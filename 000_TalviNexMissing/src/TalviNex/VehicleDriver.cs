@@ -20,6 +20,8 @@ namespace TalviNex
 
         public event Action<VehicleController> OnEquip;
         public event Action<VehicleController> OnUnequip;
+        public event Action OnMountCompleted;
+        public event Action OnDismountCompleted;
 
         public VehicleController VehicleController => _vehicleController;
         public bool IsMounted => _vehicleController && _vehicleController.IsMounted;
@@ -78,7 +80,10 @@ namespace TalviNex
         public VehicleController Mount(Vector2 initialDirection)
         {
             if (CanMount)
+            {
                 _vehicleController.Mount(initialDirection);
+                OnMountCompleted?.Invoke();
+            }
             return _vehicleController;
         }
 
@@ -94,7 +99,10 @@ namespace TalviNex
         public void Dismount()
         {
             if (IsMounted)
+            {
                 _vehicleController.Dismount();
+                OnDismountCompleted?.Invoke();
+            }
         }
     }
 }

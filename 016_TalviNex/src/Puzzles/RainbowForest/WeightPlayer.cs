@@ -57,7 +57,7 @@ namespace TalviNex.Puzzles.RainbowForest
 
         private void OnStatusEffectApplied(StatusEffect se)
         {
-            if (se.Data == _dietStatusEffectDefinition)
+            if (se.Definition == _dietStatusEffectDefinition)
             {
                 Weight = Weight.Light;
             }
@@ -65,7 +65,7 @@ namespace TalviNex.Puzzles.RainbowForest
 
         private void OnStatusEffectReleased(StatusEffect se)
         {
-            if (se.Data == _dietStatusEffectDefinition)
+            if (se.Definition == _dietStatusEffectDefinition)
             {
                 Weight = Weight.Heavy;
             }

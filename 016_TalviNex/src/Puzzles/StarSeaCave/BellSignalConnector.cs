@@ -69,7 +69,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             _currentBellCount++;
 
             // 종이 울렸다는 시스템 메시지 표시
-            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Related, new SystemMessageFormat(_bellRungMessage.GetLocalizedStringSafe(_currentBellCount)));
+            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(_bellRungMessage.GetLocalizedStringSafe(_currentBellCount)));
         }
 
         /// <summary>

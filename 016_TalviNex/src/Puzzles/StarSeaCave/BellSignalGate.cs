@@ -1,6 +1,5 @@
 using DG.Tweening;
 using TalviNex.AudioControl;
-using TalviNex.Core.Audio;
 using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.Core.ContentDatabase.Puzzle;
 using System.Collections;
@@ -274,7 +273,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             _bellSignalGateFX.PlayFX();
 
             // 종이 모두 울렸다는 시스템 메시지 표시
-            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Related,
+            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default,
                 new SystemMessageFormat(_unlockMessage.GetLocalizedStringSafe()));
 
             _onUnlocked?.Invoke(this);

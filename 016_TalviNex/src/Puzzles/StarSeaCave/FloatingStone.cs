@@ -20,6 +20,7 @@ namespace TalviNex.Puzzles.StarSeaCave
         [Flags]
         public enum EntranceDirection
         {
+            Undefined = 0,
             [InspectorName("왼쪽")] Left = 1 << 0,
             [InspectorName("오른쪽")] Right = 1 << 1,
             [InspectorName("위쪽")] Up = 1 << 2,

@@ -323,7 +323,7 @@ namespace TalviNex.Puzzles.StarSeaCave
                 //진행 중인 움직임 중지
                 if(_moveCoroutine != null) 
                     _floatingStoneMover.StopCoroutine(_moveCoroutine);
-                _floatingStoneMover.Stop(FloatingStone.EntranceDirection.NONE);
+                _floatingStoneMover.Stop(FloatingStone.EntranceDirection.Undefined);
 
                 //필요없는 움직임 스킵
                 if (IsAlreadyDestination(path))

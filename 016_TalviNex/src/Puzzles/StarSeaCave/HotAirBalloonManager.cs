@@ -67,7 +67,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             {
                 // Every new mana flame re-checks power, so the flight starts as soon as the total
                 // reaches the threshold.
-                hotAirBalloon.OnManaFlameCountIncreased.AddListener(RequestFly);
+                hotAirBalloon.OnManaFlameCountIncreased += RequestFly;
             }
 
             foreach (MovingPlatformArea childMovingPlatformArea in _childMovingPlatformAreas)
@@ -81,7 +81,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             _statusEffectHandler.OnApply -= ApplyHeatStatusAtHotAirBalloons;
             foreach (HotAirBalloon hotAirBalloon in _hotAirBalloons)
             {
-                hotAirBalloon.OnManaFlameCountIncreased.RemoveListener(RequestFly);
+                hotAirBalloon.OnManaFlameCountIncreased -= RequestFly;
             }
 
             foreach (MovingPlatformArea childMovingPlatformArea in _childMovingPlatformAreas)

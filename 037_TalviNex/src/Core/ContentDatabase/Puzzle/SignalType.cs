@@ -15,5 +15,11 @@ namespace TalviNex.Core.ContentDatabase.Puzzle
 
 		[InspectorName("노랑")]
 		Yellow = 2,
+
+		// Read by 016's puzzles (a floating stone's first colour, the bubble, bell tower and bell gate signals).
+		Red = 3,
+		Linear = 4,
+		Permanent = 5,
+		Always = 6,
 	}
 }
