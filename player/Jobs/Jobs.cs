@@ -76,6 +76,8 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
+            ["presents"] = PresentsJob.Run,
+            ["questtables"] = QuestTablesJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
