@@ -135,6 +135,7 @@ namespace TalviNex.Terrain
             {
                 foreach (var feature in prevFeatures.SelectMany(kvPair => kvPair.Value))
                 {
+                    feature.OnDisable();
                     feature.OnDestroy();
                 }
                 prevFeatures.Clear();
@@ -152,6 +153,7 @@ namespace TalviNex.Terrain
 
             foreach (var feature in prevFeatures.SelectMany(kvPair => kvPair.Value))
             {
+                feature.OnDisable();
                 feature.OnDestroy();
             }
             prevFeatures.Clear();

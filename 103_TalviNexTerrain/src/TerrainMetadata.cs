@@ -44,7 +44,6 @@ namespace TalviNex.Terrain
             {
                 instance.Register();
             }
-            _instances.AddRange(foundInstances);
         }
 
         /// <summary>

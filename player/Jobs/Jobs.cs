@@ -76,6 +76,9 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
+            ["statuseffects"] = StatusEffectsJob.Run,
+            ["clock"] = ClockJob.Run,
+            ["terrain"] = TerrainJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -114,6 +114,7 @@ namespace TalviNex.ContentFeatures.TerrainEffect
         {
             if (_isEmitterValid && _owner)
             {
+                _emitter.Signal_RequestPlayNoiseSound -= PlayNoiseSound;
                 _emitter.Signal_RequestPlayNoiseSound += PlayNoiseSound;
             }
         }

@@ -1,0 +1,69 @@
+using System.IO;
+using System.Reflection;
+using TalviNex.Player;
+using TalviNex.Terrain;
+using UnityEngine;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class Parts100To109Tests
+    {
+        public Parts100To109Tests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void StatusEffectsModifyFatigueStaminaAndSpeedRunOutAndLoadBack()
+        {
+            var text = Run("statuseffects");
+            Assert.Contains("applied: effects [ReduceFatigueUsage(Food Cookie, 60s), StaminaFood(Potion, 30s), MoveSpeed(Potion, -1s), Stun(Event, 2s)]; " +
+                "fatigue spent for 10: 5, stamina spent for 10: 7, extra stamina max 120, move speed x1.5", text);
+            Assert.Contains("after 3 s: effects [ReduceFatigueUsage(Food Cookie, 57s), StaminaFood(Potion, 27s), MoveSpeed(Potion, -1s)];", text);
+            Assert.Contains("released: effects []; fatigue spent for 10: 10, stamina spent for 10: 10, extra stamina max 100, move speed x1", text);
+            Assert.Contains("loaded: effects [ReduceFatigueUsage(Food Cookie, 57s), StaminaFood(Potion, 27s), MoveSpeed(Potion, -1s)]; " +
+                "fatigue spent for 10: 5, stamina spent for 10: 7, extra stamina max 120, move speed x1.5", text);
+        }
+
+        [Fact]
+        public void ClockRunsThroughLetterTimesAndTheQuillCooldownIsSavedAgainstIt()
+        {
+            var text = Run("clock");
+            Assert.Contains("set: 1000/3/7 03:58:00 (Night)", text);
+            Assert.Contains("after 3 s: 1000/3/7 04:01:01 (Dawn), 4 minute changes", text);
+            Assert.Contains("Butterfly drawable again in 300 min; Beetle drawable", text);
+            Assert.Contains("loaded: Butterfly drawable again in 121", text);
+            Assert.Contains("1000/3/7 09:30:00 (Day): Butterfly drawable", text);
+        }
+
+        [Fact]
+        public void FootstepsFollowTheTerrainUnderfootAndLocalZones()
+        {
+            var text = Run("terrain");
+            Assert.Contains("x 1 (Grass), speed 0.5: [Step_Grass_Light]", text);
+            Assert.Contains("x 3 (Stone), speed 1.5: [Step_Stone]", text);
+            Assert.Contains("x 3.5 (Stone), speed 2.5: [Step_Stone_Heavy]", text);
+            Assert.Contains("x 6 (no terrain), speed 1.5: []", text);
+            Assert.Contains("wet meadow on: x 1 (Grass), speed 1.5: [Step_Grass, Step_Wet]", text);
+            Assert.Contains("wet meadow off: x 1.5 (Grass), speed 1.5: [Step_Grass]", text);
+            Assert.Contains("scan for stone at x 1.6 (adjusting False): False", text);
+            Assert.Contains("scan for stone at x 1.6 (adjusting True): True", text);
+        }
+
+        [Fact]
+        public void ATerrainMapFoundAtBootIsForgottenOnceItIsDisabled()
+        {
+            TerrainJob.Setup();
+            typeof(TerrainMetadata).GetMethod("Initialize", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            Assert.Equal("Grass", TerrainMetadata.GetTerrainAt(new Vector3(1, 0.2f)).Name);
+            TerrainJob.Map.gameObject.SetActive(false);
+            Assert.Null(TerrainMetadata.GetTerrainAt(new Vector3(1, 0.2f)));
+        }
+    }
+}
