@@ -65,5 +65,25 @@ namespace TalviNex.Tests
             TerrainJob.Map.gameObject.SetActive(false);
             Assert.Null(TerrainMetadata.GetTerrainAt(new Vector3(1, 0.2f)));
         }
+    
+        [Fact]
+        public void ToolsCycleOverTheAvailableOnesAndTheSkinSwapsTheSpriteSheet()
+        {
+            var text = Run("tools");
+            Assert.Contains("next (quill unavailable): CatToy;", text);
+            Assert.Contains("in use, next: CatToy; events [CatToyButtonPress, CatToyUseStart]", text);
+            Assert.Contains("used, next: Hand; events [CatToyButtonPress, CatToyUseStart, CatToyUseEnd, CatToyJustBeforeChange]", text);
+            Assert.Contains("equip WitchRobe True\nbody sprite: Ellie_Robe_Idle_0\nunequip True\nbody sprite: Ellie_Idle_0", text);
+        }
+
+        [Fact]
+        public void TheCatToyCallsTheNearestCatThatHeardItAndIsHeldUntilReleased()
+        {
+            var text = Run("cattoy");
+            Assert.Contains("call cats: True, nearest that answered: Momo", text);
+            Assert.Contains("start: True; [Momo got TryStartPlaying, started]", text);
+            Assert.Contains("call again while played with: False", text);
+            Assert.Contains("toy moved to x 5, call: True, nearest that answered: Nabi", text);
+        }
     }
 }

@@ -79,6 +79,8 @@ namespace TalviNex.Player
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
+            ["tools"] = ToolsJob.Run,
+            ["cattoy"] = CatToyJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
