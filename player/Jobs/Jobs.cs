@@ -79,6 +79,11 @@ namespace TalviNex.Player
             ["title-expired"] = TitleJobs.Expired,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
+            ["statuseffects"] = StatusEffectsJob.Run,
+            ["clock"] = ClockJob.Run,
+            ["terrain"] = TerrainJob.Run,
+            ["tools"] = ToolsJob.Run,
+            ["cattoy"] = CatToyJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
