@@ -84,6 +84,7 @@ namespace TalviNex.Player
             ["terrain"] = TerrainJob.Run,
             ["tools"] = ToolsJob.Run,
             ["cattoy"] = CatToyJob.Run,
+            ["toolwheel"] = ToolWheelJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
