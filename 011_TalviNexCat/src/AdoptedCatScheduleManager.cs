@@ -50,10 +50,11 @@ namespace TalviNex.Cat
 
         /// <summary>
         /// Subscribes the daily reroll to the sleep fade-out and wipes the current schedule. It is
-        /// called on every load, so the handler is added once per call.
+        /// called on every load, so the handler is removed before it is added.
         /// </summary>
         public void Initialize()
         {
+            SleepCoroutineEvent.Coroutine_OnBeginFadeOut -= UpdateAdoptedCatSchedule;
             SleepCoroutineEvent.Coroutine_OnBeginFadeOut += UpdateAdoptedCatSchedule;
 
             _selectedScheduleDataWithCatPersonality = null;

@@ -84,8 +84,8 @@ namespace TalviNex.Cat
 
         public void InitializeOnLoad()
         {
-            // The handler is added on every scene load, so a later load with no OnDisable in
-            // between would add it again.
+            // Runs on every scene load: removing first keeps one handler.
+            SleepCoroutineEvent.Coroutine_OnBeginFadeOut -= UpdateUnhappyPointWhileSleep;
             SleepCoroutineEvent.Coroutine_OnBeginFadeOut += UpdateUnhappyPointWhileSleep;
             // Resets to a fresh state. When save data exists, OnLoadData overwrites these values
             // afterwards.

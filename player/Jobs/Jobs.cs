@@ -75,6 +75,7 @@ namespace TalviNex.Player
             ["staticvariables"] = StaticVariablesJob.Run,
             ["spritemask"] = SpriteMaskJob.Run,
             ["spawner"] = SpawnerJob.Run,
+            ["cats"] = CatsJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["presents"] = PresentsJob.Run,

@@ -1,0 +1,111 @@
+// J11 (011): the village cats: each unlocked zone rolls an active and a hiding cat, a bowl with food some cat loves or
+// likes brings that cat (it eats: friendship action, preferred food recorded), the garden gets a befriended cat; food fed
+// through Lua; the cat data and the spawns saved and loaded.
+using System.Collections;
+using System.IO;
+using System.Linq;
+using GameplayIngredients;
+using Opsive.UltimateInventorySystem.Core;
+using PixelCrushers.DialogueSystem;
+using TalviNex.Cat;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.Friendship;
+using UnityEngine;
+using Zone = TalviNex.Cat.Utility.VillageZone;
+
+namespace TalviNex.Player
+{
+    public static class CatsJob
+    {
+        public static ItemDefinition Tuna, Milk, Bread;
+        public static CatSpawnDataManager Spawns;
+        public static GameObject Savers;
+
+        static ItemDefinition Define(string name, ItemCategory category)
+        {
+            var definition = ItemDefinition.Create(name, category);
+            InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
+        }
+
+        /// <summary>Cats Milo, Coco, Momo, Kiki (zone A), Nabi, Luna, Toto, Bori (B), Yuki, Hana (C); zones A and B unlocked; Nabi loves tuna, Luna likes milk.</summary>
+        public static void Setup()
+        {
+            var fish = ItemCategory.Create("Fish");
+            var food = ItemCategory.Create("Food");
+            Tuna = Define("Tuna", fish);
+            Milk = Define("Milk", food);
+            Bread = Define("Bread", food);
+            Define("Cat_Adopt_Item", food);
+            var cats = new[] { ("Milo", Zone.A, 1), ("Coco", Zone.A, 5), ("Momo", Zone.A, 2), ("Kiki", Zone.A, 4), ("Nabi", Zone.B, 2), ("Luna", Zone.B, 3), ("Toto", Zone.B, 1), ("Bori", Zone.B, 6), ("Yuki", Zone.C, 1), ("Hana", Zone.C, 1) };
+            object Entry(string id, Zone zone, int shyness) => Rows.Make<CatDataTable.CatDataAssetWithWeight>("Name", id, "VillageZone", (CatDataTable.VillageZone)zone, "Weight", 1f, "CalculatedWeight", 0.1f,
+                "CatDataAsset", Rows.Asset<CatDataAsset>(id, "ID", id, "_shyness", shyness, "_catPersonality", id == "Milo" ? CatDataAsset.CatPersonality.Lazy : CatDataAsset.CatPersonality.Active));
+            object Present(ItemDefinition item, PresentRank rank) => new PresentDefinitionInfo { ItemDefinition = item, PresentRank = rank };
+            object Likes(string id, params object[] infos) => Rows.Make<CharacterPresentInfos>("CharacterId", id, "PresentInfos", infos);
+            object Action(string name, int point) => Rows.Make<FriendshipAction>("_id", name, "Name", name, "Point", point, "MaxPerformAllowance", -1);
+            object Character(string id) => Rows.Make<CharacterFriendshipDataField>("_id", id, "_pointsToNextLevelOverrides", new object[0], "_friendshipActionOverrides", new object[0]);
+            Rows.Database(
+                Rows.Asset<CatDataTable>("CatDataTable", "_isVillageAUnlockedCheckID", 1, "_isVillageBUnlockedCheckID", 2, "_isVillageCUnlockedCheckID", 3,
+                    "_catDataList", cats.Select(c => Entry(c.Item1, c.Item2, c.Item3)).ToArray()),
+                Rows.Asset<CatPresentTableAsset>("CatPresentTableAsset", "_generalDefinitionInfos", new[] { Present(Bread, PresentRank.Neutral) }, "_generalCategoryInfos", new object[0],
+                    "_characterPresentInfosList", new[] { Likes("Nabi", Present(Tuna, PresentRank.Love)), Likes("Luna", Present(Milk, PresentRank.Like)) }),
+                Rows.Asset<CatFriendshipActionTable>("CatFriendshipActionTable", "_actions", new[] { Action("Eat_Food", 1), Action("Eat_Favorite_Food", 3), Action("Eat_Love_Food", 5),
+                    Action("Interaction_Low_A", 1), Action("Interaction_Low_B", 1), Action("PlayingAtToy", 2) }),
+                Rows.Asset<CatFriendshipTable>("CatFriendshipTable", "_pointsToNextLevel", new object[] { 5, 5, 5, 5 }, "_characters", cats.Select(c => Character(c.Item1)).ToArray()));
+            Rows.Set(Manager.Get<GlobalVariableHandler>(), "_metadata", Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[] { Unlocked(true), Unlocked(true), Unlocked(false) }));
+            GlobalVariable.Reset();
+            var container = new GameObject("FriendshipData", typeof(FriendshipDataContainerSaver));
+            Rows.Set(new GameObject("CatFriendship").AddComponent<CatFriendshipDataInjector>(), "_dataContainerGameObject", container);
+            Spawns = Manager.Get<CatSpawnDataManager>();
+            Rows.Set(Spawns, "_isVillageAUnlockedCheckID", 1);
+            Rows.Set(Spawns, "_isVillageBUnlockedCheckID", 2);
+            Rows.Set(Spawns, "_isVillageCUnlockedCheckID", 3);
+            Rows.Set(Spawns, "_spawnAtGardenProbability", 1f);
+            Savers = new GameObject("CatSavers", typeof(CatDataSaver), typeof(SpawnedCatDataSaver));
+            foreach (var f in LuaUtility.FindAllLuaFunction(false).Where(f => f.value.DeclaringType.Namespace == "TalviNex.Cat")) Lua.RegisterFunction(f.key, null, f.value);
+            PlayerLoopRunner.RunFrames(1);
+        }
+
+        static GlobalVariableMetadata Unlocked(bool value) => new GlobalVariableMetadata { Use = true, InitialValue = new GlobalVariableData { ValueType = GlobalVariableData.Type.Boolean, BoolValue = value } };
+
+        public static void Run(IEnumerator routine) { while (routine.MoveNext()) { } }
+
+        public static string Zones()
+        {
+            string Cat(CatDataAsset c) => c ? c.ID : "-";
+            var lines = Spawns.CatSpawnDataWithVillage.Select(z => $"zone {z.Key}: active {Cat(z.Value.SpawnCatData?.ActiveCatDataAsset)}, hiding {Cat(z.Value.SpawnCatData?.HideCatDataAsset)}" +
+                (z.Value.SpawnedCatBowlData == null ? "" : $", bowl cat {Cat(z.Value.SpawnedCatBowlData.BowlSpawnedCat)} (loving {z.Value.SpawnedCatBowlData.IsLovingFood}, spawned {z.Value.SpawnedCatBowlData.IsSpawned})") +
+                $", bowl food {(z.Value.BowlItem ? z.Value.BowlItem.name : "-")}");
+            return string.Join("\n", lines) + $"\ngarden: {Cat(Spawns.SpawnDataAtGarden)}";
+        }
+
+        public static string Cat(string id)
+        {
+            var data = CatDataManager.GetCatData(id);
+            var foods = (data.UnlockedPreferFoodItems ?? new uint[0]).Select(x => InventorySystemManager.GetItemDefinition(x).name);
+            return $"{id}: level {FriendshipHandler.GetFriendshipLevel(id)}, points {FriendshipHandler.GetAllCharacterData().First(x => x.Item1 == id).Item2.Point}, foods [{string.Join(", ", foods)}], spawned {data.IsSpawned}";
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            Random.InitState(args.Length > 0 ? int.Parse(args[0]) : 3);
+            CatDataManager.GetCatData("Coco").IsMaxLevel = true;
+            Spawns.CatSpawnDataWithVillage[Zone.B].BowlItem = Tuna;
+            Spawns.CatSpawnDataWithVillage[Zone.A].BowlItem = Bread;
+            Run(Spawns.ResetSpawnData());
+            output.WriteLine("first roll (tuna in bowl B, bread in bowl A):\n" + Zones());
+            output.WriteLine(Cat("Nabi"));
+            Lua.Run("FeedPreferredFoodToCat(\"Luna\", \"Milk\")");
+            output.WriteLine("fed milk through Lua: " + Cat("Luna"));
+            foreach (var saver in Savers.GetComponents<Save.AbstractMonoSavable>()) Run(saver.Save());
+            var saved = Zones();
+            Run(Spawns.ResetSpawnData());
+            output.WriteLine("second roll:\n" + Zones());
+            foreach (var saver in Savers.GetComponents<Save.AbstractMonoSavable>()) Run(saver.Load());
+            output.WriteLine($"loaded (same as saved: {Zones() == saved}):\n" + Zones());
+            output.WriteLine("after load: " + Cat("Nabi"));
+            return 0;
+        }
+    }
+}
