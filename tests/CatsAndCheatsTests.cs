@@ -47,5 +47,32 @@ namespace TalviNex.Tests
             Assert.Same(CatsJob.Bread, zoneA.BowlItem);
             foreach (var cat in CatDataManager.DynamicCatDataDictionary.Values) Assert.DoesNotContain(CatsJob.Bread.ID, cat.UnlockedPreferFoodItems ?? new uint[0]);
         }
+
+        [Fact]
+        public void AdoptedCatsScheduleAndUnhappinessRunNightlyUntilGivenUp()
+        {
+            var text = Run("catadopt");
+            Assert.Contains("can adopt Coco: False; can adopt Milo: True", text);
+            Assert.Contains("adopted Milo: tokens left 0, friendship level 3, max level data False; can adopt again: False", text);
+            Assert.Contains("night 3: schedule Day Kitchen, Night Bedroom (now Night), unhappiness 300, state SuggestGiveUp", text);
+            Assert.Contains("night 4 (petted and played): unhappiness 250, state SecondUnhappySignal", text);
+            Assert.Contains("loaded: schedule Day Kitchen, Night Bedroom (same as saved: True), unhappiness 300", text);
+            Assert.Contains("given up: adopted False, Milo level 2, max level data True, give-ups (Lua) 1, schedule 'Day , Night '", text);
+        }
+
+        [Fact]
+        public void EachLoadKeepsOneNightlyUpdateAndNoTokenMeansNoAdoption()
+        {
+            CatAdoptJob.Setup();
+            CatAdoptJob.Bag.RemoveItem(new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.GetItemDefinition("Cat_Adopt_Item"), 1));
+            Assert.False(TalviNex.Cat.Utility.CheckCanAdoptCat("Milo"));
+            CatDataManager.AdoptCat("Milo");
+            var giveUp = GameplayIngredients.Manager.Get<GiveUpCatManager>();
+            giveUp.InitializeOnLoad();
+            giveUp.InitializeOnLoad();
+            GameplayIngredients.Manager.Get<AdoptedCatScheduleManager>().Initialize();
+            CatAdoptJob.Night();
+            Assert.Equal(80, giveUp.CurrentUnhappyPoint);
+        }
     }
 }

@@ -42,7 +42,7 @@ namespace TalviNex.Player
                 "CatDataAsset", Rows.Asset<CatDataAsset>(id, "ID", id, "_shyness", shyness, "_catPersonality", id == "Milo" ? CatDataAsset.CatPersonality.Lazy : CatDataAsset.CatPersonality.Active));
             object Present(ItemDefinition item, PresentRank rank) => new PresentDefinitionInfo { ItemDefinition = item, PresentRank = rank };
             object Likes(string id, params object[] infos) => Rows.Make<CharacterPresentInfos>("CharacterId", id, "PresentInfos", infos);
-            object Action(string name, int point) => Rows.Make<FriendshipAction>("_id", name, "Name", name, "Point", point, "MaxPerformAllowance", -1);
+            object Action(string name, int point, int daily = -1) => Rows.Make<FriendshipAction>("_id", name, "Name", name, "Point", point, "MaxPerformAllowance", daily);
             object Character(string id) => Rows.Make<CharacterFriendshipDataField>("_id", id, "_pointsToNextLevelOverrides", new object[0], "_friendshipActionOverrides", new object[0]);
             Rows.Database(
                 Rows.Asset<CatDataTable>("CatDataTable", "_isVillageAUnlockedCheckID", 1, "_isVillageBUnlockedCheckID", 2, "_isVillageCUnlockedCheckID", 3,
@@ -50,7 +50,7 @@ namespace TalviNex.Player
                 Rows.Asset<CatPresentTableAsset>("CatPresentTableAsset", "_generalDefinitionInfos", new[] { Present(Bread, PresentRank.Neutral) }, "_generalCategoryInfos", new object[0],
                     "_characterPresentInfosList", new[] { Likes("Nabi", Present(Tuna, PresentRank.Love)), Likes("Luna", Present(Milk, PresentRank.Like)) }),
                 Rows.Asset<CatFriendshipActionTable>("CatFriendshipActionTable", "_actions", new[] { Action("Eat_Food", 1), Action("Eat_Favorite_Food", 3), Action("Eat_Love_Food", 5),
-                    Action("Interaction_Low_A", 1), Action("Interaction_Low_B", 1), Action("PlayingAtToy", 2) }),
+                    Action("Interaction_Low_A", 1, 1), Action("Interaction_Low_B", 1, 1), Action("PlayingAtToy", 2, 1) }),
                 Rows.Asset<CatFriendshipTable>("CatFriendshipTable", "_pointsToNextLevel", new object[] { 5, 5, 5, 5 }, "_characters", cats.Select(c => Character(c.Item1)).ToArray()));
             Rows.Set(Manager.Get<GlobalVariableHandler>(), "_metadata", Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[] { Unlocked(true), Unlocked(true), Unlocked(false) }));
             GlobalVariable.Reset();

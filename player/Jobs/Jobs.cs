@@ -76,6 +76,7 @@ namespace TalviNex.Player
             ["spritemask"] = SpriteMaskJob.Run,
             ["spawner"] = SpawnerJob.Run,
             ["cats"] = CatsJob.Run,
+            ["catadopt"] = CatAdoptJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["presents"] = PresentsJob.Run,
