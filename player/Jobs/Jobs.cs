@@ -53,6 +53,7 @@ namespace TalviNex.Player
             ["itemactions"] = ItemActionsJob.Run,
             ["pooling"] = PoolingJob.Run,
             ["itempools"] = ItemPoolsJob.Run,
+            ["locale"] = LocaleJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
