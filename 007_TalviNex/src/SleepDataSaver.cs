@@ -51,8 +51,9 @@ namespace TalviNex
         private void CheckSleepData()
         {
             SaveFunction.Load(StopSleepFlagID, out bool stopSleepRead);
-            // Restored before the sleep check so the processor sees the saved stop-sleep flag.
-            _sleepProcessor.StopSleep = stopSleepRead;
+            // Restored before the sleep check so the processor sees the saved stop-sleep flag, and kept
+            // here so the Save() below writes it back.
+            _sleepProcessor.StopSleep = SleepStopFlag = stopSleepRead;
             
             SaveFunction.Load(IsSleepID, out bool isSleepRead);
             

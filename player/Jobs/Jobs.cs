@@ -54,6 +54,7 @@ namespace TalviNex.Player
             ["pooling"] = PoolingJob.Run,
             ["itempools"] = ItemPoolsJob.Run,
             ["locale"] = LocaleJob.Run,
+            ["camera"] = CameraJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,

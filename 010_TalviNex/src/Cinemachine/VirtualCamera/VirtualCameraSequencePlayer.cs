@@ -127,6 +127,8 @@ namespace TalviNex.Cinemachine.VirtualCamera
             {
                 StopCoroutine(_waitForSequenceToEndCoroutine);
                 _waitForSequenceToEndCoroutine = null;
+                // A run stopped during the warm-up never reaches the line that lifts the forced cuts.
+                CinemachineCore.GetBlendOverride = null;
             }
 
             // Cancel is raised only after begin was raised; a cancel during the position warm-up
@@ -234,8 +236,7 @@ namespace TalviNex.Cinemachine.VirtualCamera
             yield return endOfFrame;
             yield return endOfFrame;
 
-            // Cleared unconditionally; stopping the coroutine before this line leaves the override
-            // in place.
+            // Cleared here, or by CancelSequenceInternal when the coroutine is stopped first.
             CinemachineCore.GetBlendOverride = null;
         }
     }
