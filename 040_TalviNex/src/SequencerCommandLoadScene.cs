@@ -12,7 +12,7 @@ namespace TalviNex
             // Additive, so existing scenes stay loaded. On failure the command stops at once
             // rather than waiting.
             if (!SceneLoader.LoadSceneAsync(GetParameter(0), out var asyncOp,
-                mode: LoadSceneMode.Additive))
+                loadSceneMode: LoadSceneMode.Additive))
             {
                 Stop();
                 return;

@@ -8,8 +8,6 @@ using Opsive.UltimateInventorySystem.SaveSystem;
 using Opsive.UltimateInventorySystem.Storage;
 using PixelCrushers;
 using PixelCrushers.DialogueSystem;
-using TalviNex.Core.FriendshipSystem;
-using TalviNex.Core.NoticeBoard.Runtime;
 using TalviNex.Time;
 using TalviNex.Utility;
 using TalviNex.VisualControl;
@@ -24,12 +22,9 @@ using UnityEngine.Localization.Settings;
 using Utility = TalviNex.Utility.Utility;
 using Debug = UnityEngine.Debug;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Core.DataAnalytics;
 using NodeCanvas.StateMachines;
 using NodeCanvas.Framework;
-using TalviNex.DialogueSystemExtension;
 using TalviNex.NodeCanvas;
-using TalviNex.Content.InGameLog;
 
 namespace TalviNex
 {
@@ -481,7 +476,7 @@ namespace TalviNex
             // Takes the last matching stack, so later stacks are emptied first; each call removes
             // from at most one stack.
             int index = Array.FindLastIndex(itemCollection, 
-                predicate: (IDAmountSaveData x) => x.ID == itemID && x.Amount > 0);
+                (IDAmountSaveData x) => x.ID == itemID && x.Amount > 0);
             if (index < 0) return;
 
             // A negative amount means remove everything in that stack. For example, amount -1 on a

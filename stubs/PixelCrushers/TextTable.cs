@@ -29,6 +29,8 @@ namespace PixelCrushers
             return null;
         }
 
+        public TextTableField GetField(int fieldID) => fields.TryGetValue(fieldID, out var f) ? f : null;
+
         public int GetLanguageID(string language) => language != null && languages.TryGetValue(language, out var id) ? id : 0;
 
         public string GetFieldTextForLanguage(int fieldID, string language) =>

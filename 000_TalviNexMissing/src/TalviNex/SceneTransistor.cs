@@ -31,6 +31,19 @@ namespace TalviNex
 
         public static IEnumerator StartTransitRoutine(TransitMode mode, GameObject target, string sceneName, Vector3 position)
         {
+            return Transit(mode, target, sceneName, scenes => new GameLevelTransitionData(scenes, sceneName, target, position, mode == TransitMode.Player));
+        }
+
+        /// <summary>
+        /// Lands the target on the marker named <paramref name="positionTag"/> in the scene.
+        /// </summary>
+        public static IEnumerator TeleportObject(TransitMode mode, GameObject target, string sceneName, string positionTag)
+        {
+            return Transit(mode, target, sceneName, scenes => new GameLevelTransitionData(scenes, sceneName, target, positionTag, mode == TransitMode.Player));
+        }
+
+        private static IEnumerator Transit(TransitMode mode, GameObject target, string sceneName, Func<string[], GameLevelTransitionData> makeData)
+        {
             if (!target || string.IsNullOrEmpty(sceneName))
             {
                 yield break;
@@ -39,8 +52,7 @@ namespace TalviNex
             var levelScenes = GameLevelGetter.IsExists(GameLevel.GetMainSceneName(sceneName))
                 ? GameLevelGetter.Get(GameLevel.GetMainSceneName(sceneName)).StartupScenes
                 : new[] { sceneName };
-            var data = new GameLevelTransitionData(levelScenes, sceneName, target, position, mode == TransitMode.Player);
-            Manager.Get<GameLevelTransistor>().StartTransition(data, out var coroutine);
+            Manager.Get<GameLevelTransistor>().StartTransition(makeData(levelScenes), out var coroutine);
             yield return coroutine;
 
             if (mode == TransitMode.Player)

@@ -23,6 +23,7 @@ namespace PixelCrushers.DialogueSystem
         public int ConversantID { get => LookupInt("Conversant"); set => Field.SetValue(fields, "Conversant", value.ToString(), FieldType.Actor); }
 
         public DialogueEntry GetDialogueEntry(int dialogueEntryID) => dialogueEntries.Find(e => e.id == dialogueEntryID);
+        public DialogueEntry GetDialogueEntry(string title) => dialogueEntries.Find(e => e.Title == title);
         public DialogueEntry GetFirstDialogueEntry() => dialogueEntries.Find(e => e.isRoot) ?? (dialogueEntries.Count > 0 ? dialogueEntries[0] : null);
     }
 }

@@ -5,7 +5,6 @@ using NaughtyAttributes;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using TalviNex.LevelTheme;
-using TalviNex.UI.Store;
 using UnityEngine;
 namespace TalviNex.Core.Delivery
 {

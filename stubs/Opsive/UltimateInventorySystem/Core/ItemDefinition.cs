@@ -92,7 +92,7 @@ namespace Opsive.UltimateInventorySystem.Core
             return m_Category.GetDefinitionAttribute(name) ?? (includeCategoryAttributes ? m_Category.GetCategoryAttribute(name) : null);
         }
 
-        public T GetAttribute<T>(string name) where T : AttributeBase => GetAttribute(name) as T;
+        public T GetAttribute<T>(string name, bool includeCategoryAttributes = true) where T : AttributeBase => GetAttribute(name, includeCategoryAttributes) as T;
 
         internal AttributeBase GetDefaultItemAttribute(string name)
         {

@@ -49,7 +49,7 @@ namespace Opsive.UltimateInventorySystem.SaveSystem
             if (m_Inventory == null) return;
             var data = serializedSaveData?.DeserializeFields() as InventorySaveData?;
             if (data?.ItemIDAmountsPerCollection == null) return;
-            if (!m_Additive) foreach (var c in m_Inventory.ItemCollectionsReadOnly) c.RemoveAll(true);
+            if (!m_Additive) foreach (var c in m_Inventory.ItemCollectionsReadOnly) c.RemoveAll(true, true);
             for (int i = 0; i < data.Value.ItemIDAmountsPerCollection.Length && i < m_Inventory.GetItemCollectionCount(); i++) {
                 var collection = m_Inventory.GetItemCollection(i);
                 foreach (var idAmount in data.Value.ItemIDAmountsPerCollection[i]) {

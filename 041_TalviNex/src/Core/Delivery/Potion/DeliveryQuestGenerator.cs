@@ -87,7 +87,7 @@ namespace TalviNex.Core.Delivery.Potion
                 {
                     // Once the player holds the group's maximum, the rest of that group's quests
                     // from this giver become Unknown so they can't be offered.
-                    SetQuestStateWithinSameQuestGroup(tag, QuestState.Unknown);
+                    SetQuestStateWithinSameQuestGroup(tag, QuestState.Disabled);
                 }
             }
         }

@@ -66,7 +66,7 @@ namespace TalviNex.Core.Delivery.Potion
                 var potionDeliveryData = DeliveryQuestUtility.GetDeliveryData(quest) as PotionDeliveryData;
                 // Falls back to Undefined when the quest holds no data or holds delivery data that
                 // is not potion data.
-                return potionDeliveryData != null ? potionDeliveryData.LevelThemeType : LevelThemeType.Undefined;
+                return potionDeliveryData != null ? potionDeliveryData.LevelThemeType : LevelThemeType.Unknown;
             }
         }
 

@@ -173,7 +173,7 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
 
         protected virtual void OnStackEmptied(ItemStack stack) => m_ItemStacks.Remove(stack);
 
-        public virtual void RemoveAll(bool disableNotification = false)
+        public virtual void RemoveAll(bool removeItemStacks = false, bool disableNotification = false)
         {
             var stacks = m_ItemStacks.ToArray();
             foreach (var s in stacks) {
