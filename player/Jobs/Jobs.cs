@@ -77,6 +77,7 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
+            ["encyclopedia"] = EncyclopediaJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
