@@ -24,5 +24,34 @@ namespace TalviNex.Tests
                 "loaded: Slime: Unlock, count 2, tier S; HealPotion: Unlock, count 0, tier -; SpeedPotion: Unlock, count 0, tier -, uses 3; Bat: Lock, count 0, tier -",
             }, lines);
         }
+            [Fact]
+        public void ItemsDropOnlyWhereAllowedAndWhenDroppable()
+        {
+            Assert.Equal(new[]
+            {
+                "drop 2 Apple: dropped; bag Apple x3, Gem x2; on the ground [Apple x2]; drop events 1",
+                "drop 1 Gem: This item can't be dropped.; bag Apple x3, Gem x2; on the ground [Apple x2]; drop events 1",
+                "drop 1 Apple: You can't drop items here.; bag Apple x3, Gem x2; on the ground [Apple x2]; drop events 1",
+                "drop 3 Apple: dropped; bag Gem x2; on the ground [Apple x2, Apple x3]; drop events 2",
+            }, ItemDropJob.Run());
+        }
+
+        [Fact]
+        public void DurabilityIsClampedLatchesExhaustionOnceAndLoadsBack()
+        {
+            var lines = DurabilityJob.Run();
+            Assert.Equal(new[]
+            {
+                "new: 10/10, exhausted False, messages 0",
+                "consume 4: 6/10, exhausted False, messages 0",
+                "consume 8: 0/10, exhausted True, messages 1",
+                "consume 1: 0/10, exhausted True, messages 1",
+                "recover 3: 3/10, exhausted False, messages 1",
+                "recover 20: 10/10, exhausted False, messages 1",
+                "consume 2.5: 7.5/10, exhausted False, messages 1",
+                "next session, new: 10/10, exhausted False, messages 1",
+                "loaded 'Vehicle_Broomstick_broom_1_Durability' (True): 7.5/10, exhausted False, messages 1",
+            }, lines);
+        }
     }
 }

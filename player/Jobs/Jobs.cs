@@ -78,6 +78,8 @@ namespace TalviNex.Player
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
+            ["itemdrop"] = ItemDropJob.Run,
+            ["durability"] = DurabilityJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
