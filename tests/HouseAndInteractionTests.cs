@@ -50,5 +50,52 @@ namespace TalviNex.Tests
             inventory.Add("Sofa");
             Assert.Null(inventory.GetItem("Sofa", false));
         }
+    
+        [Fact]
+        public void TheNearestThingEachAreaTakesIsTargetedAndTalkingOutranksTheHand()
+        {
+            var lines = RunJob("interaction");
+            Assert.Contains("Chest: interaction by Hand (Hand)", Line(lines, "interact:"));
+            Assert.Equal("goto -3 0: talk nothing, hand Barrel; Chest untargeted; Barrel targeted by Hand", Line(lines, "goto -3 0").TrimEnd());
+            Assert.Contains("talk Villager, hand nothing; Villager targeted by Talk; Barrel untargeted", Line(lines, "goto 2.5 0"));
+            Assert.Contains("Villager out of bounds; Villager untargeted", Line(lines, "goto 9 0"));
+            Assert.DoesNotContain("Rock", string.Join("\n", lines));
+        }
+
+        [Fact]
+        public void OnlyOneInteractionStartsInAFrame()
+        {
+            InteractionJob.Setup();
+            InteractionJob.Events.Clear();
+            var chest = InteractionJob.Hand.TargetInteractable;
+            InteractionJob.Hand.Interact(chest);
+            InteractionJob.Hand.Interact(chest);
+            Assert.Single(InteractionJob.Events);
+            UnityEngine.PlayerLoopRunner.RunFrames(1);
+            InteractionJob.Hand.Interact(chest);
+            Assert.Equal(2, InteractionJob.Events.Count);
+        }
+    
+        [Fact]
+        public void AHeldStirKeepsFinishedStagesAndFallsBackToThemOnRelease()
+        {
+            var lines = RunJob("holding");
+            Assert.EndsWith("failed", Line(lines, "wait 1:").TrimEnd());
+            Assert.Contains("stir Wait 0.25 (back to 0.25), gauge hidden success 0.25", Line(lines, "wait 1:", 1));
+            Assert.Contains("success 0.50, motion 0.88", Line(lines, "wait 2.5"));
+            Assert.Contains("prompt 0.52; completed", Line(lines, "wait 0.65"));
+            Assert.EndsWith("confirmed", Line(lines, "wait 1.1").TrimEnd());
+        }
+
+        [Fact]
+        public void StageFatigueIsSplitWithTheRemainderOnTheEarliestStages()
+        {
+            HoldingJob.Setup();
+            var used = new System.Collections.Generic.List<int> { HoldingJob.Stir.GetCurrentStageFatigueUsage(10) };
+            HoldingJob.Stir.OnHoldingStageSuccess.AddListener(_ => used.Add(HoldingJob.Stir.GetCurrentStageFatigueUsage(10)));
+            HoldingJob.Stir.Press();
+            UnityEngine.PlayerLoopRunner.RunSeconds(3.5f);
+            Assert.Equal(new[] { 4, 3, 3 }, used);
+        }
     }
 }

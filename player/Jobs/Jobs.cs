@@ -77,6 +77,8 @@ namespace TalviNex.Player
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["gridbuilding"] = GridBuildingJob.Run,
+            ["interaction"] = InteractionJob.Run,
+            ["holding"] = HoldingJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

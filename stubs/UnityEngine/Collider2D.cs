@@ -25,8 +25,8 @@ namespace UnityEngine
         public bool IsTouching(ContactFilter2D contactFilter) => false;
         public bool IsTouching(Collider2D collider, ContactFilter2D contactFilter) => false;
         public bool IsTouchingLayers(int layerMask = -1) => false;
-        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results) => 0;
-        public int OverlapCollider(ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results) => Physics2D.OverlapCollider(this, contactFilter, results);
+        public int OverlapCollider(ContactFilter2D contactFilter, List<Collider2D> results) => Physics2D.OverlapCollider(this, contactFilter, results);
         public int Overlap(ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
         public int Overlap(ContactFilter2D contactFilter, Collider2D[] results) => 0;
         public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) => 0;

@@ -117,8 +117,14 @@ namespace UnityEngine
         public static Collider2D OverlapCapsule(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, int layerMask = DefaultRaycastLayers) => null;
         public static int OverlapCapsule(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, ContactFilter2D contactFilter, Collider2D[] results) => 0;
         public static int OverlapCapsule(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
-        public static int OverlapCollider(Collider2D collider, ContactFilter2D contactFilter, Collider2D[] results) => 0;
-        public static int OverlapCollider(Collider2D collider, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        static IEnumerable<Collider2D> Overlapping(Collider2D collider, ContactFilter2D f) => Colliders(f).Where(c => c != collider && c.bounds.Intersects(collider.bounds));
+        public static int OverlapCollider(Collider2D collider, ContactFilter2D contactFilter, Collider2D[] results)
+        {
+            var n = 0;
+            foreach (var c in Overlapping(collider, contactFilter).Take(results.Length)) results[n++] = c;
+            return n;
+        }
+        public static int OverlapCollider(Collider2D collider, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); results.AddRange(Overlapping(collider, contactFilter)); return results.Count; }
         public static int OverlapCollider(Collider2D collider, List<Collider2D> results) { results.Clear(); return 0; }
         public static bool IsTouching(Collider2D collider1, Collider2D collider2) => false;
         public static bool IsTouchingLayers(Collider2D collider, int layerMask = -1) => false;

@@ -87,8 +87,7 @@ namespace TalviNex.Interaction
         {
             bool isNewTargetNull = newTarget == null;
             // The this check guards against a destroyed object. The target counts as searched when
-            // its collider is in the array. The array is the module's shared buffer, so entries
-            // past the last hit count can be stale.
+            // its collider is in the array; Search clears the shared buffer past the last hit.
             bool isCurrentTargetSearched = (this) && Array.Exists(searchedColliders, x => x == Collider); // 자신을 감쌀 team & layer 에 의해 찾아졌는지 판정.
             // Non-short-circuit OR; both flags are already computed.
             if (isNewTargetNull | isCurrentTargetSearched)
@@ -141,8 +140,8 @@ namespace TalviNex.Interaction
                 size = Physics2D.OverlapCollider(searchModule.Collider, searchModule.ContactFilter, searchModule.OverlapColliders);
             }
 
-            // Only the first size entries are current; the rest of the buffer holds results from
-            // earlier searches.
+            // Only the first size entries are current; the rest, left from earlier searches, is cleared.
+            Array.Clear(searchModule.OverlapColliders, size, searchModule.OverlapColliders.Length - size);
             for (int i = 0; i < size; i++)
             {
                 Collider2D hit = searchModule.OverlapColliders[i];

@@ -221,7 +221,7 @@ namespace UnityEngine.InputSystem
             var first = text.Split(InputBinding.Separator)[0].Trim();
             var open = first.IndexOf('(');
             var typeName = (open < 0 ? first : first.Substring(0, open)).Trim();
-            var type = typeof(HoldInteraction).Assembly.GetType($"UnityEngine.InputSystem.Interactions.{typeName}Interaction");
+            var type = typeof(HoldInteraction).Assembly.GetType($"UnityEngine.InputSystem.Interactions.{typeName}Interaction", false, true);
             IInputInteraction interaction = null;
             if (type != null)
             {
