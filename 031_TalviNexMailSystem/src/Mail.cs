@@ -99,7 +99,7 @@ namespace TalviNex.MailSystem
             // can claim it.
             int amount = InventoryUtility.CanAddItem(null, itemInfo);
             ItemInfo addingItemInfo = new ItemInfo(itemInfo, amount);
-            itemIDWithAmount.Amount -= InventoryUtility.AddItem(null, addingItemInfo);
+            itemIDWithAmount.Amount -= InventoryUtility.AddItem(InventoryUtility.PlayerInventory, addingItemInfo);
 
             if (itemIDWithAmount.Amount > 0)
               isItemAllReceived = false;

@@ -204,6 +204,7 @@ namespace TalviNex.MailSystem
             if (currencyIDWithAmount != null)
             {
                 mail.CurrencyIDWithAmount = currencyIDWithAmount;
+                mail.State                |= Mail.MailState.ContainsItem;
             }
 
             if (mailAsset.Type == MailAsset.MailType.Migration)
