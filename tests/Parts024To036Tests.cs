@@ -20,5 +20,43 @@ namespace TalviNex.Tests
             Assert.DoesNotContain("Bob", lines[6]);
             Assert.Contains("FriendshipRewardMail_Bob_01 [ContainsItem, ReceivedToday] Herb x1", lines[7]);
         }
+        [Fact]
+        public void TheNoticeBoardDrawsPostsBySleepDropsClosedQuestsAndKeepsItsSlotsInTheSave()
+        {
+            var lines = NoticeBoardJob.Run(3);
+            Assert.Equal("first day (nothing saved): level 0 (max 2): 4:LostCat, 5:Weather; board sprite Few", lines[0]);
+            Assert.Equal("after a sleep at level 1: level 1 (max 4): 1:LostCat, 2:Concert, 3:Bakery, 5:HerbRequest; board sprite Full; herb quest posted True", lines[1]);
+            Assert.Equal("lost cat accepted, herb quest closed, board seen again: level 1 (max 4): 2:Concert, 3:Bakery; board sprite Few", lines[2]);
+            Assert.Equal("loaded: level 1 (max 4): 2:Concert, 3:Bakery; board sprite Few; same as saved True", lines[3]);
+        }
+
+        [Fact]
+        public void EscapingTeleportsToTheLastGateExitSpendsUsesThenForcesSleep()
+        {
+            var lines = EscapeJob.Run();
+            Assert.Equal(new[]
+            {
+                "start: exit known False",
+                "through the gate and stuck: exit known True; Forest at (30.00, -12.00, 0.00), uses left 2, cooldown 0",
+                "escaped: Forest at (8.00, 2.00, 0.00), uses left 1, cooldown 2",
+                "cooldown steps 3 2 1 0",
+                "escaped again: Forest at (8.00, 2.00, 0.00), uses left 0, cooldown 2",
+            }, lines.GetRange(0, 5));
+            Assert.StartsWith("no uses left: Forest at (8.00, 2.00, 0.00), uses left 0, cooldown 2, clock 1000/6/11 02:", lines[5]);
+            Assert.Equal("after the sleep: uses left 2", lines[6]);
+            Assert.StartsWith("unstuck logs: 3, first {\"Location\":\"Forest\",\"Coordinate\":{\"X\":30.0,\"Y\":-12.0", lines[7]);
+        }
+
+        [Fact]
+        public void FormatterAssetsNameBoxesByPoolAndRecipesByTheirOutput()
+        {
+            Assert.Equal(new[]
+            {
+                "FishBox: 'Carp Box #7', 'Holds one of pool Box_Lucky_Fish_Carp_7'",
+                "GemBox: ' Box #2', 'GemBox_Description'",
+                "ChairRecipe: 'Chair Recipe', 'ChairRecipe_Description'",
+                "Letter: 'A Sealed Letter', 'Letter_Description'",
+            }, FormattersJob.Run());
+        }
     }
 }

@@ -125,7 +125,7 @@ namespace TalviNex.LevelTheme
 
         [field: SerializeField] public string ID { get; private set; }
         [field: SerializeField, HideInInspector] public int CategoryType { get; private set; }
-        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Int, true, true, "(옵션) 수령 상태 저장 변수")] public int ReceivedStateVariable { get; private set; }
+        [field: SerializeField, GlobalVariableSelector(GlobalVariableData.Type.Boolean, true, true, "(옵션) 수령 상태 저장 변수")] public int ReceivedStateVariable { get; private set; }
         [field: SerializeField] public LocalizedString NameString { get; private set; }
         /// <summary>
         /// With no localized entry, the name falls back to the literal "NameString" rather than

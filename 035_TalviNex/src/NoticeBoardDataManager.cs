@@ -96,7 +96,7 @@ namespace TalviNex
         {
             // Throws if no list has been loaded or generated yet, since this reads the field
             // rather than PostsWithIndices.
-            return _postWithIndices.Exists(post => { return post.Post.Quest.id.value.Equals(questID); });
+            return _postWithIndices.Exists(post => { return post.Post.Type == Post.PostType.Quest && post.Post.Quest.id.value.Equals(questID); });
         }
 
         public void GetNewPosts()
