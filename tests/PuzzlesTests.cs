@@ -59,5 +59,19 @@ namespace TalviNex.Tests
             Rows.Set(table, "_questInfos", new[] { info });
             Assert.Equal(new[] { "Deliver", "Start" }, table.GetQuestInfoModel(quest).QuestNodes.Select(n => n.id.value));
         }
+    
+        [Fact]
+        public void BalloonsFlyAtThePowerThresholdAndTheirFlamesAndFlightAreSaved()
+        {
+            var text = Run("balloon");
+            Assert.Contains("1st flame in A: BalloonA ManaFlameCountIncreased; BalloonA ActivateBegin; BalloonA ActivateComplete\n", text);
+            Assert.Contains("BalloonA InflateBegin; BalloonA InflateComplete; power A 3\n", text);
+            // Loaded with three flames the balloon is already inflated: the potion does not inflate it again.
+            Assert.Contains("re-entered: BalloonA LoadCompletedActivate; A holds 3 flames\nheat potion (B has no flame): \n", text);
+            Assert.Contains("1st flame in B while the potion lasts: BalloonB ManaFlameCountIncreased; fly begin;", text);
+            Assert.Contains("fly complete at (12.00, 6.00, 1.00)", text);
+            Assert.Contains("bridge: JointWest True, JointEast True", text);
+            Assert.Contains("loaded flown, platform at (12.00, 6.00, 1.00)", text);
+        }
     }
 }

@@ -78,6 +78,7 @@ namespace TalviNex.Player
             ["title-expired"] = TitleJobs.Expired,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
+            ["balloon"] = BalloonJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -300,9 +300,9 @@ namespace TalviNex.Puzzles.StarSeaCave
                     _manaFlamePartSnapper.gameObject.SetActive(false);
                 }
                 
-                bool isInflated = _manaFlameCount >= INFLATED_AIR_BALLOON_LEVEL;
+                _isInflated = _manaFlameCount >= INFLATED_AIR_BALLOON_LEVEL;
 
-                _hotAirBalloonVisual.ActivateImmediately(isInflated);
+                _hotAirBalloonVisual.ActivateImmediately(_isInflated);
                 _hotAirBalloonVisual.TurnOnFireImmediately(_manaFlameCount);
                 // A loaded balloon fires this event in place of the activate and inflate events,
                 // which never play on load.
