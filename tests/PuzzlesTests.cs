@@ -73,5 +73,18 @@ namespace TalviNex.Tests
             Assert.Contains("bridge: JointWest True, JointEast True", text);
             Assert.Contains("loaded flown, platform at (12.00, 6.00, 1.00)", text);
         }
+    
+        [Fact]
+        public void ManaFlamesLightTorchesAndCirclesThatOpenTheShrineAndTheGate()
+        {
+            var text = Run("manaflames");
+            // An unsolved bubble puzzle saved and loaded does not report itself solved.
+            Assert.Contains("re-entered before any flame: \n", text);
+            Assert.Contains("flame in TorchLeft: TorchLeft lit; door hidden, cable off, gate closed", text);
+            Assert.Contains("flame in TorchRight: TorchRight lit; TorchPuzzle solved; door shown", text);
+            Assert.Contains("flame in CircleWest: CircleWest lit; door shown, cable off, gate closed", text);
+            Assert.Contains("flame in CircleEast: CircleEast lit; CaveGate opened; BubblePuzzle solved; door shown, cable on, gate open", text);
+            Assert.Contains("re-entered: TorchLeft loaded lit; TorchRight loaded lit; TorchPuzzle loaded solved; CaveGate loaded open; CircleWest loaded lit; CircleEast loaded lit; BubblePuzzle loaded solved; door shown, cable on, gate open", text);
+        }
     }
 }

@@ -99,7 +99,9 @@ namespace TalviNex.Player
         public static HotAirBalloon Get(string name) => GameObject.Find(name).GetComponent<HotAirBalloon>();
 
         /// <summary>A mana flame dropped into a balloon's socket, as the grabber hands it to the snapper.</summary>
-        public static void Snap(string balloon)
+        public static void Snap(string balloon) => Snap((GrabbableObjectSnapper)TalviNex.Player.Setup.Get(Get(balloon), "_manaFlamePartSnapper"));
+
+        public static void Snap(GrabbableObjectSnapper snapper)
         {
             ManaFlameController flame = null;
             PlayerLoopRunner.Build(() =>
@@ -108,7 +110,6 @@ namespace TalviNex.Player
                 Rows.Set(flame = go.AddComponent<ManaFlameController>(), "_grabbableObject", go.AddComponent<GrabbableObject>());
                 TalviNex.Player.Setup.Fill(flame, 2);
             });
-            var snapper = (GrabbableObjectSnapper)TalviNex.Player.Setup.Get(Get(balloon), "_manaFlamePartSnapper");
             snapper.OnSnap(null, (GrabbableObject)TalviNex.Player.Setup.Get(flame, "_grabbableObject"));
             PlayerLoopRunner.RunSeconds(1);
         }
@@ -120,9 +121,9 @@ namespace TalviNex.Player
         }
 
         /// <summary>Leaves the cave and comes back: the scene's objects save as they close and load as they start again.</summary>
-        public static void Reenter()
+        public static void Reenter(string scene = Scene)
         {
-            SceneManager.LoadScene(Scene);
+            SceneManager.LoadScene(scene);
             PlayerLoopRunner.FlushSceneLoads();
             PlayerLoopRunner.RunFrames(2);
         }

@@ -80,6 +80,7 @@ namespace TalviNex.Player
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["balloon"] = BalloonJob.Run,
+            ["manaflames"] = ManaFlamesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,

@@ -184,8 +184,8 @@ namespace TalviNex.Puzzles.StarSeaCave
 
             _isCompleted = saveData.IsCompleted;
 
-            // Invoked after any successful load, even when IsCompleted is false.
-            _onLoadSolvedPuzzle?.Invoke(this);
+            if (_isCompleted)
+                _onLoadSolvedPuzzle?.Invoke(this);
         }
 
         [System.Serializable]
