@@ -93,6 +93,8 @@ namespace TalviNex.Player
             ["formatters"] = FormattersJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
+            ["balloon"] = BalloonJob.Run,
+            ["manaflames"] = ManaFlamesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
