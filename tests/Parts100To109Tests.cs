@@ -85,5 +85,14 @@ namespace TalviNex.Tests
             Assert.Contains("call again while played with: False", text);
             Assert.Contains("toy moved to x 5, call: True, nearest that answered: Nabi", text);
         }
+    
+        [Fact]
+        public void LoadingASaveGrantsTheAchievementsItsProgressEarned()
+        {
+            Assert.Empty(AchievementsJob.LoadWith(0, 0));
+            Assert.Equal(new[] { "ACH_HAVE_GOLD_5000", "ACH_HAVE_LUNACOIN_5000", "ACH_HAVE_LUNACOIN_10000", "ACH_MAIN_QUEST_CLEAR_ESCAPE_TRAIN",
+                "ACH_MAIN_QUEST_CLEAR_START_WITCHHOUSE", "ACH_MAIN_QUEST_CLEAR_GREENFOREST", "ACH_MAIN_QUEST_CLEAR_FESTIVAL_PLAZA",
+                "ACH_MAIN_QUEST_CLEAR_RAINBOWFOREST", "ACH_TALK_BARTENDER" }, AchievementsJob.LoadWith(7000, 12000, (1400, 2), (327, 325)));
+        }
     }
 }

@@ -81,6 +81,7 @@ namespace TalviNex.Player
             ["terrain"] = TerrainJob.Run,
             ["tools"] = ToolsJob.Run,
             ["cattoy"] = CatToyJob.Run,
+            ["achievements"] = AchievementsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
