@@ -52,6 +52,7 @@ namespace TalviNex.Player
             ["drops"] = DropsJob.Run,
             ["itemactions"] = ItemActionsJob.Run,
             ["pooling"] = PoolingJob.Run,
+            ["itempools"] = ItemPoolsJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
@@ -76,12 +77,15 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
+            ["presents"] = PresentsJob.Run,
+            ["questtables"] = QuestTablesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
             ["tools"] = ToolsJob.Run,
             ["cattoy"] = CatToyJob.Run,
             ["achievements"] = AchievementsJob.Run,
+            ["toolwheel"] = ToolWheelJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
