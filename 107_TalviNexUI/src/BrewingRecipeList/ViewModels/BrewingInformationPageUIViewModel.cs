@@ -340,13 +340,13 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
                 isEffectExist = (100 - NewBrewing.PotData.BrewingPotDataHandler.GetAutoBrewingSuccessProbability(durability)) > 0;
             }
 
-            BrewingStartPopup.Show(isUseBasicMessage: false
+            BrewingStartPopup.Show(hideOtherUIs: false
                 , isAutoBrewing
-                , spendTime: _adjustCounterUIViewModel.Amount
+                , quantity: _adjustCounterUIViewModel.Amount
                 , isEffectExist
-                , confirmAction: () => StartBrewing(isAutoBrewing)
-                , showAdditionAction: () => SetEnabledDisableBackGround(true)
-                , hideAdditionAction: () => SetEnabledDisableBackGround(false));
+                , brewingCallback: () => StartBrewing(isAutoBrewing)
+                , onOpenCallback: () => SetEnabledDisableBackGround(true)
+                , onCloseCallback: () => SetEnabledDisableBackGround(false));
         }
 
         private void SetEnabledDisableBackGround(bool isActive)

@@ -58,13 +58,13 @@ namespace TalviNex.UI.CollectiblesCraftingUI
 
         private void SetUpCategoryController()
         {
-            UIContext.SetUpCategoryController();
+            UIContext.SetUpCategoryController(null);
         }
 
         private void SetCategoryTabIndex()
         {
-            _mainCategoryTabController.SetTabIndex(_mainCategoryLastIndex, immediately: true);
-            _subCategoryTabController.SetTabIndex(_subCategoryLastIndex, immediately: true);
+            _mainCategoryTabController.SetTabIndex(_mainCategoryLastIndex, force: true);
+            _subCategoryTabController.SetTabIndex(_subCategoryLastIndex, force: true);
         }
 
         private void OnCategoryChanged(string mainCategoryGuid, string subCategoryGuid, System.Collections.Generic.IReadOnlyList<string> availableThemeGuids)
@@ -123,7 +123,7 @@ namespace TalviNex.UI.CollectiblesCraftingUI
             return AppendEmptySlots(recipes
                 .Select(data => new PropSlotData
                 {
-                    Type = PropSlotData.PropSlotDataType.Prop,
+                    Type = PropSlotData.PropSlotDataType.CollectiblesCraftingRecipeData,
                     GridBuildingAsset = data.GridBuildingAsset,
                     IsDisabled = false,
                     IsPlaced = false,

@@ -16,7 +16,7 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
         ItemCollection GetItemCollection(ItemCollectionID id);
         ItemInfo AddItem(ItemInfo itemInfo, ItemStack stackTarget = null);
         ItemInfo RemoveItem(ItemInfo itemInfo);
-        int GetItemAmount(ItemDefinition itemDefinition, bool checkInherently = false);
+        int GetItemAmount(ItemDefinition itemDefinition, bool checkInherently = false, bool countStacks = false);
         bool HasItem(ItemInfo itemInfo);
         ItemInfo? CanAddItem(ItemInfo itemInfo, ItemCollection receivingCollection);
         ItemInfo? CanRemoveItem(ItemInfo itemInfo);

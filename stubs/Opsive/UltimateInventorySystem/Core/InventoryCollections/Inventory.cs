@@ -146,17 +146,17 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
 
         public int GetItemCount(ItemDefinition itemDefinition, bool checkInherently = false) => GetItemAmount(itemDefinition, checkInherently);
 
-        public int GetItemAmount(ItemDefinition itemDefinition, bool checkInherently = false)
+        public int GetItemAmount(ItemDefinition itemDefinition, bool checkInherently = false, bool countStacks = false)
         {
             var total = 0;
-            foreach (var c in m_ItemCollections) if (c != null) total += c.GetItemAmount(itemDefinition, checkInherently);
+            foreach (var c in m_ItemCollections) if (c != null) total += c.GetItemAmount(itemDefinition, checkInherently, countStacks);
             return total;
         }
 
-        public int GetItemAmount(ItemCategory itemCategory, bool checkInherently = true)
+        public int GetItemAmount(ItemCategory itemCategory, bool checkInherently = true, bool countStacks = false)
         {
             var total = 0;
-            foreach (var c in m_ItemCollections) if (c != null) total += c.GetItemAmount(itemCategory, checkInherently);
+            foreach (var c in m_ItemCollections) if (c != null) total += c.GetItemAmount(itemCategory, checkInherently, countStacks);
             return total;
         }
 
