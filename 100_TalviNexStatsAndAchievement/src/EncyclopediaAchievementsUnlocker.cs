@@ -66,11 +66,10 @@ namespace TalviNex.StatsAndAchievement {
             }
 
             if (_allEncyclopediaDataType == null) {
-                // Record is left out, so its ranks never affect an achievement; None is only a
-                // placeholder value.
+                // Unknown is only a placeholder value.
                 var value = Enum.GetValues(typeof(Encyclopedia.DataType)) as Encyclopedia.DataType[];
                 _allEncyclopediaDataType =
-                    value.Where(x => x != Encyclopedia.DataType.Unknown && x != Encyclopedia.DataType.Record)
+                    value.Where(x => x != Encyclopedia.DataType.Unknown)
                         .ToArray();
             }
 

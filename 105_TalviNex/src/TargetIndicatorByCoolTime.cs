@@ -106,7 +106,7 @@ namespace TalviNex
             // to the guide if cool time is already over.
             CheckCoolTimeValue();
             
-            StartCoroutine(FlickText(_pointAnimationLength));
+            StartCoroutine(nameof(FlickText), _pointAnimationLength);
         }
 
         private void CheckCoolTimeValue()
