@@ -94,5 +94,14 @@ namespace TalviNex.Tests
                 "ACH_MAIN_QUEST_CLEAR_START_WITCHHOUSE", "ACH_MAIN_QUEST_CLEAR_GREENFOREST", "ACH_MAIN_QUEST_CLEAR_FESTIVAL_PLAZA",
                 "ACH_MAIN_QUEST_CLEAR_RAINBOWFOREST", "ACH_TALK_BARTENDER" }, AchievementsJob.LoadWith(7000, 12000, (1400, 2), (327, 325)));
         }
+    
+        [Fact]
+        public void SketchingUnlocksTheCreatureThenCountsItUpAfterItsCooldown()
+        {
+            var text = Run("quill");
+            Assert.Contains("09:00 Butterfly drawn in 2.0 s: unlocked True []; Butterfly drawable again in 300 min", text);
+            Assert.Contains("12:00 Butterfly not drawable: Butterfly drawable again in 122 min", text);
+            Assert.Contains("14:30 Butterfly drawn in 2.0 s: unlocked True [already in the encyclopedia]; Butterfly drawable again in 300 min", text);
+        }
     }
 }

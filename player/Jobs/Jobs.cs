@@ -85,6 +85,7 @@ namespace TalviNex.Player
             ["tools"] = ToolsJob.Run,
             ["cattoy"] = CatToyJob.Run,
             ["achievements"] = AchievementsJob.Run,
+            ["quill"] = QuillJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
         };
 
