@@ -100,6 +100,8 @@ namespace TalviNex.Player
             ["terrain"] = TerrainJob.Run,
             ["tools"] = ToolsJob.Run,
             ["cattoy"] = CatToyJob.Run,
+            ["achievements"] = AchievementsJob.Run,
+            ["quill"] = QuillJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
         };
 
