@@ -23,5 +23,17 @@ namespace TalviNex.Tests
             Assert.Contains("digit 3 (net, unavailable): in hand FishingRod", text);
             Assert.Contains("digit 4 with the wheel closed: in hand Quill, wheel closed, map Playing, list visible False", text);
         }
+    
+        [Fact]
+        public void SettingsSwitchTabsWrappingAndSaveTheVolumeOnClose()
+        {
+            var text = Run("settings");
+            Assert.Contains("opened: open True, tab SoundTab, page SoundPage, selected Music, map UI", text);
+            Assert.Contains("right: open True, tab DisplayTab, page DisplayPage, selected ScreenMode", text);
+            Assert.Contains("right again: open True, tab SoundTab, page SoundPage", text);
+            Assert.Contains("cancel: open False, tab SoundTab, page SoundPage, selected none, map Gameplay", text);
+            Assert.Contains("next start: music 0.6 (category 0.6)", text);
+            Assert.Contains("reset: music 1 (category 1)", text);
+        }
     }
 }

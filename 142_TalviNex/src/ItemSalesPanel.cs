@@ -318,7 +318,7 @@ namespace TalviNex
             // instead of a price.
             _itemInfoPanel.SetContentWithPrice(item.ItemDefinition,
                 (CurrencyAmount)(forSale ? price : Price.NotAvailable),
-                primaryCurrency: _primaryCurrency);
+                fallbackCurrency: _primaryCurrency);
         }
         
         private float _userInputDelayTime

@@ -114,8 +114,8 @@ namespace TalviNex
             if (_soldOutPanel.gameObject.activeSelf != activate)
                 _soldOutPanel.gameObject.SetActive(activate);
             
-            // A sold-out slot is put in the ItemInteract view state, otherwise in Focus.
-            _itemSlotView.SetState(activate ? ItemSlotUIViewState.ItemInteract : ItemSlotUIViewState.Focus);
+            // A sold-out slot is shown disabled, otherwise normal.
+            _itemSlotView.SetState(activate ? ItemSlotUIViewState.Disabled : ItemSlotUIViewState.Normal);
 
             var textColor = activate ? _onSoldOutState_TextColor : _onNormalState_TextColor;
             _itemNameField.color = textColor;

@@ -28,7 +28,7 @@ namespace TalviNex
         /// to previousNavigation.
         /// </summary>
         public IEnumerator TalkPhraseAsync(MerchantDialoguePack.MerchantPhrases phrases,
-            Selectable previousNavigation,
+            Selectable previousNavigation = null,
             bool waitUserInput = false,
             params string[] smartStringArguments)
         {

@@ -11,8 +11,8 @@ namespace TalviNex
     {
         public CatalogItem(Opsive.UltimateInventorySystem.Core.ItemDefinition itemDefinition,
         int itemAmount,
-        Opsive.UltimateInventorySystem.Exchange.CurrencyAmount currencyAmount,
-        bool canReplenish)
+        Opsive.UltimateInventorySystem.Exchange.CurrencyAmount currencyAmount = default,
+        bool canReplenish = false)
         {
             CanReplenish = canReplenish;
             ItemAmount = new Opsive.UltimateInventorySystem.Core.DataStructures.ItemAmount(itemDefinition, itemAmount);

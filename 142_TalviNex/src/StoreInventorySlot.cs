@@ -106,8 +106,8 @@ namespace TalviNex
 
         public void MakeCursorSelected(bool enable)
         {
-            if (enable) _slotView.SetCursorMode(InventoryUI.InventoryControlMode.Select);
-            else _slotView.SetCursorMode(InventoryUI.InventoryControlMode.Focus);
+            if (enable) _slotView.SetCursorMode(InventoryUI.InventoryControlMode.SlotArrangeMode);
+            else _slotView.SetCursorMode(InventoryUI.InventoryControlMode.NormalMode);
         }
 
         private void RemoveAllEvents()

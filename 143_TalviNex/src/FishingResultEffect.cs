@@ -94,8 +94,8 @@ namespace TalviNex
                 // is not raised for it.
                 case FishGrade.None:
                     yield break;
-                case FishGrade.Common:
-                    // Common plays no bob animation; two frames pass before success is reported.
+                case FishGrade.One:
+                    // One star plays no bob animation; two frames pass before success is reported.
                     yield return null;
                     yield return null;
                     successAction?.Invoke();
@@ -104,7 +104,7 @@ namespace TalviNex
                     yield return new WaitForSeconds(0.7f);
                     _loopEffect.Play("Level1");
                     break;
-                case FishGrade.Uncommon:
+                case FishGrade.Two:
                     _bobEffect.Play("Level2");
                     yield return null;
                     _bobEffect.WaitForCompletion("Level2");
@@ -114,7 +114,7 @@ namespace TalviNex
                     yield return new WaitForSeconds(0.3f);
                     _fishingEffect.Play("Level2");
                     break;
-                case FishGrade.Rare:
+                case FishGrade.Three:
                     _bobEffect.Play("Level3");
                     _ellieEffect.Play("Level3");
                     yield return null;
@@ -144,7 +144,7 @@ namespace TalviNex
             FishingRecordDataHandler.RegisterFish(fish);
             // Exactly one of the caught item is added, with a popup notification.
             InventoryUtility.AddItemWithFailsafe(null, new ItemInfo(fish.Item.name, 1), default(AddItemFailsafeDropItem),
-                null, InventoryUtility.NotificationType.Popup, true);
+                null, InventoryUtility.NotificationType.Default, true);
         }
 
         private void PlayAudio(Fish fish)
@@ -154,13 +154,13 @@ namespace TalviNex
                 // A None grade plays no sound, but the popup still shows.
                 case FishGrade.None:
                     break;
-                case FishGrade.Common:
+                case FishGrade.One:
                     _locationalAudioPlayer.PlayAtPositionOfSelf("Fishing_Catch_Level1");
                     break;
-                case FishGrade.Uncommon:
+                case FishGrade.Two:
                     _locationalAudioPlayer.PlayAtPositionOfSelf("Fishing_Catch_Level2");
                     break;
-                case FishGrade.Rare:
+                case FishGrade.Three:
                     _locationalAudioPlayer.PlayAtPositionOfSelf("Fishing_Catch_Level3");
                     break;
                 default:

@@ -77,6 +77,7 @@ namespace TalviNex.Player
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["toolwheel"] = ToolWheelJob.Run,
+            ["settings"] = SettingsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

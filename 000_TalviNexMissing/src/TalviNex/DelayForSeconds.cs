@@ -13,6 +13,9 @@ namespace TalviNex
         private MonoBehaviour _owner;
         private Coroutine _coroutine;
 
+        // True while the delay runs: the menus ignore submit and cancel then.
+        public static implicit operator bool(DelayForSeconds delay) => delay != null && delay._coroutine != null;
+
         public void Apply(MonoBehaviour owner, float seconds)
         {
             Release(_owner);

@@ -18,7 +18,6 @@ using Opsive.UltimateInventorySystem.UI.Panels.Displayers;
 using Opsive.Shared.Utility;
 using Opsive.Shared.Events;
 using TalviNex.UI.Core.UVMP;
-using TalviNex.Item;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.Localization;
@@ -681,7 +680,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
         private void NotifySystemMessage(LocalizedString messageString)
         {
             NotificationCenter.Notify(
-                NotificationPath.SystemMessage, Priority.Supporting,
+                NotificationPath.SystemMessage, Priority.Low,
                 new SystemMessageFormat(messageString.GetLocalizedString()));
         }
 

@@ -50,7 +50,7 @@ namespace Opsive.UltimateInventorySystem.Core
         }
 
         public bool InherentlyContains(ItemDefinition itemDefinition, bool includeThis = true) => itemDefinition is not null && InherentlyContains(itemDefinition.Category, includeThis);
-        public bool InherentlyContains(Item item) => item != null && InherentlyContains(item.ItemDefinition);
+        public bool InherentlyContains(Item item, bool includeThis = true) => item != null && InherentlyContains(item.ItemDefinition, includeThis);
 
         public AttributeBase GetCategoryAttribute(string name) => FindAttribute(c => c.m_CategoryAttributes, name);
         public T GetCategoryAttribute<T>(string name) where T : AttributeBase => GetCategoryAttribute(name) as T;

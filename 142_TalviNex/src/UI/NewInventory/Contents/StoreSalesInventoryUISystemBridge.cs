@@ -10,7 +10,6 @@ using PixelCrushers.DialogueSystem;
 using TalviNex.Commerce;
 using static TalviNex.Commerce.GeneralTransaction;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.LuaScript;
 using TalviNex.Quest;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.UI.Core.UVMP.Shared.UltimateInventorySystem;
