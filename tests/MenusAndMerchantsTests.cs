@@ -31,9 +31,51 @@ namespace TalviNex.Tests
             Assert.Contains("opened: open True, tab SoundTab, page SoundPage, selected Music, map UI", text);
             Assert.Contains("right: open True, tab DisplayTab, page DisplayPage, selected ScreenMode", text);
             Assert.Contains("right again: open True, tab SoundTab, page SoundPage", text);
-            Assert.Contains("cancel: open False, tab SoundTab, page SoundPage, selected none, map Gameplay", text);
+            Assert.Contains("agreed: data consent True, checked True", text);
+            Assert.Contains("cancel: open False, tab DisplayTab, page DisplayPage, selected none, map Gameplay", text);
             Assert.Contains("next start: music 0.6 (category 0.6)", text);
             Assert.Contains("reset: music 1 (category 1)", text);
+        }
+    
+        [Fact]
+        public void ConfirmPopupRunsTheButtonAtTheHideOrAfterTheCloseAsAsked()
+        {
+            var text = Run("popups");
+            Assert.Contains("confirm, yes: shown: > Yes | No | Quit the game?; yes: popup open; complete close: popup closed; selected Menu", text);
+            Assert.Contains("confirm, no after the popup has closed: shown: > Yes | No | Quit the game?; no: popup closed; complete close: popup closed", text);
+        }
+
+        [Fact]
+        public void EscapePopupBlocksYesDuringCooldownOrEventsAndRunsTheEscapeOnce()
+        {
+            var text = Run("popups");
+            Assert.Contains("escape, ready: Uses left: <color=#FF0000>2</color> | Wait <color=#FF0000>0</color> s | Escape to the last gate?; yes reachable True", text);
+            Assert.Contains("yes: closed, escaped 1", text);
+            Assert.Contains("Go back to the witch's house?; yes reachable True", text);
+            Assert.Contains("cooldown 2: Uses left: <color=#FF0000>1</color> | Wait <color=#FF0000>2</color> s | You cannot escape yet.; yes reachable False", text);
+            Assert.Contains("cooldown over: Uses left: <color=#FF0000>1</color> | Wait <color=#FF0000>0</color> s | Escape to the last gate?; yes reachable True", text);
+            Assert.Contains("No escapes left: you will fall asleep.; yes reachable True", text);
+            Assert.Contains("You cannot escape now.; yes reachable False", text);
+            Assert.Contains("escaped 1 time(s)", text);
+        }
+
+        [Fact]
+        public void ChapterWithASaveClosesThePopupAndLoadsIt()
+        {
+            var text = Run("chapters");
+            Assert.Contains("chapter 2 selected: popup open: Chapter 1: The Old Forest | Help the cats find the lost bell. | > Chapter 2: Starsea Cave | > Coming soon. | Chapter 2: Starsea Cave | Coming soon.", text);
+            Assert.Contains("chapter 2 submitted: popup open", text);
+            Assert.Contains("chapter 1 submitted: popup closed; picked Chapter 1: The Old Forest; day 1000/4/12", text);
+        }
+
+        [Fact]
+        public void SavesShowTheProgressPanelAndAreListedNewestFirstInBatches()
+        {
+            var text = Run("savebrowser");
+            Assert.Contains("no saves: saves found False, loading panel False", text);
+            Assert.Contains("save of day 2: while saving progress open True, paused True; after it False, paused False", text);
+            Assert.Contains("first batch: 0: 1000/3/3 09:30:00, version 2.5.0.0 | 1: 1000/3/2 09:30:00, version 2.5.0.0 | 2: not read", text);
+            Assert.Contains("after the preload: 0: 1000/3/3 09:30:00, version 2.5.0.0 | 1: 1000/3/2 09:30:00, version 2.5.0.0 | 2: 1000/3/1 09:30:00", text);
         }
     }
 }

@@ -8,7 +8,6 @@ using TalviNex.WishList;
 
 using UnityEngine;
 using UnityEngine.EventSystems;
-using TalviNex.UI.Notification;
 using GameplayIngredients;
 
 namespace TalviNex.UI.NewInventory.Shared
@@ -203,7 +202,7 @@ namespace TalviNex.UI.NewInventory.Shared
         /// <param name="soundName"></param>
         public void NotifySystemMessage(string message, string soundName = null)
         {
-            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Message, new SystemMessageFormat(message, soundName));
+            NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(message, soundName));
         }
 
         /// <summary>

@@ -42,6 +42,33 @@ namespace TalviNex
             _defaultPopupPrefab = LoadDefaultPrefab<EmergencyEscapePopup>();
         }
         
+        public override void Initialized(NavigationalUIStack navigationalUIStack, params object[] args)
+        {
+            base.Initialized(navigationalUIStack, args);
+            // Args order follows Show: remaining uses, cooldown, exit position exists, cooldown event, execute callback.
+            _remainCount = (int)args[0];
+            _exitPositionExist = (bool)args[2];
+            _cooldownChangedEvent = args[3] as UnityEvent<int>;
+            _executeCallback = args[4] as Action;
+            _remainCountLocalizeStringEvent.StringReference.Arguments = new object[] { $"<color=#{_statucTextColorHex}>{_remainCount}</color>" };
+            _remainCountLocalizeStringEvent.RefreshString();
+            // Escape is blocked during an event (game time paused) and while the cooldown runs; with no uses left
+            // Yes forces sleep instead.
+            _cooldown = -1;
+            UpdateCooldown((int)args[1]);
+            SetYesButtonActivation(!PauseController.IsGameTimePaused && _cooldown == 0);
+            SetInformationText();
+            if (_cooldownChangedEvent != null) _cooldownChangedEvent.AddListener(UpdateCooldown);
+            _yesButton.SubmitEvent.AddListener(() => CloseCompletelyWithCallback(() => { Unbind(); _executeCallback?.Invoke(); }));
+            _noButton.SubmitEvent.AddListener(() => CloseCompletelyWithCallback(Unbind));
+            _noButton.CancelEvent.AddListener(() => CloseCompletelyWithCallback(Unbind));
+        }
+
+        private void Unbind()
+        {
+            if (_cooldownChangedEvent != null) UnbindEvents();
+        }
+
         private void UpdateCooldown(int cooldown)
         {
             // Repeated equal values skip the text refresh.

@@ -56,12 +56,15 @@ namespace TalviNex
 
             var leftCallback = args[2] as UnityAction;
             var rightCallback = args[4] as UnityAction;
+            // Closing completely replaces the popup's default completion, so the complete-close callback (args[5])
+            // is raised there after the button's own.
+            UnityAction Completely(UnityAction callback) => () => { callback?.Invoke(); (args[5] as Action)?.Invoke(); };
 
             //false가 기본
             if ((bool)args[6])
-                _leftButton.SubmitEvent.AddListener(() => CloseWithCallback(leftCallback));
+                _leftButton.SubmitEvent.AddListener(() => CloseCompletelyWithCallback(Completely(leftCallback)));
             else
-                _leftButton.SubmitEvent.AddListener(() => CloseCompletelyWithCallback(leftCallback));
+                _leftButton.SubmitEvent.AddListener(() => CloseWithCallback(leftCallback));
 
             // Cancel on the left button only moves focus to the right button and does not close
             // the pop-up.
@@ -72,13 +75,13 @@ namespace TalviNex
             //false가 기본
             if ((bool)args[7])
             {
-                _rightButton.SubmitEvent.AddListener(() => CloseWithCallback(rightCallback));
-                _rightButton.CancelEvent.AddListener(() => CloseWithCallback(rightCallback));
+                _rightButton.SubmitEvent.AddListener(() => CloseCompletelyWithCallback(Completely(rightCallback)));
+                _rightButton.CancelEvent.AddListener(() => CloseCompletelyWithCallback(Completely(rightCallback)));
             }
             else
             {
-                _rightButton.SubmitEvent.AddListener(() => CloseCompletelyWithCallback(rightCallback));
-                _rightButton.CancelEvent.AddListener(() => CloseCompletelyWithCallback(rightCallback));
+                _rightButton.SubmitEvent.AddListener(() => CloseWithCallback(rightCallback));
+                _rightButton.CancelEvent.AddListener(() => CloseWithCallback(rightCallback));
             }
 
             if (args[5] != null)

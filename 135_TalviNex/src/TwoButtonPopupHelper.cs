@@ -71,8 +71,8 @@ namespace TalviNex
                         _onRightButtonClicked.Invoke();
                     },
                     CompleteCloseCallback,
-                    false,
-                    false,
+                    _invokeLeftButtonEventAfterCompletelyClose,
+                    _invokeRightButtonEventAfterCompletelyClose,
                     title
                     );
             }
@@ -92,8 +92,8 @@ namespace TalviNex
                         _onRightButtonClicked.Invoke();
                     },
                     CompleteCloseCallback,
-                    false,
-                    false,
+                    _invokeLeftButtonEventAfterCompletelyClose,
+                    _invokeRightButtonEventAfterCompletelyClose,
                     title);
             }
             // Runs right after the popup is requested, not after its open animation finishes.

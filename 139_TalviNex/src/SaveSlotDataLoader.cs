@@ -44,6 +44,8 @@ namespace TalviNex
             if (_saveFiles.Length == 0)
             {
                 Debug.LogError("[불러오기 UI 호출 실패] 세이브 파일을 찾을 수 없습니다.");
+                _loadingPanel.SetActive(false);
+                _isLoading = false;
                 callback?.Invoke(false);
                 yield break;
             }

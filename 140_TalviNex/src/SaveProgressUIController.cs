@@ -5,11 +5,7 @@ namespace TalviNex
     public class SaveProgressUIController : MonoBehaviour, IUIController
     {
         [SerializeField] private SaveProgressUI _saveProgressUI;
-        /// <summary>
-        /// This has no setter and never reflects _saveProgressUI.IsOpened, so it always reads
-        /// false.
-        /// </summary>
-        public bool IsOpened { get; }
+        public bool IsOpened => _saveProgressUI.IsOpened;
 
         /// <summary>
         /// The data argument is ignored.

@@ -86,6 +86,9 @@ namespace TalviNex.Player
             ["cattoy"] = CatToyJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
+            ["savebrowser"] = SaveBrowserJob.Run,
+            ["popups"] = PopupsJob.Run,
+            ["chapters"] = ChapterSelectJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -34,6 +34,12 @@ namespace TalviNex.Player
                     slider.onValueChanged.AddListener(_ => MusicSetter.ApplyBackgroundMusicVolume());
                     Music = slider;
                 }
+                if (row == "Terms")
+                {
+                    var checkbox = UIJobs.Add<SettingMenuCheckbox>(go, "_checkMark", UIJobs.Child(go, "Checked"));
+                    UIJobs.Add<TalviNex.UI.Settings.ViewModels.TermsConsentSetter>(go, "_settingMenuCheckbox", checkbox,
+                        "_selectableUiElement", go.GetComponent<SelectableUiElementWithMove>());
+                }
             }
             var scroll = page.AddComponent<ScrollRect>();
             scroll.content = (RectTransform)content.transform;
@@ -57,7 +63,7 @@ namespace TalviNex.Player
                 }
                 var pages = UIJobs.Child(visual, "Pages");
                 Page(pages, "SoundPage", "Music", "Effects");
-                Page(pages, "DisplayPage", "ScreenMode");
+                Page(pages, "DisplayPage", "ScreenMode", "Terms");
                 var controller = UIJobs.Add<SettingTabController>(root, "_tabParent", tabs, "_pageParent", pages);
                 Menu = UIJobs.Add<SettingUI>(root, "_settingTabController", controller, "_visual", visual,
                     "_targetedKeyGuideGroup", UIJobs.Child(root, "TargetedKeys"), "_untargetedKeyGuideGroup", UIJobs.Child(root, "UntargetedKeys"));
@@ -105,6 +111,18 @@ namespace TalviNex.Player
             output.WriteLine("right: " + State());
             Move(MoveDirection.Right);
             output.WriteLine("right again: " + State());
+            Move(MoveDirection.Right);
+            ConsentManager.SaveConsent(false);
+            var terms = GameObject.Find("Terms");
+            output.WriteLine($"data consent {ConsentManager.IsGranted}, checked {terms.transform.Find("Checked").gameObject.activeSelf}");
+            EventSystem.current.SetSelectedGameObject(terms);
+            Send(ExecuteEvents.submitHandler, new BaseEventData(EventSystem.current));
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"terms opened, read to the end: selected {EventSystem.current.currentSelectedGameObject?.name}");
+            Send(ExecuteEvents.submitHandler, new BaseEventData(EventSystem.current));
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"agreed: data consent {ConsentManager.IsGranted}, checked {terms.transform.Find("Checked").gameObject.activeSelf}");
+            EventSystem.current.SetSelectedGameObject(terms);
             Cancel();
             output.WriteLine("cancel: " + State());
             AudioSetter.MusicVolume = 0.25f;
