@@ -103,6 +103,10 @@ namespace TalviNex.Player
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
+            ["settings"] = SettingsJob.Run,
+            ["savebrowser"] = SaveBrowserJob.Run,
+            ["popups"] = PopupsJob.Run,
+            ["chapters"] = ChapterSelectJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
