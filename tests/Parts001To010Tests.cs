@@ -34,5 +34,18 @@ namespace TalviNex.Tests
             Assert.Contains("cancelled in the first step: sequence begins; step Bridge begins (priority 20); sequence cancelled; cameras still active \n", text);
             Assert.Contains("cancelled during the warm-up: events 0, blends forced to cuts False", text);
         }
+
+        [Fact]
+        public void SleepPassesTimeSavesAsleepAndALoadedSleepingSaveWakesUpKeepingTheStopFlag()
+        {
+            var text = Run("sleep");
+            Assert.Contains("slept at 23:30 for 8 h 30: now 1000/3/8 08:", text);
+            Assert.Contains("ForceSleep False; sleeping flag saved False\n", text);
+            Assert.Contains("\"SaveTrigger\":\"ManualSleep\"", text);
+            Assert.Contains("{\"Type\":\"Gold\",\"Value\":120}", text);
+            Assert.Contains("OnSleeping\nOnAwake\n", text);
+            Assert.Contains("loaded a save made asleep: OnAwake; sleep stopped True, saved again as stopped True, asleep False\n", text);
+            Assert.Contains("forced sleep time from 23:00: 1000/3/9 02:00:00", text);
+        }
     }
 }

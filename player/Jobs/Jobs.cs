@@ -55,6 +55,7 @@ namespace TalviNex.Player
             ["itempools"] = ItemPoolsJob.Run,
             ["locale"] = LocaleJob.Run,
             ["camera"] = CameraJob.Run,
+            ["sleep"] = SleepJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,

@@ -1,0 +1,97 @@
+// Job J7 (007): sleep, dream and wake up. A bed's graph calls SleepProcessor.Sleep: pauses and UI are reset, the screen
+// fades out, the clock moves on by the data's time, the sleep is logged and the ForceSleep variable written, the game is
+// saved while asleep (the sleep flag set, then cleared), and after the fade-in "OnSleeping" and "OnAwake" go out. A save
+// made while asleep wakes the player when it is loaded; forced sleep moves the clock to 2 a.m.
+using System.Collections.Generic;
+using System.IO;
+using GameplayIngredients;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using Opsive.UltimateInventorySystem.Exchange;
+using TalviNex.AudioControl;
+using TalviNex.Contents;
+using TalviNex.Save;
+using TalviNex.Save.Utility;
+using TalviNex.Time;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class SleepJob
+    {
+        public static readonly List<string> Events = new List<string>();
+        public static SleepProcessor Processor;
+        public static SleepDataSaver Saver;
+
+        public static void Setup()
+        {
+            Events.Clear();
+            TitleScene.Assets();
+            GlobalVariablesJob.Setup();
+            InventorySystemManager.Clear();
+            _ = InventorySystemManager.Instance;
+            foreach (var name in new[] { InventoryUtility.CURRENCY_NAME_MONEY, InventoryUtility.CURRENCY_NAME_WITCH_MONEY, InventoryUtility.CURRENCY_NAME_RITORING })
+                InventorySystemManager.RegisterCurrency(Currency.Create(name));
+            var player = new GameObject("Player") { tag = "Player" };
+            player.SetActive(false);
+            player.AddComponent<Animator>();
+            Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { new ItemCollection { Name = "Bag" } });
+            player.AddComponent<CurrencyOwner>();
+            player.AddComponent<InventoryIdentifier>();
+            UIJobs.Child(player, "Driver").AddComponent<VehicleDriver>();
+            player.SetActive(true);
+            // The player and the sleep processor live in the persistent gameplay objects, which a load keeps.
+            Object.DontDestroyOnLoad(player);
+            InventoryUtility.PlayerCurrencyOwner.AddCurrency(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_MONEY), 120);
+            UIJobs.InputMaps("Gameplay", "UI");
+
+            var go = new GameObject("SleepProcessor");
+            go.SetActive(false);
+            var notifier = go.AddComponent<EventNotifier>();
+            Saver = go.AddComponent<SleepDataSaver>();
+            go.AddComponent<LocationalAudioPlayer>();
+            go.AddComponent<DreamAnimationPlayer>();
+            Processor = UIJobs.Add<SleepProcessor>(go, "ForceSleepGlobalVariable", 1, "_forceSleepFader", go.AddComponent<ForceSleepFader>(),
+                "_releaseAllGridBuildingResourcesAction", go.AddComponent<ReleaseAllAddressableLoadersAction>());
+            Rows.Set(Saver, "_sleepProcessor", Processor);
+            go.SetActive(true);
+            Object.DontDestroyOnLoad(go);
+            foreach (var name in new[] { "OnSleeping", "OnAwake" }) Messager.RegisterMessage(name, _ => Events.Add(name));
+            LogManager.OnLogWritten += log => { if (log is Log_Save save) Events.Add($"log {JsonlLogWriter.ConvertToJsonLine(save)}"); };
+            PlayerLoopRunner.Frame();
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 7, 23, 30, 0));
+            GlobalVariable.Set(1, true);
+            Processor.Sleep(new Timepass.Data(new GameTime(8, 30, 0)), false);
+            PlayerLoopRunner.RunUntil(() => Events.Contains("OnAwake"), 3000);
+            output.WriteLine($"slept at 23:30 for 8 h 30: now {TimeManager.CurrentTime}; ForceSleep {GlobalVariable.Get(1)}; sleeping flag saved {SaveFunction.Load("System_Sleep_IsSleepData", out bool asleep) && asleep}");
+            output.WriteLine(string.Join("\n", Events));
+
+            // A session saved while asleep (and with sleep stopped), loaded back.
+            Events.Clear();
+            Saver.IsSleepFlag = Saver.SleepStopFlag = true;
+            Saver.Save();
+            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
+            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
+            PlayerLoopRunner.RunSeconds(1);
+            Saver.SleepStopFlag = Processor.StopSleep = false;
+            var loaded = false;
+            Manager.Get<SavedGameLoader>().LoadGame(out _, new SavedDataSource(path), () => loaded = true);
+            PlayerLoopRunner.RunUntil(() => loaded, 3000);
+            SaveFunction.Load("System_Sleep_StopSleepFlag", out bool stopSaved);
+            SaveFunction.Load("System_Sleep_IsSleepData", out bool asleepSaved);
+            output.WriteLine($"loaded a save made asleep: {string.Join(", ", Events)}; sleep stopped {Processor.StopSleep}, saved again as stopped {stopSaved}, asleep {asleepSaved}");
+
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 8, 23, 0, 0));
+            SleepUtility.SetTimeToForceSleepTime();
+            var late = TimeManager.CurrentTime;
+            SleepUtility.SetTimeToForceSleepTime();
+            output.WriteLine($"forced sleep time from 23:00: {late}; from there again: {TimeManager.CurrentTime}");
+            return 0;
+        }
+    }
+}
