@@ -47,5 +47,16 @@ namespace TalviNex.Tests
             Assert.Contains("loaded a save made asleep: OnAwake; sleep stopped True, saved again as stopped True, asleep False\n", text);
             Assert.Contains("forced sleep time from 23:00: 1000/3/9 02:00:00", text);
         }
+
+        [Fact]
+        public void ZoneMusicFollowsTheLetterTimeUntilLuaHoldsItAndPrioritySoundsCutInOnlyOverLowerOnes()
+        {
+            var text = Run("audio");
+            Assert.Contains("entered Village at 10:00: music Village_Day, ambience Birds\n", text);
+            Assert.Contains("18:30: music Village_Night, ambience Crickets\n", text);
+            Assert.Contains("Lua PlayMusic(\"Festival\"), then 07:00: music Festival, ambience Birds\n", text);
+            Assert.Contains("Lua StopMusic(): music Village_Day, ambience Birds\n", text);
+            Assert.Contains("Chime, Chime, Alarm, Chime by priority: playing Birds, Village_Day, Alarm\n", text);
+        }
     }
 }

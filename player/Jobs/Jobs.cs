@@ -56,6 +56,7 @@ namespace TalviNex.Player
             ["locale"] = LocaleJob.Run,
             ["camera"] = CameraJob.Run,
             ["sleep"] = SleepJob.Run,
+            ["audio"] = AudioJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
