@@ -58,5 +58,14 @@ namespace TalviNex.Tests
             Assert.Contains("Lua StopMusic(): music Village_Day, ambience Birds\n", text);
             Assert.Contains("Chime, Chime, Alarm, Chime by priority: playing Birds, Village_Day, Alarm\n", text);
         }
+
+        [Fact]
+        public void TheSaveListMakesASlotPerFileAndSubmittingOneClosesTheListAndLoadsIt()
+        {
+            var text = Run("savelist");
+            Assert.Contains("the last two one of ours, one of ours, action map UI, first selected True\n", text);
+            Assert.Contains("cancel: opened False, slots left 0, action map Gameplay\n", text);
+            Assert.Contains("submit on True: opened False, action map Gameplay, loaded time 1000/4/2 15:30:0", text);
+        }
     }
 }

@@ -57,6 +57,7 @@ namespace TalviNex.Player
             ["camera"] = CameraJob.Run,
             ["sleep"] = SleepJob.Run,
             ["audio"] = AudioJob.Run,
+            ["savelist"] = SaveListJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,

@@ -35,7 +35,7 @@ namespace TalviNex.UI
 
     public void LoadSaveFile()
     {
-      _selectable.CancelInvoke();
+      _selectable.CancelEvent.Invoke();
       GameplayIngredients.Manager.Get<SavedGameLoader>().LoadGame(out _, new SavedDataSource(_path), null);
     }
 
