@@ -11,7 +11,7 @@ namespace TalviNex
         /// </summary>
         public void NotifyAccept(PixelCrushers.QuestMachine.Quest quest)
         {
-            NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest, false));
+            NotificationCenter.Notify<INotificationArgument>(NotificationPath.LargeCenterMessage, Priority.High, new QuestMessageFormat(quest, false));
         }
 
         /// <summary>
@@ -19,7 +19,7 @@ namespace TalviNex
         /// </summary>
         public void NotifyComplete(PixelCrushers.QuestMachine.Quest quest)
         {
-            NotificationCenter.Notify(NotificationPath.Main, Priority.High, new QuestMessageFormat(quest, true));
+            NotificationCenter.Notify<INotificationArgument>(NotificationPath.LargeCenterMessage, Priority.High, new QuestMessageFormat(quest, true));
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 
-namespace TalviNex.Spawner
+namespace TalviNex.Spawners
 {
     /// <summary>
     /// Marks an object as spawned and reports its disappearance exactly once, whether it leaves

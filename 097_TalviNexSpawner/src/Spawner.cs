@@ -9,7 +9,7 @@ using UnityEngine.Events;
 using UnityEngine.Serialization;
 using Object = UnityEngine.Object;
 
-namespace TalviNex.Spawner
+namespace TalviNex.Spawners
 {
     /// <summary>
     /// Creates prefabs or item definitions at a position and counts live spawns, refusing new ones

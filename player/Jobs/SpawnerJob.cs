@@ -12,7 +12,7 @@ namespace TalviNex.Player
         {
             Boot.Start(null, null);
             var prefab = Setup.Prefab("Slime", go => { });
-            var spawner = new GameObject("SlimeSpawner").AddComponent<Spawner.Spawner>();
+            var spawner = new GameObject("SlimeSpawner").AddComponent<Spawners.Spawner>();
             spawner.MaxNumber = 2;
             spawner.ObjectToSpawn = prefab;
             var lines = new List<string>();
@@ -26,7 +26,7 @@ namespace TalviNex.Player
                 lines.Add($"spawn at {x}: {ok}{(ok ? $" {spawned.name} at {spawned.transform.position} under {spawned.transform.parent.name}" : "")}; count {spawner.NumberOfSpawnedObjects}/{spawner.MaxNumber}");
             }
             Spawn(1); Spawn(2); Spawn(3);
-            last.GetComponent<Spawner.SpawnedObject>().Disappear();
+            last.GetComponent<Spawners.SpawnedObject>().Disappear();
             PlayerLoopRunner.RunFrames(1);
             lines.Add($"after one disappears: count {spawner.NumberOfSpawnedObjects}");
             Spawn(4);
