@@ -67,5 +67,15 @@ namespace TalviNex.Tests
             Assert.Contains("cancel: opened False, slots left 0, action map Gameplay\n", text);
             Assert.Contains("submit on True: opened False, action map Gameplay, loaded time 1000/4/2 15:30:0", text);
         }
+
+        [Fact]
+        public void AWaterCloudSinksWhenBoardedAndRoamsAgainOnlyOnceItHasRisenNearTheSurface()
+        {
+            var text = Run("watercloud");
+            Assert.Contains("boarded, 2.5 s: Sinking (depth -2.00, frozen True)\n6.5 s: Sank", text);
+            Assert.Contains("left, 3 frames: Rising", text);
+            Assert.Contains("0.3 s: Roaming", text);
+            Assert.Contains("states Roaming > Idle > Sinking > Sank > Rising > Roaming > Idle > Pushed > Idle\n", text);
+        }
     }
 }

@@ -386,10 +386,9 @@ namespace TalviNex
                         yield break;
                     }
 
-                    // Depth never goes below _waterDepthMin here, so this difference is at most 0;
-                    // with a positive threshold the Roaming request fires on the first frame
-                    // unless the state is Idle.
-                    if (_waterDepthMin - _waterDepthBuffer.Depth < _risingDifferenceValueForRoamingState && CurrentState != WaterPlatformAreaState.Idle)
+                    // Roaming is requested once the depth is within the threshold of the min.
+                    // Example: min -2 and threshold 0.8 means any depth below -1.2.
+                    if (_waterDepthBuffer.Depth - _waterDepthMin < _risingDifferenceValueForRoamingState && CurrentState != WaterPlatformAreaState.Idle)
                     {
                         TryChangeWaterPlatformAreaState(WaterPlatformAreaState.Roaming);
                     }

@@ -24,13 +24,7 @@ namespace TalviNex.Player
         {
             Events.Clear();
             Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
-            TalviNex.Player.Setup.Prefab("CameraManager", go =>
-            {
-                var ui = new GameObject("UICamera").AddComponent<Camera>();
-                ui.transform.SetParent(go.transform, false);
-                UIJobs.Add<CameraManager>(go, "_mainCamera", go.AddComponent<Camera>(), "_pixelPerfectCamera", go.AddComponent<PixelPerfectCamera>(),
-                    "_cinemachineBrain", go.AddComponent<CinemachineBrain>(), "_uiCamera", ui);
-            });
+            Rig();
             Boot.Start("Village", _ =>
             {
                 // The follow camera lives in the persistent gameplay objects, not in the level.
@@ -72,6 +66,15 @@ namespace TalviNex.Player
                 go.SetActive(true);
             });
         }
+
+        /// <summary>The camera rig's prefab: main camera (pixel perfect, Cinemachine brain) with the UI camera as its first child.</summary>
+        public static void Rig() => TalviNex.Player.Setup.Prefab("CameraManager", go =>
+        {
+            var ui = new GameObject("UICamera").AddComponent<Camera>();
+            ui.transform.SetParent(go.transform, false);
+            UIJobs.Add<CameraManager>(go, "_mainCamera", go.AddComponent<Camera>(), "_pixelPerfectCamera", go.AddComponent<PixelPerfectCamera>(),
+                "_cinemachineBrain", go.AddComponent<CinemachineBrain>(), "_uiCamera", ui);
+        });
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {

@@ -58,6 +58,7 @@ namespace TalviNex.Player
             ["sleep"] = SleepJob.Run,
             ["audio"] = AudioJob.Run,
             ["savelist"] = SaveListJob.Run,
+            ["watercloud"] = WaterCloudJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
