@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using TalviNex.Player;
 using Xunit;
 
@@ -52,6 +53,46 @@ namespace TalviNex.Tests
                 "next session, new: 10/10, exhausted False, messages 1",
                 "loaded 'Vehicle_Broomstick_broom_1_Durability' (True): 7.5/10, exhausted False, messages 1",
             }, lines);
+        }
+            [Fact]
+        public void TimeCommandsSetAndMoveTheClockAndFinish()
+        {
+            var clocks = SequencerJobs.Time().Select(line => line.Substring(0, line.IndexOf("; light")));
+            Assert.Equal(new[]
+            {
+                "SetDateTime(1000, 3, 7, 9, 30): done; clock 1000/3/7 09:30:00",
+                "AddHour(4): done; clock 1000/3/7 13:30:00",
+                "AddTime(2, 45): done; clock 1000/3/7 16:15:00",
+                "SetTime(20): done; clock 1000/3/7 20:15:00",
+                "SetDate(-1, 4, 1): done; clock 1000/4/1 00:00:00",
+                "SetTargetTime(6, 0): done; clock 1000/4/1 06:00:00",
+                "SetTargetTime(5, 0): done; clock 1000/4/2 05:00:00",
+            }, clocks);
+        }
+
+        [Fact]
+        public void PresentationCommandsCountHidesAndPausesAndStopFxFinishes()
+        {
+            Assert.Equal(new[]
+            {
+                "HideHUD(Quest): done; HUD basic True, quest False",
+                "HideHUDAll(): done; HUD basic False, quest False",
+                "ShowHUDAll(): done; HUD basic True, quest False",
+                "ShowHUD(Quest): done; HUD basic True, quest True",
+                "HideHUD(Quests): done; HUD basic True, quest True",
+                "Pause(input): done; input paused True, game time paused False",
+                "Pause(): done; input paused True, game time paused True",
+                "Resume(input): done; input paused True, game time paused True",
+                "Resume(time): done; input paused True, game time paused False",
+                "Resume(input): done; input paused False, game time paused False",
+                "HideDialoguePanel(): done; panel alpha 0",
+                "ShowDialoguePanel(): done; panel alpha 1",
+                "FadeOut(0.5): done; screen covered 0",
+                "after 0.6 s: screen covered 1",
+                "FadeIn(): done; after 0.6 s: screen covered 0",
+                "PlayFx(Sparkle): still running; effect Sparkle True",
+                "StopFx(): done; effect Empty True",
+            }, SequencerJobs.Presentation());
         }
     }
 }

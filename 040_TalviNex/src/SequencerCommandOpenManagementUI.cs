@@ -17,6 +17,7 @@ namespace TalviNex
             var vehicleController = PlayerCharacterFinder.GetComponentOfPC<VehicleController>();
             if(!vehicleController || vehicleController.Vehicle == null)
             {
+                Stop();
                 return;
             }
 

@@ -14,6 +14,7 @@ namespace TalviNex
         public void Awake()
         {
             this.GetSubject("PlayerFx").GetComponent<Animator>().Play("Empty");
+            Stop();
         }
     }
 }

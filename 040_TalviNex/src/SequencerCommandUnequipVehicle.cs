@@ -17,6 +17,7 @@ namespace TalviNex
             // 현재 플레이어가 사용 중인 빗자루 아이템을 인벤토리에 추가하고 장비를 해제한다 
             if (!InventoryUtility.TryUnequipBroomstick(InventoryUtility.PlayerEquipment, inventory.MainItemCollection))
             {
+                Stop();
                 return;
             }
 

@@ -80,6 +80,8 @@ namespace TalviNex.Player
             ["encyclopedia"] = EncyclopediaJob.Run,
             ["itemdrop"] = ItemDropJob.Run,
             ["durability"] = DurabilityJob.Run,
+            ["sequencer-time"] = SequencerJobs.Time,
+            ["sequencer-presentation"] = SequencerJobs.Presentation,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
