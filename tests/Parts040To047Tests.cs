@@ -94,5 +94,37 @@ namespace TalviNex.Tests
                 "StopFx(): done; effect Empty True",
             }, SequencerJobs.Presentation());
         }
+            [Fact]
+        public void ItemCommandsGiveThroughThePopupTakeRecoverAndFinish()
+        {
+            var lines = SequencerJobs.Items();
+            Assert.StartsWith("GiveItemWithPopup(Apple, 3): popup shows '3 | ", lines[0]);
+            Assert.EndsWith("', still running; bag Apple x0", lines[0]);
+            Assert.Equal(new[]
+            {
+                "confirmed: done; bag Apple x3",
+                "RemoveItem(Apple, 2): done; bag Apple x1",
+                "RecoverFatigue(-1, 0.5): done; fatigue 50",
+                "PlayerPrefsSetInt(SeenIntro, 1): done; SeenIntro 1",
+                "UnequipVehicle(): done; bag Apple x1",
+                "GiveItemWithPopup(Pebble, 1): done; bag Apple x1",
+            }, lines.Skip(1));
+        }
+            [Fact]
+        public void SceneCommandsPlaceObjectsLoadScenesAndMoveIntoTheForest()
+        {
+            Assert.Equal(new[]
+            {
+                "SetPosition(Mira, 2, 3): done; Mira in Village at (2, 3)",
+                "SetPosition(Mira, Well): done; Mira in Village at (3, 4)",
+                "SetPlayerPosition(5, 6): done; Player in Village at (5, 6)",
+                "SetPlayerPositionX(Well): done; Player in Village at (3, 6)",
+                "LoadScene(Forest): done; scenes Village, Forest",
+                "UnloadScene(Forest): done; scenes Village",
+                "TeleportNPC(Mira, Forest, 8, 1): done; Mira in Forest at (8, 1); scenes Village, Forest",
+                "TeleportPlayerWithTag(Forest, ForestGate): done; Player in Forest at (10, -2); scenes Forest",
+                "TeleportNPC(Nobody, Forest, 0, 0): done; scenes Forest",
+            }, SequencerJobs.Scenes());
+        }
     }
 }

@@ -86,6 +86,8 @@ namespace TalviNex.Player
             ["durability"] = DurabilityJob.Run,
             ["sequencer-time"] = SequencerJobs.Time,
             ["sequencer-presentation"] = SequencerJobs.Presentation,
+            ["sequencer-items"] = SequencerJobs.Items,
+            ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,

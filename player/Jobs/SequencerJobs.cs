@@ -17,7 +17,12 @@ namespace TalviNex.Player
         /// <summary>Plays <paramref name="sequence"/> and runs frames until it ends (at most <paramref name="seconds"/>).</summary>
         public static string Play(string sequence, float seconds = 3f)
         {
-            if (!_sequencer) _sequencer = new GameObject("Sequencer").AddComponent<Sequencer>();
+            if (!_sequencer)
+            {
+                // On the dialogue manager's object, which outlives scene changes.
+                _sequencer = new GameObject("Sequencer").AddComponent<Sequencer>();
+                Object.DontDestroyOnLoad(_sequencer.gameObject);
+            }
             _sequencer.PlaySequence(sequence);
             var end = UnityEngine.Time.unscaledTime + seconds;
             while (_sequencer.isPlaying && UnityEngine.Time.unscaledTime < end) PlayerLoopRunner.Frame();
@@ -98,5 +103,95 @@ namespace TalviNex.Player
         }
 
         public static int Presentation(string[] args, TextReader input, TextWriter output) { Lines(output, Presentation()); return 0; }
+            // Job 29: an item given through the item popup (added once the popup is confirmed), items removed, fatigue recovered,
+        // a PlayerPrefs key set, the broomstick unequipped when none is equipped, an unknown item refused.
+        public static List<string> Items()
+        {
+            TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
+            TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/ItemPopup", go =>
+            {
+                UIJobs.Child(go, "Background");
+                var ok = UIJobs.Child(go, "OK").AddComponent<SelectableUiElement>();
+                var animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController();
+                var popup = (ItemPopup)TalviNex.Player.Setup.Fill(go.AddComponent<ItemPopup>(), 1);
+                Rows.Set(popup, "_id", "ItemPopup");
+                Rows.Set(popup, "_windowAnimator", animator);
+                Rows.Set(popup, "_button", ok);
+                Rows.Set(popup, "_firstSelection", ok);
+                Rows.Set(popup, "_staminaCategory", Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Meal"));
+                Rows.Set(popup, "_storeSigns", new GameObject[0]);
+            });
+            var inventory = ItemsJob.Setup(4);
+            _sequencer = null;
+            UIJobs.InputMaps("Gameplay", "UI");
+            var player = inventory.gameObject;
+            player.tag = "Player";
+            var fatigue = player.AddComponent<Fatigue>();
+            Rows.Set(fatigue, "_maxValue", 100f);
+            fatigue.CurrentValue = 20f;
+            PlayerPrefs.DeleteKey("SeenIntro");
+            var bag = inventory.MainItemCollection;
+            string Bag() => $"bag Apple x{bag.GetItemAmount(ItemsJob.Apple)}";
+            var lines = new List<string>();
+            void Step(string sequence, System.Func<string> state) => lines.Add($"{sequence}: {Play(sequence)}; {state()}");
+
+            _sequencer = new GameObject("Sequencer").AddComponent<Sequencer>();
+            _sequencer.PlaySequence("GiveItemWithPopup(Apple, 3)");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            lines.Add($"GiveItemWithPopup(Apple, 3): popup shows '{string.Join(" | ", Program.ScreenTexts())}', {(_sequencer.isPlaying ? "still running" : "done")}; {Bag()}");
+            UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunSeconds(1.5f);
+            lines.Add($"confirmed: {(_sequencer.isPlaying ? "still running" : "done")}; {Bag()}");
+            Step("RemoveItem(Apple, 2)", Bag);
+            Step("RecoverFatigue(-1, 0.5)", () => $"fatigue {fatigue.CurrentValue}");
+            Step("PlayerPrefsSetInt(SeenIntro, 1)", () => $"SeenIntro {PlayerPrefs.GetInt("SeenIntro", 0)}");
+            Step("UnequipVehicle()", Bag);
+            Step("GiveItemWithPopup(Pebble, 1)", Bag);
+            return lines;
+        }
+
+        public static int Items(string[] args, TextReader input, TextWriter output) { Lines(output, Items()); return 0; }
+            // Job 26: objects placed by position or marker, the player moved, a scene loaded and unloaded beside the village, an
+        // NPC and the player moved into the forest scene.
+        public static List<string> Scenes()
+        {
+            Boot.Start("Village", scene =>
+            {
+                new GameObject("Player", typeof(Rigidbody2D)) { tag = "Player" };
+                new GameObject("Mira");
+                new GameObject("Well").transform.position = new Vector3(3, 4, 0);
+            });
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Forest", scene =>
+            {
+                new GameObject("Environment");
+                new GameObject("ForestGate").transform.position = new Vector3(10, -2, 0);
+            });
+            _sequencer = null;
+            var player = GameObject.FindWithTag("Player");
+            var mira = GameObject.Find("Mira");
+            var lines = new List<string>();
+            string At(GameObject go) => $"{go.name} in {go.scene.name} at ({go.transform.position.x}, {go.transform.position.y})";
+            string Scenes()
+            {
+                var names = new List<string>();
+                for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++) names.Add(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
+                return "scenes " + string.Join(", ", names);
+            }
+            void Step(string sequence, System.Func<string> state) => lines.Add($"{sequence}: {Play(sequence, 5f)}; {state()}");
+            Step("SetPosition(Mira, 2, 3)", () => At(mira));
+            Step("SetPosition(Mira, Well)", () => At(mira));
+            Step("SetPlayerPosition(5, 6)", () => At(player));
+            Step("SetPlayerPositionX(Well)", () => At(player));
+            Step("LoadScene(Forest)", Scenes);
+            Step("UnloadScene(Forest)", Scenes);
+            Step("TeleportNPC(Mira, Forest, 8, 1)", () => $"{At(mira)}; {Scenes()}");
+            Step("TeleportPlayerWithTag(Forest, ForestGate)", () => $"{At(player)}; {Scenes()}");
+            Step("TeleportNPC(Nobody, Forest, 0, 0)", Scenes);
+            return lines;
+        }
+
+        public static int Scenes(string[] args, TextReader input, TextWriter output) { Lines(output, Scenes()); return 0; }
     }
 }
