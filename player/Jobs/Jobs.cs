@@ -88,6 +88,7 @@ namespace TalviNex.Player
             ["sequencer-presentation"] = SequencerJobs.Presentation,
             ["sequencer-items"] = SequencerJobs.Items,
             ["sequencer-scenes"] = SequencerJobs.Scenes,
+            ["keywords"] = KeywordJob.Run,
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,

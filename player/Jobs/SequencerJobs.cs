@@ -29,6 +29,30 @@ namespace TalviNex.Player
             return _sequencer.isPlaying ? "still running" : "done";
         }
 
+        /// <summary>The popup's default prefab (and the popup canvas): its view pieces, an OK button taking the first selection,
+        /// its window animator.</summary>
+        public static void PopupPrefab<T>(System.Action<T> configure) where T : AnimatedPopup
+        {
+            TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
+            TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/" + typeof(T).Name, go =>
+            {
+                UIJobs.Child(go, "Background");
+                var ok = UIJobs.Child(go, "OK").AddComponent<SelectableUiElement>();
+                var animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController();
+                var popup = (T)TalviNex.Player.Setup.Fill(go.AddComponent<T>(), 1);
+                Rows.Set(popup, "_id", typeof(T).Name);
+                Rows.Set(popup, "_windowAnimator", animator);
+                Rows.Set(popup, "_button", ok);
+                Rows.Set(popup, "_firstSelection", ok);
+                configure?.Invoke(popup);
+            });
+        }
+
+        /// <summary>The player's hand on the selected button (submit).</summary>
+        public static void Submit() => UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
+            new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+
         static List<string> Lines(TextWriter output, List<string> lines)
         {
             foreach (var line in lines) output.WriteLine(line);
@@ -107,18 +131,8 @@ namespace TalviNex.Player
         // a PlayerPrefs key set, the broomstick unequipped when none is equipped, an unknown item refused.
         public static List<string> Items()
         {
-            TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
-            TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/ItemPopup", go =>
+            PopupPrefab<ItemPopup>(popup =>
             {
-                UIJobs.Child(go, "Background");
-                var ok = UIJobs.Child(go, "OK").AddComponent<SelectableUiElement>();
-                var animator = go.AddComponent<Animator>();
-                animator.runtimeAnimatorController = new RuntimeAnimatorController();
-                var popup = (ItemPopup)TalviNex.Player.Setup.Fill(go.AddComponent<ItemPopup>(), 1);
-                Rows.Set(popup, "_id", "ItemPopup");
-                Rows.Set(popup, "_windowAnimator", animator);
-                Rows.Set(popup, "_button", ok);
-                Rows.Set(popup, "_firstSelection", ok);
                 Rows.Set(popup, "_staminaCategory", Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Meal"));
                 Rows.Set(popup, "_storeSigns", new GameObject[0]);
             });
@@ -140,8 +154,7 @@ namespace TalviNex.Player
             _sequencer.PlaySequence("GiveItemWithPopup(Apple, 3)");
             PlayerLoopRunner.RunSeconds(1.5f);
             lines.Add($"GiveItemWithPopup(Apple, 3): popup shows '{string.Join(" | ", Program.ScreenTexts())}', {(_sequencer.isPlaying ? "still running" : "done")}; {Bag()}");
-            UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
-                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            Submit();
             PlayerLoopRunner.RunSeconds(1.5f);
             lines.Add($"confirmed: {(_sequencer.isPlaying ? "still running" : "done")}; {Bag()}");
             Step("RemoveItem(Apple, 2)", Bag);
