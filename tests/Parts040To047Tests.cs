@@ -140,5 +140,18 @@ namespace TalviNex.Tests
                 "loaded: OldMap contacts [5], updated True, acquired on 1000/3/7 09:01:30",
             }, KeywordJob.Run());
         }
+            [Fact]
+        public void DeliveriesBuildUpInTheClientsStashAndPayOnCompletion()
+        {
+            Assert.Equal(new[]
+            {
+                "client Mira registered True; order AppleOrder kept at Mira: bag Apple x8, stash Apple x0, money 0",
+                "hand in 3: bag Apple x5, stash Apple x3, money 0",
+                "hand in 2: bag Apple x3, stash Apple x5, money 0",
+                "completed: bag Apple x3, stash none, money 100",
+                "instant hand-in of 2: bag Apple x1, stash none, money 100",
+                "unknown client: False; unknown order: False",
+            }, DeliveryJob.Run());
+        }
     }
 }

@@ -89,6 +89,7 @@ namespace TalviNex.Player
             ["sequencer-items"] = SequencerJobs.Items,
             ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["keywords"] = KeywordJob.Run,
+            ["delivery"] = DeliveryJob.Run,
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
