@@ -153,5 +153,19 @@ namespace TalviNex.Tests
                 "unknown client: False; unknown order: False",
             }, DeliveryJob.Run());
         }
+            [Fact]
+        public void DialogueLuaCallsTheGamesLuaFunctions()
+        {
+            var lines = LuaBridgeJob.Run();
+            Assert.EndsWith("among them AdjustUserIntStat, IsAnyVehicleEquipped, DeliveryResult, SetDropAllowed, CheckQuestIsPosted", lines[0]);
+            Assert.Equal(new[]
+            {
+                "stat: 5 (manager 5)",
+                "achievement before false, after true",
+                "vehicle equipped false",
+                "last delivery succeeded true",
+                "drop allowed after SetDropAllowed(false): False",
+            }, lines.Skip(1));
+        }
     }
 }

@@ -90,6 +90,7 @@ namespace TalviNex.Player
             ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["keywords"] = KeywordJob.Run,
             ["delivery"] = DeliveryJob.Run,
+            ["luabridge"] = LuaBridgeJob.Run,
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
