@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using TalviNex.Player;
 using Xunit;
 
@@ -52,6 +53,119 @@ namespace TalviNex.Tests
                 "next session, new: 10/10, exhausted False, messages 1",
                 "loaded 'Vehicle_Broomstick_broom_1_Durability' (True): 7.5/10, exhausted False, messages 1",
             }, lines);
+        }
+            [Fact]
+        public void TimeCommandsSetAndMoveTheClockAndFinish()
+        {
+            var clocks = SequencerJobs.Time().Select(line => line.Substring(0, line.IndexOf("; light")));
+            Assert.Equal(new[]
+            {
+                "SetDateTime(1000, 3, 7, 9, 30): done; clock 1000/3/7 09:30:00",
+                "AddHour(4): done; clock 1000/3/7 13:30:00",
+                "AddTime(2, 45): done; clock 1000/3/7 16:15:00",
+                "SetTime(20): done; clock 1000/3/7 20:15:00",
+                "SetDate(-1, 4, 1): done; clock 1000/4/1 00:00:00",
+                "SetTargetTime(6, 0): done; clock 1000/4/1 06:00:00",
+                "SetTargetTime(5, 0): done; clock 1000/4/2 05:00:00",
+            }, clocks);
+        }
+
+        [Fact]
+        public void PresentationCommandsCountHidesAndPausesAndStopFxFinishes()
+        {
+            Assert.Equal(new[]
+            {
+                "HideHUD(Quest): done; HUD basic True, quest False",
+                "HideHUDAll(): done; HUD basic False, quest False",
+                "ShowHUDAll(): done; HUD basic True, quest False",
+                "ShowHUD(Quest): done; HUD basic True, quest True",
+                "HideHUD(Quests): done; HUD basic True, quest True",
+                "Pause(input): done; input paused True, game time paused False",
+                "Pause(): done; input paused True, game time paused True",
+                "Resume(input): done; input paused True, game time paused True",
+                "Resume(time): done; input paused True, game time paused False",
+                "Resume(input): done; input paused False, game time paused False",
+                "HideDialoguePanel(): done; panel alpha 0",
+                "ShowDialoguePanel(): done; panel alpha 1",
+                "FadeOut(0.5): done; screen covered 0",
+                "after 0.6 s: screen covered 1",
+                "FadeIn(): done; after 0.6 s: screen covered 0",
+                "PlayFx(Sparkle): still running; effect Sparkle True",
+                "StopFx(): done; effect Empty True",
+            }, SequencerJobs.Presentation());
+        }
+            [Fact]
+        public void ItemCommandsGiveThroughThePopupTakeRecoverAndFinish()
+        {
+            var lines = SequencerJobs.Items();
+            Assert.StartsWith("GiveItemWithPopup(Apple, 3): popup shows '3 | ", lines[0]);
+            Assert.EndsWith("', still running; bag Apple x0", lines[0]);
+            Assert.Equal(new[]
+            {
+                "confirmed: done; bag Apple x3",
+                "RemoveItem(Apple, 2): done; bag Apple x1",
+                "RecoverFatigue(-1, 0.5): done; fatigue 50",
+                "PlayerPrefsSetInt(SeenIntro, 1): done; SeenIntro 1",
+                "UnequipVehicle(): done; bag Apple x1",
+                "GiveItemWithPopup(Pebble, 1): done; bag Apple x1",
+            }, lines.Skip(1));
+        }
+            [Fact]
+        public void SceneCommandsPlaceObjectsLoadScenesAndMoveIntoTheForest()
+        {
+            Assert.Equal(new[]
+            {
+                "SetPosition(Mira, 2, 3): done; Mira in Village at (2, 3)",
+                "SetPosition(Mira, Well): done; Mira in Village at (3, 4)",
+                "SetPlayerPosition(5, 6): done; Player in Village at (5, 6)",
+                "SetPlayerPositionX(Well): done; Player in Village at (3, 6)",
+                "LoadScene(Forest): done; scenes Village, Forest",
+                "UnloadScene(Forest): done; scenes Village",
+                "TeleportNPC(Mira, Forest, 8, 1): done; Mira in Forest at (8, 1); scenes Village, Forest",
+                "TeleportPlayerWithTag(Forest, ForestGate): done; Player in Forest at (10, -2); scenes Forest",
+                "TeleportNPC(Nobody, Forest, 0, 0): done; scenes Forest",
+            }, SequencerJobs.Scenes());
+        }
+            [Fact]
+        public void KeywordsAreAcquiredThroughThePopupListedAskedAboutAndLoadBack()
+        {
+            Assert.Equal(new[]
+            {
+                "GiveKeywordWithPopup(OldMap): popup shows 'OldMap (keyword)', still running; acquired False",
+                "confirmed: done; acquired True (Lua True) on 1000/3/7 09:01:30; events 1",
+                "Moonstone twice, Festival: events 3; Keyword list [Moonstone (keyword), OldMap (keyword)]; Content list [Festival (keyword)]",
+                "ask actor 5 about OldMap: True, again: False; actor 9: False; contacts [5], updated True",
+                "Moonstone removed: Keyword list [OldMap (keyword)]; removed on 1000/3/7 09:03:01",
+                "metadata reset: OldMap contacts []",
+                "loaded: OldMap contacts [5], updated True, acquired on 1000/3/7 09:01:30",
+            }, KeywordJob.Run());
+        }
+            [Fact]
+        public void DeliveriesBuildUpInTheClientsStashAndPayOnCompletion()
+        {
+            Assert.Equal(new[]
+            {
+                "client Mira registered True; order AppleOrder kept at Mira: bag Apple x8, stash Apple x0, money 0",
+                "hand in 3: bag Apple x5, stash Apple x3, money 0",
+                "hand in 2: bag Apple x3, stash Apple x5, money 0",
+                "completed: bag Apple x3, stash none, money 100",
+                "instant hand-in of 2: bag Apple x1, stash none, money 100",
+                "unknown client: False; unknown order: False",
+            }, DeliveryJob.Run());
+        }
+            [Fact]
+        public void DialogueLuaCallsTheGamesLuaFunctions()
+        {
+            var lines = LuaBridgeJob.Run();
+            Assert.EndsWith("among them AdjustUserIntStat, IsAnyVehicleEquipped, DeliveryResult, SetDropAllowed, CheckQuestIsPosted", lines[0]);
+            Assert.Equal(new[]
+            {
+                "stat: 5 (manager 5)",
+                "achievement before false, after true",
+                "vehicle equipped false",
+                "last delivery succeeded true",
+                "drop allowed after SetDropAllowed(false): False",
+            }, lines.Skip(1));
         }
     }
 }
