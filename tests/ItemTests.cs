@@ -70,7 +70,7 @@ namespace TalviNex.Tests
         public void MashingInTurnFillsTheGaugeToSuccessAndIgnoresPressesOutOfTurn()
         {
             var text = Run("buttonmashing");
-            Assert.Contains("start: 40, mashing True\na: 60, mashing True\na: 60, mashing True\nd: 80, mashing True\nd: 80, mashing True\nsuccess\na: 100, mashing False\n", text.Replace("\r", ""));
+            Assert.Contains("start: 40, mashing True\na: 59.8, mashing True\na: 59.7, mashing True\nd: 79.5, mashing True\nd: 79.3, mashing True\na: 99.2, mashing True\nsuccess\nd: 100, mashing False\n", text.Replace("\r", ""));
         }
 
         [Fact]

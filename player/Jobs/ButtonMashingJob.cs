@@ -1,5 +1,5 @@
 // Job 32 (074 part): the button-mashing minigame. Two actions (a, d) pressed in turn fill a gauge that drains each
-// second; full is success, empty is failure. Input lines are keys (default: a a d d a), "wait <s>" waits.
+// second; full is success, empty is failure. Input lines are keys (default: a a d d a d), "wait <s>" waits.
 using System.IO;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -38,7 +38,7 @@ namespace TalviNex.Player
             controller.InvokeMashingStartEvent();
             output.WriteLine($"start: {value.CurrentValue:0.#}, mashing {controller.ButtonMashing.IsMashing}");
             var text = input.ReadToEnd().Trim();
-            foreach (var line in (text.Length > 0 ? text : "a\na\nd\nd\na").Split('\n'))
+            foreach (var line in (text.Length > 0 ? text : "a\na\nd\nd\na\nd").Split('\n'))
             {
                 if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
                 else { InputSystem.QueueKey(line.Trim()); PlayerLoopRunner.RunFrames(1); }

@@ -76,6 +76,7 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
+            ["brewing"] = BrewingJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

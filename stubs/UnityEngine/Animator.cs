@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator (Unity animation module), with AnimatorStateInfo, AnimatorClipInfo,
 // AnimatorControllerParameter(Type), AnimatorUpdateMode and AnimatorCullingMode: records the played state per layer,
-// advances its time each frame, and stores parameters. No clips are sampled.
+// advances its time each frame (firing the clip's events it passes), and stores parameters. No clips are sampled.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -199,7 +199,17 @@ namespace UnityEngine
 
         public void Update(float deltaTime)
         {
-            foreach (var l in _layers) if (l.stateName != null) l.time += deltaTime * speed;
+            foreach (var l in _layers.ToArray())
+            {
+                if (l.stateName == null) continue;
+                float from = l.time;
+                l.time += deltaTime * speed;
+                // The clip's events between the last frame and this one call their function on this object's components.
+                if (fireEvents && ClipOf(l.stateName) is AnimationClip clip)
+                    foreach (var e in clip.events)
+                        if (e.time > from && e.time <= l.time)
+                            gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
+            }
         }
         public void Rebind() { foreach (var l in _layers) { l.stateName = null; l.hash = 0; l.time = 0; } }
         public void WriteDefaultValues() { }

@@ -113,7 +113,7 @@ namespace TalviNex
         /// <summary>
         /// Empties the stacks of the given parts, whoever paused them.
         /// </summary>
-        public static void ForceResume(PauseType type = PauseType.All)
+        public static void ForceResume(PauseType type = PauseType.Pause)
         {
             Log("ForceResume", type, string.Empty);
             if (type.HasFlag(PauseType.Input)) Clear(_inputStack, OnInputResume);
@@ -131,7 +131,7 @@ namespace TalviNex
         /// </summary>
         public static void Reset()
         {
-            Log("Reset", PauseType.All, string.Empty);
+            Log("Reset", PauseType.Pause, string.Empty);
             _inputStack.Clear();
             _gameTimeStack.Clear();
             _unityTimeStack.Clear();

@@ -13,7 +13,9 @@ namespace TalviNex
         Input = 1 << 0,
         GameTime = 1 << 1,
         UnityTime = 1 << 2,
-        All = Input | GameTime | UnityTime,
+        // The mini-games paused under All (brewing phases, button mashing) run on Time.deltaTime and
+        // WaitForSeconds, so All leaves Unity time running; the freezes below stop it too.
+        All = Input | GameTime,
 
         InputPause = Input,
         AllInput = Input,
@@ -45,16 +47,16 @@ namespace TalviNex
         LevelCoroutineEvent = UI,
         StarSeaCavePuzzle = UI,
 
-        Pause = All,
-        PauseMenu = All,
-        Full = All,
-        FullScreen = All,
-        Freeze = All,
-        BLOCKING = All,
-        SaveProgress = All,
-        DebugConsole = All,
-        Loading = All,
-        LoadingGameplay = All,
-        System = All,
+        Pause = All | UnityTime,
+        PauseMenu = Pause,
+        Full = Pause,
+        FullScreen = Pause,
+        Freeze = Pause,
+        BLOCKING = Pause,
+        SaveProgress = Pause,
+        DebugConsole = Pause,
+        Loading = Pause,
+        LoadingGameplay = Pause,
+        System = Pause,
     }
 }

@@ -1,0 +1,23 @@
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class BrewingTests
+    {
+        const string ConfirmTwoResults = "wait 6\nenter\nwait 1\nwait 6\nenter\nwait 2\n";
+
+        [Fact]
+        public void AutoBrewTurnsIngredientsIntoPotionsAndAFailedOneDestroysSome()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("brewing", new string[0], new StringReader(ConfirmTwoResults), output));
+            var text = output.ToString();
+            Assert.Contains("auto brew x2 ended: herbs 2, mushrooms 2, heal potions 2; pot durability 900; task scores: accumulated 59, perfect brews 0; " +
+                "events success HealPotionRecipe score 59 x2; logs Log_EncyclopediaTask, Log_Brewing(score 59, total 2, succeeded True)", text.Replace("Log_InputType, ", ""));
+            Assert.Contains("auto brew x1 on a worn pot ended: herbs 1, mushrooms 1, heal potions 2; pot durability 0; task scores: accumulated 59, perfect brews 0; " +
+                "events ; logs Log_Brewing(score 100, total 0, succeeded False)", text);
+        }
+    }
+}
