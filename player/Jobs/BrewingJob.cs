@@ -86,8 +86,6 @@ namespace TalviNex.Player
             page.Container.Tasks.Add(PerfectTask);
             var content = Rows.Asset<EncyclopediaContentData>("Encyclopedia Content Data", "_contents", new[] {
                 Rows.Make<EncyclopediaContentData.Category>("DataType", Encyclopedia.DataType.Potion, "Pages", new Object[] { page }) }, "_levelThemes", new object[0]);
-            Resources.Unregister("Encyclopedia Content Data");
-            Resources.Register("Encyclopedia Content Data", content);
 
             Rows.Database(
                 Rows.Asset<WorkbenchTableAsset>("WorkbenchTableAsset", "_keys", new object[] { PotID }, "_values", new object[] {
@@ -124,6 +122,8 @@ namespace TalviNex.Player
             hub.SetActive(false);
             TalviNex.Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
             hub.SetActive(true);
+            Resources.Unregister("Encyclopedia Content Data");
+            Resources.Register("Encyclopedia Content Data", content);
             Encyclopedia.Reset();
             Encyclopedia.Unlock(Recipe.ID);
 
