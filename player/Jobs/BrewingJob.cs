@@ -29,9 +29,11 @@ namespace TalviNex.Player
     public static class BrewingJob
     {
         public const string PotID = "Basement_Pot";
-        public static ItemDefinition Herb, Mushroom, HealPotion;
+        public static ItemDefinition Herb, Mushroom, Slime, HealPotion;
         public static BrewingRecipe Recipe;
         public static BrewingFlowHandler Pot;
+        public static BrewingIngredientFX FX;
+        public static BrewingFlowPageUIViewModel PageViewModel => UIManager.GetRootUI("DefaultUI").GetUIController<BrewingFlowPageUIView>().GetComponent<BrewingFlowPageUIViewModel>();
         public static EncyclopediaTask ScoreTask, PerfectTask;
         public static readonly List<string> Logs = new List<string>();
         public static readonly List<string> Events = new List<string>();
@@ -65,12 +67,17 @@ namespace TalviNex.Player
             InventorySystemManager.RegisterItemCategory(ItemCategory.Create("Candy"));
             Herb = Define("Herb", ingredients);
             Mushroom = Define("Mushroom", ingredients);
+            Slime = Define("Slime", ingredients);
             HealPotion = Define("HealPotion", potions);
             HealPotion.Attributes.SetAttribute(new Attribute<Color>("Color", Color.red));
             HealPotion.Attributes.SetAttribute(new Attribute<LevelThemeType>("LevelTheme", LevelThemeType.GreenForest));
 
-            var select = Rows.Asset<IngredientSelectPhaseData>("SelectIngredients");
-            var fire = Rows.Asset<FireControlPhaseData>("FireControl", "InitialCursorSpeed", 2f, "CursorSpeed", 1f, "CursorAccelerationAmount", 1f, "TimeToSuccess", 1f);
+            // No interrupters (none has a weight or a chance at this difficulty).
+            var select = Rows.Asset<IngredientSelectPhaseData>("SelectIngredients", "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float>());
+            var fire = Rows.Asset<FireControlPhaseData>("FireControl", "InitialCursorSpeed", 2f, "CursorSpeed", 0.1f, "CursorAccelerationAmount", 0.1f,
+                "TimeToSuccess", 1f, "ScoreDecreaseAmountPerSecond", 20f,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float>(),
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, FireControlPhaseData.DifficultyDependentData>());
             Recipe = Rows.Asset<BrewingRecipe>("HealPotionRecipe", "OutputItem", HealPotion, "BrewingSteps", new object[] {
                 Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", select, "GoalData", Rows.Make<IngredientSelectPhaseGoalData>("Ingredients", new[] { Herb, Mushroom })),
                 Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", fire, "GoalData", Rows.Make<FireControlPhaseGoalData>("FireLevel", 2)) });
@@ -100,14 +107,36 @@ namespace TalviNex.Player
             var flowPage = TalviNex.Player.Setup.Prefab("UI/BrewingFlowPage", go =>
             {
                 TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIView>(), 2);
-                TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIViewModel>(), 3);
+                var page = TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIViewModel>(), 3);
+                Rows.Set(page, "_allowItemCategory", Herb.Category);
+                var recipeView = (Component)TalviNex.Player.Setup.Get(page, "_recipeView");
+                var steps = (UnityEngine.UI.ScrollRect)TalviNex.Player.Setup.Get(recipeView, "_phaseViewScrollRect");
+                steps.content = TalviNex.Player.Setup.Obj("Content", steps.transform).GetComponent<RectTransform>();
+                var ingredientStep = StepView<BrewingRecipe_IngredientSelectPhaseUIView>();
+                Rows.Set(ingredientStep, "_ingredientViewPrefab", StepView<BrewingRecipeIngredientUIView>());
+                Rows.Set(recipeView, "_ingredientSelectPhaseContainerPrefab", ingredientStep);
+                Rows.Set(recipeView, "_fireControlPhaseContainerPrefab", StepView<BrewingRecipe_FireControlPhaseUIView>());
             });
+            // An ingredient dropped into the pot: its animator plays "Put" (or "Pop" for a wrong one) and sends the event the
+            // ingredient phase waits for.
+            FX = TalviNex.Player.Setup.Prefab("BrewingIngredientFX", go =>
+            {
+                go.AddComponent<BrewingAnimationEventNotifier>();
+                var animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { Clip("Put", 0.6f, (0.3f, "PutIngredient")), Clip("Pop", 0.6f, (0.3f, "PopIngredient")) } };
+                go.AddComponent<IngredientBranch>();
+                Rows.Set(go.AddComponent<BrewingIngredientFX>(), "_animator", animator);
+                Rows.Set(go.GetComponent<BrewingIngredientFX>(), "_renderer", go.AddComponent<SpriteRenderer>());
+            }).GetComponent<BrewingIngredientFX>();
             Boot.Start("Basement", _ => Build(flowPage));
             UIJobs.InputMaps("Gameplay", "UI", "UI.NewBrewing");
             var brewing = GameInputManager.PlayerInput.actions.FindActionMap("UI.NewBrewing");
             brewing.AddAction("FireControl", binding: "<Keyboard>/space");
             brewing.AddAction("LadleMove", binding: "<Keyboard>/leftArrow");
             brewing.AddAction("Move", binding: "<Keyboard>/upArrow");
+            // The ingredient picker's submit (the page's inventory view).
+            var picker = (Component)TalviNex.Player.Setup.Get(PageViewModel, "_inventoryViewModel");
+            Rows.Set(picker, "_submitActionReference", InputActionReference.Create(brewing.AddAction("Select", binding: "<Keyboard>/enter")));
 
             // The tasks' scores: the global variables $0001-$0003.
             if (GameplayIngredients.Manager.TryGet(out GlobalVariableHandler old)) Object.DestroyImmediate(old.gameObject);
@@ -134,7 +163,11 @@ namespace TalviNex.Player
             var bag = InventoryUtility.PlayerInventory;
             InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Herb), herbs));
             InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Mushroom), mushrooms));
+            InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Slime), 1));
         }
+
+        static T StepView<T>() where T : Component =>
+            TalviNex.Player.Setup.Prefab("UI/" + typeof(T).Name, go => TalviNex.Player.Setup.Fill(go.AddComponent<T>(), 2)).GetComponent<T>();
 
         static void Popup<T>(GameObject go) where T : Component
         {
@@ -181,6 +214,7 @@ namespace TalviNex.Player
                 Clip("Fail", 1.5f, (0.5f, "Result_EllieFail"), (1.2f, "Result_Finish")), Clip("AutoBrewing_1", 2f) } };
             body.AddComponent<ResultBranch>();
             Rows.Set(Pot, "Animator", animator);
+            Rows.Set(Pot, "IngredientSelect_IngredientFXPrefab", FX);
             Rows.Set(Pot, "_waterMaterial", new Material(Shader.Find("Water")));
             Rows.Set(Pot, "_autoBrewingMeanScore", 70);
             Rows.Set(Pot, "_autoBrewingScoreStandardDeviation", 10f);
@@ -203,10 +237,16 @@ namespace TalviNex.Player
             }
         }
 
+        /// <summary>The ingredient effect's animator controller: "Pop" for a wrong ingredient, else "Put".</summary>
+        public class IngredientBranch : MonoBehaviour
+        {
+            void Start() { var animator = GetComponent<Animator>(); animator.Play(animator.GetBool("IsWrong") ? "Pop" : "Put"); }
+        }
+
         static string Held()
         {
             var bag = InventoryUtility.PlayerInventory;
-            return $"herbs {InventoryUtility.GetItemCount(bag, Herb)}, mushrooms {InventoryUtility.GetItemCount(bag, Mushroom)}, heal potions {InventoryUtility.GetItemCount(bag, HealPotion)}";
+            return $"herbs {InventoryUtility.GetItemCount(bag, Herb)}, mushrooms {InventoryUtility.GetItemCount(bag, Mushroom)}, slime {InventoryUtility.GetItemCount(bag, Slime)}, heal potions {InventoryUtility.GetItemCount(bag, HealPotion)}";
         }
 
         static readonly System.Reflection.FieldInfo Running = typeof(BrewingFlowHandler).GetField("_brewingCoroutine", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
@@ -221,6 +261,7 @@ namespace TalviNex.Player
             {
                 if (line == "dump") Program.Dump(output);
                 else if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
+                else if (line.StartsWith("pick ")) { PickerCursor(int.Parse(line.Substring(5))); InputSystem.QueueKey("enter"); }
                 else if (line.StartsWith("hold ")) InputSystem.PressKey(line.Substring(5));
                 else if (line.StartsWith("release ")) InputSystem.ReleaseKey(line.Substring(8));
                 else if (line.Length > 0) InputSystem.QueueKey(line);
@@ -229,14 +270,25 @@ namespace TalviNex.Player
             return Running.GetValue(Pot) == null;
         }
 
+        /// <summary>The picker's cursor on the bag's slot (as the player moves it there).</summary>
+        static void PickerCursor(int slot) => ((UI.Core.UVMP.Components.UltimateInventorySystem.InventoryUIViewModel)TalviNex.Player.Setup.Get(PageViewModel, "_inventoryViewModel")).SelectedIndex = slot;
+
         static string Tasks() => $"task scores: accumulated {ScoreTask.Score}, perfect brews {PerfectTask.Score}";
 
         static string After(string what, bool ended) => $"{what} {(ended ? "ended" : "still running")}: {Held()}; pot durability {BrewingPotDataHandler.GetCurrentDurability(PotID)}; {Tasks()}; " +
             $"events {string.Join(", ", Events)}; logs {string.Join(", ", Logs)}";
 
-        /// <summary>An auto brew of two on the new pot, then one on a worn-out pot (durability 0: a 30% chance).</summary>
+        /// <summary>An auto brew of two on the new pot, one on a worn-out pot (durability 0: a 30% chance), then one by hand.</summary>
+        /// <summary>Confirm the first two results; then by hand: pick the slime (wrong), the herb and the mushroom; light the
+        /// fire (hold), let the cursor go where it swings to (release), hold it towards level 2 until the flame is right;
+        /// confirm the result.</summary>
+        public const string DefaultInput = "wait 6\nenter\nwait 1\nwait 6\nenter\nwait 2\n" +
+            "wait 3\npick 2\nwait 2\npick 0\nwait 2\npick 1\nwait 3\nhold space\nrelease space\nhold space\nwait 1\nwait 6\nenter\nwait 2\n";
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            var script = input.ReadToEnd();
+            input = new StringReader(script.Trim().Length > 0 ? script : DefaultInput);
             Setup();
             output.WriteLine($"before: {Held()}; pot durability {BrewingPotDataHandler.GetCurrentDurability(PotID)}");
             Events.Clear();
@@ -247,6 +299,9 @@ namespace TalviNex.Player
             Events.Clear();
             Logs.Clear();
             output.WriteLine(After("auto brew x1 on a worn pot", Brew(1, true, input, output)));
+            Events.Clear();
+            Logs.Clear();
+            output.WriteLine(After("brew x1 by hand", Brew(1, false, input, output)));
             return 0;
         }
     }
