@@ -118,6 +118,7 @@ namespace TalviNex.Player
             ["savebrowser"] = SaveBrowserJob.Run,
             ["popups"] = PopupsJob.Run,
             ["chapters"] = ChapterSelectJob.Run,
+            ["brewing"] = BrewingJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
