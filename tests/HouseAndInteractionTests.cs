@@ -97,5 +97,15 @@ namespace TalviNex.Tests
             UnityEngine.PlayerLoopRunner.RunSeconds(3.5f);
             Assert.Equal(new[] { 4, 3, 3 }, used);
         }
+    
+        [Fact]
+        public void TheHudShowsTheDateA12HourClockAndHowFullTheBagIs()
+        {
+            var lines = RunJob("hud");
+            Assert.Contains("time \"12:30 <size=8>AM</size>\"", Line(lines, "time 3 14 0 30"));
+            Assert.Contains("15</mspace> THU\", time \"12:00 <size=8>PM</size>\"", Line(lines, "time 3 15 12 0"));
+            Assert.Contains("<sprite=11>", Line(lines, "time 12 31 23 59"));
+            Assert.Equal(new[] { "bag-light", "bag-half", "bag-full", "bag-light" }, new[] { "add 6", "add 3", "add 9", "drop 12" }.Select(l => Line(lines, l).Split(' ').Last().Trim()));
+        }
     }
 }

@@ -80,6 +80,7 @@ namespace TalviNex.Player
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
+            ["hud"] = HudJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
