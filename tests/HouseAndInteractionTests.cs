@@ -107,5 +107,17 @@ namespace TalviNex.Tests
             Assert.Contains("<sprite=11>", Line(lines, "time 12 31 23 59"));
             Assert.Equal(new[] { "bag-light", "bag-half", "bag-full", "bag-light" }, new[] { "add 6", "add 3", "add 9", "drop 12" }.Select(l => Line(lines, l).Split(' ').Last().Trim()));
         }
+    
+        [Fact]
+        public void KeyGuidesFollowTheDeviceLastUsedAndOnlyTheTopGroupShows()
+        {
+            var lines = RunJob("keyguides");
+            Assert.Contains("icon key-space, guides shown: Field Menu Popup", lines[0]);
+            Assert.EndsWith("icon pad-south, guides shown: Field Menu Popup; logged Gamepad, gamepad event", Line(lines, "<Gamepad>/buttonSouth").TrimEnd());
+            Assert.EndsWith("Popup", Line(lines, "<Gamepad>/buttonSouth", 1).TrimEnd());
+            Assert.EndsWith("logged DualShockGamepad, dualshock4 event", Line(lines, "<DualShockGamepad>").TrimEnd());
+            Assert.Equal(new[] { "Menu Popup", "Popup", "Menu", "Field", "Menu" },
+                new[] { ("show Menu", 0), ("show Popup", 0), ("hide Popup", 0), ("show Field", 1), ("hide Field", 0) }.Select(l => Line(lines, l.Item1, l.Item2).Split("shown: ")[1].Trim()));
+        }
     }
 }

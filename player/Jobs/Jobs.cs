@@ -88,6 +88,7 @@ namespace TalviNex.Player
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
             ["hud"] = HudJob.Run,
+            ["keyguides"] = KeyGuidesJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,

@@ -1,0 +1,92 @@
+// Job 20 (064): key guides for the active input device. The action key's guide shows the icon of the key bound on the
+// device the player last used (space on the keyboard, the south button on a gamepad); a device handler raises its
+// keyboard/gamepad/DualShock event and the input type is logged once per device; of the key-guide groups shown, only the
+// topmost is visible. Input lines: a key or control (e.g. "space", "<Gamepad>/buttonSouth",
+// "<DualShockGamepad>/buttonSouth"), "show <group>", "hide <group>".
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameplayIngredients.Events;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+
+namespace TalviNex.Player
+{
+    public static class KeyGuidesJob
+    {
+        public static Image Icon;
+        public static Dictionary<string, KeyGuideGroup> Groups;
+        public static readonly List<string> Events = new List<string>();
+        static bool _listening;
+
+        static Sprite Sprite(string name)
+        {
+            var sprite = UnityEngine.Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        static KeyIconData.KeyData Keys(string scheme, params (string key, string icon)[] icons) =>
+            new KeyIconData.KeyData { ControlScheme = scheme, KeyIconPairs = icons.Select(i => new KeyIconData.KeyIconPair { Key = i.key, Icon = Sprite(i.icon) }).ToList() };
+
+        public static void Setup()
+        {
+            Boot.Start(null, null);
+            Events.Clear();
+            if (!_listening) LogManager.OnLogWritten += log => { if (log is Log_InputType) Events.Add("logged " + JsonUtility.ToJson(log).Split("\"InputType\":\"")[1].Split('"')[0]); };
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            asset.AddControlScheme("Keyboard").WithRequiredDevice("<Keyboard>");
+            asset.AddControlScheme("Gamepad").WithRequiredDevice("<Gamepad>");
+            var action = asset.AddActionMap("Playing").AddAction("Action", InputActionType.Button, "<Keyboard>/space");
+            action.AddBinding("<Gamepad>/buttonSouth");
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            var icons = ScriptableObject.CreateInstance<KeyIconData>();
+            icons.KeyDataList = new List<KeyIconData.KeyData> { Keys("Keyboard", ("space", "key-space")), Keys("Gamepad", ("buttonSouth", "pad-south")) };
+            Resources.Unregister(nameof(KeyIconData));
+            Resources.Register(nameof(KeyIconData), icons);
+            Rows.Set(typeof(KeyIconData), "_instance", null);
+
+            var hud = new GameObject("KeyGuides", typeof(RectTransform));
+            hud.SetActive(false);
+            Icon = Player.Setup.Add<Image>(hud.transform, "ActionIcon");
+            UIJobs.Add<KeyGuideIconSetter>(hud, "_inputAction", new InputAssetAction { asset = asset, path = "Playing/Action" }, "_icons", new[] { Icon });
+            var handler = UIJobs.Add<InputDeviceChangeEventHandler>(UIJobs.Child(hud, "DeviceEvents"));
+            foreach (var kind in new[] { "Keyboard", "Gamepad", "DualShock4" })
+                ((UnityEvent)Player.Setup.Get(handler, "_onChange" + kind)).AddListener(() => Events.Add(kind.ToLower() + " event"));
+            Groups = new[] { "Field", "Menu", "Popup" }.ToDictionary(n => n, n => UIJobs.Child(hud, n).AddComponent<KeyGuideGroup>());
+            hud.SetActive(true);
+            PlayerLoopRunner.RunFrames(1);
+        }
+
+        public static string State() =>
+            $"icon {(Icon.gameObject.activeSelf && Icon.sprite ? Icon.sprite.name : "none")}, guides shown: {string.Join(" ", Groups.Where(g => g.Value.gameObject.activeSelf).Select(g => g.Key))}";
+
+        public static void Do(string line)
+        {
+            var w = line.Split(' ');
+            if (w[0] == "show") Groups[w[1]].Show();
+            else if (w[0] == "hide") Groups[w[1]].Hide();
+            else InputSystem.QueueKey(line);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            output.WriteLine($"start: {State()}" + (Events.Count > 0 ? "; " + string.Join(", ", Events) : ""));
+            var text = input.ReadToEnd().Trim();
+            var lines = text.Length > 0 ? text.Split('\n') : new[] { "<Gamepad>/buttonSouth", "<Gamepad>/buttonSouth", "space", "<DualShockGamepad>/buttonSouth",
+                "show Field", "show Menu", "show Popup", "hide Popup", "show Field", "hide Field" };
+            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            {
+                Events.Clear();
+                Do(line);
+                output.WriteLine($"{line}: {State()}" + (Events.Count > 0 ? "; " + string.Join(", ", Events) : ""));
+            }
+            return 0;
+        }
+    }
+}
