@@ -95,12 +95,20 @@ namespace TalviNex.Player
             ["formatters"] = FormattersJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
+            ["balloon"] = BalloonJob.Run,
+            ["manaflames"] = ManaFlamesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
             ["tools"] = ToolsJob.Run,
             ["cattoy"] = CatToyJob.Run,
+            ["achievements"] = AchievementsJob.Run,
+            ["quill"] = QuillJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
+            ["settings"] = SettingsJob.Run,
+            ["savebrowser"] = SaveBrowserJob.Run,
+            ["popups"] = PopupsJob.Run,
+            ["chapters"] = ChapterSelectJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
