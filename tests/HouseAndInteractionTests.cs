@@ -119,5 +119,20 @@ namespace TalviNex.Tests
             Assert.Equal(new[] { "Menu Popup", "Popup", "Menu", "Field", "Menu" },
                 new[] { ("show Menu", 0), ("show Popup", 0), ("hide Popup", 0), ("show Field", 1), ("hide Field", 0) }.Select(l => Line(lines, l.Item1, l.Item2).Split("shown: ")[1].Trim()));
         }
+    
+        [Fact]
+        public void PlayerInputReachesMovementToolsAndTheQuestViewOnlyWhileInputIsNotPaused()
+        {
+            var lines = RunJob("inputrouting");
+            Assert.Contains("move (0.71, 0.71), walk True", Line(lines, "hold leftShift"));
+            Assert.Contains("action True, tool Hand", Line(lines, "hold space"));
+            Assert.Equal(new[] { "FishingRod", "Quill", "FishingRod" }, new[] { ("e", 0), ("e", 1), ("q", 0) }.Select(l => Line(lines, l.Item1 + ":", l.Item2).Split("tool ")[1].Split(',')[0]));
+            Assert.Contains("map UI.QuestView; quest view opens, UI open HUD/Quest", Line(lines, "j:"));
+            Assert.Contains("map Playing; quest view closes, UI close HUD/Quest", Line(lines, "j:", 1));
+            Assert.Contains("move (0.00, 0.00)", Line(lines, "hold d", 1));
+            Assert.DoesNotContain("quest view", Line(lines, "j:", 2));
+            Assert.Contains("tool FishingRod", Line(lines, "e:", 2));
+            Assert.Contains("move (1.00, 0.00)", Line(lines, "resume"));
+        }
     }
 }

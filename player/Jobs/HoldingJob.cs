@@ -1,5 +1,5 @@
 // Job 14 (058, 064): hold a button to progress a staged action. A cauldron's stir takes three stages of 1, 1 and 2
-// seconds; holding "e" presses the hold and letting go releases it (as the player's graph does), so progress falls back
+// seconds; holding "h" presses the hold and letting go releases it (as the player's graph does), so progress falls back
 // to the last finished stage; its radial gauge and the stir animation follow. A confirm prompt fills its UI gauge while
 // "enter" is held (a 1-second hold action). Input lines: "hold <key>", "let <key>", "wait <seconds>".
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ namespace TalviNex.Player
             Events.Clear();
             var asset = ScriptableObject.CreateInstance<InputActionAsset>();
             var map = asset.AddActionMap("Playing");
-            var stir = map.AddAction("Stir", InputActionType.Button, "<Keyboard>/e");
+            var stir = map.AddAction("Stir", InputActionType.Button, "<Keyboard>/h");
             var confirm = map.AddAction("Confirm", InputActionType.Button, "<Keyboard>/enter", "hold(duration=1)");
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
@@ -81,8 +81,8 @@ namespace TalviNex.Player
             Setup();
             output.WriteLine("start: " + State());
             var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "hold e", "wait 0.5", "let e", "wait 1", "hold e", "wait 1.7", "let e", "wait 1",
-                "hold e", "wait 2.5", "hold enter", "wait 0.65", "let enter", "hold enter", "wait 1.1", "let enter" };
+            var lines = text.Length > 0 ? text.Split('\n') : new[] { "hold h", "wait 0.5", "let h", "wait 1", "hold h", "wait 1.7", "let h", "wait 1",
+                "hold h", "wait 2.5", "hold enter", "wait 0.65", "let enter", "hold enter", "wait 1.1", "let enter" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Events.Clear();

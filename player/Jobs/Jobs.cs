@@ -89,6 +89,7 @@ namespace TalviNex.Player
             ["holding"] = HoldingJob.Run,
             ["hud"] = HudJob.Run,
             ["keyguides"] = KeyGuidesJob.Run,
+            ["inputrouting"] = InputRoutingJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
