@@ -134,5 +134,16 @@ namespace TalviNex.Tests
             Assert.Contains("tool FishingRod", Line(lines, "e:", 2));
             Assert.Contains("move (1.00, 0.00)", Line(lines, "resume"));
         }
+    
+        [Fact]
+        public void TheHeldItemBubbleTurnsWithThePlayerAndTheLegacyHolderTakesAPrefabByName()
+        {
+            var lines = RunJob("legacyholding");
+            Assert.Contains("bubble Potion at 1.5 looking 1,0; hint throw True, drink True", Line(lines, "look 1 0"));
+            Assert.Contains("hint throw True, drink False", Line(lines, "hold Stone"));
+            Assert.Contains("bubble none; hint none", Line(lines, "drop", 1));
+            Assert.Contains("in hands Crate(Clone)", Line(lines, "take Crate"));
+            Assert.Contains("in hands nothing", Line(lines, "release", 1));
+        }
     }
 }

@@ -90,6 +90,7 @@ namespace TalviNex.Player
             ["hud"] = HudJob.Run,
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
+            ["legacyholding"] = LegacyHoldingJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
