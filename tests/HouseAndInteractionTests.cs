@@ -145,5 +145,17 @@ namespace TalviNex.Tests
             Assert.Contains("in hands Crate(Clone)", Line(lines, "take Crate"));
             Assert.Contains("in hands nothing", Line(lines, "release", 1));
         }
+    
+        [Fact]
+        public void AQuestGivenToAnNpcShowsOnItsPageUntilItIsDoneAndIsNewAgainAfterAStateChange()
+        {
+            var lines = RunJob("npcquests");
+            Assert.Contains("[], HaveIndividualQuest(Anna) False", lines[0]);
+            Assert.Contains("AnnaCake \"A Cake for Anna\" Npc InProgress \"\" new talk Anna/Cake#12], HaveIndividualQuest(Anna) True, (Bob) False", Line(lines, "give"));
+            Assert.Contains("\"Bake a strawberry cake.\" read", Line(lines, "read"));
+            Assert.Contains("\"Bring the cake to Anna.\" read", Line(lines, "node Deliver"));
+            Assert.Contains("Npc Disable \"Bake a strawberry cake.\" new", Line(lines, "abandon"));
+            Assert.Contains("[], HaveIndividualQuest(Anna) False", Line(lines, "succeed"));
+        }
     }
 }

@@ -91,6 +91,7 @@ namespace TalviNex.Player
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
             ["legacyholding"] = LegacyHoldingJob.Run,
+            ["npcquests"] = NpcQuestsJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
