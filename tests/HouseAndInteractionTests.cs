@@ -157,5 +157,18 @@ namespace TalviNex.Tests
             Assert.Contains("Npc Disable \"Bake a strawberry cake.\" new", Line(lines, "abandon"));
             Assert.Contains("[], HaveIndividualQuest(Anna) False", Line(lines, "succeed"));
         }
+    
+        [Fact]
+        public void ACrateIsPutDownWhereEllieLooksAThrownBallStopsAtAWallAndTheIndicatorFollows()
+        {
+            var lines = RunJob("grabbing");
+            Assert.Contains("carrying Crate, crate at 0.75,0.60", Line(lines, "grab Crate"));
+            Assert.Contains("carrying nothing, crate at -0.67,0.00", Line(lines, "release"));
+            Assert.EndsWith("Ball thrown, released Ball", Line(lines, "release", 1).TrimEnd());
+            Assert.Contains("ball at 1.79,0.00, indicator views 0; Ball lands at 1.79,0.00", Line(lines, "wait 1.5"));
+            // The release indicator turned off while carrying removes its view; turned on again, it shows one.
+            Assert.EndsWith("indicator views 0", Line(lines, "wait 0.1").TrimEnd());
+            Assert.EndsWith("indicator views 1", Line(lines, "indicator on").TrimEnd());
+        }
     }
 }

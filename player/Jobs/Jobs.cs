@@ -92,6 +92,7 @@ namespace TalviNex.Player
             ["inputrouting"] = InputRoutingJob.Run,
             ["legacyholding"] = LegacyHoldingJob.Run,
             ["npcquests"] = NpcQuestsJob.Run,
+            ["grabbing"] = GrabbingJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,

@@ -124,7 +124,7 @@ namespace TalviNex.Grabbing.UI
                 }
             }
 
-            _ = DestroyIndicator();
+            GlobalCoroutineRunner.StartCoroutine(DestroyIndicator());
         }
 
         protected void OnDestroy()
@@ -148,7 +148,7 @@ namespace TalviNex.Grabbing.UI
         {
             // Any previous view is handed off before a new one is instantiated, so only one view
             // is tracked in _indicatorView at a time.
-            DestroyIndicator();
+            StartCoroutine(DestroyIndicator());
 
             _indicatorView = Instantiate(IndicatorViewPrefab);
 
