@@ -75,4 +75,16 @@ namespace TalviNex.Tests
             Assert.Equal(80, giveUp.CurrentUnhappyPoint);
         }
     }
+
+        [Fact]
+        public void OffScreenVillagerCrossesTheGateAndSpawnsOnItsPathWhenItsSceneLoads()
+        {
+            var text = Run("npcplaces");
+            Assert.Contains("08:10 baker at Village 5; in a loaded scene: no", text);
+            Assert.Contains("08:30 baker at Shop 0; in a loaded scene: no", text);
+            Assert.Contains("08:32 (shop loaded) baker at Shop 1; in a loaded scene: Shop x 1 under Root", text);
+            Assert.Contains("09:00 baker at Shop 4", text);
+            Assert.Contains("18:30 (night: home) baker at Village 10; in a loaded scene: no", text);
+        }
+    }
 }

@@ -79,6 +79,7 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["cats"] = CatsJob.Run,
             ["catadopt"] = CatAdoptJob.Run,
+            ["npcplaces"] = NpcPlacesJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
