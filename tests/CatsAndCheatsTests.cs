@@ -74,7 +74,6 @@ namespace TalviNex.Tests
             CatAdoptJob.Night();
             Assert.Equal(80, giveUp.CurrentUnhappyPoint);
         }
-    }
 
         [Fact]
         public void OffScreenVillagerCrossesTheGateAndSpawnsOnItsPathWhenItsSceneLoads()
