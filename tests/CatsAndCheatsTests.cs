@@ -85,5 +85,14 @@ namespace TalviNex.Tests
             Assert.Contains("09:00 baker at Shop 4", text);
             Assert.Contains("18:30 (night: home) baker at Village 10; in a loaded scene: no", text);
         }
+
+        [Fact]
+        public void PathInputStepsTheCharacterToItsTargetThenTheInteractCommandTalks()
+        {
+            var text = Run("pathmove");
+            Assert.Contains("speed 5: 36 steps to x 3.00; path found; end of path; talk target Villager", text);
+            Assert.Contains("interact command: Villager: interaction by Talk (Talk)", text);
+            Assert.Contains("speed 1000 back to (-6, 0): 15 steps (one step at most 0.6) to x -6.00", text);
+        }
     }
 }

@@ -80,6 +80,7 @@ namespace TalviNex.Player
             ["cats"] = CatsJob.Run,
             ["catadopt"] = CatAdoptJob.Run,
             ["npcplaces"] = NpcPlacesJob.Run,
+            ["pathmove"] = PathMoveJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
