@@ -94,5 +94,34 @@ namespace TalviNex.Tests
             Assert.Contains("interact command: Villager: interaction by Talk (Talk)", text);
             Assert.Contains("speed 1000 back to (-6, 0): 15 steps (one step at most 0.6) to x -6.00", text);
         }
+
+        [Fact]
+        public void CutsceneBindsByNameWalksTheWaypointsAndStopsAfterItsLastFixedStep()
+        {
+            var text = Run("cutscene");
+            Assert.Contains("bindings: Walk -> Ellie, Cameras -> -, Fill -> Gauge", text);
+            Assert.Contains("shots in timeline order: CloseUpCam, WideCam", text);
+            Assert.Contains("t 1.52: Ellie (3.0, 0.0) look (1, 0), fill 0.76, Playing", text);
+            Assert.Contains("t 2.28: Ellie (4.0, 0.6) look (0, 1), fill 1.00, Playing", text);
+            Assert.Contains("t 0.00: Ellie (4.0, 2.0) look (0, 1), fill 1.00, Paused", text);
+        }
+
+        [Fact]
+        public void TrackBinderSkipsALeadingMarkersTrackAndStopsAtAMissingObject()
+        {
+            CutsceneJob.Setup();
+            var timeline = UnityEngine.ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+            var markers = timeline.CreateTrack<SpriteRendererRadialFillAmountTrack>("Markers");
+            var walk = timeline.CreateTrack<CharacterMovementTrack>("Walk");
+            var fill = timeline.CreateTrack<SpriteRendererRadialFillAmountTrack>("Fill");
+            var director = new UnityEngine.GameObject("Director").AddComponent<UnityEngine.Playables.PlayableDirector>();
+            director.playableAsset = timeline;
+            var binder = director.gameObject.AddComponent<TimelineTrackBinder>();
+            Player.Rows.Set(binder, "_bindingObjects", new IntStringDictionary { [0] = "Ellie", [1] = "Nobody", [2] = "Gauge" });
+            binder.BindObjectsToTimeline();
+            Assert.Null(director.GetGenericBinding(markers));
+            Assert.Same(CutsceneJob.Ellie, director.GetGenericBinding(walk));
+            Assert.Null(director.GetGenericBinding(fill));
+        }
     }
 }

@@ -81,6 +81,7 @@ namespace TalviNex.Player
             ["catadopt"] = CatAdoptJob.Run,
             ["npcplaces"] = NpcPlacesJob.Run,
             ["pathmove"] = PathMoveJob.Run,
+            ["cutscene"] = CutsceneJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
