@@ -123,5 +123,14 @@ namespace TalviNex.Tests
             Assert.Same(CutsceneJob.Ellie, director.GetGenericBinding(walk));
             Assert.Null(director.GetGenericBinding(fill));
         }
+
+        [Fact]
+        public void EveryInGameSchemaIsWrittenWithTheClocksTimeAndFiledPerSchema()
+        {
+            var text = Run("logs");
+            Assert.Contains("{\"ItemID\":\"itemID\",\"Location\":\"location\",\"ItemCount\":9,\"IsAttractionSpot\":true,\"CurrentSaveFileID\":null,\"GameTime\":\"1000/03/07 21:30:00\",\"Timestamp\":\"2026-01-01T09:00:00\",\"SchemaName\":\"Fishing\"", text);
+            Assert.Contains("\"SchemaName\":\"UnstuckTeleport\"", text);
+            Assert.Contains("saved in-game logs: 26 files (Brewing.jsonl, CandyDelivery.jsonl, CraftCollectible.jsonl, ...)", text);
+        }
     }
 }

@@ -82,6 +82,7 @@ namespace TalviNex.Player
             ["npcplaces"] = NpcPlacesJob.Run,
             ["pathmove"] = PathMoveJob.Run,
             ["cutscene"] = CutsceneJob.Run,
+            ["logs"] = LogsJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
