@@ -132,5 +132,17 @@ namespace TalviNex.Tests
             Assert.Contains("\"SchemaName\":\"UnstuckTeleport\"", text);
             Assert.Contains("saved in-game logs: 26 files (Brewing.jsonl, CandyDelivery.jsonl, CraftCollectible.jsonl, ...)", text);
         }
+
+        [Fact]
+        public void ConsoleCommandsRunByNameWithItemsQueuedUntilTheConsoleCloses()
+        {
+            var text = Run("cheats");
+            Assert.Contains("gold, item.give, item.remove, setToolAvailable, setToolAvailableAll, unlock-craft", text);
+            Assert.Contains("console open: game time paused True, player input False", text);
+            Assert.Contains("> item.give Apple 3: ok; apples 0", text);
+            Assert.Contains("> FixCamera: No command found with the name 'FixCamera'", text);
+            Assert.Contains("console closed: game time paused False, player input True; apples 3, money 500, witch money 20, recipes force-unlocked True, dialogue skippable True", text);
+            Assert.Contains("> item.remove Apple 2: ok; apples 1", text);
+        }
     }
 }

@@ -83,6 +83,7 @@ namespace TalviNex.Player
             ["pathmove"] = PathMoveJob.Run,
             ["cutscene"] = CutsceneJob.Run,
             ["logs"] = LogsJob.Run,
+            ["cheats"] = CheatsJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
