@@ -33,7 +33,7 @@ namespace QFSW.QC
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
                 foreach (var type in types)
                 foreach (var member in type.GetMembers(Flags))
-                foreach (var attr in member.GetCustomAttributes<CommandAttribute>())
+                foreach (var attr in CommandsOf(member))
                 {
                     table.Add(new CommandData
                     {
@@ -46,6 +46,13 @@ namespace QFSW.QC
                 }
             }
             return _table = table;
+        }
+
+        // Assemblies the host loads may carry attributes whose types cannot be loaded: their members are no commands.
+        static IEnumerable<CommandAttribute> CommandsOf(MemberInfo member)
+        {
+            try { return member.GetCustomAttributes<CommandAttribute>().ToList(); }
+            catch (TypeLoadException) { return Enumerable.Empty<CommandAttribute>(); }
         }
 
         public static object InvokeCommand(string commandString)
