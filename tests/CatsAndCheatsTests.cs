@@ -144,5 +144,18 @@ namespace TalviNex.Tests
             Assert.Contains("console closed: game time paused False, player input True; apples 3, money 500, witch money 20, recipes force-unlocked True, dialogue skippable True", text);
             Assert.Contains("> item.remove Apple 2: ok; apples 1", text);
         }
+
+        [Fact]
+        public void StorylineJumpsToThePrologueOrToTheVillageWithThePrologueCleared()
+        {
+            var text = Run("storyline");
+            Assert.Contains("start: clock 1000/1/1 08:00:10, scenes Untitled, WitchHouse, CM03_Train", text);
+            Assert.Contains("Ellie in GreenForest4 at (46, -27), scenes Untitled, GreenForest4", text);
+            Assert.Contains("(all 13 of 13 succeeded, nodes of the first: True/True)", text);
+            Assert.Contains("switched off: 27 of 27; switched on: Eventer_WitchBookShelf, (Obsolete)EventChecker_EnterVillage_00, Interactable_SleepBlock", text);
+            Assert.Contains("variables: BenchPosible True, BlockSleepType Main_EnterVillage, Extractor 2, Rosie's first talk True", text);
+            // The village start closes the bench under the name the story's parts use; no stray variable is made.
+            Assert.False(PixelCrushers.DialogueSystem.DialogueLua.GetVariable("System.BenchPossible").HasReturnValue);
+        }
     }
 }

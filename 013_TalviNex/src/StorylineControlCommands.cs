@@ -45,7 +45,7 @@ public static class StorylineControlCommands
         SystemCommands.Teleport("GreenForest4", 46, -27);
         // These settings are made before part 15 runs, and part 15 does not touch the three bed
         // objects.
-        SetVariable("System.BenchPossible", false);
+        SetVariable("System.BenchPosible", false);
         Utility.FindFromAllGameObjects("Interactable_Bed_Normal").SetActive(false);
         Utility.FindFromAllGameObjects("Interactable_Bed_StrangeDream").SetActive(false);
         Utility.FindFromAllGameObjects("Interactable_SleepBlock").SetActive(true);

@@ -84,6 +84,7 @@ namespace TalviNex.Player
             ["cutscene"] = CutsceneJob.Run,
             ["logs"] = LogsJob.Run,
             ["cheats"] = CheatsJob.Run,
+            ["storyline"] = StorylineJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,

@@ -70,7 +70,7 @@ namespace TalviNex
             OnExitGameLevelCompleted?.Invoke(previousLevel, traveler);
 
             OnEnterGameLevelBegin?.Invoke(nextLevel, traveler);
-            yield return LoadScenes(data.Scenes);
+            yield return LoadScenes(data.Scenes ?? new[] { data.MainScene });
 
             var mainScene = SceneManager.GetSceneByName(data.MainScene);
             if (data.UnloadPreviousLevel && mainScene.IsValid())

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace TalviNex
 {
     /// <summary>
-    /// One move of an object into a game level: the scenes to load (none: the level's scenes are
-    /// already loaded), the scene it lands in and where, by point or by the name of a marker.
+    /// One move of an object into a game level: the scenes to load (none: only the scene it lands in,
+    /// when not loaded yet), the scene it lands in and where, by point or by the name of a marker.
     /// </summary>
     public class GameLevelTransitionData
     {
