@@ -157,5 +157,15 @@ namespace TalviNex.Tests
             // The village start closes the bench under the name the story's parts use; no stray variable is made.
             Assert.False(PixelCrushers.DialogueSystem.DialogueLua.GetVariable("System.BenchPossible").HasReturnValue);
         }
+
+        [Fact]
+        public void QuickSaveKeysWorkOnlyWithCheatsEnabled()
+        {
+            var text = Run("quicksave");
+            Assert.Contains("cheats off, F5: quick saves 0", text);
+            Assert.Contains(": quick saves 1 (QuickSave_...)", text);
+            Assert.Contains("cheats off, F9: clock 1000/2/9 06:3", text);
+            Assert.Contains("cheats on, F9: clock 1000/2/3 14:0", text);
+        }
     }
 }

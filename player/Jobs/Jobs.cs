@@ -85,6 +85,7 @@ namespace TalviNex.Player
             ["logs"] = LogsJob.Run,
             ["cheats"] = CheatsJob.Run,
             ["storyline"] = StorylineJob.Run,
+            ["quicksave"] = QuickSaveJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
