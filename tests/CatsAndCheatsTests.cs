@@ -167,5 +167,19 @@ namespace TalviNex.Tests
             Assert.Contains("cheats off, F9: clock 1000/2/9 06:3", text);
             Assert.Contains("cheats on, F9: clock 1000/2/3 14:0", text);
         }
+
+        [Fact]
+        public void DeveloperHotkeysAnswerOnlyWithCheatsEnabled()
+        {
+            var text = Run("devkeys");
+            var off = text.Substring(0, text.IndexOf("cheats on"));
+            Assert.Contains("F5: debug text lines 0, speed x1 (MoveSpeed 2), clock 1000/2/3 14:00:12", off);
+            Assert.DoesNotContain("x6", off);
+            Assert.Contains("holding V: debug text lines 5, speed x6 (MoveSpeed 12)", text);
+            Assert.Contains("V released: debug text lines 5, speed x1 (MoveSpeed 2)", text);
+            Assert.Contains("F5: debug text lines 5, speed x1 (MoveSpeed 2), clock 1000/2/4 02:00:03", text);
+            Assert.Contains("Player Z: 0.5 | <Pause> |", text);
+            Assert.Contains("|   Current: UI |", text);
+        }
     }
 }

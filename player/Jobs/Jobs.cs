@@ -86,6 +86,7 @@ namespace TalviNex.Player
             ["cheats"] = CheatsJob.Run,
             ["storyline"] = StorylineJob.Run,
             ["quicksave"] = QuickSaveJob.Run,
+            ["devkeys"] = DevKeysJob.Run,
             ["title-saved"] = TitleJobs.Saved,
             ["title-expired"] = TitleJobs.Expired,
             ["encyclopedia"] = EncyclopediaJob.Run,
