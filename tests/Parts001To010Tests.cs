@@ -34,5 +34,48 @@ namespace TalviNex.Tests
             Assert.Contains("cancelled in the first step: sequence begins; step Bridge begins (priority 20); sequence cancelled; cameras still active \n", text);
             Assert.Contains("cancelled during the warm-up: events 0, blends forced to cuts False", text);
         }
+
+        [Fact]
+        public void SleepPassesTimeSavesAsleepAndALoadedSleepingSaveWakesUpKeepingTheStopFlag()
+        {
+            var text = Run("sleep");
+            Assert.Contains("slept at 23:30 for 8 h 30: now 1000/3/8 08:", text);
+            Assert.Contains("ForceSleep False; sleeping flag saved False\n", text);
+            Assert.Contains("\"SaveTrigger\":\"ManualSleep\"", text);
+            Assert.Contains("{\"Type\":\"Gold\",\"Value\":120}", text);
+            Assert.Contains("OnSleeping\nOnAwake\n", text);
+            Assert.Contains("loaded a save made asleep: OnAwake; sleep stopped True, saved again as stopped True, asleep False\n", text);
+            Assert.Contains("forced sleep time from 23:00: 1000/3/9 02:00:00", text);
+        }
+
+        [Fact]
+        public void ZoneMusicFollowsTheLetterTimeUntilLuaHoldsItAndPrioritySoundsCutInOnlyOverLowerOnes()
+        {
+            var text = Run("audio");
+            Assert.Contains("entered Village at 10:00: music Village_Day, ambience Birds\n", text);
+            Assert.Contains("18:30: music Village_Night, ambience Crickets\n", text);
+            Assert.Contains("Lua PlayMusic(\"Festival\"), then 07:00: music Festival, ambience Birds\n", text);
+            Assert.Contains("Lua StopMusic(): music Village_Day, ambience Birds\n", text);
+            Assert.Contains("Chime, Chime, Alarm, Chime by priority: playing Birds, Village_Day, Alarm\n", text);
+        }
+
+        [Fact]
+        public void TheSaveListMakesASlotPerFileAndSubmittingOneClosesTheListAndLoadsIt()
+        {
+            var text = Run("savelist");
+            Assert.Contains("the last two one of ours, one of ours, action map UI, first selected True\n", text);
+            Assert.Contains("cancel: opened False, slots left 0, action map Gameplay\n", text);
+            Assert.Contains("submit on True: opened False, action map Gameplay, loaded time 1000/4/2 15:30:0", text);
+        }
+
+        [Fact]
+        public void AWaterCloudSinksWhenBoardedAndRoamsAgainOnlyOnceItHasRisenNearTheSurface()
+        {
+            var text = Run("watercloud");
+            Assert.Contains("boarded, 2.5 s: Sinking (depth -2.00, frozen True)\n6.5 s: Sank", text);
+            Assert.Contains("left, 3 frames: Rising", text);
+            Assert.Contains("0.3 s: Roaming", text);
+            Assert.Contains("states Roaming > Idle > Sinking > Sank > Rising > Roaming > Idle > Pushed > Idle\n", text);
+        }
     }
 }

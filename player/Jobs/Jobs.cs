@@ -55,6 +55,10 @@ namespace TalviNex.Player
             ["itempools"] = ItemPoolsJob.Run,
             ["locale"] = LocaleJob.Run,
             ["camera"] = CameraJob.Run,
+            ["sleep"] = SleepJob.Run,
+            ["audio"] = AudioJob.Run,
+            ["savelist"] = SaveListJob.Run,
+            ["watercloud"] = WaterCloudJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
@@ -92,6 +96,13 @@ namespace TalviNex.Player
             ["encyclopedia"] = EncyclopediaJob.Run,
             ["itemdrop"] = ItemDropJob.Run,
             ["durability"] = DurabilityJob.Run,
+            ["sequencer-time"] = SequencerJobs.Time,
+            ["sequencer-presentation"] = SequencerJobs.Presentation,
+            ["sequencer-items"] = SequencerJobs.Items,
+            ["sequencer-scenes"] = SequencerJobs.Scenes,
+            ["keywords"] = KeywordJob.Run,
+            ["delivery"] = DeliveryJob.Run,
+            ["luabridge"] = LuaBridgeJob.Run,
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
@@ -115,6 +126,7 @@ namespace TalviNex.Player
             ["savebrowser"] = SaveBrowserJob.Run,
             ["popups"] = PopupsJob.Run,
             ["chapters"] = ChapterSelectJob.Run,
+            ["brewing"] = BrewingJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
