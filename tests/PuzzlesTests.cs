@@ -86,5 +86,31 @@ namespace TalviNex.Tests
             Assert.Contains("flame in CircleEast: CircleEast lit; CaveGate opened; BubblePuzzle solved; door shown, cable on, gate open", text);
             Assert.Contains("re-entered: TorchLeft loaded lit; TorchRight loaded lit; TorchPuzzle loaded solved; CaveGate loaded open; CircleWest loaded lit; CircleEast loaded lit; BubblePuzzle loaded solved; door shown, cable on, gate open", text);
         }
+    
+        [Fact]
+        public void JumpPadsJumpOnlyWithTheirConditionAndGatesCarryThePlayerAcross()
+        {
+            var text = Run("jumppads");
+            Assert.Contains("jump without the feather potion: jump to (0.00, 0.00, 0.00) (power 0.5, 0.3s); OnJumpStarted; OnJumpFailed; Ellie at (0.00, 0.00, 0.00), landing marker shown", text);
+            Assert.Contains("jump with it: jump to (2.00, 6.00, 0.00) (power 3, 1s); OnJumpStarted; OnJumpSuccessed; Ellie at (2.00, 6.00, 0.00), landing marker hidden", text);
+            Assert.Contains("into GateWest: input paused True; Ellie at (40.00, 3.00, 0.00), input paused False", text);
+            Assert.Contains("into GateEast: input paused True; Ellie at (-10.00, 0.00, 0.00), input paused False", text);
+        }
+
+        [Fact]
+        public void AJumpPadIgnoresJumpsUntilTheJumperLandsAndTheDestinationGateWaitsForTheTeleport()
+        {
+            JumpPadsJob.Start();
+            JumpPadsJob.Ellie.GetComponentInChildren<StatusEffectHandler>().Apply(JumpPadsJob.Feather, StatusEffect.GiverType.Potion, null, 60f, null);
+            JumpPadsJob.Pad.TryJump(JumpPadsJob.Ellie, "Jump");
+            JumpPadsJob.Pad.TryJump(JumpPadsJob.Ellie, "Jump");
+            UnityEngine.PlayerLoopRunner.RunSeconds(2);
+            Assert.Single(BalloonJob.Log.FindAll(x => x.StartsWith("jump to")));
+            var collider = JumpPadsJob.Ellie.GetComponent<UnityEngine.Collider2D>();
+            UnityEngine.GameObject.Find("GateWest").SendMessage("OnTriggerEnter2D", collider);
+            UnityEngine.GameObject.Find("GateEast").SendMessage("OnTriggerEnter2D", collider);
+            UnityEngine.PlayerLoopRunner.RunSeconds(2);
+            Assert.Equal(new UnityEngine.Vector3(40, 3, 0), JumpPadsJob.Ellie.transform.position);
+        }
     }
 }

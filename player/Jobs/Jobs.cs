@@ -81,6 +81,7 @@ namespace TalviNex.Player
             ["questtables"] = QuestTablesJob.Run,
             ["balloon"] = BalloonJob.Run,
             ["manaflames"] = ManaFlamesJob.Run,
+            ["jumppads"] = JumpPadsJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
