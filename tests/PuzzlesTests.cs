@@ -112,5 +112,27 @@ namespace TalviNex.Tests
             UnityEngine.PlayerLoopRunner.RunSeconds(2);
             Assert.Equal(new UnityEngine.Vector3(40, 3, 0), JumpPadsJob.Ellie.transform.position);
         }
+    
+        [Fact]
+        public void SignalButtonsPressedToTheirWeightLightTheHubAndOpenTheGate()
+        {
+            var text = Run("signals");
+            Assert.Contains("rock on the unlit blue button: ; platforms at 0.0/1.0, cables off/off, hub off, gate closed", text);
+            Assert.Contains("flame in the blue button: ; platforms at 0.0/1.0, cables on/off, hub off, gate closed", text);
+            Assert.Contains("Ellie on the lit yellow button (needs 2): ; platforms at 0.0/0.5, cables on/off, hub off, gate closed", text);
+            Assert.Contains("bulk-up potion: gate opened; puzzle solved; platforms at 0.0/0.0, cables on/on, hub on, gate open", text);
+            Assert.Contains("re-entered: loaded solved; gate open, blue button lit True", text);
+        }
+
+        [Fact]
+        public void LiftingTheWeightOffAButtonTurnsItsSignalOff()
+        {
+            SignalsJob.Start();
+            SignalsJob.Flame("ButtonBlue");
+            SignalsJob.StepOn("Rock", "ButtonBlue");
+            Assert.EndsWith("platforms at 0.0/1.0, cables on/off, hub off, gate closed", SignalsJob.State());
+            SignalsJob.StepOff("Rock", "ButtonBlue");
+            Assert.EndsWith("platforms at 1.0/1.0, cables off/off, hub off, gate closed", SignalsJob.State());
+        }
     }
 }

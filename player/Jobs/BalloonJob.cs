@@ -91,6 +91,7 @@ namespace TalviNex.Player
         public static void Setup(int threshold)
         {
             Log.Clear();
+            TalviNex.Save.SaveFunction.ResetAllCaches();
             HeatPotion = Rows.Asset<ForceSleepShieldStatusEffectDefinition>("HeatPotion");
             Boot.Start(Scene, s => Build(threshold));
             PlayerLoopRunner.RunFrames(2);

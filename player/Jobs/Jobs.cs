@@ -82,6 +82,7 @@ namespace TalviNex.Player
             ["balloon"] = BalloonJob.Run,
             ["manaflames"] = ManaFlamesJob.Run,
             ["jumppads"] = JumpPadsJob.Run,
+            ["signals"] = SignalsJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,

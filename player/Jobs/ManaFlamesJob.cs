@@ -112,6 +112,7 @@ namespace TalviNex.Player
         public static void Setup()
         {
             Log.Clear();
+            TalviNex.Save.SaveFunction.ResetAllCaches();
             Boot.Start(Scene, s => Build());
             PlayerLoopRunner.RunFrames(2);
         }
