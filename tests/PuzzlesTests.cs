@@ -134,5 +134,14 @@ namespace TalviNex.Tests
             SignalsJob.StepOff("Rock", "ButtonBlue");
             Assert.EndsWith("platforms at 1.0/1.0, cables off/off, hub off, gate closed", SignalsJob.State());
         }
+    
+        [Fact]
+        public void AHangingAnchorSinksToThePlayersWeightAndRisesWhenSheDrops()
+        {
+            var text = Run("hanging");
+            Assert.Contains("hang: anchor at weight 2 (Heavy); Ellie at (0.00, 6.00, 0.00), hanging True", text);
+            Assert.Contains("action key: anchor at weight 0 (0); landed at (0.00, 0.00, 0.00); rope end at 10.0, hanging False", text);
+            Assert.Contains("diet potion, hang: anchor at weight 1 (Light); Ellie at (0.00, 8.00, 0.00), hanging True", text);
+        }
     }
 }

@@ -97,6 +97,7 @@ namespace TalviNex.Player
             ["manaflames"] = ManaFlamesJob.Run,
             ["jumppads"] = JumpPadsJob.Run,
             ["signals"] = SignalsJob.Run,
+            ["hanging"] = HangingJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
