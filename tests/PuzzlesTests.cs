@@ -143,5 +143,16 @@ namespace TalviNex.Tests
             Assert.Contains("action key: anchor at weight 0 (0); landed at (0.00, 0.00, 0.00); rope end at 10.0, hanging False", text);
             Assert.Contains("diet potion, hang: anchor at weight 1 (Light); Ellie at (0.00, 8.00, 0.00), hanging True", text);
         }
+    
+        [Fact]
+        public void AFloatingStoneLitByAFlameCarriesThePlayerAlongItsPathsInTurn()
+        {
+            var text = Run("floatingstones");
+            Assert.Contains("on the unlit stone: ; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
+            Assert.Contains("on its circle: ToIsland travelled; stone at (12.00, 4.00, 0.00), Ellie at (12.00, 4.00, 0.00), open Right", text);
+            Assert.Contains("on its circle again: ToShore travelled; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
+            Assert.Contains("re-entered: stone loaded lit;", text);
+            Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
+        }
     }
 }

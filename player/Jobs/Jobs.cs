@@ -98,6 +98,7 @@ namespace TalviNex.Player
             ["jumppads"] = JumpPadsJob.Run,
             ["signals"] = SignalsJob.Run,
             ["hanging"] = HangingJob.Run,
+            ["floatingstones"] = FloatingStonesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,

@@ -1,0 +1,153 @@
+// Job 12 (016): Star Sea Cave terrain. A floating stone lit by a mana flame carries the player: stepping on its magic
+// circle activates it and the stone travels its next path (there, then back), carrying whoever stands on it; its
+// entrances open to the side the path names. A cube dropped into an open cube slot activates both. The stone's flame is
+// saved with the scene.
+using System.Collections.Generic;
+using System.IO;
+using DG.Tweening;
+using TalviNex.Core.EventTriggerArea;
+using TalviNex.Grabbing;
+using TalviNex.Puzzles.StarSeaCave;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+
+namespace TalviNex.Player
+{
+    public static class FloatingStonesJob
+    {
+        public const string Scene = "StarSeaCaveLake";
+        static readonly List<string> Log = BalloonJob.Log;
+        public static GameObject Ellie;
+
+        static T Add<T>(string name, Transform parent, params object[] fields) where T : Component => BalloonJob.Add<T>(name, parent, fields);
+
+        static Collider2D Box(string name, Transform parent, bool trigger = true)
+        {
+            var box = new GameObject(name).AddComponent<BoxCollider2D>();
+            box.transform.SetParent(parent, false);
+            box.isTrigger = trigger;
+            return box;
+        }
+
+        static FloatingStonePath Path(string name, Transform parent, FloatingStone.EntranceDirection entrance, params Vector3[] points)
+        {
+            var nodes = new List<object>();
+            foreach (var p in points)
+            {
+                var t = new GameObject(name + "Node").transform;
+                t.SetParent(parent, false);
+                t.position = p;
+                nodes.Add(Rows.Make<FloatingStonePath.Node>("_positionTransform", t, "_speed", 4f, "_ease", Ease.Linear));
+            }
+            var path = Rows.Make<FloatingStonePath>("EntranceDirection", entrance, "Nodes", nodes.ToArray(), "_onMoveToPathBegin", new UnityEvent(), "_onMoveToPathComplete", new UnityEvent());
+            ((UnityEvent)Setup.Get(path, "_onMoveToPathComplete")).AddListener(() => Log.Add($"{name} travelled"));
+            return path;
+        }
+
+        public static void Build()
+        {
+            Ellie = new GameObject("Ellie", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TalviNex.Input.PlayerInputController), typeof(VehicleDriver)) { tag = "Player" };
+            var root = new GameObject("Stone").transform;
+            var platform = new GameObject("StonePlatform", typeof(Rigidbody2D), typeof(BoxCollider2D));
+            platform.transform.SetParent(root, false);
+            platform.GetComponent<BoxCollider2D>().isTrigger = true;
+            var area = platform.AddComponent<MovingPlatformArea>();
+            var circle = Add<FloatingStoneCircle>("Circle", platform.transform);
+            var stone = Add<FloatingStone>("FloatingStone", root, "_useManaFlame", true, "_movingPlatformArea", area, "_floatingStoneCircle", circle,
+                "_defaultEntranceDirection", FloatingStone.EntranceDirection.Left,
+                "_leftObstacle", Box("Left", platform.transform, false), "_rightObstacle", Box("Right", platform.transform, false),
+                "_upObstacle", Box("Up", platform.transform, false), "_downObstacle", Box("Down", platform.transform, false),
+                "_releaseBanArea", Box("ReleaseBan", platform.transform), "_propEnterTrigger", Box("PropEnter", platform.transform),
+                "_manaFlamePartSnapper", new GameObject("StoneFlameSnapper", typeof(BoxCollider2D)).AddComponent<GrabbableObjectSnapper>());
+            ((UnityEvent<FloatingStone>)Setup.Get(stone, "_onTurnOnByManaFlameComplete")).AddListener(s => Log.Add("stone lit"));
+            ((UnityEvent<FloatingStone>)Setup.Get(stone, "_onLoadTurnOnCompletedManaFlame")).AddListener(s => Log.Add("stone loaded lit"));
+            // The entrance the editor leaves open for the stone's default direction.
+            ((Component)Setup.Get(stone, "_leftObstacle")).gameObject.SetActive(false);
+            var there = Path("ToIsland", root, FloatingStone.EntranceDirection.Right, new Vector3(6, 0, 0), new Vector3(12, 4, 0));
+            var back = Path("ToShore", root, FloatingStone.EntranceDirection.Left, new Vector3(6, 0, 0), new Vector3(0, 0, 0));
+            Add<FloatingStoneMover>("Mover", root, "_floatingStone", stone, "_pathInfos", new[] { there, back }, "_mode", Rows.Nested(typeof(FloatingStoneMover), "Mode").GetField("Manual").GetValue(null));
+            var saver = root.gameObject.AddComponent<FloatingStoneSaver>();
+            Rows.Set(saver, "_floatingStone", stone);
+            Rows.Set(root.gameObject.AddComponent<AutoSaveApplier>(), "_savables", new Object[] { saver });
+
+            var slot = Add<StarSeaCaveCubeSlot>("CubeSlot", null, "_isClosed", true, "_grabbableObjectSnapper", new GameObject("CubeSnapper", typeof(BoxCollider2D)).AddComponent<GrabbableObjectSnapper>());
+            slot.OnOpenCompleted.AddListener(() => Log.Add("slot open"));
+            slot.OnActivateCompleted.AddListener(() => Log.Add("slot activated"));
+            var cube = new GameObject("Cube", typeof(Rigidbody2D));
+            new GameObject("CubeHandle", typeof(TalviNex.Interaction.Interactable)).transform.SetParent(cube.transform, false);
+            Rows.Set(cube.AddComponent<StarSeaCaveCube>(), "_grabbableObject", cube.AddComponent<GrabbableObject>());
+            TalviNex.Player.Setup.Fill(cube.GetComponent<StarSeaCaveCube>(), 1);
+            cube.GetComponent<StarSeaCaveCube>().Event_OnSnap.AddListener(() => Log.Add("cube snapped"));
+        }
+
+        public static void Start()
+        {
+            Log.Clear();
+            TalviNex.Save.SaveFunction.ResetAllCaches();
+            // The player's input, which the stone reads to shake under her steps.
+            var asset = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>();
+            asset.AddActionMap("Playing").AddAction("Movement", UnityEngine.InputSystem.InputActionType.Value, "<Keyboard>/w");
+            Boot.Start(null, null);
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(Scene, s => Build());
+            BalloonJob.Reenter(Scene);
+        }
+
+        static FloatingStone Stone => GameObject.Find("FloatingStone").GetComponent<FloatingStone>();
+
+        static string Sides()
+        {
+            var open = new List<string>();
+            foreach (var side in new[] { "Left", "Right", "Up", "Down" }) if (!GameObject.Find("StonePlatform").transform.Find(side).gameObject.activeSelf) open.Add(side);
+            return open.Count == 0 ? "none" : string.Join("+", open);
+        }
+
+        public static string State() => $"{BalloonJob.Flush()}; stone at {Stone.MovingPlatformTransform.position}, Ellie at {Ellie.transform.position}, open {Sides()}";
+
+        /// <summary>What the physics engine reports as the player walks onto the stone and its circle, and off again.</summary>
+        public static void StepOn()
+        {
+            Ellie.transform.position = Stone.MovingPlatformTransform.position;
+            var collider = Ellie.GetComponent<Collider2D>();
+            GameObject.Find("StonePlatform").SendMessage("OnTriggerEnter2D", collider);
+            GameObject.Find("Circle").SendMessage("OnTriggerEnter2D", collider);
+            PlayerLoopRunner.RunSeconds(6);
+        }
+
+        public static void StepOff()
+        {
+            var collider = Ellie.GetComponent<Collider2D>();
+            GameObject.Find("Circle").SendMessage("OnTriggerExit2D", collider);
+            GameObject.Find("StonePlatform").SendMessage("OnTriggerExit2D", collider);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Start();
+            output.WriteLine($"start: {State()}");
+            StepOn();
+            StepOff();
+            output.WriteLine($"on the unlit stone: {State()}");
+            BalloonJob.Snap((GrabbableObjectSnapper)Setup.Get(Stone, "_manaFlamePartSnapper"));
+            output.WriteLine($"flame in the stone: {State()}");
+            StepOn();
+            output.WriteLine($"on its circle: {State()}");
+            StepOff();
+            StepOn();
+            output.WriteLine($"on its circle again: {State()}");
+            StepOff();
+            BalloonJob.Reenter(Scene);
+            output.WriteLine($"re-entered: {State()}");
+            var slot = GameObject.Find("CubeSlot").GetComponent<StarSeaCaveCubeSlot>();
+            slot.Open();
+            PlayerLoopRunner.RunFrames(10);
+            ((GrabbableObjectSnapper)Setup.Get(slot, "_grabbableObjectSnapper")).OnSnap(null, GameObject.Find("Cube").GetComponent<GrabbableObject>());
+            PlayerLoopRunner.RunFrames(10);
+            output.WriteLine($"cube slot opened, cube dropped in: {BalloonJob.Flush()}; cube snapped {GameObject.Find("Cube").GetComponent<StarSeaCaveCube>().IsSnapped}");
+            return 0;
+        }
+    }
+}
