@@ -2,9 +2,7 @@
 
 using NaughtyAttributes;
 using SerializableDictionary.Runtime;
-using TalviNex.Core.BrewingRecipeList;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.Core.Encyclopedia;
 using TalviNex.NewBrewing.PotData;
 using TalviNex.UI.BrewingRecipeList;
 using TalviNex.UI.Core.UVMP;

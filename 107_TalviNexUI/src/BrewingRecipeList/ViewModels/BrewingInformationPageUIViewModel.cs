@@ -13,7 +13,6 @@ using TalviNex.UI.BrewingRecipeList.Views;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
 using TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem;
-using TalviNex.UI.Notification;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -124,8 +123,8 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
                 _manualCraftButtonView.Select();
             }
 
-            _brewingPotInformationUIViewModel.UpdateContent(isMaterialIconVisible: true, false);
-            _brewingPotInformationUIViewModel.SetFailureProbabilityText(isVisible: true);
+            _brewingPotInformationUIViewModel.UpdateContent(forceUpdate: true, false);
+            _brewingPotInformationUIViewModel.SetFailureProbabilityText(isRecipeSelected: true);
             // The estimated result is shown only while auto brewing is possible; SetBrewingCount
             // refreshes it later only if the auto button is selected.
             if (isAutoBrewable)
@@ -321,7 +320,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
         private void StartBrewing(bool isAutoBrewing)
         {
             // The root UI closes before the brewing flow handler receives the start event.
-            UIManager root = UIManager.GetRootUI("DefaultUI");
+            RootUI root = UIManager.GetRootUI("DefaultUI");
             root.Close();
             ExecuteEvents.Execute<IBrewingEvent>(ContextData.BrewingFlowHandler, null, (handler, data)
                 => handler.StartBrewing(_currentBrewingRecipe, _adjustCounterUIViewModel.Amount, isAutoBrewing));

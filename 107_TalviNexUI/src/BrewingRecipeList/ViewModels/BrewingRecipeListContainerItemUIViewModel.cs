@@ -3,7 +3,6 @@ using static TalviNex.Core.ContentDatabase.InventoryPredefinedRule;
 using TalviNex.UI.Core.UVMP;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Manufacture;
-using TalviNex.UI.Notification;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -101,7 +100,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             {
                 // 제조 가능
                 bool isCraftable = NewBrewing.Brewer.CanBrewing(recipe, 1, InventoryUtility.PlayerInventory);
-                _recipeView.SetIcon(outputSprite, isCraftable ? RecipeSlotView.IconMode.Activated : RecipeSlotView.IconMode.Deactivated);
+                _recipeView.SetIcon(outputSprite, isCraftable ? RecipeSlotView.IconMode.Normal : RecipeSlotView.IconMode.Dark);
                 _recipeView.SetName(recipe.OutputItem.GetItemName());
                 _recipeView.SetVisibility(RecipeSlotView.RecipeSlotViewElement.Icon, true);
                 _recipeView.SetVisibility(RecipeSlotView.RecipeSlotViewElement.Name, true);
@@ -109,8 +108,8 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
             }
             else
             {
-                _recipeView.SetIcon(outputSprite, RecipeSlotView.IconMode.Grayscale);
-                // Locked recipes keep the real icon in grayscale but hide the name behind "?".
+                _recipeView.SetIcon(outputSprite, RecipeSlotView.IconMode.Solid);
+                // Locked recipes show the icon as a solid silhouette (as the manufacture recipe list does) and hide the name behind "?".
                 _recipeView.SetName("?");
                 _recipeView.SetVisibility(RecipeSlotView.RecipeSlotViewElement.Icon, true);
                 _recipeView.SetVisibility(RecipeSlotView.RecipeSlotViewElement.Name, true);

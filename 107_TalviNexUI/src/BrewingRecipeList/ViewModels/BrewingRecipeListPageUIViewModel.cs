@@ -1,21 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalviNex.Brewing.Runtime;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
 using TalviNex.LevelTheme;
 using TalviNex.UI.BrewingRecipeList.Views;
 using static TalviNex.LuaUtility;
-using TalviNex.SceneManagement;
 using TalviNex.UI;
 using TalviNex.UI.Brewing.ViewModels;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
-using TalviNex.UI.Shared.UltimateInventorySystem.Components;
-using TalviNex.UI.UVMP;
-using TalviNex.UI.Notification;
-using TalviNex.Utility.Runtime;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -192,7 +186,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
         {
             // Array.Find returns null when no brewing content exists, and reading Pages would then
             // throw. Page order here is encyclopedia order.
-            return Array.Find(TalviNex.Encyclopedia.ContentData.Contents, x => x.DataType == TalviNex.Encyclopedia.DataType.Brewing).Pages.Select(x => x.name);
+            return Array.Find(TalviNex.Encyclopedia.ContentData.Contents, x => x.DataType == TalviNex.Encyclopedia.DataType.Consumable).Pages.Select(x => x.name);
         }
 
         private IEnumerable<string> GetConsumableRecipeNames()
@@ -242,7 +236,7 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
                 .Select(recipe => (recipe, TalviNex.Encyclopedia.GetData(InventoryPredefinedRule.GetEssentialName(recipe.ID))))
                 .Where(pair => pair.Item2 != null)
                 .OrderBy(pair => pair.Item2.Type)
-                .ThenBy(pair => pair.Item2 is { } x ? x.LocalPageIndex : int.MaxValue)
+                .ThenBy(pair => pair.Item2 is IEncyclopediaContentModelSchema x ? x.LocalPageIndex : int.MaxValue)
                 .Select(pair => pair.recipe);
 
             return currentRecipes.ToArray();
