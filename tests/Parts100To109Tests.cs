@@ -103,5 +103,23 @@ namespace TalviNex.Tests
             Assert.Contains("12:00 Butterfly not drawable: Butterfly drawable again in 122 min", text);
             Assert.Contains("14:30 Butterfly drawn in 2.0 s: unlocked True [already in the encyclopedia]; Butterfly drawable again in 300 min", text);
         }
+    
+        [Fact]
+        public void ASavedEffectWhoseDefinitionIsGoneIsDroppedOnLoadAndTheRestComeBack()
+        {
+            StatusEffectsJob.Setup();
+            var body = StatusEffectsJob.Player.transform.GetChild(0).gameObject;
+            StatusEffectUtility.Apply(body, "MoveSpeed", StatusEffect.GiverType.Potion, null, null, null);
+            StatusEffectUtility.Apply(body, "StaminaFood", StatusEffect.GiverType.Food, StatusEffectsJob.Cookie, 30f, null);
+            var saver = body.GetComponent<StatusEffectSaver>();
+            for (var save = saver.Save(); save.MoveNext();) { }
+            var handler = body.GetComponent<StatusEffectHandler>();
+            handler.ReleaseAll();
+            Object.DestroyImmediate(StatusEffectDefinition.Get("MoveSpeed"));
+            for (var load = saver.Load(); load.MoveNext();) { }
+            Assert.Equal(new[] { "StaminaFood" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(handler.StatusEffects, e => e.DefinitionName)));
+            Assert.Same(StatusEffectsJob.Cookie, handler.StatusEffects[0].ObjectOfGiver);
+            Assert.Equal(1f, StatusEffectsJob.Player.GetComponent<MultipliedFloatGroup>().Multiplier);
+        }
     }
 }
