@@ -121,5 +121,15 @@ namespace TalviNex.Tests
             Assert.Same(StatusEffectsJob.Cookie, handler.StatusEffects[0].ObjectOfGiver);
             Assert.Equal(1f, StatusEffectsJob.Player.GetComponent<MultipliedFloatGroup>().Multiplier);
         }
+    
+        [Fact]
+        public void TheHubDotLightsForUnseenNewsAndOpeningShowsWhichPagesHaveIt()
+        {
+            var text = Run("hub");
+            Assert.Contains("quest message, nothing new: hub closed at y 0, dot off, map Playing; Note hidden, Quest hidden", text);
+            Assert.Contains("fish caught, quest message: hub closed at y 0, dot on,", text);
+            Assert.Contains("opened: hub open at y 40, dot on, map UI.ConsolidateInformation; Note shown usable dotted, Quest shown locked", text);
+            Assert.Contains("closed: hub closed at y 0, dot on, map Playing; Note hidden dotted, Quest hidden", text);
+        }
     }
 }

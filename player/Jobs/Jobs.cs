@@ -102,6 +102,7 @@ namespace TalviNex.Player
             ["cattoy"] = CatToyJob.Run,
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
+            ["hub"] = HubJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
             ["savebrowser"] = SaveBrowserJob.Run,
