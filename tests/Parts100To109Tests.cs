@@ -131,5 +131,26 @@ namespace TalviNex.Tests
             Assert.Contains("opened: hub open at y 40, dot on, map UI.ConsolidateInformation; Note shown usable dotted, Quest shown locked", text);
             Assert.Contains("closed: hub closed at y 0, dot on, map Playing; Note hidden dotted, Quest hidden", text);
         }
+    
+        [Fact]
+        public void AnOverrideReplacesTheTerrainsFeatureOfItsTypeAndExcludingGlobalsSilencesTheRest()
+        {
+            TerrainJob.Setup();
+            Object.DestroyImmediate(TerrainJob.Ellie.gameObject);
+            var go = new GameObject("Fox");
+            go.SetActive(false);
+            var fox = go.AddComponent<TalviNex.ContentFeatures.TerrainEffect.EntityTerrainFeatureHandler>();
+            var paw = Player.Rows.Make<TalviNex.ContentFeatures.TerrainEffect.NoiseSoundEffectorFeature>("<AudioID_FootstepNeutral>k__BackingField", "Paw_Grass");
+            Player.Rows.Set(fox, "TerrainFeatureOverrides", new object[] {
+                Player.Rows.Make<TerrainFeatureOverrideData>("TargetTerrainGUID", TerrainJob.Grass.TerrainGUID, "Features", new ITerrainFeature[] { paw }) });
+            go.SetActive(true);
+            TerrainJob.Ellie = fox;
+            Assert.EndsWith("[Paw_Grass]", TerrainJob.Walk(1, 1.5f));
+            Assert.EndsWith("[Step_Stone]", TerrainJob.Walk(3, 1.5f));
+            Player.Rows.Set(fox, "ExcludeGlobalSettings", true);
+            fox.ReloadTerrainFeatures();
+            Assert.EndsWith("[]", TerrainJob.Walk(3.5f, 1.5f));
+            Assert.EndsWith("[Paw_Grass]", TerrainJob.Walk(1, 1.5f));
+        }
     }
 }
