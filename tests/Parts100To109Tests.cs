@@ -152,5 +152,14 @@ namespace TalviNex.Tests
             Assert.EndsWith("[]", TerrainJob.Walk(3.5f, 1.5f));
             Assert.EndsWith("[Paw_Grass]", TerrainJob.Walk(1, 1.5f));
         }
+    
+        [Fact]
+        public void TheBrewingConfirmPopupStartsTheBrewOnlyFromItsBrewButton()
+        {
+            var text = Run("brewingstart");
+            Assert.Contains("auto, 3, may fail: 'Auto brew' (yellow), '3 potions', warning True; Brew: [page dimmed, page undimmed, brew], popup gone True", text);
+            Assert.Contains("by hand, 1: 'Brew by hand' (white), '1 potions', warning False; Back: [page dimmed, page undimmed], popup gone True", text);
+            Assert.Contains("by hand, 2: 'Brew by hand' (white), '2 potions', warning False; cancel: [page dimmed, page undimmed], popup gone True", text);
+        }
     }
 }

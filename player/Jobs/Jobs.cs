@@ -103,6 +103,7 @@ namespace TalviNex.Player
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
             ["hub"] = HubJob.Run,
+            ["brewingstart"] = BrewingStartJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
             ["savebrowser"] = SaveBrowserJob.Run,
