@@ -131,6 +131,8 @@ namespace TalviNex.Player
             ["cattoy"] = CatToyJob.Run,
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
+            ["hub"] = HubJob.Run,
+            ["brewingstart"] = BrewingStartJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
             ["savebrowser"] = SaveBrowserJob.Run,
