@@ -77,5 +77,18 @@ namespace TalviNex.Tests
             Assert.Contains("first batch: 0: 1000/3/3 09:30:00, version 2.5.0.0 | 1: 1000/3/2 09:30:00, version 2.5.0.0 | 2: not read", text);
             Assert.Contains("after the preload: 0: 1000/3/3 09:30:00, version 2.5.0.0 | 1: 1000/3/2 09:30:00, version 2.5.0.0 | 2: 1000/3/1 09:30:00", text);
         }
+    
+        [Fact]
+        public void MerchantTradesMoveGoodsAndMoneyWithinStockAndHerPurchaseLimit()
+        {
+            var text = Run("merchant");
+            Assert.Contains("Anna's stock: Herb x5, Gem x1; the witch has 1500 WitchMoney, Shell x10", text);
+            Assert.Contains("buy 3 Herb at 10: done -> stock Herb x2, Gem x1; 1470 WitchMoney, Shell x10, Herb x3", text);
+            Assert.Contains("buy 2 Gem at 160: StockIssue", text);
+            Assert.Contains("restocked: Herb x5, Gem x1", text);
+            Assert.Contains("sell 2 Herb at 6: done -> 1302 WitchMoney, Shell x10, Herb x3, Gem x1; <sprite name=WitchMoney>28", text);
+            Assert.Contains("sell 1 Gem at 128: PurchaseLimit -> 1302 WitchMoney", text);
+            Assert.Contains("sell 3 Herb at 6: done -> 1320 WitchMoney, Shell x10, Gem x1; <sprite name=WitchMoney>10", text);
+        }
     }
 }

@@ -89,6 +89,7 @@ namespace TalviNex.Player
             ["savebrowser"] = SaveBrowserJob.Run,
             ["popups"] = PopupsJob.Run,
             ["chapters"] = ChapterSelectJob.Run,
+            ["merchant"] = MerchantJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -84,6 +84,13 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
                 result = r.CanRemoveItem(result.Value);
                 if (!result.HasValue) return null;
             }
+            // No more than the named collection of this inventory holds can be removed from it.
+            var collection = itemInfo.ItemCollection;
+            if (collection != null && itemInfo.Item != null && m_ItemCollections.Contains(collection)) {
+                var held = itemInfo.ItemStack != null && collection.ContainsItemStack(itemInfo.ItemStack) ? itemInfo.ItemStack.Amount : collection.GetItemAmount(itemInfo.Item);
+                if (held <= 0) return null;
+                if (held < result.Value.Amount) result = new ItemInfo(result.Value, held);
+            }
             return result;
         }
 
