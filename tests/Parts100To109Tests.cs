@@ -85,5 +85,23 @@ namespace TalviNex.Tests
             Assert.Contains("call again while played with: False", text);
             Assert.Contains("toy moved to x 5, call: True, nearest that answered: Nabi", text);
         }
+    
+        [Fact]
+        public void LoadingASaveGrantsTheAchievementsItsProgressEarned()
+        {
+            Assert.Empty(AchievementsJob.LoadWith(0, 0));
+            Assert.Equal(new[] { "ACH_HAVE_GOLD_5000", "ACH_HAVE_LUNACOIN_5000", "ACH_HAVE_LUNACOIN_10000", "ACH_MAIN_QUEST_CLEAR_ESCAPE_TRAIN",
+                "ACH_MAIN_QUEST_CLEAR_START_WITCHHOUSE", "ACH_MAIN_QUEST_CLEAR_GREENFOREST", "ACH_MAIN_QUEST_CLEAR_FESTIVAL_PLAZA",
+                "ACH_MAIN_QUEST_CLEAR_RAINBOWFOREST", "ACH_TALK_BARTENDER" }, AchievementsJob.LoadWith(7000, 12000, (1400, 2), (327, 325)));
+        }
+    
+        [Fact]
+        public void SketchingUnlocksTheCreatureThenCountsItUpAfterItsCooldown()
+        {
+            var text = Run("quill");
+            Assert.Contains("09:00 Butterfly drawn in 2.0 s: unlocked True []; Butterfly drawable again in 300 min", text);
+            Assert.Contains("12:00 Butterfly not drawable: Butterfly drawable again in 122 min", text);
+            Assert.Contains("14:30 Butterfly drawn in 2.0 s: unlocked True [already in the encyclopedia]; Butterfly drawable again in 300 min", text);
+        }
     }
 }

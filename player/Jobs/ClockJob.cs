@@ -14,6 +14,12 @@ namespace TalviNex.Player
         public static void Setup()
         {
             Boot.Start(null, null);
+            Prepare();
+        }
+
+        /// <summary>The letter times and the quill's cooldown controller, on a booted game.</summary>
+        public static void Prepare()
+        {
             Resources.Unregister("LetterTimeSet");
             Resources.Register("LetterTimeSet", Rows.Asset<LetterTimeSet>("LetterTimeSet", "_letterTimes", new object[] {
                 new LetterTime("Dawn", 4, 0, 6, 0), new LetterTime("Day", 6, 0, 18, 0), new LetterTime("Evening", 18, 0, 21, 0), new LetterTime("Night", 21, 0, 4, 0) }));
