@@ -1,6 +1,10 @@
 // Parts 135-144: popups, settings, save browser, merchants, fishing flow, tool wheel.
 using System.IO;
+using System.Linq;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using PixelCrushers.DialogueSystem;
 using TalviNex.Player;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -89,6 +93,62 @@ namespace TalviNex.Tests
             Assert.Contains("sell 2 Herb at 6: done -> 1302 WitchMoney, Shell x10, Herb x3, Gem x1; <sprite name=WitchMoney>28", text);
             Assert.Contains("sell 1 Gem at 128: PurchaseLimit -> 1302 WitchMoney", text);
             Assert.Contains("sell 3 Herb at 6: done -> 1320 WitchMoney, Shell x10, Gem x1; <sprite name=WitchMoney>10", text);
+        }
+    
+        [Fact]
+        public void RestockTrimsASurplusAndWaitsForItsCondition()
+        {
+            MerchantJob.Setup();
+            var daily = MerchantJob.Anna.GetComponent<Inventory>().GetItemCollection("Daily");
+            var herb = daily.GetAllItemStacks().First(s => s.Item.ItemDefinition == PricesJob.Herb).Item;
+            daily.AddItem(herb, 4);
+            DialogueLua.SetVariable("AnnaRestock", false);
+            MerchantJob.Anna.RefreshCatalog(true);
+            Assert.Equal(9, daily.GetItemAmount(herb));
+            DialogueLua.SetVariable("AnnaRestock", true);
+            MerchantJob.Anna.RefreshCatalog(true);
+            Assert.Equal(5, daily.GetItemAmount(herb));
+        }
+
+        [Fact]
+        public void PurchaseLimitRefusesUnknownLevelsAndRefillsOnANewLevel()
+        {
+            MerchantJob.Setup();
+            var limiter = MerchantJob.Anna.PurchaseLimiter;
+            limiter.LimitLevel = 2;
+            Assert.Equal(0, limiter.LimitLevel);
+            Assert.Equal("구매 제한 없음.", limiter.GetSamplePurchaseLimitInformationString());
+            MerchantJob.Buy(PricesJob.Gem, 1);
+            MerchantJob.Buy(PricesJob.Herb, 5);
+            limiter.LimitLevel = 1;
+            Assert.Equal("sell 1 Gem at 128: PurchaseLimit", MerchantJob.Sell(PricesJob.Gem, 1));
+            Assert.Equal("sell 5 Herb at 6: done", MerchantJob.Sell(PricesJob.Herb, 5));
+            Assert.EndsWith(">10 남음.", limiter.GetSamplePurchaseLimitInformationString());
+            limiter.LimitLevel = 1;
+            Assert.EndsWith(">40 남음.", limiter.GetSamplePurchaseLimitInformationString());
+        }
+
+        [Fact]
+        public void ASaveOfAnUnreadableVersionIsListedWithoutItsData()
+        {
+            SaveBrowserJob.Setup();
+            SaveBrowserJob.Save(1);
+            Application.version = "unknown build";
+            SaveBrowserJob.Save(2);
+            Application.version = TitleScene.Version;
+            var lines = SaveBrowserJob.Load();
+            Assert.Contains("first batch: 0: no metadata | 1: 1000/3/1 09:30:00, version " + TitleScene.Version, lines);
+        }
+    
+        [Fact]
+        public void FishingFlowCatchesTheBitingFishOnlyWhenHookedInTime()
+        {
+            var text = Run("fishingflow");
+            Assert.Contains("cast at x 9: map UI.Fishing while casting; nothing to fish here, map Playing", text);
+            Assert.Contains("hooked before the bite: map Playing, fishing False, bag []", text);
+            Assert.Contains("bite: True\nhooked: map Mashing", text);
+            Assert.Contains("mashing: success; map UI; bag [Carp x1]; result Carp [★]", text);
+            Assert.Contains("carp caught 1 time(s)", text);
         }
     }
 }

@@ -108,6 +108,7 @@ namespace TalviNex.Player
             ["popups"] = PopupsJob.Run,
             ["chapters"] = ChapterSelectJob.Run,
             ["merchant"] = MerchantJob.Run,
+            ["fishingflow"] = FishingFlowJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -94,8 +94,14 @@ namespace UnityEngine
         public static int CapsuleCast(Vector2 origin, Vector2 size, CapsuleDirection2D capsuleDirection, float angle, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
         public static int CapsuleCast(Vector2 origin, Vector2 size, CapsuleDirection2D capsuleDirection, float angle, Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity) { results.Clear(); return 0; }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => null;
-        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, Collider2D[] results) => 0;
-        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        static IEnumerable<Collider2D> At(Vector2 point, ContactFilter2D f) => Colliders(f).Where(c => c.bounds.Contains(new Vector3(point.x, point.y, c.bounds.center.z)));
+        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, Collider2D[] results)
+        {
+            var n = 0;
+            foreach (var c in At(point, contactFilter)) if (n < results.Length) results[n++] = c;
+            return n;
+        }
+        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); results.AddRange(At(point, contactFilter)); return results.Count; }
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) => new Collider2D[0];
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => null;
         public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results) => 0;

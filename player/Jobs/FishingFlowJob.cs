@@ -1,0 +1,137 @@
+// Job 19 (143): the fishing flow. The witch casts at the pond (input moves to "UI.Fishing"), the fish chosen by the
+// zone bites after a while; hooking it starts the button-mashing game, whose success plays the catch effect, records
+// the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails.
+using System.IO;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using TalviNex.Terrain;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.Tilemaps;
+
+namespace TalviNex.Player
+{
+    public static class FishingFlowJob
+    {
+        public static FishingFlowController Flow;
+        public static Transform Target;
+        public static Inventory Bag;
+
+        public static void Setup()
+        {
+            var water = Rows.Asset<TerrainTile>("WaterTile", "TerrainGUID", "water-guid");
+            Resources.Unregister(TerrainSettings.ASSET_PATH);
+            Resources.Register(TerrainSettings.ASSET_PATH, Rows.Asset<TerrainSettings>("TerrainSettings", "_terrainData", new object[] {
+                Rows.Make<TerrainData>("Name", "Water", "GUID", water.TerrainGUID, "Tile", water, "Features", new ITerrainFeature[0]) }));
+            TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
+            var resultPopup = TalviNex.Player.Setup.Prefab("FishingResultPopup", go =>
+            {
+                var ok = UIJobs.Child(go, "OK").AddComponent<SelectableUiElement>();
+                UIJobs.Add<FishingResultPopup>(go, "_id", "FishingResultPopup", "_onCloseStarted", new UnityEngine.Events.UnityEvent(),
+                    "_onCompletelyClosed", new UnityEngine.Events.UnityEvent(), "_fishText", UIJobs.Child(go, "Fish").AddComponent<TMPro.TextMeshProUGUI>(),
+                    "_button", ok, "_firstSelection", ok);
+            });
+            FishingJob.Setup();
+            var map = new GameObject("Terrain", typeof(Grid), typeof(Tilemap), typeof(TerrainMetadata)).GetComponent<TerrainMetadata>();
+            for (int x = 0; x < 4; x++) map.BakedTilemap.SetTile(new Vector3Int(x, 0, 0), water);
+            FishingJob.Zone.gameObject.layer = 4;
+            FishingJob.Zone.transform.position = new Vector3(1, 0.25f, 0);
+
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            asset.AddActionMap("Playing");
+            asset.AddActionMap("UI");
+            asset.AddActionMap("UI.Fishing");
+            var mashing = asset.AddActionMap("Mashing");
+            var left = mashing.AddAction("Left", InputActionType.Button, "<Keyboard>/a");
+            var right = mashing.AddAction("Right", InputActionType.Button, "<Keyboard>/d");
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+
+            var witch = new GameObject("Witch");
+            witch.SetActive(false);
+            var bag = new FixedSizeItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main };
+            bag.SetNumberOfStacks(8);
+            Bag = witch.AddComponent<Inventory>();
+            Rows.Set(Bag, "m_ItemCollections", new System.Collections.Generic.List<ItemCollection> { bag });
+            witch.AddComponent<Opsive.UltimateInventorySystem.Exchange.CurrencyOwner>();
+            witch.AddComponent<InventoryIdentifier>();
+            Target = UIJobs.Child(witch, "CastPoint").transform;
+            var scanner = UIJobs.Add<TerrainScanner>(UIJobs.Child(witch, "Scanner"), "_targetTerrainTypes", new[] { water.TerrainGUID });
+            // The fisher sits under the bob, whose offset from the witch says where the fishing UI goes.
+            var bob = UIJobs.Child(witch, "Bob");
+            bob.transform.localPosition = new Vector3(1, 0, 0);
+            var fisher = UIJobs.Add<Fisher>(UIJobs.Child(bob, "Fisher"), "_targetPointTransform", Target, "_terrainScanner", scanner);
+
+            var game = UIJobs.Child(witch, "ButtonMashing");
+            var controller = UIJobs.Add<ButtonMashingController>(game, "_inputActionReferences", new[] { InputActionReference.Create(left), InputActionReference.Create(right) },
+                "_mashingType", MashingType.Sequential);
+            var value = UIJobs.Add<ButtonMashingValueController>(game, "_buttonMashingController", controller);
+            value.PlusValue = 20; value.MinusValue = 10; value.DefaultValue = 40; value.MaxValue = 100;
+
+            var ui = UIJobs.Child(witch, "FishingUI");
+            var positions = System.Array.CreateInstance(Rows.Nested(typeof(FishingUIPositionSetter), "FishingUIPositionData"), 0);
+            var flow = UIJobs.Add<FishingFlow>(UIJobs.Child(witch, "Flow"), "_waitRange", new Vector2(1, 2), "_touchCountRange", new Vector2Int(1, 1), "_hookWindow", 1f);
+            var effect = (FishingResultEffect)TalviNex.Player.Setup.Fill(UIJobs.Child(witch, "Effect").AddComponent<FishingResultEffect>(), 1);
+            Rows.Set(effect, "_fishResultPopupBase", resultPopup.GetComponent<FishingResultPopup>());
+            var mashingGame = UIJobs.Add<FishingButtonMashingController>(UIJobs.Child(witch, "Mashing"), "_buttonMashingController", controller, "_mashingActionMap", "Mashing");
+            Flow = UIJobs.Add<FishingFlowController>(witch, "_fisher", fisher, "_fishingUIPositionSetter", UIJobs.Add<FishingUIPositionSetter>(ui, "_fishingUIPositionData", positions),
+                "_fishingResultEffect", effect, "_fishingButtonMashingController", mashingGame, "_fishingFlow", flow,
+                "_playerAnimator", witch.AddComponent<Animator>(), "_toolAnimator", UIJobs.Child(witch, "Rod").AddComponent<Animator>());
+            Rows.Set(mashingGame, "_fishingFlowController", Flow);
+            // The fishing UI shows from the start of fishing to its end, as the prefab's events switch it.
+            Flow.FishingStartEvent += () => ui.SetActive(true);
+            Flow.FishingEndEvent += () => ui.SetActive(false);
+            ui.SetActive(false);
+            witch.SetActive(true);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        static string Map() => GameInputManager.PlayerInput.currentActionMap.name;
+
+        /// <summary>Casts at <paramref name="x"/>; returns what happened up to the bite (or the failed cast).</summary>
+        public static string Cast(float x)
+        {
+            Target.position = new Vector3(x, 0.25f, 0);
+            var result = "";
+            System.Action failed = () => result = "nothing to fish here";
+            Flow.OnTryFishingFail += failed;
+            Flow.TryFishing();
+            var during = Map();
+            PlayerLoopRunner.RunUntil(() => result.Length > 0 || Flow.IsFishing, 300);
+            Flow.OnTryFishingFail -= failed;
+            return $"cast at x {x}: map {during} while casting; " + (result.Length > 0 ? result + $", map {Map()}" : $"fishing {Flow.IsFishing}");
+        }
+
+        public static bool WaitForBite() => PlayerLoopRunner.RunUntil(() => Object.FindObjectOfType<FishingFlow>().CanHook, 600);
+
+        public static string Mash(string keys)
+        {
+            var line = "";
+            Flow.OnFishingSuccess += () => line += " success";
+            Flow.OnFishingFail += () => line += " fail";
+            Flow.OnFishingEnd += () => line += " end";
+            foreach (var key in keys.Split(' ')) { InputSystem.QueueKey(key); PlayerLoopRunner.RunFrames(2); }
+            PlayerLoopRunner.RunSeconds(3);
+            return line.Trim();
+        }
+
+        static string Bag_() => string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(Bag.MainItemCollection.GetAllItemStacks(), s => s.Amount > 0), s => $"{s.Item.name} x{s.Amount}"));
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            output.WriteLine(Cast(9));
+            output.WriteLine(Cast(1));
+            Flow.TryCatch();
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"hooked before the bite: map {Map()}, fishing {Flow.IsFishing}, bag [{Bag_()}]");
+            output.WriteLine(Cast(1));
+            output.WriteLine($"bite: {WaitForBite()}");
+            Flow.TryCatch();
+            output.WriteLine($"hooked: map {Map()}");
+            output.WriteLine($"mashing: {Mash("a d a d a d")}; map {Map()}; bag [{Bag_()}]; result {string.Join(" | ", Program.ScreenTexts())}");
+            FishingRecordDataHandler.TryGetFishRecordData(FishingJob.Carp, out var carp);
+            output.WriteLine($"carp caught {carp?.TotalCatchCount ?? 0} time(s)");
+            return 0;
+        }
+    }
+}
