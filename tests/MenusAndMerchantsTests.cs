@@ -150,5 +150,13 @@ namespace TalviNex.Tests
             Assert.Contains("mashing: success; map UI; bag [Carp x1]; result Carp [★]", text);
             Assert.Contains("carp caught 1 time(s)", text);
         }
+    
+        [Fact]
+        public void BrewingResultsShowTheBonusAndWhatIsLeftAndWaitForThePlayer()
+        {
+            var text = Run("brewingresult");
+            Assert.Contains("success: Brewed by hand | Sleep Potion_Name | 87 | +2, bonus shown True; closed, brewing goes on True", text);
+            Assert.Contains("failure: Brewed automatically, left: Deficient, Disabled, hidden; closed, brewing goes on True", text);
+        }
     }
 }

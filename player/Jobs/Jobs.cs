@@ -109,6 +109,7 @@ namespace TalviNex.Player
             ["chapters"] = ChapterSelectJob.Run,
             ["merchant"] = MerchantJob.Run,
             ["fishingflow"] = FishingFlowJob.Run,
+            ["brewingresult"] = BrewingResultJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

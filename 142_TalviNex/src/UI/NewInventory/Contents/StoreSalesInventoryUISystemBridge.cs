@@ -300,13 +300,17 @@ namespace TalviNex.UI.NewInventory.Contents
                     yield break;
                 }
 
-                // Any failure other than PurchaseLimit shows no phrase and never calls
-                // ShowDialogueCoroutine, so _salesFlowSequence stays set and taps and cancel
-                // remain blocked.
+                // Any failure other than PurchaseLimit shows no phrase; the sale still ends and the
+                // inventory view comes back.
                 Debug.Log($"[{nameof(StoreSalesInventoryUISystemBridge)}] 아이템 판매에 실패했습니다. {report.FailReason}");
                 if (report.FailReason is FailReason.PurchaseLimit)
                 {
                     yield return ShowDialogueCoroutine(MerchantDialoguePack.MerchantPhrases.PurchaseLimit);
+                }
+                else
+                {
+                    _salesFlowSequence = null;
+                    ReturnToPlayerInventory();
                 }
             }
             // Shared exit of the flow: it ends the sale and restores the inventory view.
