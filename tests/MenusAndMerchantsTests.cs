@@ -158,5 +158,13 @@ namespace TalviNex.Tests
             Assert.Contains("success: Brewed by hand | Sleep Potion_Name | 87 | +2, bonus shown True; closed, brewing goes on True", text);
             Assert.Contains("failure: Brewed automatically, left: Deficient, Disabled, hidden; closed, brewing goes on True", text);
         }
+    
+        [Fact]
+        public void FinishedDeliveryPaysAndClosesTheOrderOnlyAfterThePopupCloses()
+        {
+            var text = Run("deliverycomplete");
+            Assert.Contains("shown: Coins x120 | Baker Bertha; order open True, the witch has 0 coins", text);
+            Assert.Contains("callback after: order open False, the witch has 120 coins", text);
+        }
     }
 }

@@ -110,6 +110,7 @@ namespace TalviNex.Player
             ["merchant"] = MerchantJob.Run,
             ["fishingflow"] = FishingFlowJob.Run,
             ["brewingresult"] = BrewingResultJob.Run,
+            ["deliverycomplete"] = DeliveryCompleteJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
