@@ -139,6 +139,10 @@ namespace TalviNex.Player
             ["popups"] = PopupsJob.Run,
             ["chapters"] = ChapterSelectJob.Run,
             ["brewing"] = BrewingJob.Run,
+            ["merchant"] = MerchantJob.Run,
+            ["fishingflow"] = FishingFlowJob.Run,
+            ["brewingresult"] = BrewingResultJob.Run,
+            ["deliverycomplete"] = DeliveryCompleteJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
