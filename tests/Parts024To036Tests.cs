@@ -58,5 +58,17 @@ namespace TalviNex.Tests
                 "Letter: 'A Sealed Letter', 'Letter_Description'",
             }, FormattersJob.Run());
         }
+        [Fact]
+        public void LogsAreSavedPerSchemaAndPendingThenPackedIntoOutboxes()
+        {
+            Assert.Equal(new[]
+            {
+                "written: Consent, RuntimePlatform, UnstuckTeleport, UnstuckTeleport",
+                "saved: GL/Consent.jsonl (1), GL/Pending_Global.jsonl (2), GL/RuntimePlatform.jsonl (1), IG/5a7e11d2/UnstuckTeleport.jsonl (2), IG/Pending_5a7e11d2.jsonl (2)",
+                "outboxes made: GL/Consent.jsonl (1), GL/Outbox_Global.jsonl (2), GL/RuntimePlatform.jsonl (1), IG/5a7e11d2/UnstuckTeleport.jsonl (2), IG/Outbox_5a7e11d2.jsonl (2)",
+                "first in-game outbox line decoded: {\"Location\":\"Village\",\"Coordinate\":{\"X\":1.0,\"Y\":2.0,\"Z\":0.0},\"CurrentSaveFileID\":\"5a7e11d2c0ffee00\"",
+                "another global save and outbox: Consent.jsonl (2), Outbox_Global.jsonl (3), RuntimePlatform.jsonl (1)",
+            }, LogsJob.Run());
+        }
     }
 }

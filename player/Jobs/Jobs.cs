@@ -81,6 +81,7 @@ namespace TalviNex.Player
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
             ["formatters"] = FormattersJob.Run,
+            ["logs"] = LogsJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
