@@ -70,5 +70,21 @@ namespace TalviNex.Tests
                 "another global save and outbox: Consent.jsonl (2), Outbox_Global.jsonl (3), RuntimePlatform.jsonl (1)",
             }, LogsJob.Run());
         }
+        [Fact]
+        public void MoversStopAtAvoidedBlockersPlayPathsFromWhereTheyStandAndWeaveThroughUnvisitedNodes()
+        {
+            Assert.Equal(new[]
+            {
+                "right at 4/s for 1 s toward the wall: (1.68, 0.00)",
+                "up and right for 0.5 s: (1.82, 1.41)",
+                "wall tag no longer avoided, right for 0.5 s: (3.82, 1.41)",
+                "disabled: (3.82, 1.41)",
+                "path from (1, 0) after 1 s: (1.95, 2.00)",
+                "after 2.5 s: (5.00, 2.00)",
+                "played again at double speed, 0.5 s: (6.00, 4.00)",
+                "disabled (tween killed) 1 s later: (6.00, 4.00)",
+                "weave-around picks toward (10, 0): Near, Side, Far, Near; after a reset: Near",
+            }, MoversJob.Run());
+        }
     }
 }

@@ -92,6 +92,7 @@ namespace TalviNex.Player
             ["escape"] = EscapeJob.Run,
             ["formatters"] = FormattersJob.Run,
             ["logs"] = LogsJob.Run,
+            ["movers"] = MoversJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["balloon"] = BalloonJob.Run,

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Collider2D (Unity Physics2D module): shape settings kept; no contacts are simulated, so
-// overlap and cast queries find nothing.
+// Stand-in for UnityEngine.Collider2D (Unity Physics2D module): shape settings kept; no contacts are simulated; Cast sweeps
+// the collider's bounds against the other colliders' bounds, the other overlap and cast queries find nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,9 +29,21 @@ namespace UnityEngine
         public int OverlapCollider(ContactFilter2D contactFilter, List<Collider2D> results) => Physics2D.OverlapCollider(this, contactFilter, results);
         public int Overlap(ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
         public int Overlap(ContactFilter2D contactFilter, Collider2D[] results) => 0;
-        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) => 0;
-        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) => 0;
-        public int Cast(Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) { results.Clear(); return 0; }
+        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true) =>
+            Cast(direction, new ContactFilter2D { useTriggers = Physics2D.queriesHitTriggers }, results, distance, ignoreSiblingColliders);
+        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true)
+        {
+            var hits = Physics2D.Sweep(this, direction, contactFilter, distance, ignoreSiblingColliders);
+            int n = System.Math.Min(hits.Count, results.Length);
+            hits.CopyTo(0, results, 0, n);
+            return n;
+        }
+        public int Cast(Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true)
+        {
+            results.Clear();
+            results.AddRange(Physics2D.Sweep(this, direction, contactFilter, distance, ignoreSiblingColliders));
+            return results.Count;
+        }
         public int Raycast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
         public int Raycast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
         public int Raycast(Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity) { results.Clear(); return 0; }

@@ -66,6 +66,26 @@ namespace UnityEngine
             t = near;
             return near <= far;
         }
+        // A collider swept along a direction: each other collider's bounds grown by its extents, hit by a ray from its centre; nearest first.
+        internal static List<RaycastHit2D> Sweep(Collider2D self, Vector2 direction, ContactFilter2D filter, float distance, bool ignoreSiblings)
+        {
+            var hits = new List<RaycastHit2D>();
+            Bounds own = self.bounds;
+            var d = direction.normalized;
+            foreach (var c in Colliders(filter))
+            {
+                if (c == self || ignoreSiblings && c.attachedRigidbody != null && c.attachedRigidbody == self.attachedRigidbody) continue;
+                var b = c.bounds;
+                b.Expand(own.size);
+                if (!Hit(b, own.center, d, out var t) || t > distance) continue;
+                var p = (Vector2)own.center + d * t;
+                var n = Mathf.Abs(p.x - b.center.x) * b.extents.y >= Mathf.Abs(p.y - b.center.y) * b.extents.x
+                    ? new Vector2(Mathf.Sign(p.x - b.center.x), 0) : new Vector2(0, Mathf.Sign(p.y - b.center.y));
+                hits.Add(new RaycastHit2D { collider = c, distance = t, centroid = p, normal = n, point = p - Vector2.Scale(n, own.extents), fraction = float.IsInfinity(distance) ? 0 : t / distance });
+            }
+            hits.Sort((x, y) => x.distance.CompareTo(y.distance));
+            return hits;
+        }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
             RaycastHit2D best = default;
