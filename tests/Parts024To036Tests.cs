@@ -86,5 +86,17 @@ namespace TalviNex.Tests
                 "weave-around picks toward (10, 0): Near, Side, Far, Near; after a reset: Near",
             }, MoversJob.Run());
         }
+        [Fact]
+        public void AThemesCandyRewardRaisesCandyPricesByItsMultiplierNeverBelowOneAndIsReceivedAsABool()
+        {
+            Assert.Equal(new[]
+            {
+                "Green Forest candy rewards: greenforest-candy-60 at 60%, greenforest-candy-100 at 100%; multipliers: Green Forest 1.5, Rainbow Forest 1",
+                "no candy research: BerryCandy sells for 20, RainbowCandy sells for 20",
+                "berry candy task tier 2 (2/4): reached False; BerryCandy sells for 20",
+                "tiers 3 and 4 (3/4, 4/4): reached True, True; BerryCandy sells for 30, RainbowCandy sells for 20",
+                "Lua: received False; marked, received True; rainbow received False",
+            }, ThemesJob.Run());
+        }
     }
 }

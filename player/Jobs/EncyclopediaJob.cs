@@ -40,7 +40,7 @@ namespace TalviNex.Player
         public static void Setup()
         {
             GlobalVariablesJob.Setup(GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0), GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0),
-                GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0), GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0),
+                GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false), GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false),
                 GlobalVariablesJob.Variable(GlobalVariableData.Type.String, ""));
             PlayerPrefs.DeleteAll();
             var statics = ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset"));

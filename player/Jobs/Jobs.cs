@@ -93,6 +93,7 @@ namespace TalviNex.Player
             ["formatters"] = FormattersJob.Run,
             ["logs"] = LogsJob.Run,
             ["movers"] = MoversJob.Run,
+            ["themes"] = ThemesJob.Run,
             ["presents"] = PresentsJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["balloon"] = BalloonJob.Run,

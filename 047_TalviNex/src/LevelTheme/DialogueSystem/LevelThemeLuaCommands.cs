@@ -31,13 +31,13 @@ namespace TalviNex.LevelTheme.DialogueSystem {
         }
 
         /// <summary>
-        /// Received state lives in the Int global variable the reward names (non-zero: received),
-        /// separate from whether the reward was reached.
+        /// Received state lives in a global variable named per reward, separate from whether the
+        /// reward was reached.
         /// </summary>
         [LuaMethod(LUA_IS_REWARD_RECEIVED, "'rewardID'에 할당 된 글로벌 변수가 참인 지 검사합니다. (수령 상태 저장 변수)")]
         private static bool IsReceived(string rewardID)
         {
-            return GlobalVariable.Get<int>(Encyclopedia.GetThemeRewardReceivedVariableByID(rewardID)) != 0;
+            return GlobalVariable.Get<bool>(Encyclopedia.GetThemeRewardReceivedVariableByID(rewardID));
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace TalviNex.LevelTheme.DialogueSystem {
         [LuaMethod(LUA_MARK_RECEIVE_REWARD, "'rewardID'를 가진 보상의 글로벌 변수를 참으로 바꿉니다. (수령 상태 저장 변수)")]
         private static void MarkReceived(string rewardID)
         {
-            GlobalVariable.Set(Encyclopedia.GetThemeRewardReceivedVariableByID(rewardID), 1);
+            GlobalVariable.Set(Encyclopedia.GetThemeRewardReceivedVariableByID(rewardID), true);
         }
 
 
