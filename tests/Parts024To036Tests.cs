@@ -1,5 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using TalviNex.MailSystem;
 using TalviNex.Player;
+using TalviNex.Time;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -97,6 +104,97 @@ namespace TalviNex.Tests
                 "tiers 3 and 4 (3/4, 4/4): reached True, True; BerryCandy sells for 30, RainbowCandy sells for 20",
                 "Lua: received False; marked, received True; rainbow received False",
             }, ThemesJob.Run());
+        }
+        [Fact]
+        public void AMailsAssetIsReleasedOnlyWithTheLastMailOfItsCatalog()
+        {
+            MailJob.Setup();
+            MailBoxData.SendMail("Welcome");
+            MailBoxData.SendMail("Welcome");
+            PlayerLoopRunner.RunFrames(2);
+            MailBoxData.TryRemoveMailAtIndex(0);
+            var keptWhileOneRemains = MailBoxData.TryGetMailAssetByCatalogID("Welcome", out _);
+            MailBoxData.TryRemoveMailAtIndex(0);
+            Assert.True(keptWhileOneRemains);
+            Assert.False(MailBoxData.TryGetMailAssetByCatalogID("Welcome", out _));
+            MailBoxData.SendMail("Welcome");
+            PlayerLoopRunner.RunFrames(2);
+            Assert.True(MailBoxData.TryGetMailAssetByCatalogID("Welcome", out _));
+        }
+
+        [Fact]
+        public void AMailReceivedIntoAFullBagKeepsWhatDidNotFitForTheNextTry()
+        {
+            MailJob.Setup();
+            foreach (var name in new[] { "Stone", "Shell" }) InventorySystemManager.RegisterItemDefinition(ItemDefinition.Create(name, null));
+            var inventory = InventoryUtility.PlayerInventory;
+            foreach (var name in new[] { "Cookie", "Ribbon", "Stone", "Shell" })
+                InventoryUtility.AddItem(inventory, new ItemInfo(InventorySystemManager.CreateItem(InventorySystemManager.GetItemDefinition(name)), 1));
+            MailBoxData.SendMail("Welcome");
+            PlayerLoopRunner.RunFrames(2);
+            MailBoxData.TryReceiveMailItemAtIndex(0, out var fullyWhenFull);
+            MailBoxData.TryGetMailDataFromIndex(0, out var mail);
+            Assert.False(fullyWhenFull);
+            Assert.Equal(3, mail.ItemIDWithAmount[0].Amount);
+            Assert.True(mail.State.HasFlag(Mail.MailState.ContainsItem));
+            var stone = inventory.MainItemCollection.GetAllItemStacks().First(stack => stack.Item?.ItemDefinition.name == "Stone");
+            inventory.RemoveItem(stone.Item, 1);
+            MailBoxData.TryReceiveMailItemAtIndex(0, out var fullyWithRoom);
+            Assert.True(fullyWithRoom);
+            Assert.Equal(0, mail.ItemIDWithAmount[0].Amount);
+            Assert.False(mail.State.HasFlag(Mail.MailState.ContainsItem));
+            Assert.Equal(3, InventoryUtility.GetItemCount(null, "Herb"));
+        }
+
+        [Fact]
+        public void FriendshipLettersCycleThroughEveryCandidateThenRestartWithoutRepeatingTheLast()
+        {
+            MailJob.Setup();
+            Friendship.FriendshipHandler.SetFriendshipLevel("Anna", 2);
+            var container = Rows.Asset<MailCatalogContainer>("Letters", "_catalogs", new object[] {
+                new MailCatalog("FriendshipRewardMail_Anna_01"), new MailCatalog("FriendshipRewardMail_Anna_02"), new MailCatalog("FriendshipRewardMail_Bob_01"),
+                new MailCatalog("FriendshipRewardMail_Anna") });
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 1, 1, 6, 0, 0));
+            var picks = new List<string>();
+            Random.InitState(11);
+            for (int day = 0; day < 200 && picks.Count < 4; day++)
+            {
+                if (FriendshipRewardMailHandler.TryGetRandomMail(container, out var catalog)) picks.Add(catalog.ID);
+                TimeManager.SetCurrentTime(TimeManager.CurrentTime + GameTime.FromHours(24 * 3));
+            }
+            Assert.Equal(4, picks.Count);
+            Assert.All(picks, id => Assert.StartsWith("FriendshipRewardMail_Anna_0", id));
+            Assert.NotEqual(picks[0], picks[1]);
+            Assert.NotEqual(picks[1], picks[2]);
+            Assert.NotEqual(picks[2], picks[3]);
+        }
+
+        [Fact]
+        public void WithMorePreferentialPostsThanTheBoardHoldsOnlyPreferentialOnesArePosted()
+        {
+            NoticeBoardJob.Setup();
+            foreach (var id in new[] { "Festival", "Wedding" })
+                Resources.Register("Post/" + id, Rows.Asset<Post>(id, "ID", id, "Type", Post.PostType.Normal, "IsPreferential", true));
+            typeof(PostManager).GetMethod("Initialize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+            var posted = PostManager.GetPublishablePostsWithIndex(2).Select(post => post.ID).ToList();
+            Assert.Equal(2, posted.Count);
+            Assert.All(posted, id => Assert.Contains(id, new[] { "LostCat", "Festival", "Wedding" }));
+        }
+
+        [Fact]
+        public void AnEmptyGlobalPendingFileIsRemovedWithoutAnOutbox()
+        {
+            Boot.Start(null, null);
+            var folder = LogManager.GlobalLogPendingPath;
+            void Pack() { var task = OutboxMaker.MakeGlobalLogOutboxAsync(); PlayerLoopRunner.RunUntil(() => task.IsCompleted, 600); }
+            LogManager.SaveGlobalLogs();
+            Pack();
+            File.Delete(Path.Combine(folder, "Outbox_Global.jsonl"));
+            LogManager.SaveGlobalLogs();
+            Assert.True(File.Exists(Path.Combine(folder, LogManager.GlobalLogPendingFileName)));
+            Pack();
+            Assert.False(File.Exists(Path.Combine(folder, LogManager.GlobalLogPendingFileName)));
+            Assert.False(File.Exists(Path.Combine(folder, "Outbox_Global.jsonl")));
         }
     }
 }

@@ -82,6 +82,7 @@ namespace TalviNex.Player
             var bag = new FixedSizeItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main };
             bag.SetNumberOfStacks(4);
             Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { bag });
+            player.GetComponent<Inventory>().AddRestriction(new FixedSizeItemCollectionStackSizeRestriction());
             player.AddComponent<CurrencyOwner>();
             player.AddComponent<InventoryIdentifier>();
             player.SetActive(true);
