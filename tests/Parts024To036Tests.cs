@@ -45,13 +45,14 @@ namespace TalviNex.Tests
             {
                 "start: exit known False",
                 "through the gate and stuck: exit known True; Forest at (30.00, -12.00, 0.00), uses left 2, cooldown 0",
-                "escaped: Forest at (8.00, 2.00, 0.00), uses left 1, cooldown 2",
+                "menu open True, popup: Uses left: <color=#000000>2</color> | Wait: <color=#000000>0</color> s | Escape to the last gate?; selected No, right of it Yes",
+                "yes: menu open False; escaped: Forest at (8.00, 2.00, 0.00), uses left 1, cooldown 3",
                 "cooldown steps 3 2 1 0",
                 "escaped again: Forest at (8.00, 2.00, 0.00), uses left 0, cooldown 2",
-            }, lines.GetRange(0, 5));
-            Assert.StartsWith("no uses left: Forest at (8.00, 2.00, 0.00), uses left 0, cooldown 2, clock 1000/6/11 02:", lines[5]);
-            Assert.Equal("after the sleep: uses left 2", lines[6]);
-            Assert.StartsWith("unstuck logs: 3, first {\"Location\":\"Forest\",\"Coordinate\":{\"X\":30.0,\"Y\":-12.0", lines[7]);
+            }, lines.GetRange(0, 6));
+            Assert.StartsWith("no uses left: Forest at (8.00, 2.00, 0.00), uses left 0, cooldown 2, clock 1000/6/11 02:", lines[6]);
+            Assert.Equal("after the sleep: uses left 2", lines[7]);
+            Assert.StartsWith("unstuck logs: 3, first {\"Location\":\"Forest\",\"Coordinate\":{\"X\":30.0,\"Y\":-12.0", lines[8]);
         }
 
         [Fact]
@@ -195,6 +196,23 @@ namespace TalviNex.Tests
             Pack();
             Assert.False(File.Exists(Path.Combine(folder, LogManager.GlobalLogPendingFileName)));
             Assert.False(File.Exists(Path.Combine(folder, "Outbox_Global.jsonl")));
+        }
+        [Fact]
+        public void TheEscapePopupLocksYesDuringTheCooldownAndUnlocksItWhenTheCooldownEnds()
+        {
+            EscapeJob.Setup();
+            GatesJob.Pass();
+            EscapeJob.Manager.Escape();
+            PlayerLoopRunner.RunSeconds(1.5f);
+            Object.FindObjectOfType<TalviNex.Core.EmergencyEscape.EmergencyEscapePopupCaller>().OpenPopup();
+            PlayerLoopRunner.RunSeconds(0.5f);
+            var no = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<SelectableUiElement>();
+            Assert.Null(no.navigation.selectOnRight);
+            Assert.Contains("Still cooling down.", Program.ScreenTexts());
+            PlayerLoopRunner.RunSeconds(2.5f);
+            Assert.Equal("Yes", no.navigation.selectOnRight?.name);
+            Assert.Contains("Escape to the last gate?", Program.ScreenTexts());
+            Assert.Contains("Wait: <color=#000000>0</color> s", Program.ScreenTexts());
         }
     }
 }

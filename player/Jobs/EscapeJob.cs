@@ -1,5 +1,5 @@
 // Job 10 (026, 027): escape when stuck. After a level entry the escape manager knows the last gate's exit; each escape
-// (from the menu's popup caller) writes an unstuck log, fades and teleports there, spends a use kept in a global
+// (from the menu's popup caller, confirmed in its popup, which closes the menu) writes an unstuck log, fades and teleports there, spends a use kept in a global
 // variable and restarts the cooldown; with no uses left it jumps the clock to the forced-sleep time instead, and the
 // end of a sleep's fade-in refills the uses.
 using System.Collections.Generic;
@@ -9,6 +9,10 @@ using TalviNex.Core.EmergencyEscape;
 using TalviNex.Core.WallClimbing;
 using TalviNex.Time;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Components;
+using UnityEngine.Localization.Settings;
 
 namespace TalviNex.Player
 {
@@ -16,9 +20,43 @@ namespace TalviNex.Player
     {
         public static EmergencyEscapeManager Manager;
 
+        static LocalizeStringEvent Text(GameObject parent, string name, string entry)
+        {
+            var go = UIJobs.Child(parent, name);
+            go.AddComponent<TMPro.TextMeshProUGUI>();
+            var text = go.AddComponent<LocalizeStringEvent>();
+            text.StringReference = new LocalizedString("UI", entry);
+            return text;
+        }
+
+        /// <summary>The escape popup's prefab (texts, yes/no buttons, the locked-yes mark) and its strings.</summary>
+        static void Popup()
+        {
+            foreach (var (key, text) in new[] { ("Escape.Remain", "Uses left: {0}"), ("Escape.Cooldown", "Wait: {0} s"), ("Escape.Use", "Escape to the last gate?"),
+                ("Escape.Home", "Escape to the witch house?"), ("Escape.Event", "Not now."), ("Escape.Wait", "Still cooling down."), ("Escape.Sleep", "You will fall asleep.") })
+                LocalizationSettings.RegisterString("UI", key, text);
+            TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
+            TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/EmergencyEscapePopup", go =>
+            {
+                UIJobs.Child(go, "Background");
+                var no = UIJobs.Child(go, "No").AddComponent<SelectableUiElement>();
+                var yes = UIJobs.Child(go, "Yes").AddComponent<SelectableUiElement>();
+                var animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController();
+                UIJobs.Add<EmergencyEscapePopup>(go, "_id", "EmergencyEscapePopup", "_windowAnimator", animator, "_firstSelection", no, "_yesButton", yes, "_noButton", no,
+                    "_remainCountLocalizeStringEvent", Text(go, "Remain", "Escape.Remain"), "_cooldownLocalizeStringEvent", Text(go, "Cooldown", "Escape.Cooldown"),
+                    "_informationLocalizeStringEvent", Text(go, "Information", "Escape.Use"), "_yesButtonDeactivateIndicator", UIJobs.Child(go, "YesLocked"),
+                    "_useCheckString", new LocalizedString("UI", "Escape.Use"), "_teleportWitchHouseString", new LocalizedString("UI", "Escape.Home"),
+                    "_cannotEscapeEventString", new LocalizedString("UI", "Escape.Event"), "_cannotEscapeCooldownString", new LocalizedString("UI", "Escape.Wait"),
+                    "_cannotEscapeForceSleepString", new LocalizedString("UI", "Escape.Sleep"));
+            });
+        }
+
         public static void Setup()
         {
+            Popup();
             GatesJob.Setup();
+            UIJobs.InputMaps("Gameplay", "UI");
             // The climber (not climbing; its own update needs the body the wall-climb job builds).
             var climber = new GameObject("Climber").AddComponent<NewWallClimber>();
             climber.enabled = false;
@@ -35,6 +73,11 @@ namespace TalviNex.Player
             Rows.Set(Manager, "_escapeCooldown", 3f);
             Object.DontDestroyOnLoad(go);
             go.SetActive(true);
+            // The game menu's panel with the escape entry's popup caller.
+            var menu = new GameObject("GameMenu").AddComponent<UIPanel>();
+            menu.Initialize(null, true);
+            Rows.Set(menu.gameObject.AddComponent<EmergencyEscapePopupCaller>(), "_menuUIPanel", menu);
+            Object.DontDestroyOnLoad(menu.gameObject);
             TimeManager.SetCurrentTime(new GameDateTime(1000, 6, 10, 15, 0, 0));
         }
 
@@ -53,9 +96,16 @@ namespace TalviNex.Player
             GatesJob.Pass();
             player.transform.position = new Vector3(30, -12, 0);
             lines.Add($"through the gate and stuck: exit known {Manager.ExitPositionExist}; {State()}");
-            Manager.Escape();
+            var menu = Object.FindObjectOfType<EmergencyEscapePopupCaller>();
+            menu.GetComponent<UIPanel>().Open();
+            menu.OpenPopup();
             PlayerLoopRunner.RunSeconds(1.5f);
-            lines.Add($"escaped: {State()}");
+            var no = EventSystem.current.currentSelectedGameObject.GetComponent<SelectableUiElement>();
+            lines.Add($"menu open {menu.GetComponent<UIPanel>().IsOpened}, popup: {string.Join(" | ", Program.ScreenTexts())}; selected {no.name}, right of it {no.navigation.selectOnRight?.name ?? "nothing"}");
+            EventSystem.current.SetSelectedGameObject(no.navigation.selectOnRight.gameObject);
+            ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunSeconds(2f);
+            lines.Add($"yes: menu open {menu.GetComponent<UIPanel>().IsOpened}; escaped: {State()}");
             PlayerLoopRunner.RunSeconds(3f);
             lines.Add($"cooldown steps {string.Join(" ", cooldowns)}");
             Manager.Escape();

@@ -29,6 +29,9 @@ namespace TalviNex.Player
             // Logs/<player8> under the persistent data path the storages read when they were made.
             var root = Path.GetDirectoryName(LogManager.GlobalLogPendingPath);
             if (Directory.Exists(root)) Directory.Delete(root, true);
+            // Logs other systems wrote since the process started are dropped, as a new session does.
+            LogManager.Clear<InGameLogStorage>();
+            LogManager.Clear<GlobalLogStorage>();
             var lines = new List<string>();
             var written = new List<string>();
             LogManager.OnLogWritten += log => written.Add(log.SchemaName);
