@@ -56,7 +56,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void FormatterAssetsNameBoxesByPoolAndRecipesByTheirOutput()
+        public void FormatterAssetsNameBoxesByPoolRecipesByTheirOutputAndPropsByThemeAndCategory()
         {
             Assert.Equal(new[]
             {
@@ -65,6 +65,8 @@ namespace TalviNex.Tests
                 "ChairRecipe: 'Chair Recipe', 'ChairRecipe_Description'",
                 "Letter: 'A Sealed Letter', 'Letter_Description'",
             }, FormattersJob.Run());
+            Assert.Equal("Chair01: 'Forest Chair'; Chair01_Red: 'Forest Chair*'; Lamp01: 'Lamp of the Forest'; CarpFrame: 'Frame with Fish_Carp (Fish)'; Ghost: 'Ghost_Name'",
+                FormattersJob.PropNames().Single());
         }
         [Fact]
         public void LogsAreSavedPerSchemaAndPendingThenPackedIntoOutboxes()

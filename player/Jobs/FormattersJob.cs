@@ -1,14 +1,19 @@
 // Job 21 (025): item names and descriptions from the string formatter assets an item names in its "CustomName" /
 // "CustomDescription" attributes: a fixed localized text, a random box named from its pool ID (a segment looked up in
-// the table its alias names), and a collectibles recipe named after the item it crafts.
+// the table its alias names), a collectibles recipe named after the item it crafts, and a furniture prop named from its
+// theme and sub category (the theme's override of the template first), its fish and its colour-reform mark.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Localization;
+using TalviNex.Core.ContentDatabase.Workbench;
 using TalviNex.Core.DataAsset;
 using TalviNex.Core.DataAsset.StringFormatters;
+using TalviNex.GridBuildingSystem;
+using UnityEngine.AddressableAssets;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
@@ -55,9 +60,47 @@ namespace TalviNex.Player
             };
         }
 
+        /// <summary>Props Chair01 and Lamp01 (forest theme, whose lamps have their own template) and Frame_Fish_Carp_Red;
+        /// the items name their prop, and item 502 is the red variant of item 501 in the colour reform table.</summary>
+        public static List<string> PropNames()
+        {
+            Addressables.Clear();
+            foreach (var (id, sub) in new[] { ("Chair01", "chairs"), ("Lamp01", "lamps"), ("Frame_Fish_Carp_Red", "frames") })
+                Addressables.Register(id, Rows.Asset<PropData>(id, "ID", id, "SubCategoryGUID", sub, "ThemeGuid", "forest", "Tiles", new object[0]), PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
+            var strings = LocalizationSettings.StringDatabase;
+            foreach (var (key, text) in new[] { ("Forest", "Forest"), ("Chair", "Chair"), ("Lamp", "Lamp"), ("Frame", "Frame"), ("Named", "{theme} {category}{reform}"),
+                ("LampName", "{category} of the {theme}"), ("Default", "{category} with {fishName} ({propID_1})") })
+                strings.AddEntry("Props", key, text);
+            LocalizedString Text(string key) => new LocalizedString("Props", key);
+            object Sub(string guid, string name, string template) => Rows.Make<GridBuildingSubCategoryInfo>("GUID", guid, "MainCategoryGUID", "furniture",
+                "LocalizedName", Text(name), "NameFormatTemplate", template == null ? new LocalizedString() : Text(template));
+            var lampOverride = Rows.Make<GridBuildingThemeInfo.NameFormatOverride>("SubCategoryGUID", "lamps", "NameFormatTemplate", Text("LampName"));
+            Rows.Database(
+                Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset", "DefaultItemNameFormatTemplate", Text("Default"),
+                    "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture", "Editor_DisplayName", "Furniture") },
+                    "_subCategoryFields", new[] { Sub("chairs", "Chair", "Named"), Sub("lamps", "Lamp", "Named"), Sub("frames", "Frame", null) },
+                    "_themeRarityFields", new object[0], "_themeFields", new SerializableDictionary<string, GridBuildingThemeInfo>(),
+                    "_newThemeFields", new object[] { Rows.Make<GridBuildingThemeInfo>("GUID", "forest", "LocalizedName", Text("Forest"), "NameFormatOverrides", new[] { lampOverride }) }),
+                Rows.Asset<WorkbenchTableAsset>("WorkbenchTableAsset", "_keys", new object[0], "_values", new object[0]),
+                Rows.Asset<GridBuildingColorReformTableAsset>("GridBuildingColorReformTableAsset", "_values", new object[] {
+                    Rows.Make<ColorReformDataColumns>("_key", 501u, "Name", "Chair01", "ColorVariationInfos", new object[] { Rows.Make<ColorVariationInfo>("VariationID", 502u, "ColorVariationKey", "Red") }),
+                    Rows.Make<ColorReformDataColumns>("_key", 502u, "Name", "Chair01 Red", "_sourceItemKey", 501u) }));
+            var names = Rows.Asset<GridBuildingItemStringFormatterAsset>("PropNames");
+            var rule = InventoryPredefinedRule.Default;
+            string Show(string name, uint id, string propID)
+            {
+                var item = ItemDefinition.Create(name, null, id);
+                item.Attributes.SetAttribute(new Attribute<string>("PropID", propID));
+                item.Attributes.SetAttribute(new Attribute<StringFormatterAsset>("CustomName", names));
+                return $"{name}: '{rule.GetItemName(item)}'";
+            }
+            return new List<string> { string.Join("; ", Show("Chair01", 501, "Chair01"), Show("Chair01_Red", 502, "Chair01"), Show("Lamp01", 503, "Lamp01"),
+                Show("CarpFrame", 504, "Frame_Fish_Carp_Red"), Show("Ghost", 505, "Missing01")) };
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            foreach (var line in Run()) output.WriteLine(line);
+            foreach (var line in Run().Concat(PropNames())) output.WriteLine(line);
             return 0;
         }
     }
