@@ -56,7 +56,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void FormatterAssetsNameBoxesByPoolRecipesByTheirOutputAndPropsByThemeAndCategory()
+        public void FormatterAssetsNameBoxesRecipesPropsAndBroomsFromTheirData()
         {
             Assert.Equal(new[]
             {
@@ -67,6 +67,7 @@ namespace TalviNex.Tests
             }, FormattersJob.Run());
             Assert.Equal("Chair01: 'Forest Chair'; Chair01_Red: 'Forest Chair*'; Lamp01: 'Lamp of the Forest'; CarpFrame: 'Frame with Fish_Carp (Fish)'; Ghost: 'Ghost_Name'",
                 FormattersJob.PropNames().Single());
+            Assert.Equal("OakBroom: 'Oak Broom'; OakBroom_Red: 'Oak Broom*'; PineBroom: 'PineBroom_Name'; PlainBroom: 'PlainBroom_Name'", FormattersJob.BroomNames());
         }
         [Fact]
         public void LogsAreSavedPerSchemaAndPendingThenPackedIntoOutboxes()

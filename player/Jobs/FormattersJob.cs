@@ -98,9 +98,37 @@ namespace TalviNex.Player
                 Show("CarpFrame", 504, "Frame_Fish_Carp_Red"), Show("Ghost", 505, "Missing01")) };
         }
 
+        /// <summary>Broomsticks named "{theme} {type}{reform}": an oak balanced broom (item 601) and its red variant (602), one with an
+        /// unknown theme and one without a theme attribute.</summary>
+        public static string BroomNames()
+        {
+            var strings = LocalizationSettings.StringDatabase;
+            foreach (var (key, text) in new[] { ("Oak", "Oak"), ("Balanced", "Broom"), ("Name", "{theme} {type}{reform}") })
+                strings.AddEntry("Brooms", key, text);
+            LocalizedString Text(string key) => new LocalizedString("Brooms", key);
+            var profiles = new BroomstickStatProfileTable { [BroomstickType.Balanced] = Rows.Make<BroomstickStatProfile>("NameString", Text("Balanced")) };
+            Rows.Database(
+                Rows.Asset<BroomstickDataTableAsset>("BroomstickDataTableAsset", "_statProfileTable", profiles),
+                Rows.Asset<BroomstickThemeDataTableAsset>("BroomstickThemeDataTableAsset", "_values", new object[] { Rows.Make<BroomstickThemeDataColumns>("_key", "oak", "NameString", Text("Oak")) }),
+                Rows.Asset<BroomstickColorReformTableAsset>("BroomstickColorReformTableAsset", "_values", new object[] {
+                    Rows.Make<ColorReformDataColumns>("_key", 601u, "Name", "OakBroom", "ColorVariationInfos", new object[] { Rows.Make<ColorVariationInfo>("VariationID", 602u, "ColorVariationKey", "Red") }),
+                    Rows.Make<ColorReformDataColumns>("_key", 602u, "Name", "OakBroom Red", "_sourceItemKey", 601u) }));
+            var names = Rows.Asset<BroomstickItemStringFormatterAsset>("BroomNames", "NameFormatTemplate", Text("Name"));
+            var rule = InventoryPredefinedRule.Default;
+            string Show(string name, uint id, string theme)
+            {
+                var item = ItemDefinition.Create(name, null, id);
+                if (theme != null) item.Attributes.SetAttribute(new Attribute<string>("Theme", theme));
+                item.Attributes.SetAttribute(new Attribute<BroomstickType>("Type", BroomstickType.Balanced));
+                item.Attributes.SetAttribute(new Attribute<StringFormatterAsset>("CustomName", names));
+                return $"{name}: '{rule.GetItemName(item)}'";
+            }
+            return string.Join("; ", Show("OakBroom", 601, "oak"), Show("OakBroom_Red", 602, "oak"), Show("PineBroom", 603, "pine"), Show("PlainBroom", 604, null));
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            foreach (var line in Run().Concat(PropNames())) output.WriteLine(line);
+            foreach (var line in Run().Concat(PropNames()).Append(BroomNames())) output.WriteLine(line);
             return 0;
         }
     }
