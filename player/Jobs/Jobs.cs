@@ -59,6 +59,7 @@ namespace TalviNex.Player
             ["audio"] = AudioJob.Run,
             ["savelist"] = SaveListJob.Run,
             ["watercloud"] = WaterCloudJob.Run,
+            ["telemetry"] = TelemetryJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
