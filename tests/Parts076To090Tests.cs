@@ -21,5 +21,14 @@ namespace TalviNex.Tests
             Assert.Contains("\"ChunkCount\": 1,\n  \"SentEventCount\": 3,\n  \"DeliveredEventCount\": 3,\n  \"ReportKey\": \"session-1\"", text);
             Assert.Contains("nothing buffered: sent False, events 4\n", text);
         }
+
+        [Fact]
+        public void ASpawnerFillsFreeSpotsUpToItsSlotsAndRespawnsOnlyAfterTheCooldown()
+        {
+            var text = Run("respawn");
+            Assert.Matches("three tries, two slots: spawned spot \\d, spot \\d; nothing to spawn 1\n", text);
+            Assert.Matches("one vanished, tried at once: spawned spot \\d; nothing to spawn 2\n", text);
+            Assert.Matches("tried 1 h 30 later: spawned spot \\d, spot \\d; nothing to spawn 2\n", text);
+        }
     }
 }

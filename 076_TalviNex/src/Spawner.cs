@@ -316,6 +316,9 @@ namespace TalviNex
             if (taskCount == 0)
             {
                 OnSpawnSucceded.Invoke(new SpawnResultsContainer(spawnResults));
+                // This branch runs inside StartCoroutine, before the caller stores the lock; the
+                // unlock waits a frame so it finds the lock to release.
+                yield return null;
                 UnlockSpawnProcess();
                 yield break;
             }

@@ -60,6 +60,7 @@ namespace TalviNex.Player
             ["savelist"] = SaveListJob.Run,
             ["watercloud"] = WaterCloudJob.Run,
             ["telemetry"] = TelemetryJob.Run,
+            ["respawn"] = RespawnJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
