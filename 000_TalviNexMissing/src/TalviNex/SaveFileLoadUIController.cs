@@ -21,6 +21,8 @@ namespace TalviNex
 
         public bool IsOpened => _isOpened;
 
+        public UnityEvent OnClose => _onClose;
+
         /// <summary>
         /// Opens the list at once, with no opening effect.
         /// </summary>

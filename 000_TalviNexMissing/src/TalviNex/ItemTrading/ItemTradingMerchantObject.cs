@@ -66,7 +66,7 @@ namespace TalviNex.ItemTrading
         {
             record = null;
             var table = MerchantItemTradingTableAsset.Table;
-            return table != null && table.TryGetValue(TableKey, out record) && record != null;
+            return table != null && table.TryGetRecord(TableKey, out record) && record != null;
         }
 
         public IEnumerable<MerchantItemTradingTableAsset.TradeOfferInfo> GetAvailableOffers()
