@@ -167,5 +167,42 @@ namespace TalviNex.Tests
                 "drop allowed after SetDropAllowed(false): False",
             }, lines.Skip(1));
         }
+            [Fact]
+        public void EncyclopediaRefusesWritesOutsideAProgressionCheckAndCombinedThemes()
+        {
+            EncyclopediaJob.Setup();
+            Assert.Throws<Encyclopedia.NotCheckingThemeProgressionException>(() => Encyclopedia.SetUnlockCountDirty("Slime", 1));
+            Assert.Throws<Encyclopedia.NotCheckingThemeProgressionException>(() => Encyclopedia.SetTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+            Assert.Throws<System.InvalidOperationException>(() =>
+                Encyclopedia.GetThemeProgress(LevelTheme.LevelThemeType.GreenForest | LevelTheme.LevelThemeType.RainbowForest, Encyclopedia.DataType.Creature));
+            Assert.False(Encyclopedia.UnlockOrCountUp("Dragon"));
+            Assert.False(Encyclopedia.IsThemeRewardReachedByID("GF_Creature_60"));
+        }
+
+        [Fact]
+        public void EncyclopediaCountsStopAtTheMaximumAndATaskRankUpIsReadOnce()
+        {
+            EncyclopediaJob.Setup();
+            var unlockedNow = Enumerable.Range(0, 5).Select(_ => Encyclopedia.UnlockOrCountUp("Slime")).ToArray();
+            Assert.Equal(new[] { true, false, false, false, false }, unlockedNow);
+            Assert.Equal(3, Encyclopedia.GetEncyclopediaInfo("Slime").UnlockCount);
+            EncyclopediaJob.SlimeTask.AddScore(1);
+            Assert.True(Encyclopedia.CheckTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+            Assert.False(Encyclopedia.CheckTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+            EncyclopediaJob.SlimeTask.AddScore(1);
+            Assert.False(Encyclopedia.CheckTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+        }
+            [Fact]
+        public void PotionDeliveryQuestsAreGeneratedOnceAndWithheldWhileTheGroupIsFull()
+        {
+            Assert.Equal(new[]
+            {
+                "generated for Diane: Diane_Daily_0 WaitingToStart: SpeedPotion x2, HealPotion x1; Diane_Daily_1 WaitingToStart: SpeedPotion x2, HealPotion x1",
+                "generated again: 2 quests",
+                "accepted Diane_Daily_0: can accept another False; still offered Diane_Daily_1 Disabled: SpeedPotion x2, HealPotion x1",
+                "taken back: can accept True; offered Diane_Daily_1 WaitingToStart: SpeedPotion x2, HealPotion x1; Diane_Daily_0 WaitingToStart: SpeedPotion x2, HealPotion x1",
+                "destroyed: 0 quests",
+            }, PotionQuestsJob.Run());
+        }
     }
 }

@@ -91,6 +91,7 @@ namespace TalviNex.Player
             ["keywords"] = KeywordJob.Run,
             ["delivery"] = DeliveryJob.Run,
             ["luabridge"] = LuaBridgeJob.Run,
+            ["potionquests"] = PotionQuestsJob.Run,
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,

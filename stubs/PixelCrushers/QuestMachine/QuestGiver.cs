@@ -3,12 +3,13 @@ namespace PixelCrushers.QuestMachine
 {
     public class QuestGiver : IdentifiableQuestListContainer
     {
-        // The quest leaves the giver's list for the quester's journal and becomes active.
+        // The quest leaves the giver's list for the quester's journal, marked with this giver's id, and becomes active.
         public Quest GiveQuestToQuester(Quest quest, string questerID = null)
         {
             var journal = QuestMachine.GetQuestJournal(questerID);
             if (quest == null || journal == null) return null;
             questList.Remove(quest);
+            quest.questGiverID = new StringField(id);
             var instance = journal.AddQuest(quest);
             instance.SetState(QuestState.Active);
             return instance;
