@@ -204,5 +204,23 @@ namespace TalviNex.Tests
                 "destroyed: 0 quests",
             }, PotionQuestsJob.Run());
         }
+            [Fact]
+        public void HandInsNeedTheOrderRegisteredAndReRegisteringKeepsTheStash()
+        {
+#pragma warning disable CS0618
+            var order = DeliveryJob.Setup();
+            var bag = DeliveryJob.Player.MainItemCollection;
+            DeliveryJob.Client.DeliverySubmit(new DeliveryUIData(DeliveryJob.Client, order, order.OfferingList, DeliveryJob.Player, DeliveryJob.Stashes, false), new[] { 3 });
+            Assert.Equal(8, bag.GetItemAmount(ItemsJob.Apple));
+            DeliveryJob.Client.RegisterDelivery(order);
+            DeliveryJob.Client.DeliverySubmit(new DeliveryUIData(DeliveryJob.Client, order, order.OfferingList, DeliveryJob.Player, DeliveryJob.Stashes, false), new[] { 3 });
+            DeliveryJob.Client.RegisterDelivery(order);
+            Assert.Equal(3, DeliveryJob.Stashes.GetItemCollection("AppleOrder").GetItemAmount(ItemsJob.Apple));
+            DeliveryJob.Client.UnregisterDelivery(order);
+            Assert.Null(DeliveryJob.Stashes.GetItemCollection("AppleOrder"));
+            Assert.Equal(5, bag.GetItemAmount(ItemsJob.Apple));
+            Assert.Equal(0, InventoryUtility.GetMoney());
+#pragma warning restore CS0618
+        }
     }
 }

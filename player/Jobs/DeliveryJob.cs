@@ -12,7 +12,11 @@ namespace TalviNex.Player
 {
     public static class DeliveryJob
     {
-        public static List<string> Run()
+        public static Inventory Player, Stashes;
+        public static DeliveryClient Client;
+
+        /// <summary>The player with 8 apples, the client Mira (key "Mira", her stashes), the order AppleOrder (5 apples for 100 money).</summary>
+        public static DeliveryData Setup()
         {
             var order = Rows.Asset<NormalDeliveryData>("AppleOrder", "Key", "AppleOrder");
             Resources.Unregister("DeliveryData/AppleOrder");
@@ -31,7 +35,16 @@ namespace TalviNex.Player
             Rows.Set(client, "Key", "Mira");
             Rows.Set(client, "_useSaver", false);
             mira.SetActive(true);
+            (Player, Stashes, Client) = (inventory, stashes, client);
+            DeliveryManager.TryGetDeliveryData("AppleOrder", out var data);
+            return data;
+        }
 
+        public static List<string> Run()
+        {
+            var data = Setup();
+            var (inventory, stashes, client) = (Player, Stashes, Client);
+            var bag = inventory.MainItemCollection;
             var lines = new List<string>();
             string State()
             {
@@ -39,7 +52,6 @@ namespace TalviNex.Player
                 return $"bag Apple x{bag.GetItemAmount(ItemsJob.Apple)}, stash {(stash == null ? "none" : "Apple x" + stash.GetItemAmount(ItemsJob.Apple))}, money {InventoryUtility.GetMoney()}";
             }
             var found = DeliveryManager.TryGetDeliveryClient("Mira", out var registered) && registered == client;
-            DeliveryManager.TryGetDeliveryData("AppleOrder", out var data);
             client.RegisterDelivery(data);
             lines.Add($"client Mira registered {found}; order {data.Key} kept at Mira: {State()}");
 #pragma warning disable CS0618
