@@ -1,5 +1,13 @@
+using System.Collections.Generic;
 using System.IO;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using TalviNex.Core.ContentDatabase.Brewing.Data;
+using TalviNex.NewBrewing;
+using TalviNex.NewBrewing.PotData;
 using TalviNex.Player;
+using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -18,6 +26,105 @@ namespace TalviNex.Tests
                 "events ; logs Log_Brewing(score 100, total 0, succeeded False)", text);
             Assert.Contains("brew x1 by hand ended: herbs 0, mushrooms 0, slime 1, heal potions 3; pot durability 0; task scores: accumulated 102, perfect brews 0; " +
                 "events success HealPotionRecipe score 43 x1; logs Log_EncyclopediaTask, Log_Brewing(score 43, total 1, succeeded True)", text);
+        }
+
+        static int Count(ItemDefinition item) => InventoryUtility.GetItemCount(InventoryUtility.PlayerInventory, item);
+
+        static List<string> PotEvents()
+        {
+            var events = new List<string>();
+            ((UnityEvent<string>)Setup.Get(BrewingJob.Pot, "_onSuccessBrewing")).AddListener(item => events.Add("success " + item));
+            ((UnityEvent)Setup.Get(BrewingJob.Pot, "_onFailureBrewing")).AddListener(() => events.Add("failure"));
+            return events;
+        }
+
+        [Fact]
+        public void ABrewTheSkipFlagGrantsCountsAsASuccess()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            BrewingFlowHandler.ForceSkipFlow = true;
+            Assert.True(BrewingJob.Brew(1, false, new StringReader("wait 3\nenter\nwait 3\n"), TextWriter.Null));
+            BrewingFlowHandler.ForceSkipFlow = false;
+            Assert.Equal(new[] { "success HealPotion" }, events);
+            Assert.Equal((3, 3), (Count(BrewingJob.Herb), Count(BrewingJob.Mushroom)));
+            Assert.True(Count(BrewingJob.HealPotion) >= 1);
+            Assert.Contains("success HealPotionRecipe score 100 x1", BrewingJob.Events);
+        }
+
+        [Fact]
+        public void AScoreRunDownToNothingEndsTheBrewAsAFailureThatCostsIngredients()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            // Four wrong picks (the slime, which is never used up) take the 100 points.
+            Assert.True(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 2\nwait 2\npick 2\nwait 2\npick 2\nwait 2\npick 2\nwait 8\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.Equal(new[] { "failure" }, events);
+            Assert.Equal(0, Count(BrewingJob.HealPotion));
+            Assert.Equal(1, Count(BrewingJob.Slime));
+            Assert.True(Count(BrewingJob.Herb) + Count(BrewingJob.Mushroom) < 8);
+            Assert.Empty(BrewingJob.Events);
+        }
+
+        [Fact]
+        public void AMasteredRecipeWearsTheAutoBrewingPotLess()
+        {
+            BrewingJob.Setup();
+            // Tier 2 on every task of the recipe's page (keyed by the recipe's ID).
+            BrewingJob.ScoreTask.AddScore(300);
+            Encyclopedia.GetTaskData(BrewingJob.Recipe.ID).Tasks[1].AddScore(2);
+            BrewingJob.PerfectTask.AddScore(3);
+            Assert.Equal(2, Encyclopedia.GetTaskTier(BrewingJob.Recipe.ID));
+            Assert.True(BrewingJob.Brew(2, true, new StringReader("wait 6\nenter\nwait 2\n"), TextWriter.Null));
+            Assert.Equal(950f, BrewingPotDataHandler.GetCurrentDurability(BrewingJob.PotID));
+        }
+
+        [Fact]
+        public void OnlyLearntRecipesWithEnoughIngredientsAreBrewedAndImportantOnesNeedNoLearning()
+        {
+            BrewingJob.Setup(herbs: 1, learnt: false);
+            Assert.False(Brewer.CanBrewing(BrewingJob.Recipe, 1));
+            var important = Object.Instantiate(BrewingJob.Recipe);
+            important.name = "Secret#Important";
+            Assert.False(Brewer.Brew(important, 2));
+            Assert.Equal((1, 4, 0), (Count(BrewingJob.Herb), Count(BrewingJob.Mushroom), Count(BrewingJob.HealPotion)));
+            Assert.True(Brewer.Brew(important, 1));
+            Assert.Equal((0, 3, 1), (Count(BrewingJob.Herb), Count(BrewingJob.Mushroom), Count(BrewingJob.HealPotion)));
+        }
+
+        [Fact]
+        public void AFailureSparesRecipesWithoutPenaltyAndImportantIngredients()
+        {
+            BrewingJob.Setup();
+            Assert.Equal(2, Brewer.BrewFail(BrewingJob.Recipe, 1, 1f).Length);
+            Assert.Equal((3, 3), (Count(BrewingJob.Herb), Count(BrewingJob.Mushroom)));
+            BrewingJob.Mushroom.name = "Mushroom#Important";
+            Assert.Single(Brewer.BrewFail(BrewingJob.Recipe, 2, 1f));
+            Assert.Equal((1, 3), (Count(BrewingJob.Herb), Count(BrewingJob.Mushroom)));
+            Rows.Set(BrewingJob.Recipe, "HasFailurePenalty", false);
+            Assert.Empty(Brewer.BrewFail(BrewingJob.Recipe, 1, 1f));
+            Assert.Equal(1, Count(BrewingJob.Herb));
+        }
+
+        [Fact]
+        public void BonusScoreNeedsRankThreeAndCandyBonusNeedsRankTwo()
+        {
+            BrewingJob.Setup();
+            int score = 90;
+            Assert.False(BrewingBonusHandler.TryAddBonusScore(BrewingJob.Recipe, ref score));
+            Assert.Equal(90, score);
+            Assert.True(BrewingBonusHandler.CanGrantBonusPotion(BrewingJob.Recipe, 50));
+            Assert.False(BrewingBonusHandler.CanGrantBonusPotion(BrewingJob.Recipe, 49));
+            BrewingJob.ScoreTask.AddScore(600);
+            Encyclopedia.GetTaskData(BrewingJob.Recipe.ID).Tasks[1].AddScore(3);
+            BrewingJob.PerfectTask.AddScore(5);
+            Assert.True(BrewingBonusHandler.TryAddBonusScore(BrewingJob.Recipe, ref score));
+            Assert.Equal(100, score);
+            var candy = ItemDefinition.Create("Lollipop", InventorySystemManager.GetItemCategory("Candy"));
+            var candyRecipe = Object.Instantiate(BrewingJob.Recipe);
+            candyRecipe.name = BrewingJob.Recipe.ID;
+            candyRecipe.SetOutputItem(candy);
+            Assert.True(BrewingBonusHandler.CanGrantBonusPotion(candyRecipe, 0));
         }
     }
 }

@@ -1,8 +1,8 @@
 // Job 1 (018, 023, 033): brew a potion at the pot. BrewingFlowHandler.StartBrewing runs the flow: the camera and the
-// brewing page, then the fire-control mini-game (hold the fire key so the cursor sits in the goal's section until the
-// progress fills; its score falls while it sits elsewhere) or the auto-brew roll on the pot's durability; Brewer turns
-// the ingredients into the potion (a failure destroys some of them), the bonus roll, the brewing history and the
-// encyclopedia tasks, the result popup, the log and the pot's durability.
+// brewing page, then by hand the phases (the ingredient picker, where a wrong pick costs score; fire control, holding the
+// fire key so the cursor sits in the goal's section until the progress fills while the score falls off it) or the
+// auto-brew roll on the pot's durability; Brewer turns the ingredients into the potion (a failure destroys some of
+// them), the bonus roll, the brewing history and the encyclopedia tasks, the result popup, the log and the pot's wear.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -55,7 +55,7 @@ namespace TalviNex.Player
         /// <summary>The heal potion's recipe (herb and mushroom, then fire level 2 held for a second), the player with a bag of
         /// ingredients, the recipe's encyclopedia page with its three brewing tasks, the pot's stats, the pot itself and the
         /// brewing page under the default UI.</summary>
-        public static void Setup(int herbs = 4, int mushrooms = 4)
+        public static void Setup(int herbs = 4, int mushrooms = 4, bool learnt = true)
         {
             Random.InitState(3);
             InventorySystemManager.Clear();
@@ -137,6 +137,7 @@ namespace TalviNex.Player
             // The ingredient picker's submit (the page's inventory view).
             var picker = (Component)TalviNex.Player.Setup.Get(PageViewModel, "_inventoryViewModel");
             Rows.Set(picker, "_submitActionReference", InputActionReference.Create(brewing.AddAction("Select", binding: "<Keyboard>/enter")));
+            picker.gameObject.SetActive(false);
 
             // The tasks' scores: the global variables $0001-$0003.
             if (GameplayIngredients.Manager.TryGet(out GlobalVariableHandler old)) Object.DestroyImmediate(old.gameObject);
@@ -154,11 +155,14 @@ namespace TalviNex.Player
             Resources.Unregister("Encyclopedia Content Data");
             Resources.Register("Encyclopedia Content Data", content);
             Encyclopedia.Reset();
-            Encyclopedia.Unlock(Recipe.ID);
+            if (learnt) Encyclopedia.Unlock(Recipe.ID);
 
             Logs.Clear();
-            LogManager.OnLogWritten += log => Logs.Add(log is Log_Brewing b ? $"Log_Brewing(score {b.Score}, total {b.TotalItemCount}, succeeded {b.IsSucceed})" : log.GetType().Name);
-            BrewingFlowEvents.OnBrewingSuccess += (id, report) => Events.Add($"success {id} score {report.Score} x{report.Quantity}");
+            Events.Clear();
+            LogManager.OnLogWritten -= Record;
+            LogManager.OnLogWritten += Record;
+            BrewingFlowEvents.OnBrewingSuccess -= Record;
+            BrewingFlowEvents.OnBrewingSuccess += Record;
 
             var bag = InventoryUtility.PlayerInventory;
             InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Herb), herbs));
@@ -168,6 +172,9 @@ namespace TalviNex.Player
 
         static T StepView<T>() where T : Component =>
             TalviNex.Player.Setup.Prefab("UI/" + typeof(T).Name, go => TalviNex.Player.Setup.Fill(go.AddComponent<T>(), 2)).GetComponent<T>();
+
+        static void Record(ILogSchema log) => Logs.Add(log is Log_Brewing b ? $"Log_Brewing(score {b.Score}, total {b.TotalItemCount}, succeeded {b.IsSucceed})" : log.GetType().Name);
+        static void Record(string recipe, BrewingResultReport report) => Events.Add($"success {recipe} score {report.Score} x{report.Quantity}");
 
         static void Popup<T>(GameObject go) where T : Component
         {
