@@ -80,6 +80,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AnAutoBrewWhoseScoreRangeCannotBeMetScoresTheMeanAndCountsAsPerfect()
+        {
+            BrewingJob.Setup();
+            Rows.Set(BrewingJob.Pot, "_autoBrewingScoreStandardDeviation", 0.1f);
+            Rows.Set(BrewingJob.Pot, "_autoBrewingMinimumScore", 95);
+            Assert.True(BrewingJob.Brew(2, true, new StringReader("wait 6\nenter\nwait 2\n"), TextWriter.Null));
+            Assert.Equal(new[] { "success HealPotionRecipe score 70 x2" }, BrewingJob.Events);
+            Assert.Equal(2, BrewingJob.PerfectTask.Score);
+        }
+
+        [Fact]
         public void OnlyLearntRecipesWithEnoughIngredientsAreBrewedAndImportantOnesNeedNoLearning()
         {
             BrewingJob.Setup(herbs: 1, learnt: false);
