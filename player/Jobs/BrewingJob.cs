@@ -107,9 +107,9 @@ namespace TalviNex.Player
             var flowPage = TalviNex.Player.Setup.Prefab("UI/BrewingFlowPage", go =>
             {
                 TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIView>(), 2);
-                var page = TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIViewModel>(), 3);
-                Rows.Set(page, "_allowItemCategory", Herb.Category);
-                var recipeView = (Component)TalviNex.Player.Setup.Get(page, "_recipeView");
+                var model = TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIViewModel>(), 3);
+                Rows.Set(model, "_allowItemCategory", Herb.Category);
+                var recipeView = (Component)TalviNex.Player.Setup.Get(model, "_recipeView");
                 var steps = (UnityEngine.UI.ScrollRect)TalviNex.Player.Setup.Get(recipeView, "_phaseViewScrollRect");
                 steps.content = TalviNex.Player.Setup.Obj("Content", steps.transform).GetComponent<RectTransform>();
                 var ingredientStep = StepView<BrewingRecipe_IngredientSelectPhaseUIView>();
