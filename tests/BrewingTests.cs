@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
+using TalviNex.Core.ContentDatabase.Brewing.Data.BrewingPhase;
 using TalviNex.NewBrewing;
 using TalviNex.NewBrewing.PotData;
 using TalviNex.Player;
@@ -88,6 +90,24 @@ namespace TalviNex.Tests
             Assert.True(BrewingJob.Brew(2, true, new StringReader("wait 6\nenter\nwait 2\n"), TextWriter.Null));
             Assert.Equal(new[] { "success HealPotionRecipe score 70 x2" }, BrewingJob.Events);
             Assert.Equal(2, BrewingJob.PerfectTask.Score);
+        }
+
+        [Fact]
+        public void AnInterrupterThatComesUpWhileTheFireBurnsShufflesTheSectionNumbers()
+        {
+            BrewingJob.Setup();
+            var fire = (FireControlPhaseData)BrewingJob.Recipe.BrewingSteps[1].BrewingPhase;
+            Rows.Set(fire, "InterrupterCheckCycle", 0.1f);
+            Rows.Set(fire, "ChangeNumber_Duration", 0.2f);
+            Rows.Set(fire, "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f });
+            Rows.Set(fire, "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, FireControlPhaseData.DifficultyDependentData> {
+                [BrewingDifficulty.Level1] = Rows.Make<FireControlPhaseData.DifficultyDependentData>("ChangeNumber_InterrupterWeight", 100f, "ChangeNumber_InvincibleTime", 0.5f) });
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold space\nrelease space\nwait 1\n"), TextWriter.Null));
+            var shuffled = BrewingJob.Pot.FireControl_SectionNumberValues;
+            Assert.Equal(new[] { 1, 2, 3 }, shuffled.OrderBy(x => x));
+            Assert.All(Enumerable.Range(0, 3), i => Assert.NotEqual(i + 1, shuffled[i]));
+            Assert.True(BrewingJob.Feed(new StringReader("wait 8\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.Equal(new[] { 1, 2, 3 }, BrewingJob.Pot.FireControl_SectionNumberValues);
         }
 
         [Fact]

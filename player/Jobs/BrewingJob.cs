@@ -263,6 +263,12 @@ namespace TalviNex.Player
         public static bool Brew(int quantity, bool auto, TextReader input, TextWriter output)
         {
             Pot.StartBrewing(Recipe, quantity, auto);
+            return Feed(input, output);
+        }
+
+        /// <summary>Feeds the running brew the player's hand, line by line; true once the flow has ended.</summary>
+        public static bool Feed(TextReader input, TextWriter output)
+        {
             string line;
             while (Running.GetValue(Pot) != null && (line = input.ReadLine()?.Trim()) != null)
             {
