@@ -5,6 +5,7 @@ using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
 using TalviNex.Core.ContentDatabase.Brewing.Data.BrewingPhase;
+using TalviNex.Core.ContentDatabase.Brewing.Data.GoalData;
 using TalviNex.NewBrewing;
 using TalviNex.NewBrewing.PotData;
 using TalviNex.Player;
@@ -108,6 +109,30 @@ namespace TalviNex.Tests
             Assert.All(Enumerable.Range(0, 3), i => Assert.NotEqual(i + 1, shuffled[i]));
             Assert.True(BrewingJob.Feed(new StringReader("wait 8\nenter\nwait 3\n"), TextWriter.Null));
             Assert.Equal(new[] { 1, 2, 3 }, BrewingJob.Pot.FireControl_SectionNumberValues);
+        }
+
+        static void StirTheLadle(LadleStirPhaseGoalData.LadleDirection goal)
+        {
+            var ladle = Rows.Asset<LadleStirPhaseData>("Ladle", "TimeToSuccess", 1f, "ScoreDecreaseAmountPerSecond", 50f,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float>(),
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, LadleStirPhaseData.DifficultyDependentData>());
+            Rows.Set(BrewingJob.Recipe, "BrewingSteps", new[] { BrewingJob.Recipe.BrewingSteps[0],
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", ladle, "GoalData", Rows.Make<LadleStirPhaseGoalData>("GoalDirection", goal, "StirCount", 1u)) });
+            // The picks, then the ladle moved one way (the key held) until the phase ends; the result confirmed.
+            Assert.True(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold leftArrow\nwait 4\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
+        }
+
+        [Fact]
+        public void StirringTheLadleTheGoalsWayFillsThePhaseAndTheOtherWayRunsTheScoreDown()
+        {
+            BrewingJob.Setup();
+            StirTheLadle(LadleStirPhaseGoalData.LadleDirection.ClockWise);
+            Assert.Equal(new[] { "success HealPotionRecipe score 100 x1" }, BrewingJob.Events);
+            BrewingJob.Setup();
+            var events = PotEvents();
+            StirTheLadle(LadleStirPhaseGoalData.LadleDirection.CounterClockWise);
+            Assert.Equal(new[] { "failure" }, events);
+            Assert.Empty(BrewingJob.Events);
         }
 
         [Fact]

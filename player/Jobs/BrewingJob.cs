@@ -116,6 +116,7 @@ namespace TalviNex.Player
                 Rows.Set(ingredientStep, "_ingredientViewPrefab", StepView<BrewingRecipeIngredientUIView>());
                 Rows.Set(recipeView, "_ingredientSelectPhaseContainerPrefab", ingredientStep);
                 Rows.Set(recipeView, "_fireControlPhaseContainerPrefab", StepView<BrewingRecipe_FireControlPhaseUIView>());
+                Rows.Set(recipeView, "_ladleStirPhaseContainerPrefab", StepView<BrewingRecipe_LadleStirPhaseUIView>());
             });
             // An ingredient dropped into the pot: its animator plays "Put" (or "Pop" for a wrong one) and sends the event the
             // ingredient phase waits for.
