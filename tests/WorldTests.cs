@@ -56,11 +56,13 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void TeardownDropsTheInGameLogsNotSavedYet()
+        public void TeardownDropsTheInGameLogsNotSavedYetAndReleasesTheLoadedAddressables()
         {
             var text = Run("teardown");
             Assert.Contains("2 friendship logs written and saved: 2 lines in the save's log", text);
             Assert.Contains("saved again: 0 lines", text);
+            Assert.Contains("prop sprite loaded True: 1 held, valid True", text);
+            Assert.Contains("(ReleaseAllAddressableLoadersAction): 0 held, the old handle valid False", text);
         }
     }
 }

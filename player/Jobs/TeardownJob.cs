@@ -1,10 +1,15 @@
-// Job 35 (023): the session-teardown action that drops the in-game logs not saved yet (ResetInGameLogsAction), seen
-// through the in-game log files that the next save writes.
+// Job 35 (023): the session-teardown actions: the one that drops the in-game logs not saved yet (ResetInGameLogsAction),
+// seen through the in-game log files that the next save writes, and the one that lets go of the props' and cats' loaded
+// addressables (ReleaseAllAddressableLoadersAction), seen through the prop sprite loader's handles.
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using TalviNex.Contents;
+using TalviNex.GridBuildingSystem;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace TalviNex.Player
 {
@@ -25,6 +30,14 @@ namespace TalviNex.Player
             Write(3);
             new GameObject("Teardown").AddComponent<ResetInGameLogsAction>().Execute();
             output.WriteLine($"3 more written, session torn down (ResetInGameLogsAction), saved again: {Saved()} lines");
+
+            Addressables.Register("Chair_Icon", Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero));
+            var loaded = PropDatabase.SpriteLoader.Fetch("Chair_Icon") != null;
+            var handles = (IDictionary)Setup.Get(PropDatabase.SpriteLoader, "_handles");
+            var held = handles.Values.Cast<AsyncOperationHandle<Sprite>>().ToList();
+            output.WriteLine($"prop sprite loaded {loaded}: {handles.Count} held, valid {held.All(h => h.IsValid())}");
+            new GameObject("Teardown").AddComponent<ReleaseAllAddressableLoadersAction>().Execute();
+            output.WriteLine($"addressables released (ReleaseAllAddressableLoadersAction): {handles.Count} held, the old handle valid {held.All(h => h.IsValid())}");
             return 0;
         }
     }
