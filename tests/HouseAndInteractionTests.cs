@@ -170,5 +170,17 @@ namespace TalviNex.Tests
             Assert.EndsWith("indicator views 0", Line(lines, "wait 0.1").TrimEnd());
             Assert.EndsWith("indicator views 1", Line(lines, "indicator on").TrimEnd());
         }
+    
+        [Fact]
+        public void DialogueLuaGrabsAndReleasesObjectsAndDestroysCopiesMadeFromResources()
+        {
+            var lines = RunJob("grablua");
+            Assert.Contains("carrying Crate, allow release False", Line(lines, "release"));
+            Assert.Contains("True; carrying Crate", Line(lines, "return GrabbingNameContains"));
+            Assert.Contains("carrying nothing, allow release True, lanterns 0; released Crate", Line(lines, "ReleaseObject"));
+            Assert.Contains("False; carrying Lantern(Clone), allow release True, lanterns 1", Line(lines, "return CompareGrabbingName", 1));
+            Assert.Contains("carrying nothing, allow release True, lanterns 0; released Lantern(Clone)", Line(lines, "ReleaseObject", 1));
+            Assert.Contains("carrying Lantern(Clone), allow release False", Line(lines, "HoldObject"));
+        }
     }
 }

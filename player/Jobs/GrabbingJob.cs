@@ -29,9 +29,18 @@ namespace TalviNex.Player
 
         static GrabbableObject Thing(string name, Vector2 position, bool throwable)
         {
-            var go = new GameObject(name, typeof(Rigidbody2D));
+            var go = new GameObject(name);
             go.SetActive(false);
             go.transform.position = position;
+            var thing = Build(go, throwable);
+            go.SetActive(true);
+            return thing;
+        }
+
+        public static GrabbableObject Build(GameObject go, bool throwable)
+        {
+            var name = go.name;
+            go.AddComponent<Rigidbody2D>();
             var obstacle = UIJobs.Child(go, "Obstacle").AddComponent<BoxCollider2D>();
             obstacle.size = new Vector2(0.5f, 0.5f);
             var handle = UIJobs.Child(go, "Handle");
@@ -45,7 +54,6 @@ namespace TalviNex.Player
             thing.Event_OnThrowLand.AddListener(() => Events.Add($"{name} lands at {thing.transform.position.x:0.00},{thing.transform.position.y:0.00}"));
             var interactable = UIJobs.Add<GrabbableObjectInteractable>(handle, "<GrabbableObject>k__BackingField", thing);
             Rows.Set(thing, "<Interactable>k__BackingField", interactable);
-            go.SetActive(true);
             return thing;
         }
 

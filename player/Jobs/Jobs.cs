@@ -93,6 +93,7 @@ namespace TalviNex.Player
             ["legacyholding"] = LegacyHoldingJob.Run,
             ["npcquests"] = NpcQuestsJob.Run,
             ["grabbing"] = GrabbingJob.Run,
+            ["grablua"] = GrabLuaJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
