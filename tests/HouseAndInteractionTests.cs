@@ -182,5 +182,15 @@ namespace TalviNex.Tests
             Assert.Contains("carrying nothing, allow release True, lanterns 0; released Lantern(Clone)", Line(lines, "ReleaseObject", 1));
             Assert.Contains("carrying Lantern(Clone), allow release False", Line(lines, "HoldObject"));
         }
+    
+        [Fact]
+        public void TheQuestHudKeepsAtMostThreeQuestsTrackedAndUntrackingIsNeverRefused()
+        {
+            var lines = RunJob("questhud");
+            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "accept Stars").Split(": ", 2)[1].Trim());
+            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "track Stars").Split(": ", 2)[1].Trim());
+            Assert.Equal("tracked: Bread Moss Stars; untracked: Fish", Line(lines, "track Stars", 1).Split(": ", 2)[1].Trim());
+            Assert.Equal("tracked: Moss Stars Tea; untracked: Fish", Line(lines, "track Fish").Split(": ", 2)[1].Trim());
+        }
     }
 }

@@ -94,6 +94,7 @@ namespace TalviNex.Player
             ["npcquests"] = NpcQuestsJob.Run,
             ["grabbing"] = GrabbingJob.Run,
             ["grablua"] = GrabLuaJob.Run,
+            ["questhud"] = QuestHudJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
