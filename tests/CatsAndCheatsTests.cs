@@ -74,5 +74,112 @@ namespace TalviNex.Tests
             CatAdoptJob.Night();
             Assert.Equal(80, giveUp.CurrentUnhappyPoint);
         }
+
+        [Fact]
+        public void OffScreenVillagerCrossesTheGateAndSpawnsOnItsPathWhenItsSceneLoads()
+        {
+            var text = Run("npcplaces");
+            Assert.Contains("08:10 baker at Village 5; in a loaded scene: no", text);
+            Assert.Contains("08:30 baker at Shop 0; in a loaded scene: no", text);
+            Assert.Contains("08:32 (shop loaded) baker at Shop 1; in a loaded scene: Shop x 1 under Root", text);
+            Assert.Contains("09:00 baker at Shop 4", text);
+            Assert.Contains("18:30 (night: home) baker at Village 10; in a loaded scene: no", text);
+        }
+
+        [Fact]
+        public void PathInputStepsTheCharacterToItsTargetThenTheInteractCommandTalks()
+        {
+            var text = Run("pathmove");
+            Assert.Contains("speed 5: 36 steps to x 3.00; path found; end of path; talk target Villager", text);
+            Assert.Contains("interact command: Villager: interaction by Talk (Talk)", text);
+            Assert.Contains("speed 1000 back to (-6, 0): 15 steps (one step at most 0.6) to x -6.00", text);
+        }
+
+        [Fact]
+        public void CutsceneBindsByNameWalksTheWaypointsAndStopsAfterItsLastFixedStep()
+        {
+            var text = Run("cutscene");
+            Assert.Contains("bindings: Walk -> Ellie, Cameras -> -, Fill -> Gauge", text);
+            Assert.Contains("shots in timeline order: CloseUpCam, WideCam", text);
+            Assert.Contains("t 1.52: Ellie (3.0, 0.0) look (1, 0), fill 0.76, Playing", text);
+            Assert.Contains("t 2.28: Ellie (4.0, 0.6) look (0, 1), fill 1.00, Playing", text);
+            Assert.Contains("t 0.00: Ellie (4.0, 2.0) look (0, 1), fill 1.00, Paused", text);
+        }
+
+        [Fact]
+        public void TrackBinderSkipsALeadingMarkersTrackAndStopsAtAMissingObject()
+        {
+            CutsceneJob.Setup();
+            var timeline = UnityEngine.ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+            var markers = timeline.CreateTrack<SpriteRendererRadialFillAmountTrack>("Markers");
+            var walk = timeline.CreateTrack<CharacterMovementTrack>("Walk");
+            var fill = timeline.CreateTrack<SpriteRendererRadialFillAmountTrack>("Fill");
+            var director = new UnityEngine.GameObject("Director").AddComponent<UnityEngine.Playables.PlayableDirector>();
+            director.playableAsset = timeline;
+            var binder = director.gameObject.AddComponent<TimelineTrackBinder>();
+            Player.Rows.Set(binder, "_bindingObjects", new IntStringDictionary { [0] = "Ellie", [1] = "Nobody", [2] = "Gauge" });
+            binder.BindObjectsToTimeline();
+            Assert.Null(director.GetGenericBinding(markers));
+            Assert.Same(CutsceneJob.Ellie, director.GetGenericBinding(walk));
+            Assert.Null(director.GetGenericBinding(fill));
+        }
+
+        [Fact]
+        public void EveryInGameSchemaIsWrittenWithTheClocksTimeAndFiledPerSchema()
+        {
+            var text = Run("logs");
+            Assert.Contains("{\"ItemID\":\"itemID\",\"Location\":\"location\",\"ItemCount\":9,\"IsAttractionSpot\":true,\"CurrentSaveFileID\":null,\"GameTime\":\"1000/03/07 21:30:00\",\"Timestamp\":\"2026-01-01T09:00:00\",\"SchemaName\":\"Fishing\"", text);
+            Assert.Contains("\"SchemaName\":\"UnstuckTeleport\"", text);
+            Assert.Contains("saved in-game logs: 26 files (Brewing.jsonl, CandyDelivery.jsonl, CraftCollectible.jsonl, ...)", text);
+        }
+
+        [Fact]
+        public void ConsoleCommandsRunByNameWithItemsQueuedUntilTheConsoleCloses()
+        {
+            var text = Run("cheats");
+            Assert.Contains("gold, item.give, item.remove, setToolAvailable, setToolAvailableAll, unlock-craft", text);
+            Assert.Contains("console open: game time paused True, player input False", text);
+            Assert.Contains("> item.give Apple 3: ok; apples 0", text);
+            Assert.Contains("> FixCamera: No command found with the name 'FixCamera'", text);
+            Assert.Contains("console closed: game time paused False, player input True; apples 3, money 500, witch money 20, recipes force-unlocked True, dialogue skippable True", text);
+            Assert.Contains("> item.remove Apple 2: ok; apples 1", text);
+        }
+
+        [Fact]
+        public void StorylineJumpsToThePrologueOrToTheVillageWithThePrologueCleared()
+        {
+            var text = Run("storyline");
+            Assert.Contains("start: clock 1000/1/1 08:00:10, scenes Untitled, WitchHouse, CM03_Train", text);
+            Assert.Contains("Ellie in GreenForest4 at (46, -27), scenes Untitled, GreenForest4", text);
+            Assert.Contains("(all 13 of 13 succeeded, nodes of the first: True/True)", text);
+            Assert.Contains("switched off: 27 of 27; switched on: Eventer_WitchBookShelf, (Obsolete)EventChecker_EnterVillage_00, Interactable_SleepBlock", text);
+            Assert.Contains("variables: BenchPosible True, BlockSleepType Main_EnterVillage, Extractor 2, Rosie's first talk True", text);
+            // The village start closes the bench under the name the story's parts use; no stray variable is made.
+            Assert.False(PixelCrushers.DialogueSystem.DialogueLua.GetVariable("System.BenchPossible").HasReturnValue);
+        }
+
+        [Fact]
+        public void QuickSaveKeysWorkOnlyWithCheatsEnabled()
+        {
+            var text = Run("quicksave");
+            Assert.Contains("cheats off, F5: quick saves 0", text);
+            Assert.Contains(": quick saves 1 (QuickSave_...)", text);
+            Assert.Contains("cheats off, F9: clock 1000/2/9 06:3", text);
+            Assert.Contains("cheats on, F9: clock 1000/2/3 14:0", text);
+        }
+
+        [Fact]
+        public void DeveloperHotkeysAnswerOnlyWithCheatsEnabled()
+        {
+            var text = Run("devkeys");
+            var off = text.Substring(0, text.IndexOf("cheats on"));
+            Assert.Contains("F5: debug text lines 0, speed x1 (MoveSpeed 2), clock 1000/2/3 14:00:12", off);
+            Assert.DoesNotContain("x6", off);
+            Assert.Contains("holding V: debug text lines 5, speed x6 (MoveSpeed 12)", text);
+            Assert.Contains("V released: debug text lines 5, speed x1 (MoveSpeed 2)", text);
+            Assert.Contains("F5: debug text lines 5, speed x1 (MoveSpeed 2), clock 1000/2/4 02:00:03", text);
+            Assert.Contains("Player Z: 0.5 | <Pause> |", text);
+            Assert.Contains("|   Current: UI |", text);
+        }
     }
 }

@@ -103,5 +103,63 @@ namespace TalviNex.Tests
             Assert.Contains("12:00 Butterfly not drawable: Butterfly drawable again in 122 min", text);
             Assert.Contains("14:30 Butterfly drawn in 2.0 s: unlocked True [already in the encyclopedia]; Butterfly drawable again in 300 min", text);
         }
+    
+        [Fact]
+        public void ASavedEffectWhoseDefinitionIsGoneIsDroppedOnLoadAndTheRestComeBack()
+        {
+            StatusEffectsJob.Setup();
+            var body = StatusEffectsJob.Player.transform.GetChild(0).gameObject;
+            StatusEffectUtility.Apply(body, "MoveSpeed", StatusEffect.GiverType.Potion, null, null, null);
+            StatusEffectUtility.Apply(body, "StaminaFood", StatusEffect.GiverType.Food, StatusEffectsJob.Cookie, 30f, null);
+            var saver = body.GetComponent<StatusEffectSaver>();
+            for (var save = saver.Save(); save.MoveNext();) { }
+            var handler = body.GetComponent<StatusEffectHandler>();
+            handler.ReleaseAll();
+            Object.DestroyImmediate(StatusEffectDefinition.Get("MoveSpeed"));
+            for (var load = saver.Load(); load.MoveNext();) { }
+            Assert.Equal(new[] { "StaminaFood" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(handler.StatusEffects, e => e.DefinitionName)));
+            Assert.Same(StatusEffectsJob.Cookie, handler.StatusEffects[0].ObjectOfGiver);
+            Assert.Equal(1f, StatusEffectsJob.Player.GetComponent<MultipliedFloatGroup>().Multiplier);
+        }
+    
+        [Fact]
+        public void TheHubDotLightsForUnseenNewsAndOpeningShowsWhichPagesHaveIt()
+        {
+            var text = Run("hub");
+            Assert.Contains("quest message, nothing new: hub closed at y 0, dot off, map Playing; Note hidden, Quest hidden", text);
+            Assert.Contains("fish caught, quest message: hub closed at y 0, dot on,", text);
+            Assert.Contains("opened: hub open at y 40, dot on, map UI.ConsolidateInformation; Note shown usable dotted, Quest shown locked", text);
+            Assert.Contains("closed: hub closed at y 0, dot on, map Playing; Note hidden dotted, Quest hidden", text);
+        }
+    
+        [Fact]
+        public void AnOverrideReplacesTheTerrainsFeatureOfItsTypeAndExcludingGlobalsSilencesTheRest()
+        {
+            TerrainJob.Setup();
+            Object.DestroyImmediate(TerrainJob.Ellie.gameObject);
+            var go = new GameObject("Fox");
+            go.SetActive(false);
+            var fox = go.AddComponent<TalviNex.ContentFeatures.TerrainEffect.EntityTerrainFeatureHandler>();
+            var paw = Player.Rows.Make<TalviNex.ContentFeatures.TerrainEffect.NoiseSoundEffectorFeature>("<AudioID_FootstepNeutral>k__BackingField", "Paw_Grass");
+            Player.Rows.Set(fox, "TerrainFeatureOverrides", new object[] {
+                Player.Rows.Make<TerrainFeatureOverrideData>("TargetTerrainGUID", TerrainJob.Grass.TerrainGUID, "Features", new ITerrainFeature[] { paw }) });
+            go.SetActive(true);
+            TerrainJob.Ellie = fox;
+            Assert.EndsWith("[Paw_Grass]", TerrainJob.Walk(1, 1.5f));
+            Assert.EndsWith("[Step_Stone]", TerrainJob.Walk(3, 1.5f));
+            Player.Rows.Set(fox, "ExcludeGlobalSettings", true);
+            fox.ReloadTerrainFeatures();
+            Assert.EndsWith("[]", TerrainJob.Walk(3.5f, 1.5f));
+            Assert.EndsWith("[Paw_Grass]", TerrainJob.Walk(1, 1.5f));
+        }
+    
+        [Fact]
+        public void TheBrewingConfirmPopupStartsTheBrewOnlyFromItsBrewButton()
+        {
+            var text = Run("brewingstart");
+            Assert.Contains("auto, 3, may fail: 'Auto brew' (yellow), '3 potions', warning True; Brew: [page dimmed, page undimmed, brew], popup gone True", text);
+            Assert.Contains("by hand, 1: 'Brew by hand' (white), '1 potions', warning False; Back: [page dimmed, page undimmed], popup gone True", text);
+            Assert.Contains("by hand, 2: 'Brew by hand' (white), '2 potions', warning False; cancel: [page dimmed, page undimmed], popup gone True", text);
+        }
     }
 }

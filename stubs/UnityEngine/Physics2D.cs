@@ -66,6 +66,26 @@ namespace UnityEngine
             t = near;
             return near <= far;
         }
+        // A collider swept along a direction: each other collider's bounds grown by its extents, hit by a ray from its centre; nearest first.
+        internal static List<RaycastHit2D> Sweep(Collider2D self, Vector2 direction, ContactFilter2D filter, float distance, bool ignoreSiblings)
+        {
+            var hits = new List<RaycastHit2D>();
+            Bounds own = self.bounds;
+            var d = direction.normalized;
+            foreach (var c in Colliders(filter))
+            {
+                if (c == self || ignoreSiblings && c.attachedRigidbody != null && c.attachedRigidbody == self.attachedRigidbody) continue;
+                var b = c.bounds;
+                b.Expand(own.size);
+                if (!Hit(b, own.center, d, out var t) || t > distance) continue;
+                var p = (Vector2)own.center + d * t;
+                var n = Mathf.Abs(p.x - b.center.x) * b.extents.y >= Mathf.Abs(p.y - b.center.y) * b.extents.x
+                    ? new Vector2(Mathf.Sign(p.x - b.center.x), 0) : new Vector2(0, Mathf.Sign(p.y - b.center.y));
+                hits.Add(new RaycastHit2D { collider = c, distance = t, centroid = p, normal = n, point = p - Vector2.Scale(n, own.extents), fraction = float.IsInfinity(distance) ? 0 : t / distance });
+            }
+            hits.Sort((x, y) => x.distance.CompareTo(y.distance));
+            return hits;
+        }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
             RaycastHit2D best = default;
@@ -101,8 +121,14 @@ namespace UnityEngine
         public static int CapsuleCast(Vector2 origin, Vector2 size, CapsuleDirection2D capsuleDirection, float angle, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
         public static int CapsuleCast(Vector2 origin, Vector2 size, CapsuleDirection2D capsuleDirection, float angle, Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity) { results.Clear(); return 0; }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => null;
-        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, Collider2D[] results) => 0;
-        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        static IEnumerable<Collider2D> At(Vector2 point, ContactFilter2D f) => Colliders(f).Where(c => c.bounds.Contains(new Vector3(point.x, point.y, c.bounds.center.z)));
+        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, Collider2D[] results)
+        {
+            var n = 0;
+            foreach (var c in At(point, contactFilter)) if (n < results.Length) results[n++] = c;
+            return n;
+        }
+        public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); results.AddRange(At(point, contactFilter)); return results.Count; }
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) => new Collider2D[0];
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => null;
         public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results) => 0;
