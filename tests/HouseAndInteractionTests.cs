@@ -129,6 +129,9 @@ namespace TalviNex.Tests
             Assert.Equal(new[] { "FishingRod", "Quill", "FishingRod" }, new[] { ("e", 0), ("e", 1), ("q", 0) }.Select(l => Line(lines, l.Item1 + ":", l.Item2).Split("tool ")[1].Split(',')[0]));
             Assert.Contains("map UI.QuestView; quest view opens, UI open HUD/Quest", Line(lines, "j:"));
             Assert.Contains("map Playing; quest view closes, UI close HUD/Quest", Line(lines, "j:", 1));
+            Assert.Contains("map UI.NewInventory; inventory opens, UI open DefaultUI/NewInventory", Line(lines, "i:"));
+            Assert.Contains("move (0.00, 0.00)", Line(lines, "w:"));
+            Assert.Contains("map Playing; UI close DefaultUI/NewInventory", Line(lines, "i:", 1));
             Assert.Contains("move (0.00, 0.00)", Line(lines, "hold d", 1));
             Assert.DoesNotContain("quest view", Line(lines, "j:", 2));
             Assert.Contains("tool FishingRod", Line(lines, "e:", 2));

@@ -31,12 +31,16 @@ namespace TalviNex.Player
             playing.AddAction("Change Tool", InputActionType.Value).AddCompositeBinding("1DAxis").With("Negative", "<Keyboard>/q").With("Positive", "<Keyboard>/e");
             playing.AddAction("QuestToggle", InputActionType.Button, "<Keyboard>/j");
             playing.AddAction("Cancel_", InputActionType.Button, "<Keyboard>/escape");
+            playing.AddAction("Open Inventory", InputActionType.Button, "<Keyboard>/i");
             asset.AddActionMap("UI.QuestView").AddAction("QuestToggle", InputActionType.Button, "<Keyboard>/j");
+            asset.AddActionMap("UI.NewInventory").AddAction("Close Inventory", InputActionType.Button, "<Keyboard>/i");
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
             var ellie = ToolsJob.Tools.gameObject;
             ellie.SetActive(false);
             Controller = UIJobs.Add<PlayerInputController>(ellie, "_toolController", ToolsJob.Tools);
+            var inventory = UIJobs.Child(ellie, "InventoryInput").AddComponent<InventoryInputController>();
+            inventory.OpenInventoryInput += () => { Events.Add("inventory opens"); GameInputManager.SwitchCurrentActionMapWithBinding("UI.NewInventory"); };
             ellie.SetActive(true);
             Controller.OnPressAction += a => Events.Add($"press {a.name}");
             Controller.OnReleaseAction += a => Events.Add($"release {a.name}");
@@ -47,7 +51,11 @@ namespace TalviNex.Player
             if (!_listening)
             {
                 UIInputControlForwardingObserver.OnOpenInput += causer => Events.Add("UI open " + causer);
-                UIInputControlForwardingObserver.OnCloseInput += causer => Events.Add("UI close " + causer);
+                UIInputControlForwardingObserver.OnCloseInput += causer =>
+                {
+                    Events.Add("UI close " + causer);
+                    if (causer == "DefaultUI/NewInventory") GameInputManager.SwitchCurrentActionMapToPreviousActionMap();
+                };
                 _listening = true;
             }
             PlayerLoopRunner.RunFrames(1);
@@ -72,7 +80,7 @@ namespace TalviNex.Player
             output.WriteLine("start: " + State());
             var text = input.ReadToEnd().Trim();
             var lines = text.Length > 0 ? text.Split('\n') : new[] { "hold d", "hold w", "hold leftShift", "let d", "let w", "let leftShift", "hold space", "let space",
-                "e", "e", "q", "j", "space", "j", "esc", "pause", "hold d", "space", "e", "j", "resume", "let d" };
+                "e", "e", "q", "j", "space", "j", "i", "w", "i", "esc", "pause", "hold d", "space", "e", "j", "resume", "let d" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Events.Clear();
