@@ -99,13 +99,15 @@ namespace TalviNex.Tests
         }
     
         [Fact]
-        public void TheHudShowsTheDateA12HourClockAndHowFullTheBagIs()
+        public void TheHudShowsTheDateA12HourClockTheToolInHandAndHowFullTheBagIs()
         {
             var lines = RunJob("hud");
             Assert.Contains("time \"12:30 <size=8>AM</size>\"", Line(lines, "time 3 14 0 30"));
             Assert.Contains("15</mspace> THU\", time \"12:00 <size=8>PM</size>\"", Line(lines, "time 3 15 12 0"));
             Assert.Contains("<sprite=11>", Line(lines, "time 12 31 23 59"));
-            Assert.Equal(new[] { "bag-light", "bag-half", "bag-full", "bag-light" }, new[] { "add 6", "add 3", "add 9", "drop 12" }.Select(l => Line(lines, l).Split(' ').Last().Trim()));
+            Assert.Contains("<sprite=0> <mspace=0.65em>01</mspace> TUE\", time \"12:00 <size=8>AM</size>\", tool icon ToFishingRod", Line(lines, "next"));
+            Assert.EndsWith("tool icon ToHand, bag bag-light; tool changed", Line(lines, "previous").TrimEnd());
+            Assert.Equal(new[] { "bag-light", "bag-half", "bag-full", "bag-light" }, new[] { ("add 3", 0), ("add 3", 1), ("add 6", 0), ("drop 9", 0) }.Select(l => Line(lines, l.Item1, l.Item2).Split(' ').Last().Trim()));
         }
     
         [Fact]
