@@ -33,6 +33,41 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void OneCrafterOfAKindFitsARoomAndUnplaceableCategoriesAreRefused()
+        {
+            GridBuildingJob.Setup();
+            var space = GridBuildingJob.Space;
+            PropDatabase.TryGet("Oven", out PropData oven);
+            Assert.NotNull(space.Place("Oven", new UnityEngine.Vector2Int(0, 0), PropRotation.Front));
+            Assert.False(space.CanSelect(oven));
+            Assert.False(space.CanPlace("Oven", new UnityEngine.Vector2Int(4, 0), PropRotation.Front));
+            space.Displace(new UnityEngine.Vector2Int(0, 0));
+            Assert.True(space.CanPlace("Oven", new UnityEngine.Vector2Int(4, 0), PropRotation.Front));
+            space.UnplaceableCategory.Add("Clocks");
+            Assert.False(space.CanPlace("Clock", new UnityEngine.Vector2Int(0, 4), PropRotation.Front));
+        }
+
+        [Fact]
+        public void ASavedPropInventoryIsRecoveredToThePropsFoundInSavedRooms()
+        {
+            GridBuildingJob.Setup();
+            var owner = UnityEngine.Object.FindObjectOfType<PropDataInventoryOwner>();
+            TalviNex.Player.Rows.Set(owner, "_useSave", true);
+            TalviNex.Player.Rows.Set(owner, "_saveKey", "PropInventory");
+            GridBuildingJob.Inventory.Add("Table");
+            GridBuildingJob.Do("select Table");
+            GridBuildingJob.Do("enter");
+            Assert.True(GridBuildingJob.Inventory.Use("Table"));
+            GridBuildingJob.Do("save");
+            Run(owner.Save());
+            Run(owner.Load());
+            var table = owner.Inventory.GetItem("Table");
+            Assert.Equal((2, 1), (table.TotalAmount, table.AmountOfUses));
+        }
+
+        static void Run(System.Collections.IEnumerator routine) { while (routine.MoveNext()) { } }
+
+        [Fact]
         public void PropInventoryRefusesToDropCopiesInUseAndCountsReturnsOfUnownedProps()
         {
             GridBuildingJob.Setup();

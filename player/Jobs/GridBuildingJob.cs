@@ -21,6 +21,8 @@ namespace TalviNex.Player
         public static GridCursor Cursor;
         public static PropDataInventory Inventory;
         public static GridSpaceSaver Saver;
+        // The main category of crafting props (PropData.IsCrafter): one of each kind per room.
+        const string Crafters = "8303bf45512e43a45a4c8ce7ec69a091";
 
         static PropTileData Tile(string prop, PropRotation direction, Vector2Int size)
         {
@@ -59,12 +61,13 @@ namespace TalviNex.Player
                 Prop("Vase", GridRegion.Ground, PropData.Attribute.Child, Tile("Vase", PropRotation.Front, Vector2Int.one)),
                 Prop("Rug", GridRegion.Rug, PropData.Attribute.None, Tile("Rug", PropRotation.Front, new Vector2Int(2, 2))),
                 Prop("Clock", GridRegion.Wall, PropData.Attribute.None, Tile("Clock", PropRotation.Front, Vector2Int.one)),
+                Prop("Oven", GridRegion.Ground, PropData.Attribute.None, Tile("Oven", PropRotation.Front, Vector2Int.one)),
                 Rows.Asset<GridSpaceMaterial>("Oak", "ID", "Oak", "SubCategoryGUID", "Floors", "Type", IGridSpaceMaterial.RegionType.Floor),
             };
             foreach (var asset in assets) Addressables.Register(asset.name, asset, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             Rows.Database(Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
-                "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture") },
-                "_subCategoryFields", assets.Select(a => (object)Rows.Make<GridBuildingSubCategoryInfo>("GUID", a.SubCategoryGUID, "MainCategoryGUID", "furniture")).ToArray(),
+                "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture"), Rows.Make<GridBuildingMainCategoryInfo>("GUID", Crafters) },
+                "_subCategoryFields", assets.Select(a => (object)Rows.Make<GridBuildingSubCategoryInfo>("GUID", a.SubCategoryGUID, "MainCategoryGUID", a.ID == "Oven" ? Crafters : "furniture")).ToArray(),
                 "_themeFields", new SerializableDictionary<string, GridBuildingThemeInfo>()));
 
             var asset_ = ScriptableObject.CreateInstance<InputActionAsset>();
