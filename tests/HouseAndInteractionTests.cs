@@ -232,5 +232,15 @@ namespace TalviNex.Tests
             Assert.Equal("tracked: Bread Moss Stars; untracked: Fish", Line(lines, "track Stars", 1).Split(": ", 2)[1].Trim());
             Assert.Equal("tracked: Moss Stars Tea; untracked: Fish", Line(lines, "track Fish").Split(": ", 2)[1].Trim());
         }
+    
+        [Fact]
+        public void AThrowablePotionTakenInHandIsThrownWhenUsedAndGivesTheWalkingControlsBack()
+        {
+            var lines = RunJob("itemhold");
+            Assert.Contains("hint throw True, drink False; in hands nothing; map Playing.ItemHold, potions 3", Line(lines, "hold"));
+            Assert.Contains("bubble none; hint none; in hands nothing; map Playing, potions 3", Line(lines, "cancel"));
+            Assert.Contains("map Playing, potions 2, bursts 0", Line(lines, "use"));
+            Assert.Contains("potions 2, bursts 1", Line(lines, "wait 1.5"));
+        }
     }
 }

@@ -110,6 +110,7 @@ namespace TalviNex.Player
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
             ["legacyholding"] = LegacyHoldingJob.Run,
+            ["itemhold"] = ItemHoldJob.Run,
             ["npcquests"] = NpcQuestsJob.Run,
             ["grabbing"] = GrabbingJob.Run,
             ["grablua"] = GrabLuaJob.Run,

@@ -18,6 +18,12 @@ namespace TalviNex.Player
         public static void Setup()
         {
             Boot.Start(null, null);
+            Build();
+        }
+
+        // The player with the held-item visuals and the legacy holder, in the running world.
+        public static void Build()
+        {
             var bubble = Player.Setup.Prefab("ItemBubble", go =>
             {
                 go.AddComponent<Animator>();
@@ -43,7 +49,8 @@ namespace TalviNex.Player
         {
             var bubble = Ellie.GetComponentInChildren<SpriteBubbleController>();
             var hint = Object.FindObjectOfType<HoldingItemUI>();
-            var bubbleText = bubble ? $"{((SpriteRenderer)Player.Setup.Get(bubble, "_iconRenderer")).sprite.name} at {bubble.transform.localPosition.y:0.0} looking {bubble.GetComponent<Animator>().GetFloat("Look X"):0},{bubble.GetComponent<Animator>().GetFloat("Look Y"):0}" : "none";
+            var icon = bubble ? ((SpriteRenderer)Player.Setup.Get(bubble, "_iconRenderer")).sprite : null;
+            var bubbleText = bubble ? $"{(icon ? icon.name : "blank")} at {bubble.transform.localPosition.y:0.0} looking {bubble.GetComponent<Animator>().GetFloat("Look X"):0},{bubble.GetComponent<Animator>().GetFloat("Look Y"):0}" : "none";
             var hintText = hint ? $"throw {((GameObject)Player.Setup.Get(hint, "_throwableGuide")).activeSelf}, drink {((GameObject)Player.Setup.Get(hint, "_drinkableGuide")).activeSelf}" : "none";
             var hands = Ellie.transform.Find("Hands");
             return $"bubble {bubbleText}; hint {hintText}; in hands {(hands.childCount > 0 ? hands.GetChild(0).name : "nothing")}";
