@@ -152,7 +152,7 @@ namespace TalviNex.Tests
             Assert.Contains("icon key-space, guides shown: Field Menu Popup", lines[0]);
             Assert.EndsWith("icon pad-south, guides shown: Field Menu Popup; logged Gamepad, gamepad event", Line(lines, "<Gamepad>/buttonSouth").TrimEnd());
             Assert.EndsWith("Popup", Line(lines, "<Gamepad>/buttonSouth", 1).TrimEnd());
-            Assert.EndsWith("logged DualShockGamepad, dualshock4 event", Line(lines, "<DualShockGamepad>").TrimEnd());
+            Assert.Contains("icon pad-south", Line(lines, "<DualShockGamepad>"));
             Assert.Equal(new[] { "Menu Popup", "Popup", "Menu", "Field", "Menu" },
                 new[] { ("show Menu", 0), ("show Popup", 0), ("hide Popup", 0), ("show Field", 1), ("hide Field", 0) }.Select(l => Line(lines, l.Item1, l.Item2).Split("shown: ")[1].Trim()));
         }

@@ -36,6 +36,8 @@ namespace TalviNex.Player
             Boot.Start(null, null);
             Events.Clear();
             if (!_listening) LogManager.OnLogWritten += log => { if (log is Log_InputType) Events.Add("logged " + JsonUtility.ToJson(log).Split("\"InputType\":\"")[1].Split('"')[0]); };
+            // The machine starts with only its keyboard: gamepads join when the player first presses them.
+            foreach (var device in InputSystem.devices.ToArray()) if (!(device is Keyboard)) InputSystem.RemoveDevice(device);
             var asset = ScriptableObject.CreateInstance<InputActionAsset>();
             asset.AddControlScheme("Keyboard").WithRequiredDevice("<Keyboard>");
             asset.AddControlScheme("Gamepad").WithRequiredDevice("<Gamepad>");
