@@ -181,5 +181,42 @@ namespace TalviNex.Tests
             Assert.Contains("Player Z: 0.5 | <Pause> |", text);
             Assert.Contains("|   Current: UI |", text);
         }
+
+        [Fact]
+        public void TheAdoptedCatsBowlOnlyMarksItSpawnedAndLeavesTheZoneToOthers()
+        {
+            CatsJob.Setup();
+            CatDataManager.SetAdoptedCatData("Nabi");
+            CatsJob.Spawns.CatSpawnDataWithVillage[Zone.B].BowlItem = CatsJob.Tuna;
+            UnityEngine.Random.InitState(3);
+            CatsJob.Run(CatsJob.Spawns.ResetSpawnData());
+            var zoneB = CatsJob.Spawns.CatSpawnDataWithVillage[Zone.B];
+            Assert.True(CatDataManager.GetCatData("Nabi").IsSpawned);
+            Assert.NotEqual("Nabi", zoneB.SpawnCatData.ActiveCatDataAsset.ID);
+            Assert.NotEqual("Nabi", zoneB.SpawnCatData.HideCatDataAsset.ID);
+            Assert.Same(CatsJob.Tuna, zoneB.BowlItem);
+        }
+
+        [Fact]
+        public void AnEmptyScheduleSlotFallsBackToTheDefaultScheduleAndResetsItsIndex()
+        {
+            NpcPlacesJob.Setup();
+            var day = NpcPlacesJob.Baker.ScheduleContainer.SchedulesByTime[0];
+            day.SelectableSchedule = new[] { day.SelectableSchedule[0], null };
+            var selected = new System.Collections.Generic.List<int> { 1, 0 };
+            Assert.Same(day.SelectableSchedule[0], NpcPlacesJob.Baker.ScheduleContainer.GetSelectedScheduleByTime("Day", selected));
+            Assert.Equal(0, selected[0]);
+        }
+
+        [Fact]
+        public void MoveCommandNeverReversesOnNegativeSpeed()
+        {
+            Boot.Start(null, null);
+            UnityEngine.PlayerLoopRunner.RunFrames(1);
+            Assert.True(UnityEngine.Time.deltaTime > 0);
+            var body = new UnityEngine.GameObject("Mover").transform;
+            ((ICommand)new MoveCommand(body, UnityEngine.Vector2.right, -5f)).Execute();
+            Assert.Equal(0f, body.position.x);
+        }
     }
 }
