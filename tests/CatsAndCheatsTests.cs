@@ -54,7 +54,9 @@ namespace TalviNex.Tests
             var text = Run("catadopt");
             Assert.Contains("can adopt Coco: False; can adopt Milo: True", text);
             Assert.Contains("adopted Milo: tokens left 0, friendship level 3, max level data False; can adopt again: False", text);
-            Assert.Contains("night 3: schedule Day Kitchen, Night Bedroom (now Night), unhappiness 300, state SuggestGiveUp", text);
+            Assert.Contains("night 2: schedule Day Garden, Night Bedroom (now Night), unhappiness 180, state FirstUnhappySignal, icon firstUnhappySignalSprite", text);
+            Assert.Contains("night 3: schedule Day Kitchen, Night Bedroom (now Night), unhappiness 300, state SuggestGiveUp, icon suggestGiveUpSprite", text);
+            Assert.Contains("SuggestGiveUp (seen); icon hidden", text);
             Assert.Contains("night 4 (petted and played): unhappiness 250, state SecondUnhappySignal", text);
             Assert.Contains("loaded: schedule Day Kitchen, Night Bedroom (same as saved: True), unhappiness 300", text);
             Assert.Contains("given up: adopted False, Milo level 2, max level data True, give-ups (Lua) 1, schedule 'Day , Night '", text);

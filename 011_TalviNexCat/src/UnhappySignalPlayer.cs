@@ -46,7 +46,7 @@ namespace TalviNex.Cat
                 return;
             }
             
-            // Any state other than None shows the icon, including states without a sprite of their
+            // Any state other than Happy shows the icon, including states without a sprite of their
             // own.
             _signalSpriteRenderer.enabled = state switch
             {

@@ -1,6 +1,6 @@
-// J12 (011): adopting a befriended cat: the dialogue's check and adoption (token used up, friendship reset), the cat's
+// J12 (011): adopting a befriended cat: the dialogue's check and adoption (token used up, friendship up), the cat's
 // daily schedule rolled each night (one scene per letter time), the unhappiness score over nights without care and its
-// signals, then giving the cat up; the schedule and the score saved and loaded.
+// signals (the icon over the cat), then giving the cat up; the schedule and the score saved and loaded.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -21,6 +21,7 @@ namespace TalviNex.Player
     {
         public static Inventory Bag;
         public static string Signals = "";
+        public static SpriteRenderer Icon;
 
         public static void Setup()
         {
@@ -55,6 +56,17 @@ namespace TalviNex.Player
             Manager.Get<AdoptedCatScheduleManager>().gameObject.AddComponent<AdoptedCatScheduleSaver>();
             Manager.Get<GiveUpCatManager>().gameObject.AddComponent<GiveUpCatDataSaver>();
             Signals = "";
+            var icon = new GameObject("UnhappySignal");
+            icon.SetActive(false);
+            Icon = icon.AddComponent<SpriteRenderer>();
+            Rows.Set(icon.AddComponent<UnhappySignalPlayer>(), "_signalSpriteRenderer", Icon);
+            foreach (var field in new[] { "_firstUnhappySignalSprite", "_secondUnhappySignalSprite", "_suggestGiveUpSprite" })
+            {
+                var sprite = Sprite.Create(Texture2D.whiteTexture, new Rect(0, 0, 1, 1), Vector2.zero);
+                sprite.name = field.Trim('_');
+                Rows.Set(icon.GetComponent<UnhappySignalPlayer>(), field, sprite);
+            }
+            icon.SetActive(true);
             Manager.Get<GiveUpCatManager>().OnShowCatStateSignal += (state, seen) => Signals += $"{state}{(seen ? " (seen)" : "")}; ";
             // Milo is befriended to the top: max level data, friendship two levels under the table's maximum.
             var milo = CatDataManager.GetCatData("Milo");
@@ -96,7 +108,8 @@ namespace TalviNex.Player
             for (int night = 1; night <= 3; night++)
             {
                 Night();
-                output.WriteLine($"night {night}: schedule {Schedule()} (now {Manager.Get<AdoptedCatScheduleManager>().GetCurrentTimeInSelectedLetterTimeSet()}), unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}");
+                giveUp.ShowCatStateSignal();
+                output.WriteLine($"night {night}: schedule {Schedule()} (now {Manager.Get<AdoptedCatScheduleManager>().GetCurrentTimeInSelectedLetterTimeSet()}), unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}, icon {(Icon.enabled ? Icon.sprite.name : "hidden")}");
             }
             giveUp.CheckCatStateSignal();
             FriendshipHandler.PerformFriendshipAction("Milo", "Interaction_Low_A");
@@ -107,7 +120,7 @@ namespace TalviNex.Player
             output.WriteLine($"night 4 (petted and played): unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}");
             foreach (var saver in new Save.AbstractMonoSavable[] { Manager.Get<AdoptedCatScheduleManager>().GetComponent<AdoptedCatScheduleSaver>(), giveUp.GetComponent<GiveUpCatDataSaver>() }) CatsJob.Run(saver.Load());
             output.WriteLine($"loaded: schedule {Schedule()} (same as saved: {Schedule() == saved}), unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}");
-            output.WriteLine("signals: " + Signals);
+            output.WriteLine("signals: " + Signals + $"icon {(Icon.enabled ? Icon.sprite.name : "hidden")}");
             CatDataManager.GiveUpAdoptedCat();
             output.WriteLine($"given up: adopted {CatDataManager.HasAdoptedCat}, Milo level {FriendshipHandler.GetFriendshipLevel("Milo")}, max level data {CatDataManager.GetCatData("Milo").IsMaxLevel}, " +
                 $"give-ups (Lua) {Lua.Run("return GetGiveUpCount(\"Milo\")").AsString}, schedule '{Schedule()}'");
