@@ -59,6 +59,8 @@ namespace TalviNex.Tests
             Assert.Contains("SuggestGiveUp (seen); icon hidden", text);
             Assert.Contains("night 4 (petted and played): unhappiness 250, state SecondUnhappySignal", text);
             Assert.Contains("loaded: schedule Day Kitchen, Night Bedroom (same as saved: True), unhappiness 300", text);
+            Assert.Contains("visit 1 to Kitchen at 10:00: cat Milo, first schedule WaitForPlayer", text);
+            Assert.Contains("visit 2 to Kitchen at 10:00: cat Milo, first schedule Wander", text);
             Assert.Contains("given up: adopted False, Milo level 2, max level data True, give-ups (Lua) 1, schedule 'Day , Night '", text);
         }
 

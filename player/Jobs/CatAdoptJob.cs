@@ -1,6 +1,7 @@
 // J12 (011): adopting a befriended cat: the dialogue's check and adoption (token used up, friendship up), the cat's
 // daily schedule rolled each night (one scene per letter time), the unhappiness score over nights without care and its
-// signals (the icon over the cat), then giving the cat up; the schedule and the score saved and loaded.
+// signals (the icon over the cat), the cat spawned in its scene of the hour with the one-off event (waiting for the
+// player) on the first visit of the day, then giving the cat up; the schedule and the score saved and loaded.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,8 @@ using PixelCrushers.DialogueSystem;
 using TalviNex.Cat;
 using TalviNex.Friendship;
 using TalviNex.Time;
+using NodeCanvas.StateMachines;
+using NodeCanvas.Framework;
 using UnityEngine;
 using static TalviNex.Cat.AdoptedCatScheduleData;
 
@@ -68,6 +71,16 @@ namespace TalviNex.Player
             }
             icon.SetActive(true);
             Manager.Get<GiveUpCatManager>().OnShowCatStateSignal += (state, seen) => Signals += $"{state}{(seen ? " (seen)" : "")}; ";
+            // Milo's prefab (the cat the spawner instantiates), loaded by its address.
+            var cat = Player.Setup.Prefab("Cats/Milo", go =>
+            {
+                var controller = go.AddComponent<CatController>();
+                Rows.Set(controller, "_catDataAsset", CatDataManager.GetCatDataAsset("Milo"));
+                Player.Setup.Fill(controller, 1);
+                controller.CatFSMOwner.blackboard.AddVariable("FirstCatScheduleFSM", typeof(FSM));
+            });
+            UnityEngine.AddressableAssets.Addressables.Register("Cats/Milo", cat);
+            Rows.Set(CatDataManager.GetCatDataAsset("Milo"), "<CatPrefabAddress>k__BackingField", "Cats/Milo");
             // Milo is befriended to the top: max level data, friendship two levels under the table's maximum.
             var milo = CatDataManager.GetCatData("Milo");
             milo.IsUnlocked = true;
@@ -75,6 +88,13 @@ namespace TalviNex.Player
             FriendshipHandler.SetFriendshipLevel("Milo", 2);
             FriendshipHandler.SetFriendshipPoint("Milo", 5);
             PlayerLoopRunner.RunFrames(1);
+        }
+
+        static FSM Fsm(string name)
+        {
+            var fsm = ScriptableObject.CreateInstance<FSM>();
+            fsm.name = name;
+            return fsm;
         }
 
         static TimeScheduleData Place(string scene, float weight) => Rows.Make<TimeScheduleData>("<SceneName>k__BackingField", scene, "<Weight>k__BackingField", weight, "_alwaysUnlocked", true);
@@ -121,6 +141,30 @@ namespace TalviNex.Player
             foreach (var saver in new Save.AbstractMonoSavable[] { Manager.Get<AdoptedCatScheduleManager>().GetComponent<AdoptedCatScheduleSaver>(), giveUp.GetComponent<GiveUpCatDataSaver>() }) CatsJob.Run(saver.Load());
             output.WriteLine($"loaded: schedule {Schedule()} (same as saved: {Schedule() == saved}), unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}");
             output.WriteLine("signals: " + Signals + $"icon {(Icon.enabled ? Icon.sprite.name : "hidden")}");
+            // The adopted cat's scene by day, with its spawner and the one-off "wait for the player" event.
+            TimeManager.SetCurrentHourAndMinute(10, 0);
+            var dayScene = Manager.Get<AdoptedCatScheduleManager>().GetCurrentLetterTimeSelectedScene("Day");
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(dayScene, scene =>
+            {
+                var spawner = new GameObject("AdoptedCatSpawner");
+                spawner.SetActive(false);
+                Rows.Set(spawner.AddComponent<AdoptedCatSpawner>(), "_sceneName", dayScene);
+                var oneTime = spawner.AddComponent<OneTimeCatScheduleController>();
+                Rows.Set(oneTime, "_adoptedCatSpawner", spawner.GetComponent<AdoptedCatSpawner>());
+                Rows.Set(oneTime, "_defaultSchedule", Fsm("Wander"));
+                oneTime.OneTimeSchedules = new IOneTimeCatSchedule[] { Rows.Make<WaitingPlayerOneTimeCatSchedule>("<OneTimeScheduleFSM>k__BackingField", Fsm("WaitForPlayer"),
+                    "<LetterTime>k__BackingField", "Day", "<AdoptedCatSpawner>k__BackingField", spawner.GetComponent<AdoptedCatSpawner>()) };
+                spawner.SetActive(true);
+            });
+            for (int visit = 1; visit <= 2; visit++)
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene(dayScene, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+                PlayerLoopRunner.RunFrames(3);
+                var spawned = Object.FindObjectsOfType<CatController>().FirstOrDefault(c => c.gameObject.scene.name == dayScene);
+                output.WriteLine($"visit {visit} to {dayScene} at 10:00: cat {(spawned ? spawned.name : "none")}, first schedule {(spawned ? spawned.CatFSMOwner.blackboard.GetVariableValue<FSM>("FirstCatScheduleFSM")?.name : "-")}");
+                UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(dayScene);
+                PlayerLoopRunner.RunFrames(3);
+            }
             CatDataManager.GiveUpAdoptedCat();
             output.WriteLine($"given up: adopted {CatDataManager.HasAdoptedCat}, Milo level {FriendshipHandler.GetFriendshipLevel("Milo")}, max level data {CatDataManager.GetCatData("Milo").IsMaxLevel}, " +
                 $"give-ups (Lua) {Lua.Run("return GetGiveUpCount(\"Milo\")").AsString}, schedule '{Schedule()}'");
