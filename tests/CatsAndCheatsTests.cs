@@ -26,6 +26,8 @@ namespace TalviNex.Tests
             Assert.Contains("Nabi: level 0, points 5, foods [Tuna]", text);
             Assert.Contains("fed milk through Lua: Luna: level 0, points 1, foods [Milk]", text);
             Assert.Contains("loaded (same as saved: True)", text);
+            Assert.Contains("village: Milo at 2, Nabi at 11; traces: Bori at 3, Luna at 13", text);
+            Assert.Contains("the player looks at the traces: Milo at 2, Bori at 3, Nabi at 11, Luna at 13; traces: ; Bori hiding False", text);
         }
 
         [Fact]

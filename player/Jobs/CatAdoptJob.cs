@@ -71,16 +71,6 @@ namespace TalviNex.Player
             }
             icon.SetActive(true);
             Manager.Get<GiveUpCatManager>().OnShowCatStateSignal += (state, seen) => Signals += $"{state}{(seen ? " (seen)" : "")}; ";
-            // Milo's prefab (the cat the spawner instantiates), loaded by its address.
-            var cat = Player.Setup.Prefab("Cats/Milo", go =>
-            {
-                var controller = go.AddComponent<CatController>();
-                Rows.Set(controller, "_catDataAsset", CatDataManager.GetCatDataAsset("Milo"));
-                Player.Setup.Fill(controller, 1);
-                controller.CatFSMOwner.blackboard.AddVariable("FirstCatScheduleFSM", typeof(FSM));
-            });
-            UnityEngine.AddressableAssets.Addressables.Register("Cats/Milo", cat);
-            Rows.Set(CatDataManager.GetCatDataAsset("Milo"), "<CatPrefabAddress>k__BackingField", "Cats/Milo");
             // Milo is befriended to the top: max level data, friendship two levels under the table's maximum.
             var milo = CatDataManager.GetCatData("Milo");
             milo.IsUnlocked = true;

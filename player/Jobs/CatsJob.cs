@@ -1,10 +1,12 @@
 // J11 (011): the village cats: each unlocked zone rolls an active and a hiding cat, a bowl with food some cat loves or
 // likes brings that cat (it eats: friendship action, preferred food recorded), the garden gets a befriended cat; food fed
-// through Lua; the cat data and the spawns saved and loaded.
+// through Lua; the cat data and the spawns saved and loaded; in the village scene the cats sit at their zone's spots and
+// the hiding ones leave a trace until the player looks.
 using System.Collections;
 using System.IO;
 using System.Linq;
 using GameplayIngredients;
+using NodeCanvas.Framework;
 using Opsive.UltimateInventorySystem.Core;
 using PixelCrushers.DialogueSystem;
 using TalviNex.Cat;
@@ -62,9 +64,54 @@ namespace TalviNex.Player
             Rows.Set(Spawns, "_isVillageCUnlockedCheckID", 3);
             Rows.Set(Spawns, "_spawnAtGardenProbability", 1f);
             Savers = new GameObject("CatSavers", typeof(CatDataSaver), typeof(SpawnedCatDataSaver));
+            // Each cat's prefab, loaded by its address.
+            foreach (var entry in ContentDatabaseHandler.GetTable<CatDataTable>(null).CatDataList)
+            {
+                var asset = entry.CatDataAsset;
+                var prefab = Player.Setup.Prefab("Cats/" + asset.ID, go =>
+                {
+                    var controller = go.AddComponent<CatController>();
+                    Rows.Set(controller, "_catDataAsset", asset);
+                    Player.Setup.Fill(controller, 1);
+                    controller.CatFSMOwner.blackboard.AddVariable("FirstCatScheduleFSM", typeof(global::NodeCanvas.StateMachines.FSM));
+                });
+                UnityEngine.AddressableAssets.Addressables.Register("Cats/" + asset.ID, prefab);
+                Rows.Set(asset, "<CatPrefabAddress>k__BackingField", "Cats/" + asset.ID);
+            }
             foreach (var f in LuaUtility.FindAllLuaFunction(false).Where(f => f.value.DeclaringType.Namespace == "TalviNex.Cat")) Lua.RegisterFunction(f.key, null, f.value);
             PlayerLoopRunner.RunFrames(1);
         }
+
+        /// <summary>The village: per zone A and B a selector of two spots where a cat sits and one where a cat hides (its trace
+        /// shown until the player looks).</summary>
+        public static void BuildVillage(UnityEngine.SceneManagement.Scene scene)
+        {
+            var root = new GameObject("Village");
+            root.SetActive(false);
+            var controller = root.AddComponent<CatSpawnerController>();
+            SpotSelector Selector(string name, bool hide, params float[] xs)
+            {
+                var selector = Player.Setup.Obj(name, root.transform, typeof(SpotSelector)).GetComponent<SpotSelector>();
+                foreach (var x in xs)
+                {
+                    var spot = Player.Setup.Obj($"{name}{x}", selector.transform, typeof(SelectablePoint));
+                    spot.transform.position = new Vector3(x, 0, 0);
+                    var spawner = hide ? spot.AddComponent<CatHideSpawner>() : spot.AddComponent<CatSpawner>();
+                    Rows.Set(spawner, "<SelectableSpot>k__BackingField", spot.GetComponent<SelectablePoint>());
+                    if (hide) { Player.Setup.Fill(spawner, 1); ((Component)Player.Setup.Get(spawner, "_interactable")).gameObject.SetActive(false); ((Component)Player.Setup.Get(spawner, "_catTraceSpriteRenderer")).gameObject.SetActive(false); }
+                }
+                return selector;
+            }
+            Rows.Set(controller, "_villageAActiveSpawnSpotSelector", Selector("A", false, 1, 2));
+            Rows.Set(controller, "_villageAHideSpawnSpotSelector", Selector("AHide", true, 3));
+            Rows.Set(controller, "_villageBActiveSpawnSpotSelector", Selector("B", false, 11, 12));
+            Rows.Set(controller, "_villageBHideSpawnSpotSelector", Selector("BHide", true, 13));
+            root.SetActive(true);
+        }
+
+        public static string Village() => string.Join(", ", Object.FindObjectsOfType<CatController>().Where(c => c.gameObject.scene.name == "Village")
+            .OrderBy(c => c.transform.position.x).Select(c => $"{c.name} at {c.transform.position.x}")) +
+            "; traces: " + string.Join(", ", Object.FindObjectsOfType<CatHideSpawner>().Where(h => ((Component)Player.Setup.Get(h, "_catTraceSpriteRenderer")).gameObject.activeSelf).Select(h => $"{h.CatDataAsset.ID} at {h.transform.position.x}"));
 
         static GlobalVariableMetadata Unlocked(bool value) => new GlobalVariableMetadata { Use = true, InitialValue = new GlobalVariableData { ValueType = GlobalVariableData.Type.Boolean, BoolValue = value } };
 
@@ -105,6 +152,13 @@ namespace TalviNex.Player
             foreach (var saver in Savers.GetComponents<Save.AbstractMonoSavable>()) Run(saver.Load());
             output.WriteLine($"loaded (same as saved: {Zones() == saved}):\n" + Zones());
             output.WriteLine("after load: " + Cat("Nabi"));
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Village", BuildVillage);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Village", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine("village: " + Village());
+            foreach (var hide in Object.FindObjectsOfType<CatHideSpawner>().Where(h => h.CatDataAsset != null)) hide.SpawnAtInteract();
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"the player looks at the traces: {Village()}; Bori hiding {CatDataManager.GetCatData("Bori").IsHiding}");
             return 0;
         }
     }
