@@ -97,5 +97,78 @@ namespace TalviNex.Tests
             UnityEngine.PlayerLoopRunner.RunSeconds(3.5f);
             Assert.Equal(new[] { 4, 3, 3 }, used);
         }
+    
+        [Fact]
+        public void TheHudShowsTheDateA12HourClockAndHowFullTheBagIs()
+        {
+            var lines = RunJob("hud");
+            Assert.Contains("time \"12:30 <size=8>AM</size>\"", Line(lines, "time 3 14 0 30"));
+            Assert.Contains("15</mspace> THU\", time \"12:00 <size=8>PM</size>\"", Line(lines, "time 3 15 12 0"));
+            Assert.Contains("<sprite=11>", Line(lines, "time 12 31 23 59"));
+            Assert.Equal(new[] { "bag-light", "bag-half", "bag-full", "bag-light" }, new[] { "add 6", "add 3", "add 9", "drop 12" }.Select(l => Line(lines, l).Split(' ').Last().Trim()));
+        }
+    
+        [Fact]
+        public void KeyGuidesFollowTheDeviceLastUsedAndOnlyTheTopGroupShows()
+        {
+            var lines = RunJob("keyguides");
+            Assert.Contains("icon key-space, guides shown: Field Menu Popup", lines[0]);
+            Assert.EndsWith("icon pad-south, guides shown: Field Menu Popup; logged Gamepad, gamepad event", Line(lines, "<Gamepad>/buttonSouth").TrimEnd());
+            Assert.EndsWith("Popup", Line(lines, "<Gamepad>/buttonSouth", 1).TrimEnd());
+            Assert.EndsWith("logged DualShockGamepad, dualshock4 event", Line(lines, "<DualShockGamepad>").TrimEnd());
+            Assert.Equal(new[] { "Menu Popup", "Popup", "Menu", "Field", "Menu" },
+                new[] { ("show Menu", 0), ("show Popup", 0), ("hide Popup", 0), ("show Field", 1), ("hide Field", 0) }.Select(l => Line(lines, l.Item1, l.Item2).Split("shown: ")[1].Trim()));
+        }
+    
+        [Fact]
+        public void PlayerInputReachesMovementToolsAndTheQuestViewOnlyWhileInputIsNotPaused()
+        {
+            var lines = RunJob("inputrouting");
+            Assert.Contains("move (0.71, 0.71), walk True", Line(lines, "hold leftShift"));
+            Assert.Contains("action True, tool Hand", Line(lines, "hold space"));
+            Assert.Equal(new[] { "FishingRod", "Quill", "FishingRod" }, new[] { ("e", 0), ("e", 1), ("q", 0) }.Select(l => Line(lines, l.Item1 + ":", l.Item2).Split("tool ")[1].Split(',')[0]));
+            Assert.Contains("map UI.QuestView; quest view opens, UI open HUD/Quest", Line(lines, "j:"));
+            Assert.Contains("map Playing; quest view closes, UI close HUD/Quest", Line(lines, "j:", 1));
+            Assert.Contains("move (0.00, 0.00)", Line(lines, "hold d", 1));
+            Assert.DoesNotContain("quest view", Line(lines, "j:", 2));
+            Assert.Contains("tool FishingRod", Line(lines, "e:", 2));
+            Assert.Contains("move (1.00, 0.00)", Line(lines, "resume"));
+        }
+    
+        [Fact]
+        public void TheHeldItemBubbleTurnsWithThePlayerAndTheLegacyHolderTakesAPrefabByName()
+        {
+            var lines = RunJob("legacyholding");
+            Assert.Contains("bubble Potion at 1.5 looking 1,0; hint throw True, drink True", Line(lines, "look 1 0"));
+            Assert.Contains("hint throw True, drink False", Line(lines, "hold Stone"));
+            Assert.Contains("bubble none; hint none", Line(lines, "drop", 1));
+            Assert.Contains("in hands Crate(Clone)", Line(lines, "take Crate"));
+            Assert.Contains("in hands nothing", Line(lines, "release", 1));
+        }
+    
+        [Fact]
+        public void AQuestGivenToAnNpcShowsOnItsPageUntilItIsDoneAndIsNewAgainAfterAStateChange()
+        {
+            var lines = RunJob("npcquests");
+            Assert.Contains("[], HaveIndividualQuest(Anna) False", lines[0]);
+            Assert.Contains("AnnaCake \"A Cake for Anna\" Npc InProgress \"\" new talk Anna/Cake#12], HaveIndividualQuest(Anna) True, (Bob) False", Line(lines, "give"));
+            Assert.Contains("\"Bake a strawberry cake.\" read", Line(lines, "read"));
+            Assert.Contains("\"Bring the cake to Anna.\" read", Line(lines, "node Deliver"));
+            Assert.Contains("Npc Disable \"Bake a strawberry cake.\" new", Line(lines, "abandon"));
+            Assert.Contains("[], HaveIndividualQuest(Anna) False", Line(lines, "succeed"));
+        }
+    
+        [Fact]
+        public void ACrateIsPutDownWhereEllieLooksAThrownBallStopsAtAWallAndTheIndicatorFollows()
+        {
+            var lines = RunJob("grabbing");
+            Assert.Contains("carrying Crate, crate at 0.75,0.60", Line(lines, "grab Crate"));
+            Assert.Contains("carrying nothing, crate at -0.67,0.00", Line(lines, "release"));
+            Assert.EndsWith("Ball thrown, released Ball", Line(lines, "release", 1).TrimEnd());
+            Assert.Contains("ball at 1.79,0.00, indicator views 0; Ball lands at 1.79,0.00", Line(lines, "wait 1.5"));
+            // The release indicator turned off while carrying removes its view; turned on again, it shows one.
+            Assert.EndsWith("indicator views 0", Line(lines, "wait 0.1").TrimEnd());
+            Assert.EndsWith("indicator views 1", Line(lines, "indicator on").TrimEnd());
+        }
     }
 }

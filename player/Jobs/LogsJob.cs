@@ -1,12 +1,10 @@
-// Job 9 (024): analytics logs. LogManager sorts each written log into the in-game (per save file) or global storage;
-// saving writes every log Base64-encoded as a JSON line into a file per schema and into the storage's pending file
-// (Logs/<player8>/IG/<save8>, Logs/<player8>/GL); the outbox maker then moves (in-game) or appends (global) the pending
-// files into outbox files for upload.
+// J18 (015, 024): the analytics schemas: one event of every Log_* schema built with sample values (as its callers build
+// them) and written through the log manager, which prints each as a JSON line and, on a save, files them per schema
+// under the save's log folder.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
+using System.Text.RegularExpressions;
 using TalviNex.Time;
 using UnityEngine;
 
@@ -14,51 +12,39 @@ namespace TalviNex.Player
 {
     public static class LogsJob
     {
-        public const string SaveFileID = "5a7e11d2c0ffee00";
-
-        static string Files(string root) => string.Join(", ", Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-            .Select(f => $"{Path.GetRelativePath(root, f).Replace('\\', '/')} ({File.ReadAllLines(f).Length})"));
-
-        /// <summary>Runs frames until the task is done (its continuations come back on the main thread's frames).</summary>
-        static void Wait(System.Threading.Tasks.Task task) { PlayerLoopRunner.RunUntil(() => task.IsCompleted, 600); task.GetAwaiter().GetResult(); }
-
-        public static List<string> Run()
+        static object Sample(Type type, string name)
         {
-            Boot.Start(null, null);
-            TimeManager.SetCurrentTime(new GameDateTime(1000, 2, 3, 10, 0, 0));
-            // Logs/<player8> under the persistent data path the storages read when they were made.
-            var root = Path.GetDirectoryName(LogManager.GlobalLogPendingPath);
-            if (Directory.Exists(root)) Directory.Delete(root, true);
-            // Logs other systems wrote since the process started are dropped, as a new session does.
-            LogManager.Clear<InGameLogStorage>();
-            LogManager.Clear<GlobalLogStorage>();
-            var lines = new List<string>();
-            var written = new List<string>();
-            LogManager.OnLogWritten += log => written.Add(log.SchemaName);
-            LogManager.Write(new Log_Consent("Agreed", "2.1"));
-            LogManager.Write(new Log_RuntimePlatform("LinuxPlayer"));
-            LogManager.Write(new Log_UnstuckTeleport("Village", new LogSchema.Vector3 { X = 1, Y = 2, Z = 0 }));
-            LogManager.Write(new Log_UnstuckTeleport("Forest", new LogSchema.Vector3 { X = 5, Y = -1, Z = 0 }));
-            lines.Add($"written: {string.Join(", ", written)}");
-            LogManager.SaveInGameLogs(SaveFileID);
-            LogManager.SaveGlobalLogs();
-            lines.Add($"saved: {Files(root)}");
-            Wait(OutboxMaker.MakeInGameLogOutboxesAsync());
-            Wait(OutboxMaker.MakeGlobalLogOutboxAsync());
-            lines.Add($"outboxes made: {Files(root)}");
-            var first = File.ReadAllLines(Path.Combine(root, "IG", $"Outbox_{SaveFileID[..8]}.jsonl"))[0];
-            var json = Encoding.UTF8.GetString(Convert.FromBase64String(first));
-            lines.Add($"first in-game outbox line decoded: {json.Substring(0, json.IndexOf(",\"GameTime\""))}");
-            LogManager.Write(new Log_Consent("Withdrawn", "2.1"));
-            LogManager.SaveGlobalLogs();
-            Wait(OutboxMaker.MakeGlobalLogOutboxAsync());
-            lines.Add($"another global save and outbox: {Files(Path.Combine(root, "GL"))}");
-            return lines;
+            if (name.ToLowerInvariant() == "timestamp") return "2026-01-01T09:00:00";
+            if (name == "gameTime") return null;
+            if (type == typeof(string)) return name;
+            if (type == typeof(int) || type == typeof(long)) return Convert.ChangeType(name.Length, type);
+            if (type == typeof(float) || type == typeof(double)) return Convert.ChangeType(1.5, type);
+            if (type == typeof(bool)) return true;
+            return type.IsValueType ? Activator.CreateInstance(type) : null;
+        }
+
+        public static ILogSchema Build(Type schema)
+        {
+            var ctor = schema.GetConstructors().OrderByDescending(c => c.GetParameters().Length).First();
+            return (ILogSchema)ctor.Invoke(ctor.GetParameters().Select(p => Sample(p.ParameterType, p.Name)).ToArray());
         }
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            foreach (var line in Run()) output.WriteLine(line);
+            Boot.Start(null, null);
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 7, 21, 30, 0));
+            var schemas = Boot.Game.GetTypes().Where(t => t.Name.StartsWith("Log_") && typeof(ILogSchema).IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name).ToList();
+            var lines = new System.Collections.Generic.List<string>();
+            Action<ILogSchema> written = log => lines.Add(Regex.Replace(JsonlLogWriter.ConvertToJsonLine(log), ",?\"ID\":\"[^\"]*\"", ""));
+            LogManager.OnLogWritten += written;
+            foreach (var schema in schemas) LogManager.Write(Build(schema));
+            LogManager.OnLogWritten -= written;
+            foreach (var line in lines) output.WriteLine(line);
+            var saveID = "5a7e0001-0000-0000-0000-000000000000";
+            LogManager.SaveInGameLogs(saveID);
+            var folder = Path.Combine(LogManager.InGameLogPendingPath, saveID.Substring(0, 8));
+            var files = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.jsonl").Select(Path.GetFileName).OrderBy(f => f).ToArray() : new string[0];
+            output.WriteLine($"{schemas.Count} schemas written; saved in-game logs: {files.Length} files ({string.Join(", ", files.Take(3))}, ...)");
             return 0;
         }
     }
