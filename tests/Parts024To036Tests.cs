@@ -217,5 +217,18 @@ namespace TalviNex.Tests
             Assert.Contains("Escape to the last gate?", Program.ScreenTexts());
             Assert.Contains("Wait: <color=#000000>0</color> s", Program.ScreenTexts());
         }
+        [Fact]
+        public void RetriesRunUntilTheActionSucceedsAndRethrowTheLastFailureOnceAttemptsRunOut()
+        {
+            Boot.Start(null, null);
+            int calls = 0;
+            System.Threading.Tasks.Task<int> Flaky() => ++calls < 3 ? throw new IOException("busy " + calls) : System.Threading.Tasks.Task.FromResult(calls);
+            T Wait<T>(System.Threading.Tasks.Task<T> task) { PlayerLoopRunner.RunUntil(() => task.IsCompleted, 600); return task.GetAwaiter().GetResult(); }
+            Assert.Equal(3, Wait(RetryHelper.RunAsync(Flaky, 3, 10)));
+            calls = 0;
+            var failure = Assert.Throws<IOException>(() => Wait(RetryHelper.RunAsync(Flaky, 2, 10)));
+            Assert.Equal("busy 2", failure.Message);
+            Assert.Throws<System.ArgumentOutOfRangeException>(() => Wait(RetryHelper.RunAsync(Flaky, 0, 10)));
+        }
     }
 }
