@@ -38,7 +38,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void EscapingTeleportsToTheLastGateExitSpendsUsesThenForcesSleep()
+        public void EscapingTeleportsToTheLastGateExitSpendsUsesThenForcesSleepAndTheStuckZoneOffersASafePlace()
         {
             var lines = EscapeJob.Run();
             Assert.Equal(new[]
@@ -53,6 +53,15 @@ namespace TalviNex.Tests
             Assert.StartsWith("no uses left: Forest at (8.00, 2.00, 0.00), uses left 0, cooldown 2, clock 1000/6/11 02:", lines[6]);
             Assert.Equal("after the sleep: uses left 2", lines[7]);
             Assert.StartsWith("unstuck logs: 3, first {\"Location\":\"Forest\",\"Coordinate\":{\"X\":30.0,\"Y\":-12.0", lines[8]);
+            Assert.Equal(new[]
+            {
+                "in the zone 2.5 s: popup ''",
+                "4.5 s: popup '> Yes | Not yet | Stuck? | Move to a safe place?'",
+                "refused, 5 s later: popup ''",
+                "8 s after refusing: popup '> Yes | Not yet | Stuck? | Move to a safe place?'",
+                "accepted, 0.5 s: at (7.00, -3.00, 0.00)",
+                "1.5 s: at (0.00, 5.00, 0.00)",
+            }, EscapeJob.StuckZone());
         }
 
         [Fact]

@@ -1,9 +1,11 @@
-// Job 10 (026, 027): escape when stuck. After a level entry the escape manager knows the last gate's exit; each escape
-// (from the menu's popup caller, confirmed in its popup, which closes the menu) writes an unstuck log, fades and teleports there, spends a use kept in a global
-// variable and restarts the cooldown; with no uses left it jumps the clock to the forced-sleep time instead, and the
-// end of a sleep's fade-in refills the uses.
+// Job 10 (026, 027, 016's stuck zone): escape when stuck. After a level entry the escape manager knows the last gate's
+// exit; each escape (from the menu's popup caller, confirmed in its popup, which closes the menu) writes an unstuck log,
+// fades and teleports there, spends a use kept in a global variable and restarts the cooldown; with no uses left it jumps
+// the clock to the forced-sleep time instead, and the end of a sleep's fade-in refills the uses. A stuck zone offers a
+// safe place after the player lingers in it.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GameplayIngredients;
 using TalviNex.Core.EmergencyEscape;
 using TalviNex.Core.WallClimbing;
@@ -33,9 +35,21 @@ namespace TalviNex.Player
         static void Popup()
         {
             foreach (var (key, text) in new[] { ("Escape.Remain", "Uses left: {0}"), ("Escape.Cooldown", "Wait: {0} s"), ("Escape.Use", "Escape to the last gate?"),
+                ("Stuck.Title", "Stuck?"), ("Stuck.Ask", "Move to a safe place?"), ("Stuck.Yes", "Yes"), ("Stuck.No", "Not yet"),
                 ("Escape.Home", "Escape to the witch house?"), ("Escape.Event", "Not now."), ("Escape.Wait", "Still cooling down."), ("Escape.Sleep", "You will fall asleep.") })
                 LocalizationSettings.RegisterString("UI", key, text);
             TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
+            TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/TwoButtonPopup", go =>
+            {
+                UIJobs.Child(go, "Background");
+                var yes = UIJobs.Child(go, "Left").AddComponent<SelectableUiElement>();
+                var no = UIJobs.Child(go, "Right").AddComponent<SelectableUiElement>();
+                var animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController();
+                UIJobs.Add<TwoButtonPopup>(go, "_id", "TwoButtonPopup", "_windowAnimator", animator, "_firstSelection", yes, "_leftButton", yes, "_rightButton", no,
+                    "_popupTitleText", UIJobs.Child(go, "Title").AddComponent<TMPro.TextMeshProUGUI>(), "_contentsText", Text(go, "Contents", "Stuck.Ask"),
+                    "_leftButtonText", Text(yes.gameObject, "Label", "Stuck.Yes"), "_rightButtonText", Text(no.gameObject, "Label", "Stuck.No"));
+            });
             TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/EmergencyEscapePopup", go =>
             {
                 UIJobs.Child(go, "Background");
@@ -123,9 +137,51 @@ namespace TalviNex.Player
             return lines;
         }
 
+        /// <summary>The stuck zone: the player stays in it (the physics stand-in's stay messages each frame); after the threshold a
+        /// popup offers a safe place; a refusal doubles the wait, a yes moves the player there after the delay if still inside.</summary>
+        public static List<string> StuckZone()
+        {
+            Setup();
+            var lines = new List<string>();
+            var player = GatesJob.Player;
+            var body = player.AddComponent<BoxCollider2D>();
+            var zone = new GameObject("StuckZone", typeof(BoxCollider2D)).AddComponent<TalviNex.Puzzles.Common.StuckEscapeZone>();
+            var safe = new GameObject("SafeSpot").transform;
+            safe.position = new Vector3(0, 5, 0);
+            foreach (var (field, value) in new (string, object)[] { ("_stuckThreshold", 3f), ("_teleportDelay", 1f), ("_maxRepeatCount", 2), ("_safePosition", safe),
+                ("_popupTitle", new LocalizedString("UI", "Stuck.Title")), ("_popupContents", new LocalizedString("UI", "Stuck.Ask")),
+                ("_popupLeftButtonText", new LocalizedString("UI", "Stuck.Yes")), ("_popupRightButtonText", new LocalizedString("UI", "Stuck.No")) })
+                Rows.Set(zone, field, value);
+            player.transform.position = new Vector3(7, -3, 0);
+            zone.SendMessage("OnTriggerEnter2D", body);
+            float start = UnityEngine.Time.time;
+            string Popup() => string.Join(" | ", Program.ScreenTexts());
+            void Stay(float seconds) { var end = UnityEngine.Time.time + seconds; while (UnityEngine.Time.time < end) { zone.SendMessage("OnTriggerStay2D", body); PlayerLoopRunner.RunFrames(1); } }
+            void Press(string button)
+            {
+                EventSystem.current.SetSelectedGameObject(Object.FindObjectOfType<TwoButtonPopup>().transform.Find(button).gameObject);
+                ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            }
+            Stay(2.5f);
+            lines.Add($"in the zone 2.5 s: popup '{Popup()}'");
+            Stay(2f);
+            lines.Add($"4.5 s: popup '{Popup()}'");
+            Press("Right");
+            Stay(5f);
+            lines.Add($"refused, 5 s later: popup '{Popup()}'");
+            Stay(3f);
+            lines.Add($"8 s after refusing: popup '{Popup()}'");
+            Press("Left");
+            Stay(0.5f);
+            lines.Add($"accepted, 0.5 s: at {player.transform.position}");
+            Stay(1f);
+            lines.Add($"1.5 s: at {player.transform.position}");
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            foreach (var line in Run()) output.WriteLine(line);
+            foreach (var line in Run().Concat(StuckZone())) output.WriteLine(line);
             return 0;
         }
     }
