@@ -116,7 +116,7 @@ namespace TalviNex.Player
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
             ["formatters"] = FormattersJob.Run,
-            ["logoutbox"] = LogOutboxJob.Run,
+            ["logupload"] = LogUploadJob.Run,
             ["movers"] = MoversJob.Run,
             ["themes"] = ThemesJob.Run,
             ["presents"] = PresentsJob.Run,
