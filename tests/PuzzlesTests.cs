@@ -95,6 +95,7 @@ namespace TalviNex.Tests
             Assert.Contains("jump with it: jump to (2.00, 6.00, 0.00) (power 3, 1s); OnJumpStarted; OnJumpSuccessed; Ellie at (2.00, 6.00, 0.00), landing marker hidden", text);
             Assert.Contains("into GateWest: input paused True; Ellie at (40.00, 3.00, 0.00), input paused False", text);
             Assert.Contains("into GateEast: input paused True; Ellie at (-10.00, 0.00, 0.00), input paused False", text);
+            Assert.Contains("into CaveMouth, 1 s on: input paused True, exit timeline Playing\n3 s later: input paused False", text);
         }
 
         [Fact]

@@ -72,6 +72,16 @@ namespace TalviNex.Player
             var gateEast = Gate("GateEast", new Vector3(42, 3, 0), west);
             Rows.Set(gateWest, "_destinationTeleportGate", gateEast);
             Rows.Set(gateEast, "_destinationTeleportGate", gateWest);
+
+            // A timeline gate: its enter and exit timelines play the passage (the exit one lasts 3 s) while input is paused.
+            var cave = new GameObject("CaveMouth", typeof(BoxCollider2D));
+            cave.GetComponent<BoxCollider2D>().isTrigger = true;
+            var timelineGate = cave.AddComponent<TimelineGate>();
+            Rows.Set(timelineGate, "_enterPlayableDirector", new GameObject("EnterTimeline").AddComponent<UnityEngine.Playables.PlayableDirector>());
+            var exit = new GameObject("ExitTimeline").AddComponent<UnityEngine.Playables.PlayableDirector>();
+            exit.duration = 3;
+            Rows.Set(timelineGate, "_exitPlayableDirector", exit);
+            Rows.Set(timelineGate, "_virtualCameraSequencePlayer", new GameObject("CaveCameras").AddComponent<TalviNex.Cinemachine.VirtualCamera.VirtualCameraSequencePlayer>());
         }
 
         public static void Start()
@@ -105,6 +115,12 @@ namespace TalviNex.Player
             output.WriteLine($"jump with it: {Jump()}");
             output.WriteLine($"into GateWest: {Enter("GateWest")}");
             output.WriteLine($"into GateEast: {Enter("GateEast")}");
+            GameObject.Find("CaveMouth").SendMessage("OnTriggerEnter2D", Ellie.GetComponent<Collider2D>());
+            PlayerLoopRunner.RunSeconds(1);
+            var exit = GameObject.Find("ExitTimeline").GetComponent<UnityEngine.Playables.PlayableDirector>();
+            output.WriteLine($"into CaveMouth, 1 s on: input paused {PauseController.IsInputPaused}, exit timeline {exit.state}");
+            PlayerLoopRunner.RunSeconds(3);
+            output.WriteLine($"3 s later: input paused {PauseController.IsInputPaused}");
             return 0;
         }
     }
