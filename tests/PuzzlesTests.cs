@@ -155,5 +155,15 @@ namespace TalviNex.Tests
             Assert.Contains("re-entered: stone loaded lit;", text);
             Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
         }
+    
+        [Fact]
+        public void ATorchPuzzleLoadedWithOneTorchLitStaysUnsolved()
+        {
+            ManaFlamesJob.Setup();
+            ManaFlamesJob.Snap("TorchLeft");
+            BalloonJob.Reenter(ManaFlamesJob.Scene);
+            Assert.Equal("TorchLeft lit; TorchLeft loaded lit", BalloonJob.Flush());
+            Assert.StartsWith("door hidden", ManaFlamesJob.State());
+        }
     }
 }
