@@ -154,6 +154,7 @@ namespace TalviNex.Tests
             Assert.Contains("on its circle again: ToShore travelled; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
             Assert.Contains("re-entered: stone loaded lit;", text);
             Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
+            Assert.Contains("an apple thrown on the ice: ; ice alpha 1\na heat potion thrown on the ice: ice melting; ice melted; ice alpha 0\nanother heat potion: \n", text);
         }
     
         [Fact]

@@ -1,7 +1,7 @@
 // Job 12 (016): Star Sea Cave terrain. A floating stone lit by a mana flame carries the player: stepping on its magic
 // circle activates it and the stone travels its next path (there, then back), carrying whoever stands on it; its
 // entrances open to the side the path names. A cube dropped into an open cube slot activates both. The stone's flame is
-// saved with the scene.
+// saved with the scene. A heat potion landing in the icy road's sensor melts the ice, once.
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
@@ -79,6 +79,21 @@ namespace TalviNex.Player
             Rows.Set(cube.AddComponent<StarSeaCaveCube>(), "_grabbableObject", cube.AddComponent<GrabbableObject>());
             TalviNex.Player.Setup.Fill(cube.GetComponent<StarSeaCaveCube>(), 1);
             cube.GetComponent<StarSeaCaveCube>().Event_OnSnap.AddListener(() => Log.Add("cube snapped"));
+
+            // An icy road whose sensor melts it when a heat potion lands there.
+            var ice = new GameObject("IcyRoadTiles", typeof(UnityEngine.Tilemaps.Tilemap), typeof(BoxCollider2D));
+            var road = Add<IcyRoadArea>("IcyRoad", null, "_icyRoadTilemap", ice.GetComponent<UnityEngine.Tilemaps.Tilemap>(), "_sensorContainer", Box("IceSensor", new GameObject("IceSensors").transform).transform.parent.gameObject);
+            road.Event_OnBeforeMelt.AddListener(() => Log.Add("ice melting"));
+            road.Event_OnAfterMelt.AddListener(() => Log.Add("ice melted"));
+        }
+
+        /// <summary>A thrown heat potion (or another bottle) landing in the ice's sensor.</summary>
+        public static void Throw(string kind)
+        {
+            var bottle = new GameObject(kind, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TalviNex.Creature.EntityKindIdentifier));
+            bottle.GetComponent<TalviNex.Creature.EntityKindIdentifier>().SetID(kind);
+            GameObject.Find("IceSensor").SendMessage("OnTriggerEnter2D", bottle.GetComponent<Collider2D>());
+            PlayerLoopRunner.RunSeconds(2);
         }
 
         public static void Start()
@@ -147,6 +162,13 @@ namespace TalviNex.Player
             ((GrabbableObjectSnapper)Setup.Get(slot, "_grabbableObjectSnapper")).OnSnap(null, GameObject.Find("Cube").GetComponent<GrabbableObject>());
             PlayerLoopRunner.RunFrames(10);
             output.WriteLine($"cube slot opened, cube dropped in: {BalloonJob.Flush()}; cube snapped {GameObject.Find("Cube").GetComponent<StarSeaCaveCube>().IsSnapped}");
+            var tiles = GameObject.Find("IcyRoadTiles").GetComponent<UnityEngine.Tilemaps.Tilemap>();
+            Throw("Apple");
+            output.WriteLine($"an apple thrown on the ice: {BalloonJob.Flush()}; ice alpha {tiles.color.a}");
+            Throw("HeatPotion");
+            output.WriteLine($"a heat potion thrown on the ice: {BalloonJob.Flush()}; ice alpha {tiles.color.a}");
+            Throw("HeatPotion");
+            output.WriteLine($"another heat potion: {BalloonJob.Flush()}");
             return 0;
         }
     }
