@@ -155,6 +155,7 @@ namespace TalviNex.Tests
             Assert.Contains("re-entered: stone loaded lit;", text);
             Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
             Assert.Contains("an apple thrown on the ice: ; ice alpha 1\na heat potion thrown on the ice: ice melting; ice melted; ice alpha 0\nanother heat potion: \n", text);
+            Assert.Contains("Ellie lands on the pillar: pillar GoingDownStarted; pillar GoingDownStopped; pillar top at 0.0, Ellie at 0.0\nshe steps off: pillar GoingUpStarted; pillar GoingUpStopped; pillar top at 3.0", text);
         }
     
         [Fact]

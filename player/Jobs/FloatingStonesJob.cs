@@ -2,6 +2,7 @@
 // circle activates it and the stone travels its next path (there, then back), carrying whoever stands on it; its
 // entrances open to the side the path names. A cube dropped into an open cube slot activates both. The stone's flame is
 // saved with the scene. A heat potion landing in the icy road's sensor melts the ice, once.
+// A pillar sinks under the player landing on it and rises when she steps off.
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
@@ -85,6 +86,18 @@ namespace TalviNex.Player
             var road = Add<IcyRoadArea>("IcyRoad", null, "_icyRoadTilemap", ice.GetComponent<UnityEngine.Tilemaps.Tilemap>(), "_sensorContainer", Box("IceSensor", new GameObject("IceSensors").transform).transform.parent.gameObject);
             road.Event_OnBeforeMelt.AddListener(() => Log.Add("ice melting"));
             road.Event_OnAfterMelt.AddListener(() => Log.Add("ice melted"));
+
+            // A pillar that sinks 3 units under whoever lands on its top, and rises again when they step off.
+            BalloonJob.Add<TalviNex.Grabbing.ObjectGrabber>("Hands", Ellie.transform);
+            var pillarRoot = new GameObject("PillarRoot").transform;
+            pillarRoot.position = new Vector3(-8, 3, 0);
+            var pillarTop = new GameObject("PillarTop", typeof(Rigidbody2D), typeof(BoxCollider2D));
+            pillarTop.transform.SetParent(pillarRoot, false);
+            var pillar = Add<PillarArea>("Pillar", pillarRoot, "_moveDistance", -3f, "_movingPlatformArea", pillarTop.AddComponent<MovingPlatformArea>(),
+                "_bodyObstacle", Box("PillarBody", pillarRoot, false), "_platformTrigger", Box("PillarStand", pillarTop.transform),
+                "_upperGroundTrigger", Box("PillarUpperGround", pillarRoot), "_lowerGroundTrigger", Box("PillarLowerGround", pillarRoot), "_barricades", new Barricade[0]);
+            foreach (var e in new[] { "GoingDownStarted", "GoingDownStopped", "GoingUpStarted", "GoingUpStopped" })
+                ((UnityEvent<PillarArea>)Setup.Get(pillar, "_on" + e)).AddListener(x => Log.Add($"pillar {e}"));
         }
 
         /// <summary>A thrown heat potion (or another bottle) landing in the ice's sensor.</summary>
@@ -169,6 +182,13 @@ namespace TalviNex.Player
             output.WriteLine($"a heat potion thrown on the ice: {BalloonJob.Flush()}; ice alpha {tiles.color.a}");
             Throw("HeatPotion");
             output.WriteLine($"another heat potion: {BalloonJob.Flush()}");
+            var top = GameObject.Find("PillarTop").transform;
+            GameObject.Find("PillarUpperGround").SendMessage("OnTriggerEnter2D", Ellie.GetComponent<Collider2D>());
+            PlayerLoopRunner.RunSeconds(3);
+            output.WriteLine($"Ellie lands on the pillar: {BalloonJob.Flush()}; pillar top at {top.position.y:0.0}, Ellie at {Ellie.transform.position.y:0.0}");
+            top.GetComponent<MovingPlatformArea>().Detach(Ellie.GetComponent<Collider2D>());
+            PlayerLoopRunner.RunSeconds(3);
+            output.WriteLine($"she steps off: {BalloonJob.Flush()}; pillar top at {top.position.y:0.0}");
             return 0;
         }
     }
