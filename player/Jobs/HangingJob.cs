@@ -1,6 +1,7 @@
 // Job 15 (016): hang on a weight-based anchor. Interacting with the anchor makes the player jump onto it; the anchor
 // sinks to the pulling point of the player's weight (heavy, or light under the diet potion) and reports it; the action
-// key drops the player to the landing point and the empty anchor rises back.
+// key drops the player to the landing point and the empty anchor rises back. On the Rainbow Forest weight prop the
+// player (or a weight object snapped to it) hangs from its point and tells the prop's graph its weight by signal.
 using System.Collections.Generic;
 using System.IO;
 using TalviNex.Hangable;
@@ -50,6 +51,32 @@ namespace TalviNex.Player
             Rows.Set(Anchor, "_pullingPoints", new object[] { At("Weight0", anchorObject.transform, 10), At("Weight1", anchorObject.transform, 8), At("Weight2", anchorObject.transform, 6) });
             Anchor.OnMovingComplete.AddListener(w => Log.Add($"anchor at weight {(int)w} ({w})"));
             Rows.Set(anchorObject.AddComponent<HangableAnchorInteractableHandler>(), "_anchor", Anchor);
+
+            // The Rainbow Forest weight puzzle: a prop whose hanging point takes the player or a snapped weight object,
+            // each announcing its weight to the prop's graph through the hanging signal.
+            var hangSignal = ScriptableObject.CreateInstance<global::NodeCanvas.Framework.SignalDefinition>();
+            var releaseSignal = ScriptableObject.CreateInstance<global::NodeCanvas.Framework.SignalDefinition>();
+            hangSignal.onInvoke += (sender, receiver, global, a) => Log.Add($"{receiver.name} hears {sender.name} hang, weight {a[1]}");
+            releaseSignal.onInvoke += (sender, receiver, global, a) => Log.Add($"{receiver.name} hears {sender.name} let go");
+            var prop = new GameObject("WeightProp").transform;
+            prop.position = new Vector3(20, 0, 0);
+            foreach (var part in new[] { "Hang Interactable", "GrabbableObjectSnapArea", "Release Interactable", "GrabbableObjectTriggerArea" }) new GameObject(part).transform.SetParent(prop, false);
+            prop.Find("Release Interactable").gameObject.SetActive(false);
+            var bridge = prop.gameObject.AddComponent<TalviNex.Puzzles.RainbowForest.RainbowForestPuzzlePropFSMBridge>();
+            Rows.Set(bridge, "_hangingPointTransform", At("PropHangPoint", prop, 5));
+            Rows.Set(bridge, "_landingPointTransform", At("PropLanding", prop, 0));
+            var weightPlayer = new GameObject("WeightPlayer").AddComponent(Boot.Game.GetType("TalviNex.Puzzles.RainbowForest.WeightPlayer"));
+            weightPlayer.transform.SetParent(Ellie.transform, false);
+            Rows.Set(weightPlayer, "_dietStatusEffectDefinition", Diet);
+            Rows.Set(weightPlayer, "_hangingSignal", hangSignal);
+            Rows.Set(weightPlayer, "_releaseSignal", releaseSignal);
+            var rock = new GameObject("Rock", typeof(Rigidbody2D), typeof(SpriteRenderer));
+            new GameObject("RockHandle", typeof(TalviNex.Interaction.Interactable)).transform.SetParent(rock.transform, false);
+            var weightObject = rock.AddComponent(Boot.Game.GetType("TalviNex.Puzzles.RainbowForest.WeightObject"));
+            Rows.Set(weightObject, "_grabbableObject", rock.AddComponent<TalviNex.Grabbing.GrabbableObject>());
+            Rows.Set(weightObject, "_weightSpriteRenderer", rock.GetComponent<SpriteRenderer>());
+            Rows.Set(weightObject, "_hangingSignal", hangSignal);
+            Rows.Set(weightObject, "_releaseSignal", releaseSignal);
         }
 
         public static void Start()
@@ -87,6 +114,17 @@ namespace TalviNex.Player
             Ellie.GetComponentInChildren<StatusEffectHandler>().Apply(Diet, StatusEffect.GiverType.Potion, null, 60f, null);
             output.WriteLine($"diet potion, hang: {Hang()}");
             output.WriteLine($"action key: {Drop()}");
+
+            var bridge = GameObject.Find("WeightProp").GetComponent<TalviNex.Puzzles.RainbowForest.RainbowForestPuzzlePropFSMBridge>();
+            bridge.UnityEvent_OnInteract_Hang(Ellie, "Hang");
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"weight prop, Ellie hangs (diet potion on): {BalloonJob.Flush()}; Ellie at {Ellie.transform.position}, hang interactable shown {bridge.transform.Find("Hang Interactable").gameObject.activeSelf}");
+            bridge.UnityEvent_OnInteract_Release(Ellie, "Release");
+            PlayerLoopRunner.RunSeconds(3);
+            output.WriteLine($"she lets go: {BalloonJob.Flush()}; Ellie at {Ellie.transform.position}");
+            bridge.UnityEvent_OnSnapped(null, GameObject.Find("Rock").GetComponent<TalviNex.Grabbing.GrabbableObject>());
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"a rock snapped to the prop: {BalloonJob.Flush()}; rock under {GameObject.Find("Rock").transform.parent?.name}");
             return 0;
         }
     }
