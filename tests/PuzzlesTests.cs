@@ -168,5 +168,13 @@ namespace TalviNex.Tests
             Assert.Equal("TorchLeft lit; TorchLeft loaded lit", BalloonJob.Flush());
             Assert.StartsWith("door hidden", ManaFlamesJob.State());
         }
+    
+        [Fact]
+        public void AJumpPadTriedByAnObjectThatCannotJumpStaysFreeForTheNextJumper()
+        {
+            JumpPadsJob.Start();
+            JumpPadsJob.Pad.TryJump(new UnityEngine.GameObject("Crate", typeof(ObjectParent)), "Jump");
+            Assert.StartsWith("jump to (0.00, 0.00, 0.00) (power 0.5, 0.3s); OnJumpStarted; OnJumpFailed", JumpPadsJob.Jump());
+        }
     }
 }
