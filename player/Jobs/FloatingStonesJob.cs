@@ -2,7 +2,8 @@
 // circle activates it and the stone travels its next path (there, then back), carrying whoever stands on it; its
 // entrances open to the side the path names. A cube dropped into an open cube slot activates both. The stone's flame is
 // saved with the scene. A heat potion landing in the icy road's sensor melts the ice, once.
-// A pillar sinks under the player landing on it and rises when she steps off.
+// A pillar sinks under the player landing on it and rises when she steps off. A switch with a flame, stepped on,
+// calls a ferry stone along its start path.
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
@@ -46,31 +47,58 @@ namespace TalviNex.Player
             return path;
         }
 
-        public static void Build()
+        static FloatingStone MakeStone(string name, string platformName, string circleName, Transform root)
         {
-            Ellie = new GameObject("Ellie", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TalviNex.Input.PlayerInputController), typeof(VehicleDriver)) { tag = "Player" };
-            var root = new GameObject("Stone").transform;
-            var platform = new GameObject("StonePlatform", typeof(Rigidbody2D), typeof(BoxCollider2D));
+            var platform = new GameObject(platformName, typeof(Rigidbody2D), typeof(BoxCollider2D));
             platform.transform.SetParent(root, false);
             platform.GetComponent<BoxCollider2D>().isTrigger = true;
             var area = platform.AddComponent<MovingPlatformArea>();
-            var circle = Add<FloatingStoneCircle>("Circle", platform.transform);
-            var stone = Add<FloatingStone>("FloatingStone", root, "_useManaFlame", true, "_movingPlatformArea", area, "_floatingStoneCircle", circle,
+            var circle = Add<FloatingStoneCircle>(circleName, platform.transform);
+            var stone = Add<FloatingStone>(name, root, "_useManaFlame", true, "_movingPlatformArea", area, "_floatingStoneCircle", circle,
                 "_defaultEntranceDirection", FloatingStone.EntranceDirection.Left,
                 "_leftObstacle", Box("Left", platform.transform, false), "_rightObstacle", Box("Right", platform.transform, false),
                 "_upObstacle", Box("Up", platform.transform, false), "_downObstacle", Box("Down", platform.transform, false),
                 "_releaseBanArea", Box("ReleaseBan", platform.transform), "_propEnterTrigger", Box("PropEnter", platform.transform),
-                "_manaFlamePartSnapper", new GameObject("StoneFlameSnapper", typeof(BoxCollider2D)).AddComponent<GrabbableObjectSnapper>());
-            ((UnityEvent<FloatingStone>)Setup.Get(stone, "_onTurnOnByManaFlameComplete")).AddListener(s => Log.Add("stone lit"));
-            ((UnityEvent<FloatingStone>)Setup.Get(stone, "_onLoadTurnOnCompletedManaFlame")).AddListener(s => Log.Add("stone loaded lit"));
+                "_manaFlamePartSnapper", new GameObject(name + "FlameSnapper", typeof(BoxCollider2D)).AddComponent<GrabbableObjectSnapper>());
+            ((UnityEvent<FloatingStone>)Setup.Get(stone, "_onTurnOnByManaFlameComplete")).AddListener(s => Log.Add($"{s.name} lit"));
+            ((UnityEvent<FloatingStone>)Setup.Get(stone, "_onLoadTurnOnCompletedManaFlame")).AddListener(s => Log.Add($"{s.name} loaded lit"));
             // The entrance the editor leaves open for the stone's default direction.
             ((Component)Setup.Get(stone, "_leftObstacle")).gameObject.SetActive(false);
+            return stone;
+        }
+
+        public static void Build()
+        {
+            Ellie = new GameObject("Ellie", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TalviNex.Input.PlayerInputController), typeof(VehicleDriver)) { tag = "Player" };
+            var root = new GameObject("Stone").transform;
+            var stone = MakeStone("FloatingStone", "StonePlatform", "Circle", root);
             var there = Path("ToIsland", root, FloatingStone.EntranceDirection.Right, new Vector3(6, 0, 0), new Vector3(12, 4, 0));
             var back = Path("ToShore", root, FloatingStone.EntranceDirection.Left, new Vector3(6, 0, 0), new Vector3(0, 0, 0));
             Add<FloatingStoneMover>("Mover", root, "_floatingStone", stone, "_pathInfos", new[] { there, back }, "_mode", Rows.Nested(typeof(FloatingStoneMover), "Mode").GetField("Manual").GetValue(null));
             var saver = root.gameObject.AddComponent<FloatingStoneSaver>();
             Rows.Set(saver, "_floatingStone", stone);
             Rows.Set(root.gameObject.AddComponent<AutoSaveApplier>(), "_savables", new Object[] { saver });
+
+            // A ferry stone called by a switch: with a flame in the switch, stepping on it brings the stone along the
+            // switch's start path (the remote mover's start-to-end mode).
+            var ferryRoot = new GameObject("Ferry").transform;
+            ferryRoot.position = new Vector3(30, 10, 0);
+            var ferry = MakeStone("FerryStone", "FerryPlatform", "FerryCircle", ferryRoot);
+            Add<FloatingStoneMover>("FerryMover", ferry.transform, "_floatingStone", ferry, "_pathInfos", new FloatingStonePath[0], "_mode", Rows.Nested(typeof(FloatingStoneMover), "Mode").GetField("Switch").GetValue(null));
+            var remote = new GameObject("FerryRemote").AddComponent<FloatingStoneRemoteMover>();
+            var switchObject = new GameObject("FerrySwitch", typeof(BoxCollider2D));
+            switchObject.transform.SetParent(remote.transform, false);
+            switchObject.GetComponent<BoxCollider2D>().isTrigger = true;
+            var ferrySwitch = switchObject.AddComponent<FloatingStoneSwitch>();
+            var route = Rows.Make<FloatingStoneSwitch.Route>("_floatingStone", ferry,
+                "_startFloatingStonePath", Path("FerryToSwitch", ferryRoot, FloatingStone.EntranceDirection.Down, new Vector3(30, 0, 0)),
+                "_endFloatingStonePath", Path("FerryAway", ferryRoot, FloatingStone.EntranceDirection.Up, new Vector3(30, 10, 0)));
+            Rows.Set(ferrySwitch, "_routes", new[] { route });
+            Rows.Set(ferrySwitch, "_grabbableObjectSnapper", new GameObject("FerrySwitchSnapper", typeof(BoxCollider2D)).AddComponent<GrabbableObjectSnapper>());
+            TalviNex.Player.Setup.Fill(ferrySwitch, 1);
+            ((UnityEvent<FloatingStoneSwitch>)Setup.Get(ferrySwitch, "_onActivate")).AddListener(x => Log.Add("switch activated"));
+            Rows.Set(remote, "_floatingStoneSwitches", new[] { ferrySwitch });
+            Rows.Set(remote, "_defaultFloatingStoneSwitch", ferrySwitch);
 
             var slot = Add<StarSeaCaveCubeSlot>("CubeSlot", null, "_isClosed", true, "_grabbableObjectSnapper", new GameObject("CubeSnapper", typeof(BoxCollider2D)).AddComponent<GrabbableObjectSnapper>());
             slot.OnOpenCompleted.AddListener(() => Log.Add("slot open"));
@@ -182,6 +210,12 @@ namespace TalviNex.Player
             output.WriteLine($"a heat potion thrown on the ice: {BalloonJob.Flush()}; ice alpha {tiles.color.a}");
             Throw("HeatPotion");
             output.WriteLine($"another heat potion: {BalloonJob.Flush()}");
+            var ferry = GameObject.Find("FerryStone").GetComponent<FloatingStone>();
+            BalloonJob.Snap((GrabbableObjectSnapper)Setup.Get(ferry, "_manaFlamePartSnapper"));
+            BalloonJob.Snap((GrabbableObjectSnapper)Setup.Get(GameObject.Find("FerrySwitch").GetComponent<FloatingStoneSwitch>(), "_grabbableObjectSnapper"));
+            GameObject.Find("FerrySwitch").SendMessage("OnTriggerEnter2D", Ellie.GetComponent<Collider2D>());
+            PlayerLoopRunner.RunSeconds(4);
+            output.WriteLine($"flames in the ferry stone and its switch, Ellie on the switch: {BalloonJob.Flush()}; ferry at {ferry.MovingPlatformTransform.position}");
             var top = GameObject.Find("PillarTop").transform;
             GameObject.Find("PillarUpperGround").SendMessage("OnTriggerEnter2D", Ellie.GetComponent<Collider2D>());
             PlayerLoopRunner.RunSeconds(3);
