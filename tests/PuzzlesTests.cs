@@ -95,6 +95,7 @@ namespace TalviNex.Tests
             Assert.Contains("jump with it: jump to (2.00, 6.00, 0.00) (power 3, 1s); OnJumpStarted; OnJumpSuccessed; Ellie at (2.00, 6.00, 0.00), landing marker hidden", text);
             Assert.Contains("into GateWest: input paused True; Ellie at (40.00, 3.00, 0.00), input paused False", text);
             Assert.Contains("into GateEast: input paused True; Ellie at (-10.00, 0.00, 0.00), input paused False", text);
+            Assert.Contains("into CaveMouth, 1 s on: input paused True, exit timeline Playing\n3 s later: input paused False", text);
         }
 
         [Fact]
@@ -142,6 +143,7 @@ namespace TalviNex.Tests
             Assert.Contains("hang: anchor at weight 2 (Heavy); Ellie at (0.00, 6.00, 0.00), hanging True", text);
             Assert.Contains("action key: anchor at weight 0 (0); landed at (0.00, 0.00, 0.00); rope end at 10.0, hanging False", text);
             Assert.Contains("diet potion, hang: anchor at weight 1 (Light); Ellie at (0.00, 8.00, 0.00), hanging True", text);
+            Assert.Contains("weight prop, Ellie hangs (diet potion on): WeightProp hears Ellie hang, weight Light; Ellie at (0.00, 5.00, 0.00), hang interactable shown False\nshe lets go: WeightProp hears Ellie let go; Ellie at (0.00, 0.00, 0.00)\na rock snapped to the prop: WeightProp hears Rock hang, weight Light; rock under PropHangPoint", text);
         }
     
         [Fact]
@@ -151,8 +153,29 @@ namespace TalviNex.Tests
             Assert.Contains("on the unlit stone: ; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
             Assert.Contains("on its circle: ToIsland travelled; stone at (12.00, 4.00, 0.00), Ellie at (12.00, 4.00, 0.00), open Right", text);
             Assert.Contains("on its circle again: ToShore travelled; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
-            Assert.Contains("re-entered: stone loaded lit;", text);
+            Assert.Contains("re-entered: FloatingStone loaded lit;", text);
+            Assert.Contains("flames in the ferry stone and its switch, Ellie on the switch: FerryStone lit; switch activated; FerryToSwitch travelled; ferry at (30.00, 0.00, 0.00)", text);
             Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
+            Assert.Contains("an apple thrown on the ice: ; ice alpha 1\na heat potion thrown on the ice: ice melting; ice melted; ice alpha 0\nanother heat potion: \n", text);
+            Assert.Contains("Ellie lands on the pillar: pillar GoingDownStarted; pillar GoingDownStopped; pillar top at 0.0, Ellie at 0.0\nshe steps off: pillar GoingUpStarted; pillar GoingUpStopped; pillar top at 3.0", text);
+        }
+    
+        [Fact]
+        public void ATorchPuzzleLoadedWithOneTorchLitStaysUnsolved()
+        {
+            ManaFlamesJob.Setup();
+            ManaFlamesJob.Snap("TorchLeft");
+            BalloonJob.Reenter(ManaFlamesJob.Scene);
+            Assert.Equal("TorchLeft lit; TorchLeft loaded lit", BalloonJob.Flush());
+            Assert.StartsWith("door hidden", ManaFlamesJob.State());
+        }
+    
+        [Fact]
+        public void AJumpPadTriedByAnObjectThatCannotJumpStaysFreeForTheNextJumper()
+        {
+            JumpPadsJob.Start();
+            JumpPadsJob.Pad.TryJump(new UnityEngine.GameObject("Crate", typeof(ObjectParent)), "Jump");
+            Assert.StartsWith("jump to (0.00, 0.00, 0.00) (power 0.5, 0.3s); OnJumpStarted; OnJumpFailed", JumpPadsJob.Jump());
         }
     }
 }
