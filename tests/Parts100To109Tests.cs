@@ -161,5 +161,17 @@ namespace TalviNex.Tests
             Assert.Contains("by hand, 1: 'Brew by hand' (white), '1 potions', warning False; Back: [page dimmed, page undimmed], popup gone True", text);
             Assert.Contains("by hand, 2: 'Brew by hand' (white), '2 potions', warning False; cancel: [page dimmed, page undimmed], popup gone True", text);
         }
+    
+        [Fact]
+        public void HoldingSubmitOnTheIngredientPageCraftsTheChairAndTheResultPopupReportsSuccess()
+        {
+            var text = Run("craftingui");
+            // Item names read through localization, which other tests may fill: only the amounts and the rest are checked.
+            Assert.Contains(" 5/3, WitchMoney 80/50", text);
+            Assert.Contains(" | Forest | 2 | 1", text);
+            Assert.Contains("held submit: chairs 1, wood 2, money 30; result popup:", text);
+            Assert.Contains("popup confirmed: [exit, success Chair], page open False", text);
+            Assert.Contains("again with wood 2/3: chairs 1, popup False, page open True, []", text);
+        }
     }
 }

@@ -3,6 +3,7 @@
 // saver keeps the counts.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
@@ -19,7 +20,8 @@ namespace TalviNex.Player
         public static ItemDefinition Chair, ChairRecipe, Wood;
         public static CollectiblesCraftingRecipeData Recipe;
 
-        public static void Setup()
+        /// <summary><paramref name="more"/>: other tables a job over this one needs in the content database.</summary>
+        public static void Setup(params ContentTableBase[] more)
         {
             InventorySystemManager.Clear();
             _ = InventorySystemManager.Instance;
@@ -32,10 +34,11 @@ namespace TalviNex.Player
             Wood = Define("Wood", ItemCategory.Create("Materials"));
             Recipe = Rows.Make<CollectiblesCraftingRecipeData>("Type", CollectiblesCraftingRecipeType.GridBuildingProp, "Output", Chair, "RecipeItem", ChairRecipe, "Key", "chair",
                 "Ingredients", new object[] { new ItemDefinitionAmount(Wood, 3) }, "RequiredCurrency", new CurrencyAmount(witchMoney, 50));
-            Rows.Database(
+            Rows.Database(new ContentTableBase[] {
                 Rows.Asset<CollectiblesCraftingRecipeDataTableAsset>("CollectiblesCraftingRecipeDataTableAsset", "_values", new object[] { Recipe },
                     "_gridBuildingPropCraftabilityTable", new object[0], "_broomstickCraftabilityDataTable", new object[0]),
-                Rows.Asset<CollectiblesCraftingCommonDataTableAsset>("CollectiblesCraftingCommonDataTableAsset", "GridBuildingPropCategory", furniture, "RecipeItemCategory", recipes));
+                Rows.Asset<CollectiblesCraftingCommonDataTableAsset>("CollectiblesCraftingCommonDataTableAsset", "GridBuildingPropCategory", furniture, "RecipeItemCategory", recipes) }
+                .Concat(more).ToArray());
             if (!Object.FindObjectOfType<NotificationCenter>())
             {
                 var hub = new GameObject("Notification");

@@ -103,6 +103,7 @@ namespace TalviNex.Player
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
             ["hub"] = HubJob.Run,
+            ["craftingui"] = CraftingUIJob.Run,
             ["brewingstart"] = BrewingStartJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
