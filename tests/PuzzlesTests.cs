@@ -86,5 +86,73 @@ namespace TalviNex.Tests
             Assert.Contains("flame in CircleEast: CircleEast lit; CaveGate opened; BubblePuzzle solved; door shown, cable on, gate open", text);
             Assert.Contains("re-entered: TorchLeft loaded lit; TorchRight loaded lit; TorchPuzzle loaded solved; CaveGate loaded open; CircleWest loaded lit; CircleEast loaded lit; BubblePuzzle loaded solved; door shown, cable on, gate open", text);
         }
+    
+        [Fact]
+        public void JumpPadsJumpOnlyWithTheirConditionAndGatesCarryThePlayerAcross()
+        {
+            var text = Run("jumppads");
+            Assert.Contains("jump without the feather potion: jump to (0.00, 0.00, 0.00) (power 0.5, 0.3s); OnJumpStarted; OnJumpFailed; Ellie at (0.00, 0.00, 0.00), landing marker shown", text);
+            Assert.Contains("jump with it: jump to (2.00, 6.00, 0.00) (power 3, 1s); OnJumpStarted; OnJumpSuccessed; Ellie at (2.00, 6.00, 0.00), landing marker hidden", text);
+            Assert.Contains("into GateWest: input paused True; Ellie at (40.00, 3.00, 0.00), input paused False", text);
+            Assert.Contains("into GateEast: input paused True; Ellie at (-10.00, 0.00, 0.00), input paused False", text);
+        }
+
+        [Fact]
+        public void AJumpPadIgnoresJumpsUntilTheJumperLandsAndTheDestinationGateWaitsForTheTeleport()
+        {
+            JumpPadsJob.Start();
+            JumpPadsJob.Ellie.GetComponentInChildren<StatusEffectHandler>().Apply(JumpPadsJob.Feather, StatusEffect.GiverType.Potion, null, 60f, null);
+            JumpPadsJob.Pad.TryJump(JumpPadsJob.Ellie, "Jump");
+            JumpPadsJob.Pad.TryJump(JumpPadsJob.Ellie, "Jump");
+            UnityEngine.PlayerLoopRunner.RunSeconds(2);
+            Assert.Single(BalloonJob.Log.FindAll(x => x.StartsWith("jump to")));
+            var collider = JumpPadsJob.Ellie.GetComponent<UnityEngine.Collider2D>();
+            UnityEngine.GameObject.Find("GateWest").SendMessage("OnTriggerEnter2D", collider);
+            UnityEngine.GameObject.Find("GateEast").SendMessage("OnTriggerEnter2D", collider);
+            UnityEngine.PlayerLoopRunner.RunSeconds(2);
+            Assert.Equal(new UnityEngine.Vector3(40, 3, 0), JumpPadsJob.Ellie.transform.position);
+        }
+    
+        [Fact]
+        public void SignalButtonsPressedToTheirWeightLightTheHubAndOpenTheGate()
+        {
+            var text = Run("signals");
+            Assert.Contains("rock on the unlit blue button: ; platforms at 0.0/1.0, cables off/off, hub off, gate closed", text);
+            Assert.Contains("flame in the blue button: ; platforms at 0.0/1.0, cables on/off, hub off, gate closed", text);
+            Assert.Contains("Ellie on the lit yellow button (needs 2): ; platforms at 0.0/0.5, cables on/off, hub off, gate closed", text);
+            Assert.Contains("bulk-up potion: gate opened; puzzle solved; platforms at 0.0/0.0, cables on/on, hub on, gate open", text);
+            Assert.Contains("re-entered: loaded solved; gate open, blue button lit True", text);
+        }
+
+        [Fact]
+        public void LiftingTheWeightOffAButtonTurnsItsSignalOff()
+        {
+            SignalsJob.Start();
+            SignalsJob.Flame("ButtonBlue");
+            SignalsJob.StepOn("Rock", "ButtonBlue");
+            Assert.EndsWith("platforms at 0.0/1.0, cables on/off, hub off, gate closed", SignalsJob.State());
+            SignalsJob.StepOff("Rock", "ButtonBlue");
+            Assert.EndsWith("platforms at 1.0/1.0, cables off/off, hub off, gate closed", SignalsJob.State());
+        }
+    
+        [Fact]
+        public void AHangingAnchorSinksToThePlayersWeightAndRisesWhenSheDrops()
+        {
+            var text = Run("hanging");
+            Assert.Contains("hang: anchor at weight 2 (Heavy); Ellie at (0.00, 6.00, 0.00), hanging True", text);
+            Assert.Contains("action key: anchor at weight 0 (0); landed at (0.00, 0.00, 0.00); rope end at 10.0, hanging False", text);
+            Assert.Contains("diet potion, hang: anchor at weight 1 (Light); Ellie at (0.00, 8.00, 0.00), hanging True", text);
+        }
+    
+        [Fact]
+        public void AFloatingStoneLitByAFlameCarriesThePlayerAlongItsPathsInTurn()
+        {
+            var text = Run("floatingstones");
+            Assert.Contains("on the unlit stone: ; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
+            Assert.Contains("on its circle: ToIsland travelled; stone at (12.00, 4.00, 0.00), Ellie at (12.00, 4.00, 0.00), open Right", text);
+            Assert.Contains("on its circle again: ToShore travelled; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
+            Assert.Contains("re-entered: stone loaded lit;", text);
+            Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
+        }
     }
 }
