@@ -72,6 +72,8 @@ namespace TalviNex.Player
             Resources.Unregister(ContentDatabaseAsset.ASSET_PATH);
             Resources.Register(ContentDatabaseAsset.ASSET_PATH, Asset<ContentDatabaseAsset>("ContentDatabaseAsset", "Tables", tables));
             Set(typeof(ContentDatabaseAsset), "_instance", null);
+            // The handler's table cache is cleared at boot too, but tables initialised earlier in the same phase would read the old ones.
+            ((IDictionary)typeof(ContentDatabaseHandler).GetField("_cachedTables", Any).GetValue(null)).Clear();
             Boot.Start(null, null);
         }
     }
