@@ -166,5 +166,22 @@ namespace TalviNex.Tests
             Assert.Contains("shown: Coins x120 | Baker Bertha; order open True, the witch has 0 coins", text);
             Assert.Contains("callback after: order open False, the witch has 120 coins", text);
         }
+    
+        [Fact]
+        public void TimePickerWrapsAtItsBoundsAndHandsBackThePickedTime()
+        {
+            var text = Run("popups");
+            Assert.Contains("time picker: 17:40, 17:50, 9:0, 18:0, 18:0; picked 18:00", text);
+        }
+    
+        [Fact]
+        public void RandomBoxRevealsBeforeItClosesAndGivesTheItemOnceClosed()
+        {
+            var text = Run("randomitembox");
+            Assert.Contains("opening: name ???, paused True, bag []", text);
+            Assert.Contains("closed early: name ???, paused True, bag []", text);
+            Assert.Contains("revealed: name Gem_Name, paused True, bag []", text);
+            Assert.Contains("closed: popup gone, paused False, bag [Gem x1]", text);
+        }
     }
 }

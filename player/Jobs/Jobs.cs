@@ -111,6 +111,7 @@ namespace TalviNex.Player
             ["fishingflow"] = FishingFlowJob.Run,
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
+            ["randomitembox"] = RandomItemBoxJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -1,4 +1,4 @@
-// Jobs 1 and 5 (135): the two-button confirm popup (a button's callback at the hide's start, or after the popup has
+// Jobs 1 and 5 (135): the time picker (hour and minute cursors wrapping at the bounds), the two-button confirm popup (a button's callback at the hide's start, or after the popup has
 // completely closed with the complete-close callback), and the emergency-escape confirmation (its reason text, Yes
 // reachable or not, the cooldown counting down while it is open, Yes running the escape once closed).
 using System.Collections.Generic;
@@ -35,7 +35,7 @@ namespace TalviNex.Player
         {
             foreach (var (key, text) in new[] { ("Quit", "Quit the game?"), ("Yes", "Yes"), ("No", "No"), ("Uses", "Uses left: {0}"),
                 ("Cooldown", "Wait {0} s"), ("Escape", "Escape to the last gate?"), ("Home", "Go back to the witch's house?"),
-                ("Event", "You cannot escape now."), ("CoolingDown", "You cannot escape yet."), ("Sleep", "No escapes left: you will fall asleep.") })
+                ("Event", "You cannot escape now."), ("CoolingDown", "You cannot escape yet."), ("Sleep", "No escapes left: you will fall asleep."), ("WakeUp", "Wake up at?") })
                 LocalizationSettings.RegisterString("UI", key, text);
             TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
             TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/TwoButtonPopup", go =>
@@ -59,6 +59,15 @@ namespace TalviNex.Player
                     "_firstSelection", no);
                 ((LocalizeStringEvent)TalviNex.Player.Setup.Get(go.GetComponent<EmergencyEscapePopup>(), "_remainCountLocalizeStringEvent")).StringReference = S("Uses");
                 ((LocalizeStringEvent)TalviNex.Player.Setup.Get(go.GetComponent<EmergencyEscapePopup>(), "_cooldownLocalizeStringEvent")).StringReference = S("Cooldown");
+            });
+            TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/TimePickerPopup", go =>
+            {
+                var hour = UIJobs.Child(go, "Hour").AddComponent<SelectableUiElementWithMove>();
+                var minute = UIJobs.Child(go, "Minute").AddComponent<SelectableUiElementWithMove>();
+                UIJobs.Add<TimePickerPopup>(go, "_id", "TimePickerPopup", "_windowAnimator", Animator(go), "_onCloseStarted", new UnityEvent(),
+                    "_onCompletelyClosed", new UnityEvent(), "_contentsText", Text(go, "Question"), "_hourElement", hour, "_minuteElement", minute,
+                    "_hourText", UIJobs.Child(hour.gameObject, "Value").AddComponent<TextMeshProUGUI>(),
+                    "_minuteText", UIJobs.Child(minute.gameObject, "Value").AddComponent<TextMeshProUGUI>(), "_firstSelection", hour);
             });
             Boot.Start("Village", _ => new GameObject("Menu").AddComponent<SelectableUiElement>());
             UIJobs.InputMaps("Gameplay", "UI");
@@ -104,9 +113,32 @@ namespace TalviNex.Player
             return no == null ? "closed" : string.Join(" | ", Program.ScreenTexts()) + $"; yes reachable {no.navigation.selectOnRight != null}";
         }
 
+        static string Move(string element, MoveDirection direction)
+        {
+            var target = GameObject.Find(element);
+            EventSystem.current.SetSelectedGameObject(target);
+            ExecuteEvents.Execute(target, new AxisEventData(EventSystem.current) { moveDir = direction }, ExecuteEvents.moveHandler);
+            return $"{GameObject.Find("Hour").GetComponentInChildren<TextMeshProUGUI>().text}:{GameObject.Find("Minute").GetComponentInChildren<TextMeshProUGUI>().text}";
+        }
+
+        /// <summary>Picks a wake-up time between 9:00 and 18:00 from 17:30 with the hour and minute cursors; returns the
+        /// time shown after each move and the time handed back.</summary>
+        public static string PickTime()
+        {
+            var picked = "none";
+            TimePickerPopup.Show(true, S("WakeUp"), 540, 1080, 1050, time => picked = $"{time.Hours}:{time.Minutes:00}");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            var moves = string.Join(", ", Move("Minute", MoveDirection.Up), Move("Minute", MoveDirection.Up), Move("Hour", MoveDirection.Up),
+                Move("Hour", MoveDirection.Down), Move("Minute", MoveDirection.Left));
+            Press("Minute");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            return $"{moves}; picked {picked}";
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
+            output.WriteLine("time picker: " + PickTime());
             output.WriteLine("confirm, yes: " + Confirm("Left", false));
             output.WriteLine("confirm, no after the popup has closed: " + Confirm("Right", true));
             var cooldown = new UnityEvent<int>();
