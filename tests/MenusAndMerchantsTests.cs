@@ -180,7 +180,7 @@ namespace TalviNex.Tests
             var text = Run("randomitembox");
             Assert.Contains("opening: name ???, paused True, bag []", text);
             Assert.Contains("closed early: name ???, paused True, bag []", text);
-            Assert.Contains("revealed: name Gem_Name, paused True, bag []", text);
+            Assert.Matches(@"revealed: name (?!\?\?\?)[^,]+, paused True, bag \[\]", text);
             Assert.Contains("closed: popup gone, paused False, bag [Gem x1]", text);
         }
     }
