@@ -183,5 +183,18 @@ namespace TalviNex.Tests
             Assert.Matches(@"revealed: name (?!\?\?\?)[^,]+, paused True, bag \[\]", text);
             Assert.Contains("closed: popup gone, paused False, bag [Gem x1]", text);
         }
+    
+        [Fact]
+        public void ScrollingWithTheWheelClosedSkipsUnavailableToolsAndOnlyFlashesTheList()
+        {
+            ToolWheelJob.Setup();
+            ToolWheelJob.Scroll();
+            Assert.Equal(Tool.Type.FishingRod, ToolWheelJob.Tools.CurrentToolType);
+            Assert.True(ToolWheelJob.List.GetComponent<CanvasGroup>().alpha > 0);
+            ToolWheelJob.Scroll();
+            PlayerLoopRunner.RunSeconds(1);
+            Assert.Equal(Tool.Type.Quill, ToolWheelJob.Tools.CurrentToolType);
+            Assert.Contains("wheel closed, map Playing, list visible False", ToolWheelJob.State());
+        }
     }
 }

@@ -8,7 +8,6 @@ using Opsive.UltimateInventorySystem.Exchange;
 using Opsive.UltimateInventorySystem.Exchange.InventoryCollections;
 using Opsive.UltimateInventorySystem.ItemActions;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.PlayerInput;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.UI.Core.UVMP.Shared.FancyScrollView;
 using TalviNex.UI.Core.UVMP.Shared.UltimateInventorySystem;

@@ -23,6 +23,8 @@ namespace TalviNex.Player
             playing.AddAction("Open ToolSelector", InputActionType.Button, "<Keyboard>/tab");
             // The digit keys stand for the game's "Change Tool Digit" binding, whose value is the digit pressed.
             playing.AddAction("Change Tool Digit", InputActionType.Value, "<Keyboard>/1");
+            // The mouse wheel's stand-in: a press of "e" scrolls to the next tool.
+            playing.AddAction("Change Tool", InputActionType.Value, "<Keyboard>/e");
             var wheelMap = asset.AddActionMap("UI.ToolSelector");
             wheelMap.AddAction("Change Tool Digit", InputActionType.Value, "<Keyboard>/1");
             var submit = wheelMap.AddAction("Submit", InputActionType.Button, "<Keyboard>/enter");
@@ -60,6 +62,17 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(1);
             InputSystem.QueueValue("<Keyboard>/1", 0);
             PlayerLoopRunner.RunFrames(30);
+        }
+
+        /// <summary>One notch of the wheel (released first, in case an earlier press left the key down).</summary>
+        public static void Scroll()
+        {
+            InputSystem.QueueValue("<Keyboard>/e", 0);
+            PlayerLoopRunner.RunFrames(1);
+            InputSystem.QueueValue("<Keyboard>/e", 1);
+            PlayerLoopRunner.RunFrames(1);
+            InputSystem.QueueValue("<Keyboard>/e", 0);
+            PlayerLoopRunner.RunFrames(1);
         }
 
         public static void Key(string key)
