@@ -38,8 +38,8 @@ namespace TalviNex.Player
             ("InputSettings", "Input Settings"), ("Credits", "Credits"), ("Quit", "Quit"),
         };
 
-        /// <summary>The player's version (the build's bundle version).</summary>
-        public const string Version = "2.5.0.0";
+        /// <summary>The player's version (the build's bundle version): the newest save migration's, so its own saves are not migrated.</summary>
+        public const string Version = "4.29.0.0";
 
         public static void Start()
         {

@@ -42,7 +42,7 @@ namespace TalviNex.Tests
         {
             var text = Run("continue");
             Assert.Contains("no save: discontinuable\n", text);
-            Assert.Contains("a save of 2.5.0.0: continuable, continue proceeds\n", text);
+            Assert.Contains("a save of 4.29.0.0: continuable, continue proceeds\n", text);
             Assert.Contains("the last save of 2.4.0.0: continuable\n", text);
         }
 

@@ -90,6 +90,7 @@ namespace TalviNex
 
 			public SimStatusParser(PixelCrushers.SavedGameData savedData, int conversationId) : base(savedData, string.Format("(?<=Conversation\\[{0}\\].SimX=\")(.*?)(?=\")", conversationId))
 			{
+				if (!IsValid) return;
 #pragma warning disable CS8620
 				// The field alternates entry ID and status, so it is grouped in pairs by index /
 				// 2. For example, "3;u;5;d" becomes {3:u, 5:d}. With an odd count, the last ID
@@ -180,6 +181,7 @@ namespace TalviNex
 			public VariableParser(PixelCrushers.SavedGameData savedData, string variableId)
 				: base(savedData, string.Concat("(?<=\\[\"", variableId, "\"\\]=)(.*?)(?=,)"))
 			{
+				if (!IsValid) return;
 				// The order of the checks matters. "5" becomes an int rather than a float, and
 				// only text that is none of int, float or bool is kept as a string.
 				if (int.TryParse(_matchString, out var i))

@@ -477,7 +477,7 @@ namespace TalviNex.UI.NewInventory.Contents
                 // This message is posted straight to the local top notification path at prime
                 // priority, not through the bridge's system message call that the player side
                 // uses.
-                NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.SystemMessage, Priority.Prime, new SystemMessageFormat(systemMessage));
+                NotificationCenter.Notify<SystemMessageFormat>(NotificationPath.SystemMessage, Priority.High, new SystemMessageFormat(systemMessage));
             }
         }
     }

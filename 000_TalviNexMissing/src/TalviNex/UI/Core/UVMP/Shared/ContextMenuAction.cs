@@ -13,6 +13,7 @@ namespace TalviNex.UI.Core.UVMP.Shared
         public int Priority;
         public bool IsEnabled = true;
         public bool RequiresNumber;
+        public bool ShowAlwaysNumber;
         public int InitialValue = 1;
         public int MaximumAdjustableValue = 1;
         public Action<IContextMenuPresenter> Callback;
