@@ -196,5 +196,15 @@ namespace TalviNex.Tests
             Assert.Equal(Tool.Type.Quill, ToolWheelJob.Tools.CurrentToolType);
             Assert.Contains("wheel closed, map Playing, list visible False", ToolWheelJob.State());
         }
+    
+        [Fact]
+        public void APurchaseBeyondThePurseMovesNothing()
+        {
+            MerchantJob.Setup();
+            MerchantJob.Witch.GetComponent<Opsive.UltimateInventorySystem.Exchange.CurrencyOwner>().RemoveCurrency(MerchantJob.WitchMoney, 1495);
+            Assert.Equal("buy 1 Herb at 10: CurrencyIssue", MerchantJob.Buy(PricesJob.Herb, 1));
+            Assert.Equal("Herb x5, Gem x1", MerchantJob.Stock());
+            Assert.Equal("5 WitchMoney, Shell x10", MerchantJob.Purse());
+        }
     }
 }
