@@ -167,5 +167,60 @@ namespace TalviNex.Tests
                 "drop allowed after SetDropAllowed(false): False",
             }, lines.Skip(1));
         }
+            [Fact]
+        public void EncyclopediaRefusesWritesOutsideAProgressionCheckAndCombinedThemes()
+        {
+            EncyclopediaJob.Setup();
+            Assert.Throws<Encyclopedia.NotCheckingThemeProgressionException>(() => Encyclopedia.SetUnlockCountDirty("Slime", 1));
+            Assert.Throws<Encyclopedia.NotCheckingThemeProgressionException>(() => Encyclopedia.SetTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+            Assert.Throws<System.InvalidOperationException>(() =>
+                Encyclopedia.GetThemeProgress(LevelTheme.LevelThemeType.GreenForest | LevelTheme.LevelThemeType.RainbowForest, Encyclopedia.DataType.Creature));
+            Assert.False(Encyclopedia.UnlockOrCountUp("Dragon"));
+            Assert.False(Encyclopedia.IsThemeRewardReachedByID("GF_Creature_60"));
+        }
+
+        [Fact]
+        public void EncyclopediaCountsStopAtTheMaximumAndATaskRankUpIsReadOnce()
+        {
+            EncyclopediaJob.Setup();
+            var unlockedNow = Enumerable.Range(0, 5).Select(_ => Encyclopedia.UnlockOrCountUp("Slime")).ToArray();
+            Assert.Equal(new[] { true, false, false, false, false }, unlockedNow);
+            Assert.Equal(3, Encyclopedia.GetEncyclopediaInfo("Slime").UnlockCount);
+            EncyclopediaJob.SlimeTask.AddScore(1);
+            Assert.True(Encyclopedia.CheckTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+            Assert.False(Encyclopedia.CheckTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+            EncyclopediaJob.SlimeTask.AddScore(1);
+            Assert.False(Encyclopedia.CheckTaskDirty("Slime", EncyclopediaJob.SlimeTask));
+        }
+            [Fact]
+        public void PotionDeliveryQuestsAreGeneratedOnceAndWithheldWhileTheGroupIsFull()
+        {
+            Assert.Equal(new[]
+            {
+                "generated for Diane: Diane_Daily_0 WaitingToStart: SpeedPotion x2, HealPotion x1; Diane_Daily_1 WaitingToStart: SpeedPotion x2, HealPotion x1",
+                "generated again: 2 quests",
+                "accepted Diane_Daily_0: can accept another False; still offered Diane_Daily_1 Disabled: SpeedPotion x2, HealPotion x1",
+                "taken back: can accept True; offered Diane_Daily_1 WaitingToStart: SpeedPotion x2, HealPotion x1; Diane_Daily_0 WaitingToStart: SpeedPotion x2, HealPotion x1",
+                "destroyed: 0 quests",
+            }, PotionQuestsJob.Run());
+        }
+            [Fact]
+        public void HandInsNeedTheOrderRegisteredAndReRegisteringKeepsTheStash()
+        {
+#pragma warning disable CS0618
+            var order = DeliveryJob.Setup();
+            var bag = DeliveryJob.Player.MainItemCollection;
+            DeliveryJob.Client.DeliverySubmit(new DeliveryUIData(DeliveryJob.Client, order, order.OfferingList, DeliveryJob.Player, DeliveryJob.Stashes, false), new[] { 3 });
+            Assert.Equal(8, bag.GetItemAmount(ItemsJob.Apple));
+            DeliveryJob.Client.RegisterDelivery(order);
+            DeliveryJob.Client.DeliverySubmit(new DeliveryUIData(DeliveryJob.Client, order, order.OfferingList, DeliveryJob.Player, DeliveryJob.Stashes, false), new[] { 3 });
+            DeliveryJob.Client.RegisterDelivery(order);
+            Assert.Equal(3, DeliveryJob.Stashes.GetItemCollection("AppleOrder").GetItemAmount(ItemsJob.Apple));
+            DeliveryJob.Client.UnregisterDelivery(order);
+            Assert.Null(DeliveryJob.Stashes.GetItemCollection("AppleOrder"));
+            Assert.Equal(5, bag.GetItemAmount(ItemsJob.Apple));
+            Assert.Equal(0, InventoryUtility.GetMoney());
+#pragma warning restore CS0618
+        }
     }
 }
