@@ -1,6 +1,7 @@
-// J12 (011): adopting a befriended cat: the dialogue's check and adoption (token used up, friendship reset), the cat's
+// J12 (011): adopting a befriended cat: the dialogue's check and adoption (token used up, friendship up), the cat's
 // daily schedule rolled each night (one scene per letter time), the unhappiness score over nights without care and its
-// signals, then giving the cat up; the schedule and the score saved and loaded.
+// signals (the icon over the cat), the cat spawned in its scene of the hour with the one-off event (waiting for the
+// player) on the first visit of the day, then giving the cat up; the schedule and the score saved and loaded.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,8 @@ using PixelCrushers.DialogueSystem;
 using TalviNex.Cat;
 using TalviNex.Friendship;
 using TalviNex.Time;
+using NodeCanvas.StateMachines;
+using NodeCanvas.Framework;
 using UnityEngine;
 using static TalviNex.Cat.AdoptedCatScheduleData;
 
@@ -21,6 +24,7 @@ namespace TalviNex.Player
     {
         public static Inventory Bag;
         public static string Signals = "";
+        public static SpriteRenderer Icon;
 
         public static void Setup()
         {
@@ -55,6 +59,17 @@ namespace TalviNex.Player
             Manager.Get<AdoptedCatScheduleManager>().gameObject.AddComponent<AdoptedCatScheduleSaver>();
             Manager.Get<GiveUpCatManager>().gameObject.AddComponent<GiveUpCatDataSaver>();
             Signals = "";
+            var icon = new GameObject("UnhappySignal");
+            icon.SetActive(false);
+            Icon = icon.AddComponent<SpriteRenderer>();
+            Rows.Set(icon.AddComponent<UnhappySignalPlayer>(), "_signalSpriteRenderer", Icon);
+            foreach (var field in new[] { "_firstUnhappySignalSprite", "_secondUnhappySignalSprite", "_suggestGiveUpSprite" })
+            {
+                var sprite = Sprite.Create(Texture2D.whiteTexture, new Rect(0, 0, 1, 1), Vector2.zero);
+                sprite.name = field.Trim('_');
+                Rows.Set(icon.GetComponent<UnhappySignalPlayer>(), field, sprite);
+            }
+            icon.SetActive(true);
             Manager.Get<GiveUpCatManager>().OnShowCatStateSignal += (state, seen) => Signals += $"{state}{(seen ? " (seen)" : "")}; ";
             // Milo is befriended to the top: max level data, friendship two levels under the table's maximum.
             var milo = CatDataManager.GetCatData("Milo");
@@ -63,6 +78,13 @@ namespace TalviNex.Player
             FriendshipHandler.SetFriendshipLevel("Milo", 2);
             FriendshipHandler.SetFriendshipPoint("Milo", 5);
             PlayerLoopRunner.RunFrames(1);
+        }
+
+        static FSM Fsm(string name)
+        {
+            var fsm = ScriptableObject.CreateInstance<FSM>();
+            fsm.name = name;
+            return fsm;
         }
 
         static TimeScheduleData Place(string scene, float weight) => Rows.Make<TimeScheduleData>("<SceneName>k__BackingField", scene, "<Weight>k__BackingField", weight, "_alwaysUnlocked", true);
@@ -96,7 +118,8 @@ namespace TalviNex.Player
             for (int night = 1; night <= 3; night++)
             {
                 Night();
-                output.WriteLine($"night {night}: schedule {Schedule()} (now {Manager.Get<AdoptedCatScheduleManager>().GetCurrentTimeInSelectedLetterTimeSet()}), unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}");
+                giveUp.ShowCatStateSignal();
+                output.WriteLine($"night {night}: schedule {Schedule()} (now {Manager.Get<AdoptedCatScheduleManager>().GetCurrentTimeInSelectedLetterTimeSet()}), unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}, icon {(Icon.enabled ? Icon.sprite.name : "hidden")}");
             }
             giveUp.CheckCatStateSignal();
             FriendshipHandler.PerformFriendshipAction("Milo", "Interaction_Low_A");
@@ -107,7 +130,31 @@ namespace TalviNex.Player
             output.WriteLine($"night 4 (petted and played): unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}");
             foreach (var saver in new Save.AbstractMonoSavable[] { Manager.Get<AdoptedCatScheduleManager>().GetComponent<AdoptedCatScheduleSaver>(), giveUp.GetComponent<GiveUpCatDataSaver>() }) CatsJob.Run(saver.Load());
             output.WriteLine($"loaded: schedule {Schedule()} (same as saved: {Schedule() == saved}), unhappiness {giveUp.CurrentUnhappyPoint}, state {giveUp.CurrentState}");
-            output.WriteLine("signals: " + Signals);
+            output.WriteLine("signals: " + Signals + $"icon {(Icon.enabled ? Icon.sprite.name : "hidden")}");
+            // The adopted cat's scene by day, with its spawner and the one-off "wait for the player" event.
+            TimeManager.SetCurrentHourAndMinute(10, 0);
+            var dayScene = Manager.Get<AdoptedCatScheduleManager>().GetCurrentLetterTimeSelectedScene("Day");
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(dayScene, scene =>
+            {
+                var spawner = new GameObject("AdoptedCatSpawner");
+                spawner.SetActive(false);
+                Rows.Set(spawner.AddComponent<AdoptedCatSpawner>(), "_sceneName", dayScene);
+                var oneTime = spawner.AddComponent<OneTimeCatScheduleController>();
+                Rows.Set(oneTime, "_adoptedCatSpawner", spawner.GetComponent<AdoptedCatSpawner>());
+                Rows.Set(oneTime, "_defaultSchedule", Fsm("Wander"));
+                oneTime.OneTimeSchedules = new IOneTimeCatSchedule[] { Rows.Make<WaitingPlayerOneTimeCatSchedule>("<OneTimeScheduleFSM>k__BackingField", Fsm("WaitForPlayer"),
+                    "<LetterTime>k__BackingField", "Day", "<AdoptedCatSpawner>k__BackingField", spawner.GetComponent<AdoptedCatSpawner>()) };
+                spawner.SetActive(true);
+            });
+            for (int visit = 1; visit <= 2; visit++)
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene(dayScene, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+                PlayerLoopRunner.RunFrames(3);
+                var spawned = Object.FindObjectsOfType<CatController>().FirstOrDefault(c => c.gameObject.scene.name == dayScene);
+                output.WriteLine($"visit {visit} to {dayScene} at 10:00: cat {(spawned ? spawned.name : "none")}, first schedule {(spawned ? spawned.CatFSMOwner.blackboard.GetVariableValue<FSM>("FirstCatScheduleFSM")?.name : "-")}");
+                UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(dayScene);
+                PlayerLoopRunner.RunFrames(3);
+            }
             CatDataManager.GiveUpAdoptedCat();
             output.WriteLine($"given up: adopted {CatDataManager.HasAdoptedCat}, Milo level {FriendshipHandler.GetFriendshipLevel("Milo")}, max level data {CatDataManager.GetCatData("Milo").IsMaxLevel}, " +
                 $"give-ups (Lua) {Lua.Run("return GetGiveUpCount(\"Milo\")").AsString}, schedule '{Schedule()}'");

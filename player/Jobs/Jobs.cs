@@ -141,6 +141,7 @@ namespace TalviNex.Player
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
             ["hub"] = HubJob.Run,
+            ["craftingui"] = CraftingUIJob.Run,
             ["brewingstart"] = BrewingStartJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
@@ -152,6 +153,7 @@ namespace TalviNex.Player
             ["fishingflow"] = FishingFlowJob.Run,
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
+            ["randomitembox"] = RandomItemBoxJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
