@@ -33,6 +33,41 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void OneCrafterOfAKindFitsARoomAndUnplaceableCategoriesAreRefused()
+        {
+            GridBuildingJob.Setup();
+            var space = GridBuildingJob.Space;
+            PropDatabase.TryGet("Oven", out PropData oven);
+            Assert.NotNull(space.Place("Oven", new UnityEngine.Vector2Int(0, 0), PropRotation.Front));
+            Assert.False(space.CanSelect(oven));
+            Assert.False(space.CanPlace("Oven", new UnityEngine.Vector2Int(4, 0), PropRotation.Front));
+            space.Displace(new UnityEngine.Vector2Int(0, 0));
+            Assert.True(space.CanPlace("Oven", new UnityEngine.Vector2Int(4, 0), PropRotation.Front));
+            space.UnplaceableCategory.Add("Clocks");
+            Assert.False(space.CanPlace("Clock", new UnityEngine.Vector2Int(0, 4), PropRotation.Front));
+        }
+
+        [Fact]
+        public void ASavedPropInventoryIsRecoveredToThePropsFoundInSavedRooms()
+        {
+            GridBuildingJob.Setup();
+            var owner = UnityEngine.Object.FindObjectOfType<PropDataInventoryOwner>();
+            TalviNex.Player.Rows.Set(owner, "_useSave", true);
+            TalviNex.Player.Rows.Set(owner, "_saveKey", "PropInventory");
+            GridBuildingJob.Inventory.Add("Table");
+            GridBuildingJob.Do("select Table");
+            GridBuildingJob.Do("enter");
+            Assert.True(GridBuildingJob.Inventory.Use("Table"));
+            GridBuildingJob.Do("save");
+            Run(owner.Save());
+            Run(owner.Load());
+            var table = owner.Inventory.GetItem("Table");
+            Assert.Equal((2, 1), (table.TotalAmount, table.AmountOfUses));
+        }
+
+        static void Run(System.Collections.IEnumerator routine) { while (routine.MoveNext()) { } }
+
+        [Fact]
         public void PropInventoryRefusesToDropCopiesInUseAndCountsReturnsOfUnownedProps()
         {
             GridBuildingJob.Setup();
@@ -99,13 +134,15 @@ namespace TalviNex.Tests
         }
     
         [Fact]
-        public void TheHudShowsTheDateA12HourClockAndHowFullTheBagIs()
+        public void TheHudShowsTheDateA12HourClockTheToolInHandAndHowFullTheBagIs()
         {
             var lines = RunJob("hud");
             Assert.Contains("time \"12:30 <size=8>AM</size>\"", Line(lines, "time 3 14 0 30"));
             Assert.Contains("15</mspace> THU\", time \"12:00 <size=8>PM</size>\"", Line(lines, "time 3 15 12 0"));
             Assert.Contains("<sprite=11>", Line(lines, "time 12 31 23 59"));
-            Assert.Equal(new[] { "bag-light", "bag-half", "bag-full", "bag-light" }, new[] { "add 6", "add 3", "add 9", "drop 12" }.Select(l => Line(lines, l).Split(' ').Last().Trim()));
+            Assert.Contains("<sprite=0> <mspace=0.65em>01</mspace> TUE\", time \"12:00 <size=8>AM</size>\", tool icon ToFishingRod", Line(lines, "next"));
+            Assert.EndsWith("tool icon ToHand, bag bag-light; tool changed", Line(lines, "previous").TrimEnd());
+            Assert.Equal(new[] { "bag-light", "bag-half", "bag-full", "bag-light" }, new[] { ("add 3", 0), ("add 3", 1), ("add 6", 0), ("drop 9", 0) }.Select(l => Line(lines, l.Item1, l.Item2).Split(' ').Last().Trim()));
         }
     
         [Fact]
@@ -115,7 +152,7 @@ namespace TalviNex.Tests
             Assert.Contains("icon key-space, guides shown: Field Menu Popup", lines[0]);
             Assert.EndsWith("icon pad-south, guides shown: Field Menu Popup; logged Gamepad, gamepad event", Line(lines, "<Gamepad>/buttonSouth").TrimEnd());
             Assert.EndsWith("Popup", Line(lines, "<Gamepad>/buttonSouth", 1).TrimEnd());
-            Assert.EndsWith("logged DualShockGamepad, dualshock4 event", Line(lines, "<DualShockGamepad>").TrimEnd());
+            Assert.Contains("icon pad-south", Line(lines, "<DualShockGamepad>"));
             Assert.Equal(new[] { "Menu Popup", "Popup", "Menu", "Field", "Menu" },
                 new[] { ("show Menu", 0), ("show Popup", 0), ("hide Popup", 0), ("show Field", 1), ("hide Field", 0) }.Select(l => Line(lines, l.Item1, l.Item2).Split("shown: ")[1].Trim()));
         }
@@ -129,6 +166,9 @@ namespace TalviNex.Tests
             Assert.Equal(new[] { "FishingRod", "Quill", "FishingRod" }, new[] { ("e", 0), ("e", 1), ("q", 0) }.Select(l => Line(lines, l.Item1 + ":", l.Item2).Split("tool ")[1].Split(',')[0]));
             Assert.Contains("map UI.QuestView; quest view opens, UI open HUD/Quest", Line(lines, "j:"));
             Assert.Contains("map Playing; quest view closes, UI close HUD/Quest", Line(lines, "j:", 1));
+            Assert.Contains("map UI.NewInventory; inventory opens, UI open DefaultUI/NewInventory", Line(lines, "i:"));
+            Assert.Contains("move (0.00, 0.00)", Line(lines, "w:"));
+            Assert.Contains("map Playing; UI close DefaultUI/NewInventory", Line(lines, "i:", 1));
             Assert.Contains("move (0.00, 0.00)", Line(lines, "hold d", 1));
             Assert.DoesNotContain("quest view", Line(lines, "j:", 2));
             Assert.Contains("tool FishingRod", Line(lines, "e:", 2));
@@ -169,6 +209,38 @@ namespace TalviNex.Tests
             // The release indicator turned off while carrying removes its view; turned on again, it shows one.
             Assert.EndsWith("indicator views 0", Line(lines, "wait 0.1").TrimEnd());
             Assert.EndsWith("indicator views 1", Line(lines, "indicator on").TrimEnd());
+        }
+    
+        [Fact]
+        public void DialogueLuaGrabsAndReleasesObjectsAndDestroysCopiesMadeFromResources()
+        {
+            var lines = RunJob("grablua");
+            Assert.Contains("carrying Crate, allow release False", Line(lines, "release"));
+            Assert.Contains("True; carrying Crate", Line(lines, "return GrabbingNameContains"));
+            Assert.Contains("carrying nothing, allow release True, lanterns 0; released Crate", Line(lines, "ReleaseObject"));
+            Assert.Contains("False; carrying Lantern(Clone), allow release True, lanterns 1", Line(lines, "return CompareGrabbingName", 1));
+            Assert.Contains("carrying nothing, allow release True, lanterns 0; released Lantern(Clone)", Line(lines, "ReleaseObject", 1));
+            Assert.Contains("carrying Lantern(Clone), allow release False", Line(lines, "HoldObject"));
+        }
+    
+        [Fact]
+        public void TheQuestHudKeepsAtMostThreeQuestsTrackedAndUntrackingIsNeverRefused()
+        {
+            var lines = RunJob("questhud");
+            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "accept Stars").Split(": ", 2)[1].Trim());
+            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "track Stars").Split(": ", 2)[1].Trim());
+            Assert.Equal("tracked: Bread Moss Stars; untracked: Fish", Line(lines, "track Stars", 1).Split(": ", 2)[1].Trim());
+            Assert.Equal("tracked: Moss Stars Tea; untracked: Fish", Line(lines, "track Fish").Split(": ", 2)[1].Trim());
+        }
+    
+        [Fact]
+        public void AThrowablePotionTakenInHandIsThrownWhenUsedAndGivesTheWalkingControlsBack()
+        {
+            var lines = RunJob("itemhold");
+            Assert.Contains("hint throw True, drink False; in hands nothing; map Playing.ItemHold, potions 3", Line(lines, "hold"));
+            Assert.Contains("bubble none; hint none; in hands nothing; map Playing, potions 3", Line(lines, "cancel"));
+            Assert.Contains("map Playing, potions 2, bursts 0", Line(lines, "use"));
+            Assert.Contains("potions 2, bursts 1", Line(lines, "wait 1.5"));
         }
     }
 }

@@ -59,6 +59,8 @@ namespace TalviNex.Player
             ["audio"] = AudioJob.Run,
             ["savelist"] = SaveListJob.Run,
             ["watercloud"] = WaterCloudJob.Run,
+            ["telemetry"] = TelemetryJob.Run,
+            ["respawn"] = RespawnJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,
@@ -103,6 +105,7 @@ namespace TalviNex.Player
             ["keywords"] = KeywordJob.Run,
             ["delivery"] = DeliveryJob.Run,
             ["luabridge"] = LuaBridgeJob.Run,
+            ["potionquests"] = PotionQuestsJob.Run,
             ["gridbuilding"] = GridBuildingJob.Run,
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
@@ -110,8 +113,11 @@ namespace TalviNex.Player
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
             ["legacyholding"] = LegacyHoldingJob.Run,
+            ["itemhold"] = ItemHoldJob.Run,
             ["npcquests"] = NpcQuestsJob.Run,
             ["grabbing"] = GrabbingJob.Run,
+            ["grablua"] = GrabLuaJob.Run,
+            ["questhud"] = QuestHudJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
@@ -147,6 +153,7 @@ namespace TalviNex.Player
             ["fishingflow"] = FishingFlowJob.Run,
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
+            ["randomitembox"] = RandomItemBoxJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
