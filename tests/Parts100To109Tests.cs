@@ -173,5 +173,14 @@ namespace TalviNex.Tests
             Assert.Contains("popup confirmed: [exit, success Chair], page open False", text);
             Assert.Contains("again with wood 2/3: chairs 1, popup False, page open True, []", text);
         }
+    
+        [Fact]
+        public void AUniqueCreatureCanBeSketchedAgainAtOnce()
+        {
+            QuillJob.Setup();
+            Player.Rows.Set(QuillJob.Butterfly.GetComponent<TalviNex.Creature.EntityKindIdentifier>(), "_rarityType", TalviNex.Creature.EntityRarityType.Unique);
+            Assert.StartsWith("Butterfly drawn", QuillJob.Sketch());
+            Assert.StartsWith("Butterfly drawn", QuillJob.Sketch());
+        }
     }
 }
