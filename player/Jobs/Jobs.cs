@@ -146,6 +146,7 @@ namespace TalviNex.Player
             ["fishingflow"] = FishingFlowJob.Run,
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
+            ["repair"] = RepairJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

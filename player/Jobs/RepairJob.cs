@@ -1,0 +1,198 @@
+// Issue 19 job 5 (002, 124, 127, 128): repair a brewing pot with materials. ManagementManager.OpenManagementUI opens the
+// 'NewDelivery' page of the default UI with the pot's management data; the repair bridge lists the offered materials
+// (owned first), left/right change a row's amount up to what the pot still lacks, auto-fill picks the closest set and
+// a second press clears it, the held submit takes the items out of the bag and recovers the pot (clamped to its
+// maximum), and closing the page reports to the caller.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NodeCanvas.Framework;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.Core.ContentDatabase.Localization;
+using TalviNex.UI.NewDelivery;
+using TalviNex.UI.NewDelivery.Shared;
+using TalviNex.UI.NewDelivery.ViewModels;
+using TalviNex.UI.NewDelivery.Views;
+using TalviNex.UI.Core.UVMP.Components.Context;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Settings;
+
+namespace TalviNex.Player
+{
+    public static class RepairJob
+    {
+        public const string PotKey = "BrewingPot_Basement";
+        public static ItemDefinition Twig, Oil, Stone;
+        public static ManageableBBVariablesContext Pot;
+        public static readonly List<string> Events = new List<string>();
+
+        static ItemDefinition Define(string name, uint id, ItemCategory category)
+        {
+            var definition = ItemDefinition.Create(name, category, id);
+            InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
+        }
+
+        static ItemDefinition Define(string name, uint id, ItemCategory category, string text)
+        {
+            LocalizationSettings.StringDatabase.AddEntry(StringTableResources.TABLE_ITEM, name + "_Name", text);
+            return Define(name, id, category);
+        }
+
+        static LocalizedString Text(string key, string text)
+        {
+            LocalizationSettings.RegisterString("UI", key, text);
+            return new LocalizedString("UI", key);
+        }
+
+        /// <summary>The pot's management data (materials twig 2, oil 5, stone 4), the pot as the dialogue's blackboard variables
+        /// (durability <paramref name="current"/> of 20), the player's bag, and the default UI holding the NewDelivery page with
+        /// the repair bridge.</summary>
+        public static void Setup(float current = 6f, int twigs = 5, int oil = 2)
+        {
+            InventorySystemManager.Clear();
+            _ = InventorySystemManager.Instance;
+            var materials = ItemCategory.Create("Materials");
+            Twig = Define("Twig", 11, materials, "Twig");
+            Oil = Define("Oil", 12, materials, "Lamp oil");
+            Stone = Define("Stone", 13, materials, "Whetstone");
+            SlotItemWeight Offer(ItemDefinition item, int weight) => new SlotItemWeight { ItemDefinition = item, Weight = weight };
+            var data = Rows.Asset<ManagementData>(PotKey, "<Key>k__BackingField", PotKey,
+                "<ManagementTitle>k__BackingField", Text("Repair.Title", "Pot repair"), "<TargetName>k__BackingField", Text("Repair.Pot", "Basement pot"),
+                "<OfferingList>k__BackingField", new ISlotItem[] { Offer(Stone, 4), Offer(Twig, 2), Offer(Oil, 5) });
+            Resources.Unregister("ManagementData/" + PotKey);
+            Resources.Register("ManagementData/" + PotKey, data);
+
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            asset.AddActionMap("Playing");
+            var page = Player.Setup.Prefab("UI/NewDelivery", go => BuildPage(go, asset.AddActionMap("UI.NewDelivery")));
+            Boot.Start("Basement", _ => Build(page));
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            var bag = InventoryUtility.PlayerInventory;
+            InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Twig), twigs));
+            if (oil > 0) InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Oil), oil));
+
+            Events.Clear();
+            Pot = new ManageableBBVariablesContext(new Variable<string>("Key", PotKey), new Variable<float>("Durability", current),
+                new Variable<float>("MaxDurability", 20f), new Variable<float>("RecoverEfficiency", 1f));
+            Pot.OnCurrentValueChanged += target => Events.Add($"value {target.CurrentValue}");
+            LogManager.OnLogWritten += log => { if (log is Log_RecoverDurability) Events.Add("Log_RecoverDurability"); };
+        }
+
+        static void BuildPage(GameObject page, InputActionMap map)
+        {
+            // The page's input: the 'UI.NewDelivery' map's actions, bound to keys.
+            var view = page.AddComponent<NewDeliveryPageUIView>();
+            InputActionReference Action(string name, InputActionType type, string key) => InputActionReference.Create(map.AddAction(name, type, "<Keyboard>/" + key));
+            Rows.Set(view, "_submitInput", Action("Submit", InputActionType.Button, "enter"));
+            Rows.Set(view, "_closeInput", Action("Cancel", InputActionType.Button, "escape"));
+            var navigate = map.AddAction("Navigate", InputActionType.Value);
+            navigate.AddCompositeBinding("2DVector").With("Up", "<Keyboard>/upArrow").With("Down", "<Keyboard>/downArrow")
+                .With("Left", "<Keyboard>/leftArrow").With("Right", "<Keyboard>/rightArrow");
+            Rows.Set(view, "_navigateMoveInput", InputActionReference.Create(navigate));
+            var category = map.AddAction("Category", InputActionType.Value);
+            category.AddCompositeBinding("1DAxis").With("Negative", "<Keyboard>/q").With("Positive", "<Keyboard>/e");
+            Rows.Set(view, "_navigateCategoryMoveInput", InputActionReference.Create(category));
+            Rows.Set(view, "_autoFillOffersInput", Action("AutoFill", InputActionType.Button, "f"));
+            Player.Setup.Fill(view, 5);
+            var model = page.AddComponent<NewDeliveryPageUIViewModel>();
+            Rows.Set(model, "_view", view);
+            Rows.Set(model, "_panelLayoutGroup", UIJobs.Child(page, "Panel").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
+            Player.Setup.Fill(model, 5);
+            var manager = UIJobs.Child(page, "Bridges").AddComponent<NewDeliveryUIBridgeManager>();
+            var bridge = (ManagementUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Repair").AddComponent<ManagementUISystemBridge>(), 2);
+            Rows.Set(bridge, "_failureString", Text("Repair.Failure", "Offer something to repair with"));
+            Rows.Set(bridge, "_autoFillOffersPromptString", Text("Repair.AutoFill", "Fill"));
+            Rows.Set(bridge, "_clearOffersPromptString", Text("Repair.Clear", "Clear"));
+            Rows.Set(bridge, "_submitPromptString", Text("Repair.Submit", "Repair"));
+            Rows.Set(bridge, "_closePromptString", Text("Repair.Close", "Close"));
+            Rows.Set(model, "_bridgeManager", manager);
+        }
+
+        static void Build(GameObject page)
+        {
+            if (!Object.FindObjectOfType<NotificationCenter>())
+            {
+                var hub = new GameObject("Notification");
+                hub.SetActive(false);
+                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
+                hub.SetActive(true);
+            }
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "NewDelivery", "Prefab", page) });
+            root.SetActive(true);
+            // The player: inventory 1 with a bag of 6 stacks.
+            var player = new GameObject("Player") { tag = "Player" };
+            player.SetActive(false);
+            var bag = new FixedSizeItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main };
+            bag.SetNumberOfStacks(6);
+            Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { bag });
+            player.AddComponent<InventoryIdentifier>();
+            player.SetActive(true);
+            player.GetComponent<Inventory>().Initialize(true);
+        }
+
+        public static NewDeliveryPageUIView Page => UIManager.GetRootUI("DefaultUI").GetUIController<NewDeliveryPageUIView>();
+
+        public static void Open()
+        {
+            ManagementManager.OpenManagementUI(PotKey, Pot, result => Events.Add($"exit {result}"));
+            PlayerLoopRunner.RunFrames(30);
+            // The page's input context goes live when its list takes the focus.
+            ((PassiveInputContextUIView)Player.Setup.Get(Page, "_passiveInputContextView")).Activate();
+        }
+
+        public static void Press(string key, float seconds = 0.1f)
+        {
+            InputSystem.PressKey(key);
+            PlayerLoopRunner.RunSeconds(seconds);
+            InputSystem.ReleaseKey(key);
+            PlayerLoopRunner.RunSeconds(0.2f);
+        }
+
+        public static string Offers() => string.Join(", ", ((NewDeliveryPageUIViewModel)Page.GetComponent<NewDeliveryPageUIViewModel>()).InputFormPresenter.ListPresenter.ItemModelList
+            .Select(r => $"{r.Text} {r.InputAmount}/{r.InventoryAmount}"));
+
+        public static string Preview() => string.Join(" | ", Page.GetComponentInChildren<AdditionalRepairInfoUIView>(true).GetComponentsInChildren<TMPro.TMP_Text>(true)
+            .Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
+
+        public static string Bag() => $"twig {InventoryUtility.GetItemCount(null, Twig)}, oil {InventoryUtility.GetItemCount(null, Oil)}";
+
+        public static List<string> Run()
+        {
+            Setup();
+            var lines = new List<string>();
+            Open();
+            lines.Add($"opened: pot {Pot.CurrentValue}/{Pot.MaxValue}; rows {Offers()}; preview {Preview()}");
+            Press("enter", 1.2f);
+            lines.Add($"held submit with nothing offered: pot {Pot.CurrentValue}, bag {Bag()}");
+            Press("rightArrow");
+            Press("rightArrow");
+            lines.Add($"right x2: rows {Offers()}; preview {Preview()}");
+            Press("f");
+            lines.Add($"auto-fill (rows were not empty, so it clears): rows {Offers()}");
+            Press("f");
+            lines.Add($"auto-fill: rows {Offers()}; preview {Preview()}");
+            Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(2);
+            lines.Add($"held submit: pot {Pot.CurrentValue}, bag {Bag()}; events [{string.Join(", ", Events)}]");
+            Press("escape");
+            PlayerLoopRunner.RunSeconds(1);
+            lines.Add($"closed: page open {Page.IsOpened}; events [{string.Join(", ", Events)}]");
+            return lines;
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            foreach (var line in Run()) output.WriteLine(line);
+            return 0;
+        }
+    }
+}
