@@ -53,7 +53,7 @@ namespace TalviNex.Player
         /// <summary>The pot's management data (materials twig 2, oil 5, stone 4), the pot as the dialogue's blackboard variables
         /// (durability <paramref name="current"/> of 20), the player's bag, and the default UI holding the NewDelivery page with
         /// the repair bridge.</summary>
-        public static void Setup(float current = 6f, int twigs = 5, int oil = 2)
+        public static void Setup(float current = 6f, int twigs = 5, int oil = 2, float efficiency = 1f)
         {
             InventorySystemManager.Clear();
             _ = InventorySystemManager.Instance;
@@ -80,9 +80,9 @@ namespace TalviNex.Player
 
             Events.Clear();
             Pot = new ManageableBBVariablesContext(new Variable<string>("Key", PotKey), new Variable<float>("Durability", current),
-                new Variable<float>("MaxDurability", 20f), new Variable<float>("RecoverEfficiency", 1f));
+                new Variable<float>("MaxDurability", 20f), new Variable<float>("RecoverEfficiency", efficiency));
             Pot.OnCurrentValueChanged += target => Events.Add($"value {target.CurrentValue}");
-            LogManager.OnLogWritten += log => { if (log is Log_RecoverDurability) Events.Add("Log_RecoverDurability"); };
+            LogManager.OnLogWritten += log => { if (log is Log_RecoverDurability r) Events.Add($"log {r.Type} {r.TargetID} +{r.Value}"); };
         }
 
         static void BuildPage(GameObject page, InputActionMap map)
