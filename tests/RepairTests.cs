@@ -1,5 +1,6 @@
 using System.IO;
 using TalviNex.Player;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -50,6 +51,25 @@ namespace TalviNex.Tests
             RepairJob.Press("enter", 1.2f);
             Assert.Equal(20f, RepairJob.Pot.CurrentValue);
             Assert.Equal("twig 5, oil 0", RepairJob.Bag());
+        }
+
+        // A success effect hides the page while it plays and then closes it, which reports to the caller.
+        [Fact]
+        public void SuccessEffectHidesThePageAndClosesItWhenDone()
+        {
+            RepairJob.Setup();
+            System.Collections.IEnumerator Effect()
+            {
+                RepairJob.Events.Add($"effect, page alpha {((UnityEngine.CanvasGroup)Setup.Get(RepairJob.Page, "_canvasGroupView")).alpha}");
+                yield return new UnityEngine.WaitForSeconds(1f);
+            }
+            ManagementManager.SetManagementSuccessEffect(Effect());
+            RepairJob.Open();
+            RepairJob.Press("f");
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(2);
+            Assert.Equal(new[] { "value 20", "log BrewingPot BrewingPot_Basement +14", "effect, page alpha 0", "exit True" }, RepairJob.Events);
+            Assert.False(RepairJob.Page.IsOpened);
         }
     }
 }

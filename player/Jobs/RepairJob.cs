@@ -79,6 +79,8 @@ namespace TalviNex.Player
             if (oil > 0) InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Oil), oil));
 
             Events.Clear();
+            // The success effect is kept across openings until set again; none for this pot.
+            ManagementManager.SetManagementSuccessEffect(null);
             Pot = new ManageableBBVariablesContext(new Variable<string>("Key", PotKey), new Variable<float>("Durability", current),
                 new Variable<float>("MaxDurability", 20f), new Variable<float>("RecoverEfficiency", efficiency));
             Pot.OnCurrentValueChanged += target => Events.Add($"value {target.CurrentValue}");
