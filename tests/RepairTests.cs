@@ -11,18 +11,18 @@ namespace TalviNex.Tests
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         [Fact]
-        public void RepairPageFillsFromTheBagRecoversThePotAndReportsOnClose()
+        public void RepairPageOpenedFromDialogueFillsFromTheBagRecoversThePotAndResumesTheDialogueOnClose()
         {
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("repair", new string[0], new StringReader(""), output));
             var text = output.ToString();
-            Assert.Contains("opened: pot 6/20; rows Twig 0/5, Lamp oil 0/2, Whetstone 0/0; preview Basement pot | 6 / 20 | + 0", text);
+            Assert.Contains("command running True, dialogue panel alpha 0; opened: pot 6/20; rows Twig 0/5, Lamp oil 0/2, Whetstone 0/0; preview Basement pot | 6 / 20 | + 0", text);
             Assert.Contains("held submit with nothing offered: pot 6, bag twig 5, oil 2", text);
             Assert.Contains("right x2: rows Twig 2/5, Lamp oil 0/2, Whetstone 0/0; preview Basement pot | 10 / 20 | + 4", text);
             Assert.Contains("auto-fill (rows were not empty, so it clears): rows Twig 0/5, Lamp oil 0/2, Whetstone 0/0", text);
             Assert.Contains("auto-fill: rows Twig 2/5, Lamp oil 2/2, Whetstone 0/0; preview Basement pot | 20 / 20 | + 14", text);
             Assert.Contains("held submit: pot 20, bag twig 3, oil 0; events [value 20, log BrewingPot BrewingPot_Basement +14]", text);
-            Assert.Contains("closed: page open False; events [value 20, log BrewingPot BrewingPot_Basement +14, exit True]", text);
+            Assert.Contains("closed: page open False; command running False, dialogue panel alpha 1", text);
         }
 
         // The last material may pass the maximum (the cap rounds up), Recover clamps, and the log keeps what was gained.

@@ -1,4 +1,5 @@
-// Issue 19 job 5 (002, 124, 127, 128): repair a brewing pot with materials. ManagementManager.OpenManagementUI opens the
+// Issue 19 job 5 (002, 040, 124, 127, 128): repair a brewing pot with materials. The dialogue's ManagementWithBBVariables
+// command hands the pot's blackboard variables to ManagementManager.OpenManagementUI, which opens the
 // 'NewDelivery' page of the default UI with the pot's management data; the repair bridge lists the offered materials
 // (owned first), left/right change a row's amount up to what the pot still lacks, auto-fill picks the closest set and
 // a second press clears it, the held submit takes the items out of the bag and recovers the pot (clamped to its
@@ -7,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NodeCanvas.Framework;
+using PixelCrushers.DialogueSystem;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
@@ -146,6 +148,30 @@ namespace TalviNex.Player
         public static void Open()
         {
             ManagementManager.OpenManagementUI(PotKey, Pot, result => Events.Add($"exit {result}"));
+            Focus();
+        }
+
+        /// <summary>As the dialogue opens it: the pot's variables as the shared context, then the sequencer command
+        /// ManagementWithBBVariables(), which hides the dialogue panel until the page closes.</summary>
+        public static Sequencer OpenFromDialogue()
+        {
+            var dialogue = new GameObject("Dialogue Manager");
+            dialogue.SetActive(false);
+            var panel = UIJobs.Child(dialogue, "Dialogue UI");
+            dialogue.AddComponent<DialogueSystemController>().dialogueUIComponent = panel.AddComponent<StandardDialogueUI>();
+            dialogue.SetActive(true);
+            ManageableBBVariablesContext.Context = Pot;
+            var sequencer = new GameObject("Sequencer").AddComponent<Sequencer>();
+            sequencer.PlaySequence("ManagementWithBBVariables()");
+            Focus();
+            return sequencer;
+        }
+
+        public static string Dialogue(Sequencer sequencer) =>
+            $"command running {sequencer.isPlaying}, dialogue panel alpha {Object.FindObjectOfType<StandardDialogueUI>().GetComponent<CanvasGroup>().alpha}";
+
+        static void Focus()
+        {
             PlayerLoopRunner.RunFrames(30);
             // The page's input context goes live when its list takes the focus.
             ((PassiveInputContextUIView)Player.Setup.Get(Page, "_passiveInputContextView")).Activate();
@@ -171,8 +197,8 @@ namespace TalviNex.Player
         {
             Setup();
             var lines = new List<string>();
-            Open();
-            lines.Add($"opened: pot {Pot.CurrentValue}/{Pot.MaxValue}; rows {Offers()}; preview {Preview()}");
+            var sequencer = OpenFromDialogue();
+            lines.Add($"{Dialogue(sequencer)}; opened: pot {Pot.CurrentValue}/{Pot.MaxValue}; rows {Offers()}; preview {Preview()}");
             Press("enter", 1.2f);
             lines.Add($"held submit with nothing offered: pot {Pot.CurrentValue}, bag {Bag()}");
             Press("rightArrow");
@@ -187,7 +213,7 @@ namespace TalviNex.Player
             lines.Add($"held submit: pot {Pot.CurrentValue}, bag {Bag()}; events [{string.Join(", ", Events)}]");
             Press("escape");
             PlayerLoopRunner.RunSeconds(1);
-            lines.Add($"closed: page open {Page.IsOpened}; events [{string.Join(", ", Events)}]");
+            lines.Add($"closed: page open {Page.IsOpened}; {Dialogue(sequencer)}");
             return lines;
         }
 
