@@ -104,11 +104,20 @@ namespace TalviNex.Player
             category.AddCompositeBinding("1DAxis").With("Negative", "<Keyboard>/q").With("Positive", "<Keyboard>/e");
             Rows.Set(view, "_navigateCategoryMoveInput", InputActionReference.Create(category));
             Rows.Set(view, "_autoFillOffersInput", Action("AutoFill", InputActionType.Button, "f"));
-            Player.Setup.Fill(view, 5);
             var model = page.AddComponent<NewDeliveryPageUIViewModel>();
             Rows.Set(model, "_view", view);
             Rows.Set(model, "_panelLayoutGroup", UIJobs.Child(page, "Panel").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
             Player.Setup.Fill(model, 5);
+            // The offer list: one view (the page's and the list model's), its cells made from the row prefab.
+            var list = page.GetComponentInChildren<NewDeliveryListUIViewModel>(true);
+            var listView = (TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollUIView)Player.Setup.Get(list, "<_view>k__BackingField");
+            Rows.Set(view, "_deliveryItemListView", listView);
+            Player.Setup.Fill(view, 5);
+            Rows.Set(listView, "_itemPrefab", Player.Setup.Prefab("UI/NewDeliveryListItem", cell =>
+            {
+                Player.Setup.Fill(cell.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
+                Player.Setup.Fill(cell.AddComponent<NewDeliveryListItemUIViewModel>(), 3);
+            }).GetComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>());
             var manager = UIJobs.Child(page, "Bridges").AddComponent<NewDeliveryUIBridgeManager>();
             var bridge = (ManagementUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Repair").AddComponent<ManagementUISystemBridge>(), 2);
             Rows.Set(bridge, "_failureString", Text("Repair.Failure", "Offer something to repair with"));
