@@ -25,13 +25,16 @@ namespace TalviNex.Tests
             Assert.Contains("closed: page open False; command running False, dialogue panel alpha 1", text);
         }
 
-        // The last material may pass the maximum (the cap rounds up), Recover clamps, and the log keeps what was gained.
+        // Left from zero wraps to the row's cap; the last material may pass the maximum (the cap rounds up) and no more is
+        // taken; Recover clamps, and the log keeps what was gained.
         [Fact]
         public void RowCapLetsOneMaterialOvershootAndTheRecoveryClampsToTheMaximum()
         {
             RepairJob.Setup(current: 17f);
             RepairJob.Open();
-            for (int i = 0; i < 3; i++) RepairJob.Press("rightArrow");
+            RepairJob.Press("leftArrow");
+            Assert.Equal("Twig 2/5, Lamp oil 0/2, Whetstone 0/0", RepairJob.Offers());
+            RepairJob.Press("rightArrow");
             Assert.Equal("Twig 2/5, Lamp oil 0/2, Whetstone 0/0", RepairJob.Offers());
             Assert.Equal("Basement pot | 20 / 20 | + 3", RepairJob.Preview());
             RepairJob.Press("enter", 1.2f);
