@@ -26,6 +26,8 @@ namespace TalviNex.Tests
             Assert.Contains("Nabi: level 0, points 5, foods [Tuna]", text);
             Assert.Contains("fed milk through Lua: Luna: level 0, points 1, foods [Milk]", text);
             Assert.Contains("loaded (same as saved: True)", text);
+            Assert.Contains("village: Milo at 2, Nabi at 11; traces: Bori at 3, Luna at 13", text);
+            Assert.Contains("the player looks at the traces: Milo at 2, Bori at 3, Nabi at 11, Luna at 13; traces: ; Bori hiding False", text);
         }
 
         [Fact]
@@ -54,9 +56,13 @@ namespace TalviNex.Tests
             var text = Run("catadopt");
             Assert.Contains("can adopt Coco: False; can adopt Milo: True", text);
             Assert.Contains("adopted Milo: tokens left 0, friendship level 3, max level data False; can adopt again: False", text);
-            Assert.Contains("night 3: schedule Day Kitchen, Night Bedroom (now Night), unhappiness 300, state SuggestGiveUp", text);
+            Assert.Contains("night 2: schedule Day Garden, Night Bedroom (now Night), unhappiness 180, state FirstUnhappySignal, icon firstUnhappySignalSprite", text);
+            Assert.Contains("night 3: schedule Day Kitchen, Night Bedroom (now Night), unhappiness 300, state SuggestGiveUp, icon suggestGiveUpSprite", text);
+            Assert.Contains("SuggestGiveUp (seen); icon hidden", text);
             Assert.Contains("night 4 (petted and played): unhappiness 250, state SecondUnhappySignal", text);
             Assert.Contains("loaded: schedule Day Kitchen, Night Bedroom (same as saved: True), unhappiness 300", text);
+            Assert.Contains("visit 1 to Kitchen at 10:00: cat Milo, first schedule WaitForPlayer", text);
+            Assert.Contains("visit 2 to Kitchen at 10:00: cat Milo, first schedule Wander", text);
             Assert.Contains("given up: adopted False, Milo level 2, max level data True, give-ups (Lua) 1, schedule 'Day , Night '", text);
         }
 
@@ -180,6 +186,43 @@ namespace TalviNex.Tests
             Assert.Contains("F5: debug text lines 5, speed x1 (MoveSpeed 2), clock 1000/2/4 02:00:03", text);
             Assert.Contains("Player Z: 0.5 | <Pause> |", text);
             Assert.Contains("|   Current: UI |", text);
+        }
+
+        [Fact]
+        public void TheAdoptedCatsBowlOnlyMarksItSpawnedAndLeavesTheZoneToOthers()
+        {
+            CatsJob.Setup();
+            CatDataManager.SetAdoptedCatData("Nabi");
+            CatsJob.Spawns.CatSpawnDataWithVillage[Zone.B].BowlItem = CatsJob.Tuna;
+            UnityEngine.Random.InitState(3);
+            CatsJob.Run(CatsJob.Spawns.ResetSpawnData());
+            var zoneB = CatsJob.Spawns.CatSpawnDataWithVillage[Zone.B];
+            Assert.True(CatDataManager.GetCatData("Nabi").IsSpawned);
+            Assert.NotEqual("Nabi", zoneB.SpawnCatData.ActiveCatDataAsset.ID);
+            Assert.NotEqual("Nabi", zoneB.SpawnCatData.HideCatDataAsset.ID);
+            Assert.Same(CatsJob.Tuna, zoneB.BowlItem);
+        }
+
+        [Fact]
+        public void AnEmptyScheduleSlotFallsBackToTheDefaultScheduleAndResetsItsIndex()
+        {
+            NpcPlacesJob.Setup();
+            var day = NpcPlacesJob.Baker.ScheduleContainer.SchedulesByTime[0];
+            day.SelectableSchedule = new[] { day.SelectableSchedule[0], null };
+            var selected = new System.Collections.Generic.List<int> { 1, 0 };
+            Assert.Same(day.SelectableSchedule[0], NpcPlacesJob.Baker.ScheduleContainer.GetSelectedScheduleByTime("Day", selected));
+            Assert.Equal(0, selected[0]);
+        }
+
+        [Fact]
+        public void MoveCommandNeverReversesOnNegativeSpeed()
+        {
+            Boot.Start(null, null);
+            UnityEngine.PlayerLoopRunner.RunFrames(1);
+            Assert.True(UnityEngine.Time.deltaTime > 0);
+            var body = new UnityEngine.GameObject("Mover").transform;
+            ((ICommand)new MoveCommand(body, UnityEngine.Vector2.right, -5f)).Execute();
+            Assert.Equal(0f, body.position.x);
         }
     }
 }

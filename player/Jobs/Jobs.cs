@@ -113,8 +113,11 @@ namespace TalviNex.Player
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
             ["legacyholding"] = LegacyHoldingJob.Run,
+            ["itemhold"] = ItemHoldJob.Run,
             ["npcquests"] = NpcQuestsJob.Run,
             ["grabbing"] = GrabbingJob.Run,
+            ["grablua"] = GrabLuaJob.Run,
+            ["questhud"] = QuestHudJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,
             ["escape"] = EscapeJob.Run,
@@ -138,6 +141,7 @@ namespace TalviNex.Player
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
             ["hub"] = HubJob.Run,
+            ["craftingui"] = CraftingUIJob.Run,
             ["brewingstart"] = BrewingStartJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
@@ -150,6 +154,7 @@ namespace TalviNex.Player
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
             ["repair"] = RepairJob.Run,
+            ["randomitembox"] = RandomItemBoxJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
