@@ -153,6 +153,7 @@ namespace TalviNex.Player
             ["fishingflow"] = FishingFlowJob.Run,
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
+            ["repair"] = RepairJob.Run,
             ["randomitembox"] = RandomItemBoxJob.Run,
         };
 
