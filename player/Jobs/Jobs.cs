@@ -155,6 +155,7 @@ namespace TalviNex.Player
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
             ["repair"] = RepairJob.Run,
             ["randomitembox"] = RandomItemBoxJob.Run,
+            ["migrate"] = MigrationJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
