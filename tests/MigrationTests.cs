@@ -18,10 +18,11 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void AScriptChangesOnlySavesMeetingItsConditionAndNoneRunsOnASaveOfTheNewestVersion()
+        public void AScriptChangesOnlySavesMeetingItsConditionAndNoneRunsOnASaveOfTheNewestVersionOrBelowTheMinimum()
         {
             Assert.Contains(DeskZero, MigrationJob.SaveAndLoad(MigrationJob.OldVersion, "u"));
             Assert.Contains(DeskZero, MigrationJob.SaveAndLoad(TitleScene.Version, "d"));
+            Assert.Contains(DeskZero, MigrationJob.SaveAndLoad("2.4.0.0", "d"));
         }
     }
 }
