@@ -23,6 +23,7 @@ namespace TalviNex.Player
             ["screens"] = ScreensJob.Run,
             ["reform"] = ReformJob.Run,
             ["workbench"] = WorkbenchJob.Run,
+            ["manufacture"] = ManufactureJob.Run,
             ["world"] = WorldJob.Run,
             ["catdata"] = CatDataJob.Run,
             ["props"] = PropsJob.Run,

@@ -1,0 +1,105 @@
+// Job 31 (073): workbench machines. A kneader takes the recipe chosen through its recipe event (other machines' requests
+// ignored), crafts from the player's inventory into its cache, progresses in real time scaled by its working speed,
+// and hands the result to the player when taken out.
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Opsive.Shared.Events;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using Opsive.UltimateInventorySystem.Crafting;
+using TalviNex.Interaction;
+using TalviNex.Manufacture;
+using TalviNex.Manufacture.Module;
+using TalviNex.Manufacture.Module.Progression;
+using TalviNex.Time;
+using UnityEngine;
+using UnityEngine.Localization.Components;
+
+namespace TalviNex.Player
+{
+    public static class ManufactureJob
+    {
+        public static ItemDefinition Flour, Dough;
+
+        static ItemDefinition Define(string name, ItemCategory category)
+        {
+            var definition = ItemDefinition.Create(name, category);
+            InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
+        }
+
+        public static CraftingRecipe Recipe(string name, ItemDefinition ingredient, int need, ItemDefinition output, int amount) =>
+            CraftingRecipe.Create(name, new CraftingIngredients(new ItemDefinitionAmounts(new[] { new ItemDefinitionAmount(ingredient, need) })),
+                new CraftingOutput(new ItemAmounts(new[] { new ItemAmount(output, amount) })));
+
+        public static void Setup()
+        {
+            CollectiblesJob.Setup();
+            var food = ItemCategory.Create("Food");
+            Flour = Define("Flour", food); Dough = Define("Dough", food);
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
+            root.SetActive(true);
+        }
+
+        // The machine as its prefab holds it: crafter (with its cache inventory), progression, animator and interactor
+        // modules under the machine; the editor's validation fills the references before play.
+        public static T Machine<T>(string name, ManufactureProgressionModule progression, params object[] fields) where T : ManufactureMachine
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var machine = UIJobs.Add<T>(go, fields);
+            machine.Type = ManufactureCraftType.Progression;
+            var crafter = UIJobs.Child(go, "Crafter");
+            var cache = new FixedSizeItemCollection { Name = "Cache", Purpose = ItemCollectionPurpose.Main };
+            cache.SetNumberOfStacks(2);
+            var cacheInventory = UIJobs.Add<Inventory>(UIJobs.Child(crafter, "Cache"), "m_ItemCollections", new List<ItemCollection> { cache });
+            UIJobs.Add<ManufactureCrafterModule>(crafter, "Crafter", crafter.AddComponent<ManufactureCrafter>(), "CraftCacheInventory", cacheInventory);
+            UIJobs.Child(go, "Progression").AddComponent(progression.GetType());
+            Object.Destroy(progression.gameObject);
+            UIJobs.Child(go, "Animator").AddComponent<ManufactureAnimatorModule>();
+            var interactor = UIJobs.Child(go, "Interactor");
+            UIJobs.Add<ManufactureInteractorModule>(interactor, "Interactable", UIJobs.Child(interactor, "Interactable").AddComponent<Interactable>(), "TooltipStringEvent", interactor.AddComponent<LocalizeStringEvent>(),
+                "Destination", UIJobs.Child(interactor, "Destination").transform);
+            foreach (var module in go.GetComponentsInChildren<ManufactureMachineModule>(true)) Rows.Set(module, "Machine", machine);
+            foreach (var behaviour in go.GetComponentsInChildren<MonoBehaviour>(true))
+                behaviour.GetType().GetMethod("OnValidate", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.Invoke(behaviour, null);
+            go.SetActive(true);
+            return machine;
+        }
+
+        static string Count(ItemDefinition d) => $"{d.name} {InventoryUtility.PlayerInventory.GetItemAmount(d)}";
+
+        static string State(ManufactureMachine m) => $"{m.State} {m.Progress:0.00}";
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            var inventory = InventoryUtility.PlayerInventory;
+            inventory.AddItem(Flour, 5);
+
+            var kneader = Machine<KneaderMachine>("Kneader", new GameObject().AddComponent<RealTimeProgressionModule>(),
+                "<MaxCraftingQuantity>k__BackingField", 3, "<WorkingSpeed>k__BackingField", 2f, "<StepPerSecond>k__BackingField", 1f, "<TotalSteps>k__BackingField", 4);
+            var dough = Recipe("Dough", Flour, 2, Dough, 1);
+            output.WriteLine($"kneader: {State(kneader)}, {Count(Flour)}");
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", "Elsewhere", dough, 1);
+            output.WriteLine($"other machine's request: {State(kneader)}");
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", kneader.InstanceID, dough, 2);
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"kneading 2: {State(kneader)}, {Count(Flour)}, cache {kneader.CrafterModule.CraftCacheInventory.GetItemAmount(Dough)} dough");
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"after 1 s: {State(kneader)}");
+            kneader.OnInteract();
+            output.WriteLine($"pumped while working: {State(kneader)}, {Count(Dough)}");
+            PlayerLoopRunner.RunSeconds(1.2f);
+            output.WriteLine($"after 2.2 s: {State(kneader)}");
+            kneader.OnInteract();
+            output.WriteLine($"taken out: {State(kneader)}, {Count(Dough)}");
+
+            return 0;
+        }
+    }
+}

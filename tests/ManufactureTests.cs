@@ -1,0 +1,42 @@
+using System.IO;
+using Opsive.Shared.Events;
+using Opsive.UltimateInventorySystem.Crafting;
+using TalviNex.Manufacture;
+using TalviNex.Manufacture.Module.Progression;
+using TalviNex.Player;
+using UnityEngine;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class ManufactureTests
+    {
+        [Fact]
+        public void KneaderCraftsItsOwnRequestRunsTheScaledTimeAndGivesTheResult()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("manufacture", new string[0], new StringReader(""), output));
+            var text = output.ToString();
+            Assert.Contains("other machine's request: Idle 0.00", text);
+            Assert.Contains("kneading 2: Working 0.01, Flour 1, cache 2 dough", text);
+            Assert.Contains("after 1 s: Working 0.51", text);
+            Assert.Contains("after 2.2 s: Finished 1.00", text);
+            Assert.Contains("taken out: Idle 0.00, Dough 2", text);
+        }
+
+        [Fact]
+        public void MissingIngredientsLeaveTheKneaderIdleWithNoRecipe()
+        {
+            ManufactureJob.Setup();
+            InventoryUtility.PlayerInventory.AddItem(ManufactureJob.Flour, 1);
+            var kneader = ManufactureJob.Machine<KneaderMachine>("Kneader", new GameObject().AddComponent<RealTimeProgressionModule>(),
+                "<MaxCraftingQuantity>k__BackingField", 3, "<WorkingSpeed>k__BackingField", 1f);
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", kneader.InstanceID,
+                ManufactureJob.Recipe("Dough", ManufactureJob.Flour, 2, ManufactureJob.Dough, 1), 1);
+            PlayerLoopRunner.RunFrames(2);
+            Assert.Equal(ManufactureProgressionState.Idle, kneader.State);
+            Assert.False(kneader.CrafterModule.IsCrafting);
+            Assert.Equal(1, InventoryUtility.PlayerInventory.GetItemAmount(ManufactureJob.Flour));
+        }
+    }
+}
