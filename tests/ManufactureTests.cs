@@ -12,7 +12,7 @@ namespace TalviNex.Tests
     public class ManufactureTests
     {
         [Fact]
-        public void KneaderCraftsItsOwnRequestRunsTheScaledTimeAndGivesTheResult()
+        public void KneaderAndIncubatorCraftProgressHandOverAndResumeAfterLoad()
         {
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("manufacture", new string[0], new StringReader(""), output));
@@ -22,6 +22,11 @@ namespace TalviNex.Tests
             Assert.Contains("after 1 s: Working 0.51", text);
             Assert.Contains("after 2.2 s: Finished 1.00", text);
             Assert.Contains("taken out: Idle 0.00, Dough 2", text);
+            Assert.Contains("incubator: one repeat 30 min, total 90 min", text);
+            Assert.Contains("after 65 game min: Working 0.72, produced 2, stored 2", text);
+            Assert.Contains("collected while working: Chick 2, stored 0", text);
+            Assert.Contains("saved, 30 min later loaded: Finished 1.00, stored 1", text);
+            Assert.Contains("collected when finished: Idle 0.00, Chick 3", text);
         }
 
         [Fact]

@@ -1,6 +1,6 @@
-// Job 31 (073): workbench machines. A kneader takes the recipe chosen through its recipe event (other machines' requests
-// ignored), crafts from the player's inventory into its cache, progresses in real time scaled by its working speed,
-// and hands the result to the player when taken out.
+// Job 31 (073): workbench machines. A kneader and an incubator take the recipe chosen through their recipe event (other
+// machines' requests ignored) and craft from the player's inventory; the kneader runs real time scaled by its working speed,
+// the incubator repeats on game time (collected batch by batch, saved and loaded); the results go to the player.
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -9,6 +9,7 @@ using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Crafting;
+using TalviNex.Core.ContentDatabase;
 using TalviNex.Interaction;
 using TalviNex.Manufacture;
 using TalviNex.Manufacture.Module;
@@ -21,7 +22,7 @@ namespace TalviNex.Player
 {
     public static class ManufactureJob
     {
-        public static ItemDefinition Flour, Dough;
+        public static ItemDefinition Flour, Dough, Egg, Chick;
 
         static ItemDefinition Define(string name, ItemCategory category)
         {
@@ -30,15 +31,21 @@ namespace TalviNex.Player
             return definition;
         }
 
-        public static CraftingRecipe Recipe(string name, ItemDefinition ingredient, int need, ItemDefinition output, int amount) =>
-            CraftingRecipe.Create(name, new CraftingIngredients(new ItemDefinitionAmounts(new[] { new ItemDefinitionAmount(ingredient, need) })),
+        public static CraftingRecipe Recipe(string name, ItemDefinition ingredient, int need, ItemDefinition output, int amount)
+        {
+            var recipe = CraftingRecipe.Create(name, new CraftingIngredients(new ItemDefinitionAmounts(new[] { new ItemDefinitionAmount(ingredient, need) })),
                 new CraftingOutput(new ItemAmounts(new[] { new ItemAmount(output, amount) })));
+            InventorySystemManager.RegisterCraftingRecipe(recipe);
+            return recipe;
+        }
 
         public static void Setup()
         {
-            CollectiblesJob.Setup();
+            // No creature bonus and no recipe time offset: the tables the incubator reads, with no rules.
+            CollectiblesJob.Setup(Rows.Asset<CreatureAdditionalOutputTableAsset>("CreatureAdditionalOutputTableAsset", "_creatureAdditionalOutputRules", new object[0]),
+                Rows.Asset<IncubatorEstimateTimeOffsetTableAsset>("IncubatorEstimateTimeOffsetTableAsset", "_incubatorEstimateTimeOffsetRules", new object[0]));
             var food = ItemCategory.Create("Food");
-            Flour = Define("Flour", food); Dough = Define("Dough", food);
+            Flour = Define("Flour", food); Dough = Define("Dough", food); Egg = Define("Egg", food); Chick = Define("Chick", food);
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
@@ -54,8 +61,7 @@ namespace TalviNex.Player
             var machine = UIJobs.Add<T>(go, fields);
             machine.Type = ManufactureCraftType.Progression;
             var crafter = UIJobs.Child(go, "Crafter");
-            var cache = new FixedSizeItemCollection { Name = "Cache", Purpose = ItemCollectionPurpose.Main };
-            cache.SetNumberOfStacks(2);
+            var cache = new ItemCollection { Name = "Cache", Purpose = ItemCollectionPurpose.Main };
             var cacheInventory = UIJobs.Add<Inventory>(UIJobs.Child(crafter, "Cache"), "m_ItemCollections", new List<ItemCollection> { cache });
             UIJobs.Add<ManufactureCrafterModule>(crafter, "Crafter", crafter.AddComponent<ManufactureCrafter>(), "CraftCacheInventory", cacheInventory);
             UIJobs.Child(go, "Progression").AddComponent(progression.GetType());
@@ -80,6 +86,7 @@ namespace TalviNex.Player
             Setup();
             var inventory = InventoryUtility.PlayerInventory;
             inventory.AddItem(Flour, 5);
+            inventory.AddItem(Egg, 3);
 
             var kneader = Machine<KneaderMachine>("Kneader", new GameObject().AddComponent<RealTimeProgressionModule>(),
                 "<MaxCraftingQuantity>k__BackingField", 3, "<WorkingSpeed>k__BackingField", 2f, "<StepPerSecond>k__BackingField", 1f, "<TotalSteps>k__BackingField", 4);
@@ -99,6 +106,27 @@ namespace TalviNex.Player
             kneader.OnInteract();
             output.WriteLine($"taken out: {State(kneader)}, {Count(Dough)}");
 
+
+            var incubator = Machine<IncubatorMachine>("Incubator", new GameObject().AddComponent<GameTimeProgressionModule>(),
+                "<EstimateTime>k__BackingField", new GameTime(0, 25), "<TotalRepeatCount>k__BackingField", 3, "<RequiredMaterialCount>k__BackingField", 2,
+                "<OutputAmount>k__BackingField", 1);
+            var hatch = Recipe("Hatch", Egg, 1, Chick, 1);
+            output.WriteLine($"incubator: one repeat {incubator.AdjustedEstimateTime.TotalMinutes} min, total {incubator.TotalEstimateTimeInMilliseconds / 60000} min");
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Incubating", incubator.InstanceID, hatch, 1);
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"incubating: {State(incubator)}, {Count(Egg)}");
+            TimeManager.SetCurrentTime(TimeManager.CurrentTime + new GameTime(0, 65));
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"after 65 game min: {State(incubator)}, produced {incubator.ProducedItemCount}, stored {incubator.StoredProducedItemCount}");
+            incubator.OnInteract();
+            output.WriteLine($"collected while working: {Count(Chick)}, stored {incubator.StoredProducedItemCount}");
+            ((Save.ISaveSession)incubator).Save();
+            TimeManager.SetCurrentTime(TimeManager.CurrentTime + new GameTime(0, 30));
+            ((Save.ISaveSession)incubator).Load();
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"saved, 30 min later loaded: {State(incubator)}, stored {incubator.StoredProducedItemCount}");
+            incubator.OnInteract();
+            output.WriteLine($"collected when finished: {State(incubator)}, {Count(Chick)}");
             return 0;
         }
     }
