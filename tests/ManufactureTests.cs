@@ -4,6 +4,7 @@ using Opsive.UltimateInventorySystem.Crafting;
 using TalviNex.Manufacture;
 using TalviNex.Manufacture.Module.Progression;
 using TalviNex.Player;
+using TalviNex.Time;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace TalviNex.Tests
     public class ManufactureTests
     {
         [Fact]
-        public void KneaderAndIncubatorCraftProgressHandOverAndResumeAfterLoad()
+        public void WorkbenchMachinesCraftProgressHandOverAndResumeAfterLoad()
         {
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("manufacture", new string[0], new StringReader(""), output));
@@ -27,6 +28,8 @@ namespace TalviNex.Tests
             Assert.Contains("collected while working: Chick 2, stored 0", text);
             Assert.Contains("saved, 30 min later loaded: Finished 1.00, stored 1", text);
             Assert.Contains("collected when finished: Idle 0.00, Chick 3", text);
+            Assert.Contains("juicing: player shown False, input paused True, Dough 2", text);
+            Assert.Contains("juiced: player shown True, input paused False, Dough 3, Idle 0.00", text);
         }
 
         [Fact]
@@ -42,6 +45,29 @@ namespace TalviNex.Tests
             Assert.Equal(ManufactureProgressionState.Idle, kneader.State);
             Assert.False(kneader.CrafterModule.IsCrafting);
             Assert.Equal(1, InventoryUtility.PlayerInventory.GetItemAmount(ManufactureJob.Flour));
+        }
+
+        [Fact]
+        public void CancellingAnIncubatorDropsItsUncollectedBatchesAndFreesIt()
+        {
+            ManufactureJob.Setup();
+            InventoryUtility.PlayerInventory.AddItem(ManufactureJob.Egg, 2);
+            var incubator = ManufactureJob.Machine<IncubatorMachine>("Incubator", new GameObject().AddComponent<GameTimeProgressionModule>(),
+                "<EstimateTime>k__BackingField", new GameTime(0, 30), "<TotalRepeatCount>k__BackingField", 2, "<RequiredMaterialCount>k__BackingField", 2,
+                "<OutputAmount>k__BackingField", 1);
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Incubating", incubator.InstanceID,
+                ManufactureJob.Recipe("Hatch", ManufactureJob.Egg, 1, ManufactureJob.Chick, 1), 1);
+            PlayerLoopRunner.RunFrames(1);
+            TimeManager.SetCurrentTime(TimeManager.CurrentTime + new GameTime(0, 40));
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal(1, incubator.StoredProducedItemCount);
+            EventHandler.ExecuteEvent<string>("CancelIncubating", "Elsewhere");
+            Assert.Equal(ManufactureProgressionState.Working, incubator.State);
+            EventHandler.ExecuteEvent<string>("CancelIncubating", incubator.InstanceID);
+            Assert.Equal(ManufactureProgressionState.Idle, incubator.State);
+            Assert.False(incubator.CrafterModule.IsCrafting);
+            Assert.Equal(0, incubator.StoredProducedItemCount);
+            Assert.Equal(0, InventoryUtility.PlayerInventory.GetItemAmount(ManufactureJob.Chick));
         }
     }
 }

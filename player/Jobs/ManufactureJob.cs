@@ -50,6 +50,7 @@ namespace TalviNex.Player
             root.SetActive(false);
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
             root.SetActive(true);
+            InventoryUtility.PlayerInventory.gameObject.tag = "Player";
         }
 
         // The machine as its prefab holds it: crafter (with its cache inventory), progression, animator and interactor
@@ -59,14 +60,15 @@ namespace TalviNex.Player
             var go = new GameObject(name);
             go.SetActive(false);
             var machine = UIJobs.Add<T>(go, fields);
-            machine.Type = ManufactureCraftType.Progression;
+            machine.Type = machine is JuicerMachine ? ManufactureCraftType.Instant : ManufactureCraftType.Progression;
             var crafter = UIJobs.Child(go, "Crafter");
             var cache = new ItemCollection { Name = "Cache", Purpose = ItemCollectionPurpose.Main };
             var cacheInventory = UIJobs.Add<Inventory>(UIJobs.Child(crafter, "Cache"), "m_ItemCollections", new List<ItemCollection> { cache });
             UIJobs.Add<ManufactureCrafterModule>(crafter, "Crafter", crafter.AddComponent<ManufactureCrafter>(), "CraftCacheInventory", cacheInventory);
             UIJobs.Child(go, "Progression").AddComponent(progression.GetType());
             Object.Destroy(progression.gameObject);
-            UIJobs.Child(go, "Animator").AddComponent<ManufactureAnimatorModule>();
+            var animator = UIJobs.Child(go, "Animator");
+            UIJobs.Add<ManufactureAnimatorModule>(animator, "_animator", animator.AddComponent<Animator>(), "_cutscenePlayer", UIJobs.Child(animator, "CutscenePlayer"));
             var interactor = UIJobs.Child(go, "Interactor");
             UIJobs.Add<ManufactureInteractorModule>(interactor, "Interactable", UIJobs.Child(interactor, "Interactable").AddComponent<Interactable>(), "TooltipStringEvent", interactor.AddComponent<LocalizeStringEvent>(),
                 "Destination", UIJobs.Child(interactor, "Destination").transform);
@@ -127,6 +129,15 @@ namespace TalviNex.Player
             output.WriteLine($"saved, 30 min later loaded: {State(incubator)}, stored {incubator.StoredProducedItemCount}");
             incubator.OnInteract();
             output.WriteLine($"collected when finished: {State(incubator)}, {Count(Chick)}");
+
+            // The juicer crafts at once and plays its cutscene (the player hidden, gameplay paused) before handing over.
+            var juicer = Machine<JuicerMachine>("Juicer", new GameObject().AddComponent<RealTimeProgressionModule>());
+            inventory.AddItem(Flour, 1);
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Juicing", juicer.InstanceID, Recipe("Paste", Flour, 1, Dough, 1), 1);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"juicing: player shown {PlayerCharacterFinder.GameObject?.activeSelf == true}, input paused {PauseController.IsInputPaused}, {Count(Dough)}");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            output.WriteLine($"juiced: player shown {PlayerCharacterFinder.GameObject.activeSelf}, input paused {PauseController.IsInputPaused}, {Count(Dough)}, {State(juicer)}");
             return 0;
         }
     }
