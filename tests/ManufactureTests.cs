@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Opsive.Shared.Events;
 using Opsive.UltimateInventorySystem.Crafting;
 using TalviNex.Manufacture;
@@ -68,6 +69,37 @@ namespace TalviNex.Tests
             Assert.False(incubator.CrafterModule.IsCrafting);
             Assert.Equal(0, incubator.StoredProducedItemCount);
             Assert.Equal(0, InventoryUtility.PlayerInventory.GetItemAmount(ManufactureJob.Chick));
+        }
+    
+        [Fact]
+        public void AFullBagKeepsAFinishedIncubatorFinishedUntilEverythingFits()
+        {
+            ManufactureJob.Setup();
+            var bag = InventoryUtility.PlayerInventory;
+            bag.AddRestriction(new FixedSizeItemCollectionStackSizeRestriction());
+            bag.AddItem(ManufactureJob.Egg, 1);
+            var incubator = ManufactureJob.Machine<IncubatorMachine>("Incubator", new GameObject().AddComponent<GameTimeProgressionModule>(),
+                "<EstimateTime>k__BackingField", new GameTime(0, 30), "<TotalRepeatCount>k__BackingField", 2, "<RequiredMaterialCount>k__BackingField", 1,
+                "<OutputAmount>k__BackingField", 1);
+            Rows.Set(incubator.CrafterModule, "NotEnoughSlotMessage", new UnityEngine.Localization.LocalizedString());
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Incubating", incubator.InstanceID,
+                ManufactureJob.Recipe("Hatch", ManufactureJob.Egg, 1, ManufactureJob.Chick, 1), 1);
+            PlayerLoopRunner.RunFrames(1);
+            TimeManager.SetCurrentTime(TimeManager.CurrentTime + new GameTime(2, 0));
+            PlayerLoopRunner.RunFrames(1);
+            var junk = Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Junk");
+            var stones = new[] { "Stone", "Twig", "Leaf", "Shell" }.Select(n => Opsive.UltimateInventorySystem.Core.ItemDefinition.Create(n, junk)).ToArray();
+            foreach (var stone in stones) bag.AddItem(stone, 1);
+
+            incubator.OnInteract();
+            Assert.Equal(ManufactureProgressionState.Finished, incubator.State);
+            Assert.Equal(2, incubator.StoredProducedItemCount);
+            Assert.Equal(0, bag.GetItemAmount(ManufactureJob.Chick));
+
+            InventoryUtility.RemoveItem(bag, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(new Opsive.UltimateInventorySystem.Core.DataStructures.ItemAmount(stones[0], 1)));
+            incubator.OnInteract();
+            Assert.Equal(ManufactureProgressionState.Idle, incubator.State);
+            Assert.Equal(2, bag.GetItemAmount(ManufactureJob.Chick));
         }
     }
 }
