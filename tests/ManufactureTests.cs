@@ -101,5 +101,27 @@ namespace TalviNex.Tests
             Assert.Equal(ManufactureProgressionState.Idle, incubator.State);
             Assert.Equal(2, bag.GetItemAmount(ManufactureJob.Chick));
         }
+    
+        [Fact]
+        public void ALoadedKneaderResumesFromItsSavedRealTimeProgress()
+        {
+            ManufactureJob.Setup();
+            InventoryUtility.PlayerInventory.AddItem(ManufactureJob.Flour, 2);
+            var kneader = ManufactureJob.Machine<KneaderMachine>("Kneader", new GameObject().AddComponent<RealTimeProgressionModule>(),
+                "<MaxCraftingQuantity>k__BackingField", 1, "<WorkingSpeed>k__BackingField", 1f, "<StepPerSecond>k__BackingField", 1f, "<TotalSteps>k__BackingField", 2);
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", kneader.InstanceID,
+                ManufactureJob.Recipe("Dough", ManufactureJob.Flour, 2, ManufactureJob.Dough, 1), 1);
+            PlayerLoopRunner.RunSeconds(1);
+            ((Save.ISaveSession)kneader).Save();
+            PlayerLoopRunner.RunSeconds(1.5f);
+            Assert.Equal(ManufactureProgressionState.Finished, kneader.State);
+            ((Save.ISaveSession)kneader).Load();
+            Assert.Equal(ManufactureProgressionState.Working, kneader.State);
+            Assert.InRange(kneader.Progress, 0.45, 0.55);
+            Assert.True(kneader.CrafterModule.IsCrafting);
+            PlayerLoopRunner.RunSeconds(1.2f);
+            kneader.OnInteract();
+            Assert.Equal(1, InventoryUtility.PlayerInventory.GetItemAmount(ManufactureJob.Dough));
+        }
     }
 }
