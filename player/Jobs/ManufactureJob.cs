@@ -1,0 +1,144 @@
+// Job 31 (073): workbench machines. A kneader and an incubator take the recipe chosen through their recipe event (other
+// machines' requests ignored) and craft from the player's inventory; the kneader runs real time scaled by its working speed,
+// the incubator repeats on game time (collected batch by batch, saved and loaded); the results go to the player.
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Opsive.Shared.Events;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using Opsive.UltimateInventorySystem.Crafting;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.Interaction;
+using TalviNex.Manufacture;
+using TalviNex.Manufacture.Module;
+using TalviNex.Manufacture.Module.Progression;
+using TalviNex.Time;
+using UnityEngine;
+using UnityEngine.Localization.Components;
+
+namespace TalviNex.Player
+{
+    public static class ManufactureJob
+    {
+        public static ItemDefinition Flour, Dough, Egg, Chick;
+
+        static ItemDefinition Define(string name, ItemCategory category)
+        {
+            var definition = ItemDefinition.Create(name, category);
+            InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
+        }
+
+        public static CraftingRecipe Recipe(string name, ItemDefinition ingredient, int need, ItemDefinition output, int amount)
+        {
+            var recipe = CraftingRecipe.Create(name, new CraftingIngredients(new ItemDefinitionAmounts(new[] { new ItemDefinitionAmount(ingredient, need) })),
+                new CraftingOutput(new ItemAmounts(new[] { new ItemAmount(output, amount) })));
+            InventorySystemManager.RegisterCraftingRecipe(recipe);
+            return recipe;
+        }
+
+        public static void Setup()
+        {
+            // No creature bonus and no recipe time offset: the tables the incubator reads, with no rules.
+            CollectiblesJob.Setup(Rows.Asset<CreatureAdditionalOutputTableAsset>("CreatureAdditionalOutputTableAsset", "_creatureAdditionalOutputRules", new object[0]),
+                Rows.Asset<IncubatorEstimateTimeOffsetTableAsset>("IncubatorEstimateTimeOffsetTableAsset", "_incubatorEstimateTimeOffsetRules", new object[0]));
+            var food = ItemCategory.Create("Food");
+            Flour = Define("Flour", food); Dough = Define("Dough", food); Egg = Define("Egg", food); Chick = Define("Chick", food);
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
+            root.SetActive(true);
+            InventoryUtility.PlayerInventory.gameObject.tag = "Player";
+        }
+
+        // The machine as its prefab holds it: crafter (with its cache inventory), progression, animator and interactor
+        // modules under the machine; the editor's validation fills the references before play.
+        public static T Machine<T>(string name, ManufactureProgressionModule progression, params object[] fields) where T : ManufactureMachine
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var machine = UIJobs.Add<T>(go, fields);
+            machine.Type = machine is JuicerMachine ? ManufactureCraftType.Instant : ManufactureCraftType.Progression;
+            var crafter = UIJobs.Child(go, "Crafter");
+            var cache = new ItemCollection { Name = "Cache", Purpose = ItemCollectionPurpose.Main };
+            var cacheInventory = UIJobs.Add<Inventory>(UIJobs.Child(crafter, "Cache"), "m_ItemCollections", new List<ItemCollection> { cache });
+            UIJobs.Add<ManufactureCrafterModule>(crafter, "Crafter", crafter.AddComponent<ManufactureCrafter>(), "CraftCacheInventory", cacheInventory);
+            UIJobs.Child(go, "Progression").AddComponent(progression.GetType());
+            Object.Destroy(progression.gameObject);
+            var animator = UIJobs.Child(go, "Animator");
+            UIJobs.Add<ManufactureAnimatorModule>(animator, "_animator", animator.AddComponent<Animator>(), "_cutscenePlayer", UIJobs.Child(animator, "CutscenePlayer"));
+            var interactor = UIJobs.Child(go, "Interactor");
+            UIJobs.Add<ManufactureInteractorModule>(interactor, "Interactable", UIJobs.Child(interactor, "Interactable").AddComponent<Interactable>(), "TooltipStringEvent", interactor.AddComponent<LocalizeStringEvent>(),
+                "Destination", UIJobs.Child(interactor, "Destination").transform);
+            foreach (var module in go.GetComponentsInChildren<ManufactureMachineModule>(true)) Rows.Set(module, "Machine", machine);
+            foreach (var behaviour in go.GetComponentsInChildren<MonoBehaviour>(true))
+                behaviour.GetType().GetMethod("OnValidate", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.Invoke(behaviour, null);
+            go.SetActive(true);
+            return machine;
+        }
+
+        static string Count(ItemDefinition d) => $"{d.name} {InventoryUtility.PlayerInventory.GetItemAmount(d)}";
+
+        static string State(ManufactureMachine m) => $"{m.State} {m.Progress:0.00}";
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            var inventory = InventoryUtility.PlayerInventory;
+            inventory.AddItem(Flour, 5);
+            inventory.AddItem(Egg, 3);
+
+            var kneader = Machine<KneaderMachine>("Kneader", new GameObject().AddComponent<RealTimeProgressionModule>(),
+                "<MaxCraftingQuantity>k__BackingField", 3, "<WorkingSpeed>k__BackingField", 2f, "<StepPerSecond>k__BackingField", 1f, "<TotalSteps>k__BackingField", 4);
+            var dough = Recipe("Dough", Flour, 2, Dough, 1);
+            output.WriteLine($"kneader: {State(kneader)}, {Count(Flour)}");
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", "Elsewhere", dough, 1);
+            output.WriteLine($"other machine's request: {State(kneader)}");
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", kneader.InstanceID, dough, 2);
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"kneading 2: {State(kneader)}, {Count(Flour)}, cache {kneader.CrafterModule.CraftCacheInventory.GetItemAmount(Dough)} dough");
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"after 1 s: {State(kneader)}");
+            kneader.OnInteract();
+            output.WriteLine($"pumped while working: {State(kneader)}, {Count(Dough)}");
+            PlayerLoopRunner.RunSeconds(1.2f);
+            output.WriteLine($"after 2.2 s: {State(kneader)}");
+            kneader.OnInteract();
+            output.WriteLine($"taken out: {State(kneader)}, {Count(Dough)}");
+
+
+            var incubator = Machine<IncubatorMachine>("Incubator", new GameObject().AddComponent<GameTimeProgressionModule>(),
+                "<EstimateTime>k__BackingField", new GameTime(0, 25), "<TotalRepeatCount>k__BackingField", 3, "<RequiredMaterialCount>k__BackingField", 2,
+                "<OutputAmount>k__BackingField", 1);
+            var hatch = Recipe("Hatch", Egg, 1, Chick, 1);
+            output.WriteLine($"incubator: one repeat {incubator.AdjustedEstimateTime.TotalMinutes} min, total {incubator.TotalEstimateTimeInMilliseconds / 60000} min");
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Incubating", incubator.InstanceID, hatch, 1);
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"incubating: {State(incubator)}, {Count(Egg)}");
+            TimeManager.SetCurrentTime(TimeManager.CurrentTime + new GameTime(0, 65));
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"after 65 game min: {State(incubator)}, produced {incubator.ProducedItemCount}, stored {incubator.StoredProducedItemCount}");
+            incubator.OnInteract();
+            output.WriteLine($"collected while working: {Count(Chick)}, stored {incubator.StoredProducedItemCount}");
+            ((Save.ISaveSession)incubator).Save();
+            TimeManager.SetCurrentTime(TimeManager.CurrentTime + new GameTime(0, 30));
+            ((Save.ISaveSession)incubator).Load();
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"saved, 30 min later loaded: {State(incubator)}, stored {incubator.StoredProducedItemCount}");
+            incubator.OnInteract();
+            output.WriteLine($"collected when finished: {State(incubator)}, {Count(Chick)}");
+
+            // The juicer crafts at once and plays its cutscene (the player hidden, gameplay paused) before handing over.
+            var juicer = Machine<JuicerMachine>("Juicer", new GameObject().AddComponent<RealTimeProgressionModule>());
+            inventory.AddItem(Flour, 1);
+            EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Juicing", juicer.InstanceID, Recipe("Paste", Flour, 1, Dough, 1), 1);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"juicing: player shown {PlayerCharacterFinder.GameObject?.activeSelf == true}, input paused {PauseController.IsInputPaused}, {Count(Dough)}");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            output.WriteLine($"juiced: player shown {PlayerCharacterFinder.GameObject.activeSelf}, input paused {PauseController.IsInputPaused}, {Count(Dough)}, {State(juicer)}");
+            return 0;
+        }
+    }
+}
