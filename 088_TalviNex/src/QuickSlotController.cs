@@ -231,9 +231,8 @@ namespace TalviNex
                 }
             }
 
-            // The index is clamped against the configured maximum, not the current item count, so
-            // it can still exceed the filled slots. GetQuickSlotItem then returns null.
-            _selectedIndex = Mathf.Clamp(_selectedIndex, 0, _maxQuickSlotSize - 1);
+            // The index is clamped against the filled slots, so after the list shrank it points at the last item.
+            _selectedIndex = Mathf.Clamp(_selectedIndex, 0, Mathf.Max(_quickSlotItemCount - 1, 0));
             OnUpdateQuickSlotData?.Invoke(GetQuickSlotItem(_selectedIndex));
         }
         #endregion

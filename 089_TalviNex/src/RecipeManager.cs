@@ -13,7 +13,7 @@ namespace TalviNex
     public partial class RecipeManager : MonoSingleton<RecipeManager>
     {
         public Dictionary<uint, Dictionary<uint, byte>> _recipeUnlockState = new();
-        public HashSet<uint> _cachedUnlockRecipes = new();
+        public HashSet<(uint, uint)> _cachedUnlockRecipes = new();
 
         protected override void Awake()
         {
@@ -42,9 +42,8 @@ namespace TalviNex
         /// </summary>
         public bool IsRecipeUnlocked(uint itemID, uint recipeID)
         {
-            // The cache is keyed by recipe ID only, so a recipe unlocked for one item answers true
-            // for every item afterward.
-            if (_cachedUnlockRecipes.Contains(recipeID))
+            // The cache is keyed by item and recipe, so one item's unlock answers for that item only.
+            if (_cachedUnlockRecipes.Contains((itemID, recipeID)))
             {
                 return true;
             }
@@ -64,7 +63,7 @@ namespace TalviNex
 
             if (result)
             {
-                _cachedUnlockRecipes.Add(recipeID);
+                _cachedUnlockRecipes.Add((itemID, recipeID));
             }
 
             return result;

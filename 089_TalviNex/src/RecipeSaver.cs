@@ -72,27 +72,15 @@ namespace TalviNex
 
         private void CacheUnlockRecipes()
         {
+            // Every unlocked recipe state is cached under its item and recipe ID.
             foreach (var itemEntry in RecipeManager.Instance._recipeUnlockState)
             {
-                uint recipeID = itemEntry.Key;
-                var recipeStateDict = itemEntry.Value;
-                
-                bool isUnlocked = true;
-                // An item counts only when every one of its recipe states is nonzero; an item with
-                // no recipes also counts.
-                foreach (var recipeStateEntry in recipeStateDict)
+                foreach (var recipeStateEntry in itemEntry.Value)
                 {
-                    if (recipeStateEntry.Value == 0)
+                    if (recipeStateEntry.Value != 0)
                     {
-                        isUnlocked = false;
-                        break;
+                        RecipeManager.Instance._cachedUnlockRecipes.Add((itemEntry.Key, recipeStateEntry.Key));
                     }
-                }
-                
-                if (isUnlocked)
-                {
-                    // The item key is added to the recipe cache as it stands.
-                    RecipeManager.Instance._cachedUnlockRecipes.Add(recipeID);
                 }
             }
         }

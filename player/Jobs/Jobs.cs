@@ -154,6 +154,9 @@ namespace TalviNex.Player
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,
             ["randomitembox"] = RandomItemBoxJob.Run,
+            ["positiontransistor"] = PositionTransistorJob.Run,
+            ["recipes"] = RecipesJob.Run,
+            ["quickslots"] = QuickSlotsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

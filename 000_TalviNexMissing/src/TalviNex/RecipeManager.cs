@@ -21,7 +21,7 @@ namespace TalviNex
             foreach (var recipeID in new System.Collections.Generic.List<uint>(recipeStateMap.Keys))
             {
                 recipeStateMap[recipeID] = 1;
-                _cachedUnlockRecipes.Add(recipeID);
+                _cachedUnlockRecipes.Add((itemDefinition.ID, recipeID));
             }
         }
     }

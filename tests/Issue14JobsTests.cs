@@ -1,0 +1,45 @@
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class Issue14JobsTests
+    {
+        static string Job(string name, string input = "")
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(name, new string[0], new StringReader(input), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void PositionTransistorMovesAtOnceAndResumesTheEnvironmentAfterASecond()
+        {
+            var text = Job("positiontransistor");
+            Assert.Contains("to marker Well, no fade:\n  started: Cat at (3.00, 4.00, 0.00), game time paused True\n  after 0.5 s: Cat at (3.00, 4.00, 0.00), game time paused True\n  callback: Cat at (3.00, 4.00, 0.00), game time paused False\n", text);
+            Assert.Contains("  started: Cat at (7.00, 8.00, 0.00), game time paused True", text);
+            Assert.Contains("  started: Cat at (0.00, 0.00, 0.00), game time paused True", text);
+        }
+
+        [Fact]
+        public void RecipeUnlocksStayWithTheirItemAndSurviveSaveAndLoad()
+        {
+            var text = Job("recipes");
+            Assert.Contains("table: 3 items x 2 recipes", text);
+            Assert.Contains("Carrot (item 1) got: item 1 recipe 10: unlocked, item 1 recipe 11: unlocked, item 2 recipe 10: locked, item 2 recipe 11: locked", text);
+            Assert.Contains("loaded: item 1 recipe 10: unlocked, item 1 recipe 11: unlocked, item 2 recipe 10: locked, item 2 recipe 11: locked", text);
+        }
+
+        [Fact]
+        public void QuickSlotsMergeStacksWrapAroundAndStayOnAFilledSlotWhenTheListShrinks()
+        {
+            var text = Job("quickslots");
+            Assert.Contains("start: slots updated, current HealPotion x5;", text);
+            Assert.Contains("> next: changed JumpPotion x2 -> HealPotion x5 (1);", text);
+            Assert.Contains("> use: use JumpPotion x2;", text);
+            Assert.Contains("> remove JumpPotion 2: slots updated, current SpeedPotion x1;", text);
+            Assert.DoesNotContain("Apple", text.Substring(text.IndexOf("start:")));
+        }
+    }
+}
