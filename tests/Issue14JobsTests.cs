@@ -41,5 +41,26 @@ namespace TalviNex.Tests
             Assert.Contains("> remove JumpPotion 2: slots updated, current SpeedPotion x1;", text);
             Assert.DoesNotContain("Apple", text.Substring(text.IndexOf("start:")));
         }
+
+        [Fact]
+        public void ConsoleSwapsEventSystemsPausesAndRunsReservedActionsAfterRestoringOnClose()
+        {
+            var text = Job("console");
+            Assert.Contains("open: game EventSystem enabled False, console EventSystem active True enabled True, paused True/True, player input False, cursor visible True", text);
+            Assert.Contains("reserved while open, ran so far: 0", text);
+            Assert.Contains("closed again: game EventSystem enabled True, console EventSystem active False enabled False, paused False/False, player input True, cursor visible False", text);
+            Assert.Contains("ran on close: first (input True, paused False); second, reserved by the first", text);
+        }
+
+        [Fact]
+        public void QuestReadStateTracksUnreadNodesSurvivesSaveAndListenerSkipsTheSuccessNode()
+        {
+            var text = Job("questread");
+            Assert.Contains("given: events [Bread active, step active], new True, unread nodes True", text);
+            Assert.Contains("read: events [], new False, unread nodes False", text);
+            Assert.Contains("Bake done: events [], new False, unread nodes True", text);
+            Assert.Contains("saved, read, loaded: events [], new False, unread nodes True", text);
+            Assert.Contains("finished: events [Bread successful], new False", text);
+        }
     }
 }

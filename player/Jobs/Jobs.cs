@@ -157,6 +157,8 @@ namespace TalviNex.Player
             ["positiontransistor"] = PositionTransistorJob.Run,
             ["recipes"] = RecipesJob.Run,
             ["quickslots"] = QuickSlotsJob.Run,
+            ["console"] = ConsoleJob.Run,
+            ["questread"] = QuestReadJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

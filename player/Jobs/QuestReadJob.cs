@@ -1,0 +1,74 @@
+// J11 (085, 087): a quest's read state and its state messages: a listener raises its events on the quest becoming
+// active or successful and on a step node (not the Success node) becoming active; the quest's metadata is new until
+// read, a node turned true is unread until the quest is read, and the flags are saved as System_QuestMetaData.
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using PixelCrushers;
+using PixelCrushers.QuestMachine;
+using TalviNex.Quest;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class QuestReadJob
+    {
+        public static List<string> Events = new List<string>();
+        public static QuestMetaDataSaver Saver;
+
+        public static void Setup()
+        {
+            Boot.Start(null, null);
+            QuestMachine.UnregisterAllQuestAssets();
+            var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            quest.name = "Bread";
+            quest.id.value = "Bread";
+            foreach (var (id, type) in new[] { ("Start", QuestNodeType.Start), ("Buy", QuestNodeType.Condition), ("Bake", QuestNodeType.Condition), ("Success", QuestNodeType.Success) })
+                quest.nodeList.Add(new QuestNode(new StringField(id), new StringField(id), type));
+            quest.SetRuntimeReferences();
+            QuestMachine.RegisterQuestAsset(quest);
+            var player = new GameObject("Player");
+            player.AddComponent<QuestJournal>().id.value = "Player";
+            var go = new GameObject("QuestListener");
+            go.SetActive(false);
+            var listener = go.AddComponent<QuestStateMessageListener>();
+            Events.Clear();
+            ((UnityEngine.Events.UnityEvent<PixelCrushers.QuestMachine.Quest>)Player.Setup.Get(listener, "_onQuestStateActive")).AddListener(q => Events.Add(q.id.value + " active"));
+            ((UnityEngine.Events.UnityEvent<PixelCrushers.QuestMachine.Quest>)Player.Setup.Get(listener, "_onQuestStateSuccess")).AddListener(q => Events.Add(q.id.value + " successful"));
+            ((UnityEngine.Events.UnityEvent)Player.Setup.Get(listener, "_onQuestNodeStateActive")).AddListener(() => Events.Add("step active"));
+            go.SetActive(true);
+            Saver = new GameObject("QuestMetaDataSaver").AddComponent<QuestMetaDataSaver>();
+        }
+
+        static void Run(IEnumerator routine) { while (routine.MoveNext()) { } }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            var asset = QuestMachine.GetQuestAsset("Bread");
+            string State(string step)
+            {
+                var data = QuestMetaDataManager.GetData("Bread");
+                var line = $"{step}: events [{string.Join(", ", Events)}], new {data.IsNewUpdated}, unread nodes {data.HasUnreadNodes(asset)}";
+                Events.Clear();
+                return line;
+            }
+            QuestMachine.GiveQuest("Bread");
+            output.WriteLine(State("given"));
+            QuestMachine.SetQuestNodeState("Bread", "Buy", QuestNodeState.Active);
+            QuestMachine.SetQuestNodeState("Bread", "Buy", QuestNodeState.True);
+            output.WriteLine(State("Buy done"));
+            QuestMetaDataManager.GetData("Bread").ClearFlags(asset);
+            output.WriteLine(State("read"));
+            QuestMachine.SetQuestNodeState("Bread", "Bake", QuestNodeState.True);
+            output.WriteLine(State("Bake done"));
+            Run(Saver.Save());
+            QuestMetaDataManager.GetData("Bread").ClearFlags(asset);
+            Run(Saver.Load());
+            output.WriteLine(State("saved, read, loaded"));
+            QuestMachine.SetQuestNodeState("Bread", "Success", QuestNodeState.Active);
+            output.WriteLine(State("finished"));
+            return 0;
+        }
+    }
+}
