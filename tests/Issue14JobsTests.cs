@@ -1,4 +1,6 @@
 using System.IO;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.Player;
 using Xunit;
 
@@ -61,6 +63,36 @@ namespace TalviNex.Tests
             Assert.Contains("Bake done: events [], new False, unread nodes True", text);
             Assert.Contains("saved, read, loaded: events [], new False, unread nodes True", text);
             Assert.Contains("finished: events [Bread successful], new False", text);
+        }
+
+        [Fact]
+        public void QuickSlotsWithNothingToSelectRaiseNoUseAndEquipOnlyWhatTheyHold()
+        {
+            QuickSlotsJob.Setup();
+            var used = 0;
+            QuickSlotsJob.Slots.OnUseQuickSlot += _ => used++;
+            Assert.False(QuickSlotsJob.Slots.EquipDesignatedItem(ItemsJob.Apple));
+            QuickSlotsJob.Slots.CanUseQuickSlot = false;
+            QuickSlotsJob.Slots.UseQuickSlot();
+            QuickSlotsJob.Slots.CanUseQuickSlot = true;
+            foreach (var potion in new[] { QuickSlotsJob.Heal, QuickSlotsJob.Speed, QuickSlotsJob.Jump })
+                while (QuickSlotsJob.Bag.GetItemCount(potion) > 0) QuickSlotsJob.Bag.RemoveItem(ItemsJob.Info(potion, 1));
+            QuickSlotsJob.Slots.MovePreviousSlot();
+            QuickSlotsJob.Slots.UseQuickSlot();
+            Assert.Equal("none", QuickSlotsJob.Name(QuickSlotsJob.Slots.CurrentSlotItem));
+            Assert.Equal(0, used);
+        }
+
+        [Fact]
+        public void RecipesOfAnItemOutsideTheTableStayLocked()
+        {
+            RecipesJob.Setup();
+            RecipeManager.Instance.Register(ItemDefinition.Create("Comet", ItemCategory.Create("Sky"), 7));
+            Assert.False(RecipeManager.Instance.IsRecipeUnlocked(7, 10));
+            RecipeManager.Instance.Register(ItemDefinition.Create("Pear", ItemCategory.Create("Food"), 2));
+            Assert.True(RecipeManager.Instance.IsRecipeUnlocked(2, 11));
+            Assert.False(RecipeManager.Instance.IsRecipeUnlocked(1, 11));
+            Assert.False(RecipeManager.Instance.IsRecipeUnlocked(2, 99));
         }
     }
 }
