@@ -94,5 +94,21 @@ namespace TalviNex.Tests
             Assert.False(RecipeManager.Instance.IsRecipeUnlocked(1, 11));
             Assert.False(RecipeManager.Instance.IsRecipeUnlocked(2, 99));
         }
+
+        [Fact]
+        public void QuestMetaDataOfAQuestNoJournalHoldsStaysNewAndAnEmptyIdHasNone()
+        {
+            QuestReadJob.Setup();
+            var asset = PixelCrushers.QuestMachine.QuestMachine.GetQuestAsset("Bread");
+            var data = TalviNex.Quest.QuestMetaDataManager.GetData("Bread");
+            data.ClearFlags(asset);
+            Assert.True(data.IsNewUpdated);
+            Assert.False(data.HasUnreadNodes(asset));
+            Assert.Null(TalviNex.Quest.QuestMetaDataManager.GetData(""));
+            PixelCrushers.QuestMachine.QuestMachine.GiveQuest("Bread");
+            Assert.True(data.HasUnreadNodes(asset));
+            data.ClearFlags(asset);
+            Assert.False(data.IsNewUpdated);
+        }
     }
 }
