@@ -157,6 +157,11 @@ namespace TalviNex.Player
             ["repair"] = RepairJob.Run,
             ["randomitembox"] = RandomItemBoxJob.Run,
             ["migrate"] = MigrationJob.Run,
+            ["positiontransistor"] = PositionTransistorJob.Run,
+            ["recipes"] = RecipesJob.Run,
+            ["quickslots"] = QuickSlotsJob.Run,
+            ["console"] = ConsoleJob.Run,
+            ["questread"] = QuestReadJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
