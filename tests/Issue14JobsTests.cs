@@ -58,6 +58,7 @@ namespace TalviNex.Tests
         public void QuestReadStateTracksUnreadNodesSurvivesSaveAndListenerSkipsTheSuccessNode()
         {
             var text = Job("questread");
+            Assert.Contains("quest information: Bread -> BreadInfo\n", text);
             Assert.Contains("given: events [Bread active, step active], new True, unread nodes True", text);
             Assert.Contains("read: events [], new False, unread nodes False", text);
             Assert.Contains("Bake done: events [], new False, unread nodes True", text);

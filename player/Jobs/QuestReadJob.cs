@@ -1,4 +1,4 @@
-// J11 (085, 087): a quest's read state and its state messages: a listener raises its events on the quest becoming
+// J11 (085, 087): the quest information lookup by quest ID (assets without a quest or repeating a key left out); a quest's read state and its state messages: a listener raises its events on the quest becoming
 // active or successful and on a step node (not the Success node) becoming active; the quest's metadata is new until
 // read, a node turned true is unread until the quest is read, and the flags are saved as System_QuestMetaData.
 using System.Collections;
@@ -18,7 +18,6 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
-            Boot.Start(null, null);
             QuestMachine.UnregisterAllQuestAssets();
             var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
             quest.name = "Bread";
@@ -27,6 +26,16 @@ namespace TalviNex.Player
                 quest.nodeList.Add(new QuestNode(new StringField(id), new StringField(id), type));
             quest.SetRuntimeReferences();
             QuestMachine.RegisterQuestAsset(quest);
+            // The quest's information assets (one without a quest, one repeating the key): the lookup keeps the first.
+            foreach (var (name, q) in new[] { ("BreadInfo", quest), ("Orphan", null), ("BreadInfoCopy", quest) })
+            {
+                var info = ScriptableObject.CreateInstance<QuestInformation>();
+                info.name = name;
+                info.Quest = q;
+                Resources.Unregister("QuestInformations/" + name);
+                Resources.Register("QuestInformations/" + name, info);
+            }
+            Boot.Start(null, null);
             var player = new GameObject("Player");
             player.AddComponent<QuestJournal>().id.value = "Player";
             var go = new GameObject("QuestListener");
@@ -46,6 +55,7 @@ namespace TalviNex.Player
         {
             Setup();
             var asset = QuestMachine.GetQuestAsset("Bread");
+            output.WriteLine("quest information: " + string.Join(", ", System.Linq.Enumerable.Select(QuestInformations.QuestInformationDict, kv => $"{kv.Key} -> {kv.Value.name}")));
             string State(string step)
             {
                 var data = QuestMetaDataManager.GetData("Bread");
