@@ -1,6 +1,5 @@
-// Job 30 (043, 045): the dialogue's Lua bridge. Every static [LuaMethod] of the game is registered with the Dialogue
-// System's Lua as CustomDialogueLuaFunctions.Awake does (that component stays out of the build until 070's
-// ItemStorageBox compiles), then dialogue-side Lua calls the *LuaFunctions: stats and achievements, the equipped vehicle,
+// Job 30 (043, 045): the dialogue's Lua bridge. CustomDialogueLuaFunctions registers every [LuaMethod] of the game with
+// the Dialogue System's Lua as it wakes, then dialogue-side Lua calls the *LuaFunctions: stats and achievements, the equipped vehicle,
 // the last delivery's result, dropping allowed, a quest's notice board post.
 using System.Collections.Generic;
 using System.IO;
@@ -18,8 +17,8 @@ namespace TalviNex.Player
         {
             ItemsJob.Setup();
             PlayerPrefs.DeleteAll();
-            var functions = LuaUtility.FindAllLuaFunction(false).Where(f => f.value.IsStatic).ToList();
-            foreach (var f in functions) Lua.RegisterFunction(f.key, null, f.value);
+            new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
+            var functions = LuaUtility.FindAllLuaFunction(false);
             var lines = new List<string> { $"registered {functions.Count} Lua functions, among them {string.Join(", ", new[] { "AdjustUserIntStat", "IsAnyVehicleEquipped", "DeliveryResult", "SetDropAllowed", "CheckQuestIsPosted" }.Where(k => functions.Any(f => f.key == k)))}" };
             string Run(string code) => Lua.Run(code).AsString;
             string Ask(string call) => Run($"return tostring({call})");
