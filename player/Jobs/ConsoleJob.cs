@@ -22,6 +22,8 @@ namespace TalviNex.Player
             });
             Boot.Start(null, null);
             GameEvents = new GameObject("EventSystem").AddComponent<EventSystem>();
+            // The scene's one EventSystem is the current one, whatever an earlier job left enabled.
+            EventSystem.current = GameEvents;
             return QuantumConsole.Instance;
         }
 
