@@ -35,9 +35,7 @@ namespace TalviNex.Player
             TitleScene.Assets();
             ItemsJob.Setup();
             foreach (var id in Ids) PlayerPrefs.DeleteKey("Achievement_" + id);
-            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
-            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
-            PlayerLoopRunner.RunSeconds(1);
+            var path = SaveJob.SaveSession();
 
             // The loaded gameplay scene holds the player with her money.
             SceneManager.RegisterSceneBuilder("Gameplay", scene =>

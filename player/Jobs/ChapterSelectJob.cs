@@ -3,8 +3,6 @@
 // comes back to the chapter's time).
 using System;
 using System.IO;
-using GameplayIngredients;
-using TalviNex.Save.Utility;
 using TalviNex.Time;
 using TMPro;
 using UnityEngine;
@@ -35,9 +33,7 @@ namespace TalviNex.Player
             TitleScene.Assets();
             Boot.Start(null, null);
             TimeManager.SetCurrentTime(time);
-            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
-            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
-            PlayerLoopRunner.RunSeconds(1);
+            var path = SaveJob.SaveSession();
             return path;
         }
 

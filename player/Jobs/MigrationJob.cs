@@ -2,12 +2,10 @@
 // SaveMigration, which runs every version script newer than the save in order (here 4.23.0.0's crafting-desk state, set
 // to 2 once Diane's first talk has run) and writes the migrated dialogue data back.
 using System.IO;
-using GameplayIngredients;
 using PixelCrushers;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Friendship;
 using TalviNex.Save;
-using TalviNex.Save.Utility;
 using UnityEngine;
 
 namespace TalviNex.Player
@@ -32,15 +30,11 @@ namespace TalviNex.Player
                 $"Variable={{[\"System.ManufactureState_Desk\"]=0, [\"Alert\"]=\"\", }}; Conversation[114].SimX=\"0;d;1;{firstTalkStatus}\"");
             ES3.Save("Player_Dialogue", SaveSystem.Serialize(dialogue), ES3SettingsCache.Default);
             Application.version = version;
-            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
-            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
-            PlayerLoopRunner.RunSeconds(1);
+            var path = SaveJob.SaveSession();
             Application.version = TitleScene.Version;
             ES3.DeleteKey("Player_Dialogue", ES3SettingsCache.Default);
 
-            var done = false;
-            Manager.Get<SavedGameLoader>().LoadGame(out _, new SavedDataSource(path), () => done = true);
-            PlayerLoopRunner.RunUntil(() => done, 3000);
+            SaveJob.Load(path);
             var loaded = SaveSystem.Deserialize<SavedGameData>(ES3.Load("Player_Dialogue", string.Empty, ES3SettingsCache.Default));
             return $"version {ES3.Load("System_SavedGameVersion", "none", ES3SettingsCache.Default)}, {loaded?.GetData("DialogueData") ?? "no dialogue"}";
         }

@@ -15,6 +15,23 @@ namespace TalviNex.Player
     {
         public static readonly GameDateTime SavedTime = new GameDateTime(1000, 3, 7, 21, 0, 0);
 
+        /// <summary>Saves the session to a new file through CurrentGameSessionSaver and lets the save finish; returns the file.</summary>
+        public static string SaveSession()
+        {
+            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
+            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
+            PlayerLoopRunner.RunSeconds(1);
+            return path;
+        }
+
+        /// <summary>Loads the save file through SavedGameLoader and runs frames until the load is done.</summary>
+        public static void Load(string path)
+        {
+            var done = false;
+            Manager.Get<SavedGameLoader>().LoadGame(out _, new SavedDataSource(path), () => done = true);
+            PlayerLoopRunner.RunUntil(() => done, 3000);
+        }
+
         /// <summary>Saves a session holding <see cref="SavedTime"/> as a build of <paramref name="version"/>, moves the clock on,
         /// then loads the save back; returns the time after the load and the migrations that ran.</summary>
         public static (GameDateTime Loaded, List<string> Migrations) SaveAndLoad(string version)
@@ -24,9 +41,7 @@ namespace TalviNex.Player
             Object.FindObjectOfType<GlobalVariableHandler>().gameObject.AddComponent<GlobalVariableSaver>();
             TimeManager.SetCurrentTime(SavedTime);
             Application.version = version;
-            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
-            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
-            PlayerLoopRunner.RunSeconds(1);
+            var path = SaveSession();
             Application.version = TitleScene.Version;
             TimeManager.SetCurrentTime(new GameDateTime(1000, 5, 1, 6, 0, 0));
 
@@ -34,9 +49,7 @@ namespace TalviNex.Player
             System.Action started = () => migrations.Add("start"), completed = () => migrations.Add("completed");
             SaveMigration.OnMigratingStart += started;
             SaveMigration.OnMigratingCompleted += completed;
-            var done = false;
-            Manager.Get<SavedGameLoader>().LoadGame(out _, new SavedDataSource(path), () => done = true);
-            PlayerLoopRunner.RunUntil(() => done, 3000);
+            Load(path);
             SaveMigration.OnMigratingStart -= started;
             SaveMigration.OnMigratingCompleted -= completed;
             return (TimeManager.CurrentTime, migrations);

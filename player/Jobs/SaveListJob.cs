@@ -26,10 +26,7 @@ namespace TalviNex.Player
             var paths = savedTimes.Select(time =>
             {
                 TimeManager.SetCurrentTime(time);
-                var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
-                Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
-                PlayerLoopRunner.RunSeconds(1);
-                return path;
+                return SaveJob.SaveSession();
             }).ToArray();
             var slot = TalviNex.Player.Setup.Prefab("SaveSlot", go =>
             {

@@ -11,7 +11,6 @@ using Opsive.UltimateInventorySystem.Exchange;
 using TalviNex.AudioControl;
 using TalviNex.Contents;
 using TalviNex.Save;
-using TalviNex.Save.Utility;
 using TalviNex.Time;
 using UnityEngine;
 
@@ -75,13 +74,9 @@ namespace TalviNex.Player
             Events.Clear();
             Saver.IsSleepFlag = Saver.SleepStopFlag = true;
             Saver.Save();
-            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
-            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
-            PlayerLoopRunner.RunSeconds(1);
+            var path = SaveJob.SaveSession();
             Saver.SleepStopFlag = Processor.StopSleep = false;
-            var loaded = false;
-            Manager.Get<SavedGameLoader>().LoadGame(out _, new SavedDataSource(path), () => loaded = true);
-            PlayerLoopRunner.RunUntil(() => loaded, 3000);
+            SaveJob.Load(path);
             SaveFunction.Load("System_Sleep_StopSleepFlag", out bool stopSaved);
             SaveFunction.Load("System_Sleep_IsSleepData", out bool asleepSaved);
             output.WriteLine($"loaded a save made asleep: {string.Join(", ", Events)}; sleep stopped {Processor.StopSleep}, saved again as stopped {stopSaved}, asleep {asleepSaved}");

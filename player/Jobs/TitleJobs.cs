@@ -1,8 +1,6 @@
 // The title's jobs: the title scene with the saves the game's own saver made first (none, a current one, or one made by
 // an older build, which the title treats as expired).
 using System.IO;
-using GameplayIngredients;
-using TalviNex.Save.Utility;
 using UnityEngine;
 
 namespace TalviNex.Player
@@ -19,9 +17,7 @@ namespace TalviNex.Player
             Boot.Start(null, null);
             var current = Application.version;
             Application.version = version;
-            var path = SaveFileNameCreator.GetFullSaveFilePathAsNew();
-            Manager.Get<CurrentGameSessionSaver>().SaveSession(path, out _);
-            PlayerLoopRunner.RunSeconds(1);
+            var path = SaveJob.SaveSession();
             Application.version = current;
             return path;
         }
