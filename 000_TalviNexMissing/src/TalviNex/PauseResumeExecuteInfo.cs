@@ -17,10 +17,13 @@ namespace TalviNex
             Memo = memo;
         }
 
+        /// <summary>
+        /// A component is named by its type, and by default where it stands ("scene / object"), as the game's callers
+        /// that capture these before the object may be gone tag their resume.
+        /// </summary>
         public PauseResumeExecuteInfo(object executor, string executorName = null, string memo = null)
-            : this(executor is UnityEngine.Object unityObject && unityObject != null
-                ? $"{executor.GetType().Name}({unityObject.name})"
-                : executor?.GetType().Name, executorName, memo)
+            : this(executor?.GetType().Name, executorName ?? (executor is UnityEngine.Component component && component != null
+                ? component.gameObject.scene.name + " / " + component.gameObject.name : null), memo)
         {
         }
 
