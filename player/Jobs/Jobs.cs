@@ -164,6 +164,7 @@ namespace TalviNex.Player
             ["questread"] = QuestReadJob.Run,
             ["storage"] = StorageJob.Run,
             ["displaytable"] = DisplayTableJob.Run,
+            ["itemuse"] = ItemUseJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
