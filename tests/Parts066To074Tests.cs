@@ -52,5 +52,14 @@ namespace TalviNex.Tests
             Assert.Contains("chair kit used: furniture Chair01 x1; bag FurnitureBoxItem x1, Chair x1\n", text);
             Assert.Contains("box with the bag full: popup none; bag FurnitureBoxItem x1, Apple x1, Chair x1, Gem x1\n", text);
         }
+
+        [Fact]
+        public void StairsPutThePlayerOnTheLevelTheyLeaveTowardsAndOtherLevelsWallsAreIgnored()
+        {
+            var text = Run("stairs");
+            Assert.Contains("halfway up, beside the upper wall: level 0, upper wall ignored True\nback down from halfway: level 0\n", text);
+            Assert.Contains("up the stairs: level 1, upper wall ignored False\ndown the stairs: level 0\n", text);
+            Assert.Contains("on the bridge: sorting group at z 2.5, holding the sprite True\noff the bridge: sorting group at z 0\n", text);
+        }
     }
 }

@@ -165,6 +165,7 @@ namespace TalviNex.Player
             ["storage"] = StorageJob.Run,
             ["displaytable"] = DisplayTableJob.Run,
             ["itemuse"] = ItemUseJob.Run,
+            ["stairs"] = StairsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

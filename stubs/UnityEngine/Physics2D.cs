@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics2D (Unity Physics2D module): settings and ignore pairs kept; no simulation. Distance,
-// OverlapCircle (with a filter) and Raycast work on the live colliders' bounds in the x-y plane; other queries find nothing.
+// OverlapCircle (with a filter, into a list or an array) and Raycast work on the live colliders' bounds in the x-y plane; other queries find nothing.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -131,7 +131,14 @@ namespace UnityEngine
         public static int OverlapPoint(Vector2 point, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); results.AddRange(At(point, contactFilter)); return results.Count; }
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) => new Collider2D[0];
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => null;
-        public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results) => 0;
+        public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results)
+        {
+            var found = new List<Collider2D>();
+            OverlapCircle(point, radius, contactFilter, found);
+            int n = Mathf.Min(found.Count, results.Length);
+            found.CopyTo(0, results, 0, n);
+            return n;
+        }
         public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, List<Collider2D> results)
         {
             results.Clear();
