@@ -21,9 +21,10 @@ namespace TalviNex.Player
         public static void Start(string firstScene, Action<Scene> buildFirstScene)
         {
             PlayerLoopRunner.Reset();
-            // The machine as a fresh start finds it: its keyboard and mouse (a gamepad joins when the player presses it).
+            // The machine as a fresh start finds it: its keyboard and mouse with nothing held (a gamepad joins when the player presses it).
             foreach (var device in UnityEngine.InputSystem.InputSystem.devices.ToArray())
-                if (!(device is UnityEngine.InputSystem.Keyboard || device is UnityEngine.InputSystem.Mouse)) UnityEngine.InputSystem.InputSystem.RemoveDevice(device);
+                if (device is UnityEngine.InputSystem.Keyboard || device is UnityEngine.InputSystem.Mouse) UnityEngine.InputSystem.InputSystem.ResetDevice(device);
+                else UnityEngine.InputSystem.InputSystem.RemoveDevice(device);
             // The global variables' manager prefab, with no variables (a job fills the bundle it needs).
             Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
                 Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[0])));

@@ -114,6 +114,14 @@ namespace UnityEngine.InputSystem
         public static void QueueKey(string control) => Queue(control, 1f, true);
         public static void QueueValue(string control, float value) => Queue(control, value, false);
 
+        // Puts the device's controls back to their defaults (nothing held), dropping what is queued for it.
+        public static void ResetDevice(InputDevice device, bool alsoResetDontResetControls = false)
+        {
+            s_Queue.RemoveAll(q => q.control.device == device);
+            foreach (var c in device.m_AllControls) if (c is AxisControl a) a.m_Value = 0f;
+            (device as Keyboard)?.SyncModifiers();
+        }
+
         private static void Queue(string control, float value, bool tap)
         {
             var c = FindControl(control);
