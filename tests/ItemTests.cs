@@ -138,7 +138,9 @@ namespace TalviNex.Tests
         [Fact]
         public void AListVariableJoinsItsLocalizedStringsWithItsSeparatorInsideTheText()
         {
-            Assert.Contains("Bring an apple and a gem to the shop.\n", Run("deliverylists"));
+            var text = Run("deliverylists");
+            Assert.Contains("Bring an apple and a gem to the shop.\n", text);
+            Assert.Contains("Wanted: 5 × an apple, 2 × a gem. Pays 100 × coins and 3 × witch coins.\n", text);
         }
     }
 }

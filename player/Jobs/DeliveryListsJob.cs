@@ -1,6 +1,9 @@
 // Job 30 (072 part): lists inside localized text. A request line "Bring {items} to the shop." whose local variable
-// joins the localized names of the wanted items with its separator.
+// joins the localized names of the wanted items with its separator; a delivery's note listing what it wants and what it
+// pays, each entry through its template (a reward in another currency than money is named as witch coins).
 using System.IO;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Exchange;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 
@@ -10,7 +13,7 @@ namespace TalviNex.Player
     {
         public static LocalizedString Setup(string separator)
         {
-            Boot.Start(null, null);
+            ItemsJob.Setup();
             var strings = LocalizationSettings.StringDatabase;
             strings.AddEntry("Delivery", "Request", "Bring {items} to the shop.").IsSmart = true;
             strings.AddEntry("Item", "Apple_Name", "an apple");
@@ -26,6 +29,26 @@ namespace TalviNex.Player
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             output.WriteLine(Setup(" and ").GetLocalizedString());
+            var strings = LocalizationSettings.StringDatabase;
+            strings.AddEntry("Delivery", "Note", "Wanted: {offer}. Pays {reward}.").IsSmart = true;
+            strings.AddEntry("Delivery", "Entry", "{1} × {0}").IsSmart = true;
+            strings.AddEntry("Common", "NormalCoin", "coins");
+            strings.AddEntry("Common", "WitchCoin", "witch coins");
+            var order = Rows.Asset<NormalDeliveryData>("AppleOrder", "Key", "AppleOrder",
+                "_offeringList", new ISlotItem[] { new SlotItemAmount { ItemDefinition = ItemsJob.Apple, Amount = 5 }, new SlotItemAmount { ItemDefinition = ItemsJob.Gem, Amount = 2 } },
+                "_rewardList", new IDeliveryReward[] { new RewardCurrencyAmount { CurrencyAmount = new CurrencyAmount(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_MONEY), 100) },
+                    new RewardCurrencyAmount { CurrencyAmount = new CurrencyAmount(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_RITORING), 3) } });
+            var note = new LocalizedString("Delivery", "Note");
+            var offer = new DeliveryOfferingDataList();
+            Rows.Set(offer, "_data", order);
+            Rows.Set(offer, "_dataTemplate", new LocalizedString("Delivery", "Entry"));
+            var reward = new DeliveryRewardDataList();
+            Rows.Set(reward, "_data", order);
+            Rows.Set(reward, "_dataTemplate", new LocalizedString("Delivery", "Entry"));
+            Rows.Set(reward, "_separator", " and ");
+            note.Add("offer", offer);
+            note.Add("reward", reward);
+            output.WriteLine(note.GetLocalizedString());
             return 0;
         }
     }
