@@ -77,9 +77,10 @@ namespace TalviNex.Tests
         public void APotionDrunkIsTakenFromItsStackAndOneThrownBurstsIntoItsProductAtTheTarget()
         {
             var text = Run("potions");
-            Assert.Contains("drank one: SlimePotion 2\n", text);
+            Assert.Contains("drank one: SlimePotion 2; on the drinker: Stun(Potion SlimePotion)\n", text);
             Assert.Contains("after 0.5 s: bottle at x 1.5\n", text);
             Assert.Contains("after 1.5 s: bottle gone True, product at x 3.0\n", text);
+            Assert.Contains("burst on the slime (twice) and the player: slime Stun(Potion SlimePotion), received 1; player []\n", text);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Job 25 (066 part): potions drunk (one taken from the stack it lies in) and thrown (the bottle flies from the
-// thrower's start to its target at the throw speed, then bursts into the potion's product there).
+// thrower's start to its target at the throw speed, then bursts into the potion's product there). The potion's effect set
+// stuns who drinks it, and a slime the burst reaches (the player is spared).
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -11,14 +12,38 @@ namespace TalviNex.Player
     public static class PotionsJob
     {
         public static ItemDefinition Potion;
+        public static GameObject Slime;
+
+        static GameObject Creature(string name, Vector3 at)
+        {
+            var go = new GameObject(name, typeof(ObjectParent));
+            go.transform.position = at;
+            var body = UIJobs.Child(go, "Body");
+            body.AddComponent<StatusEffectHandler>();
+            body.AddComponent<CircleCollider2D>();
+            body.layer = 16;
+            return go;
+        }
+
+        public static string Effects(GameObject who) => string.Join(", ", who.GetComponentInChildren<StatusEffectHandler>().StatusEffects.Select(e => $"{e.DefinitionName}({e.TypeOfGiver} {(e.ObjectOfGiver as ItemDefinition)?.name})"));
 
         public static (Drinker, Thrower) Setup()
         {
             var inventory = ItemsJob.Setup();
-            var product = Prefab("SlimeProduct", go => go.AddComponent<PotionProduct>());
+            foreach (var old in Resources.LoadAll<StatusEffectDefinition>("StatusEffects")) Object.DestroyImmediate(old);
+            Rows.Set(typeof(StatusEffectDefinition), "_definitions", null);
+            var stun = Rows.Asset<StunStatusEffectDefinition>("Stun", "_defaultDuration", 2f);
+            Resources.Register("StatusEffects/Stun", stun);
+            var effects = Rows.Asset<PotionEffectSet>("Stunning", "_potionEffects", new object[] { Rows.Asset<StatusEffectGiveEffect>("GiveStun", "_definition", stun) });
+            inventory.gameObject.AddComponent<ObjectParent>();
+            inventory.gameObject.tag = "Player";
+            UIJobs.Child(inventory.gameObject, "Body").AddComponent<StatusEffectHandler>();
+            Slime = Creature("Slime", new Vector3(3, 0, 0));
+            Slime.transform.GetChild(0).gameObject.AddComponent<PotionProductReceiver>();
+            var product = Prefab("SlimeProduct", go => Rows.Set(go.AddComponent<PotionProduct>(), "_potionEffectSet", effects));
             Potion = ItemDefinition.Create("SlimePotion", ItemsJob.Apple.Category);
             Potion.Attributes.SetAttribute(new Attribute<GameObject>("DrinkFX"));
-            Potion.Attributes.SetAttribute(new Attribute<PotionEffectSet>("DrinkEffectSet"));
+            Potion.Attributes.SetAttribute(new Attribute<PotionEffectSet>("DrinkEffectSet", effects));
             Potion.Attributes.SetAttribute(new Attribute<PotionProduct>("Product", product.GetComponent<PotionProduct>()));
             InventorySystemManager.RegisterItemDefinition(Potion);
             var drinker = UIJobs.Child(inventory.gameObject, "Drinker").AddComponent<Drinker>();
@@ -54,7 +79,7 @@ namespace TalviNex.Player
             InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Potion, 3));
             var stack = InventoryUtility.PlayerInventory.MainItemCollection.GetAllItemStacks().First(s => s.Item != null);
             drinker.Drink(stack.ItemInfo);
-            output.WriteLine($"drank one: SlimePotion {InventoryUtility.GetItemCount(null, Potion)}");
+            output.WriteLine($"drank one: SlimePotion {InventoryUtility.GetItemCount(null, Potion)}; on the drinker: {Effects(InventoryUtility.PlayerInventory.gameObject)}");
             thrower.Throw(stack.Item);
             PlayerLoopRunner.RunSeconds(0.5f);
             var flying = Object.FindObjectOfType<Throwable>();
@@ -62,6 +87,17 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1f);
             var burst = Object.FindObjectsOfType<PotionProduct>().FirstOrDefault(p => p.gameObject.activeInHierarchy);
             output.WriteLine($"after 1.5 s: bottle gone {Object.FindObjectOfType<Throwable>() == null}, product at x {burst?.transform.position.x:0.0}");
+            // The burst overlaps the slime and the player (physics sends the trigger to the product).
+            var received = 0;
+            Slime.GetComponentInChildren<PotionProductReceiver>().OnPotionProductReceive.AddListener(_ => received++);
+            var player = InventoryUtility.PlayerInventory.gameObject;
+            player.GetComponentInChildren<StatusEffectHandler>().gameObject.layer = 16;
+            var playerBody = player.GetComponentInChildren<StatusEffectHandler>().gameObject.AddComponent<CircleCollider2D>();
+            player.GetComponentInChildren<StatusEffectHandler>().ReleaseAll();
+            PlayerLoopRunner.RunFrames(1);
+            foreach (var hit in new Collider2D[] { Slime.GetComponentInChildren<Collider2D>(), Slime.GetComponentInChildren<Collider2D>(), playerBody })
+                burst.SendMessage("OnTriggerEnter2D", hit);
+            output.WriteLine($"burst on the slime (twice) and the player: slime {Effects(Slime)}, received {received}; player [{Effects(player)}]");
             return 0;
         }
     }
