@@ -61,5 +61,14 @@ namespace TalviNex.Tests
             Assert.Contains("up the stairs: level 1, upper wall ignored False\ndown the stairs: level 0\n", text);
             Assert.Contains("on the bridge: sorting group at z 2.5, holding the sprite True\noff the bridge: sorting group at z 0\n", text);
         }
+
+        [Fact]
+        public void ADropperDrawsNewSpotsUntilNoneLandsInABlockedPlaceAndSnapsThemToThePixelGrid()
+        {
+            var text = Run("dropper");
+            Assert.Contains("falling: 3 previews, dropped []\n", text);
+            Assert.Contains("landed: [2 Apple at (2.3125, 10, 1), 2 Apple at (2.5, 10, 1), 2 Apple at (2.875, 10, 1)]; in the pond 0; drop-complete events 3\n", text);
+            Assert.Contains("picked up: Apple 6, on the ground []\n", text);
+        }
     }
 }

@@ -166,6 +166,7 @@ namespace TalviNex.Player
             ["displaytable"] = DisplayTableJob.Run,
             ["itemuse"] = ItemUseJob.Run,
             ["stairs"] = StairsJob.Run,
+            ["dropper"] = DropperJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

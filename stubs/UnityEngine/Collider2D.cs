@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Collider2D (Unity Physics2D module): shape settings kept; no contacts are simulated; Cast sweeps
-// the collider's bounds against the other colliders' bounds, the other overlap and cast queries find nothing.
+// the collider's bounds against the other colliders' bounds, OverlapPoint tests its bounds in the x-y plane, the other
+// overlap and cast queries find nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,7 +21,11 @@ namespace UnityEngine
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         public CompositeCollider2D composite => usedByComposite ? GetComponentInParent<CompositeCollider2D>() : null;
         public virtual Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
-        public bool OverlapPoint(Vector2 point) => false;
+        public bool OverlapPoint(Vector2 point)
+        {
+            var b = bounds;
+            return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
+        }
         public bool IsTouching(Collider2D collider) => false;
         public bool IsTouching(ContactFilter2D contactFilter) => false;
         public bool IsTouching(Collider2D collider, ContactFilter2D contactFilter) => false;
