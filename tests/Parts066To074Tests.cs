@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Player;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,73 @@ namespace TalviNex.Tests
             Assert.Contains("falling: 3 previews, dropped []\n", text);
             Assert.Contains("landed: [2 Apple at (2.3125, 10, 1), 2 Apple at (2.5, 10, 1), 2 Apple at (2.875, 10, 1)]; in the pond 0; drop-complete events 3\n", text);
             Assert.Contains("picked up: Apple 6, on the ground []\n", text);
+        }
+
+        static bool Available(ItemDefinition d) =>
+            StorageJob.Opened.OnPredicateAvailableItem(default, new ItemStack(new ItemAmount(InventorySystemManager.CreateItem(d), 1)));
+
+        [Fact]
+        public void AStorageWithAWhitelistTakesOnlyStorableItemsOfItsListedCategories()
+        {
+            StorageJob.Setup();
+            var box = StorageJob.Box("Pantry", "_whitelistCategories", new[] { StorageJob.Stone.Category });
+            box.Open();
+            Assert.True(Available(StorageJob.Stone));
+            Assert.False(Available(StorageJob.Herb));
+            StorageJob.Opened.OnClose();
+            PlayerLoopRunner.RunSeconds(0.1f);
+        }
+
+        [Fact]
+        public void AStorageLevelSetPastItsMaximumStopsAtTheMaximum()
+        {
+            StorageJob.Setup();
+            var box = StorageJob.Box("Shed");
+            StorageJob.Lua("SetStorageLevel(\"Shed\", 12)");
+            Assert.Equal(9, box.UnlockLevel);
+            Assert.Equal("24/24/24", StorageJob.Pages(box));
+            box.AddUnlockLevel();
+            Assert.Equal(9, box.UnlockLevel);
+        }
+
+        [Fact]
+        public void ALoadedStoragePutsItemsBackInTheSlotsTheyWereSavedIn()
+        {
+            StorageJob.Setup();
+            var box = StorageJob.Box("Shed");
+            var page = (FixedSizeItemCollection)box.Inventory.MainItemCollection;
+            page.AddItem(new ItemInfo(InventorySystemManager.CreateItem(StorageJob.Herb), 4), 2);
+            box.GetComponent<ItemStorageBoxSaver>().Save();
+            Object.DestroyImmediate(box.gameObject);
+            box = StorageJob.Box("Shed");
+            box.GetComponent<ItemStorageBoxSaver>().Load();
+            var stacks = box.Inventory.MainItemCollection.GetAllItemStacks();
+            Assert.Equal(8, stacks.Count);
+            Assert.Null(stacks[0].Item);
+            Assert.Null(stacks[1].Item);
+            Assert.Equal("Herb", stacks[2].Item.name);
+            Assert.Equal(4, stacks[2].Amount);
+        }
+
+        [Fact]
+        public void ADisplayTableRefusesAnItemWithAnyCategoryItDoesNotShowAndShowsNoMoreItemsThanSlots()
+        {
+            var table = DisplayTableJob.Setup();
+            var box = table.GetComponent<ItemStorageBox>();
+            var mixed = ItemDefinition.Create("PaintedPot", StorageJob.Stone.Category);
+            mixed.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<bool>("Storable", true));
+            mixed.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<DisplayableCategory>("DisplayableCategory", DisplayableCategory.Painting | DisplayableCategory.Plant));
+            table.GetComponent<DisplayTableUICaller>().Open();
+            Assert.False(Available(mixed));
+            Assert.True(Available(DisplayTableJob.Painting));
+            StorageJob.Opened.OnClose();
+            Rows.Set(box, "_itemCollectionSlotCountLimit", 3);
+            box.SetUnlockLevel(1);
+            ((FixedSizeItemCollection)box.Inventory.MainItemCollection).SetNumberOfStacks(3);
+            foreach (var d in new[] { DisplayTableJob.Plant, DisplayTableJob.Doll, DisplayTableJob.Painting })
+                box.Inventory.MainItemCollection.AddItem(InventorySystemManager.CreateItem(d), 1);
+            Assert.Equal("PlantModel(Clone), DollModel(Clone)", DisplayTableJob.Shown(table));
+            PlayerLoopRunner.RunSeconds(0.1f);
         }
     }
 }
