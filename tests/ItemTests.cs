@@ -91,6 +91,8 @@ namespace TalviNex.Tests
             Assert.Contains("equip Worm True: broomstick Broom, bait 5; bag: Broom 0, FastBroom 1, Worm 0\n", text);
             Assert.Contains("equip FastBroom True: broomstick FastBroom, bait 5; bag: Broom 1, FastBroom 0, Worm 0\n", text);
             Assert.Contains("unequip broomstick True: broomstick none, bait 5; bag: Broom 1, FastBroom 1, Worm 0\n", text);
+            Assert.Contains("unequip action: broomstick allowed with no driver False, from a dismounted driver True; bait allowed True\n" +
+                "bait unequipped with the bag full: broomstick Broom, bait 5; bag: Broom 0, FastBroom 1, Worm 0\nwith room: broomstick Broom, bait 0; bag: Broom 0, FastBroom 1, Worm 5\n", text);
         }
 
         [Fact]

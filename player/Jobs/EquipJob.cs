@@ -1,5 +1,6 @@
 // Job 23 (066 part): equipment. The player's equipment (inventory ID 2) has a broomstick slot and a bait slot; items
-// equipped move from the bag into their slot, a second broomstick swaps with the first, unequipping returns it.
+// equipped move from the bag into their slot, a second broomstick swaps with the first, unequipping returns it; the
+// Unequip item action takes the bait back into the bag when there is room.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -51,6 +52,21 @@ namespace TalviNex.Player
             output.WriteLine($"equip Worm {equipment.TryEquip(InBag(Worm))}: {State()}");
             output.WriteLine($"equip FastBroom {equipment.TryEquip(InBag(FastBroom))}: {State()}");
             output.WriteLine($"unequip broomstick {InventoryUtility.TryUnequipBroomstick(null, player.MainItemCollection)}: {State()}");
+            // The Unequip item action: a broomstick only from a dismounted driver, bait whenever the bag has room.
+            player.gameObject.tag = "Player";
+            var unequip = new UnequipAction();
+            equipment.TryEquip(InBag(Broom));
+            var bait = InventoryUtility.GetBaitEquipmentInfo();
+            var broomAllowed = unequip.CanInvoke(InventoryUtility.GetBroomstickEquipmentInfo(), null);
+            player.gameObject.AddComponent<VehicleDriver>();
+            output.WriteLine($"unequip action: broomstick allowed with no driver {broomAllowed}, from a dismounted driver {unequip.CanInvoke(InventoryUtility.GetBroomstickEquipmentInfo(), null)}; bait allowed {unequip.CanInvoke(bait, null)}");
+            InventoryUtility.AddItem(player, ItemsJob.Info(ItemsJob.Apple, 20));
+            InventoryUtility.AddItem(player, ItemsJob.Info(ItemsJob.Gem, 3));
+            unequip.InvokeAction(bait, null);
+            output.WriteLine($"bait unequipped with the bag full: {State()}");
+            InventoryUtility.RemoveItem(player, ItemsJob.Info(ItemsJob.Gem, 3));
+            unequip.InvokeAction(bait, null);
+            output.WriteLine($"with room: {State()}");
             return 0;
         }
     }
