@@ -17,6 +17,20 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
+            MakeActions();
+            CatDataAsset Cat(string id) => Rows.Asset<CatDataAsset>(id, "ID", id, "ActionDataAsset", Actions);
+            CatDataTable.CatDataAssetWithWeight Entry(string id, CatDataTable.VillageZone zone) => new CatDataTable.CatDataAssetWithWeight { Name = id, CatDataAsset = Cat(id), VillageZone = zone, Weight = 1 };
+            Rows.Database(Rows.Asset<CatDataTable>("CatDataTable", "_isVillageAUnlockedCheckID", 1, "_isVillageBUnlockedCheckID", 2, "_isVillageCUnlockedCheckID", 3,
+                "_catDataList", new object[] { Entry("Milo", CatDataTable.VillageZone.A), Entry("Coco", CatDataTable.VillageZone.B), Entry("Nabi", CatDataTable.VillageZone.C) }));
+            var variables = Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[] { Unlocked(true), Unlocked(false), Unlocked(true) });
+            Rows.Set(Manager.Get<GlobalVariableHandler>(), "_metadata", variables);
+            GlobalVariable.Reset();
+        }
+
+        /// <summary>The action weights (half stay, only lying, against half move, only walking; after Lie mostly walking) and the
+        /// transition graph Up-Down, Up-Lie, Lie-Sleep, Rest-Down, the tables computed as the editor does on each change.</summary>
+        public static void MakeActions()
+        {
             Graph = Rows.Asset<CatConnectionActionGraphAsset>("CatGraph", "_connectionActionGraph", new CatConnectionActionSerializableDictionary {
                 [CatAction.Up] = new CatActionGroup { Actions = { CatAction.Down, CatAction.Lie } },
                 [CatAction.Lie] = new CatActionGroup { Actions = { CatAction.Sleep } },
@@ -27,13 +41,6 @@ namespace TalviNex.Player
             Actions = Rows.Asset<CatActionDataAsset>("CatActions", "DefaultWeightDataGroup", Group(0.5f, 0.5f, CatAction.Lie, CatAction.Walk), "ConnectionActionGraph", Graph,
                 "WeightDataGroupDictionary", groups, "_calculatedActionWeightDictionary", new CatActionWeightGroupSerializableDictionary());
             typeof(CatActionDataAsset).GetMethod("OnValidate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Actions, null);
-            CatDataAsset Cat(string id) => Rows.Asset<CatDataAsset>(id, "ID", id, "ActionDataAsset", Actions);
-            CatDataTable.CatDataAssetWithWeight Entry(string id, CatDataTable.VillageZone zone) => new CatDataTable.CatDataAssetWithWeight { Name = id, CatDataAsset = Cat(id), VillageZone = zone, Weight = 1 };
-            Rows.Database(Rows.Asset<CatDataTable>("CatDataTable", "_isVillageAUnlockedCheckID", 1, "_isVillageBUnlockedCheckID", 2, "_isVillageCUnlockedCheckID", 3,
-                "_catDataList", new object[] { Entry("Milo", CatDataTable.VillageZone.A), Entry("Coco", CatDataTable.VillageZone.B), Entry("Nabi", CatDataTable.VillageZone.C) }));
-            var variables = Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[] { Unlocked(true), Unlocked(false), Unlocked(true) });
-            Rows.Set(Manager.Get<GlobalVariableHandler>(), "_metadata", variables);
-            GlobalVariable.Reset();
         }
 
         static GlobalVariableMetadata Unlocked(bool value) => new GlobalVariableMetadata { Use = true, InitialValue = new GlobalVariableData { ValueType = GlobalVariableData.Type.Boolean, BoolValue = value } };

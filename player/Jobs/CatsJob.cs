@@ -98,7 +98,7 @@ namespace TalviNex.Player
                     spot.transform.position = new Vector3(x, 0, 0);
                     var spawner = hide ? spot.AddComponent<CatHideSpawner>() : spot.AddComponent<CatSpawner>();
                     Rows.Set(spawner, "<SelectableSpot>k__BackingField", spot.GetComponent<SelectablePoint>());
-                    if (hide) { Player.Setup.Fill(spawner, 1); ((Component)Player.Setup.Get(spawner, "_interactable")).gameObject.SetActive(false); ((Component)Player.Setup.Get(spawner, "_catTraceSpriteRenderer")).gameObject.SetActive(false); }
+                    if (hide) { Player.Setup.Fill(spawner, 1); Object.DestroyImmediate(spawner.CatInstance); Rows.Set(spawner, "<CatInstance>k__BackingField", null); ((Component)Player.Setup.Get(spawner, "_interactable")).gameObject.SetActive(false); ((Component)Player.Setup.Get(spawner, "_catTraceSpriteRenderer")).gameObject.SetActive(false); }
                 }
                 return selector;
             }

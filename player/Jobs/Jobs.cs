@@ -86,6 +86,7 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["cats"] = CatsJob.Run,
             ["catadopt"] = CatAdoptJob.Run,
+            ["cattasks"] = CatTasksJob.Run,
             ["npcplaces"] = NpcPlacesJob.Run,
             ["pathmove"] = PathMoveJob.Run,
             ["cutscene"] = CutsceneJob.Run,

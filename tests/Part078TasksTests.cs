@@ -1,0 +1,38 @@
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class Part078TasksTests
+    {
+        static string Run(string job, params string[] args)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, args, new StringReader(""), output));
+            return output.ToString();
+        }
+
+        static string Line(string text, string start)
+        {
+            foreach (var line in text.Split('\n')) if (line.StartsWith(start)) return line.TrimEnd('\r');
+            return null;
+        }
+
+        [Fact]
+        public void CatTasksDressTheDummyPlayTheTransitionAndPickTheSignalConversation()
+        {
+            var text = Run("cattasks");
+            Assert.Contains("director: adopted Milo, given up 0 times; dummy now Milo (Milo)", text);
+            Assert.Contains("after Sleep the graph picks Walk: Walk_A x20", text);
+            Assert.Contains("transition Sleep > Walk: SleepLie, LieUp in 2.0 s", text);
+            Assert.Contains("interaction: Cat_Meow\nstopped: none\nflee: Cat_Hiss\nflee again at once: none\nflee 2 s later: Cat_Hiss", text.Replace("\r", ""));
+            Assert.Contains("happy: state Happy, signal check holds, title ''", text);
+            Assert.Contains("two nights without care: state FirstUnhappySignal, signal check passed, title 'Milo_Sulk'", text);
+            Assert.Contains("signal seen: state FirstUnhappySignal, signal check holds, title ''", text);
+            Assert.Contains("given up: adopted '' (False), Milo given up 1 time(s)", text);
+            Assert.Contains("all cats off: active none", text);
+            Assert.Equal(Line(text, "village cats active: ").Substring(21), Line(text, "all cats on: active ").Substring(20));
+        }
+    }
+}
