@@ -34,5 +34,16 @@ namespace TalviNex.Tests
             Assert.Contains("all cats off: active none", text);
             Assert.Equal(Line(text, "village cats active: ").Substring(21), Line(text, "all cats on: active ").Substring(20));
         }
+    
+
+        [Fact]
+        public void ConsolidatedScreenOpensOnlyAnUnlockedPageAndClosingHandsTheInputBack()
+        {
+            var text = Run("consolidateui");
+            Assert.Contains("notebook locked, open Note: current page none, hub open, graph done, input []", text);
+            Assert.Contains("unlocked, open Note: current page Note, hub open, graph done, input [open DefaultUI/ConsolidateUI; close HUD/ConsolidateInfoHUB]", text);
+            Assert.Contains("close: current page Note, hub closed, graph done, input [close DefaultUI/ConsolidateUI]", text);
+            Assert.Contains("after close: hub closed at y 0, dot off, map Playing", text);
+        }
     }
 }

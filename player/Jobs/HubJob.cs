@@ -42,31 +42,38 @@ namespace TalviNex.Player
             UIJobs.Add<NotePageUIViewModel>(note, "_pages", new List<ConsolidateNotePageUIViewModel> { fishingPage });
             note.SetActive(true);
 
-            var hud = new GameObject("ConsolidateHUD", typeof(RectTransform));
-            hud.SetActive(false);
-            Dot = UIJobs.Child(hud, "Dot");
-            Dot.SetActive(false);
-            var group = UIJobs.Child(hud, "Icons");
-            var icons = new List<ConsolidateHUBIcon>();
-            foreach (var id in new[] { "Note", "Quest" })
+            // The HUD root makes the hub from its template, as the HUD scene holds it.
+            var prefab = Player.Setup.Prefab("ConsolidateHUD", hud =>
             {
-                var iconObject = UIJobs.Child(group, id);
-                var icon = (ConsolidateHUBIcon)Player.Setup.Fill(iconObject.AddComponent<ConsolidateHUBIcon>(), 1);
-                Rows.Set(icon, "_id", id);
-                Rows.Set(icon, "_images", new[] { UIJobs.Child(iconObject, "Image").AddComponent<UnityEngine.UI.Image>() });
-                Rows.Set(icon, "_selectable", iconObject.AddComponent<SelectableUiElementWithMove>());
-                Setup_Get<GameObject>(icon, "_indicatorUIView").SetActive(false);
-                iconObject.SetActive(false);
-                icons.Add(icon);
-                Icons[id] = icon;
-            }
-            Hub = (ConsolidateInfoUIHUDController)Player.Setup.Fill(hud.AddComponent<ConsolidateInfoUIHUDController>(), 1);
-            Rows.Set(Hub, "_indicatorUIView", Dot);
-            Rows.Set(Hub, "_hubIconsGroupGameObject", group);
-            Rows.Set(Hub, "_hubIcons", icons.ToArray());
-            Rows.Set(Hub, "_firstSelectIcon", icons[0].GetComponent<SelectableUiElementWithMove>());
-            Rows.Set(Hub, "_localPosition", new Vector3(0, 40, 0));
-            hud.SetActive(true);
+                var dot = UIJobs.Child(hud, "Dot");
+                dot.SetActive(false);
+                var group = UIJobs.Child(hud, "Icons");
+                var icons = new List<ConsolidateHUBIcon>();
+                foreach (var id in new[] { "Note", "Quest" })
+                {
+                    var iconObject = UIJobs.Child(group, id);
+                    var icon = (ConsolidateHUBIcon)Player.Setup.Fill(iconObject.AddComponent<ConsolidateHUBIcon>(), 1);
+                    Rows.Set(icon, "_id", id);
+                    Rows.Set(icon, "_images", new[] { UIJobs.Child(iconObject, "Image").AddComponent<UnityEngine.UI.Image>() });
+                    Rows.Set(icon, "_selectable", iconObject.AddComponent<SelectableUiElementWithMove>());
+                    Setup_Get<GameObject>(icon, "_indicatorUIView").SetActive(false);
+                    iconObject.SetActive(false);
+                    icons.Add(icon);
+                }
+                var hub = (ConsolidateInfoUIHUDController)Player.Setup.Fill(hud.AddComponent<ConsolidateInfoUIHUDController>(), 1);
+                Rows.Set(hub, "_indicatorUIView", dot);
+                Rows.Set(hub, "_hubIconsGroupGameObject", group);
+                Rows.Set(hub, "_hubIcons", icons.ToArray());
+                Rows.Set(hub, "_firstSelectIcon", icons[0].GetComponent<SelectableUiElementWithMove>());
+                Rows.Set(hub, "_localPosition", new Vector3(0, 40, 0));
+            });
+            var root = new GameObject("HUD");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "HUD", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "ConsolidateInfoHUB", "Prefab", prefab) });
+            root.SetActive(true);
+            Hub = UIManager.GetRootUI("HUD").GetUIController<ConsolidateInfoUIHUDController>();
+            Dot = Setup_Get<GameObject>(Hub, "_indicatorUIView");
+            foreach (var icon in Setup_Get<ConsolidateHUBIcon[]>(Hub, "_hubIcons")) Icons[icon.name] = icon;
             PlayerLoopRunner.RunFrames(2);
         }
 

@@ -143,6 +143,7 @@ namespace TalviNex.Player
             ["achievements"] = AchievementsJob.Run,
             ["quill"] = QuillJob.Run,
             ["hub"] = HubJob.Run,
+            ["consolidateui"] = ConsolidateUIJob.Run,
             ["craftingui"] = CraftingUIJob.Run,
             ["brewingstart"] = BrewingStartJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
