@@ -45,5 +45,17 @@ namespace TalviNex.Tests
             Assert.Contains("close: current page Note, hub closed, graph done, input [close DefaultUI/ConsolidateUI]", text);
             Assert.Contains("after close: hub closed at y 0, dot off, map Playing", text);
         }
+    
+
+        [Fact]
+        public void SpotTasksTakeMoveAndReleaseTheSpawnersSpots()
+        {
+            var text = Run("spawnspots");
+            Assert.Contains("graph took Spot0 at (0.00, 0.00, 0.00): Spot0 taken, Spot1 free, Spot2 free", text);
+            Assert.Contains("three tries: Slime(Clone) at spot 1, Slime(Clone) at spot 2; Spot0 taken, Spot1 taken, Spot2 taken; results broken into 1 object(s)", text);
+            Assert.Contains("graph released Spot0: Spot0 free, Spot1 taken, Spot2 taken", text);
+            Assert.Contains("spawn moved to Spot0: Slime(Clone) at spot 0, Slime(Clone) at spot 2; Spot0 taken, Spot1 free, Spot2 taken", text);
+            Assert.Contains("released its own spot: Spot0 taken, Spot1 free, Spot2 free", text);
+        }
     }
 }

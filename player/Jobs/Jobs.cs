@@ -62,6 +62,7 @@ namespace TalviNex.Player
             ["watercloud"] = WaterCloudJob.Run,
             ["telemetry"] = TelemetryJob.Run,
             ["respawn"] = RespawnJob.Run,
+            ["spawnspots"] = SpawnSpotsJob.Run,
             ["layers"] = LayersJob.Run,
             ["equip"] = EquipJob.Run,
             ["potions"] = PotionsJob.Run,

@@ -22,11 +22,13 @@ namespace TalviNex.Player
                 for (int i = 0; i < 3; i++) UIJobs.Child(spots, $"Spot{i}").AddComponent<SelectablePoint>().transform.position = new Vector3(i * 3, 0, 0);
                 var go = new GameObject("SlimeSpawner");
                 go.SetActive(false);
-                var saver = go.AddComponent<SpawnerDataSaver>();
                 Spawner = UIJobs.Add<Spawner>(go, "_spawnProcess", new NormalSpawnProcess(), "_spawnerType", SpawnerType.Normal,
                     "_spawnConditionGroup", Rows.Asset<SpawnConditionGroup>("NoConditions", "Conditions", new ICondition[0]),
                     "_spawnData", Rows.Asset<SpawnData>("SlimeData", "SpawnObject", slime), "_maxSpawnCount", 2,
-                    "_respawnCooldown", new GameTime(1, 0, 0), "_spawnableSpotSelector", spots.AddComponent<SpotSelector>(), "_saver", saver);
+                    "_respawnCooldown", new GameTime(1, 0, 0), "_spawnableSpotSelector", spots.AddComponent<SpotSelector>());
+                // The saver requires a spawner on its object: the one above (added first, so no second one is made for it).
+                var saver = go.AddComponent<SpawnerDataSaver>();
+                Rows.Set(Spawner, "_saver", saver);
                 Rows.Set(saver, "_spawner", Spawner);
                 Spawner.OnNotingToSpawn.AddListener(() => NothingToSpawn++);
                 go.SetActive(true);
