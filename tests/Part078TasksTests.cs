@@ -57,5 +57,16 @@ namespace TalviNex.Tests
             Assert.Contains("spawn moved to Spot0: Slime(Clone) at spot 0, Slime(Clone) at spot 2; Spot0 taken, Spot1 free, Spot2 taken", text);
             Assert.Contains("released its own spot: Spot0 taken, Spot1 free, Spot2 free", text);
         }
+    
+
+        [Fact]
+        public void EffectTasksApplyAndReadEffectsAndStatTasksAdjustStatsAndWaitForTheAchievement()
+        {
+            var text = Run("effectstats");
+            Assert.Contains("applied: move speed on with 3 use(s), stun uses -1, stun state 'Standing'; effects [MoveSpeed, Stun]", text);
+            Assert.Contains("2 s later: stun off, its uses read -2147483648; effects [MoveSpeed]", text);
+            Assert.Contains("stats: potions 10, distance 12.5; waiting for the achievement: state GetUserFloatStat", text);
+            Assert.Contains("unlocked: achieved True, waiting for the achievement: passed", text);
+        }
     }
 }

@@ -137,6 +137,7 @@ namespace TalviNex.Player
             ["hanging"] = HangingJob.Run,
             ["floatingstones"] = FloatingStonesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
+            ["effectstats"] = EffectStatTasksJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
             ["tools"] = ToolsJob.Run,
