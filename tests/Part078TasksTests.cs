@@ -68,5 +68,16 @@ namespace TalviNex.Tests
             Assert.Contains("stats: potions 10, distance 12.5; waiting for the achievement: state GetUserFloatStat", text);
             Assert.Contains("unlocked: achieved True, waiting for the achievement: passed", text);
         }
+    
+
+        [Fact]
+        public void TeleportTasksWaitForTheMoveAndFailOnAPlaceTheCatalogLacks()
+        {
+            var text = Run("teleporttasks");
+            Assert.Contains("to marker Well: after 0.2 s waiting at (3.00, 4.00, 0.00); after 2.2 s done, Cat in Village at (3.00, 4.00, 0.00)", text);
+            Assert.Contains("to catalog's Bridge_1: after 0.2 s waiting at (6.00, -1.00, 0.00); after 2.2 s done", text);
+            Assert.Contains("to catalog's Nowhere: after 0.2 s done at (6.00, -1.00, 0.00)", text);
+            Assert.Contains("Cat in Forest at (10.00, -2.00, 5.00)", text);
+        }
     }
 }

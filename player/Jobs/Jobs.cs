@@ -80,6 +80,7 @@ namespace TalviNex.Player
             ["swim"] = SwimJob.Run,
             ["save"] = SaveJob.Run,
             ["teleport"] = TeleportJob.Run,
+            ["teleporttasks"] = TeleportTasksJob.Run,
             ["screensettings"] = ScreenSettingsJob.Run,
             ["rebind"] = RebindJob.Run,
             ["staticvariables"] = StaticVariablesJob.Run,
