@@ -79,5 +79,19 @@ namespace TalviNex.Tests
             Assert.Contains("to catalog's Nowhere: after 0.2 s done at (6.00, -1.00, 0.00)", text);
             Assert.Contains("Cat in Forest at (10.00, -2.00, 5.00)", text);
         }
+    
+
+        [Fact]
+        public void InputTasksLeaveOnlyTheExceptedActionWorkingAndWaitForThePlayingMap()
+        {
+            var text = Run("inputtasks");
+            Assert.Contains("holding D: read (1.00, 0.00), graph waits in GetMovementInputAmount", text);
+            Assert.Contains("released: graph done", text);
+            Assert.Contains("blocked but Action: enabled [Action]; D and space: move (0.00, 0.00), events [release Action, press Action]", text);
+            Assert.Contains("blocked but Movement: enabled [Movement]; D and space: move (1.00, 0.00), events [try move]", text);
+            Assert.Contains("unblocked: enabled [Movement, Enable Walk, Action, Change Tool, QuestToggle, Cancel_, Open Inventory]", text);
+            Assert.Contains("quest view open (map UI.QuestView): graph waits in Idle", text);
+            Assert.Contains("closed (map Playing): graph done", text);
+        }
     }
 }

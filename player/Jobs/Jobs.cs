@@ -116,6 +116,7 @@ namespace TalviNex.Player
             ["hud"] = HudJob.Run,
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
+            ["inputtasks"] = InputTasksJob.Run,
             ["legacyholding"] = LegacyHoldingJob.Run,
             ["itemhold"] = ItemHoldJob.Run,
             ["npcquests"] = NpcQuestsJob.Run,
