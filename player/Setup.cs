@@ -40,6 +40,16 @@ namespace TalviNex.Player
             return go;
         }
 
+        /// <summary>The notification hub the scene holds (its channels made for it), unless one is there already.</summary>
+        public static void Notifications()
+        {
+            if (UnityEngine.Object.FindObjectOfType<TalviNex.NotificationCenter>()) return;
+            var hub = new GameObject("Notification");
+            hub.SetActive(false);
+            Fill(hub.AddComponent<TalviNex.NotificationCenter>(), 2);
+            hub.SetActive(true);
+        }
+
         /// <summary>Fills each empty serialized reference to a UI component or object with a child made for it (the view
         /// pieces a prefab would hold); prefabs and templates are left to the caller.</summary>
         public static Component Fill(Component c, int depth)

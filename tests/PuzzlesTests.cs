@@ -126,6 +126,28 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void BellsRingWithBellAndSignalAndEveryRingUnlocksTheBellGate()
+        {
+            var text = Run("bells");
+            Assert.Contains("signal to the west tower, no bell: ; towers silent/silent, door closed", text);
+            Assert.Contains("bell put into its receiver: TowerWest bell installed; gate counts 1 bells; TowerWest rang; towers rung/silent, door closed", text);
+            Assert.Contains("signal to the east tower (bell from the start): gate counts 2 bells; TowerEast rang; gate unlocked; towers rung/rung, door closed", text);
+            Assert.Contains("Ellie at the bell gate: door opened; towers rung/rung, door open", text);
+            Assert.Contains("re-entered: gate loaded unlocked; towers rung/rung, door open", text);
+        }
+
+        [Fact]
+        public void ASignalTurnedOffBeforeTheBellIsInstalledLeavesTheTowerSilent()
+        {
+            BellsJob.Start();
+            SignalsJob.Flame("ButtonWest");
+            SignalsJob.StepOn("Rock", "ButtonWest");
+            SignalsJob.StepOff("Rock", "ButtonWest");
+            BellsJob.PutBell("TowerWest");
+            Assert.EndsWith("TowerWest bell installed; towers silent/silent, door closed", BellsJob.State());
+        }
+
+        [Fact]
         public void LiftingTheWeightOffAButtonTurnsItsSignalOff()
         {
             SignalsJob.Start();

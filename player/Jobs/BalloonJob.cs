@@ -90,6 +90,7 @@ namespace TalviNex.Player
 
         public static void Setup(int threshold)
         {
+            PlayerLoopRunner.Reset(); // what an earlier run left open is saved as it closes: closed before the saves are emptied
             Log.Clear();
             TalviNex.Save.SaveFunction.ResetAllCaches();
             HeatPotion = Rows.Asset<ForceSleepShieldStatusEffectDefinition>("HeatPotion");

@@ -139,6 +139,7 @@ namespace TalviNex.Player
 
         public static void Start()
         {
+            PlayerLoopRunner.Reset(); // what an earlier run left open is saved as it closes: closed before the saves are emptied
             Log.Clear();
             TalviNex.Save.SaveFunction.ResetAllCaches();
             // The player's input, which the stone reads to shake under her steps.

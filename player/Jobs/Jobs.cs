@@ -132,6 +132,7 @@ namespace TalviNex.Player
             ["manaflames"] = ManaFlamesJob.Run,
             ["jumppads"] = JumpPadsJob.Run,
             ["signals"] = SignalsJob.Run,
+            ["bells"] = BellsJob.Run,
             ["hanging"] = HangingJob.Run,
             ["floatingstones"] = FloatingStonesJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,

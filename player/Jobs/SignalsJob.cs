@@ -21,7 +21,7 @@ namespace TalviNex.Player
 
         static T Add<T>(string name, Transform parent, params object[] fields) where T : Component => BalloonJob.Add<T>(name, parent, fields);
 
-        static SignalButton Button(string name, Transform root, Vector3 position, SignalType signal, int threshold, List<Object> savables)
+        public static SignalButton Button(string name, Transform root, Vector3 position, SignalType signal, int threshold, List<Object> savables)
         {
             var platform = new GameObject(name + "Platform", typeof(Rigidbody2D), typeof(BoxCollider2D));
             platform.transform.SetParent(root, false);
@@ -68,6 +68,7 @@ namespace TalviNex.Player
 
         public static void Start()
         {
+            PlayerLoopRunner.Reset(); // what an earlier run left open is saved as it closes: closed before the saves are emptied
             Log.Clear();
             TalviNex.Save.SaveFunction.ResetAllCaches();
             BulkUp = Rows.Asset<ForceSleepShieldStatusEffectDefinition>("BulkUpPotion");
