@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using TalviNex.NodeCanvas;
 using TalviNex.Player;
 using Xunit;
 
@@ -92,6 +94,88 @@ namespace TalviNex.Tests
             Assert.Contains("unblocked: enabled [Movement, Enable Walk, Action, Change Tool, QuestToggle, Cancel_, Open Inventory]", text);
             Assert.Contains("quest view open (map UI.QuestView): graph waits in Idle", text);
             Assert.Contains("closed (map Playing): graph done", text);
+        }
+    
+
+        [Fact]
+        public void ACatMovingBetweenTwoMovesPlaysNoTransitionAndEndsAtOnce()
+        {
+            CatTasksJob.Setup();
+            Dummy().CurrentCatAction = Cat.CatActionDataAsset.CatAction.Walk;
+            Dummy().CurrentCatAction = Cat.CatActionDataAsset.CatAction.Run;
+            var owner = Graphs.Start(Dummy().gameObject, new object[0], Graphs.Fsm(new PlayCatConnectionAnimation()));
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            Assert.False(owner.isRunning);
+            Assert.Equal(0, Dummy().GetComponent<UnityEngine.Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash);
+        }
+
+        static Cat.CatController Dummy() => CatTasksJob.Dummy;
+
+        [Fact]
+        public void OnlyTheAdoptedCatShowsItsUnhappySignal()
+        {
+            CatTasksJob.Setup();
+            GameplayIngredients.Manager.Get<Cat.GiveUpCatManager>().InitializeOnLoad();
+            CatAdoptJob.Night();
+            CatAdoptJob.Night();
+            Dummy().CatDataAsset = Cat.CatDataManager.GetCatDataAsset("Coco");
+            var owner = Graphs.Start(Dummy().gameObject, new object[] { "Title", "none" }, Graphs.Fsm(null,
+                new CheckShowUnhappySignal { FirstSignalConversationTitle = "Sulk", SecondSignalConversationTitle = "Hiss", SuggestGiveUpConversationTitle = "Leave", SelectedConversationTitle = Graphs.Var<string>("Title") }, null));
+            UnityEngine.PlayerLoopRunner.RunFrames(3);
+            Assert.Equal("Idle", owner.currentRootStateName);
+            Assert.Equal("none", owner.Get<string>("Title"));
+            Assert.Equal(Cat.GiveUpCatManager.AdoptedCatState.FirstUnhappySignal, GameplayIngredients.Manager.Get<Cat.GiveUpCatManager>().CurrentState);
+        }
+
+        [Fact]
+        public void OccupyingASpotOfAnotherSelectorWritesItsPositionButTakesNoSpot()
+        {
+            SpawnSpotsJob.Setup();
+            var stray = new UnityEngine.GameObject("Stray").AddComponent<SelectablePoint>();
+            stray.transform.position = new UnityEngine.Vector3(9, 1, 0);
+            var owner = Graphs.Start(SpawnSpotsJob.Spots.gameObject, new object[] { "Spot", stray, "Position", UnityEngine.Vector3.zero },
+                new OccupySpot { SelectableSpot = Graphs.Var<SelectableSpot>("Spot"), SpotPosition = Graphs.Var<UnityEngine.Vector3>("Position") });
+            Assert.Equal(new UnityEngine.Vector3(9, 1, 0), owner.Get<UnityEngine.Vector3>("Position"));
+            Assert.Equal("Spot0 free, Spot1 free, Spot2 free", SpawnSpotsJob.Taken());
+            Assert.False(stray.IsOccupied);
+        }
+
+        [Fact]
+        public void MovingASpawnToNoSpotFailsAndTheSpawnKeepsItsSpot()
+        {
+            SpawnSpotsJob.Setup();
+            RespawnJob.Spawner.TrySpawn(true);
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            var spawn = UnityEngine.Object.FindObjectsOfType<NewSpawnedObject>().Single(o => o.name.EndsWith("(Clone)"));
+            var index = spawn.SpotIndex;
+            var before = SpawnSpotsJob.Taken();
+            Graphs.Start(RespawnJob.Spawner.gameObject, new object[] { "Spawn", spawn }, new ChangeSpawnedSpot { SpawnedObject = Graphs.Var<NewSpawnedObject>("Spawn") });
+            Assert.Equal(index, spawn.SpotIndex);
+            Assert.Equal(before, SpawnSpotsJob.Taken());
+        }
+
+        [Fact]
+        public void ATeleportNotWaitingEndsAtOnceAndTheMoveStillHappens()
+        {
+            TeleportTasksJob.Setup();
+            var owner = Graphs.Start(TeleportTasksJob.Cat, new object[0], new TeleportToPosition { DestinationName = "Well", WaitForFinish = false });
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            Assert.False(owner.isRunning);
+            UnityEngine.PlayerLoopRunner.RunSeconds(2);
+            Assert.Equal(new UnityEngine.Vector3(3, 4, 0), TeleportTasksJob.Cat.transform.position);
+        }
+
+        [Fact]
+        public void UnblockingAfterTheMapChangedLeavesTheOldMapsActionsOff()
+        {
+            InputTasksJob.Setup();
+            Graphs.Start(InputTasksJob.Ellie, new object[0], new BlockInputAction { BlockingInputActions = new UnityEngine.InputSystem.InputActionReference[0] });
+            Assert.Equal("", InputTasksJob.Enabled());
+            GameInputManager.SwitchCurrentActionMapWithBinding("UI.QuestView");
+            Graphs.Start(InputTasksJob.Ellie, new object[0], new UnblockInputAction());
+            Assert.Equal("", InputTasksJob.Enabled());
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing");
+            Assert.Contains("Movement, Enable Walk, Action", InputTasksJob.Enabled());
         }
     }
 }
