@@ -177,5 +177,17 @@ namespace TalviNex.Tests
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing");
             Assert.Contains("Movement, Enable Walk, Action", InputTasksJob.Enabled());
         }
+    
+
+        [Fact]
+        public void ScheduleChecksFindWhoFollowsASchedulesAndTheClockChecksWrapPastMidnight()
+        {
+            var text = Run("schedulechecks");
+            Assert.Contains("08:00 baker at Village 0: follows counter passes [Baker], home holds; in Shop holds; letter time Day passes, Evening..Dawn holds, 22:00..02:00 holds", text);
+            Assert.Contains("09:00 baker at Shop 0: follows counter passes [Baker], home holds; in Shop passes [Baker];", text);
+            Assert.Contains("23:30 baker at Village 10: follows counter holds, home passes [Baker]; in Shop holds; letter time Day holds, Evening..Dawn passes, 22:00..02:00 passes", text);
+            Assert.Contains("02:00 baker at Village 0: follows counter holds, home passes [Baker]; in Shop holds; letter time Day holds, Evening..Dawn passes, 22:00..02:00 holds", text);
+            Assert.Contains("night's schedule: Baker_Home", text);
+        }
     }
 }

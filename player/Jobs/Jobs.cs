@@ -32,6 +32,7 @@ namespace TalviNex.Player
             ["itemnames"] = ItemNamesJob.Run,
             ["teardown"] = TeardownJob.Run,
             ["schedule"] = ScheduleJob.Run,
+            ["schedulechecks"] = ScheduleChecksJob.Run,
             ["movement"] = MovementJob.Run,
             ["noise"] = NoiseJob.Run,
             ["fatigue"] = FatigueJob.Run,
