@@ -77,5 +77,26 @@ namespace TalviNex.Tests
             Assert.Contains("0.3 s: Roaming", text);
             Assert.Contains("states Roaming > Idle > Sinking > Sank > Rising > Roaming > Idle > Pushed > Idle\n", text);
         }
+
+        [Fact]
+        public void KnockedCloudsWearOutTearAndTheirSectionSpawnsAnotherFarFromThePlayer()
+        {
+            var text = Run("waterwear");
+            Assert.Contains("lake filled (Ellie at x0, spots within 10 left alone): near 2 [x20:4 x20:4], far 1\n", text);
+            Assert.Contains("knock 4: near 2 [x20:0 x20:4], far 1\nknock 5, torn and faded: near 2 [x20:4 x20:4], far 1", text);
+        }
+
+        [Fact]
+        public void ACloudIgnoresThePlayersKnocksAndKnocksWithinASecondOfTheLastWear()
+        {
+            WaterWearJob.Setup();
+            var cloud = WaterWearJob.Near.GetComponentInChildren<WaterPlatformDurability>();
+            foreach (var by in new[] { "Player", "Rock", "Rock" })
+            {
+                var collider = UnityEngine.GameObject.Find(by).GetComponent<UnityEngine.Collider2D>() ?? UnityEngine.GameObject.Find(by).AddComponent<UnityEngine.BoxCollider2D>();
+                cloud.OnCollisionEnter2D(new UnityEngine.Collision2D { collider = collider });
+            }
+            Assert.Equal("near 2 [x20:3 x20:4], far 1", WaterWearJob.Lake());
+        }
     }
 }

@@ -60,6 +60,7 @@ namespace TalviNex.Player
             ["audio"] = AudioJob.Run,
             ["savelist"] = SaveListJob.Run,
             ["watercloud"] = WaterCloudJob.Run,
+            ["waterwear"] = WaterWearJob.Run,
             ["telemetry"] = TelemetryJob.Run,
             ["respawn"] = RespawnJob.Run,
             ["layers"] = LayersJob.Run,

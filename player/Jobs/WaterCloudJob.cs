@@ -28,25 +28,32 @@ namespace TalviNex.Player
                 player.AddComponent<StatusEffectHandler>();
                 var go = new GameObject("Cloud");
                 go.SetActive(false);
-                var body = go.AddComponent<Rigidbody2D>();
-                go.AddComponent<PlayerSwimmingStateChanger>();
-                Depth = UIJobs.Child(go, "Depth").AddComponent<WaterDepthBuffer>();
-                var mover = UIJobs.Child(go, "Mover");
-                var path = UIJobs.Add<PlatformAreaAStarPathMover>(mover, "_rootTransform", go.transform, "_seeker", mover.AddComponent<Seeker>());
-                object State(string name, bool freeze, bool moving, bool sinking, bool interact)
-                {
-                    var start = new UnityEvent();
-                    start.AddListener(() => States.Add(name));
-                    return Rows.Make<WaterPlatformAreaStateInformation>("IsFreeze", freeze, "IsMoving", moving, "IsSinking", sinking, "CanInteract", interact, "OnStateStart", start, "OnStateEnd", new UnityEvent());
-                }
-                Cloud = UIJobs.Add<InteractableWaterPlatformArea>(go, "_roamingStateInformation", State("Roaming", false, true, false, true),
-                    "_idleStateInformation", State("Idle", false, false, false, true), "_occupyStateInformation", State("Occupy", true, false, false, false),
-                    "_sinkingStateInformation", State("Sinking", true, false, true, false), "_risingStateInformation", State("Rising", true, false, false, false),
-                    "_sankStateInformation", State("Sank", true, false, true, false), "_pushedStateInformation", State("Pushed", false, false, false, false),
-                    "_rigidbody2D", body, "_waterDepthBuffer", Depth, "_waterSurfaceBuffer", UIJobs.Child(go, "Surface").AddComponent<SpriteRenderer>(),
-                    "_interactable", UIJobs.Child(go, "Interactable").AddComponent<Interactable>(), "PlatformAreaAStarPathMover", path);
+                Cloud = Build(go);
+                Depth = go.GetComponentInChildren<WaterDepthBuffer>(true);
                 go.SetActive(true);
             });
+        }
+
+        /// <summary>A water-cloud platform on <paramref name="go"/>: its body, depth and surface buffers, path mover and states.</summary>
+        public static InteractableWaterPlatformArea Build(GameObject go)
+        {
+            var body = go.AddComponent<Rigidbody2D>();
+            go.AddComponent<PlayerSwimmingStateChanger>();
+            var depth = UIJobs.Child(go, "Depth").AddComponent<WaterDepthBuffer>();
+            var mover = UIJobs.Child(go, "Mover");
+            var path = UIJobs.Add<PlatformAreaAStarPathMover>(mover, "_rootTransform", go.transform, "_seeker", mover.AddComponent<Seeker>());
+            object State(string name, bool freeze, bool moving, bool sinking, bool interact)
+            {
+                var start = new UnityEvent();
+                start.AddListener(() => States.Add(name));
+                return Rows.Make<WaterPlatformAreaStateInformation>("IsFreeze", freeze, "IsMoving", moving, "IsSinking", sinking, "CanInteract", interact, "OnStateStart", start, "OnStateEnd", new UnityEvent());
+            }
+            return UIJobs.Add<InteractableWaterPlatformArea>(go, "_roamingStateInformation", State("Roaming", false, true, false, true),
+                "_idleStateInformation", State("Idle", false, false, false, true), "_occupyStateInformation", State("Occupy", true, false, false, false),
+                "_sinkingStateInformation", State("Sinking", true, false, true, false), "_risingStateInformation", State("Rising", true, false, false, false),
+                "_sankStateInformation", State("Sank", true, false, true, false), "_pushedStateInformation", State("Pushed", false, false, false, false),
+                "_rigidbody2D", body, "_waterDepthBuffer", depth, "_waterSurfaceBuffer", UIJobs.Child(go, "Surface").AddComponent<SpriteRenderer>(),
+                "_interactable", UIJobs.Child(go, "Interactable").AddComponent<Interactable>(), "PlatformAreaAStarPathMover", path);
         }
 
         static string Now() => $"{Cloud.CurrentState} (depth {Depth.Depth:0.00}, frozen {Cloud.GetComponent<Rigidbody2D>().constraints.HasFlag(RigidbodyConstraints2D.FreezePosition)})";
