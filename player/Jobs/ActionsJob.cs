@@ -14,7 +14,7 @@ namespace TalviNex.Player
         public static Callable Door;
         public static GameObject Sign;
 
-        static T Call<T>(params object[] fields) where T : Callable
+        public static T Call<T>(params object[] fields) where T : Callable
         {
             var call = new GameObject(typeof(T).Name).AddComponent<T>();
             for (int i = 0; i < fields.Length; i += 2) Rows.Set(call, (string)fields[i], fields[i + 1]);

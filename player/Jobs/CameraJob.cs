@@ -67,13 +67,14 @@ namespace TalviNex.Player
             });
         }
 
-        /// <summary>The camera rig's prefab: main camera (pixel perfect, Cinemachine brain) with the UI camera as its first child.</summary>
-        public static void Rig() => TalviNex.Player.Setup.Prefab("CameraManager", go =>
+        /// <summary>The camera rig's prefab: main camera (pixel perfect, Cinemachine brain) with the UI camera as its first child; <paramref name="more"/> adds a job's own components to it.</summary>
+        public static void Rig(System.Action<GameObject> more = null) => TalviNex.Player.Setup.Prefab("CameraManager", go =>
         {
             var ui = new GameObject("UICamera").AddComponent<Camera>();
             ui.transform.SetParent(go.transform, false);
             UIJobs.Add<CameraManager>(go, "_mainCamera", go.AddComponent<Camera>(), "_pixelPerfectCamera", go.AddComponent<PixelPerfectCamera>(),
                 "_cinemachineBrain", go.AddComponent<CinemachineBrain>(), "_uiCamera", ui);
+            more?.Invoke(go);
         });
 
         public static int Run(string[] args, TextReader input, TextWriter output)

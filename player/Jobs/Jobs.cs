@@ -162,6 +162,9 @@ namespace TalviNex.Player
             ["quickslots"] = QuickSlotsJob.Run,
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
+            ["vfx"] = VfxJob.Run,
+            ["vfxbuffer"] = VfxJob.BufferViewer,
+            ["effectactions"] = EffectActionsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop (Unity engine): runs frames (Time, Start/Update/LateUpdate/FixedUpdate, coroutines, Invoke, deferred Destroy, scene loads). Also holds the internal Lifecycle message dispatcher.
+// Stand-in for the Unity player loop (Unity engine): runs frames (Time, Start/Update/LateUpdate/FixedUpdate, coroutines, Invoke, deferred Destroy, scene loads, camera render events). Also holds the internal Lifecycle message dispatcher.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -124,6 +124,9 @@ namespace UnityEngine
             AfterUpdate?.Invoke();
             Each(s_Behaviours.ToArray(), mb => mb.m_Started, "LateUpdate");
             AfterLateUpdate?.Invoke();
+            // Rendering: each enabled camera's begin/end events (nothing is drawn).
+            foreach (var camera in Camera.allCameras)
+                try { Rendering.RenderPipelineManager.RaiseBeginCamera(camera); Rendering.RenderPipelineManager.RaiseEndCamera(camera); } catch (Exception e) { Report(e); }
             StepCoroutines(Phase.EndOfFrame);
             FlushDestroy();
         }

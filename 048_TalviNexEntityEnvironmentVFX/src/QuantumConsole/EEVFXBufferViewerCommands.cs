@@ -14,11 +14,13 @@ namespace TalviNex.EntityEnvironmentVFX.QuantumConsole
         internal static event System.Action<string> OnRequestVFXChange;
         internal static event System.Action<float> OnRequestVFXOpacityChange;
 
+        [QFSW.QC.Command(COMMAND_REQUEST_SHOW_BUFFER)]
         private static void RequestChangeBufferView(string vfxName)
         {
             OnRequestVFXChange?.Invoke(vfxName);
         }
 
+        [QFSW.QC.Command(COMMAND_REQUEST_HIDE_BUFFER)]
         private static void RequestHideBufferView()
         {
             // A null name means hide the buffer view, so subscribers have to treat null as a hide
@@ -26,6 +28,7 @@ namespace TalviNex.EntityEnvironmentVFX.QuantumConsole
             OnRequestVFXChange?.Invoke(null);
         }
 
+        [QFSW.QC.Command(COMMAND_REQUEST_CHANGE_BUFFER_ALPHA)]
         private static void RequestChangeBufferAlpha(float opacity)
         {
             OnRequestVFXOpacityChange?.Invoke(opacity);

@@ -1,11 +1,12 @@
 // Stand-in for UnityEngine.Experimental.Rendering.Universal.PixelPerfectCamera (URP 2D): reference resolution and snapping
-// settings kept; RoundToPixel snaps to the asset pixel grid.
+// settings (and the serialized filter mode) kept; RoundToPixel snaps to the asset pixel grid.
 namespace UnityEngine.Experimental.Rendering.Universal
 {
     public class PixelPerfectCamera : MonoBehaviour
     {
         public enum CropFrame { None = 0, Pillarbox = 1, Letterbox = 2, Windowbox = 3, StretchFill = 4 }
         public enum GridSnapping { None = 0, PixelSnapping = 1, UpscaleRenderTexture = 2 }
+        [SerializeField] FilterMode m_FilterMode = FilterMode.Bilinear;
         public CropFrame cropFrame { get; set; }
         public GridSnapping gridSnapping { get; set; }
         public int assetsPPU { get; set; } = 100;

@@ -1,0 +1,70 @@
+using System.IO;
+using TalviNex.EntityEnvironmentVFX.ShaderController.Entity;
+using TalviNex.Player;
+using UnityEngine;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class Parts048To055Tests
+    {
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void EffectBuffersFollowTheScreenWithinTheirBoundsAndBlocksCarryEachControllersValues()
+        {
+            var text = Run("vfx");
+            Assert.Contains("buffers: WaterDepth Camera layer mask 256 size 1.8 1920x1080 (global 1920x1080); TallGrass Camera layer mask 512 size 1.8 1920x1080 (global 1920x1080)\n", text);
+            Assert.DoesNotContain("FogVolume", text);
+            Assert.Contains("body: _WorldCenter (3.00, 2.50, 0.00, 0.00), _OffsetHeight 0, _BodyRadius 0.75, _ApplyWaterDepthVertex 1, bounds extents (0.00, 3.00, 0.00)\n", text);
+            Assert.Contains("pond: _Depth 1.2, _Amount 0.999, _BlendMode 3\n", text);
+            Assert.Contains("camera moved: previous-frame quad at (-1.00, 0.00, 500.00), _MainTex 1920x1080, _SubtractValue (0.50, 0.50, 0.50, 0.50)\n", text);
+            Assert.Contains("dived: body _WorldCenter (4.00, 2.50, 0.00, 0.00), _OffsetHeight -20; hat _OffsetHeight 1\n", text);
+            Assert.Contains("screen 800x450: WaterDepth Camera layer mask 256 size 1.8 1600x900 (global 1600x900)", text);
+            Assert.Contains("zone Lagoon: water surface colour RGBA(0.000, 0.500, 1.000, 1.000)", text);
+        }
+
+        [Fact]
+        public void BufferViewerCommandsShowFadeAndHideABufferAndKeepItAcrossAReload()
+        {
+            var text = Run("vfxbuffer");
+            Assert.Contains("> vfxbuffer-show WaterDepth: shown True, target 'WaterDepth', alpha 0.75, texture 1920x1080\n" +
+                "> vfxbuffer-alpha 0.3: shown True, target 'WaterDepth', alpha 0.3, texture 1920x1080\n" +
+                "  screen 640x360: shown True, target 'WaterDepth', alpha 0.75, texture 1280x720\n" +
+                "> vfxbuffer-show Lava: shown True, target 'WaterDepth', alpha 0.75, texture 1280x720\n" +
+                "> vfxbuffer-show TallGrass: shown True, target 'TallGrass', alpha 0.75, texture 1280x720\n" +
+                "> vfxbuffer-hide: shown False, target '', alpha 0.75, texture 1280x720\n", text);
+        }
+
+        [Fact]
+        public void AnOverriderTurnedOffHandsItsRendererBackToTheEntitysValues()
+        {
+            VfxJob.Setup();
+            PlayerLoopRunner.RunFrames(2);
+            VfxJob.Ellie.OffsetHeight = -5;
+            VfxJob.Hat.GetComponent<EntityVFXOverrider>().enabled = false;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("_OffsetHeight -5", VfxJob.Block(VfxJob.Hat, "_OffsetHeight"));
+            Assert.Equal("_OffsetHeight -5", VfxJob.Block(VfxJob.Body, "_OffsetHeight"));
+        }
+
+        [Fact]
+        public void WarmthReleasesAStunOrGivesHasteAndHasteRestrictsPotionsWhileItLasts()
+        {
+            Assert.Equal(new[] {
+                "event Cold: effects [], potions restricted False: haste potion True, sleep potion True",
+                "event Warmth: effects [MoveSpeed 20s], potions restricted True: haste potion True, sleep potion False",
+                "stunned: effects [MoveSpeed 20s, Stun 2s], potions restricted True: haste potion True, sleep potion False",
+                "event Warmth: effects [MoveSpeed 20s], potions restricted True: haste potion True, sleep potion False",
+                "haste shortened: effects [MoveSpeed 2s], potions restricted True: haste potion True, sleep potion False",
+                "3 s later: effects [], potions restricted False: haste potion True, sleep potion True",
+                "haste and stun: effects [MoveSpeed 20s, Stun 2s], potions restricted True: haste potion True, sleep potion False",
+                "all released: effects [], potions restricted False: haste potion True, sleep potion True" }, Run("effectactions").TrimEnd().Split('\n'));
+        }
+    }
+}
