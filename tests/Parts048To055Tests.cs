@@ -66,5 +66,36 @@ namespace TalviNex.Tests
                 "haste and stun: effects [MoveSpeed 20s, Stun 2s], potions restricted True: haste potion True, sleep potion False",
                 "all released: effects [], potions restricted False: haste potion True, sleep potion True" }, Run("effectactions").TrimEnd().Split('\n'));
         }
+
+        [Fact]
+        public void AGateSequenceHidesThePlayerAndPausesUntilItEndsThenTheGateCarriesThePlayerOn()
+        {
+            Assert.Equal(new[] {
+                "entering Village_Forest: sequence running True, in Village, player shown False, input paused True, game time paused True",
+                "after the sequence: in Forest, player shown True, input paused False, game time paused False, at (8.00, 2.00, 0.00)" },
+                Run("gatesequence").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void AttractionSpotsTakeTurnsPauseWhileFishingAreUsedUpByACatchAndAreSavedWithThePond()
+        {
+            Assert.Equal(new[] {
+                "lit over 80 s: 19.5s Spot2; 25.1s none; 52.7s Spot1; 58.7s none",
+                "85.0s fishing at Spot2",
+                "20 s fishing: no change",
+                "caught there: 105.5s none",
+                "121.6s pond left with Spot1 lit, new pond loaded: Spot1" }, Run("fishingspots").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void TheFirstAttractionSpotWaitsAtLeastTheMinimumInterval()
+        {
+            for (int seed = 1; seed <= 12; seed++)
+            {
+                FishingSpotsJob.Setup(seed);
+                var first = FishingSpotsJob.Watch(31)[0];
+                Assert.InRange(float.Parse(first.Substring(0, first.IndexOf('s')), System.Globalization.CultureInfo.InvariantCulture), 10f, 30.1f);
+            }
+        }
     }
 }

@@ -73,9 +73,8 @@ namespace TalviNex
             _pauseActivationTracking = false;
             _attractionSpotActivated = false;
             _lastActivationTime = UnityEngine.Time.time;
-            // The first wait lies between 0 and max minus min, so the first spot can come sooner
-            // than later ones. Example: min 10 and max 30 gives 0 to 20 seconds.
-            _activationInterval = Random.Range(0f, _maxInterval - _minInterval);
+            // The first wait lies between the minimum and maximum interval, as every later one.
+            _activationInterval = Random.Range(_minInterval, _maxInterval);
             _activationDuration = Random.Range(_minDuration, _maxDuration);
         }
 

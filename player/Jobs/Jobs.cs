@@ -165,6 +165,8 @@ namespace TalviNex.Player
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
+            ["gatesequence"] = GatesJob.Sequence,
+            ["fishingspots"] = FishingSpotsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

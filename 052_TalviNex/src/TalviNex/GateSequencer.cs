@@ -48,8 +48,8 @@ public class GateSequencer : MonoBehaviour
 
     void Awake()
     {
-        // Resume in FinalizeSequence uses this field. SequenceRoutine pauses with its own local
-        // instance.
+        // Resume in FinalizeSequence uses this field; SequenceRoutine renews it when it pauses, so
+        // both carry the object's name at that time.
         _pauseResumeExecuteInfo = new PauseResumeExecuteInfo(this, null);
     }
 
@@ -147,7 +147,7 @@ public class GateSequencer : MonoBehaviour
 
     IEnumerator SequenceRoutine(Action finishCallback)
     {
-        PauseResumeExecuteInfo _pauseResumeExecuteInfo = new PauseResumeExecuteInfo(this, null);
+        _pauseResumeExecuteInfo = new PauseResumeExecuteInfo(this, null);
         PauseType pauseType = PauseType.VFX;
 
         // Camera control is added to the pause only when input is disallowed. Example: with input
