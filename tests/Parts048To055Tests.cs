@@ -97,5 +97,31 @@ namespace TalviNex.Tests
                 Assert.InRange(float.Parse(first.Substring(0, first.IndexOf('s')), System.Globalization.CultureInfo.InvariantCulture), 10f, 30.1f);
             }
         }
+
+        [Fact]
+        public void TriggersFadeTheCanopyForThePlayerOnlyAndTicksPropsCutscenesAndAnimationEventsRunTheirCallables()
+        {
+            Assert.Equal(new[] {
+                "cat under the trees: canopy alpha 1/1/1, Ellie order 0, cat order 0",
+                "Ellie under the trees: canopy alpha 0.3/0.3/1, Ellie order 5, cat order 0",
+                "Ellie out again: canopy alpha 1/1/1, Ellie order 0, cat order 0",
+                "clock at 18:00: zone audio Evening",
+                "chair placed: zone audio Evening",
+                "lamp placed: zone audio Cozy",
+                "cutscene playing: selected none",
+                "cutscene ended: selected ContinueButton",
+                "bell animation event x3 (named after the first, Ellie away for the third): Ring_Bell from Ellie" }, Run("triggers").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void ACollisionCheckRemovedWhileThePlayerIsInsideStillRunsItsExitCallables()
+        {
+            TriggersJob.Setup();
+            TriggersJob.Walk(TriggersJob.Ellie, 0);
+            Assert.Equal("canopy alpha 0.3/0.3/1, Ellie order 5, cat order 0", TriggersJob.State());
+            Object.Destroy(Object.FindObjectOfType<OnCollisionCheck>().gameObject);
+            PlayerLoopRunner.RunSeconds(1);
+            Assert.Equal("canopy alpha 1/1/1, Ellie order 0, cat order 0", TriggersJob.State());
+        }
     }
 }

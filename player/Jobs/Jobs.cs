@@ -167,6 +167,7 @@ namespace TalviNex.Player
             ["effectactions"] = EffectActionsJob.Run,
             ["gatesequence"] = GatesJob.Sequence,
             ["fishingspots"] = FishingSpotsJob.Run,
+            ["triggers"] = TriggersJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
