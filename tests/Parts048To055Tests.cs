@@ -123,5 +123,16 @@ namespace TalviNex.Tests
             PlayerLoopRunner.RunSeconds(1);
             Assert.Equal("canopy alpha 1/1/1, Ellie order 0, cat order 0", TriggersJob.State());
         }
+
+        [Fact]
+        public void DoorChainCarriesEllieIntoTheLevelWhoseEventsBlockAndUnblockInputAndContinueLoadsTheLastSave()
+        {
+            var lines = Run("levelactions").Split('\n');
+            Assert.Contains("through the door: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused True, enabled actions [Pause]", lines);
+            Assert.Contains("broom for the cinematic: 1 in WitchHouse at (2.00, 3.00, 0.00)", lines);
+            Assert.Contains("force resume: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused False, enabled actions [Pause]", lines);
+            Assert.Contains("back out: scenes Village, Ellie at (-4.00, 0.00, 0.00), input paused False, enabled actions [Action,Pause]", lines);
+            Assert.Contains("continue from the last save (made at 10:00, left at 20:00): clock at hour 10", lines);
+        }
     }
 }

@@ -169,6 +169,7 @@ namespace TalviNex.Player
             ["gatesequence"] = GatesJob.Sequence,
             ["fishingspots"] = FishingSpotsJob.Run,
             ["triggers"] = TriggersJob.Run,
+            ["levelactions"] = LevelActionsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
