@@ -164,6 +164,13 @@ namespace TalviNex.Player
             ["quickslots"] = QuickSlotsJob.Run,
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
+            ["vfx"] = VfxJob.Run,
+            ["vfxbuffer"] = VfxJob.BufferViewer,
+            ["effectactions"] = EffectActionsJob.Run,
+            ["gatesequence"] = GatesJob.Sequence,
+            ["fishingspots"] = FishingSpotsJob.Run,
+            ["triggers"] = TriggersJob.Run,
+            ["levelactions"] = LevelActionsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
