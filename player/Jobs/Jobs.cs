@@ -171,6 +171,11 @@ namespace TalviNex.Player
             ["fishingspots"] = FishingSpotsJob.Run,
             ["triggers"] = TriggersJob.Run,
             ["levelactions"] = LevelActionsJob.Run,
+            ["storage"] = StorageJob.Run,
+            ["displaytable"] = DisplayTableJob.Run,
+            ["itemuse"] = ItemUseJob.Run,
+            ["stairs"] = StairsJob.Run,
+            ["dropper"] = DropperJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
