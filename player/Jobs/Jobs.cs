@@ -61,6 +61,7 @@ namespace TalviNex.Player
             ["audio"] = AudioJob.Run,
             ["savelist"] = SaveListJob.Run,
             ["watercloud"] = WaterCloudJob.Run,
+            ["waterwear"] = WaterWearJob.Run,
             ["telemetry"] = TelemetryJob.Run,
             ["respawn"] = RespawnJob.Run,
             ["spawnspots"] = SpawnSpotsJob.Run,
@@ -170,6 +171,18 @@ namespace TalviNex.Player
             ["quickslots"] = QuickSlotsJob.Run,
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
+            ["vfx"] = VfxJob.Run,
+            ["vfxbuffer"] = VfxJob.BufferViewer,
+            ["effectactions"] = EffectActionsJob.Run,
+            ["gatesequence"] = GatesJob.Sequence,
+            ["fishingspots"] = FishingSpotsJob.Run,
+            ["triggers"] = TriggersJob.Run,
+            ["levelactions"] = LevelActionsJob.Run,
+            ["storage"] = StorageJob.Run,
+            ["displaytable"] = DisplayTableJob.Run,
+            ["itemuse"] = ItemUseJob.Run,
+            ["stairs"] = StairsJob.Run,
+            ["dropper"] = DropperJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
