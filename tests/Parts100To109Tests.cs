@@ -163,6 +163,54 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void TheRecipePagesListTheOpenRegionsRecipesAndTheChosenCountIsBrewedByThePot()
+        {
+            var text = Run("brewingpage");
+            Assert.Contains("opened (green forest open): tabs [All, Quest, Forest] on 'All recipes': [Heal Potion]", text);
+            Assert.Contains("reopened (rainbow forest open too): tabs [All, Quest, Forest, Rainbow] on 'All recipes': [Heal Potion, ?]", text);
+            Assert.Contains("e: tabs [All, Quest, Forest, Rainbow] on 'Requests': [], empty message", text);
+            Assert.Contains("submit '?': list open True, information open False", text);
+            Assert.Contains("submit the heal potion: list open False, information: 'Heal Potion' x1, ingredients [4 / 1, 4 / 1], auto allowed", text);
+            Assert.Contains("right x5: 'Heal Potion' x5, ingredients [4 / 5 short, 4 / 5 short]", text);
+            Assert.Contains("auto brew x5: popup False", text);
+            Assert.Contains("auto brew x2: popup 'Auto brew', '2 potions'", text);
+            Assert.Contains("brewed: page open False; herbs 2, mushrooms 2, heal potions 2", text);
+        }
+
+        [Fact]
+        public void ATutorialsImportantRecipesAreTheOnlyOnesListed()
+        {
+            BrewingPageJob.Setup();
+            GlobalVariable.Set(5, true);
+            TalviNex.UI.BrewingRecipeList.TutorialBrewingRecipeListUILuaController.AddImportantRecipe(BrewingPageJob.GlowRecipe.ID);
+            BrewingJob.Pot.OpenBrewingRecipeSelectUI();
+            PlayerLoopRunner.RunFrames(10);
+            Assert.EndsWith("'All recipes': [?]", BrewingPageJob.ListShown());
+        }
+
+        [Fact]
+        public void AutoBrewingIsOfferedFromTheFirstTaskTierOnly()
+        {
+            BrewingPageJob.Setup();
+            GlobalVariable.Set(1, 99);
+            var page = BrewingPageJob.OpenHealPotion();
+            Assert.EndsWith("auto not allowed", BrewingPageJob.InfoShown());
+            Assert.Equal(Player.Setup.Get(page, "_manualCraftButtonView"), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<UnityEngine.UI.Button>());
+        }
+
+        [Fact]
+        public void TheAutoBrewingFailureWarningFollowsThePotsDurability()
+        {
+            BrewingPageJob.Setup();
+            TalviNex.NewBrewing.PotData.BrewingPotDataHandler.SetCurrentDurability(BrewingJob.PotID, TalviNex.NewBrewing.PotData.BrewingPotDataHandler.MaxDurability);
+            var page = BrewingPageJob.OpenHealPotion();
+            Assert.False(BrewingPageJob.Confirm(page, true));
+            Object.Destroy(Object.FindObjectOfType<BrewingStartPopup>().gameObject);
+            TalviNex.NewBrewing.PotData.BrewingPotDataHandler.SetCurrentDurability(BrewingJob.PotID, 0);
+            Assert.True(BrewingPageJob.Confirm(page, true));
+        }
+
+        [Fact]
         public void HoldingSubmitOnTheIngredientPageCraftsTheChairAndTheResultPopupReportsSuccess()
         {
             var text = Run("craftingui");

@@ -18,6 +18,15 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
+            Popup();
+            Boot.Start("Village", _ => new GameObject("Pot").AddComponent<UnityEngine.UI.Button>());
+            UIJobs.InputMaps("Gameplay", "UI");
+            Events.Clear();
+        }
+
+        /// <summary>The popup's prefab (its texts, warning box and two buttons) and its strings.</summary>
+        public static void Popup()
+        {
             Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
             Player.Setup.Prefab("DefaultPopupPrefabs/BrewingStartPopup", go =>
             {
@@ -36,9 +45,6 @@ namespace TalviNex.Player
             LocalizationSettings.RegisterString("UI", "Brewing.Auto", "Auto brew");
             LocalizationSettings.RegisterString("UI", "Brewing.Quantity", "{0} potions");
             LocalizationSettings.RegisterString("UI", "Brewing.Content", "Start brewing?");
-            Boot.Start("Village", _ => new GameObject("Pot").AddComponent<UnityEngine.UI.Button>());
-            UIJobs.InputMaps("Gameplay", "UI");
-            Events.Clear();
         }
 
         static TextMeshProUGUI Text(GameObject parent, string name) => UIJobs.Child(parent, name).AddComponent<TextMeshProUGUI>();

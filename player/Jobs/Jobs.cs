@@ -144,6 +144,7 @@ namespace TalviNex.Player
             ["hub"] = HubJob.Run,
             ["craftingui"] = CraftingUIJob.Run,
             ["brewingstart"] = BrewingStartJob.Run,
+            ["brewingpage"] = BrewingPageJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
             ["savebrowser"] = SaveBrowserJob.Run,

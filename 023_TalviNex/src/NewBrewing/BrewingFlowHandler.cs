@@ -37,7 +37,7 @@ using UnityEngine.UI;
 
 namespace TalviNex.NewBrewing
 {
-    public class BrewingFlowHandler : WorkbenchProp, IBrewingFlowHandlerScheme, IBrewingAnimationEventReceiver
+    public class BrewingFlowHandler : WorkbenchProp, IBrewingFlowHandlerScheme, IBrewingAnimationEventReceiver, IBrewingEvent
     {
         private readonly static int HUE_PROPERTY_ID = Shader.PropertyToID("_Hue");
         public static bool ForceSkipFlow = false;
