@@ -211,6 +211,29 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheCraftingCatalogueListsTheRecipesCraftabilityAndOpensTheIngredientPageOnceCraftingIsOpen()
+        {
+            var text = Run("craftingcatalog");
+            Assert.Contains("opened with an empty bag: Chair + 11 blank;", text);
+            Assert.Contains("submit while furniture crafting is locked: open 'GridCatalogUI'", text);
+            Assert.Contains("cancel: open '', [exit]", text);
+            Assert.Contains("reopened with wood 5 and 80 money: Chair craftable + 11 blank", text);
+            Assert.Contains("submit the chair: open 'NewDelivery', ingredient rows: 5/3, 80/50", text);
+        }
+
+        [Fact]
+        public void TheCatalogueListsOnlyTheSelectedSubCategorysRecipes()
+        {
+            CraftingCatalogJob.Setup();
+            TalviNex.Core.CollectiblesCraftingSystem.CollectiblesCraftingSystemManager.TryRegisterRecipe(
+                new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(CollectiblesJob.ChairRecipe), 1));
+            CraftingCatalogJob.Open();
+            Assert.Equal("Chair + 11 blank", CraftingCatalogJob.NextTab(main: true));
+            Assert.Equal("Chair + 11 blank", CraftingCatalogJob.NextTab(main: false));
+            Assert.Equal(" + 12 blank", CraftingCatalogJob.NextTab(main: false));
+        }
+
+        [Fact]
         public void HoldingSubmitOnTheIngredientPageCraftsTheChairAndTheResultPopupReportsSuccess()
         {
             var text = Run("craftingui");

@@ -145,6 +145,7 @@ namespace TalviNex.Player
             ["craftingui"] = CraftingUIJob.Run,
             ["brewingstart"] = BrewingStartJob.Run,
             ["brewingpage"] = BrewingPageJob.Run,
+            ["craftingcatalog"] = CraftingCatalogJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
             ["savebrowser"] = SaveBrowserJob.Run,

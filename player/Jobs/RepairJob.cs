@@ -89,7 +89,7 @@ namespace TalviNex.Player
             LogManager.OnLogWritten += log => { if (log is Log_RecoverDurability r) Events.Add($"log {r.Type} {r.TargetID} +{r.Value}"); };
         }
 
-        static void BuildPage(GameObject page, InputActionMap map)
+        internal static void BuildPage(GameObject page, InputActionMap map)
         {
             // The page's input: the 'UI.NewDelivery' map's actions, bound to keys.
             var view = page.AddComponent<NewDeliveryPageUIView>();

@@ -6,7 +6,8 @@ namespace TalviNex.UI.Core.UVMP.Shared
     /// <summary>
     /// Holds the bridges of a page (on its object and children) by the data type each one handles, and connects
     /// the one matching the data the page is opened with (its type or a base type, by name). One bridge is
-    /// connected at a time.
+    /// connected at a time; the last one connected stays current after disconnecting (a closing page hides its key
+    /// guide through it).
     /// </summary>
     public class UISystemBridgeManager<TBridge, TPresenter> : MonoBehaviour
         where TBridge : UISystemBridge<TPresenter>
@@ -48,6 +49,7 @@ namespace TalviNex.UI.Core.UVMP.Shared
 
             if (bridge == null)
             {
+                CurrentConnectedBridge = null;
                 Debug.LogWarning($"[{GetType().Name}] '{data?.GetType().Name}' 데이터를 처리하는 브릿지가 없습니다.", this);
                 return null;
             }
@@ -65,8 +67,6 @@ namespace TalviNex.UI.Core.UVMP.Shared
                 if (bridge)
                     bridge.Disconnect();
             }
-
-            CurrentConnectedBridge = null;
         }
     }
 }
