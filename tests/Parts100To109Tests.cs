@@ -189,6 +189,18 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AOneOffRecipeIsListedUnderRequestsAndAllWhileUsesRemainAndCapsTheCountAtThem()
+        {
+            BrewingPageJob.Setup();
+            BrewingPageJob.AddOneOffRecipe(uses: 2);
+            BrewingJob.Pot.OpenBrewingRecipeSelectUI();
+            PlayerLoopRunner.RunFrames(10);
+            Assert.EndsWith("'All recipes': [Heal Potion, Candy Potion]", BrewingPageJob.ListShown());
+            Assert.EndsWith("'Requests': [Candy Potion]", BrewingPageJob.Tab(1));
+            Assert.StartsWith("'Candy Potion' x2,", BrewingPageJob.Choose(0, 3));
+        }
+
+        [Fact]
         public void AutoBrewingIsOfferedFromTheFirstTaskTierOnly()
         {
             BrewingPageJob.Setup();

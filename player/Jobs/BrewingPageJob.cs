@@ -82,6 +82,43 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(2);
         }
 
+        /// <summary>A one-off recipe (a consumable encyclopedia page) of the star sea cave, a region still locked, learnt
+        /// with <paramref name="uses"/> uses; its potion is brewed from the heal potion's ingredients.</summary>
+        public static BrewingRecipe AddOneOffRecipe(int uses)
+        {
+            var candy = ItemDefinition.Create("CandyPotion", BrewingJob.HealPotion.Category);
+            InventorySystemManager.RegisterItemDefinition(candy);
+            candy.Attributes.SetAttribute(new Attribute<LevelThemeType>("LevelTheme", LevelThemeType.StarSeaCave));
+            LocalizationSettings.RegisterString("Item", "CandyPotion_Name", "Candy Potion");
+            var recipe = Rows.Asset<BrewingRecipe>("CandyPotionRecipe", "OutputItem", candy, "BrewingSteps", Player.Setup.Get(BrewingJob.Recipe, "<BrewingSteps>k__BackingField"));
+            ContentDatabaseHandler.GetTable<BrewingRecipeDataTableAsset>().TryAddBrewingRecipe(recipe.ID, recipe);
+            var content = Encyclopedia.ContentData;
+            var page = Rows.Asset<ConsumableRecipeInfo>(recipe.ID, "_levelThemeType", LevelThemeType.StarSeaCave, "_taskContainer", new TaskContainer<EncyclopediaTask>());
+            Rows.Set(content, "_contents", new[] { content.Contents[0], Rows.Make<EncyclopediaContentData.Category>("DataType", Encyclopedia.DataType.Consumable, "Pages", new Object[] { page }) });
+            Encyclopedia.Reset();
+            Encyclopedia.Unlock(BrewingJob.Recipe.ID);
+            Encyclopedia.UnlockRecipeWithUseCount(recipe.ID, uses);
+            return recipe;
+        }
+
+        /// <summary>The recipe list's tab <paramref name="steps"/> to the right of the first (the category key, pressed).</summary>
+        public static string Tab(int steps)
+        {
+            Focus(List);
+            for (int i = 0; i < steps; i++) Press("e");
+            return ListShown();
+        }
+
+        /// <summary>Submits the recipe slot at <paramref name="index"/> and presses right <paramref name="presses"/> times on its information page.</summary>
+        public static string Choose(int index, int presses)
+        {
+            Submit(List.GetComponentsInChildren<SelectableUiElement>()[index].gameObject);
+            PlayerLoopRunner.RunFrames(10);
+            Focus(Info);
+            for (int i = 0; i < presses; i++) Press("rightArrow");
+            return InfoShown();
+        }
+
         static void Page(GameObject go)
         {
             var page = go.AddComponent<BrewingPageUIView>();
