@@ -153,6 +153,8 @@ namespace TalviNex.Player
             ["consolidateui"] = ConsolidateUIJob.Run,
             ["craftingui"] = CraftingUIJob.Run,
             ["brewingstart"] = BrewingStartJob.Run,
+            ["brewingpage"] = BrewingPageJob.Run,
+            ["craftingcatalog"] = CraftingCatalogJob.Run,
             ["toolwheel"] = ToolWheelJob.Run,
             ["settings"] = SettingsJob.Run,
             ["savebrowser"] = SaveBrowserJob.Run,
