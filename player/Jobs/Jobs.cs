@@ -162,6 +162,8 @@ namespace TalviNex.Player
             ["quickslots"] = QuickSlotsJob.Run,
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
+            ["storagebox"] = StorageBoxJob.Run,
+            ["legacyinventory"] = LegacyInventoryJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -30,6 +30,7 @@ namespace Opsive.UltimateInventorySystem.Core.DataStructures
         public ItemInfo(ItemInfo itemInfo, int amount)
             : this(new ItemAmount(itemInfo.Item, amount), itemInfo.ItemCollection, itemInfo.ItemStack) { }
         public ItemInfo(int amount, ItemInfo itemInfo) : this(itemInfo, amount) { }
+        public ItemInfo(int amount, ItemStack itemStack) : this(new ItemInfo(itemStack), amount) { }
         public ItemInfo(ItemStack itemStack)
             : this(itemStack?.ItemAmount ?? default, itemStack?.ItemCollection, itemStack) { }
 
@@ -41,7 +42,6 @@ namespace Opsive.UltimateInventorySystem.Core.DataStructures
         public IInventory Inventory => m_ItemCollection?.Inventory;
 
         public static implicit operator ItemInfo(ItemAmount itemAmount) => new ItemInfo(itemAmount);
-        public static implicit operator ItemInfo(ItemStack itemStack) => new ItemInfo(itemStack);
         public static implicit operator ItemInfo((int amount, Item item) x) => new ItemInfo(x.item, x.amount);
         public static implicit operator ItemInfo((Item item, int amount) x) => new ItemInfo(x.item, x.amount);
         public static implicit operator ItemInfo((int amount, ItemInfo itemInfo) x) => new ItemInfo(x.itemInfo, x.amount);
