@@ -185,6 +185,8 @@ namespace TalviNex.Player
             ["itemuse"] = ItemUseJob.Run,
             ["stairs"] = StairsJob.Run,
             ["dropper"] = DropperJob.Run,
+            ["storagebox"] = StorageBoxJob.Run,
+            ["legacyinventory"] = LegacyInventoryJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
