@@ -93,7 +93,7 @@ namespace TalviNex.UI.Manufacture
             // and icon rule for all recipe data models.
             ManufactureUICraftRecipeDataModel.PredefinedRule = predefinedRule;
             
-            _recipeSelectMenu.Initialize(uiIdPostfix, _uiStack, this, _manufactureModel, isOnCraftingMode:false);
+            _recipeSelectMenu.Initialize(uiIdPostfix, _uiStack, this, _manufactureModel, overwrite:false);
             _outputDetailedViewMenu.Initialize(new OutputDetailedViewData(uiIdPostfix, this, _manufactureModel, _uiStack, this, _onStart, _onCancel));
 
             // Clearing the listeners first keeps a repeated Initialize from adding a second submit

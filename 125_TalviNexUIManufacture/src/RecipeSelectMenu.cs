@@ -3,7 +3,6 @@ using Opsive.UltimateInventorySystem.Crafting;
 using static TalviNex.Encyclopedia;
 using static TalviNex.GlobalVariable;
 using TalviNex.LevelTheme;
-using TalviNex.MF.Runtime;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
 using UnityEngine;
@@ -199,7 +198,7 @@ namespace TalviNex.UI.Manufacture
 
             // Sorted by theme first, then priority within each theme, e.g. (GreenForest,2) comes
             // before (GreenForest,5), which comes before any later theme.
-            var filteredRecipes = recipes.Where(x => currentCategory.VisibleLevelThemeTypes.Contains(x.Theme) && IsThemeUnlocked(x.Theme))
+            var filteredRecipes = recipes.Where(x => currentCategory.VisibleLevelThemeTypes.Contains((LevelThemeType)x.Theme) && IsThemeUnlocked((LevelThemeType)x.Theme))
                 .OrderBy(recipe => recipe.Theme)
                 .ThenBy(recipe => recipe.Priority)
                 .ToList();

@@ -8,7 +8,6 @@ using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Exchange;
 using Opsive.UltimateInventorySystem.UI.Panels;
 using TalviNex.Core.ContentDatabase;
-using TalviNex.HUD;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
 using TalviNex.UI.Core.UVMP.Components.Prompt;

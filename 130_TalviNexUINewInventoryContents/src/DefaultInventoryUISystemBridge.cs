@@ -58,7 +58,7 @@ namespace TalviNex.UI.NewInventory.Contents
             // 페이지 레이아웃 설정 (프리펩)
             SetLayout("default");
             // HUD 숨기기
-            UIContext.RequestHideHUD(HUDType.Category_Inventory);
+            UIContext.RequestHideHUD(HUDType.Category | HUDType.Inventory);
         }
 
         /// <inheritdoc/>
@@ -76,7 +76,7 @@ namespace TalviNex.UI.NewInventory.Contents
             _options = null;
 
             // HUD 보이기
-            UIContext.RequestShowHUD(HUDType.Category_Inventory);
+            UIContext.RequestShowHUD(HUDType.Category | HUDType.Inventory);
         }
 
         /// <inheritdoc/>

@@ -236,10 +236,10 @@ namespace TalviNex.UI.NewInventory.Contents
             if (result == TradeDeliveryInventoryPageOptions.TradeResult.Succeed)
             {
                 ItemPopup.Show(
-                    contentLocalized: true,
+                    hideOtherUIs: true,
                     itemInfo: new ItemInfo(_options.OfferingItem, deliveredScore / requiresScore),
-                    onClickYes: null,
-                    onClickNo: ReturnToInventory);
+                    buttonCallback: null,
+                    closedCallback: ReturnToInventory);
             }
         }
 

@@ -42,6 +42,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 		private UnityEvent _onItemTransfered;
 
 		private int _dataIndex;
+		private IMailModelSchema _removedModel;
 		private bool _isNewMail;
 		private bool _isMigration;
 		private string _title;
@@ -324,6 +325,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 							// leaves the page open.
 							if (!MailBoxData.TryRemoveMailAtIndex(DataIndex, IsMigration))
 								break;
+							_removedModel = model;
 							
 							// With the list kept open the removal is queued on the list and a
 							// warning is shown; the later close passes the discard flag through
@@ -379,8 +381,11 @@ namespace TalviNex.UI.MailBox.ViewModels
 			}
 			
 			// The model is fetched before the coroutine so the mail's close action still runs from
-			// the captured model after its index changes.
-			if (!MailBoxData.TryGetMailDataFromIndex(DataIndex, out var model, IsMigration))
+			// the captured model after its index changes; a mail removed by its claim is no longer
+			// at its index (the next mail is), so the removed one is closed.
+			IMailModelSchema model = _removedModel;
+			_removedModel = null;
+			if (model == null && !MailBoxData.TryGetMailDataFromIndex(DataIndex, out model, IsMigration))
 				return;
 
 			GlobalCoroutineRunner.StartCoroutine(Wrapper());

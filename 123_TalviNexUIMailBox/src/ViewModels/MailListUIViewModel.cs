@@ -193,7 +193,7 @@ namespace TalviNex.UI.MailBox.ViewModels
             // two active normal mails at indices 0 and 3 list as 3, 0.
             var query = activeMails
                        .Concat(migrationMails)
-                       .OrderByDescending(pointer => pointer.Model.State.HasFlag(Mail.MailState.Active))
+                       .OrderByDescending(pointer => pointer.Model.State.HasFlag(Mail.MailState.ReceivedToday))
                        .ThenByDescending(pointer => pointer.IsMigration)
                        .ThenByDescending(pointer => pointer.DataIndex)
                       ;
@@ -271,7 +271,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 
             // Browsing over mail only marks it as checked while it is still Active; inactive mail
             // is skipped so no refresh runs.
-            if (!currentState.HasFlag(Mail.MailState.Active))
+            if (!currentState.HasFlag(Mail.MailState.ReceivedToday))
             {
                 return;
             }

@@ -61,6 +61,8 @@ namespace TalviNex.Time
             return start <= end ? start <= this && this < end : this >= start || this < end;
         }
 
+        public void AddSeconds(long seconds) => _totalMilliSeconds += seconds * MillisecondsPerSecond;
+
         public GameTime GetAbsoluteDifference(GameTime other) => new GameTime(Math.Abs(_totalMilliSeconds - other._totalMilliSeconds));
 
         public int CompareTo(GameTime other) => _totalMilliSeconds.CompareTo(other._totalMilliSeconds);

@@ -48,9 +48,10 @@ namespace TalviNex.UI.NewDelivery
         private bool _isDeliveryComplete = false;
 
         /// <summary>
-        /// Stashed deliveries use a counter limited in amount, instant ones the basic counter.
+        /// Stashed deliveries use a counter limited to what the stash still lacks (the list's DeliveryReform cap),
+        /// instant ones the order's total (Delivery).
         /// </summary>
-        protected override AdjustCounterType InputType => _isInstantDelivery ? AdjustCounterType.Basic : AdjustCounterType.LimitedAmount;
+        protected override AdjustCounterType InputType => _isInstantDelivery ? AdjustCounterType.Delivery : AdjustCounterType.DeliveryReform;
         protected override bool IsAutoFillAvailable => !_isInstantDelivery; // Instant delivery 일 땐 AutoFillAvailable 버튼 제공하지 않습니다.
 
         

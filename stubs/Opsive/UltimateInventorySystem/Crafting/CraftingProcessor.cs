@@ -12,6 +12,8 @@ namespace Opsive.UltimateInventorySystem.Crafting
         public bool CanCraft(CraftingRecipe recipe, IInventory inventory, int quantity = 1)
             => recipe != null && inventory != null && quantity > 0 && CanCraftInternal(recipe, inventory, quantity);
 
+        public bool CanCraft(CraftingRecipe recipe, IInventory inventory, IInventory resultInventory, int quantity) => CanCraft(recipe, inventory, quantity);
+
         public CraftingResult Craft(CraftingRecipe recipe, IInventory inventory, int quantity = 1) => Craft(recipe, inventory, inventory, quantity);
 
         public CraftingResult Craft(CraftingRecipe recipe, IInventory inventory, IInventory resultInventory, int quantity = 1)

@@ -55,6 +55,25 @@ namespace TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem
         public ItemCollection ItemCollection => _itemCollection;
         public RectTransform ContainerRectTransform => _containerRectTransform;
 
+        // The page hands its own input actions to each inventory view of its layout; an enabled view listens to the new ones.
+        public InputActionReference SubmitActionReference { get => _submitActionReference; set => SetActionReference(ref _submitActionReference, value); }
+        public InputActionReference CancelActionReference { get => _cancelActionReference; set => SetActionReference(ref _cancelActionReference, value); }
+        public InputActionReference SortActionReference { get => _sortActionReference; set => SetActionReference(ref _sortActionReference, value); }
+        public InputActionReference BatchMoveActionReference { get => _batchMoveActionReference; set => SetActionReference(ref _batchMoveActionReference, value); }
+        public InputActionReference MoveAllToCurrentActionReference { get => _moveAllToCurrentActionReference; set => SetActionReference(ref _moveAllToCurrentActionReference, value); }
+
+        private void SetActionReference(ref InputActionReference field, InputActionReference value)
+        {
+            if (field == value)
+                return;
+            var bound = isActiveAndEnabled;
+            if (bound)
+                UnbindViews();
+            field = value;
+            if (bound)
+                BindViews();
+        }
+
         public bool IsSortAvailable { get; set; }
         public bool IsBatchMoveAvailable { get; set; }
         public bool IsMoveAllToCurrentAvailable { get; set; }
