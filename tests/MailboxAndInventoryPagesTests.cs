@@ -46,5 +46,17 @@ namespace TalviNex.Tests
                 UnityEngine.Time.timeScale = 1f;
             }
         }
+    
+        [Fact]
+        public void DeliveryPageStashesPartOfAKeptOrderCapsRowsAtWhatIsMissingAndCompletesIt()
+        {
+            var text = Run("deliverypage");
+            Assert.Contains("right x5 on twigs (cap 4, then wraps): rows Twig 0 (bag 5, stash 0/4)", text);
+            Assert.Contains("3 twigs handed in: bag twig 2, oil 2, stash twig 3, oil 0; rows Twig 0 (bag 2, stash 3/4)", text);
+            Assert.Contains("auto-fill: rows Twig 1 (bag 2, stash 3/4), Lamp oil 2 (bag 2, stash 0/2)", text);
+            Assert.Contains("completed: bag twig 1, oil 0, stash twig 4, oil 2; page open False; events [exit True]", text);
+            Assert.Contains("held submit short of the order: bag twig 4, oil 0, message 'Not enough to hand in', page open True", text);
+            Assert.Contains("closed: stash none; events [exit False]", text);
+        }
     }
 }

@@ -125,6 +125,11 @@ namespace TalviNex.Player
             Rows.Set(bridge, "_clearOffersPromptString", Text("Repair.Clear", "Clear"));
             Rows.Set(bridge, "_submitPromptString", Text("Repair.Submit", "Repair"));
             Rows.Set(bridge, "_closePromptString", Text("Repair.Close", "Close"));
+            // The same page hands orders in through the delivery bridge (DeliveryClient.OpenDeliveryUI).
+            var delivery = (DeliveryUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Delivery").AddComponent<DeliveryUISystemBridge>(), 2);
+            foreach (var (field, key, text) in new[] { ("_uiNameString", "Delivery.Title", "Delivery"), ("_failureString", "Delivery.Failure", "Not enough to hand in"),
+                ("_autoFillOffersPromptString", "Delivery.AutoFill", "Fill"), ("_submitPromptString", "Delivery.Submit", "Hand in"), ("_closePromptString", "Repair.Close", "Close") })
+                Rows.Set(delivery, field, Text(key, text));
             Rows.Set(model, "_bridgeManager", manager);
         }
 
@@ -179,7 +184,7 @@ namespace TalviNex.Player
         public static string Dialogue(Sequencer sequencer) =>
             $"command running {sequencer.isPlaying}, dialogue panel alpha {Object.FindObjectOfType<StandardDialogueUI>().GetComponent<CanvasGroup>().alpha}";
 
-        static void Focus()
+        public static void Focus()
         {
             PlayerLoopRunner.RunFrames(30);
             // The page's input context goes live when its list takes the focus.
