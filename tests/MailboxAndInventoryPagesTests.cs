@@ -58,5 +58,15 @@ namespace TalviNex.Tests
             Assert.Contains("held submit short of the order: bag twig 4, oil 0, message 'Not enough to hand in', page open True", text);
             Assert.Contains("closed: stash none; events [exit False]", text);
         }
+    
+        [Fact]
+        public void NoticeBoardPageShowsPostsAndAcceptingAQuestGivesItAndTakesThePostOff()
+        {
+            var text = Run("noticeboardui");
+            Assert.Contains("opened: True; slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:HerbRequest", text);
+            Assert.Contains("the quest post selected: [Gather herbs | Mayor Holt | HerbRequest notice] icons [MayorPortrait, GoldIcon, FoodIcon]", text);
+            Assert.Contains("accepted: slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:-; herb quest Active in the journal True; board data level 1 (max 4): 1:LostCat, 2:Concert, 3:Bakery", text);
+            Assert.Contains("closed and reopened (no refill): slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:-", text);
+        }
     }
 }

@@ -164,6 +164,7 @@ namespace TalviNex.Player
             ["questread"] = QuestReadJob.Run,
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
+            ["noticeboardui"] = NoticeBoardUIJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
