@@ -187,6 +187,9 @@ namespace TalviNex.Player
             ["dropper"] = DropperJob.Run,
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,
+            ["notifications"] = NotificationsJob.Run,
+            ["deliverypage"] = DeliveryPageJob.Run,
+            ["noticeboardui"] = NoticeBoardUIJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
