@@ -47,7 +47,8 @@ namespace TalviNex
 			Creature,
 			Potion,
 			Candy,
-			Consumable
+			Consumable,
+			Reform
 		}
 
 
