@@ -19,10 +19,17 @@ namespace TalviNex.Player
             };
         }
 
-        public static int Run(string[] args, TextReader input, TextWriter output)
+        // The game reads the set once (a static of ZoneEnterEffectHandler), so every job that shows zone names registers this same one.
+        public static void Register()
         {
+            Resources.Unregister("ZoneEnterEffectSet");
             Resources.Register("ZoneEnterEffectSet", Rows.Asset<ZoneEnterEffectSet>("ZoneEnterEffectSet", "_zoneEnterEffects",
                 new object[] { Entry("Forest", "Whispering Forest", false), Entry("Cave", "Star Sea Cave", true, "Iris", 1.5f, 0.8f) }));
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Register();
             Boot.Start("Forest", _ => { });
             var set = ZoneEnterEffectHandler.ZoneEnterEffectSet;
             foreach (var scene in new[] { "Forest", "Cave", "Village" })

@@ -118,7 +118,8 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return UnitySerializable(t.GetGenericArguments()[0], byReference);
             if (byReference) return true;
             if (t.IsValueType) return true;
-            return !t.IsAbstract && !t.IsInterface && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(IDictionary).IsAssignableFrom(t);
+            return !t.IsAbstract && !t.IsInterface && t.IsDefined(typeof(SerializableAttribute), false)
+                && (!typeof(IDictionary).IsAssignableFrom(t) || typeof(ISerializationCallbackReceiver).IsAssignableFrom(t));
         }
 
         // Unity's serializer never leaves a serialized string, array, List or [Serializable] class field null.
