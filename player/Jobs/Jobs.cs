@@ -163,6 +163,7 @@ namespace TalviNex.Player
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
             ["minimap"] = MiniMapJob.Run,
+            ["potionselector"] = PotionSelectorJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -228,8 +228,9 @@ namespace TalviNex.UI.PotionSelector.ViewModels
 
 
             // The slot array is sized once from the view; UpdateContent fills at most this many
-            // potions per theme and ignores the rest.
-            _slotPotionInfos = new PotionSelectorSlotModel[_view.SlotCount];
+            // potions per theme and ignores the rest. Every slot has its model, so the slots a theme
+            // with fewer potions leaves empty are drawn (and skipped by the tutorial) as empty.
+            _slotPotionInfos = Enumerable.Range(0, _view.SlotCount).Select(_ => new PotionSelectorSlotModel()).ToArray();
             _view.Close(skipAnimation: true);
 
             // Goes through SetSelectedThemeIndex, so the index is wrapped and only kept if theme 0
@@ -740,7 +741,7 @@ namespace TalviNex.UI.PotionSelector.ViewModels
                 slotModel = _slotPotionInfos[i];
                 // Assumes every slot has a definition and that _tutorialPotion is set; an empty
                 // slot or a missing potion throws here.
-                if(slotModel.PotionDefinition.ID == _tutorialPotion.ID)
+                if(slotModel.PotionDefinition && slotModel.PotionDefinition.ID == _tutorialPotion.ID)
                 {
                     tutorialPotionSlotIndex = i;
                     _view.SetItemSlotContentByIndex(i, slotModel.PotionDefinition, slotModel.Amount, true, true);
