@@ -190,6 +190,8 @@ namespace TalviNex.Player
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,
+            ["minimap"] = MiniMapJob.Run,
+            ["potionselector"] = PotionSelectorJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
