@@ -10,10 +10,14 @@ namespace Opsive.UltimateInventorySystem.Crafting
         [SerializeField] protected uint m_ID;
         [SerializeField] protected CraftingIngredients m_Ingredients = new CraftingIngredients();
         [SerializeField] protected CraftingOutput m_DefaultOutput = new CraftingOutput();
+        [SerializeField] protected int m_Theme;
 
         public uint ID { get => m_ID; internal set => m_ID = value; }
         public CraftingIngredients Ingredients { get => m_Ingredients; set => m_Ingredients = value; }
         public CraftingOutput DefaultOutput { get => m_DefaultOutput; set => m_DefaultOutput = value; }
+
+        // The game's recipes carry their level theme (TalviNex.LevelTheme.LevelThemeType), which this package cannot name: kept as the enum's value.
+        public int Theme { get => m_Theme; set => m_Theme = value; }
 
         public ItemAmount? MainItemAmountOutput => m_DefaultOutput?.MainItemAmount;
 
