@@ -162,6 +162,7 @@ namespace TalviNex.Player
             ["quickslots"] = QuickSlotsJob.Run,
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
+            ["workbenchstats"] = WorkbenchStatsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

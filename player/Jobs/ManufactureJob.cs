@@ -55,9 +55,11 @@ namespace TalviNex.Player
 
         // The machine as its prefab holds it: crafter (with its cache inventory), progression, animator and interactor
         // modules under the machine; the editor's validation fills the references before play.
-        public static T Machine<T>(string name, ManufactureProgressionModule progression, params object[] fields) where T : ManufactureMachine
+        public static T Machine<T>(string name, ManufactureProgressionModule progression, params object[] fields) where T : ManufactureMachine =>
+            Machine<T>(new GameObject(name), progression, fields);
+
+        public static T Machine<T>(GameObject go, ManufactureProgressionModule progression, params object[] fields) where T : ManufactureMachine
         {
-            var go = new GameObject(name);
             go.SetActive(false);
             var machine = UIJobs.Add<T>(go, fields);
             machine.Type = machine is JuicerMachine ? ManufactureCraftType.Instant : ManufactureCraftType.Progression;
