@@ -23,5 +23,16 @@ namespace TalviNex.Tests
             Assert.Contains("juicer placed as UnlistedProp: quantity 2, speed 0.5", text);
             Assert.Contains("kneader in no prop: quantity 2, speed 1", text);
         }
+
+        [Fact]
+        public void BetaBuildIsToldByItsVersionAndQuestBranchesByTheirLiveConditions()
+        {
+            var text = Run("devhelpers");
+            Assert.Contains("version 4.29.0.0: beta False, watermark shown 0\nversion 4.30.0b2: beta True, watermark shown 1", text);
+            Assert.Contains("Bakery_Talk, no bread order: False", text);
+            Assert.Contains("Bakery_Talk, bread ordered: True", text);
+            Assert.Contains("Greeting (no In entry): False", text);
+            Assert.Contains("Unknown conversation: False", text);
+        }
     }
 }

@@ -163,6 +163,7 @@ namespace TalviNex.Player
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
             ["workbenchstats"] = WorkbenchStatsJob.Run,
+            ["devhelpers"] = DevHelpersJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
