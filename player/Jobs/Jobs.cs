@@ -164,6 +164,7 @@ namespace TalviNex.Player
             ["questread"] = QuestReadJob.Run,
             ["workbenchstats"] = WorkbenchStatsJob.Run,
             ["devhelpers"] = DevHelpersJob.Run,
+            ["itemgrid"] = ItemGridJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
