@@ -45,5 +45,14 @@ namespace TalviNex.Tests
             Assert.Contains("2 stacks: 6 slots, cursor 1, cells 0:3 | 1:12 | 2:Locked | 3:Locked | 4:Locked | 5:Locked", text);
             Assert.Contains("fish rank (10-30 cm): 20 cm 0, 25 cm 1, 27 cm 3, 29.5 cm 3, 12 cm 3; 12 cm on the large side only: 0", text);
         }
+
+        [Fact]
+        public void WishListOutputPageListsEveryEntryAndSortsPotionsBeforeCollectibles()
+        {
+            var text = Run("wishlistoutput");
+            Assert.Contains("opened (4/20): Vase x1, Lamp x2, HealPotion x3, SleepPotion x1", text);
+            Assert.Contains("sort RegisterDescending: Vase x1, HealPotion x3, Lamp x2, SleepPotion x1", text);
+            Assert.Contains("sort OutputItemTypeAscending: HealPotion x3, SleepPotion x1, Vase x1, Lamp x2", text);
+        }
     }
 }

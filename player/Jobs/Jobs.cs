@@ -165,6 +165,7 @@ namespace TalviNex.Player
             ["workbenchstats"] = WorkbenchStatsJob.Run,
             ["devhelpers"] = DevHelpersJob.Run,
             ["itemgrid"] = ItemGridJob.Run,
+            ["wishlistoutput"] = WishListOutputJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

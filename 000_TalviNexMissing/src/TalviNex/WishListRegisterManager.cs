@@ -16,15 +16,15 @@ namespace TalviNex
     /// </summary>
     public class WishListRegisterManager : Manager
     {
+        // Entries are kept as Potion or Collectible; the others name what registered them. Potion is the default a
+        // cleared wish-list row takes (its frame sprite is chosen by type).
         public enum WishListType
         {
-            Recipe,
-            CraftingRecipe,
             Potion,
             Collectible,
+            Recipe,
+            CraftingRecipe,
             CollectibleCraft,
-            Main,
-            Ordered,
         }
 
         [Serializable]

@@ -118,15 +118,15 @@ namespace TalviNex.UI.WishList
         }
 
         /// <summary>
-        /// Main sorts before Ordered in ascending order. Any other WishListType throws, so a new
-        /// type needs a case here.
+        /// Potions sort before collectibles in ascending order (the order the page lists them in). Any other
+        /// WishListType throws, so a new type needs a case here.
         /// </summary>
         private static int SortByTypeAscending(WishListItemData wishListItemData)
         {
             var sortValue = wishListItemData.Type switch
             {
-                WishListRegisterManager.WishListType.Main => 0,
-                WishListRegisterManager.WishListType.Ordered => 1,
+                WishListRegisterManager.WishListType.Potion => 0,
+                WishListRegisterManager.WishListType.Collectible => 1,
                 _ => throw new ArgumentOutOfRangeException()
             }; 
             

@@ -51,12 +51,12 @@ namespace TalviNex.UI.WishList.ViewModels
             set
             {
                 _type = value;
-                // Only Potion and CollectibleCraft have a frame sprite; any other type, including
-                // the default value ClearContent assigns, throws here.
+                // Only Potion and Collectible have a frame sprite; any other type throws here. The
+                // default value ClearContent assigns is Potion.
                 _wishListItemBoxImageView.sprite = value switch
                 {
                     WishListRegisterManager.WishListType.Potion => _potionTypeBoxSprite,
-                    WishListRegisterManager.WishListType.CollectibleCraft => _collectiblesCraftingTypeBoxSprite,
+                    WishListRegisterManager.WishListType.Collectible => _collectiblesCraftingTypeBoxSprite,
                     _ => throw new ArgumentOutOfRangeException(nameof(value), value, null)
                 };
             }
@@ -140,8 +140,7 @@ namespace TalviNex.UI.WishList.ViewModels
 
         public override void ClearContent()
         {
-            // ClearContent sets Type to default, which reaches the throwing switch in the Type
-            // setter unless the default value is one of the two mapped types.
+            // ClearContent sets Type to default (Potion).
             _data = null;
             OutputName = string.Empty;
             ItemQuantity = 0;
