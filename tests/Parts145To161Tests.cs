@@ -54,5 +54,14 @@ namespace TalviNex.Tests
             Assert.Contains("sort RegisterDescending: Vase x1, HealPotion x3, Lamp x2, SleepPotion x1", text);
             Assert.Contains("sort OutputItemTypeAscending: HealPotion x3, SleepPotion x1, Vase x1, Lamp x2", text);
         }
+
+        [Fact]
+        public void WishListIngredientsSumExpandCraftedOnesTakeOffHeldAndSortByTheme()
+        {
+            var text = Run("wishlistingredients");
+            Assert.Contains("cake x2 + cookie x1, 1 flour held (4 materials): Wheat 0/12, Sugar 0/1, Salt 0/4, Egg 0/2", text);
+            Assert.Contains("sort sortThemAscendingMessage: Wheat 0/12, Egg 0/2, Salt 0/4, Sugar 0/1", text);
+            Assert.Contains("sort sortThemeDescendingMessage: Sugar 0/1, Salt 0/4, Egg 0/2, Wheat 0/12", text);
+        }
     }
 }

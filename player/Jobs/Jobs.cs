@@ -166,6 +166,7 @@ namespace TalviNex.Player
             ["devhelpers"] = DevHelpersJob.Run,
             ["itemgrid"] = ItemGridJob.Run,
             ["wishlistoutput"] = WishListOutputJob.Run,
+            ["wishlistingredients"] = WishListIngredientsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -1,0 +1,102 @@
+// Job 23, the wish list's ingredient page (151 IngredientPresentBridge): the wished outputs' ingredients summed by
+// wanted quantity, crafted ingredients expanded into their materials, materials already held as crafted items taken
+// off, then sorted by name or by level theme (a material's LevelTheme attribute, else its own crafting recipe's theme).
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.AttributeSystem;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using Opsive.UltimateInventorySystem.Crafting;
+using TalviNex.LevelTheme;
+using TalviNex.UI.Core.UVMP.Components;
+using TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem;
+using TalviNex.UI.WishItemIngredient.ViewModels;
+using TalviNex.UI.WishList;
+using TalviNex.UI.WishList.ViewModels;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Localization;
+using UnityEngine.UI;
+
+namespace TalviNex.Player
+{
+    public static class WishListIngredientsJob
+    {
+        static ItemDefinition Item(string name, LevelThemeType theme = LevelThemeType.None)
+        {
+            var definition = ItemDefinition.Create(name, ItemCategory.Create("Material"));
+            if (theme != LevelThemeType.None) definition.SetAttribute(new Attribute<LevelThemeType>("LevelTheme", theme));
+            InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
+        }
+
+        static ItemDefinitionAmount[] Needs(params (ItemDefinition item, int amount)[] needs) => needs.Select(n => new ItemDefinitionAmount(n.item, n.amount)).ToArray();
+
+        static CraftingRecipe Recipe(ItemDefinition output, LevelThemeType theme, params (ItemDefinition, int)[] needs)
+        {
+            var recipe = CraftingRecipe.Create(output.name, new CraftingIngredients(new ItemDefinitionAmounts(Needs(needs))),
+                new CraftingOutput(new ItemAmounts(new[] { new ItemAmount(output, 1) })));
+            recipe.Theme = (int)theme;
+            InventorySystemManager.RegisterCraftingRecipe(recipe);
+            return recipe;
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Boot.Start(null, null);
+            var player = new GameObject("Player");
+            player.SetActive(false);
+            Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { new ItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main } });
+            player.AddComponent<InventoryIdentifier>();
+            player.SetActive(true);
+            player.GetComponent<Inventory>().Initialize(true);
+
+            // Flour is milled from wheat and salt; salt is boiled from sea water, but the page expands one level only.
+            var wheat = Item("Wheat", LevelThemeType.GreenForest);
+            var egg = Item("Egg", LevelThemeType.RainbowForest);
+            var salt = Item("Salt");
+            var sugar = Item("Sugar");
+            var flour = Item("Flour");
+            Recipe(flour, LevelThemeType.GreenForest, (wheat, 3), (salt, 1));
+            Recipe(salt, LevelThemeType.StarSeaCave, (Item("SeaWater"), 2));
+            InventoryUtility.PlayerInventory.AddItem(flour, 1);
+
+            EventSystem.current = new GameObject("EventSystem").AddComponent<EventSystem>();
+            var page = new GameObject("WishListIngredientPage", typeof(RectTransform));
+            page.SetActive(false);
+            var list = UIJobs.Child(page, "Ingredients");
+            list.AddComponent<Image>();
+            var row = Player.Setup.Prefab("UI/WishIngredientRow", go =>
+            {
+                var slotObject = UIJobs.Child(go, "Slot");
+                var slot = (ItemSlotUIView)Player.Setup.Fill(UIJobs.Add<ItemSlotUIView>(slotObject, "_tooltipParentLayoutView", UIJobs.Child(slotObject, "Tooltip").AddComponent<VerticalLayoutGroup>()), 2);
+                Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerItemUIViewModel>(go, "_itemSlotUIView", slot), 2);
+            });
+            var view = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", row);
+            var container = (WishItemIngredientListContainerUIViewModel)Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerUIViewModel>(list, "<_view>k__BackingField", view), 1);
+            var bridge = UIJobs.Add<IngredientPresentBridge>(page, "_wishItemIngredientListContainerUIViewModel", container);
+            foreach (var field in new[] { "_wishListIngredientTypeTitle", "_sortThemAscendingMessage", "_sortThemeDescendingMessage", "_sortItemNameAscendingMessage", "_sortItemNameDescendingMessage" })
+                Rows.Set(bridge, field, new LocalizedString("WishList", field.TrimStart('_')));
+            Player.Setup.Fill(bridge, 1);
+            page.SetActive(true);
+
+            WishListItemData Wish(string name, int quantity, params (ItemDefinition, int)[] needs) => new WishListItemData
+                { OutputItemKey = name, OutputName = name, OutputItemQuantity = quantity, Type = WishListRegisterManager.WishListType.Potion, Original_IngredientDefinitionAmounts = Needs(needs) };
+            bridge.OnConnected(new WishListUIData(new[] { Wish("Cake", 2, (flour, 2), (egg, 1)), Wish("Cookie", 1, (flour, 1), (sugar, 1)) }));
+            string Rows_() => string.Join(", ", list.GetComponentsInChildren<WishItemIngredientListContainerItemUIViewModel>(true)
+                .Select(r => $"{r.Name.Replace("_Name", "")} {r.CurrentQuantity}/{r.TotalQuantity}"));
+            var count = (TMPro.TextMeshProUGUI)Player.Setup.Get(bridge, "_requiredIngredientQuantityTextView");
+            bridge.UpdateContent(WishListIngredientViewType.Original);
+            output.WriteLine($"cake x2 + cookie x1, 1 flour held ({count.text} materials): {Rows_()}");
+            for (int i = 0; i < 2; i++)
+            {
+                bridge.ChangeToNextSortMode(out var message);
+                bridge.UpdateContent(WishListIngredientViewType.Original);
+                output.WriteLine($"sort {message}: {Rows_()}");
+            }
+            return 0;
+        }
+    }
+}
