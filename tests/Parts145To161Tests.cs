@@ -1,5 +1,6 @@
 using System.IO;
 using TalviNex.Player;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -62,6 +63,23 @@ namespace TalviNex.Tests
             Assert.Contains("cake x2 + cookie x1, 1 flour held (4 materials): Wheat 0/12, Sugar 0/1, Salt 0/4, Egg 0/2", text);
             Assert.Contains("sort sortThemAscendingMessage: Wheat 0/12, Egg 0/2, Salt 0/4, Sugar 0/1", text);
             Assert.Contains("sort sortThemeDescendingMessage: Sugar 0/1, Salt 0/4, Egg 0/2, Wheat 0/12", text);
+        }
+
+        [Fact]
+        public void WrappingGridGoesToTheColumnsLastItemSkippingAPartialLastRow()
+        {
+            ItemGridJob.Setup(wrapRows: true);
+            ItemGridJob.Grid.SetItemStacks(ItemGridJob.Bag.MainItemCollection.GetAllItemStacks());
+            EventSystem.current.SetSelectedGameObject(ItemGridJob.View.gameObject);
+            // 5 stacks in 3 columns: column 0 holds 0 and 3, column 1 holds 1 and 4, column 2 only 2.
+            Assert.StartsWith("Up -> 3 ", ItemGridJob.Move(MoveDirection.Up));
+            Assert.StartsWith("Down -> 0 ", ItemGridJob.Move(MoveDirection.Down));
+            Assert.StartsWith("Right -> 1 ", ItemGridJob.Move(MoveDirection.Right));
+            Assert.StartsWith("Up -> 4 ", ItemGridJob.Move(MoveDirection.Up));
+            Assert.StartsWith("Right -> 4 ", ItemGridJob.Move(MoveDirection.Right));
+            Assert.StartsWith("Down -> 1 ", ItemGridJob.Move(MoveDirection.Down));
+            Assert.StartsWith("Right -> 2 ", ItemGridJob.Move(MoveDirection.Right));
+            Assert.StartsWith("Up -> 2 ", ItemGridJob.Move(MoveDirection.Up));
         }
     }
 }
