@@ -45,12 +45,13 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void ARandomBoxGivesItsPrizeAfterThePopupAndAPropKitAddsItsProp()
+        public void ARandomBoxGivesItsPrizeAfterThePopupAPropKitAddsItsPropAndATonicRaisesTheFatigueLimit()
         {
             var text = Run("itemuse");
-            Assert.Contains("box opened: popup shows Chair_Name; bag FurnitureBoxItem x1, ChairKit x1\n", text);
+            Assert.Contains("box opened: popup shows a chair; bag FurnitureBoxItem x1, ChairKit x1\n", text);
             Assert.Contains("popup closed: bag FurnitureBoxItem x1, ChairKit x1, Chair x1\n", text);
             Assert.Contains("chair kit used: furniture Chair01 x1; bag FurnitureBoxItem x1, Chair x1\n", text);
+            Assert.Contains("tonic drunk: fatigue level 1, 90/120; bag FurnitureBoxItem x1, Tonic x1, Chair x1\n", text);
             Assert.Contains("box with the bag full: popup none; bag FurnitureBoxItem x1, Apple x1, Chair x1, Gem x1\n", text);
         }
 

@@ -1,6 +1,7 @@
 // Job 26 (067 part): item actions that open things and add props. A furniture box opened from the bag takes one box,
 // shows the prize it rolled from its pool in the random-box popup and, once the popup has closed, puts the prize in the
-// bag; with no free slot the box stays shut. A chair kit adds its prop to the player's furniture and is used up.
+// bag; with no free slot the box stays shut. A chair kit adds its prop to the player's furniture and is used up. A tonic
+// raises the fatigue status level: the limit grows by a level's worth and the maximum and current fatigue with it.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -18,7 +19,7 @@ namespace TalviNex.Player
 {
     public static class ItemUseJob
     {
-        public static ItemDefinition Box, Chair, Kit;
+        public static ItemDefinition Box, Chair, Kit, Tonic;
 
         public static Inventory Setup()
         {
@@ -33,13 +34,15 @@ namespace TalviNex.Player
             Addressables.Register("Chair01", Rows.Asset<PropData>("Chair01", "ID", "Chair01", "SubCategoryGUID", "chairs"), PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             Rows.Database(Rows.Asset<RandomBoxItemPoolTable>("RandomBoxItemPoolTable", "_randomBoxItemPoolDictionary", boxes));
             RandomItemBoxJob.Setup();
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry("Item", "Chair_Name", "a chair");
             var bag = InventoryUtility.PlayerInventory;
             bag.gameObject.tag = "Player";
             Box = ItemDefinition.Create("FurnitureBoxItem", furniture);
             Box.Attributes.SetAttribute(new Attribute<string>(ContentDatabaseKeys.ItemDefinition.RandomItemPoolID, "FurnitureBox"));
             Kit = ItemDefinition.Create("ChairKit", furniture);
             Kit.Attributes.SetAttribute(new Attribute<string>("PropID", "Chair01"));
-            foreach (var d in new[] { Chair, Box, Kit }) InventorySystemManager.RegisterItemDefinition(d);
+            Tonic = ItemDefinition.Create("Tonic", furniture);
+            foreach (var d in new[] { Chair, Box, Kit, Tonic }) InventorySystemManager.RegisterItemDefinition(d);
             var owner = UIJobs.Child(bag.gameObject, "Furniture").AddComponent<PropDataInventoryOwner>();
             Rows.Set(owner, "_useSave", false);
             Rows.Set(owner, "_inventory", new PropDataInventory());
@@ -68,6 +71,15 @@ namespace TalviNex.Player
             addProp.InvokeAction(Stack(bag, Kit), null);
             var furniture = bag.GetComponentInChildren<PropDataInventoryOwner>().Inventory;
             output.WriteLine($"chair kit used: furniture {string.Join(", ", furniture.ItemCollection.Select(i => $"{i.GridBuildingAsset?.ID} x{i.TotalAmount}"))}; bag {Bag(bag)}");
+
+            var fatigue = UIJobs.Child(bag.gameObject, "Fatigue").AddComponent<Fatigue>();
+            PixelCrushers.DialogueSystem.DialogueLua.SetVariable("StatusLevel_Fatigue", 0);
+            fatigue.MaxValue = 100;
+            fatigue.CurrentValue = 70;
+            bag.AddItem(Tonic, 2);
+            new IncreaseFatigueAction().InvokeAction(Stack(bag, Tonic), null);
+            output.WriteLine($"tonic drunk: fatigue level {StatusLevelController.GetStatusLevel("Fatigue")}, {fatigue.CurrentValue}/{fatigue.MaxValue}; bag {Bag(bag)}");
+            InventoryUtility.RemoveItem(bag, new ItemInfo(Stack(bag, Tonic).Item, 1));
 
             bag.AddItem(ItemsJob.Apple, 1);
             bag.AddItem(ItemsJob.Gem, 1);
