@@ -139,5 +139,33 @@ namespace TalviNex.Tests
             Assert.Equal("PlantModel(Clone), DollModel(Clone)", DisplayTableJob.Shown(table));
             PlayerLoopRunner.RunSeconds(0.1f);
         }
+
+        [Fact]
+        public void AGiftThatDoesNotFitAndWhoseStorageIsUnknownGoesNowhereAndEmptyStaticStoragesSendNoMail()
+        {
+            StorageJob.Setup();
+            var shed = StorageJob.Box("Shed");
+            InventoryUtility.AddItem(InventoryUtility.PlayerInventory, new ItemInfo(InventorySystemManager.CreateItem(StorageJob.Herb), 18));
+            StorageJob.Lua("GiveItemOrGoToStorageOnFail(\"Herb\", 5, \"Attic\")");
+            Assert.Equal(18, InventoryUtility.GetItemCount(null, StorageJob.Herb));
+            Assert.Equal("", StorageJob.Contents(shed));
+            var mails = TalviNex.MailSystem.MailBoxData.NormalMails.Count();
+            UIJobs.Add<StaticStorageItemSender>(new GameObject("StaticStorages"), "_staticStorages", new[] { shed },
+                "_mailAssetToSendItems", Rows.Asset<TalviNex.MailSystem.MailAsset>("StorageItems")).SendMail();
+            PlayerLoopRunner.RunFrames(2);
+            Assert.Equal(mails, TalviNex.MailSystem.MailBoxData.NormalMails.Count());
+        }
+
+        [Fact]
+        public void ADropperWithNoBlockedLayersKeepsItsFirstSpotEvenInAPond()
+        {
+            var dropper = DropperJob.Setup();
+            Rows.Set(dropper, "InvalidLocationLayers", (LayerMask)0);
+            Random.InitState(3);
+            dropper.Drop(3);
+            PlayerLoopRunner.RunSeconds(1);
+            var pond = Object.FindObjectsOfType<BoxCollider2D>().First(c => c.name == "Pond");
+            Assert.True(Object.FindObjectsOfType<DropItem>().Count(d => d.gameObject.activeInHierarchy && pond.OverlapPoint(d.transform.position)) > 0);
+        }
     }
 }
