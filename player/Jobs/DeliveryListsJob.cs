@@ -49,6 +49,9 @@ namespace TalviNex.Player
             note.Add("offer", offer);
             note.Add("reward", reward);
             output.WriteLine(note.GetLocalizedString());
+            // The item names go again: the string tables outlive a boot, and other jobs show items by their bare keys.
+            foreach (var key in new[] { "Apple_Name", "Gem_Name" }) strings.GetTable("Item").RemoveEntry(key);
+            foreach (var key in new[] { "NormalCoin", "WitchCoin" }) strings.GetTable("Common").RemoveEntry(key);
             return 0;
         }
     }

@@ -86,6 +86,7 @@ namespace TalviNex.Player
             open.InvokeAction(Stack(bag, Box), null);
             PlayerLoopRunner.RunSeconds(1);
             output.WriteLine($"box with the bag full: popup {(Object.FindObjectOfType<RandomItemBoxPopup>() ? "shown" : "none")}; bag {Bag(bag)}");
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.GetTable("Item").RemoveEntry("Chair_Name");
             return 0;
         }
     }
