@@ -16,6 +16,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheNotebookMarksLevelUpsLikedPresentsOnceUniqueFishAsTheirFishAndTheMemosOfCompletedQuests()
+        {
+            var text = Job("notebook");
+            Assert.Contains("Anna's friendship level up: level updated True, name updated False, unread presents [], unlocked [], unread memos []", text);
+            Assert.Contains("presents Cake, Rock, Rose, Cake, Trout_Unique unlocked: level updated True, name updated False, unread presents [Cake, Trout], unlocked [Cake, Trout_Unique, Trout], unread memos []", text);
+            Assert.Contains("her Bakery quest started: level updated True, name updated False,", text);
+            Assert.Contains("her Bakery quest completed: level updated True, name updated True, unread presents [Cake, Trout], unlocked [Cake, Trout_Unique, Trout], unread memos [Bakery]", text);
+        }
+
+        [Fact]
         public void PositionTransistorMovesAtOnceAndResumesTheEnvironmentAfterASecond()
         {
             var text = Job("positiontransistor");

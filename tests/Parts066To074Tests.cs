@@ -47,7 +47,7 @@ namespace TalviNex.Tests
         public void ARandomBoxGivesItsPrizeAfterThePopupAndAPropKitAddsItsProp()
         {
             var text = Run("itemuse");
-            Assert.Contains("box opened: popup shows Chair_Name; bag FurnitureBoxItem x1, ChairKit x1\n", text);
+            Assert.Contains("box opened: popup shows Chair; bag FurnitureBoxItem x1, ChairKit x1\n", text);
             Assert.Contains("popup closed: bag FurnitureBoxItem x1, ChairKit x1, Chair x1\n", text);
             Assert.Contains("chair kit used: furniture Chair01 x1; bag FurnitureBoxItem x1, Chair x1\n", text);
             Assert.Contains("box with the bag full: popup none; bag FurnitureBoxItem x1, Apple x1, Chair x1, Gem x1\n", text);

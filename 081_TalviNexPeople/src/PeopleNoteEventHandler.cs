@@ -4,6 +4,8 @@ using PixelCrushers.QuestMachine;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Localization;
 using TalviNex.Friendship;
+using TalviNex.People.Runtime.Metadata;
+using TalviNex.People.Scripts.Runtime.NotificationCenter;
 using Opsive.UltimateInventorySystem.Core;
 using UnityEngine;
 using UnityEngine.Localization;
@@ -96,10 +98,10 @@ namespace TalviNex.People
             {
                 if (!presentInfo.HideFromUI)
                 {
-                    // Ranks 0 and 1 (cast to uint), plus FavoriteAlt and the rank one above it,
-                    // are the only ranks that queue an unread gift and send a notification; every
-                    // other rank is skipped silently.
-                    if ((uint)presentInfo.PresentRank <= 1 || presentInfo.PresentRank - PresentRank.FavoriteAlt == 0 || presentInfo.PresentRank - PresentRank.FavoriteAlt == 1)
+                    // Ranks 0 and 1 (cast to uint), Love and the rank one above it, are the only
+                    // ranks that queue an unread gift and send a notification; every other rank is
+                    // skipped silently.
+                    if ((uint)presentInfo.PresentRank <= 1 || presentInfo.PresentRank - PresentRank.Love == 0 || presentInfo.PresentRank - PresentRank.Love == 1)
                     {
                         data.UnreadPresentList.Add(itemName);
                         // Moving the gift from revealed to unread keeps it from sitting in both

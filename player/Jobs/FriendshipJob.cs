@@ -3,7 +3,9 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using PixelCrushers.DialogueSystem;
+using TalviNex.Core.ContentDatabase;
 using TalviNex.Friendship;
 using TalviNex.StatsAndAchievement;
 using UnityEngine;
@@ -14,16 +16,17 @@ namespace TalviNex.Player
     {
         public static GameObject Container;
 
-        public static void Setup()
+        public static void Setup(params ContentTableBase[] otherTables)
         {
             object Action(string id, string name, int point, int allowance) => Rows.Make<FriendshipAction>("_id", id, "Name", name, "Point", point, "MaxPerformAllowance", allowance);
             object Character(string id, params object[] overrides) => Rows.Make<CharacterFriendshipDataField>("_id", id, "_pointsToNextLevelOverrides", new object[0],
                 "_friendshipActionOverrides", Array.ConvertAll(overrides, o => Rows.Make(Boot.Game.GetType("TalviNex.Friendship.FriendshipActionOverride"), "_id", o, "_overridePoint", 15)));
-            Rows.Database(
+            Rows.Database(new ContentTableBase[] {
                 Rows.Asset<NPCFriendshipActionTable>("NPCFriendshipActionTable", "_actions", new[] { Action("talk", "Talk", 4, 2), Action("gift", "Gift", 10, -1), Action("scold", "Scold", -20, -1), Action("ignore", "Ignore", 5, 0) }),
                 Rows.Asset<NPCFriendshipTable>("NPCFriendshipTable", "_pointsToNextLevel", new object[] { 10, 20, 30 }, "_characters", new[] { Character("Anna"), Character("Bob", "gift") }),
                 Rows.Asset<CatFriendshipActionTable>("CatFriendshipActionTable", "_actions", new[] { Action("pet", "Pet", 3, -1) }),
-                Rows.Asset<CatFriendshipTable>("CatFriendshipTable", "_pointsToNextLevel", new object[] { 5, 5 }, "_characters", new[] { Character("Plump_Momo") }));
+                Rows.Asset<CatFriendshipTable>("CatFriendshipTable", "_pointsToNextLevel", new object[] { 5, 5 }, "_characters", new[] { Character("Plump_Momo") }) }
+                .Concat(otherTables).ToArray());
             foreach (var level in new[] { 1, 2, 3 }) PlayerPrefs.DeleteKey("Achievement_ACH_GAIN_FRIENDSHIP_NPC_LV" + level);
             // The scene: the data container with its saver, and the villager and cat injectors pointed at it.
             Container = new GameObject("FriendshipData", typeof(FriendshipDataContainerSaver));

@@ -37,6 +37,7 @@ namespace TalviNex.Player
                 var definition = ItemDefinition.Create(name, food);
                 foreach (var a in attributes) definition.SetAttribute(a);
                 InventorySystemManager.RegisterItemDefinition(definition);
+                UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry(TalviNex.Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, name + "_Name", name);
                 return definition;
             }
             var bag = new GameObject("Bag");

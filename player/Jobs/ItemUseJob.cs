@@ -40,6 +40,7 @@ namespace TalviNex.Player
             Kit = ItemDefinition.Create("ChairKit", furniture);
             Kit.Attributes.SetAttribute(new Attribute<string>("PropID", "Chair01"));
             foreach (var d in new[] { Chair, Box, Kit }) InventorySystemManager.RegisterItemDefinition(d);
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry(TalviNex.Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, "Chair_Name", "Chair");
             var owner = UIJobs.Child(bag.gameObject, "Furniture").AddComponent<PropDataInventoryOwner>();
             Rows.Set(owner, "_useSave", false);
             Rows.Set(owner, "_inventory", new PropDataInventory());

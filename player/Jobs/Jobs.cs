@@ -133,6 +133,7 @@ namespace TalviNex.Player
             ["movers"] = MoversJob.Run,
             ["themes"] = ThemesJob.Run,
             ["presents"] = PresentsJob.Run,
+            ["notebook"] = NotebookJob.Run,
             ["questtables"] = QuestTablesJob.Run,
             ["balloon"] = BalloonJob.Run,
             ["manaflames"] = ManaFlamesJob.Run,

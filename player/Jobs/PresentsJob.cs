@@ -12,9 +12,11 @@ namespace TalviNex.Player
         public static ItemDefinition Apple, Cake, Rose, Rock;
 
         static PresentCategoryInfo Category(ItemCategory c, PresentRank rank) => Rows.Make<PresentCategoryInfo>("ItemCategory", c, "PresentRank", rank);
-        static PresentDefinitionInfo Item(ItemDefinition d, PresentRank rank) => Rows.Make<PresentDefinitionInfo>("ItemDefinition", d, "PresentRank", rank);
+        public static PresentDefinitionInfo Item(ItemDefinition d, PresentRank rank) => Rows.Make<PresentDefinitionInfo>("ItemDefinition", d, "PresentRank", rank);
 
-        public static void Setup()
+        public static void Setup() => Rows.Database(Table());
+
+        public static NPCPresentTableAsset Table()
         {
             var food = ItemCategory.Create("Food");
             var flowers = ItemCategory.Create("Flowers");
@@ -23,13 +25,13 @@ namespace TalviNex.Player
             Cake = ItemDefinition.Create("Cake", food);
             Rose = ItemDefinition.Create("Rose", flowers);
             Rock = ItemDefinition.Create("Rock", misc);
-            Rows.Database(Rows.Asset<NPCPresentTableAsset>("NPCPresentTableAsset",
+            return Rows.Asset<NPCPresentTableAsset>("NPCPresentTableAsset",
                 "_generalItemFilter", new ItemFilter(),
                 "_generalCategoryInfos", new object[] { Category(food, PresentRank.Like) },
                 "_generalDefinitionInfos", new object[] { Item(Rock, PresentRank.Hate) },
                 "_characterPresentInfosList", new object[] { Rows.Make<CharacterPresentInfos>("CharacterId", "Anna",
                     "CategoryInfos", new object[] { Category(food, PresentRank.Love), Category(flowers, PresentRank.Like) },
-                    "PresentInfos", new object[] { Item(Cake, PresentRank.Dislike), Item(Rock, PresentRank.Neutral) }) }));
+                    "PresentInfos", new object[] { Item(Cake, PresentRank.Dislike), Item(Rock, PresentRank.Neutral) }) });
         }
 
         public static string Describe(PresentData data) =>

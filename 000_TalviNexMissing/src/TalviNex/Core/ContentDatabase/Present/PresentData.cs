@@ -21,6 +21,15 @@ namespace TalviNex.Core.ContentDatabase
         }
 
         /// <summary>
+        /// The info of the item listed under its own name (not through its category).
+        /// </summary>
+        public bool TryGetPresentDefinitionInfos(string itemName, out PresentDefinitionInfo presentDefinitionInfo)
+        {
+            presentDefinitionInfo = PresentDefinitionInfos.Find(x => x.ItemDefinition != null && x.ItemDefinition.name == itemName);
+            return presentDefinitionInfo != null;
+        }
+
+        /// <summary>
         /// The item's own rank, else the rank of the first category that holds it, else Neutral.
         /// </summary>
         public PresentRank GetPresentRank(ItemDefinition itemDefinition)
