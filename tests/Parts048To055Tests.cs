@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using TalviNex.EntityEnvironmentVFX.ShaderController.Entity;
 using TalviNex.Player;
 using UnityEngine;
@@ -133,6 +134,20 @@ namespace TalviNex.Tests
             Assert.Contains("force resume: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused False, enabled actions [Pause]", lines);
             Assert.Contains("back out: scenes Village, Ellie at (-4.00, 0.00, 0.00), input paused False, enabled actions [Action,Pause]", lines);
             Assert.Contains("continue from the last save (made at 10:00, left at 20:00): clock at hour 10", lines);
+        }
+
+        [Fact]
+        public void AFestivalVariableWatchActsOnChangesOnlyAndFriendshipLevelsNeedTheirPoints()
+        {
+            const string greeted = "greeted True (last conversation 'Festival Greeting')";
+            Assert.Equal(new[] {
+                "before the festival (build 4.29.0.0): Anna out False, greeted False (last conversation ''), Anna level 0 talks left 2, Bob level 0, festival hours 0",
+                $"festival started: Anna out True, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"2 s later: Anna out True, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"festival over: Anna out False, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"level up on 4 points: Anna out False, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"gift, then level up: Anna out False, {greeted}, Anna level 1 talks left 1, Bob level 0, festival hours 1.5" },
+                Run("storyactions").Split('\n').Where(l => l.Contains(": Anna out")).ToArray());
         }
     }
 }

@@ -170,6 +170,7 @@ namespace TalviNex.Player
             ["fishingspots"] = FishingSpotsJob.Run,
             ["triggers"] = TriggersJob.Run,
             ["levelactions"] = LevelActionsJob.Run,
+            ["storyactions"] = StoryActionsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
