@@ -77,9 +77,10 @@ namespace TalviNex.Tests
         public void APotionDrunkIsTakenFromItsStackAndOneThrownBurstsIntoItsProductAtTheTarget()
         {
             var text = Run("potions");
-            Assert.Contains("drank one: SlimePotion 2\n", text);
+            Assert.Contains("drank one: SlimePotion 2; on the drinker: Stun(Potion SlimePotion)\n", text);
             Assert.Contains("after 0.5 s: bottle at x 1.5\n", text);
             Assert.Contains("after 1.5 s: bottle gone True, product at x 3.0\n", text);
+            Assert.Contains("burst on the slime (twice) and the player: slime Stun(Potion SlimePotion), received 1; player []\n", text);
         }
 
         [Fact]
@@ -138,7 +139,9 @@ namespace TalviNex.Tests
         [Fact]
         public void AListVariableJoinsItsLocalizedStringsWithItsSeparatorInsideTheText()
         {
-            Assert.Contains("Bring an apple and a gem to the shop.\n", Run("deliverylists"));
+            var text = Run("deliverylists");
+            Assert.Contains("Bring an apple and a gem to the shop.\n", text);
+            Assert.Contains("Wanted: 5 × an apple, 2 × a gem. Pays 100 × coins and 3 × witch coins.\n", text);
         }
     }
 }
