@@ -149,5 +149,17 @@ namespace TalviNex.Tests
                 $"gift, then level up: Anna out False, {greeted}, Anna level 1 talks left 1, Bob level 0, festival hours 1.5" },
                 Run("storyactions").Split('\n').Where(l => l.Contains(": Anna out")).ToArray());
         }
+
+        [Fact]
+        public void StoreRefreshActionsRestockOnlyWhenTheMerchantsConditionHolds()
+        {
+            Assert.Equal(new[] {
+                "buy 4 Herb at 10: done, buy 1 Gem at 160: done -> stock Herb x1",
+                "refresh Bram's catalogue (no such actor): stock Herb x1",
+                "refresh Anna's catalogue, restock condition false: stock Herb x1",
+                "refresh Anna's catalogue, restock condition true: stock Herb x5, Gem x1",
+                "buy 5 Herb at 10: done -> stock Gem x1",
+                "refresh the whole store: stock Gem x1, Herb x5" }, Run("storeactions").TrimEnd().Split('\n'));
+        }
     }
 }

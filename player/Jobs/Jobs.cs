@@ -181,6 +181,7 @@ namespace TalviNex.Player
             ["triggers"] = TriggersJob.Run,
             ["levelactions"] = LevelActionsJob.Run,
             ["storyactions"] = StoryActionsJob.Run,
+            ["storeactions"] = StoreActionsJob.Run,
             ["storage"] = StorageJob.Run,
             ["displaytable"] = DisplayTableJob.Run,
             ["itemuse"] = ItemUseJob.Run,
