@@ -173,6 +173,11 @@ namespace TalviNex.Player
             ["quickslots"] = QuickSlotsJob.Run,
             ["console"] = ConsoleJob.Run,
             ["questread"] = QuestReadJob.Run,
+            ["workbenchstats"] = WorkbenchStatsJob.Run,
+            ["devhelpers"] = DevHelpersJob.Run,
+            ["itemgrid"] = ItemGridJob.Run,
+            ["wishlistoutput"] = WishListOutputJob.Run,
+            ["wishlistingredients"] = WishListIngredientsJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
@@ -189,6 +194,11 @@ namespace TalviNex.Player
             ["dropper"] = DropperJob.Run,
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,
+            ["notifications"] = NotificationsJob.Run,
+            ["deliverypage"] = DeliveryPageJob.Run,
+            ["noticeboardui"] = NoticeBoardUIJob.Run,
+            ["minimap"] = MiniMapJob.Run,
+            ["potionselector"] = PotionSelectorJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
