@@ -161,5 +161,34 @@ namespace TalviNex.Tests
                 "buy 5 Herb at 10: done -> stock Gem x1",
                 "refresh the whole store: stock Gem x1, Herb x5" }, Run("storeactions").TrimEnd().Split('\n'));
         }
+
+        [Fact]
+        public void AGateCarriesAnotherTravellerWithoutCountingAUseOrMovingTheEscapeExit()
+        {
+            GatesJob.Setup();
+            var exitBefore = MonoGate.LastPassedGateExitName;
+            var cart = new GameObject("Cart", typeof(GateUser));
+            Object.DontDestroyOnLoad(cart);
+            Object.FindObjectOfType<MonoGate>().Pass(cart);
+            PlayerLoopRunner.RunFrames(240);
+            Assert.Equal("Forest", cart.scene.name);
+            Assert.Equal(new Vector3(8, 2), cart.transform.position);
+            Assert.False(GateUsageDataHandler.IsUnlocked("VillageForest"));
+            Assert.Equal(0, GateUsageDataHandler.GetUseCount("VillageForest_A"));
+            Assert.Equal(exitBefore, MonoGate.LastPassedGateExitName);
+        }
+
+        [Fact]
+        public void ALevelsPlayerOnlyEventsIgnoreOtherTravellers()
+        {
+            LevelActionsJob.Setup();
+            var cat = new GameObject("Cat");
+            Object.DontDestroyOnLoad(cat);
+            GameplayIngredients.Callable.Call(LevelActionsJob.Door, cat);
+            PlayerLoopRunner.RunSeconds(4);
+            PauseController.ForceResume();
+            Assert.Equal(new Vector3(2, 3), cat.transform.position);
+            Assert.EndsWith("enabled actions [Action,Pause]", LevelActionsJob.State());
+        }
     }
 }
