@@ -190,5 +190,27 @@ namespace TalviNex.Tests
             Assert.Equal(new Vector3(2, 3), cat.transform.position);
             Assert.EndsWith("enabled actions [Action,Pause]", LevelActionsJob.State());
         }
+
+        [Fact]
+        public void TheFirstPoolSelectorWhoseConditionHoldsChoosesThePoolOtherwiseTheZonesOwn()
+        {
+            FishingJob.Setup();
+            TalviNex.Time.TimeManager.SetCurrentHourAndMinute(12, 0);
+            PixelCrushers.DialogueSystem.DialogueLua.SetVariable("Storm", false);
+            FishPoolAsset Pool(string name, FishDataAsset fish) => Rows.Asset<FishPoolAsset>(name, "_fishDataPool", new object[] { Rows.Make<FishPoolElement>("_fishData", fish, "_useFixedProbability", true, "_fixedProbability", 1f) });
+            var go = new GameObject("Lake", typeof(BoxCollider2D));
+            go.SetActive(false);
+            var storm = new GameObject("Storm");
+            storm.transform.SetParent(go.transform);
+            Rows.Set(storm.AddComponent<FishPoolSelector_LuaCondition>(), "_luaCondition", "Variable[\"Storm\"] == true");
+            Rows.Set(storm.GetComponent<FishPoolSelector_LuaCondition>(), "_pool", Pool("Junk", FishingJob.Boot_));
+            var lake = go.AddComponent<FishingZone>();
+            Rows.Set(lake, "_defaultFishPool", Pool("Carps", FishingJob.Carp));
+            go.SetActive(true);
+            string Casts() => string.Join(",", Enumerable.Range(0, 4).Select(_ => lake.GetRandomFish(Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo.None)is Fish f ? ((FishDataAsset)f.Data).name : "none"));
+            Assert.Equal("Carp,Carp,Carp,Carp", Casts());
+            PixelCrushers.DialogueSystem.DialogueLua.SetVariable("Storm", true);
+            Assert.Equal("OldBoot,OldBoot,OldBoot,OldBoot", Casts());
+        }
     }
 }
