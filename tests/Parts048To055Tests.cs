@@ -212,5 +212,17 @@ namespace TalviNex.Tests
             PixelCrushers.DialogueSystem.DialogueLua.SetVariable("Storm", true);
             Assert.Equal("OldBoot,OldBoot,OldBoot,OldBoot", Casts());
         }
+
+        [Fact]
+        public void ClearingAllNotificationsDropsTheQueuedMessages()
+        {
+            NotificationsJob.Setup();
+            foreach (var text in new[] { "Bag is full", "Mail arrived", "Door locked" })
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(text));
+            NotificationsJob.Watch(0.3f);
+            EffectActionsJob.Wired<ClearAllNotificationAction>().Execute();
+            NotificationsJob.Watch(4f);
+            Assert.Equal(new[] { "Bag is full" }, NotificationsJob.Shown);
+        }
     }
 }
