@@ -224,5 +224,20 @@ namespace TalviNex.Tests
             NotificationsJob.Watch(4f);
             Assert.Equal(new[] { "Bag is full" }, NotificationsJob.Shown);
         }
+
+        [Fact]
+        public void AnEntitysTimeOfDayGradientFollowsItsPresetTypeAndIsTurnedOffWithoutAPreset()
+        {
+            VfxJob.Setup();
+            var preset = Rows.Asset<TalviNex.EntityEnvironmentVFX.Data.GameTimeGradientPreset>("Forest", "DayTimeTexture", new Texture2D(4, 1), "NightTimeTexture", new Texture2D(8, 1));
+            VfxJob.Ellie.LightingGameTimeGradientPreset = preset;
+            VfxJob.Ellie.UseLightingGameTimeGradientPreset = true;
+            string Gradient() { PlayerLoopRunner.RunFrames(1); return VfxJob.Block(VfxJob.Body, "_LightingGameTimeGradientTex", "_UseLightingGameTimeGradientTex"); }
+            Assert.Equal("_LightingGameTimeGradientTex 4x1, _UseLightingGameTimeGradientTex 1", Gradient());
+            VfxJob.Ellie.LightingGameTimeGradientType = TalviNex.EntityEnvironmentVFX.Data.GameTimeGradientType.NightTime;
+            Assert.Equal("_LightingGameTimeGradientTex 8x1, _UseLightingGameTimeGradientTex 1", Gradient());
+            VfxJob.Ellie.LightingGameTimeGradientPreset = null;
+            Assert.EndsWith("_UseLightingGameTimeGradientTex 0", Gradient());
+        }
     }
 }
