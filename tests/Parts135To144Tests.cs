@@ -71,5 +71,18 @@ namespace TalviNex.Tests
             Assert.StartsWith("open True, theme 0 available True, slots [>SlimePotion_Name 3 Normal, HealPotion_Name 0 Disabled, -]", PotionSelectorJob.State());
             PotionSelectorJob.Press("escape");
         }
+
+        [Fact]
+        public void ReformSpendsTheVariantsDyeAndSwapsTheItemOnlyForItsOwnVariants()
+        {
+            var text = Run("reformitem");
+            Assert.Contains("chair reformable: colour True, broomstick type False; dye False", text);
+            Assert.Contains("with 1 dye: Chair -> RedChair: refused; bag Chair x1, Dye x1", text);
+            Assert.Contains("with 3 dye: Chair -> RedChair: reformed into RedChair; bag RedChair x1, Dye x1", text);
+            Assert.Contains("not a variant: RedChair -> Dye: refused", text);
+            Assert.Contains("back to the source: RedChair -> Chair: reformed into Chair; bag Chair x1", text);
+            Assert.Contains("tutorial (blue chair): chair reformable False", text);
+            Assert.Contains("tutorial (chair), no dye: Chair -> BlueChair: reformed into BlueChair; bag BlueChair x1", text);
+        }
     }
 }

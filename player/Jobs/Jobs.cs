@@ -175,6 +175,7 @@ namespace TalviNex.Player
             ["questread"] = QuestReadJob.Run,
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
+            ["reformitem"] = ReformItemJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
