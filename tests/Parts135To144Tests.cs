@@ -84,5 +84,15 @@ namespace TalviNex.Tests
             Assert.Contains("tutorial (blue chair): chair reformable False", text);
             Assert.Contains("tutorial (chair), no dye: Chair -> BlueChair: reformed into BlueChair; bag BlueChair x1", text);
         }
+
+        [Fact]
+        public void KeywordNotesListAcquiredKeywordsOldestFirstAndMarkOneReadWhenTheCursorLeavesIt()
+        {
+            var text = Run("keywordnotes");
+            Assert.Contains("nothing acquired: list [], information hidden, no keyword mark True", text);
+            Assert.Contains("two acquired: list [>OldMap (keyword) (new), Moonstone (keyword) (new)], information OldMap (keyword), no keyword mark False", text);
+            Assert.Contains("second selected: list [OldMap (keyword), >Moonstone (keyword) (new)], information Moonstone (keyword)", text);
+            Assert.Contains("newest first: list [Moonstone (keyword) (new), >OldMap (keyword)], information OldMap (keyword)", text);
+        }
     }
 }

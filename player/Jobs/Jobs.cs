@@ -176,6 +176,7 @@ namespace TalviNex.Player
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
             ["reformitem"] = ReformItemJob.Run,
+            ["keywordnotes"] = KeywordNotesJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,

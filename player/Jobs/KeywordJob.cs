@@ -15,7 +15,7 @@ namespace TalviNex.Player
 {
     public static class KeywordJob
     {
-        static KeywordData Data(int id, string name, KeywordCategory category, params int[] relatedActors)
+        public static KeywordData Data(int id, string name, KeywordCategory category, params int[] relatedActors)
         {
             LocalizationSettings.RegisterString("Keyword", name, name + " (keyword)");
             var data = Rows.Asset<KeywordData>(name, "Id", id, "Category", category, "Name", new LocalizedString("Keyword", name),
