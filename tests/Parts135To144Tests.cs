@@ -94,5 +94,25 @@ namespace TalviNex.Tests
             Assert.Contains("second selected: list [OldMap (keyword), >Moonstone (keyword) (new)], information Moonstone (keyword)", text);
             Assert.Contains("newest first: list [Moonstone (keyword) (new), >OldMap (keyword)], information OldMap (keyword)", text);
         }
+
+        [Fact]
+        public void RandomStockDrawsDistinctGoodsOnceAndLoadsTheSavedDrawBack()
+        {
+            var text = Run("randomstock");
+            Assert.Matches(@"created: sells True, weekly \[(Gem x2|Herb x4|Shell x3), (Gem x2|Herb x4|Shell x3)\], listed \[\w+, \w+\]", text);
+            Assert.Contains("created again: same True", text);
+            Assert.Contains("saved: Anna_Store_Weekly True", text);
+            Assert.Contains("destroyed: sells False, no weekly collection", text);
+            Assert.Contains("as drawn True", text);
+        }
+
+        [Fact]
+        public void ARandomDrawLargerThanItsPoolSellsEachGoodOnce()
+        {
+            RandomStockJob.Setup();
+            Rows.Set(RandomStockJob.Weekly, "_drawCount", 5);
+            MerchantJob.Anna.CreateDynamicCatalog();
+            Assert.Equal("sells True, weekly [Gem x2, Herb x4, Shell x3], listed [Herb, Gem, Shell]", RandomStockJob.Stock());
+        }
     }
 }

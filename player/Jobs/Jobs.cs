@@ -177,6 +177,7 @@ namespace TalviNex.Player
             ["potionselector"] = PotionSelectorJob.Run,
             ["reformitem"] = ReformItemJob.Run,
             ["keywordnotes"] = KeywordNotesJob.Run,
+            ["randomstock"] = RandomStockJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
