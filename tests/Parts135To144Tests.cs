@@ -114,5 +114,14 @@ namespace TalviNex.Tests
             MerchantJob.Anna.CreateDynamicCatalog();
             Assert.Equal("sells True, weekly [Gem x2, Herb x4, Shell x3], listed [Herb, Gem, Shell]", RandomStockJob.Stock());
         }
+
+        [Fact]
+        public void BrewedWishShowsWhatIsStillWantedAndTheApplySetsOrRemovesTheWish()
+        {
+            var text = Run("wishlistpopup");
+            Assert.Contains("3 wanted, 1 brewed: wanted ×3, still wanted ×2; paused True; wish list 3; closed for [] -> applied and closed: no popup; paused False; wish list 2; closed for [SleepPotion]", text);
+            Assert.Contains("1 wanted, 1 brewed: wanted ×1, complete; paused True; wish list 1; closed for [] -> applied and closed: no popup; paused False; wish list none; closed for [SleepPotion]", text);
+            Assert.Contains("not wanted: no popup; paused False; wish list none; closed for [SleepPotion]", text);
+        }
     }
 }

@@ -178,6 +178,7 @@ namespace TalviNex.Player
             ["reformitem"] = ReformItemJob.Run,
             ["keywordnotes"] = KeywordNotesJob.Run,
             ["randomstock"] = RandomStockJob.Run,
+            ["wishlistpopup"] = WishListPopupJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
