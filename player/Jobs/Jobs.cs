@@ -179,6 +179,11 @@ namespace TalviNex.Player
             ["keywordnotes"] = KeywordNotesJob.Run,
             ["randomstock"] = RandomStockJob.Run,
             ["wishlistpopup"] = WishListPopupJob.Run,
+            ["workbenchstats"] = WorkbenchStatsJob.Run,
+            ["devhelpers"] = DevHelpersJob.Run,
+            ["itemgrid"] = ItemGridJob.Run,
+            ["wishlistoutput"] = WishListOutputJob.Run,
+            ["wishlistingredients"] = WishListIngredientsJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
@@ -196,6 +201,8 @@ namespace TalviNex.Player
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,
+            ["minimap"] = MiniMapJob.Run,
+            ["potionselector"] = PotionSelectorJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
