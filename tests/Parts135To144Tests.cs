@@ -123,5 +123,14 @@ namespace TalviNex.Tests
             Assert.Contains("1 wanted, 1 brewed: wanted ×1, complete; paused True; wish list 1; closed for [] -> applied and closed: no popup; paused False; wish list none; closed for [SleepPotion]", text);
             Assert.Contains("not wanted: no popup; paused False; wish list none; closed for [SleepPotion]", text);
         }
+
+        [Fact]
+        public void SavesWithoutMetadataAreExtractedAfterTheConfirmWithProgressAndCompletion()
+        {
+            var text = Run("metadataextraction");
+            Assert.Contains("asked: popup open, confirm shown True, gauge visible False", text);
+            Assert.Contains("gauge visible True 0.5 '1 / 2' -> popup open, confirm shown False, gauge visible True 1 'Done!' -> no popup", text);
+            Assert.Contains("listed: found True, saves without metadata 0", text);
+        }
     }
 }

@@ -179,6 +179,7 @@ namespace TalviNex.Player
             ["keywordnotes"] = KeywordNotesJob.Run,
             ["randomstock"] = RandomStockJob.Run,
             ["wishlistpopup"] = WishListPopupJob.Run,
+            ["metadataextraction"] = MetadataExtractionJob.Run,
             ["workbenchstats"] = WorkbenchStatsJob.Run,
             ["devhelpers"] = DevHelpersJob.Run,
             ["itemgrid"] = ItemGridJob.Run,

@@ -37,6 +37,9 @@ namespace TalviNex.Save.Utility
                 }
 
                 Count++;
+                // Done as soon as the last save is written, before its step ends: the extraction popup's loop
+                // shows completion when the handler reports done while it still steps it.
+                IsDone = Count >= _files.Count;
                 yield return null;
             }
 
