@@ -15,6 +15,14 @@ namespace TalviNex.Tests
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         [Fact]
+        public void ABlackboardKeepsItsDollarVariablesAndListsThroughASaveButNotItsStrings()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("blackboardsave", new string[0], new StringReader(""), output));
+            Assert.Contains("the save loaded (the level built anew): $Visits 3, $Buckets [True, False], $Name Old well, Mood 7", output.ToString());
+        }
+
+        [Fact]
         public void ASavedSessionLoadsBackWhatWasSaved()
         {
             var (loaded, _) = SaveJob.SaveAndLoad(TitleScene.Version);

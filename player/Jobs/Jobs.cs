@@ -81,6 +81,7 @@ namespace TalviNex.Player
             ["selectors"] = SelectorsJob.Run,
             ["swim"] = SwimJob.Run,
             ["save"] = SaveJob.Run,
+            ["blackboardsave"] = BlackboardSaveJob.Run,
             ["teleport"] = TeleportJob.Run,
             ["teleporttasks"] = TeleportTasksJob.Run,
             ["screensettings"] = ScreenSettingsJob.Run,
