@@ -80,6 +80,8 @@ namespace TalviNex.Player
             new IncreaseFatigueAction().InvokeAction(Stack(bag, Tonic), null);
             output.WriteLine($"tonic drunk: fatigue level {StatusLevelController.GetStatusLevel("Fatigue")}, {fatigue.CurrentValue}/{fatigue.MaxValue}; bag {Bag(bag)}");
             InventoryUtility.RemoveItem(bag, new ItemInfo(Stack(bag, Tonic).Item, 1));
+            // The level lives in a dialogue variable, which outlives a boot: back to none for what runs next.
+            PixelCrushers.DialogueSystem.DialogueLua.SetVariable("StatusLevel_Fatigue", 0);
 
             bag.AddItem(ItemsJob.Apple, 1);
             bag.AddItem(ItemsJob.Gem, 1);
