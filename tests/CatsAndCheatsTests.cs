@@ -172,6 +172,7 @@ namespace TalviNex.Tests
             Assert.Contains(": quick saves 1 (QuickSave_...)", text);
             Assert.Contains("cheats off, F9: clock 1000/2/9 06:3", text);
             Assert.Contains("cheats on, F9: clock 1000/2/3 14:0", text);
+            Assert.Contains("cheats on, F4: save list open False", text);
         }
 
         [Fact]
@@ -186,6 +187,17 @@ namespace TalviNex.Tests
             Assert.Contains("F5: debug text lines 5, speed x1 (MoveSpeed 2), clock 1000/2/4 02:00:03", text);
             Assert.Contains("Player Z: 0.5 | <Pause> |", text);
             Assert.Contains("|   Current: UI |", text);
+        }
+
+        [Fact]
+        public void TheAdoptedCatPlaysTheFirstOneOffEventWhoseConditionHoldsOncePerDay()
+        {
+            var text = Run("catevents");
+            Assert.Contains("day 1, 10:00, no bed, Milo level 3 not max: schedule WaitForPlayer, at (0, 0) under AdoptedCatSpawner", text);
+            Assert.Contains("day 2, 07:00: schedule SleepOnBed, at (3, 1.4375) under CatBed", text);
+            Assert.Contains("day 3, 07:00: schedule FetchItem, at (6, 2) under AdoptedCatSpawner; dropped: 1 Tuna at (6, 2)", text);
+            Assert.Contains("saved, cleared and loaded: FetchItem played 1000/1/4 07:00:00, UseBed played 1000/1/3 07:00:00, WaitingPlayer played 1000/1/2 10:00:00", text);
+            Assert.Contains("same day (no bed in the new room): schedule WaitForPlayer", text);
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace TalviNex.Player
                 {
                     var controller = go.AddComponent<CatController>();
                     Rows.Set(controller, "_catDataAsset", asset);
+                    Rows.Set(controller, "<CatFSMOwner>k__BackingField", go.AddComponent<global::NodeCanvas.StateMachines.FSMOwner>());
                     Player.Setup.Fill(controller, 1);
                     controller.CatFSMOwner.blackboard.AddVariable("FirstCatScheduleFSM", typeof(global::NodeCanvas.StateMachines.FSM));
                 });

@@ -90,6 +90,7 @@ namespace TalviNex.Player
             ["spawner"] = SpawnerJob.Run,
             ["cats"] = CatsJob.Run,
             ["catadopt"] = CatAdoptJob.Run,
+            ["catevents"] = CatEventsJob.Run,
             ["cattasks"] = CatTasksJob.Run,
             ["npcplaces"] = NpcPlacesJob.Run,
             ["pathmove"] = PathMoveJob.Run,

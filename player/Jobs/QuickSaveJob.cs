@@ -1,5 +1,5 @@
 // J21 (013): the debug save keys: with the cheats enabled, F5 quick-saves the session (a "QuickSave_" file) and F9
-// loads the newest quick save back; with the cheats off both keys do nothing.
+// loads the newest quick save back; with the cheats off both keys do nothing. F4 (the save list) is compiled out here.
 using System.IO;
 using System.Linq;
 using TalviNex.Cheat;
@@ -29,6 +29,8 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1);
         }
 
+        static object Setup_Get(object target, string field) => TalviNex.Player.Setup.Get(target, field);
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -46,6 +48,11 @@ namespace TalviNex.Player
             Press(KeyCode.F9);
             PlayerLoopRunner.RunSeconds(2);
             output.WriteLine($"cheats on, F9: clock {TimeManager.CurrentTime}");
+            // The F4 save list reads its key only in editor and development builds (#if UNITY_EDITOR || DEVELOPMENT_BUILD);
+            // the player is neither, so F4 leaves it closed even with the cheats on.
+            var menu = GameplayIngredients.Manager.Get<DebugSaveLoadMenu>();
+            Press(KeyCode.F4);
+            output.WriteLine($"cheats on, F4: save list open {Setup_Get(menu, "_isOpen")}");
             CheatController.Enable = false;
             return 0;
         }
