@@ -1,7 +1,8 @@
 // J11 (011): the village cats: each unlocked zone rolls an active and a hiding cat, a bowl with food some cat loves or
 // likes brings that cat (it eats: friendship action, preferred food recorded), the garden gets a befriended cat; food fed
 // through Lua; the cat data and the spawns saved and loaded; in the village scene the cats sit at their zone's spots and
-// the hiding ones leave a trace until the player looks.
+// the hiding ones leave a trace until the player looks; zone B's bowl shows the cat that ate once, then opens its page,
+// and milk put in it brings the cat that likes milk.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -74,6 +75,10 @@ namespace TalviNex.Player
                     Rows.Set(controller, "_catDataAsset", asset);
                     Rows.Set(controller, "<CatFSMOwner>k__BackingField", go.AddComponent<global::NodeCanvas.StateMachines.FSMOwner>());
                     Player.Setup.Fill(controller, 1);
+                    var voice = controller.CatAudioController.gameObject;
+                    var priority = UIJobs.Add<AudioControl.PriorityAudioPlayer>(voice, "_priorityDictionary", new AudioControl.StringPrioritySerializableDictionary());
+                    Rows.Set(priority, "_locationalAudioPlayer", voice.GetComponent<AudioControl.LocationalAudioPlayer>());
+                    Rows.Set(controller.CatAudioController, "_priorityAudioPlayer", priority);
                     controller.CatFSMOwner.blackboard.AddVariable("FirstCatScheduleFSM", typeof(global::NodeCanvas.StateMachines.FSM));
                 });
                 UnityEngine.AddressableAssets.Addressables.Register("Cats/" + asset.ID, prefab);
@@ -113,6 +118,28 @@ namespace TalviNex.Player
         public static string Village() => string.Join(", ", Object.FindObjectsOfType<CatController>().Where(c => c.gameObject.scene.name == "Village")
             .OrderBy(c => c.transform.position.x).Select(c => $"{c.name} at {c.transform.position.x}")) +
             "; traces: " + string.Join(", ", Object.FindObjectsOfType<CatHideSpawner>().Where(h => ((Component)Player.Setup.Get(h, "_catTraceSpriteRenderer")).gameObject.activeSelf).Select(h => $"{h.CatDataAsset.ID} at {h.transform.position.x}"));
+
+        public static CatBowl Bowl(Zone zone, out int[] seen, out int[] opened)
+        {
+            var go = new GameObject("Bowl" + zone);
+            go.SetActive(false);
+            var bowl = go.AddComponent<CatBowl>();
+            Rows.Set(bowl, "_villageZone", zone);
+            Player.Setup.Fill(bowl, 1);
+            int[] s = { 0 }, o = { 0 };
+            ((UnityEngine.Events.UnityEvent)Player.Setup.Get(bowl, "_onCheckSpawnedCat")).AddListener(() => s[0]++);
+            ((UnityEngine.Events.UnityEvent)Player.Setup.Get(bowl, "_onOpenUI")).AddListener(() => o[0]++);
+            seen = s;
+            opened = o;
+            go.SetActive(true);
+            return bowl;
+        }
+
+        public static string Bowl(CatBowl bowl)
+        {
+            bool On(string field) => ((GameObject)Player.Setup.Get(bowl, field)).activeSelf;
+            return $"food {On("_foodSpriteRendererObject")}, empty {On("_emptySpriteRendererObject")}, cat effect {On("_spawnedEffectSpriteRendererObject")}, loving {On("_lovingFoodEmoticon")}, like {On("_likeFoodEmiticon")}";
+        }
 
         static GlobalVariableMetadata Unlocked(bool value) => new GlobalVariableMetadata { Use = true, InitialValue = new GlobalVariableData { ValueType = GlobalVariableData.Type.Boolean, BoolValue = value } };
 
@@ -160,6 +187,17 @@ namespace TalviNex.Player
             foreach (var hide in Object.FindObjectsOfType<CatHideSpawner>().Where(h => h.CatDataAsset != null)) hide.SpawnAtInteract();
             PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"the player looks at the traces: {Village()}; Bori hiding {CatDataManager.GetCatData("Bori").IsHiding}");
+            // Zone B's bowl: the cat that ate shows on the first look, then the bowl's page opens; milk put in brings the cat that likes it.
+            var bowl = Bowl(Zone.B, out var seen, out var opened);
+            output.WriteLine("bowl B: " + Bowl(bowl));
+            bowl.InvokeBowlOnInteractEvent();
+            bowl.InvokeBowlOnInteractEvent();
+            output.WriteLine($"looked twice: the cat shown {seen[0]}, the page opened {opened[0]}, spawned {Spawns.CatSpawnDataWithVillage[Zone.B].SpawnedCatBowlData.IsSpawned}");
+            bowl.ReceiveFish(new[] { new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(InventorySystemManager.CreateItem(Milk), 0), new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(InventorySystemManager.CreateItem(Milk), 1) });
+            Run(Spawns.ResetSpawnData());
+            bowl.gameObject.SetActive(false);
+            bowl.gameObject.SetActive(true);
+            output.WriteLine("milk put in, next roll:\n" + Zones().Split('\n')[1] + "\nbowl B: " + Bowl(bowl));
             return 0;
         }
     }
