@@ -189,6 +189,10 @@ namespace TalviNex.Tests
             Assert.Contains("F5: debug text lines 5, speed x1 (MoveSpeed 2), clock 1000/2/4 02:00:03", text);
             Assert.Contains("Player Z: 0.5 | <Pause> |", text);
             Assert.Contains("|   Current: UI |", text);
+            Assert.Contains("F10: alpha 1, map UI, log: [", text);
+            Assert.Contains(") Bench / Bench | [", text);
+            Assert.Contains("F10 again: alpha 0, text ''", text);
+            Assert.Contains("F2: encyclopedia drawer shown True, cursor visible True; F2 again: shown False, cursor visible False", text);
         }
 
         [Fact]

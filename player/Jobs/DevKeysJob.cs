@@ -1,6 +1,7 @@
 // J22 (013, 003): the developer hotkeys, all dead while CheatController.Enable is off: F3 cycles the debug text
 // (clocks and the player's depth, then the pause stacks, action maps and HUD counts), holding V multiplies the speed
-// group by the cheat's speed, F5 jumps the clock to the forced-sleep time.
+// group by the cheat's speed, F5 jumps the clock to the forced-sleep time, F10 shows and hides the pause/resume call log,
+// F2 opens the encyclopedia drawer (its IMGUI buttons are not drawn here) and shows the cursor.
 using System.IO;
 using TalviNex.Cheat;
 using TalviNex.Cheat.Command;
@@ -59,6 +60,36 @@ namespace TalviNex.Player
             return text + "\nF5: " + State();
         }
 
+        /// <summary>F10 with the cheats on: the pause and resume calls' log shows (under the UI action map), and hides again.</summary>
+        public static string PauseLog()
+        {
+            var go = new GameObject("PauseResumeCallStack");
+            go.SetActive(false);
+            var ui = (PauseResumeCallStackUI)Player.Setup.Fill(go.AddComponent<PauseResumeCallStackUI>(), 1);
+            go.SetActive(true);
+            var info = new PauseResumeExecuteInfo("Bench", "Bench");
+            PauseController.Pause(PauseType.Input, info);
+            PauseController.Resume(PauseType.Input, info);
+            var text = (TextMeshProUGUI)Player.Setup.Get(ui, "_debugText");
+            var group = (CanvasGroup)Player.Setup.Get(ui, "_canvasGroup");
+            Key(KeyCode.F10, true);
+            Key(KeyCode.F10, false);
+            var shown = $"F10: alpha {group.alpha}, map {GameInputManager.PlayerInput.currentActionMap?.name}, log: {text.text.Replace("\n", " | ")}";
+            Key(KeyCode.F10, true);
+            Key(KeyCode.F10, false);
+            shown += $"\nF10 again: alpha {group.alpha}, text '{text.text}'";
+            var drawer = new GameObject("EncyclopediaDebug").AddComponent<EncyclopediaDebugDrawer>();
+            Cursor.visible = false;
+            Key(KeyCode.F2, true);
+            Key(KeyCode.F2, false);
+            shown += $"\nF2: encyclopedia drawer shown {Player.Setup.Get(drawer, "_show")}, cursor visible {Cursor.visible}";
+            Key(KeyCode.F2, true);
+            Key(KeyCode.F2, false);
+            shown += $"; F2 again: shown {Player.Setup.Get(drawer, "_show")}, cursor visible {Cursor.visible}";
+            Cursor.visible = true;
+            return shown;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -69,6 +100,7 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(2);
 
             output.WriteLine("F3 again:" + Text.text.Replace("\n", " | "));
+            output.WriteLine(PauseLog());
             CheatController.Enable = false;
             return 0;
         }
