@@ -92,6 +92,8 @@ namespace TalviNex.Tests
             Assert.Contains("08:32 (shop loaded) baker at Shop 1; in a loaded scene: Shop x 1 under Root", text);
             Assert.Contains("09:00 baker at Shop 4", text);
             Assert.Contains("18:30 (night: home) baker at Village 10; in a loaded scene: no", text);
+            Assert.Contains("schedule choice saved as [0, 0], changed to [1, 1], loaded: [0, 0]", text);
+            Assert.Contains("(scene changes seen 1) and the baker at x 7 leaves it: baker at Shop 7", text);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 // J13 (012): where a scheduled villager is while the player is elsewhere: each game minute the estimate moves its last
 // position toward the schedule's goal (through the gate to the next scene), and when the scene it is in is loaded the
-// villager is spawned there, on its path.
+// villager is spawned there, on its path; the chosen schedules are saved, and a villager removed from its scene hands its
+// place back to its selector.
 using System.IO;
 using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;
@@ -77,6 +78,30 @@ namespace TalviNex.Player
             At(9, 0);
             Object.Destroy(GameObject.Find("NPC_Baker"));
             At(18, 30, " (night: home)");
+            // The selector stands in the Gameplay scene: its saver keeps the chosen schedules under its unique ID, and a villager
+            // removed from a loaded scene hands its place back to it; the player's scene change is seen once.
+            SceneManager.MoveGameObjectToScene(Baker.gameObject, SceneManager.CreateScene("Gameplay"));
+            var saver = Baker.gameObject.AddComponent<SelectedScheduleSaver>();
+            PlayerLoopRunner.RunFrames(1);
+            saver.Save();
+            Baker.SelectedScheduleIndex = new System.Collections.Generic.List<int> { 1, 1 };
+            saver.Load();
+            output.WriteLine($"schedule choice saved as [0, 0], changed to [1, 1], loaded: [{string.Join(", ", Baker.SelectedScheduleIndex)}]");
+            var ellie = new GameObject("Ellie");
+            var moves = 0;
+            var watcher = new GameObject("MoveSceneEvent").AddComponent<MoveSceneEvent>();
+            watcher.Player = ellie;
+            watcher.OnCharacterMoveSuccess.AddListener(() => moves++);
+            var baker = new GameObject("NPC_Baker");
+            baker.AddComponent<DestroyedPositionApplier>();
+            var shop = SceneManager.GetSceneByName("Shop");
+            SceneManager.MoveGameObjectToScene(baker, shop);
+            baker.transform.position = new Vector3(7, 0, 0);
+            PlayerLoopRunner.RunFrames(2);
+            SceneManager.MoveGameObjectToScene(ellie, shop);
+            baker.SetActive(false);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"the player walks into the shop (scene changes seen {moves}) and the baker at x 7 leaves it: baker at {Where()}");
             return 0;
         }
     }
