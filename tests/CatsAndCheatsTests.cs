@@ -209,6 +209,30 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AOneOffEventOfAnotherLetterTimeDoesNotPlayInTheScheduledScene()
+        {
+            CatEventsJob.Setup();
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("LivingRoom", scene =>
+            {
+                var go = new UnityEngine.GameObject("AdoptedCatSpawner");
+                go.SetActive(false);
+                var spawner = go.AddComponent<AdoptedCatSpawner>();
+                Rows.Set(spawner, "_sceneName", "LivingRoom");
+                var controller = go.AddComponent<OneTimeCatScheduleController>();
+                Rows.Set(controller, "_adoptedCatSpawner", spawner);
+                var wander = UnityEngine.ScriptableObject.CreateInstance<global::NodeCanvas.StateMachines.FSM>();
+                wander.name = "Wander";
+                Rows.Set(controller, "_defaultSchedule", wander);
+                controller.OneTimeSchedules = new IOneTimeCatSchedule[] { Rows.Make<WaitingPlayerOneTimeCatSchedule>("<LetterTime>k__BackingField", "Night", "<AdoptedCatSpawner>k__BackingField", spawner) };
+                go.SetActive(true);
+            });
+            UnityEngine.SceneManagement.SceneManager.LoadScene("LivingRoom", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+            UnityEngine.PlayerLoopRunner.RunFrames(3);
+            Assert.StartsWith("schedule Wander, at (0, 0)", CatEventsJob.Cat());
+            Assert.False(OneTimeScheduleSharedData.TryGetIsPlayedScheduleValue(typeof(WaitingPlayerOneTimeCatSchedule).ToString(), out var played) && played);
+        }
+
+        [Fact]
         public void TheAdoptedCatsBowlOnlyMarksItSpawnedAndLeavesTheZoneToOthers()
         {
             CatsJob.Setup();
