@@ -28,6 +28,7 @@ namespace TalviNex.Tests
             Assert.Contains("loaded (same as saved: True)", text);
             Assert.Contains("village: Milo at 2, Nabi at 11; traces: Bori at 3, Luna at 13", text);
             Assert.Contains("the player looks at the traces: Milo at 2, Bori at 3, Nabi at 11, Luna at 13; traces: ; Bori hiding False", text);
+            Assert.Contains("garden scene: Coco at 20", text);
             Assert.Contains("bowl B: food False, empty True, cat effect True, loving True, like False\nlooked twice: the cat shown 1, the page opened 1, spawned False", text.Replace("\r", ""));
             Assert.Contains("zone B: active Luna, hiding Momo, bowl cat Luna (loving False, spawned True), bowl food -\nbowl B: food False, empty True, cat effect True, loving False, like True", text.Replace("\r", ""));
         }

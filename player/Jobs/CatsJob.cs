@@ -1,7 +1,7 @@
 // J11 (011): the village cats: each unlocked zone rolls an active and a hiding cat, a bowl with food some cat loves or
 // likes brings that cat (it eats: friendship action, preferred food recorded), the garden gets a befriended cat; food fed
 // through Lua; the cat data and the spawns saved and loaded; in the village scene the cats sit at their zone's spots and
-// the hiding ones leave a trace until the player looks; zone B's bowl shows the cat that ate once, then opens its page,
+// the hiding ones leave a trace until the player looks, the garden's cat sits at the garden's spot; zone B's bowl shows the cat that ate once, then opens its page,
 // and milk put in it brings the cat that likes milk.
 using System.Collections;
 using System.IO;
@@ -187,6 +187,17 @@ namespace TalviNex.Player
             foreach (var hide in Object.FindObjectsOfType<CatHideSpawner>().Where(h => h.CatDataAsset != null)) hide.SpawnAtInteract();
             PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"the player looks at the traces: {Village()}; Bori hiding {CatDataManager.GetCatData("Bori").IsHiding}");
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Garden", scene =>
+            {
+                var spot = new GameObject("GardenSpot", typeof(SelectablePoint));
+                spot.SetActive(false);
+                spot.transform.position = new Vector3(20, 0, 0);
+                Rows.Set(spot.AddComponent<CatGardenSpawner>(), "<SelectableSpot>k__BackingField", spot.GetComponent<SelectablePoint>());
+                spot.SetActive(true);
+            });
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Garden", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine("garden scene: " + string.Join(", ", Object.FindObjectsOfType<CatController>().Where(c => c.gameObject.scene.name == "Garden").Select(c => $"{c.name} at {c.transform.position.x}")));
             // Zone B's bowl: the cat that ate shows on the first look, then the bowl's page opens; milk put in brings the cat that likes it.
             var bowl = Bowl(Zone.B, out var seen, out var opened);
             output.WriteLine("bowl B: " + Bowl(bowl));
