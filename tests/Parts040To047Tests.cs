@@ -140,6 +140,16 @@ namespace TalviNex.Tests
                 "loaded: OldMap contacts [5], updated True, acquired on 1000/3/7 09:01:30",
             }, KeywordJob.Run());
         }
+
+        [Fact]
+        public void AConversationClipHoldsTheTimelineAtItsEndUntilTheConversationEnds()
+        {
+            var output = new System.IO.StringWriter();
+            Assert.Equal(0, Jobs.Run("conversationtrack", new string[0], new System.IO.StringReader(""), output));
+            Assert.Contains("1.5 s: timeline at 2.0 (Playing), conversation Intro\n2 s later: timeline at 2.0 (Playing), conversation Intro\n" +
+                "conversation continued to its end, 0.5 s: timeline at 2.5 (Playing), conversation none\n", output.ToString());
+            Assert.Contains("(the last clip ends the timeline): timeline at 0.0 (Paused), conversation Outro", output.ToString());
+        }
             [Fact]
         public void DeliveriesBuildUpInTheClientsStashAndPayOnCompletion()
         {

@@ -110,6 +110,7 @@ namespace TalviNex.Player
             ["sequencer-items"] = SequencerJobs.Items,
             ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["keywords"] = KeywordJob.Run,
+            ["conversationtrack"] = ConversationTrackJob.Run,
             ["delivery"] = DeliveryJob.Run,
             ["luabridge"] = LuaBridgeJob.Run,
             ["potionquests"] = PotionQuestsJob.Run,
