@@ -189,5 +189,14 @@ namespace TalviNex.Tests
             Assert.Contains("02:00 baker at Village 0: follows counter holds, home passes [Baker]; in Shop holds; letter time Day holds, Evening..Dawn passes, 22:00..02:00 holds", text);
             Assert.Contains("night's schedule: Baker_Home", text);
         }
+    
+
+        [Fact]
+        public void SceneRoutesPassThroughTheConnectedScenesAndALevelsSceneIsItsRegion()
+        {
+            var text = Run("sceneroutes");
+            Assert.Contains("from Shop: route to Forest Shop > Village > Forest, to Island -; travel possible to Forest yes, Island no, Shop no", text);
+            Assert.Contains("in VillageLights at (-2.00, 8.00, 0.00): same region as Village yes, travel possible to Village no; nearest gate to Forest Forest at (0.00, 10.00, 0.00); route to Shop Village > Shop", text);
+        }
     }
 }
