@@ -1,0 +1,72 @@
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    // Issue 19: parts 123-134 (mailbox, delivery, manufacture and inventory pages, notice board, notifications).
+    public class MailboxAndInventoryPagesTests
+    {
+        public MailboxAndInventoryPagesTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void NotificationsShowMostUrgentFirstOneAtATimeAndVerifyDropsTheQueue()
+        {
+            var text = Run("notifications");
+            Assert.Contains("4.8 s: shown in order [Saving failed, Mail arrived, Bag is full], on screen now []", text);
+            Assert.Contains("a system message on the item path: False", text);
+            Assert.Contains("2 s later: on screen [], shown [Saving failed, Mail arrived, Bag is full, Quest accepted]", text);
+        }
+
+        // Setting messages tick on unscaled time: with the game paused they come and go while a system line stays frozen.
+        [Fact]
+        public void SettingMessagesRunWhileTheGameIsPausedAndSystemMessagesWait()
+        {
+            NotificationsJob.Setup();
+            try
+            {
+                UnityEngine.Time.timeScale = 0f;
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat("Mail arrived"));
+                NotificationCenter.Notify(NotificationPath.SettingSystemMessage, Priority.Default, new SystemMessageFormat("Key bound"));
+                NotificationsJob.Watch(2f, "_settingSystemNotificationPresenter");
+                Assert.Equal(new[] { "Key bound" }, NotificationsJob.Shown);
+                Assert.Equal("", NotificationsJob.Screen("_settingSystemNotificationPresenter"));
+                Assert.Equal("'Mail arrived' 0", NotificationsJob.Screen());
+            }
+            finally
+            {
+                UnityEngine.Time.timeScale = 1f;
+            }
+        }
+    
+        [Fact]
+        public void DeliveryPageStashesPartOfAKeptOrderCapsRowsAtWhatIsMissingAndCompletesIt()
+        {
+            var text = Run("deliverypage");
+            Assert.Contains("right x5 on twigs (cap 4, then wraps): rows Twig 0 (bag 5, stash 0/4)", text);
+            Assert.Contains("3 twigs handed in: bag twig 2, oil 2, stash twig 3, oil 0; rows Twig 0 (bag 2, stash 3/4)", text);
+            Assert.Contains("auto-fill: rows Twig 1 (bag 2, stash 3/4), Lamp oil 2 (bag 2, stash 0/2)", text);
+            Assert.Contains("completed: bag twig 1, oil 0, stash twig 4, oil 2; page open False; events [exit True]", text);
+            Assert.Contains("held submit short of the order: bag twig 4, oil 0, message 'Not enough to hand in', page open True", text);
+            Assert.Contains("closed: stash none; events [exit False]", text);
+        }
+    
+        [Fact]
+        public void NoticeBoardPageShowsPostsAndAcceptingAQuestGivesItAndTakesThePostOff()
+        {
+            var text = Run("noticeboardui");
+            Assert.Contains("opened: True; slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:HerbRequest", text);
+            Assert.Contains("the quest post selected: [Gather herbs | Mayor Holt | HerbRequest notice] icons [MayorPortrait, GoldIcon, FoodIcon]", text);
+            Assert.Contains("accepted: slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:-; herb quest Active in the journal True; board data level 1 (max 4): 1:LostCat, 2:Concert, 3:Bakery", text);
+            Assert.Contains("closed and reopened (no refill): slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:-", text);
+        }
+    }
+}
