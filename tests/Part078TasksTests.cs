@@ -198,5 +198,16 @@ namespace TalviNex.Tests
             Assert.Contains("from Shop: route to Forest Shop > Village > Forest, to Island -; travel possible to Forest yes, Island no, Shop no", text);
             Assert.Contains("in VillageLights at (-2.00, 8.00, 0.00): same region as Village yes, travel possible to Village no; nearest gate to Forest Forest at (0.00, 10.00, 0.00); route to Shop Village > Shop", text);
         }
+    
+
+        [Fact]
+        public void ACreatureRecognizesThePlayerByExposureAndLosesHerOutOfRange()
+        {
+            var text = Run("recognition");
+            Assert.Contains("0.3 s: aware of [Ellie 0.60 noticed, Lure 0.15 noticed]; graph waits in Idle", text);
+            Assert.Contains("0.6 s: aware of [Ellie 1.20 recognized, Lure 0.30 noticed]; graph done: Ellie FullRecognize at (2.00, 0.00), value 1.00", text);
+            Assert.Contains("Ellie walked off, 1 s later: aware of [Ellie 0.70 noticed, Lure 0.80 noticed]", text);
+            Assert.Contains("in the trap, foxes and slimes: Slime at (0.00, 0.00, 0.00), Fox at (1.00, 1.00, 0.00)", text);
+        }
     }
 }

@@ -36,6 +36,7 @@ namespace TalviNex.Player
             ["movement"] = MovementJob.Run,
             ["sceneroutes"] = SceneRoutesJob.Run,
             ["noise"] = NoiseJob.Run,
+            ["recognition"] = RecognitionJob.Run,
             ["fatigue"] = FatigueJob.Run,
             ["pause"] = PauseJob.Run,
             ["presentation"] = PresentationJob.Run,
