@@ -209,5 +209,18 @@ namespace TalviNex.Tests
             Assert.Contains("Ellie walked off, 1 s later: aware of [Ellie 0.70 noticed, Lure 0.80 noticed]", text);
             Assert.Contains("in the trap, foxes and slimes: Slime at (0.00, 0.00, 0.00), Fox at (1.00, 1.00, 0.00)", text);
         }
+    
+
+        [Fact]
+        public void EventMusicHoldsOffTheZonesUntilStoppedAndADialogueVariableIsComparedAndKept()
+        {
+            var text = Run("musictasks");
+            Assert.Contains("play Festival: Festival, 3 s later Festival", text);
+            Assert.Contains("pause: Festival (paused), 3 s later Festival (paused)", text);
+            Assert.Contains("resume: Festival, 3 s later Festival", text);
+            Assert.Contains("stop, zone music after: Village_Day, 3 s later Village_Day", text);
+            Assert.Contains("stop, nothing after: none, 3 s later Village_Day", text);
+            Assert.Contains("dialogue variable Visits == 2: holds, saved -1; == 3: passes, saved 3", text);
+        }
     }
 }

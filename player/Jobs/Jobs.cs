@@ -40,6 +40,7 @@ namespace TalviNex.Player
             ["fatigue"] = FatigueJob.Run,
             ["pause"] = PauseJob.Run,
             ["presentation"] = PresentationJob.Run,
+            ["musictasks"] = MusicTasksJob.Run,
             ["graphvariables"] = GraphVariablesJob.Run,
             ["fishing"] = FishingJob.Run,
             ["gates"] = GatesJob.Run,
