@@ -222,5 +222,16 @@ namespace TalviNex.Tests
             Assert.Contains("stop, nothing after: none, 3 s later Village_Day", text);
             Assert.Contains("dialogue variable Visits == 2: holds, saved -1; == 3: passes, saved 3", text);
         }
+    
+
+        [Fact]
+        public void GraphUtilitiesPickLanternsNotPickedLastTimeLightThemAndTellWhoLitThem()
+        {
+            var text = Run("graphutilities");
+            Assert.Contains("(shared: 0)", text);
+            var lit = Line(text, "lit: ");
+            Assert.Contains("; heard: LanternsLit from Director; Stage found in Plaza", lit);
+            Assert.Equal(Line(text, "picked ").Split(", then ")[1].Split(" (")[0], lit.Substring(5).Split(';')[0]);
+        }
     }
 }

@@ -42,6 +42,7 @@ namespace TalviNex.Player
             ["presentation"] = PresentationJob.Run,
             ["musictasks"] = MusicTasksJob.Run,
             ["graphvariables"] = GraphVariablesJob.Run,
+            ["graphutilities"] = GraphUtilitiesJob.Run,
             ["fishing"] = FishingJob.Run,
             ["gates"] = GatesJob.Run,
             ["actions"] = ActionsJob.Run,
