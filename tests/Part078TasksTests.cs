@@ -233,5 +233,17 @@ namespace TalviNex.Tests
             Assert.Contains("; heard: LanternsLit from Director; Stage found in Plaza", lit);
             Assert.Equal(Line(text, "picked ").Split(", then ")[1].Split(" (")[0], lit.Substring(5).Split(';')[0]);
         }
+    
+
+        [Fact]
+        public void TheHudHiddenByTwoGraphsShowsOnlyOnceBothShowItAndTheToolConditionFollowsTheToolInHand()
+        {
+            var text = Run("hudtasks");
+            Assert.Contains("two graphs hide it: quest hidden, tool hidden, basic shown", text);
+            Assert.Contains("one shows it: quest hidden, tool hidden, basic shown", text);
+            Assert.Contains("both show it: quest shown, tool shown, basic shown", text);
+            Assert.Contains("broomstick banned True, then False", text);
+            Assert.Contains("holding the FishingRod: rod or net passes, quill holds", text);
+        }
     }
 }

@@ -120,6 +120,7 @@ namespace TalviNex.Player
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
             ["hud"] = HudJob.Run,
+            ["hudtasks"] = HudTasksJob.Run,
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
             ["inputtasks"] = InputTasksJob.Run,
