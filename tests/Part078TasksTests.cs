@@ -245,5 +245,16 @@ namespace TalviNex.Tests
             Assert.Contains("broomstick banned True, then False", text);
             Assert.Contains("holding the FishingRod: rod or net passes, quill holds", text);
         }
+    
+
+        [Fact]
+        public void AConversationTaskWaitsForTheConversationsEndAndClearsItsTag()
+        {
+            var text = Run("conversationtasks");
+            Assert.Contains("started: graph waits, tag 'Morning', conversation active", text);
+            Assert.Contains("continue 2: graph waits, tag 'Morning', conversation active", text);
+            Assert.Contains("continue 3: graph done, tag '', conversation over", text);
+            Assert.Contains("not waiting: graph done, conversation active", text);
+        }
     }
 }

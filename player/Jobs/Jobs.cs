@@ -41,6 +41,7 @@ namespace TalviNex.Player
             ["pause"] = PauseJob.Run,
             ["presentation"] = PresentationJob.Run,
             ["musictasks"] = MusicTasksJob.Run,
+            ["conversationtasks"] = ConversationTasksJob.Run,
             ["graphvariables"] = GraphVariablesJob.Run,
             ["graphutilities"] = GraphUtilitiesJob.Run,
             ["fishing"] = FishingJob.Run,
