@@ -256,5 +256,16 @@ namespace TalviNex.Tests
             Assert.Contains("continue 3: graph done, tag '', conversation over", text);
             Assert.Contains("not waiting: graph done, conversation active", text);
         }
+    
+
+        [Fact]
+        public void AFleePathLeadsAwayTheEndIsWaitedForAndTheToysDetourAllowanceShrinksWithDistance()
+        {
+            var text = Run("pathtasks");
+            Assert.Contains("(1 to 2: True), away True; graph waits in GetPathTotalLength", text);
+            Assert.Contains("halfway: graph waits in GetPathTotalLength", text);
+            Assert.Contains("at the end: graph done", text);
+            Assert.Contains("toy 3 away, path 8: passes; path 10: holds; toy 10 away, path 12: passes; path 13: holds", text);
+        }
     }
 }

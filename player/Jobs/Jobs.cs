@@ -34,6 +34,7 @@ namespace TalviNex.Player
             ["schedule"] = ScheduleJob.Run,
             ["schedulechecks"] = ScheduleChecksJob.Run,
             ["movement"] = MovementJob.Run,
+            ["pathtasks"] = PathTasksJob.Run,
             ["sceneroutes"] = SceneRoutesJob.Run,
             ["noise"] = NoiseJob.Run,
             ["recognition"] = RecognitionJob.Run,
