@@ -267,5 +267,15 @@ namespace TalviNex.Tests
             Assert.Contains("at the end: graph done", text);
             Assert.Contains("toy 3 away, path 8: passes; path 10: holds; toy 10 away, path 12: passes; path 13: holds", text);
         }
+    
+
+        [Fact]
+        public void AMoveNotWaitedForRunsOnUnderTheTintAndAKilledMoveStopsWhereItIs()
+        {
+            var text = Run("tweentasks");
+            Assert.Contains("0.25 s: at (0.50, 0.00, 0.00), colour RGBA(1.000, 0.500, 0.500, 1.000), graph waits in DOColor", text);
+            Assert.Contains("1 s: at (2.00, 0.00, 0.00), colour RGBA(1.000, 0.000, 0.000, 1.000), graph done", text);
+            Assert.Contains("killed at 1 s, 2.5 s: at (2.00, 0.00, 0.00), move active False", text);
+        }
     }
 }

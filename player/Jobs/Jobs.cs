@@ -41,6 +41,7 @@ namespace TalviNex.Player
             ["fatigue"] = FatigueJob.Run,
             ["pause"] = PauseJob.Run,
             ["presentation"] = PresentationJob.Run,
+            ["tweentasks"] = TweenTasksJob.Run,
             ["musictasks"] = MusicTasksJob.Run,
             ["conversationtasks"] = ConversationTasksJob.Run,
             ["graphvariables"] = GraphVariablesJob.Run,
