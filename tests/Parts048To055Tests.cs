@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using TalviNex.EntityEnvironmentVFX.ShaderController.Entity;
 using TalviNex.Player;
 using UnityEngine;
@@ -133,6 +134,110 @@ namespace TalviNex.Tests
             Assert.Contains("force resume: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused False, enabled actions [Pause]", lines);
             Assert.Contains("back out: scenes Village, Ellie at (-4.00, 0.00, 0.00), input paused False, enabled actions [Action,Pause]", lines);
             Assert.Contains("continue from the last save (made at 10:00, left at 20:00): clock at hour 10", lines);
+        }
+
+        [Fact]
+        public void AFestivalVariableWatchActsOnChangesOnlyAndFriendshipLevelsNeedTheirPoints()
+        {
+            const string greeted = "greeted True (last conversation 'Festival Greeting')";
+            Assert.Equal(new[] {
+                "before the festival (build 4.29.0.0): Anna out False, greeted False (last conversation ''), Anna level 0 talks left 2, Bob level 0, festival hours 0",
+                $"festival started: Anna out True, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"2 s later: Anna out True, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"festival over: Anna out False, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"level up on 4 points: Anna out False, {greeted}, Anna level 0 talks left 1, Bob level 0, festival hours 1.5",
+                $"gift, then level up: Anna out False, {greeted}, Anna level 1 talks left 1, Bob level 0, festival hours 1.5" },
+                Run("storyactions").Split('\n').Where(l => l.Contains(": Anna out")).ToArray());
+        }
+
+        [Fact]
+        public void StoreRefreshActionsRestockOnlyWhenTheMerchantsConditionHolds()
+        {
+            Assert.Equal(new[] {
+                "buy 4 Herb at 10: done, buy 1 Gem at 160: done -> stock Herb x1",
+                "refresh Bram's catalogue (no such actor): stock Herb x1",
+                "refresh Anna's catalogue, restock condition false: stock Herb x1",
+                "refresh Anna's catalogue, restock condition true: stock Herb x5, Gem x1",
+                "buy 5 Herb at 10: done -> stock Gem x1",
+                "refresh the whole store: stock Gem x1, Herb x5" }, Run("storeactions").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void AGateCarriesAnotherTravellerWithoutCountingAUseOrMovingTheEscapeExit()
+        {
+            GatesJob.Setup();
+            var exitBefore = MonoGate.LastPassedGateExitName;
+            var cart = new GameObject("Cart", typeof(GateUser));
+            Object.DontDestroyOnLoad(cart);
+            Object.FindObjectOfType<MonoGate>().Pass(cart);
+            PlayerLoopRunner.RunFrames(240);
+            Assert.Equal("Forest", cart.scene.name);
+            Assert.Equal(new Vector3(8, 2), cart.transform.position);
+            Assert.False(GateUsageDataHandler.IsUnlocked("VillageForest"));
+            Assert.Equal(0, GateUsageDataHandler.GetUseCount("VillageForest_A"));
+            Assert.Equal(exitBefore, MonoGate.LastPassedGateExitName);
+        }
+
+        [Fact]
+        public void ALevelsPlayerOnlyEventsIgnoreOtherTravellers()
+        {
+            LevelActionsJob.Setup();
+            var cat = new GameObject("Cat");
+            Object.DontDestroyOnLoad(cat);
+            GameplayIngredients.Callable.Call(LevelActionsJob.Door, cat);
+            PlayerLoopRunner.RunSeconds(4);
+            PauseController.ForceResume();
+            Assert.Equal(new Vector3(2, 3), cat.transform.position);
+            Assert.EndsWith("enabled actions [Action,Pause]", LevelActionsJob.State());
+        }
+
+        [Fact]
+        public void TheFirstPoolSelectorWhoseConditionHoldsChoosesThePoolOtherwiseTheZonesOwn()
+        {
+            FishingJob.Setup();
+            TalviNex.Time.TimeManager.SetCurrentHourAndMinute(12, 0);
+            PixelCrushers.DialogueSystem.DialogueLua.SetVariable("Storm", false);
+            FishPoolAsset Pool(string name, FishDataAsset fish) => Rows.Asset<FishPoolAsset>(name, "_fishDataPool", new object[] { Rows.Make<FishPoolElement>("_fishData", fish, "_useFixedProbability", true, "_fixedProbability", 1f) });
+            var go = new GameObject("Lake", typeof(BoxCollider2D));
+            go.SetActive(false);
+            var storm = new GameObject("Storm");
+            storm.transform.SetParent(go.transform);
+            Rows.Set(storm.AddComponent<FishPoolSelector_LuaCondition>(), "_luaCondition", "Variable[\"Storm\"] == true");
+            Rows.Set(storm.GetComponent<FishPoolSelector_LuaCondition>(), "_pool", Pool("Junk", FishingJob.Boot_));
+            var lake = go.AddComponent<FishingZone>();
+            Rows.Set(lake, "_defaultFishPool", Pool("Carps", FishingJob.Carp));
+            go.SetActive(true);
+            string Casts() => string.Join(",", Enumerable.Range(0, 4).Select(_ => lake.GetRandomFish(Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo.None)is Fish f ? ((FishDataAsset)f.Data).name : "none"));
+            Assert.Equal("Carp,Carp,Carp,Carp", Casts());
+            PixelCrushers.DialogueSystem.DialogueLua.SetVariable("Storm", true);
+            Assert.Equal("OldBoot,OldBoot,OldBoot,OldBoot", Casts());
+        }
+
+        [Fact]
+        public void ClearingAllNotificationsDropsTheQueuedMessages()
+        {
+            NotificationsJob.Setup();
+            foreach (var text in new[] { "Bag is full", "Mail arrived", "Door locked" })
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(text));
+            NotificationsJob.Watch(0.3f);
+            EffectActionsJob.Wired<ClearAllNotificationAction>().Execute();
+            NotificationsJob.Watch(4f);
+            Assert.Equal(new[] { "Bag is full" }, NotificationsJob.Shown);
+        }
+
+        [Fact]
+        public void AnEntitysTimeOfDayGradientFollowsItsPresetTypeAndIsTurnedOffWithoutAPreset()
+        {
+            VfxJob.Setup();
+            var preset = Rows.Asset<TalviNex.EntityEnvironmentVFX.Data.GameTimeGradientPreset>("Forest", "DayTimeTexture", new Texture2D(4, 1), "NightTimeTexture", new Texture2D(8, 1));
+            VfxJob.Ellie.LightingGameTimeGradientPreset = preset;
+            VfxJob.Ellie.UseLightingGameTimeGradientPreset = true;
+            string Gradient() { PlayerLoopRunner.RunFrames(1); return VfxJob.Block(VfxJob.Body, "_LightingGameTimeGradientTex", "_UseLightingGameTimeGradientTex"); }
+            Assert.Equal("_LightingGameTimeGradientTex 4x1, _UseLightingGameTimeGradientTex 1", Gradient());
+            VfxJob.Ellie.LightingGameTimeGradientType = TalviNex.EntityEnvironmentVFX.Data.GameTimeGradientType.NightTime;
+            Assert.Equal("_LightingGameTimeGradientTex 8x1, _UseLightingGameTimeGradientTex 1", Gradient());
+            VfxJob.Ellie.LightingGameTimeGradientPreset = null;
+            Assert.EndsWith("_UseLightingGameTimeGradientTex 0", Gradient());
         }
     }
 }

@@ -71,5 +71,66 @@ namespace TalviNex.Tests
             Assert.StartsWith("open True, theme 0 available True, slots [>SlimePotion_Name 3 Normal, HealPotion_Name 0 Disabled, -]", PotionSelectorJob.State());
             PotionSelectorJob.Press("escape");
         }
+
+        [Fact]
+        public void ReformSpendsTheVariantsDyeAndSwapsTheItemOnlyForItsOwnVariants()
+        {
+            var text = Run("reformitem");
+            Assert.Contains("chair reformable: colour True, broomstick type False; dye False", text);
+            Assert.Contains("with 1 dye: Chair -> RedChair: refused; bag Chair x1, Dye x1", text);
+            Assert.Contains("with 3 dye: Chair -> RedChair: reformed into RedChair; bag RedChair x1, Dye x1", text);
+            Assert.Contains("not a variant: RedChair -> Dye: refused", text);
+            Assert.Contains("back to the source: RedChair -> Chair: reformed into Chair; bag Chair x1", text);
+            Assert.Contains("tutorial (blue chair): chair reformable False", text);
+            Assert.Contains("tutorial (chair), no dye: Chair -> BlueChair: reformed into BlueChair; bag BlueChair x1", text);
+        }
+
+        [Fact]
+        public void KeywordNotesListAcquiredKeywordsOldestFirstAndMarkOneReadWhenTheCursorLeavesIt()
+        {
+            var text = Run("keywordnotes");
+            Assert.Contains("nothing acquired: list [], information hidden, no keyword mark True", text);
+            Assert.Contains("two acquired: list [>OldMap (keyword) (new), Moonstone (keyword) (new)], information OldMap (keyword), no keyword mark False", text);
+            Assert.Contains("second selected: list [OldMap (keyword), >Moonstone (keyword) (new)], information Moonstone (keyword)", text);
+            Assert.Contains("newest first: list [Moonstone (keyword) (new), >OldMap (keyword)], information OldMap (keyword)", text);
+        }
+
+        [Fact]
+        public void RandomStockDrawsDistinctGoodsOnceAndLoadsTheSavedDrawBack()
+        {
+            var text = Run("randomstock");
+            Assert.Matches(@"created: sells True, weekly \[(Gem x2|Herb x4|Shell x3), (Gem x2|Herb x4|Shell x3)\], listed \[\w+, \w+\]", text);
+            Assert.Contains("created again: same True", text);
+            Assert.Contains("saved: Anna_Store_Weekly True", text);
+            Assert.Contains("destroyed: sells False, no weekly collection", text);
+            Assert.Contains("as drawn True", text);
+        }
+
+        [Fact]
+        public void ARandomDrawLargerThanItsPoolSellsEachGoodOnce()
+        {
+            RandomStockJob.Setup();
+            Rows.Set(RandomStockJob.Weekly, "_drawCount", 5);
+            MerchantJob.Anna.CreateDynamicCatalog();
+            Assert.Equal("sells True, weekly [Gem x2, Herb x4, Shell x3], listed [Herb, Gem, Shell]", RandomStockJob.Stock());
+        }
+
+        [Fact]
+        public void BrewedWishShowsWhatIsStillWantedAndTheApplySetsOrRemovesTheWish()
+        {
+            var text = Run("wishlistpopup");
+            Assert.Contains("3 wanted, 1 brewed: wanted ×3, still wanted ×2; paused True; wish list 3; closed for [] -> applied and closed: no popup; paused False; wish list 2; closed for [SleepPotion]", text);
+            Assert.Contains("1 wanted, 1 brewed: wanted ×1, complete; paused True; wish list 1; closed for [] -> applied and closed: no popup; paused False; wish list none; closed for [SleepPotion]", text);
+            Assert.Contains("not wanted: no popup; paused False; wish list none; closed for [SleepPotion]", text);
+        }
+
+        [Fact]
+        public void SavesWithoutMetadataAreExtractedAfterTheConfirmWithProgressAndCompletion()
+        {
+            var text = Run("metadataextraction");
+            Assert.Contains("asked: popup open, confirm shown True, gauge visible False", text);
+            Assert.Contains("gauge visible True 0.5 '1 / 2' -> popup open, confirm shown False, gauge visible True 1 'Done!' -> no popup", text);
+            Assert.Contains("listed: found True, saves without metadata 0", text);
+        }
     }
 }
