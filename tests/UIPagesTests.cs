@@ -36,5 +36,14 @@ namespace TalviNex.Tests
             Assert.Contains("picker: [-, Gem 2, Apple 4 (disabled), -]", text);
             Assert.Contains("pick the apples, then the gems: [refused, picked Gem 2], open False", text);
         }
+    
+        [Fact]
+        public void FishEncyclopediaListsUnlockedThemesAndUncaughtFish()
+        {
+            var text = Run("fishencyclopedia");
+            Assert.Contains("opened, same frame: 0 rows\nnext frame: category Unknown (all) of 3, 2 rows, detail Carp_Name", text);
+            Assert.Contains("theme key: category GreenForest of 3, 1 rows, detail Carp_Name\ntheme key: category RainbowForest of 3, 1 rows, detail ???\n" +
+                "theme key: category Unknown (all) of 3, 2 rows", text);
+        }
     }
 }

@@ -75,7 +75,7 @@ namespace TalviNex.Player
                 output.WriteLine($"{hour}:00 ({TimeManager.CurrentLetterTime.Id}) no bait: " + string.Join(", ", Enumerable.Range(0, 6).Select(_ => Cast(ItemInfo.None))));
                 output.WriteLine($"{hour}:00 with Worm: " + string.Join(", ", Enumerable.Range(0, 6).Select(_ => Cast(Bait))));
             }
-            foreach (var (fish, record) in FishingRecordDataHandler.GetAllFishRecordData())
+            foreach (var (fish, record) in FishingRecordDataHandler.GetAllFishRecordData().Where(r => r.recordData != null))
                 output.WriteLine($"record {fish}: normal {record.NormalCatchCount}, variant {record.VariantCatchCount}, size {record.MinSize:F2}-{record.MaxSize:F2}");
             string reward;
             while ((reward = Lua.Run("return GetFirstFishingEncyclopediaRewardName()").AsString).Length > 0)
@@ -88,7 +88,7 @@ namespace TalviNex.Player
             Rows.Set(FishingRecordDataManager.Instance, "_fishRecordDataDict", new System.Collections.Generic.Dictionary<IFishData, FishRecordData>());
             Run(saver.Load());
             FishingRecordDataHandler.TryGetFishRecordData(Carp, out var carp);
-            output.WriteLine($"loaded: {FishingRecordDataHandler.GetAllFishRecordData().Count()} records, Carp {carp.TotalCatchCount} caught, trophy received {carp.HasReceivedNormalReward}");
+            output.WriteLine($"loaded: {FishingRecordDataHandler.GetAllFishRecordData().Count(r => r.recordData != null)} records, Carp {carp.TotalCatchCount} caught, trophy received {carp.HasReceivedNormalReward}");
             return 0;
         }
     }

@@ -165,6 +165,7 @@ namespace TalviNex.Player
             ["questread"] = QuestReadJob.Run,
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,
+            ["fishencyclopedia"] = FishEncyclopediaJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -36,9 +36,15 @@ namespace TalviNex
             return fishData != null && _fishRecordDataDict.TryGetValue(fishData, out recordData);
         }
 
+        /// <summary>
+        /// Every fish of the content table (then any other recorded one); a fish never caught comes with a null record,
+        /// as the encyclopedia list shows it ("???") and the reward checks skip it.
+        /// </summary>
         public IEnumerable<(IFishData fishData, FishRecordData recordData)> GetAllFishRecordData()
         {
-            return _fishRecordDataDict.Select(x => (x.Key, x.Value)).ToList();
+            var table = Core.ContentDatabase.ContentDatabaseHandler.GetTable<FishDataTable>();
+            var all = (table != null ? table.FishDataList.Where(CanRegisterFish) : Enumerable.Empty<IFishData>()).Union(_fishRecordDataDict.Keys);
+            return all.Select(x => (x, _fishRecordDataDict.TryGetValue(x, out var record) ? record : null)).ToList();
         }
 
         /// <summary>
