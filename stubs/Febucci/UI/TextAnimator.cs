@@ -1,4 +1,4 @@
-// Stand-in for Febucci.UI.TextAnimator (Febucci Text Animator): sets the text of the TextMesh Pro label beside it; no effects are animated.
+// Stand-in for Febucci.UI.TextAnimator (Febucci Text Animator): sets the text of the TextMesh Pro label beside it, all letters at once; no effects are animated.
 using TMPro;
 using UnityEngine;
 
@@ -7,6 +7,9 @@ namespace Febucci.UI
     public class TextAnimator : MonoBehaviour
     {
         public TMP_Text tmproText => GetComponent<TMP_Text>();
+
+        // The text is shown at once.
+        public bool allLettersShown => true;
 
         public void SetText(string text, bool hideText)
         {

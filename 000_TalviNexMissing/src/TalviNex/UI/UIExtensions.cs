@@ -1,4 +1,5 @@
 using DG.Tweening;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,6 +7,19 @@ namespace TalviNex.UI
 {
     public static class UIExtensions
     {
+        /// <summary>
+        /// Sets the label's text; with keepOpeningTags the rich-text tags that open its current text (its colour, size,
+        /// ...) stay in front of the new text.
+        /// </summary>
+        public static void SetText(this TMP_Text label, string text, bool keepOpeningTags)
+        {
+            var current = label.text ?? string.Empty;
+            int end = 0;
+            while (keepOpeningTags && end < current.Length && current[end] == '<' && current.IndexOf('>', end) is int close && close > end)
+                end = close + 1;
+            label.text = current.Substring(0, end) + text;
+        }
+
         /// <summary>
         /// Scrolls along the axis so the target (a child of the content) sits in the middle of the viewport, as
         /// far as the content allows.

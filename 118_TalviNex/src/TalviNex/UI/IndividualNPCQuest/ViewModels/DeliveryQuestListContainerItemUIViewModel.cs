@@ -61,12 +61,12 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
             {
                 _questDataState = value;
 
-                // Locked and completed quests get the dim overlay, so Success is both dimmed and
+                // Disabled and completed quests get the dim overlay, so Success is both dimmed and
                 // labelled.
-                _disableImageView.enabled = (_questDataState == QuestDataState.Lock || _questDataState == QuestDataState.Success);
-                // Available and Lock show no state text and return early, so the name colour keeps
+                _disableImageView.enabled = (_questDataState == QuestDataState.Disable || _questDataState == QuestDataState.Success);
+                // WaitToStart and Disable show no state text and return early, so the name colour keeps
                 // whatever it was set to before.
-                if (_questDataState == QuestDataState.Available || _questDataState == QuestDataState.Lock)
+                if (_questDataState == QuestDataState.WaitToStart || _questDataState == QuestDataState.Disable)
                 {
                     _questStateTextView.gameObject.SetActive(false);
                     return;

@@ -96,7 +96,7 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                             ID = themeType.ToString(),
                             Name = buttonName,
                             QuestDataState = QuestDataState.None,
-                            Type = QuestType.Collecting,
+                            Type = QuestType.Delivery,
                             IsNewQuest = NewQuestFlag        
                         };
                         button.SetContent(resultData);

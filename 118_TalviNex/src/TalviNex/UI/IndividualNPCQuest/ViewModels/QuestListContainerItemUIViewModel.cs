@@ -84,9 +84,9 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                 
                 switch (_questDataState)
                 {
-                    // Cancelled and None hide the label; every other state shows the in-progress
+                    // Disable and None hide the label; every other state shows the in-progress
                     // text.
-                    case QuestDataState.Cancelled:
+                    case QuestDataState.Disable:
                     case QuestDataState.None:
                         _questStateTextView.gameObject.SetActive(false);
                         break;
@@ -155,11 +155,11 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
 
         public void SetLevelThemeTypeIcon(LevelThemeType levelThemeType)
         {
-            // The type image is hidden only for NaninoshChallenge, so call this after QuestType is
+            // The type image is hidden only for Delivery, so call this after QuestType is
             // set.
-            _questTypeImageView.gameObject.SetActive(_questType != QuestType.NaninoshChallenge);
+            _questTypeImageView.gameObject.SetActive(_questType != QuestType.Delivery);
 
-            if (_questType == QuestType.NaninoshChallenge)
+            if (_questType == QuestType.Delivery)
             {
                 var levelThemes = TalviNex.Encyclopedia.ContentData.LevelThemes;
                 int index = levelThemeType.ToOrderIndex();
