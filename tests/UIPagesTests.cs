@@ -45,5 +45,13 @@ namespace TalviNex.Tests
             Assert.Contains("theme key: category GreenForest of 3, 1 rows, detail Carp_Name\ntheme key: category RainbowForest of 3, 1 rows, detail ???\n" +
                 "theme key: category Unknown (all) of 3, 2 rows", text);
         }
+    
+        [Fact]
+        public void NpcQuestPageOpensFromTheSequencerAndResumesTheDialogue()
+        {
+            var text = Run("npcquestpage");
+            Assert.Contains("page: A Cake for Anna In progress; selected selectionButtonView, map UI.IndividualNPCQuest, dialogue paused True", text);
+            Assert.Contains("closed: closed; map Gameplay, dialogue paused False\nopened again: A Cake for Anna In progress\n", text);
+        }
     }
 }

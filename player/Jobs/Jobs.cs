@@ -166,6 +166,7 @@ namespace TalviNex.Player
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,
             ["fishencyclopedia"] = FishEncyclopediaJob.Run,
+            ["npcquestpage"] = NpcQuestPageJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

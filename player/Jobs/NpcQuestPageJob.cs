@@ -1,0 +1,93 @@
+// Job 10 (118): an NPC's personal quest page, opened from dialogue. The sequencer command OpenIndividualQuestUI(Anna)
+// opens the DefaultUI page with Anna's quests (each row its title and state) and her delivery requests behind one
+// button per theme; the dialogue waits, paused, while the page is open, and closing it resumes the dialogue and hands
+// back the player's input map.
+using System.IO;
+using System.Linq;
+using PixelCrushers.DialogueSystem;
+using PixelCrushers.QuestMachine;
+using TalviNex.UI.Core.UVMP.Components;
+using TalviNex.UI.IndividualNPCQuest.ViewModels;
+using TalviNex.UI.IndividualNPCQuest.Views;
+using TMPro;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class NpcQuestPageJob
+    {
+        public static IndividualNPCQuestPageUIView Page => Object.FindObjectOfType<IndividualNPCQuestPageUIView>();
+
+        static GameObject Row(GameObject parent, string name, bool delivery)
+        {
+            var go = Player.Setup.Obj(name, parent.transform);
+            var row = go.AddComponent<QuestListContainerItemUIViewModel>();
+            Player.Setup.Fill(row, 2);
+            Rows.Set(row, "_inProgressText", new UnityEngine.Localization.LocalizedString("UI", "Quest.InProgress"));
+            Rows.Set(row, "_successText", new UnityEngine.Localization.LocalizedString("UI", "Quest.Success"));
+            if (delivery) Player.Setup.Fill(go.AddComponent<DeliveryQuestUIContainerController>(), 3);
+            return go;
+        }
+
+        public static void Setup()
+        {
+            NpcQuestsJob.Setup();
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.InProgress", "In progress");
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.Success", "Done");
+            UIJobs.InputMaps("Gameplay", "UI.IndividualNPCQuest");
+            // The dialogue screen's typewriter, which the page waits on before taking the input.
+            var dialogue = new GameObject("Dialogue Manager");
+            dialogue.SetActive(false);
+            var panel = UIJobs.Child(dialogue, "Dialogue UI");
+            dialogue.AddComponent<DialogueSystemController>().dialogueUIComponent = panel.AddComponent<StandardDialogueUI>();
+            UIJobs.Add<DialogueController>(panel, "_textAnimatorPlayers", new[] { panel.AddComponent<CustomTextAnimatorPlayer>() });
+            dialogue.SetActive(true);
+            var prefab = Player.Setup.Prefab("IndividualNPCQuestPage", go =>
+            {
+                var view = go.AddComponent<IndividualNPCQuestPageUIView>();
+                var list = Player.Setup.Obj("Quests", go.transform);
+                var templates = Player.Setup.Obj("Templates", go.transform);
+                templates.SetActive(false);
+                var template = Row(templates, "QuestRow", false);
+                var listView = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", template);
+                var quests = UIJobs.Add<QuestListContainerUIViewModel>(list, "<_view>k__BackingField", listView, "_individualNpcQuestPageUIView", view);
+                Player.Setup.Fill(quests, 2);
+                var deliveryPage = Player.Setup.Obj("Deliveries", go.transform);
+                var deliveryView = deliveryPage.AddComponent<PageUIView>();
+                var buttons = Enumerable.Range(0, 3).Select(i => Row(list, "Theme" + i, true)).ToArray();
+                foreach (var b in buttons) b.SetActive(false);
+                Player.Setup.Fill(UIJobs.Add<IndividualDeliveryQuestPageUIViewModel>(deliveryPage, "<_view>k__BackingField", deliveryView, "_individualNpcQuestPageUIView", view,
+                    "_questListContainerUIViewModel", quests, "_themeDeliveryQuestButtons", buttons.Select(b => b.GetComponent<QuestListContainerItemUIViewModel>()).ToArray()), 2);
+                Player.Setup.Fill(view, 2);
+                UIJobs.Add<IndividualNPCQuestPageUIViewModel>(go, "<_view>k__BackingField", view, "_questListContainerUIViewModel", quests, "_deliveryQuestPageUIView", deliveryView);
+            });
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            var templateType = Rows.Nested(typeof(RootUI), "UITemplate");
+            var templates = (System.Collections.IList)System.Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(templateType));
+            templates.Add(Rows.Make(templateType, "Id", "IndividualNPCQuest", "Prefab", prefab));
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", templates);
+            root.SetActive(true);
+        }
+
+        public static string Shown() => Page == null || !Page.IsOpened ? "closed" :
+            string.Join(" | ", Page.GetComponentsInChildren<QuestListContainerItemUIViewModel>().Where(r => r.isActiveAndEnabled)
+                .Select(r => string.Join(" ", r.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text))));
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            NpcQuestsJob.Do("give");
+            output.WriteLine("played: " + SequencerJobs.Play("OpenIndividualQuestUI(Anna)"));
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"page: {Shown()}; selected {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name}, map {GameInputManager.PlayerInput.currentActionMap?.name}, dialogue paused {DialogueManager.isPaused}");
+            UIManager.GetRootUI("DefaultUI").Close();
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"closed: {Shown()}; map {GameInputManager.PlayerInput.currentActionMap?.name}, dialogue paused {DialogueManager.isPaused}");
+            SequencerJobs.Play("OpenIndividualQuestUI(Anna)");
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"opened again: {Shown()}");
+            return 0;
+        }
+    }
+}
