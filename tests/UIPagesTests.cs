@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using UnityEngine.EventSystems;
 using TalviNex.Player;
 using Xunit;
 
@@ -52,6 +54,49 @@ namespace TalviNex.Tests
             var text = Run("npcquestpage");
             Assert.Contains("page: A Cake for Anna In progress; selected selectionButtonView, map UI.IndividualNPCQuest, dialogue paused True", text);
             Assert.Contains("closed: closed; map Gameplay, dialogue paused False\nopened again: A Cake for Anna In progress\n", text);
+        }
+    
+        [Fact]
+        public void StorageTooltipOffersNoQuantityForOneItemAndTabsStayWhileTheMenuHasTheFocus()
+        {
+            StorageBoxJob.Setup();
+            InventoryUtility.AddItem(StorageBoxJob.Bag, ItemsJob.Info(ItemsJob.Gem, 1));
+            ((IUIController)StorageBoxJob.Controller).Open(new ItemStorageBoxUIData(StorageBoxJob.Bag, StorageBoxJob.Box, null, null, null, null));
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            var bagSlot = StorageBoxJob.UI.GetComponentInChildren<SingleItemCollectionInventoryView>().transform.Find("Slots").GetChild(0).gameObject;
+            StorageBoxJob.Submit(bagSlot);
+            var items = StorageBoxJob.Controller.transform.Find("Tooltip/Items");
+            Assert.Equal(new[] { "ItemStorageBoxInsert", "ItemStorageBoxInsertSingle" },
+                items.Cast<UnityEngine.Transform>().Where(t => t.TryGetComponent<SelectableUiElement>(out var e) && e.interactable && t.name != "Cancel").Select(t => t.name).ToArray());
+            EventSystem.current.SetSelectedGameObject(items.Find("ItemStorageBoxInsert").gameObject);
+            StorageBoxJob.UI.MoveToNextPage();
+            StorageBoxJob.Submit(items.Find("ItemStorageBoxInsert").gameObject);
+            Assert.Equal("bag [], box [Gem 1] / []", StorageBoxJob.Counts());
+        }
+
+        [Fact]
+        public void LegacyInventoryRefusesSlotArrangingWhenTheCallerLocksIt()
+        {
+            LegacyInventoryJob.Setup();
+            InventoryUtility.AddItem(LegacyInventoryJob.Bag, ItemsJob.Info(ItemsJob.Apple, 4));
+            ((IUIController)LegacyInventoryJob.Controller).Open(new InventoryUIData { LockItemSlotSwap = true });
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            var slots = LegacyInventoryJob.UI.InventoryItemSlotMenu.transform.Find("Slots");
+            StorageBoxJob.Submit(slots.GetChild(0).gameObject);
+            LegacyInventoryJob.Controller.SetSlotArrangeMode();
+            StorageBoxJob.Submit(slots.GetChild(2).gameObject);
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            Assert.Equal("Apple 4, -, -, -", LegacyInventoryJob.Window());
+        }
+
+        [Fact]
+        public void FishOfALockedThemeStayOutOfTheAllList()
+        {
+            FishEncyclopediaJob.Setup();
+            Player.Rows.Set(FishingJob.Eel, "_themeType", LevelTheme.LevelThemeType.StarSeaCave);
+            FishEncyclopediaJob.Area.OnOpen();
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            Assert.Equal("category Unknown (all) of 3, 1 rows, detail ???", FishEncyclopediaJob.Shown());
         }
     }
 }
