@@ -57,6 +57,17 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void CatalogListsThePropsOfTheFilteredThemesAndHandsThemToTheRoom()
+        {
+            var text = Run("catalog");
+            Assert.Contains("opened: True, map UI.GridBuildingCatalog; slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 0/1, -, -, - / -, -, -, -]", text);
+            Assert.Contains("filter on the sea theme: slots [Clock 0/1, -, -, - / -, -, -, - / -, -, -, -]", text);
+            Assert.Contains("submit Oak: slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 1/1, -, -, - / -, -, -, -]; cursor 0,0 Normal, holding nothing; placed: none; floor Oak", text);
+            Assert.Contains("submit Table: open True; cursor 0,0 Holding, holding Table Front", text);
+            Assert.Contains("closed: False, map Playing.GridBuilding", text);
+        }
+
+        [Fact]
         public void StorageTooltipOffersNoQuantityForOneItemAndTabsStayWhileTheMenuHasTheFocus()
         {
             StorageBoxJob.Setup();
@@ -71,6 +82,7 @@ namespace TalviNex.Tests
             EventSystem.current.SetSelectedGameObject(items.Find("ItemStorageBoxInsert").gameObject);
             StorageBoxJob.UI.MoveToNextPage();
             StorageBoxJob.Submit(items.Find("ItemStorageBoxInsert").gameObject);
+            ((IUIController)StorageBoxJob.Controller).Close();
             Assert.Equal("bag [], box [Gem 1] / []", StorageBoxJob.Counts());
         }
 
@@ -86,6 +98,8 @@ namespace TalviNex.Tests
             LegacyInventoryJob.Controller.SetSlotArrangeMode();
             StorageBoxJob.Submit(slots.GetChild(2).gameObject);
             UnityEngine.PlayerLoopRunner.RunFrames(2);
+            LegacyInventoryJob.Controller.Cancel();
+            LegacyInventoryJob.Controller.Cancel();
             Assert.Equal("Apple 4, -, -, -", LegacyInventoryJob.Window());
         }
 

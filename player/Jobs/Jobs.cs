@@ -194,6 +194,7 @@ namespace TalviNex.Player
             ["legacyinventory"] = LegacyInventoryJob.Run,
             ["fishencyclopedia"] = FishEncyclopediaJob.Run,
             ["npcquestpage"] = NpcQuestPageJob.Run,
+            ["catalog"] = CatalogJob.Run,
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,

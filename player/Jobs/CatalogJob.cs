@@ -1,0 +1,123 @@
+// Job 9 (116, 117): the decorating catalogue over the grid-build room. Opening it with the player's prop inventory and
+// the room connects the catalogue bridge: the props of the themes present (all themes while no filter is checked) in the
+// chosen main and sub category, sorted by category and padded with blank slots to whole rows; submitting a prop hands
+// it to the grid cursor, submitting a floor material lays it.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SerializableDictionary.Runtime;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.GridBuildingSystem;
+using TalviNex.GridBuildingSystem.UI;
+using TalviNex.GridBuildingSystem.UI.Model;
+using TalviNex.UI;
+using TalviNex.UI.GridBuildingSystem.Shared;
+using UnityEngine;
+using UnityEngine.Localization;
+
+namespace TalviNex.Player
+{
+    public static class CatalogJob
+    {
+        public static GridBuildingCatalogUI Catalog;
+        public static PropGridView Grid;
+        public static PropSlotPresenter Slots;
+
+        static TabController Tabs(GameObject parent, string name, System.Type tabView)
+        {
+            var go = Player.Setup.Obj(name, parent.transform);
+            var tab = Player.Setup.Prefab("CatalogTab" + name, t => Player.Setup.Fill(t.AddComponent(tabView), 1));
+            return UIJobs.Add<TabController>(go, "_tabPrefab", tab, "_tabViewParent", go.transform, "_onTabChanged", new UnityEngine.Events.UnityEvent<int, int>());
+        }
+
+        public static void Setup()
+        {
+            GridBuildingJob.Setup();
+            UIJobs.InputMaps("Playing.GridBuilding", "UI.GridBuildingCatalog");
+            // Themes: the furniture of the forest, the clock of the sea.
+            foreach (var id in new[] { "Table", "Vase", "Rug", "Oak" }) { PropDatabase.TryGet<GridBuildingAsset>(id, out var a); Rows.Set(a, "ThemeGuid", "forest"); }
+            PropDatabase.TryGet<GridBuildingAsset>("Clock", out var clock);
+            Rows.Set(clock, "ThemeGuid", "sea");
+            var table = ContentDatabaseHandler.GetTable<GridBuildingInfoTableAsset>();
+            Rows.Set(table, "_newThemeFields", new List<GridBuildingThemeInfo> { Rows.Make<GridBuildingThemeInfo>("GUID", "forest", "LocalizedName", new LocalizedString("UI", "Forest")),
+                Rows.Make<GridBuildingThemeInfo>("GUID", "sea", "LocalizedName", new LocalizedString("UI", "Sea")) });
+            Rows.Set(table, "_themeFieldsLookupTable", null);
+
+            var root = Player.Setup.Obj("GridBuildingCatalog", null);
+            root.SetActive(false);
+            Catalog = root.AddComponent<GridBuildingCatalogUI>();
+            var main = Tabs(root, "Main", typeof(MainCategoryTabView));
+            var sub = Tabs(root, "Sub", typeof(SubCategoryTabView));
+            var categories = UIJobs.Add<CatalogCategoryController>(Player.Setup.Obj("Categories", root.transform), "_mainCategoryController", main, "_subCategoryController", sub, "_subCategoryArrows", new GameObject[0]);
+            Player.Setup.Fill(categories, 1);
+            ((UnityEngine.UI.ScrollRect)Player.Setup.Get(categories, "_subCategoryScrollRect")).content = (RectTransform)sub.transform;
+            var filterObject = Player.Setup.Obj("Filter", root.transform);
+            var filterList = UIJobs.Add<PropFilterScrollRect>(Player.Setup.Obj("Themes", filterObject.transform), "_cellPrefab",
+                Player.Setup.Prefab("PropFilterCell", go => Player.Setup.Fill(go.AddComponent<PropFilterContentCell>(), 1)).GetComponent<PropFilterContentCell>());
+            Player.Setup.Fill(filterList, 1);
+            var filterWindow = UIJobs.Add<PropFilterView>(Player.Setup.Obj("Window", filterObject.transform), "_scrollRect", filterList);
+            Player.Setup.Fill(filterWindow, 1);
+            var filter = UIJobs.Add<PropFilterPresenter>(filterObject, "_uiController", Catalog, "_filterWindow", filterWindow, "_filterScrollRect", filterList);
+            Player.Setup.Fill(filter, 2);
+            // The slots' presenter holds the grid, whose cells find it above them.
+            var slotsObject = Player.Setup.Obj("Slots", root.transform);
+            var gridObject = Player.Setup.Obj("Grid", slotsObject.transform);
+            Grid = gridObject.AddComponent<PropGridView>();
+            Rows.Set(Grid, "_slotPrefab", Player.Setup.Prefab("PropSlot", go => Player.Setup.Fill(go.AddComponent<PropSlotCell>(), 2)).GetComponent<PropSlotCell>());
+            Player.Setup.Fill(Grid, 2);
+            var slotBridges = Player.Setup.Obj("SlotBridges", root.transform).AddComponent<PropSlotBridgeManager>();
+            var slotBridge = UIJobs.Add<GridBuildingCatalogPropSlotSystemBridge>(Player.Setup.Obj("Catalog", slotBridges.transform), "_uiController", Catalog,
+                "_mainCategoryTabController", main, "_subCategoryTabController", sub, "_gridView", Grid);
+            Player.Setup.Fill(slotBridge, 2);
+            Slots = UIJobs.Add<PropSlotPresenter>(slotsObject, "_uiController", Catalog, "_propFilterPresenter", filter,
+                "_mainCategoryTabController", main, "_subCategoryTabController", sub, "_gridView", Grid, "_propSlotBridgeManager", slotBridges, "_categoryController", categories);
+            Player.Setup.Fill(Slots, 2);
+            var pageBridges = Player.Setup.Obj("PageBridges", root.transform).AddComponent<GridBuildingCatalogPageUIBridgeManager>();
+            var pageBridge = UIJobs.Add<GridBuildingCatalogUISystemBridge>(Player.Setup.Obj("Catalog", pageBridges.transform), "_mainCategoryTabController", main,
+                "_subCategoryTabController", sub, "_categoryController", categories, "_propFilterPresenter", filter, "_propSlotPresenter", Slots);
+            Player.Setup.Fill(pageBridge, 1);
+            Rows.Set(Catalog, "_categoryController", categories);
+            Rows.Set(Catalog, "_propFilterPresenter", filter);
+            Rows.Set(Catalog, "_propSlotPresenter", Slots);
+            Rows.Set(Catalog, "_bridgeManager", pageBridges);
+            Player.Setup.Fill(Catalog, 1);
+            root.SetActive(true);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        // The grid's data, row by row (the stand-in scroll view has no viewport to lay cells out in).
+        public static string Shown()
+        {
+            object rows = null;
+            for (var t = Grid.GetType(); t != null && rows == null; t = t.BaseType)
+                rows = t.GetProperty("ItemsSource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)?.GetValue(Grid);
+            return "slots [" + string.Join(" / ", ((System.Collections.IEnumerable)rows).Cast<PropSlotData[]>().Select(row => string.Join(", ", row.Select(s =>
+                s == null || s.GridBuildingAsset == null ? "-" : $"{s.GridBuildingAsset.ID} {s.AmountOfUses}/{s.TotalAmount}{(s.IsDisabled ? " (disabled)" : "")}")))) + "]";
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            ((IUIController)Catalog).Open(new UIData(GridBuildingJob.Inventory, GridBuildingJob.Space));
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"opened: {Catalog.IsOpened}, map {GameInputManager.PlayerInput.currentActionMap?.name}; {Shown()}");
+            var filter = Catalog.GetComponentInChildren<PropFilterPresenter>();
+            filter.ToggleFilterContent(1);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"filter on the sea theme: {Shown()}");
+            filter.ResetFilter();
+            PlayerLoopRunner.RunFrames(2);
+            PropDatabase.TryGet<GridBuildingAsset>("Table", out var table);
+            PropDatabase.TryGet<GridBuildingAsset>("Oak", out var oak);
+            Slots.OnSubmit(oak, false);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"submit Oak: {Shown()}; {GridBuildingJob.State()}");
+            Slots.OnSubmit(table, false);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"submit Table: open {Catalog.IsOpened}; {GridBuildingJob.State()}");
+            ((IUIController)Catalog).Close();
+            output.WriteLine($"closed: {Catalog.IsOpened}, map {GameInputManager.PlayerInput.currentActionMap?.name}");
+            return 0;
+        }
+    }
+}
