@@ -68,6 +68,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void InputSettingsRebindsAKeyAndSavesItOnClose()
+        {
+            var text = Run("inputsettings");
+            Assert.Contains("opened: map UI, 1 group(s), 2 entries", text);
+            Assert.Contains("rebind UI/Submit to q: draft True, waiting for a key False, UI/Submit on <Keyboard>/enter", text);
+            Assert.Contains("cancel key: save popup True, page open True", text);
+            Assert.Contains("save: page open False, draft False, UI/Submit on <Keyboard>/q", text);
+        }
+
+        [Fact]
         public void StorageTooltipOffersNoQuantityForOneItemAndTabsStayWhileTheMenuHasTheFocus()
         {
             StorageBoxJob.Setup();

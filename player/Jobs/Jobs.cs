@@ -196,6 +196,7 @@ namespace TalviNex.Player
             ["fishencyclopedia"] = FishEncyclopediaJob.Run,
             ["npcquestpage"] = NpcQuestPageJob.Run,
             ["catalog"] = CatalogJob.Run,
+            ["inputsettings"] = InputSettingsJob.Run,
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,

@@ -7,11 +7,12 @@ namespace TalviNex
     {
         public readonly partial struct DraftResult
         {
+            // No read-only conflict is an empty set: the settings page counts it after every rebind.
             public DraftResult(DraftEvalResult result, Action finalizeStep, IReadOnlyCollection<string> readOnlyConflictIDs)
             {
                 Result = result;
                 FinalizeStep = finalizeStep;
-                ReadOnlyConflictIDs = readOnlyConflictIDs;
+                ReadOnlyConflictIDs = readOnlyConflictIDs ?? Array.Empty<string>();
             }
         }
 
