@@ -78,6 +78,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void EncyclopediaBookTurnsUnlockedPagesAndStepsThroughVisibleCategories()
+        {
+            var text = Run("encyclopediabook");
+            Assert.Contains("opened: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | <mspace=0.6em>-1-</mspace> | <mspace=0.6em>-2-</mspace>, tabs [Creature, Consumable]", text);
+            Assert.Contains("right (the rainbow forest's bat is locked): category 0 page 0: Slime_Name", text);
+            Assert.Contains("rainbow forest unlocked, reopened, right: category 0 page 1: Bat_Name | BatDrop_Name | Bat_Height | Bat_Weight | <mspace=0.6em>-3-</mspace> | <mspace=0.6em>-4-</mspace>\n", text);
+            Assert.Contains("down: category 1 page 0: SpeedPotion_Name\n", text);
+            Assert.Contains("down (the recipe tab is hidden until a recipe is used): category 0 page 1: Bat_Name", text);
+        }
+
+        [Fact]
         public void StorageTooltipOffersNoQuantityForOneItemAndTabsStayWhileTheMenuHasTheFocus()
         {
             StorageBoxJob.Setup();

@@ -206,6 +206,7 @@ namespace TalviNex.Player
             ["npcquestpage"] = NpcQuestPageJob.Run,
             ["catalog"] = CatalogJob.Run,
             ["inputsettings"] = InputSettingsJob.Run,
+            ["encyclopediabook"] = EncyclopediaBookJob.Run,
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,

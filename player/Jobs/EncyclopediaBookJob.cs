@@ -1,0 +1,90 @@
+// Job 6 (113): browse the encyclopedia book. Opening it binds the pages of the first category, the creatures of locked
+// themes left out (the rainbow forest unlocks by a global variable);
+// the move input turns the pages and steps through the categories (the recipe tab only once a recipe was used).
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace TalviNex.Player
+{
+    public static class EncyclopediaBookJob
+    {
+        public static EncyclopediaUI Book;
+
+        public static void Setup()
+        {
+            EncyclopediaJob.Setup();
+            // Each creature page shows the raw material it drops.
+            var drops = Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Drops");
+            foreach (var page in Encyclopedia.ContentData.Contents.SelectMany(c => c.Pages).OfType<CreatureInfo>())
+                page.Items = new[] { Opsive.UltimateInventorySystem.Core.ItemDefinition.Create(page.name + "Drop", drops) };
+            // Each recipe page shows its brewing recipe.
+            foreach (var page in Encyclopedia.ContentData.Contents.SelectMany(c => c.Pages).OfType<RecipeInfo>())
+            {
+                page.PotionRecipe = ScriptableObject.CreateInstance<Opsive.UltimateInventorySystem.Crafting.CraftingRecipe>();
+                page.PotionRecipe.name = page.name;
+            }
+            UIJobs.InputMaps("Gameplay", "UI.Encyclopedia");
+            var root = Player.Setup.Obj("Encyclopedia", null);
+            root.SetActive(false);
+            var tabs = Player.Setup.Obj("Tabs", root.transform);
+            var categories = new[] { Encyclopedia.DataType.Creature, Encyclopedia.DataType.Consumable, Encyclopedia.DataType.Potion }
+                .Select(t => UIJobs.Add<EncyclopediaCategoryView>(Player.Setup.Obj(t.ToString(), tabs.transform), "_categoryType", t)).ToList();
+            var navigation = tabs.AddComponent<HorizontalNavigationAutoConfigure>();
+            Player.Setup.Fill(navigation, 1);
+            GameObject PagePrefab<T>(string name) where T : Component => Player.Setup.Prefab("Encyclopedia" + name, go => Player.Setup.Fill(go.AddComponent<T>(), 2));
+            var pool = new GameObjectPool<EncyclopediaPageType>();
+            var entries = (System.Collections.IList)Player.Setup.Get(pool, "_prefabs");
+            void Entry(EncyclopediaPageType type, GameObject prefab) => entries.Add(new GameObjectPool<EncyclopediaPageType>.Entry { Key = type, Prefab = prefab });
+            Entry(EncyclopediaPageType.Creature, PagePrefab<CreaturePageView>("Creature"));
+            Entry(EncyclopediaPageType.Recipe, PagePrefab<RecipePageView>("Recipe"));
+            // The consumable page's use-count stamps (one sprite a count).
+            Entry(EncyclopediaPageType.ConsumableRecipe, Player.Setup.Prefab("EncyclopediaConsumableRecipe", go =>
+                Player.Setup.Fill(UIJobs.Add<ConsumableRecipePageView>(go, "_useCountNumberResources", Enumerable.Range(1, 5).Select(i => Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero)).ToArray()), 2)));
+            var pages = Player.Setup.Obj("Pages", root.transform);
+            var list = UIJobs.Add<EncyclopediaListView>(pages, "_pageViewPool", pool, "_listViewElementParent", pages.transform);
+            Player.Setup.Fill(list, 1);
+            // $0001 unlocks the rainbow forest (and the star sea cave) and the book itself.
+            Book = UIJobs.Add<EncyclopediaUI>(root, "_categories", categories, "_listView", list, "_categoryNavigationConfigure", navigation,
+                "_rainbowForestUnlockID", 1, "_starSeaCaveUnlockID", 1, "_featureUnlockGlobalVariableID", 1);
+            Player.Setup.Fill(Book, 2);
+            root.AddComponent<SequentialActionPlayer>();
+            root.SetActive(true);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        static string Shown() => $"category {Book.CurrentCategoryIndex} page {Book.CurrentPageIndex}: " +
+            string.Join(" | ", Book.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text));
+
+        static void Move(MoveDirection direction) => Book.UnityEvent_OnMove(new AxisEventData(EventSystem.current) { moveDir = direction });
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            Encyclopedia.UnlockOrCountUp("Slime");
+            Encyclopedia.UnlockOrCountUp("Bat");
+            PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
+            ((IUIController)Book).Open(null);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"opened: {Shown()}, tabs [{string.Join(", ", Book.GetComponentsInChildren<EncyclopediaCategoryView>().Select(c => c.CategoryType))}]");
+            Move(MoveDirection.Right);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"right (the rainbow forest's bat is locked): {Shown()}");
+            ((IUIController)Book).Close();
+            GlobalVariable.Set(1, true);
+            ((IUIController)Book).Open(null);
+            Move(MoveDirection.Right);
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"rainbow forest unlocked, reopened, right: {Shown()}");
+            Move(MoveDirection.Down);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"down: {Shown()}");
+            Move(MoveDirection.Down);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"down (the recipe tab is hidden until a recipe is used): {Shown()}");
+            ((IUIController)Book).Close();
+            return 0;
+        }
+    }
+}
