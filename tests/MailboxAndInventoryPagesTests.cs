@@ -68,5 +68,19 @@ namespace TalviNex.Tests
             Assert.Contains("accepted: slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:-; herb quest Active in the journal True; board data level 1 (max 4): 1:LostCat, 2:Concert, 3:Bakery", text);
             Assert.Contains("closed and reopened (no refill): slots 0:-, 1:LostCat, 2:Concert, 3:Bakery, 4:-, 5:-", text);
         }
+    
+        // A claimed box mail leaves the mailbox; its own closing script runs (not the next mail's, now at its index).
+        [Fact]
+        public void MailPageListsUnreadMailOpensAndClaimsAttachmentsAndAClaimedBoxLeavesTheMailbox()
+        {
+            var text = Run("mailpage");
+            Assert.Contains("mailbox opened (paused True): unread Festival [ReceivedToday], Parcel [ContainsItem, ReceivedToday], Welcome [ContainsItem, ReceivedToday]", text);
+            Assert.Contains("second row opened: 'Parcel title' / 'Parcel text' / 'from Shop', 4 attachment(s) folded; bag Herb x0, Ribbon x0", text);
+            Assert.Contains("receive: 'Parcel title' / 'Parcel text' / 'from Shop', 4 attachment(s) unfolded", text);
+            Assert.Contains("receive again: bag Herb x0, Ribbon x1; mails Welcome, Festival; closing scripts run for [Parcel]; details open False", text);
+            Assert.Contains("letter with herbs opened and received: bag Herb x3, Ribbon x1; mails Welcome [Seen], Festival [ReceivedToday]; details open True", text);
+            Assert.Contains("letter closed: closing scripts run for [Parcel Welcome]; list Festival [ReceivedToday]", text);
+            Assert.Contains("closed: page open False, paused False", text);
+        }
     }
 }

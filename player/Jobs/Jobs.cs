@@ -166,6 +166,7 @@ namespace TalviNex.Player
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,
+            ["mailpage"] = MailPageJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -42,7 +42,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 		private UnityEvent _onItemTransfered;
 
 		private int _dataIndex;
-		private IMailModelSchema _removedModel;
+		private MailAsset _removedMailAsset;
 		private bool _isNewMail;
 		private bool _isMigration;
 		private string _title;
@@ -325,7 +325,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 							// leaves the page open.
 							if (!MailBoxData.TryRemoveMailAtIndex(DataIndex, IsMigration))
 								break;
-							_removedModel = model;
+							_removedMailAsset = resourceAsset;
 							
 							// With the list kept open the removal is queued on the list and a
 							// warning is shown; the later close passes the discard flag through
@@ -381,11 +381,13 @@ namespace TalviNex.UI.MailBox.ViewModels
 			}
 			
 			// The model is fetched before the coroutine so the mail's close action still runs from
-			// the captured model after its index changes; a mail removed by its claim is no longer
-			// at its index (the next mail is), so the removed one is closed.
-			IMailModelSchema model = _removedModel;
-			_removedModel = null;
-			if (model == null && !MailBoxData.TryGetMailDataFromIndex(DataIndex, out model, IsMigration))
+			// the captured model after its index changes. A mail removed by its claim is no longer
+			// at its index (the next mail is) and its asset is released, so the removed mail's own
+			// asset, kept at the removal, runs its close action.
+			var removedMailAsset = _removedMailAsset;
+			_removedMailAsset = null;
+			IMailModelSchema model = null;
+			if (removedMailAsset == null && !MailBoxData.TryGetMailDataFromIndex(DataIndex, out model, IsMigration))
 				return;
 
 			GlobalCoroutineRunner.StartCoroutine(Wrapper());
@@ -396,7 +398,8 @@ namespace TalviNex.UI.MailBox.ViewModels
 				yield return null;
 				yield return null;
 
-				if (!MailBoxData.TryGetMailAssetByCatalogID(model.CatalogID, out var asset))
+				var asset = removedMailAsset;
+				if (asset == null && !MailBoxData.TryGetMailAssetByCatalogID(model.CatalogID, out asset))
 					yield break;
 				
 				asset.RunOnMailClosedAction(IsNewMail);
