@@ -82,5 +82,55 @@ namespace TalviNex.Tests
             Assert.Contains("letter closed: closing scripts run for [Parcel Welcome]; list Festival [ReceivedToday]", text);
             Assert.Contains("closed: page open False, paused False", text);
         }
+    
+        // Verify with a priority drops only that priority's waiting lines; the others still come up in turn.
+        [Fact]
+        public void VerifyingOnePriorityDropsOnlyItsWaitingMessages()
+        {
+            NotificationsJob.Setup();
+            foreach (var (priority, text) in new[] { (Priority.Urgent, "Saving failed"), (Priority.Low, "Bag is full"), (Priority.Default, "Mail arrived"), (Priority.Low, "Door locked") })
+                NotificationCenter.Notify(NotificationPath.SystemMessage, priority, new SystemMessageFormat(text));
+            NotificationsJob.Watch(0.2f);
+            Assert.True(NotificationCenter.Verify<SystemMessageFormat>(NotificationPath.SystemMessage, Priority.Low));
+            NotificationsJob.Watch(5f);
+            Assert.Equal(new[] { "Saving failed", "Mail arrived" }, NotificationsJob.Shown);
+        }
+
+        // A kept order reopened finds what was stashed before: the rows count it, and each row's cap is what is still missing.
+        [Fact]
+        public void AKeptOrderReopenedCountsItsStashAndCapsRowsAtTheRest()
+        {
+            DeliveryPageJob.Setup();
+            DeliveryPageJob.Open(instant: false);
+            for (var i = 0; i < 3; i++) RepairJob.Press("rightArrow");
+            RepairJob.Press("enter", 1.2f);
+            UnityEngine.PlayerLoopRunner.RunSeconds(1);
+            RepairJob.Press("escape");
+            UnityEngine.PlayerLoopRunner.RunSeconds(1);
+            Assert.Equal(new[] { "exit False" }, RepairJob.Events);
+            DeliveryPageJob.Open(instant: false);
+            Assert.Equal("Twig 0 (bag 2, stash 3/4), Lamp oil 0 (bag 2, stash 0/2)", DeliveryPageJob.RowsText());
+            RepairJob.Press("rightArrow");
+            Assert.StartsWith("Twig 1 ", DeliveryPageJob.RowsText());
+            RepairJob.Press("rightArrow");
+            Assert.StartsWith("Twig 0 ", DeliveryPageJob.RowsText());
+            Assert.Equal("twig 3, oil 0", DeliveryPageJob.Stash());
+        }
+
+        // The mail list's categories: Parcel holds what still has attachments, Archive what was read, All everything
+        // (today's mail first, then newest).
+        [Fact]
+        public void MailCategoriesFilterByAttachmentsAndReadState()
+        {
+            MailPageJob.Setup();
+            MailPageJob.Open();
+            MailPageJob.Submit();
+            Assert.True(MailSystem.MailBoxData.TryMarkAsCheckedMailAtIndex(0));
+            var list = MailPageJob.Page.GetComponentInChildren<TalviNex.UI.MailBox.ViewModels.MailListUIViewModel>(true);
+            string Category(TalviNex.UI.MailBox.MailListCategoryType type) { list.LoadMailList(type); return MailPageJob.RowsText(); }
+            Assert.Equal("Parcel [ContainsItem, ReceivedToday], Welcome [ContainsItem]", Category(TalviNex.UI.MailBox.MailListCategoryType.Parcel));
+            Assert.Equal("Festival [Seen]", Category(TalviNex.UI.MailBox.MailListCategoryType.Archive));
+            Assert.Equal("Parcel [ContainsItem, ReceivedToday], Festival [Seen], Welcome [ContainsItem]", Category(TalviNex.UI.MailBox.MailListCategoryType.All));
+        }
     }
 }
