@@ -163,6 +163,89 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void TheRecipePagesListTheOpenRegionsRecipesAndTheChosenCountIsBrewedByThePot()
+        {
+            var text = Run("brewingpage");
+            Assert.Contains("opened (green forest open): tabs [All, Quest, Forest] on 'All recipes': [Heal Potion]", text);
+            Assert.Contains("reopened (rainbow forest open too): tabs [All, Quest, Forest, Rainbow] on 'All recipes': [Heal Potion, ?]", text);
+            Assert.Contains("e: tabs [All, Quest, Forest, Rainbow] on 'Requests': [], empty message", text);
+            Assert.Contains("submit '?': list open True, information open False", text);
+            Assert.Contains("submit the heal potion: list open False, information: 'Heal Potion' x1, ingredients [4 / 1, 4 / 1], auto allowed", text);
+            Assert.Contains("right x5: 'Heal Potion' x5, ingredients [4 / 5 short, 4 / 5 short]", text);
+            Assert.Contains("auto brew x5: popup False", text);
+            Assert.Contains("auto brew x2: popup 'Auto brew', '2 potions'", text);
+            Assert.Contains("brewed: page open False; herbs 2, mushrooms 2, heal potions 2", text);
+        }
+
+        [Fact]
+        public void ATutorialsImportantRecipesAreTheOnlyOnesListed()
+        {
+            BrewingPageJob.Setup();
+            GlobalVariable.Set(5, true);
+            TalviNex.UI.BrewingRecipeList.TutorialBrewingRecipeListUILuaController.AddImportantRecipe(BrewingPageJob.GlowRecipe.ID);
+            BrewingJob.Pot.OpenBrewingRecipeSelectUI();
+            PlayerLoopRunner.RunFrames(10);
+            Assert.EndsWith("'All recipes': [?]", BrewingPageJob.ListShown());
+        }
+
+        [Fact]
+        public void AOneOffRecipeIsListedUnderRequestsAndAllWhileUsesRemainAndCapsTheCountAtThem()
+        {
+            BrewingPageJob.Setup();
+            BrewingPageJob.AddOneOffRecipe(uses: 2);
+            BrewingJob.Pot.OpenBrewingRecipeSelectUI();
+            PlayerLoopRunner.RunFrames(10);
+            Assert.EndsWith("'All recipes': [Heal Potion, Candy Potion]", BrewingPageJob.ListShown());
+            Assert.EndsWith("'Requests': [Candy Potion]", BrewingPageJob.Tab(1));
+            Assert.StartsWith("'Candy Potion' x2,", BrewingPageJob.Choose(0, 3));
+        }
+
+        [Fact]
+        public void AutoBrewingIsOfferedFromTheFirstTaskTierOnly()
+        {
+            BrewingPageJob.Setup();
+            GlobalVariable.Set(1, 99);
+            var page = BrewingPageJob.OpenHealPotion();
+            Assert.EndsWith("auto not allowed", BrewingPageJob.InfoShown());
+            Assert.Equal(Player.Setup.Get(page, "_manualCraftButtonView"), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<UnityEngine.UI.Button>());
+        }
+
+        [Fact]
+        public void TheAutoBrewingFailureWarningFollowsThePotsDurability()
+        {
+            BrewingPageJob.Setup();
+            TalviNex.NewBrewing.PotData.BrewingPotDataHandler.SetCurrentDurability(BrewingJob.PotID, TalviNex.NewBrewing.PotData.BrewingPotDataHandler.MaxDurability);
+            var page = BrewingPageJob.OpenHealPotion();
+            Assert.False(BrewingPageJob.Confirm(page, true));
+            Object.Destroy(Object.FindObjectOfType<BrewingStartPopup>().gameObject);
+            TalviNex.NewBrewing.PotData.BrewingPotDataHandler.SetCurrentDurability(BrewingJob.PotID, 0);
+            Assert.True(BrewingPageJob.Confirm(page, true));
+        }
+
+        [Fact]
+        public void TheCraftingCatalogueListsTheRecipesCraftabilityAndOpensTheIngredientPageOnceCraftingIsOpen()
+        {
+            var text = Run("craftingcatalog");
+            Assert.Contains("opened with an empty bag: Chair + 11 blank;", text);
+            Assert.Contains("submit while furniture crafting is locked: open 'GridCatalogUI'", text);
+            Assert.Contains("cancel: open '', [exit]", text);
+            Assert.Contains("reopened with wood 5 and 80 money: Chair craftable + 11 blank", text);
+            Assert.Contains("submit the chair: open 'NewDelivery', ingredient rows: 5/3, 80/50", text);
+        }
+
+        [Fact]
+        public void TheCatalogueListsOnlyTheSelectedSubCategorysRecipes()
+        {
+            CraftingCatalogJob.Setup();
+            TalviNex.Core.CollectiblesCraftingSystem.CollectiblesCraftingSystemManager.TryRegisterRecipe(
+                new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(CollectiblesJob.ChairRecipe), 1));
+            CraftingCatalogJob.Open();
+            Assert.Equal("Chair + 11 blank", CraftingCatalogJob.NextTab(main: true));
+            Assert.Equal("Chair + 11 blank", CraftingCatalogJob.NextTab(main: false));
+            Assert.Equal(" + 12 blank", CraftingCatalogJob.NextTab(main: false));
+        }
+
+        [Fact]
         public void HoldingSubmitOnTheIngredientPageCraftsTheChairAndTheResultPopupReportsSuccess()
         {
             var text = Run("craftingui");

@@ -1,0 +1,138 @@
+using System.IO;
+using TalviNex.EntityEnvironmentVFX.ShaderController.Entity;
+using TalviNex.Player;
+using UnityEngine;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class Parts048To055Tests
+    {
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void EffectBuffersFollowTheScreenWithinTheirBoundsAndBlocksCarryEachControllersValues()
+        {
+            var text = Run("vfx");
+            Assert.Contains("buffers: WaterDepth Camera layer mask 256 size 1.8 1920x1080 (global 1920x1080); TallGrass Camera layer mask 512 size 1.8 1920x1080 (global 1920x1080)\n", text);
+            Assert.DoesNotContain("FogVolume", text);
+            Assert.Contains("body: _WorldCenter (3.00, 2.50, 0.00, 0.00), _OffsetHeight 0, _BodyRadius 0.75, _ApplyWaterDepthVertex 1, bounds extents (0.00, 3.00, 0.00)\n", text);
+            Assert.Contains("pond: _Depth 1.2, _Amount 0.999, _BlendMode 3\n", text);
+            Assert.Contains("camera moved: previous-frame quad at (-1.00, 0.00, 500.00), _MainTex 1920x1080, _SubtractValue (0.50, 0.50, 0.50, 0.50)\n", text);
+            Assert.Contains("dived: body _WorldCenter (4.00, 2.50, 0.00, 0.00), _OffsetHeight -20; hat _OffsetHeight 1\n", text);
+            Assert.Contains("screen 800x450: WaterDepth Camera layer mask 256 size 1.8 1600x900 (global 1600x900)", text);
+            Assert.Contains("zone Lagoon: water surface colour RGBA(0.000, 0.500, 1.000, 1.000)", text);
+        }
+
+        [Fact]
+        public void BufferViewerCommandsShowFadeAndHideABufferAndKeepItAcrossAReload()
+        {
+            var text = Run("vfxbuffer");
+            Assert.Contains("> vfxbuffer-show WaterDepth: shown True, target 'WaterDepth', alpha 0.75, texture 1920x1080\n" +
+                "> vfxbuffer-alpha 0.3: shown True, target 'WaterDepth', alpha 0.3, texture 1920x1080\n" +
+                "  screen 640x360: shown True, target 'WaterDepth', alpha 0.75, texture 1280x720\n" +
+                "> vfxbuffer-show Lava: shown True, target 'WaterDepth', alpha 0.75, texture 1280x720\n" +
+                "> vfxbuffer-show TallGrass: shown True, target 'TallGrass', alpha 0.75, texture 1280x720\n" +
+                "> vfxbuffer-hide: shown False, target '', alpha 0.75, texture 1280x720\n", text);
+        }
+
+        [Fact]
+        public void AnOverriderTurnedOffHandsItsRendererBackToTheEntitysValues()
+        {
+            VfxJob.Setup();
+            PlayerLoopRunner.RunFrames(2);
+            VfxJob.Ellie.OffsetHeight = -5;
+            VfxJob.Hat.GetComponent<EntityVFXOverrider>().enabled = false;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("_OffsetHeight -5", VfxJob.Block(VfxJob.Hat, "_OffsetHeight"));
+            Assert.Equal("_OffsetHeight -5", VfxJob.Block(VfxJob.Body, "_OffsetHeight"));
+        }
+
+        [Fact]
+        public void WarmthReleasesAStunOrGivesHasteAndHasteRestrictsPotionsWhileItLasts()
+        {
+            Assert.Equal(new[] {
+                "event Cold: effects [], potions restricted False: haste potion True, sleep potion True",
+                "event Warmth: effects [MoveSpeed 20s], potions restricted True: haste potion True, sleep potion False",
+                "stunned: effects [MoveSpeed 20s, Stun 2s], potions restricted True: haste potion True, sleep potion False",
+                "event Warmth: effects [MoveSpeed 20s], potions restricted True: haste potion True, sleep potion False",
+                "haste shortened: effects [MoveSpeed 2s], potions restricted True: haste potion True, sleep potion False",
+                "3 s later: effects [], potions restricted False: haste potion True, sleep potion True",
+                "haste and stun: effects [MoveSpeed 20s, Stun 2s], potions restricted True: haste potion True, sleep potion False",
+                "all released: effects [], potions restricted False: haste potion True, sleep potion True" }, Run("effectactions").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void AGateSequenceHidesThePlayerAndPausesUntilItEndsThenTheGateCarriesThePlayerOn()
+        {
+            Assert.Equal(new[] {
+                "entering Village_Forest: sequence running True, in Village, player shown False, input paused True, game time paused True",
+                "after the sequence: in Forest, player shown True, input paused False, game time paused False, at (8.00, 2.00, 0.00)" },
+                Run("gatesequence").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void AttractionSpotsTakeTurnsPauseWhileFishingAreUsedUpByACatchAndAreSavedWithThePond()
+        {
+            Assert.Equal(new[] {
+                "lit over 80 s: 19.5s Spot2; 25.1s none; 52.7s Spot1; 58.7s none",
+                "85.0s fishing at Spot2",
+                "20 s fishing: no change",
+                "caught there: 105.5s none",
+                "121.6s pond left with Spot1 lit, new pond loaded: Spot1" }, Run("fishingspots").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void TheFirstAttractionSpotWaitsAtLeastTheMinimumInterval()
+        {
+            for (int seed = 1; seed <= 12; seed++)
+            {
+                FishingSpotsJob.Setup(seed);
+                var first = FishingSpotsJob.Watch(31)[0];
+                Assert.InRange(float.Parse(first.Substring(0, first.IndexOf('s')), System.Globalization.CultureInfo.InvariantCulture), 10f, 30.1f);
+            }
+        }
+
+        [Fact]
+        public void TriggersFadeTheCanopyForThePlayerOnlyAndTicksPropsCutscenesAndAnimationEventsRunTheirCallables()
+        {
+            Assert.Equal(new[] {
+                "cat under the trees: canopy alpha 1/1/1, Ellie order 0, cat order 0",
+                "Ellie under the trees: canopy alpha 0.3/0.3/1, Ellie order 5, cat order 0",
+                "Ellie out again: canopy alpha 1/1/1, Ellie order 0, cat order 0",
+                "clock at 18:00: zone audio Evening",
+                "chair placed: zone audio Evening",
+                "lamp placed: zone audio Cozy",
+                "cutscene playing: selected none",
+                "cutscene ended: selected ContinueButton",
+                "bell animation event x3 (named after the first, Ellie away for the third): Ring_Bell from Ellie" }, Run("triggers").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void ACollisionCheckRemovedWhileThePlayerIsInsideStillRunsItsExitCallables()
+        {
+            TriggersJob.Setup();
+            TriggersJob.Walk(TriggersJob.Ellie, 0);
+            Assert.Equal("canopy alpha 0.3/0.3/1, Ellie order 5, cat order 0", TriggersJob.State());
+            Object.Destroy(Object.FindObjectOfType<OnCollisionCheck>().gameObject);
+            PlayerLoopRunner.RunSeconds(1);
+            Assert.Equal("canopy alpha 1/1/1, Ellie order 0, cat order 0", TriggersJob.State());
+        }
+
+        [Fact]
+        public void DoorChainCarriesEllieIntoTheLevelWhoseEventsBlockAndUnblockInputAndContinueLoadsTheLastSave()
+        {
+            var lines = Run("levelactions").Split('\n');
+            Assert.Contains("through the door: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused True, enabled actions [Pause]", lines);
+            Assert.Contains("broom for the cinematic: 1 in WitchHouse at (2.00, 3.00, 0.00)", lines);
+            Assert.Contains("force resume: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused False, enabled actions [Pause]", lines);
+            Assert.Contains("back out: scenes Village, Ellie at (-4.00, 0.00, 0.00), input paused False, enabled actions [Action,Pause]", lines);
+            Assert.Contains("continue from the last save (made at 10:00, left at 20:00): clock at hour 10", lines);
+        }
+    }
+}
