@@ -115,6 +115,7 @@ namespace TalviNex.Tests
             RepairJob.Press("rightArrow");
             Assert.StartsWith("Twig 0 ", DeliveryPageJob.RowsText());
             Assert.Equal("twig 3, oil 0", DeliveryPageJob.Stash());
+            RepairJob.Press("escape");
         }
 
         // The mail list's categories: Parcel holds what still has attachments, Archive what was read, All everything
@@ -131,6 +132,7 @@ namespace TalviNex.Tests
             Assert.Equal("Parcel [ContainsItem, ReceivedToday], Welcome [ContainsItem]", Category(TalviNex.UI.MailBox.MailListCategoryType.Parcel));
             Assert.Equal("Festival [Seen]", Category(TalviNex.UI.MailBox.MailListCategoryType.Archive));
             Assert.Equal("Parcel [ContainsItem, ReceivedToday], Festival [Seen], Welcome [ContainsItem]", Category(TalviNex.UI.MailBox.MailListCategoryType.All));
+            MailPageJob.Teardown();
         }
     }
 }

@@ -141,6 +141,13 @@ namespace TalviNex.Player
 
         public static void Press(string key) => RepairJob.Press(key);
 
+        /// <summary>Leaves nothing behind: the page closed and the event system this job made gone.</summary>
+        public static void Teardown()
+        {
+            Page.Close();
+            if (Events) Object.DestroyImmediate(Events.gameObject);
+        }
+
         public static List<string> Run()
         {
             Setup();
@@ -167,7 +174,7 @@ namespace TalviNex.Player
             Press("escape");
             PlayerLoopRunner.RunFrames(5);
             lines.Add($"closed: page open {Page.IsOpened}, paused {PauseController.IsGameTimePaused}; {MailJob.Mails()}");
-            if (Events) Object.DestroyImmediate(Events.gameObject);
+            Teardown();
             return lines;
         }
 

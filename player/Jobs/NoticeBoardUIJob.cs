@@ -146,6 +146,7 @@ namespace TalviNex.Player
             Page.Close();
             Open();
             lines.Add($"closed and reopened (no refill): slots {Board()}");
+            Page.Close();
             return lines;
         }
 
