@@ -221,6 +221,7 @@ namespace TalviNex.Player
             ["notifications"] = NotificationsJob.Run,
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,
+            ["mailpage"] = MailPageJob.Run,
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
         };
