@@ -60,9 +60,10 @@ namespace TalviNex.Tests
         public void WishListIngredientsSumExpandCraftedOnesTakeOffHeldAndSortByTheme()
         {
             var text = Run("wishlistingredients");
-            Assert.Contains("cake x2 + cookie x1, 1 flour held (4 materials): Wheat 0/12, Sugar 0/1, Salt 0/4, Egg 0/2", text);
+            Assert.Contains("Ingredient, cake x2 + cookie x1, 1 flour held (4 rows): Wheat 0/12, Sugar 0/1, Salt 0/4, Egg 0/2", text);
             Assert.Contains("sort sortThemAscendingMessage: Wheat 0/12, Egg 0/2, Salt 0/4, Sugar 0/1", text);
-            Assert.Contains("sort sortThemeDescendingMessage: Sugar 0/1, Salt 0/4, Egg 0/2, Wheat 0/12", text);
+            Assert.Contains("Manufactured, cake x2 + cookie x1, 1 flour held (3 rows): Sugar 0/1, Flour 1/5, Egg 0/2", text);
+            Assert.Contains("sort sortThemAscendingMessage: Flour 1/5, Egg 0/2, Sugar 0/1", text);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
-// Job 23, the wish list's ingredient page (151 IngredientPresentBridge): the wished outputs' ingredients summed by
-// wanted quantity, crafted ingredients expanded into their materials, materials already held as crafted items taken
-// off, then sorted by name or by level theme (a material's LevelTheme attribute, else its own crafting recipe's theme).
+// Job 23, the wish list's ingredient pages (151 IngredientPresentBridge, ManufacturedItemPresentBridge): the wished
+// outputs' direct ingredients summed by wanted quantity (the crafted-items page), or with crafted ingredients expanded
+// into their materials and materials already held as crafted items taken off (the materials page); each sorted by name
+// or by level theme (an item's LevelTheme attribute, else its own crafting recipe's theme).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -66,35 +67,46 @@ namespace TalviNex.Player
             EventSystem.current = new GameObject("EventSystem").AddComponent<EventSystem>();
             var page = new GameObject("WishListIngredientPage", typeof(RectTransform));
             page.SetActive(false);
-            var list = UIJobs.Child(page, "Ingredients");
-            list.AddComponent<Image>();
             var row = Player.Setup.Prefab("UI/WishIngredientRow", go =>
             {
                 var slotObject = UIJobs.Child(go, "Slot");
                 var slot = (ItemSlotUIView)Player.Setup.Fill(UIJobs.Add<ItemSlotUIView>(slotObject, "_tooltipParentLayoutView", UIJobs.Child(slotObject, "Tooltip").AddComponent<VerticalLayoutGroup>()), 2);
                 Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerItemUIViewModel>(go, "_itemSlotUIView", slot), 2);
             });
-            var view = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", row);
-            var container = (WishItemIngredientListContainerUIViewModel)Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerUIViewModel>(list, "<_view>k__BackingField", view), 1);
-            var bridge = UIJobs.Add<IngredientPresentBridge>(page, "_wishItemIngredientListContainerUIViewModel", container);
-            foreach (var field in new[] { "_wishListIngredientTypeTitle", "_sortThemAscendingMessage", "_sortThemeDescendingMessage", "_sortItemNameAscendingMessage", "_sortItemNameDescendingMessage" })
-                Rows.Set(bridge, field, new LocalizedString("WishList", field.TrimStart('_')));
-            Player.Setup.Fill(bridge, 1);
+            // The materials page and the crafted-items page: each a list of ingredient rows under its bridge.
+            (MonoBehaviour, GameObject) Bridge<T>(string name) where T : MonoBehaviour
+            {
+                var list = UIJobs.Child(page, name);
+                list.AddComponent<Image>();
+                var view = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", row);
+                var container = Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerUIViewModel>(list, "<_view>k__BackingField", view), 1);
+                var bridge = UIJobs.Add<T>(page, "_wishItemIngredientListContainerUIViewModel", container);
+                foreach (var field in new[] { "_wishListIngredientTypeTitle", "_sortThemAscendingMessage", "_sortThemeDescendingMessage", "_sortItemNameAscendingMessage", "_sortItemNameDescendingMessage" })
+                    Rows.Set(bridge, field, new LocalizedString("WishList", field.TrimStart('_')));
+                Player.Setup.Fill(bridge, 1);
+                return (bridge, list);
+            }
+            var pages = new[] { Bridge<IngredientPresentBridge>("Materials"), Bridge<ManufacturedItemPresentBridge>("CraftedItems") };
             page.SetActive(true);
 
             WishListItemData Wish(string name, int quantity, params (ItemDefinition, int)[] needs) => new WishListItemData
                 { OutputItemKey = name, OutputName = name, OutputItemQuantity = quantity, Type = WishListRegisterManager.WishListType.Potion, Original_IngredientDefinitionAmounts = Needs(needs) };
-            bridge.OnConnected(new WishListUIData(new[] { Wish("Cake", 2, (flour, 2), (egg, 1)), Wish("Cookie", 1, (flour, 1), (sugar, 1)) }));
-            string Rows_() => string.Join(", ", list.GetComponentsInChildren<WishItemIngredientListContainerItemUIViewModel>(true)
-                .Select(r => $"{r.Name.Replace("_Name", "")} {r.CurrentQuantity}/{r.TotalQuantity}"));
-            var count = (TMPro.TextMeshProUGUI)Player.Setup.Get(bridge, "_requiredIngredientQuantityTextView");
-            bridge.UpdateContent(WishListIngredientViewType.Original);
-            output.WriteLine($"cake x2 + cookie x1, 1 flour held ({count.text} materials): {Rows_()}");
-            for (int i = 0; i < 2; i++)
+            var wishes = new WishListUIData(new[] { Wish("Cake", 2, (flour, 2), (egg, 1)), Wish("Cookie", 1, (flour, 1), (sugar, 1)) });
+            foreach (var (component, list) in pages)
             {
-                bridge.ChangeToNextSortMode(out var message);
+                var bridge = (IWishListUIBridge)component;
+                string Rows_() => string.Join(", ", list.GetComponentsInChildren<WishItemIngredientListContainerItemUIViewModel>(true)
+                    .Select(r => $"{r.Name.Replace("_Name", "")} {r.CurrentQuantity}/{r.TotalQuantity}"));
+                var count = (TMPro.TextMeshProUGUI)Player.Setup.Get(component, "_requiredIngredientQuantityTextView");
+                bridge.OnConnected(wishes);
                 bridge.UpdateContent(WishListIngredientViewType.Original);
-                output.WriteLine($"sort {message}: {Rows_()}");
+                output.WriteLine($"{bridge.PresentType}, cake x2 + cookie x1, 1 flour held ({count.text} rows): {Rows_()}");
+                for (int i = 0; i < 2; i++)
+                {
+                    bridge.ChangeToNextSortMode(out var message);
+                    bridge.UpdateContent(WishListIngredientViewType.Original);
+                    output.WriteLine($"sort {message}: {Rows_()}");
+                }
             }
             return 0;
         }
