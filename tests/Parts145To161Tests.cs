@@ -42,7 +42,7 @@ namespace TalviNex.Tests
             var text = Run("itemgrid");
             Assert.Contains("5 stacks: 6 slots, cells 0:3 | 1:12 | 2:1 | 3:7 | 4:2 | 5:Locked\nNone -> 0 (Bread_Name, stamina 10~15)\nLeft -> 0 (", text);
             Assert.Contains("Right -> 2 (Glue_Name, repairs 20)\nRight -> 2 (Glue_Name, repairs 20)\nDown -> 2 (", text);
-            Assert.Contains("Left -> 1 (Apple_Name, stamina 4)\nDown -> 4 (Honey_Name, stamina 6)\nUp -> 1 (", text);
+            Assert.Contains("Left -> 1 (Plum_Name, stamina 4)\nDown -> 4 (Honey_Name, stamina 6)\nUp -> 1 (", text);
             Assert.Contains("2 stacks: 6 slots, cursor 1, cells 0:3 | 1:12 | 2:Locked | 3:Locked | 4:Locked | 5:Locked", text);
             Assert.Contains("fish rank (10-30 cm): 20 cm 0, 25 cm 1, 27 cm 3, 29.5 cm 3, 12 cm 3; 12 cm on the large side only: 0", text);
         }
@@ -81,6 +81,15 @@ namespace TalviNex.Tests
             Assert.StartsWith("Down -> 1 ", ItemGridJob.Move(MoveDirection.Down));
             Assert.StartsWith("Right -> 2 ", ItemGridJob.Move(MoveDirection.Right));
             Assert.StartsWith("Up -> 2 ", ItemGridJob.Move(MoveDirection.Up));
+        }
+
+        [Fact]
+        public void WishListPageOpensWithoutTheEntryWhoseRecipeIsGoneAndSwitchesPages()
+        {
+            var text = Run("wishlistpage");
+            Assert.Contains("opened: map UI.WishList, page Ingredient: Nettle 4, Moss 2\nsorted (sortThemAscendingMessage): Moss 2, Nettle 4", text);
+            Assert.Contains("page OutputItem: TonicPotion_Name x2, DreamPotion_Name x1", text);
+            Assert.Contains("closed: map Playing", text);
         }
     }
 }

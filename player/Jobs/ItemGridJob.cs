@@ -44,7 +44,7 @@ namespace TalviNex.Player
             Bag = bag.GetComponent<Inventory>();
             Bag.Initialize(true);
             Bag.AddItem(Item("Bread", new Attribute<int>("EatStaminaRecovery", 10), new Attribute<int>("AdditionalRandomRecoveryValue", 5)), 3);
-            Bag.AddItem(Item("Apple", new Attribute<int>("EatStaminaRecovery", 4)), 12);
+            Bag.AddItem(Item("Plum", new Attribute<int>("EatStaminaRecovery", 4)), 12);
             Bag.AddItem(Item("Glue", new Attribute<int>("RepairDurability", 20)), 1);
             Bag.AddItem(Item("Pebble"), 7);
             Bag.AddItem(Item("Honey", new Attribute<int>("EatStaminaRecovery", 6)), 2);

@@ -178,6 +178,7 @@ namespace TalviNex.Player
             ["itemgrid"] = ItemGridJob.Run,
             ["wishlistoutput"] = WishListOutputJob.Run,
             ["wishlistingredients"] = WishListIngredientsJob.Run,
+            ["wishlistpage"] = WishListPageJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,

@@ -44,15 +44,42 @@ namespace TalviNex.Player
             return recipe;
         }
 
-        public static int Run(string[] args, TextReader input, TextWriter output)
+        public static GameObject Row() => Player.Setup.Prefab("UI/WishIngredientRow", go =>
         {
-            Boot.Start(null, null);
+            var slotObject = UIJobs.Child(go, "Slot");
+            var slot = (ItemSlotUIView)Player.Setup.Fill(UIJobs.Add<ItemSlotUIView>(slotObject, "_tooltipParentLayoutView", UIJobs.Child(slotObject, "Tooltip").AddComponent<VerticalLayoutGroup>()), 2);
+            Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerItemUIViewModel>(go, "_itemSlotUIView", slot), 2);
+        });
+
+        /// <summary>An ingredient page's bridge on <paramref name="host"/>, its list of ingredient rows under <paramref name="page"/>.</summary>
+        public static (MonoBehaviour, GameObject) Bridge<T>(GameObject page, GameObject host, string name) where T : MonoBehaviour
+        {
+            var list = UIJobs.Child(page, name);
+            list.AddComponent<Image>();
+            var view = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", Row());
+            var container = Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerUIViewModel>(list, "<_view>k__BackingField", view), 1);
+            var bridge = UIJobs.Add<T>(host, "_wishItemIngredientListContainerUIViewModel", container);
+            foreach (var field in new[] { "_wishListIngredientTypeTitle", "_sortThemAscendingMessage", "_sortThemeDescendingMessage", "_sortItemNameAscendingMessage", "_sortItemNameDescendingMessage" })
+                Rows.Set(bridge, field, new LocalizedString("WishList", field.TrimStart('_')));
+            Player.Setup.Fill(bridge, 1);
+            return (bridge, list);
+        }
+
+        /// <summary>The player's inventory (the one InventoryUtility.PlayerInventory finds), empty.</summary>
+        public static void PlayerBag()
+        {
             var player = new GameObject("Player");
             player.SetActive(false);
             Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { new ItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main } });
             player.AddComponent<InventoryIdentifier>();
             player.SetActive(true);
             player.GetComponent<Inventory>().Initialize(true);
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Boot.Start(null, null);
+            PlayerBag();
 
             // Flour is milled from wheat and salt; salt is boiled from sea water, but the page expands one level only.
             var wheat = Item("Wheat", LevelThemeType.GreenForest);
@@ -67,26 +94,7 @@ namespace TalviNex.Player
             EventSystem.current = new GameObject("EventSystem").AddComponent<EventSystem>();
             var page = new GameObject("WishListIngredientPage", typeof(RectTransform));
             page.SetActive(false);
-            var row = Player.Setup.Prefab("UI/WishIngredientRow", go =>
-            {
-                var slotObject = UIJobs.Child(go, "Slot");
-                var slot = (ItemSlotUIView)Player.Setup.Fill(UIJobs.Add<ItemSlotUIView>(slotObject, "_tooltipParentLayoutView", UIJobs.Child(slotObject, "Tooltip").AddComponent<VerticalLayoutGroup>()), 2);
-                Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerItemUIViewModel>(go, "_itemSlotUIView", slot), 2);
-            });
-            // The materials page and the crafted-items page: each a list of ingredient rows under its bridge.
-            (MonoBehaviour, GameObject) Bridge<T>(string name) where T : MonoBehaviour
-            {
-                var list = UIJobs.Child(page, name);
-                list.AddComponent<Image>();
-                var view = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", row);
-                var container = Player.Setup.Fill(UIJobs.Add<WishItemIngredientListContainerUIViewModel>(list, "<_view>k__BackingField", view), 1);
-                var bridge = UIJobs.Add<T>(page, "_wishItemIngredientListContainerUIViewModel", container);
-                foreach (var field in new[] { "_wishListIngredientTypeTitle", "_sortThemAscendingMessage", "_sortThemeDescendingMessage", "_sortItemNameAscendingMessage", "_sortItemNameDescendingMessage" })
-                    Rows.Set(bridge, field, new LocalizedString("WishList", field.TrimStart('_')));
-                Player.Setup.Fill(bridge, 1);
-                return (bridge, list);
-            }
-            var pages = new[] { Bridge<IngredientPresentBridge>("Materials"), Bridge<ManufacturedItemPresentBridge>("CraftedItems") };
+            var pages = new[] { Bridge<IngredientPresentBridge>(page, page, "Materials"), Bridge<ManufacturedItemPresentBridge>(page, page, "CraftedItems") };
             page.SetActive(true);
 
             WishListItemData Wish(string name, int quantity, params (ItemDefinition, int)[] needs) => new WishListItemData

@@ -16,16 +16,26 @@ namespace TalviNex.Player
 {
     public static class WishListOutputJob
     {
-        static GameObject Row(string name, GameObject ingredientRow)
+        // A wish row: its output, quantity counter and the list of its ingredients (ingredient rows).
+        static GameObject Row() => Player.Setup.Prefab("UI/WishItemRow", row =>
         {
-            return Player.Setup.Prefab(name, row =>
-            {
-                if (ingredientRow == null) { row.AddComponent<TextMeshProUGUI>(); return; }
-                var ingredients = UIJobs.Child(row, "Ingredients");
-                var view = UIJobs.Add<ListContainerUIView>(ingredients, "_listContainerItemTemplate", ingredientRow);
-                var model = UIJobs.Add<WishItemIngredientListContainerUIViewModel>(ingredients, "<_view>k__BackingField", view);
-                Player.Setup.Fill(UIJobs.Add<WishItemListContainerItemUIViewModel>(row, "_ingredientListContainerUIViewModel", model), 2);
-            });
+            var ingredients = UIJobs.Child(row, "Ingredients");
+            var view = UIJobs.Add<ListContainerUIView>(ingredients, "_listContainerItemTemplate", WishListIngredientsJob.Row());
+            var model = UIJobs.Add<WishItemIngredientListContainerUIViewModel>(ingredients, "<_view>k__BackingField", view);
+            Player.Setup.Fill(UIJobs.Add<WishItemListContainerItemUIViewModel>(row, "_ingredientListContainerUIViewModel", model), 2);
+        });
+
+        /// <summary>The output page's bridge on <paramref name="host"/>, its row list under <paramref name="page"/>.</summary>
+        public static (OutputItemPresentBridge, GameObject) Build(GameObject page, GameObject host)
+        {
+            var list = UIJobs.Child(page, "List");
+            var listView = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", Row());
+            var container = (WishItemListContainerUIViewModel)Player.Setup.Fill(UIJobs.Add<WishItemListContainerUIViewModel>(list, "<_view>k__BackingField", listView), 1);
+            var bridge = (OutputItemPresentBridge)Player.Setup.Fill(UIJobs.Add<OutputItemPresentBridge>(host, "_wishListContainerUIViewModel", container,
+                "_wishListOutputItemTypeTitle", new LocalizedString("WishList", "Outputs")), 1);
+            foreach (var field in new[] { "_sortRegisterAscendingMessage", "_sortRegisterDescendingMessage", "_sortOutputItemTypeAscendingMessage", "_sortOutputItemTypeDescendingMessage" })
+                Rows.Set(bridge, field, new LocalizedString("WishList", field.Replace("_sort", "").Replace("Message", "")));
+            return (bridge, list);
         }
 
         public static int Run(string[] args, TextReader input, TextWriter output)
@@ -33,13 +43,7 @@ namespace TalviNex.Player
             Boot.Start(null, null);
             var page = new GameObject("WishListOutputPage", typeof(RectTransform));
             page.SetActive(false);
-            var list = UIJobs.Child(page, "List");
-            var listView = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", Row("UI/WishItemRow", Row("UI/WishIngredientRow", null)));
-            var container = (WishItemListContainerUIViewModel)Player.Setup.Fill(UIJobs.Add<WishItemListContainerUIViewModel>(list, "<_view>k__BackingField", listView), 1);
-            var bridge = (OutputItemPresentBridge)Player.Setup.Fill(UIJobs.Add<OutputItemPresentBridge>(page, "_wishListContainerUIViewModel", container,
-                "_wishListOutputItemTypeTitle", new LocalizedString("WishList", "Outputs")), 1);
-            foreach (var field in new[] { "_sortRegisterAscendingMessage", "_sortRegisterDescendingMessage", "_sortOutputItemTypeAscendingMessage", "_sortOutputItemTypeDescendingMessage" })
-                Rows.Set(bridge, field, new LocalizedString("WishList", field.Replace("_sort", "").Replace("Message", "")));
+            var (bridge, list) = Build(page, page);
             page.SetActive(true);
 
             WishListItemData Entry(string name, WishListRegisterManager.WishListType type, int quantity) => new WishListItemData

@@ -156,7 +156,7 @@ namespace TalviNex.UI.WishList.ViewModels
         private static WishListUIData GetWishListUIData()
         {
             return new WishListUIData(_wishListRegisterManager.WishListDataList
-                .Select(GetWishListData));
+                .Select(GetWishListData).Where(data => data != null));
         }
 
         /// <summary>
@@ -168,11 +168,12 @@ namespace TalviNex.UI.WishList.ViewModels
         {
             // Collects_IngredientDefinitionAmounts 채우기
             var outputItemKey = wishListData.RecipeKey;
-            // Either getter returns null when the key is missing from its table, and the
-            // dereference below then throws.
+            // Either getter returns null (and warns) when the key is missing from its table; such
+            // an entry is left off the page.
             var resultData = wishListData.Type == WishListRegisterManager.WishListType.Potion
                 ? GetWishListPotionData(outputItemKey)
                 : GetWishListCollectiblesCraftingData(outputItemKey);
+            if (resultData == null) return null;
             var definitionAmountList = new List<ItemDefinitionAmount>();
             foreach (var definitionAmount in resultData.Original_IngredientDefinitionAmounts)
             {
