@@ -64,6 +64,7 @@ namespace TalviNex.Player
             output.WriteLine($"Bakery_Talk, bread ordered: {ConversationConditionChecker.CheckAnySuccessQuestConversationCondition("Bakery_Talk")}");
             output.WriteLine($"Greeting (no In entry): {ConversationConditionChecker.CheckAnySuccessQuestConversationCondition("Greeting")}");
             output.WriteLine($"Unknown conversation: {ConversationConditionChecker.CheckAnySuccessQuestConversationCondition("Nobody_Talk")}");
+            DialogueManager.ResetDatabase();
             return 0;
         }
     }
