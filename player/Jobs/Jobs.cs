@@ -193,6 +193,11 @@ namespace TalviNex.Player
             ["dropper"] = DropperJob.Run,
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,
+            ["notifications"] = NotificationsJob.Run,
+            ["deliverypage"] = DeliveryPageJob.Run,
+            ["noticeboardui"] = NoticeBoardUIJob.Run,
+            ["minimap"] = MiniMapJob.Run,
+            ["potionselector"] = PotionSelectorJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

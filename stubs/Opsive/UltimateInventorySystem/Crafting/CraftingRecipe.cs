@@ -31,6 +31,10 @@ namespace Opsive.UltimateInventorySystem.Crafting
             return recipe;
         }
 
+        // The game's recipes carry their order within a theme in the crafting list.
+        [SerializeField] protected int m_Priority;
+        public int Priority { get => m_Priority; set => m_Priority = value; }
+
         public override string ToString() => name;
     }
 }
