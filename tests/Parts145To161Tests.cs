@@ -91,5 +91,18 @@ namespace TalviNex.Tests
             Assert.Contains("page OutputItem: TonicPotion_Name x2, DreamPotion_Name x1", text);
             Assert.Contains("closed: map Playing", text);
         }
+
+        [Fact]
+        public void ShrinkingTheGridKeepsTheCursorOnItsLastItem()
+        {
+            ItemGridJob.Setup();
+            var stacks = ItemGridJob.Bag.MainItemCollection.GetAllItemStacks();
+            ItemGridJob.Grid.SetItemStacks(stacks);
+            EventSystem.current.SetSelectedGameObject(ItemGridJob.View.gameObject);
+            ItemGridJob.Move(MoveDirection.Down);
+            Assert.StartsWith("Right -> 4 ", ItemGridJob.Move(MoveDirection.Right));
+            ItemGridJob.Grid.SetItemStacks(System.Linq.Enumerable.Take(stacks, 2));
+            Assert.StartsWith("None -> 1 (Plum_Name", ItemGridJob.Move(MoveDirection.None));
+        }
     }
 }
