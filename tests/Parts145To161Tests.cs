@@ -104,5 +104,12 @@ namespace TalviNex.Tests
             ItemGridJob.Grid.SetItemStacks(System.Linq.Enumerable.Take(stacks, 2));
             Assert.StartsWith("None -> 1 (Plum_Name", ItemGridJob.Move(MoveDirection.None));
         }
+
+        [Fact]
+        public void WorkbenchItemDetailShowsItsPropAndLevelAndHidesForOtherItems()
+        {
+            var text = Run("workbenchinfo");
+            Assert.Contains("Kneader: workbench info: Bakery / Kneaders, Lv. 3, high speed True, more per batch False, no options False\nRye: no workbench info", text);
+        }
     }
 }

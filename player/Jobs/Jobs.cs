@@ -179,6 +179,7 @@ namespace TalviNex.Player
             ["wishlistoutput"] = WishListOutputJob.Run,
             ["wishlistingredients"] = WishListIngredientsJob.Run,
             ["wishlistpage"] = WishListPageJob.Run,
+            ["workbenchinfo"] = WorkbenchInfoJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
