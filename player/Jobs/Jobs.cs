@@ -197,6 +197,8 @@ namespace TalviNex.Player
             ["itemgrid"] = ItemGridJob.Run,
             ["wishlistoutput"] = WishListOutputJob.Run,
             ["wishlistingredients"] = WishListIngredientsJob.Run,
+            ["wishlistpage"] = WishListPageJob.Run,
+            ["workbenchinfo"] = WorkbenchInfoJob.Run,
             ["vfx"] = VfxJob.Run,
             ["vfxbuffer"] = VfxJob.BufferViewer,
             ["effectactions"] = EffectActionsJob.Run,
