@@ -28,6 +28,9 @@ namespace TalviNex.Tests
             Assert.Contains("loaded (same as saved: True)", text);
             Assert.Contains("village: Milo at 2, Nabi at 11; traces: Bori at 3, Luna at 13", text);
             Assert.Contains("the player looks at the traces: Milo at 2, Bori at 3, Nabi at 11, Luna at 13; traces: ; Bori hiding False", text);
+            Assert.Contains("garden scene: Coco at 20", text);
+            Assert.Contains("bowl B: food False, empty True, cat effect True, loving True, like False\nlooked twice: the cat shown 1, the page opened 1, spawned False", text.Replace("\r", ""));
+            Assert.Contains("zone B: active Luna, hiding Momo, bowl cat Luna (loving False, spawned True), bowl food -\nbowl B: food False, empty True, cat effect True, loving False, like True", text.Replace("\r", ""));
         }
 
         [Fact]
@@ -90,6 +93,8 @@ namespace TalviNex.Tests
             Assert.Contains("08:32 (shop loaded) baker at Shop 1; in a loaded scene: Shop x 1 under Root", text);
             Assert.Contains("09:00 baker at Shop 4", text);
             Assert.Contains("18:30 (night: home) baker at Village 10; in a loaded scene: no", text);
+            Assert.Contains("schedule choice saved as [0, 0], changed to [1, 1], loaded: [0, 0]", text);
+            Assert.Contains("(scene changes seen 1) and the baker at x 7 leaves it: baker at Shop 7", text);
         }
 
         [Fact]
@@ -172,6 +177,7 @@ namespace TalviNex.Tests
             Assert.Contains(": quick saves 1 (QuickSave_...)", text);
             Assert.Contains("cheats off, F9: clock 1000/2/9 06:3", text);
             Assert.Contains("cheats on, F9: clock 1000/2/3 14:0", text);
+            Assert.Contains("cheats on, F4: save list open False", text);
         }
 
         [Fact]
@@ -186,6 +192,45 @@ namespace TalviNex.Tests
             Assert.Contains("F5: debug text lines 5, speed x1 (MoveSpeed 2), clock 1000/2/4 02:00:03", text);
             Assert.Contains("Player Z: 0.5 | <Pause> |", text);
             Assert.Contains("|   Current: UI |", text);
+            Assert.Contains("F10: alpha 1, map UI, log: [", text);
+            Assert.Contains(") Bench / Bench | [", text);
+            Assert.Contains("F10 again: alpha 0, text ''", text);
+            Assert.Contains("F2: encyclopedia drawer shown True, cursor visible True; F2 again: shown False, cursor visible False", text);
+        }
+
+        [Fact]
+        public void TheAdoptedCatPlaysTheFirstOneOffEventWhoseConditionHoldsOncePerDay()
+        {
+            var text = Run("catevents");
+            Assert.Contains("day 1, 10:00, no bed, Milo level 3 not max: schedule WaitForPlayer, at (0, 0) under AdoptedCatSpawner", text);
+            Assert.Contains("day 2, 07:00: schedule SleepOnBed, at (3, 1.4375) under CatBed", text);
+            Assert.Contains("day 3, 07:00: schedule FetchItem, at (6, 2) under AdoptedCatSpawner; dropped: 1 Tuna at (6, 2)", text);
+            Assert.Contains("saved, cleared and loaded: FetchItem played 1000/1/4 07:00:00, UseBed played 1000/1/3 07:00:00, WaitingPlayer played 1000/1/2 10:00:00", text);
+            Assert.Contains("same day (no bed in the new room): schedule WaitForPlayer", text);
+        }
+
+        [Fact]
+        public void AOneOffEventOfAnotherLetterTimeDoesNotPlayInTheScheduledScene()
+        {
+            CatEventsJob.Setup();
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("LivingRoom", scene =>
+            {
+                var go = new UnityEngine.GameObject("AdoptedCatSpawner");
+                go.SetActive(false);
+                var spawner = go.AddComponent<AdoptedCatSpawner>();
+                Rows.Set(spawner, "_sceneName", "LivingRoom");
+                var controller = go.AddComponent<OneTimeCatScheduleController>();
+                Rows.Set(controller, "_adoptedCatSpawner", spawner);
+                var wander = UnityEngine.ScriptableObject.CreateInstance<global::NodeCanvas.StateMachines.FSM>();
+                wander.name = "Wander";
+                Rows.Set(controller, "_defaultSchedule", wander);
+                controller.OneTimeSchedules = new IOneTimeCatSchedule[] { Rows.Make<WaitingPlayerOneTimeCatSchedule>("<LetterTime>k__BackingField", "Night", "<AdoptedCatSpawner>k__BackingField", spawner) };
+                go.SetActive(true);
+            });
+            UnityEngine.SceneManagement.SceneManager.LoadScene("LivingRoom", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+            UnityEngine.PlayerLoopRunner.RunFrames(3);
+            Assert.StartsWith("schedule Wander, at (0, 0)", CatEventsJob.Cat());
+            Assert.False(OneTimeScheduleSharedData.TryGetIsPlayedScheduleValue(typeof(WaitingPlayerOneTimeCatSchedule).ToString(), out var played) && played);
         }
 
         [Fact]

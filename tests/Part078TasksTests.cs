@@ -189,5 +189,93 @@ namespace TalviNex.Tests
             Assert.Contains("02:00 baker at Village 0: follows counter holds, home passes [Baker]; in Shop holds; letter time Day holds, Evening..Dawn passes, 22:00..02:00 holds", text);
             Assert.Contains("night's schedule: Baker_Home", text);
         }
+    
+
+        [Fact]
+        public void SceneRoutesPassThroughTheConnectedScenesAndALevelsSceneIsItsRegion()
+        {
+            var text = Run("sceneroutes");
+            Assert.Contains("from Shop: route to Forest Shop > Village > Forest, to Island -; travel possible to Forest yes, Island no, Shop no", text);
+            Assert.Contains("in VillageLights at (-2.00, 8.00, 0.00): same region as Village yes, travel possible to Village no; nearest gate to Forest Forest at (0.00, 10.00, 0.00); route to Shop Village > Shop", text);
+        }
+    
+
+        [Fact]
+        public void ACreatureRecognizesThePlayerByExposureAndLosesHerOutOfRange()
+        {
+            var text = Run("recognition");
+            Assert.Contains("0.3 s: aware of [Ellie 0.60 noticed, Lure 0.15 noticed]; graph waits in Idle", text);
+            Assert.Contains("0.6 s: aware of [Ellie 1.20 recognized, Lure 0.30 noticed]; graph done: Ellie FullRecognize at (2.00, 0.00), value 1.00", text);
+            Assert.Contains("Ellie walked off, 1 s later: aware of [Ellie 0.70 noticed, Lure 0.80 noticed]", text);
+            Assert.Contains("in the trap, foxes and slimes: Slime at (0.00, 0.00, 0.00), Fox at (1.00, 1.00, 0.00)", text);
+        }
+    
+
+        [Fact]
+        public void EventMusicHoldsOffTheZonesUntilStoppedAndADialogueVariableIsComparedAndKept()
+        {
+            var text = Run("musictasks");
+            Assert.Contains("play Festival: Festival, 3 s later Festival", text);
+            Assert.Contains("pause: Festival (paused), 3 s later Festival (paused)", text);
+            Assert.Contains("resume: Festival, 3 s later Festival", text);
+            Assert.Contains("stop, zone music after: Village_Day, 3 s later Village_Day", text);
+            Assert.Contains("stop, nothing after: none, 3 s later Village_Day", text);
+            Assert.Contains("dialogue variable Visits == 2: holds, saved -1; == 3: passes, saved 3", text);
+        }
+    
+
+        [Fact]
+        public void GraphUtilitiesPickLanternsNotPickedLastTimeLightThemAndTellWhoLitThem()
+        {
+            var text = Run("graphutilities");
+            Assert.Contains("(shared: 0)", text);
+            var lit = Line(text, "lit: ");
+            Assert.Contains("; heard: LanternsLit from Director; Stage found in Plaza", lit);
+            Assert.Equal(Line(text, "picked ").Split(", then ")[1].Split(" (")[0], lit.Substring(5).Split(';')[0]);
+        }
+    
+
+        [Fact]
+        public void TheHudHiddenByTwoGraphsShowsOnlyOnceBothShowItAndTheToolConditionFollowsTheToolInHand()
+        {
+            var text = Run("hudtasks");
+            Assert.Contains("two graphs hide it: quest hidden, tool hidden, basic shown", text);
+            Assert.Contains("one shows it: quest hidden, tool hidden, basic shown", text);
+            Assert.Contains("both show it: quest shown, tool shown, basic shown", text);
+            Assert.Contains("broomstick banned True, then False", text);
+            Assert.Contains("holding the FishingRod: rod or net passes, quill holds", text);
+        }
+    
+
+        [Fact]
+        public void AConversationTaskWaitsForTheConversationsEndAndClearsItsTag()
+        {
+            var text = Run("conversationtasks");
+            Assert.Contains("started: graph waits, tag 'Morning', conversation active", text);
+            Assert.Contains("continue 2: graph waits, tag 'Morning', conversation active", text);
+            Assert.Contains("continue 3: graph done, tag '', conversation over", text);
+            Assert.Contains("not waiting: graph done, conversation active", text);
+        }
+    
+
+        [Fact]
+        public void AFleePathLeadsAwayTheEndIsWaitedForAndTheToysDetourAllowanceShrinksWithDistance()
+        {
+            var text = Run("pathtasks");
+            Assert.Contains("(1 to 2: True), away True; graph waits in GetPathTotalLength", text);
+            Assert.Contains("halfway: graph waits in GetPathTotalLength", text);
+            Assert.Contains("at the end: graph done", text);
+            Assert.Contains("toy 3 away, path 8: passes; path 10: holds; toy 10 away, path 12: passes; path 13: holds", text);
+        }
+    
+
+        [Fact]
+        public void AMoveNotWaitedForRunsOnUnderTheTintAndAKilledMoveStopsWhereItIs()
+        {
+            var text = Run("tweentasks");
+            Assert.Contains("0.25 s: at (0.50, 0.00, 0.00), colour RGBA(1.000, 0.500, 0.500, 1.000), graph waits in DOColor", text);
+            Assert.Contains("1 s: at (2.00, 0.00, 0.00), colour RGBA(1.000, 0.000, 0.000, 1.000), graph done", text);
+            Assert.Contains("killed at 1 s, 2.5 s: at (2.00, 0.00, 0.00), move active False", text);
+        }
     }
 }

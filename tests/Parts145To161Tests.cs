@@ -42,7 +42,7 @@ namespace TalviNex.Tests
             var text = Run("itemgrid");
             Assert.Contains("5 stacks: 6 slots, cells 0:3 | 1:12 | 2:1 | 3:7 | 4:2 | 5:Locked\nNone -> 0 (Bread, stamina 10~15)\nLeft -> 0 (", text);
             Assert.Contains("Right -> 2 (Glue, repairs 20)\nRight -> 2 (Glue, repairs 20)\nDown -> 2 (", text);
-            Assert.Contains("Left -> 1 (Apple, stamina 4)\nDown -> 4 (Honey, stamina 6)\nUp -> 1 (", text);
+            Assert.Contains("Left -> 1 (Plum, stamina 4)\nDown -> 4 (Honey, stamina 6)\nUp -> 1 (", text);
             Assert.Contains("2 stacks: 6 slots, cursor 1, cells 0:3 | 1:12 | 2:Locked | 3:Locked | 4:Locked | 5:Locked", text);
             Assert.Contains("fish rank (10-30 cm): 20 cm 0, 25 cm 1, 27 cm 3, 29.5 cm 3, 12 cm 3; 12 cm on the large side only: 0", text);
         }
@@ -60,9 +60,10 @@ namespace TalviNex.Tests
         public void WishListIngredientsSumExpandCraftedOnesTakeOffHeldAndSortByTheme()
         {
             var text = Run("wishlistingredients");
-            Assert.Contains("cake x2 + cookie x1, 1 flour held (4 materials): Wheat 0/12, Sugar 0/1, Salt 0/4, Egg 0/2", text);
+            Assert.Contains("Ingredient, cake x2 + cookie x1, 1 flour held (4 rows): Wheat 0/12, Sugar 0/1, Salt 0/4, Egg 0/2", text);
             Assert.Contains("sort sortThemAscendingMessage: Wheat 0/12, Egg 0/2, Salt 0/4, Sugar 0/1", text);
-            Assert.Contains("sort sortThemeDescendingMessage: Sugar 0/1, Salt 0/4, Egg 0/2, Wheat 0/12", text);
+            Assert.Contains("Manufactured, cake x2 + cookie x1, 1 flour held (3 rows): Sugar 0/1, Flour 1/5, Egg 0/2", text);
+            Assert.Contains("sort sortThemAscendingMessage: Flour 1/5, Egg 0/2, Sugar 0/1", text);
         }
 
         [Fact]
@@ -80,6 +81,35 @@ namespace TalviNex.Tests
             Assert.StartsWith("Down -> 1 ", ItemGridJob.Move(MoveDirection.Down));
             Assert.StartsWith("Right -> 2 ", ItemGridJob.Move(MoveDirection.Right));
             Assert.StartsWith("Up -> 2 ", ItemGridJob.Move(MoveDirection.Up));
+        }
+
+        [Fact]
+        public void WishListPageOpensWithoutTheEntryWhoseRecipeIsGoneAndSwitchesPages()
+        {
+            var text = Run("wishlistpage");
+            Assert.Contains("opened: map UI.WishList, page Ingredient: Nettle 4, Moss 2\nsorted (sortThemAscendingMessage): Moss 2, Nettle 4", text);
+            Assert.Contains("page OutputItem: TonicPotion_Name x2, DreamPotion_Name x1", text);
+            Assert.Contains("closed: map Playing", text);
+        }
+
+        [Fact]
+        public void ShrinkingTheGridKeepsTheCursorOnItsLastItem()
+        {
+            ItemGridJob.Setup();
+            var stacks = ItemGridJob.Bag.MainItemCollection.GetAllItemStacks();
+            ItemGridJob.Grid.SetItemStacks(stacks);
+            EventSystem.current.SetSelectedGameObject(ItemGridJob.View.gameObject);
+            ItemGridJob.Move(MoveDirection.Down);
+            Assert.StartsWith("Right -> 4 ", ItemGridJob.Move(MoveDirection.Right));
+            ItemGridJob.Grid.SetItemStacks(System.Linq.Enumerable.Take(stacks, 2));
+            Assert.StartsWith("None -> 1 (Plum,", ItemGridJob.Move(MoveDirection.None));
+        }
+
+        [Fact]
+        public void WorkbenchItemDetailShowsItsPropAndLevelAndHidesForOtherItems()
+        {
+            var text = Run("workbenchinfo");
+            Assert.Contains("Kneader: workbench info: Bakery / Kneaders, Lv. 3, high speed True, more per batch False, no options False\nRye: no workbench info", text);
         }
     }
 }

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using UnityEngine.EventSystems;
 using TalviNex.Player;
 using Xunit;
 
@@ -35,6 +37,101 @@ namespace TalviNex.Tests
             Assert.Contains("arrange the apples onto slot 2: [-, Gem 2, Apple 4, -] [slots swapped]", text);
             Assert.Contains("picker: [-, Gem 2, Apple 4 (disabled), -]", text);
             Assert.Contains("pick the apples, then the gems: [refused, picked Gem 2], open False", text);
+        }
+    
+        [Fact]
+        public void FishEncyclopediaListsUnlockedThemesAndUncaughtFish()
+        {
+            var text = Run("fishencyclopedia");
+            Assert.Contains("opened, same frame: 0 rows\nnext frame: category Unknown (all) of 3, 2 rows, detail Carp_Name", text);
+            Assert.Contains("theme key: category GreenForest of 3, 1 rows, detail Carp_Name\ntheme key: category RainbowForest of 3, 1 rows, detail ???\n" +
+                "theme key: category Unknown (all) of 3, 2 rows", text);
+        }
+    
+        [Fact]
+        public void NpcQuestPageOpensFromTheSequencerAndResumesTheDialogue()
+        {
+            var text = Run("npcquestpage");
+            Assert.Contains("page: A Cake for Anna In progress; selected selectionButtonView, map UI.IndividualNPCQuest, dialogue paused True", text);
+            Assert.Contains("closed: closed; map Gameplay, dialogue paused False\nopened again: A Cake for Anna In progress\n", text);
+        }
+    
+        [Fact]
+        public void CatalogListsThePropsOfTheFilteredThemesAndHandsThemToTheRoom()
+        {
+            var text = Run("catalog");
+            Assert.Contains("opened: True, map UI.GridBuildingCatalog; slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 0/1, -, -, - / -, -, -, -]", text);
+            Assert.Contains("filter on the sea theme: slots [Clock 0/1, -, -, - / -, -, -, - / -, -, -, -]", text);
+            Assert.Contains("submit Oak: slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 1/1, -, -, - / -, -, -, -]; cursor 0,0 Normal, holding nothing; placed: none; floor Oak", text);
+            Assert.Contains("submit Table: open True; cursor 0,0 Holding, holding Table Front", text);
+            Assert.Contains("closed: False, map Playing.GridBuilding", text);
+        }
+
+        [Fact]
+        public void InputSettingsRebindsAKeyAndSavesItOnClose()
+        {
+            var text = Run("inputsettings");
+            Assert.Contains("opened: map UI, 1 group(s), 2 entries", text);
+            Assert.Contains("rebind UI/Submit to q: draft True, waiting for a key False, UI/Submit on <Keyboard>/enter", text);
+            Assert.Contains("cancel key: save popup True, page open True", text);
+            Assert.Contains("save: page open False, draft False, UI/Submit on <Keyboard>/q", text);
+        }
+
+        [Fact]
+        public void EncyclopediaBookTurnsUnlockedPagesAndStepsThroughVisibleCategories()
+        {
+            var text = Run("encyclopediabook");
+            Assert.Contains("opened: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | <mspace=0.6em>-1-</mspace> | <mspace=0.6em>-2-</mspace>, tabs [Creature, Consumable]", text);
+            Assert.Contains("right (the rainbow forest's bat is locked): category 0 page 0: Slime_Name", text);
+            Assert.Contains("rainbow forest unlocked, reopened, right: category 0 page 1: Bat_Name | BatDrop_Name | Bat_Height | Bat_Weight | <mspace=0.6em>-3-</mspace> | <mspace=0.6em>-4-</mspace>\n", text);
+            Assert.Contains("down: category 1 page 0: SpeedPotion_Name\n", text);
+            Assert.Contains("down (the recipe tab is hidden until a recipe is used): category 0 page 1: Bat_Name", text);
+        }
+
+        [Fact]
+        public void StorageTooltipOffersNoQuantityForOneItemAndTabsStayWhileTheMenuHasTheFocus()
+        {
+            StorageBoxJob.Setup();
+            InventoryUtility.AddItem(StorageBoxJob.Bag, ItemsJob.Info(ItemsJob.Gem, 1));
+            ((IUIController)StorageBoxJob.Controller).Open(new ItemStorageBoxUIData(StorageBoxJob.Bag, StorageBoxJob.Box, null, null, null, null));
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            var bagSlot = StorageBoxJob.UI.GetComponentInChildren<SingleItemCollectionInventoryView>().transform.Find("Slots").GetChild(0).gameObject;
+            StorageBoxJob.Submit(bagSlot);
+            var items = StorageBoxJob.Controller.transform.Find("Tooltip/Items");
+            Assert.Equal(new[] { "ItemStorageBoxInsert", "ItemStorageBoxInsertSingle" },
+                items.Cast<UnityEngine.Transform>().Where(t => t.TryGetComponent<SelectableUiElement>(out var e) && e.interactable && t.name != "Cancel").Select(t => t.name).ToArray());
+            EventSystem.current.SetSelectedGameObject(items.Find("ItemStorageBoxInsert").gameObject);
+            StorageBoxJob.UI.MoveToNextPage();
+            StorageBoxJob.Submit(items.Find("ItemStorageBoxInsert").gameObject);
+            ((IUIController)StorageBoxJob.Controller).Close();
+            Assert.Equal("bag [], box [Gem 1] / []", StorageBoxJob.Counts());
+        }
+
+        [Fact]
+        public void LegacyInventoryRefusesSlotArrangingWhenTheCallerLocksIt()
+        {
+            LegacyInventoryJob.Setup();
+            InventoryUtility.AddItem(LegacyInventoryJob.Bag, ItemsJob.Info(ItemsJob.Apple, 4));
+            ((IUIController)LegacyInventoryJob.Controller).Open(new InventoryUIData { LockItemSlotSwap = true });
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            var slots = LegacyInventoryJob.UI.InventoryItemSlotMenu.transform.Find("Slots");
+            StorageBoxJob.Submit(slots.GetChild(0).gameObject);
+            LegacyInventoryJob.Controller.SetSlotArrangeMode();
+            StorageBoxJob.Submit(slots.GetChild(2).gameObject);
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            LegacyInventoryJob.Controller.Cancel();
+            LegacyInventoryJob.Controller.Cancel();
+            Assert.Equal("Apple 4, -, -, -", LegacyInventoryJob.Window());
+        }
+
+        [Fact]
+        public void FishOfALockedThemeStayOutOfTheAllList()
+        {
+            FishEncyclopediaJob.Setup();
+            Player.Rows.Set(FishingJob.Eel, "_themeType", LevelTheme.LevelThemeType.StarSeaCave);
+            FishEncyclopediaJob.Area.OnOpen();
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            Assert.Equal("category Unknown (all) of 3, 1 rows, detail ???", FishEncyclopediaJob.Shown());
         }
     }
 }
