@@ -42,12 +42,12 @@ namespace TalviNex.Tests
         public void PotionSelectorShowsTheThemesPotionsAndUsesTheChosenOneOrAChildVariant()
         {
             var text = Run("potionselector");
-            Assert.Contains("open: open True, theme 0 available True, slots [>SlimePotion_Name 3 Normal, HealPotion_Name 0 Disabled, -]", text);
-            Assert.Contains("enter: open True, theme 0 available True, slots [SlimePotion_Name 3 Normal, >HealPotion_Name 0 Disabled, -]", text);
-            Assert.Contains("up: open True, theme 1 available True, slots [JumpPotion_Name 2 Normal, >-, -]", text);
-            Assert.Contains("wait: open False, theme 0 available True, slots [>SlimePotion_Name 2 Normal, HealPotion_Name 0 Disabled, -]; bubble none; hint none; in hands nothing; map Playing, potions 2, bursts 1", text);
-            Assert.Contains("open: open True, theme 1 available True, slots [>JumpPotion_Name 2 Normal, -, -]", text);
-            Assert.Contains("enter: open False, theme 1 available True, slots [>JumpPotion_Name 1 Normal, -, -]; bubble none; hint none; in hands nothing; map Playing, potions 2, bursts 1, big jump potions 1", text);
+            Assert.Contains("open: open True, theme 0 available True, slots [>SlimePotion 3 Normal, HealPotion 0 Disabled, -]", text);
+            Assert.Contains("enter: open True, theme 0 available True, slots [SlimePotion 3 Normal, >HealPotion 0 Disabled, -]", text);
+            Assert.Contains("up: open True, theme 1 available True, slots [JumpPotion 2 Normal, >-, -]", text);
+            Assert.Contains("wait: open False, theme 0 available True, slots [>SlimePotion 2 Normal, HealPotion 0 Disabled, -]; bubble none; hint none; in hands nothing; map Playing, potions 2, bursts 1", text);
+            Assert.Contains("open: open True, theme 1 available True, slots [>JumpPotion 2 Normal, -, -]", text);
+            Assert.Contains("enter: open False, theme 1 available True, slots [>JumpPotion 1 Normal, -, -]; bubble none; hint none; in hands nothing; map Playing, potions 2, bursts 1, big jump potions 1", text);
         }
 
         [Fact]
@@ -59,16 +59,16 @@ namespace TalviNex.Tests
             UI.PotionSelector.ViewModels.PotionSelectorUIViewModel.PotionSelector_StartTutorial(PotionSelectorJob.Heal);
             PotionSelectorJob.Open();
             PlayerLoopRunner.RunSeconds(0.6f);
-            Assert.StartsWith("open True, theme 0 available True, slots [SlimePotion_Name 3 Disabled, >HealPotion_Name 1 Normal, -]", PotionSelectorJob.State());
+            Assert.StartsWith("open True, theme 0 available True, slots [SlimePotion 3 Disabled, >HealPotion 1 Normal, -]", PotionSelectorJob.State());
             PotionSelectorJob.Press("leftArrow");
             PotionSelectorJob.Press("upArrow");
-            Assert.StartsWith("open True, theme 0 available True, slots [SlimePotion_Name 3 Disabled, >HealPotion_Name 1 Normal, -]", PotionSelectorJob.State());
+            Assert.StartsWith("open True, theme 0 available True, slots [SlimePotion 3 Disabled, >HealPotion 1 Normal, -]", PotionSelectorJob.State());
             PotionSelectorJob.Press("enter");
             Assert.Equal(0, InventoryUtility.GetItemCount(null, PotionSelectorJob.Heal));
             PotionSelectorJob.Open();
             PlayerLoopRunner.RunSeconds(0.6f);
             PotionSelectorJob.Press("leftArrow");
-            Assert.StartsWith("open True, theme 0 available True, slots [>SlimePotion_Name 3 Normal, HealPotion_Name 0 Disabled, -]", PotionSelectorJob.State());
+            Assert.StartsWith("open True, theme 0 available True, slots [>SlimePotion 3 Normal, HealPotion 0 Disabled, -]", PotionSelectorJob.State());
             PotionSelectorJob.Press("escape");
         }
 

@@ -30,6 +30,7 @@ namespace TalviNex.Player
             definition.Attributes.SetAttribute(new Attribute<LevelThemeType>("LevelTheme", theme));
             if (parent != null) definition.SetParent(parent);
             InventorySystemManager.RegisterItemDefinition(definition);
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Item", name + "_Name", name);
             return definition;
         }
 
@@ -48,6 +49,7 @@ namespace TalviNex.Player
                 new[] { Rows.Make<EncyclopediaContentData.Category>("DataType", Encyclopedia.DataType.Potion, "Pages", pages) }, "_levelThemes", new object[0]));
             Encyclopedia.Reset();
             PotionsJob.Potion.Attributes.SetAttribute(new Attribute<LevelThemeType>("LevelTheme", LevelThemeType.GreenForest));
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Item", PotionsJob.Potion.name + "_Name", PotionsJob.Potion.name);
             Heal = Potion("HealPotion", LevelThemeType.GreenForest);
             Jump = Potion("JumpPotion", LevelThemeType.RainbowForest);
             BigJump = Potion("BigJumpPotion", LevelThemeType.RainbowForest, Jump);
