@@ -41,13 +41,14 @@ namespace TalviNex.Player
             typeof(EEVFXSettings).GetMethod("OnValidate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(settings, null);
             Resources.Unregister(EEVFXSettings.ASSET_PATH);
             Resources.Register(EEVFXSettings.ASSET_PATH, settings);
-            Boot.Start(null, null);
-            Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
+            // The rig's prefab is in place before the boot: the first call for the camera makes the rig from it.
             CameraJob.Rig(go =>
             {
                 var quads = new[] { "ClearBuffer", "PreviousBuffer" }.Select(n => Quad(n, go.transform, "EEVFX/BufferQuad")).ToArray();
                 UIJobs.Add<EEVFXCameraBufferManager>(go, "_activate", true, "_clearBufferRenderer", quads[0], "_previousBufferRenderer", quads[1]);
             });
+            Boot.Start(null, null);
+            Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
             Buffers = CameraManager.Instance.GetComponent<EEVFXCameraBufferManager>();
             PreviousQuad = Buffers.transform.Find("PreviousBuffer").GetComponent<Renderer>();
 
