@@ -79,6 +79,15 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AForcedSleepStopsTimeForTheDummyThenWakesEllieAtTheWitchHouse()
+        {
+            var text = Run("forcesleep");
+            Assert.Contains("falling asleep: time scale 0, dummy shown, Ellie at (-3.00, 1.00, 0.00)\n", text);
+            Assert.Contains("time scale 1, dummy none, Ellie at (12.00, 4.00, 0.00), ForceSleep True;", text);
+            Assert.EndsWith("OnSleeping, OnAwake\n", text);
+        }
+
+        [Fact]
         public void KnockedCloudsWearOutTearAndTheirSectionSpawnsAnotherFarFromThePlayer()
         {
             var text = Run("waterwear");

@@ -65,6 +65,7 @@ namespace TalviNex.Player
             ["locale"] = LocaleJob.Run,
             ["camera"] = CameraJob.Run,
             ["sleep"] = SleepJob.Run,
+            ["forcesleep"] = ForceSleepJob.Run,
             ["audio"] = AudioJob.Run,
             ["savelist"] = SaveListJob.Run,
             ["watercloud"] = WaterCloudJob.Run,

@@ -21,6 +21,7 @@ namespace TalviNex.Player
         public static readonly List<string> Events = new List<string>();
         public static SleepProcessor Processor;
         public static SleepDataSaver Saver;
+        static bool _listening;
 
         public static void Setup()
         {
@@ -55,7 +56,9 @@ namespace TalviNex.Player
             Rows.Set(Saver, "_sleepProcessor", Processor);
             go.SetActive(true);
             Object.DontDestroyOnLoad(go);
-            foreach (var name in new[] { "OnSleeping", "OnAwake" }) Messager.RegisterMessage(name, _ => Events.Add(name));
+            // The messenger's listeners outlive a boot: registered once a process.
+            if (!_listening) foreach (var name in new[] { "OnSleeping", "OnAwake" }) Messager.RegisterMessage(name, _ => Events.Add(name));
+            _listening = true;
             LogManager.OnLogWritten += log => { if (log is Log_Save save) Events.Add($"log {JsonlLogWriter.ConvertToJsonLine(save)}"); };
             PlayerLoopRunner.Frame();
         }

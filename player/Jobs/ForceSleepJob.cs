@@ -1,0 +1,44 @@
+// Job J7 (007), forced sleep: staying up past the forced-sleep hour puts Ellie to sleep where she stands. Time stops
+// while a copy of her falls asleep in front of the darkening screen (the screen's UI closed, the HUD hidden,
+// notifications dropped); once it is dark she is taken to the witch house, wakes at its awake position, and the
+// ForceSleep variable says it was a forced sleep.
+using System.IO;
+using TalviNex.Time;
+using UnityEngine;
+
+namespace TalviNex.Player
+{
+    public static class ForceSleepJob
+    {
+        public static void Setup()
+        {
+            CameraJob.Rig();
+            SleepJob.Setup();
+            TalviNex.Player.Setup.Notifications();
+            new GameObject("AwakePosition").transform.position = new Vector3(12, 4, 0);
+            Object.DontDestroyOnLoad(GameObject.Find("AwakePosition"));
+            var house = BalloonJob.Add<TeleportAction>("ToWitchHouse", null, "_teleportInstigator", true, "_destinationScene", null, "_destinationPosition", new Vector3(10, 4, 0));
+            Object.DontDestroyOnLoad(house.gameObject);
+            Rows.Set(SleepJob.Processor, "_level0HouseTeleportActions", house);
+            Rows.Set(SleepJob.Processor, "_forceSleepAnimation", new AnimationClip { name = "ForceSleep" });
+            Rows.Set(SleepJob.Processor, "_keyGuideHiderObject", UIJobs.Child(SleepJob.Processor.gameObject, "KeyGuideHider"));
+            var sprite = UIJobs.Child(GameObject.Find("Player"), "Body").AddComponent<SpriteRenderer>();
+            sprite.sortingOrder = 3;
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            Setup();
+            var ellie = GameObject.Find("Player");
+            ellie.transform.position = new Vector3(-3, 1, 0);
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 9, 2, 0, 0));
+            SleepJob.Processor.Sleep(new Timepass.Data(new GameTime(8, 0, 0)), true);
+            PlayerLoopRunner.RunFrames(30);
+            output.WriteLine($"falling asleep: time scale {UnityEngine.Time.timeScale}, dummy {(GameObject.Find("Ellie dummy") ? "shown" : "none")}, Ellie at {ellie.transform.position}");
+            PlayerLoopRunner.RunUntil(() => SleepJob.Events.Contains("OnAwake"), 5000);
+            output.WriteLine($"awake: {TimeManager.CurrentTime}, time scale {UnityEngine.Time.timeScale}, dummy {(GameObject.Find("Ellie dummy") ? "shown" : "none")}, Ellie at {ellie.transform.position}, " +
+                $"ForceSleep {GlobalVariable.Get(1)}; {string.Join(", ", SleepJob.Events)}");
+            return 0;
+        }
+    }
+}
