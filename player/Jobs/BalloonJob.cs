@@ -90,12 +90,19 @@ namespace TalviNex.Player
 
         public static void Setup(int threshold)
         {
-            PlayerLoopRunner.Reset(); // what an earlier run left open is saved as it closes: closed before the saves are emptied
-            Log.Clear();
-            TalviNex.Save.SaveFunction.ResetAllCaches();
+            Fresh();
             HeatPotion = Rows.Asset<ForceSleepShieldStatusEffectDefinition>("HeatPotion");
             Boot.Start(Scene, s => Build(threshold));
             PlayerLoopRunner.RunFrames(2);
+        }
+
+        /// <summary>A cave job's fresh start: what an earlier run left open is closed (closing saves it), then the log and
+        /// the saves are emptied.</summary>
+        public static void Fresh()
+        {
+            PlayerLoopRunner.Reset();
+            Log.Clear();
+            TalviNex.Save.SaveFunction.ResetAllCaches();
         }
 
         public static HotAirBalloon Get(string name) => GameObject.Find(name).GetComponent<HotAirBalloon>();

@@ -39,13 +39,7 @@ namespace TalviNex.Player
                     "_gridBuildingPropCraftabilityTable", new object[0], "_broomstickCraftabilityDataTable", new object[0]),
                 Rows.Asset<CollectiblesCraftingCommonDataTableAsset>("CollectiblesCraftingCommonDataTableAsset", "GridBuildingPropCategory", furniture, "RecipeItemCategory", recipes) }
                 .Concat(more).ToArray());
-            if (!Object.FindObjectOfType<NotificationCenter>())
-            {
-                var hub = new GameObject("Notification");
-                hub.SetActive(false);
-                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-                hub.SetActive(true);
-            }
+            TalviNex.Player.Setup.Notifications();
             // The player: inventory 1 with a bag of 4 stacks and a purse; the Lua functions registered as the dialogue does.
             var player = new GameObject("Player");
             player.SetActive(false);

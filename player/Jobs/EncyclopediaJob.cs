@@ -48,13 +48,7 @@ namespace TalviNex.Player
             Resources.Unregister("StaticVariables");
             Resources.Register("StaticVariables", statics);
             Rows.Set(statics.GetType(), "_instance", null);
-            if (!Object.FindObjectOfType<NotificationCenter>())
-            {
-                var hub = new GameObject("Notification");
-                hub.SetActive(false);
-                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-                hub.SetActive(true);
-            }
+            TalviNex.Player.Setup.Notifications();
 
             var slime = Page<CreatureInfo>("Slime", LevelThemeType.GreenForest, 4, 3, "ID", "Slime");
             var bat = Page<CreatureInfo>("Bat", LevelThemeType.RainbowForest, 0, 0, "ID", "Bat");

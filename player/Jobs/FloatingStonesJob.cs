@@ -139,9 +139,7 @@ namespace TalviNex.Player
 
         public static void Start()
         {
-            PlayerLoopRunner.Reset(); // what an earlier run left open is saved as it closes: closed before the saves are emptied
-            Log.Clear();
-            TalviNex.Save.SaveFunction.ResetAllCaches();
+            BalloonJob.Fresh();
             // The player's input, which the stone reads to shake under her steps.
             var asset = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>();
             asset.AddActionMap("Playing").AddAction("Movement", UnityEngine.InputSystem.InputActionType.Value, "<Keyboard>/w");

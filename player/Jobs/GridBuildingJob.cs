@@ -132,13 +132,7 @@ namespace TalviNex.Player
             Player.Setup.Fill(Cursor, 3);
             Rows.Set(Cursor, "_unableToPlaceSystemMessage", new UnityEngine.Localization.LocalizedString("GridBuilding", "UnableToPlace"));
             Rows.Set(Cursor, "_cannotPutInCatalogSystemMessage", new UnityEngine.Localization.LocalizedString("GridBuilding", "CannotPutInCatalog"));
-            if (!Object.FindObjectOfType<NotificationCenter>())
-            {
-                var hub = new GameObject("Notification");
-                hub.SetActive(false);
-                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-                hub.SetActive(true);
-            }
+            TalviNex.Player.Setup.Notifications();
             var sounds = (GridCursorSoundEvents)Player.Setup.Get(Cursor, "_soundEvents");
             sounds.OnHoldingPropMoved = new UnityEvent(); sounds.OnHoldingPropPlaced = new UnityEvent(); sounds.OnHoldingPropRotated = new UnityEvent();
             foreach (var part in cursorObject.GetComponentsInChildren<MonoBehaviour>(true))

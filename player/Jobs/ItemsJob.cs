@@ -22,13 +22,7 @@ namespace TalviNex.Player
             _ = InventorySystemManager.Instance;
             Resources.Unregister("StaticVariables");
             Resources.Register("StaticVariables", ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset")));
-            if (!Object.FindObjectOfType<NotificationCenter>())
-            {
-                var hub = new GameObject("Notification");
-                hub.SetActive(false);
-                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-                hub.SetActive(true);
-            }
+            TalviNex.Player.Setup.Notifications();
             foreach (var name in new[] { InventoryUtility.CURRENCY_NAME_MONEY, InventoryUtility.CURRENCY_NAME_WITCH_MONEY, InventoryUtility.CURRENCY_NAME_RITORING })
                 InventorySystemManager.RegisterCurrency(Currency.Create(name));
             var food = ItemCategory.Create("Food");

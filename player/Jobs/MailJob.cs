@@ -69,13 +69,7 @@ namespace TalviNex.Player
             Mail("FriendshipRewardMail_Anna_01", MailAsset.MailType.FriendshipReward, "Anna", null, null);
             Mail("FriendshipRewardMail_Bob_01", MailAsset.MailType.FriendshipReward, "Bob", new object[] { Item("Herb", 1) }, null);
 
-            if (!Object.FindObjectOfType<NotificationCenter>())
-            {
-                var hub = new GameObject("Notification");
-                hub.SetActive(false);
-                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-                hub.SetActive(true);
-            }
+            TalviNex.Player.Setup.Notifications();
             // The player (inventory 1: a bag of 4 stacks and a purse), the friendship data, the mail system and the mailbox.
             var player = new GameObject("Player");
             player.SetActive(false);

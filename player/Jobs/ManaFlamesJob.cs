@@ -111,9 +111,7 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
-            PlayerLoopRunner.Reset(); // what an earlier run left open is saved as it closes: closed before the saves are emptied
-            Log.Clear();
-            TalviNex.Save.SaveFunction.ResetAllCaches();
+            BalloonJob.Fresh();
             Boot.Start(Scene, s => Build());
             PlayerLoopRunner.RunFrames(2);
         }

@@ -19,13 +19,7 @@ namespace TalviNex.Player
         public static void Setup()
         {
             Boot.Start(null, null);
-            if (!Object.FindObjectOfType<NotificationCenter>())
-            {
-                var hub = new GameObject("Notification");
-                hub.SetActive(false);
-                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-                hub.SetActive(true);
-            }
+            TalviNex.Player.Setup.Notifications();
             QuestMachine.UnregisterAllQuestAssets();
             foreach (var id in new[] { "Bread", "Fish", "Moss", "Stars", "Tea" })
             {

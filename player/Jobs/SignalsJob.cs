@@ -68,9 +68,7 @@ namespace TalviNex.Player
 
         public static void Start()
         {
-            PlayerLoopRunner.Reset(); // what an earlier run left open is saved as it closes: closed before the saves are emptied
-            Log.Clear();
-            TalviNex.Save.SaveFunction.ResetAllCaches();
+            BalloonJob.Fresh();
             BulkUp = Rows.Asset<ForceSleepShieldStatusEffectDefinition>("BulkUpPotion");
             Boot.Start(Scene, s => Build());
             PlayerLoopRunner.RunFrames(2);

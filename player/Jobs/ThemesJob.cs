@@ -44,13 +44,7 @@ namespace TalviNex.Player
             Resources.Unregister("StaticVariables");
             Resources.Register("StaticVariables", statics);
             Rows.Set(statics.GetType(), "_instance", null);
-            if (!Object.FindObjectOfType<NotificationCenter>())
-            {
-                var hub = new GameObject("Notification");
-                hub.SetActive(false);
-                Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-                hub.SetActive(true);
-            }
+            TalviNex.Player.Setup.Notifications();
 
             var pages = new List<Object>();
             foreach (var (name, theme, scoreVariable) in new[] { ("BerryCandy", LevelThemeType.GreenForest, 6), ("RainbowCandy", LevelThemeType.RainbowForest, 7) })
