@@ -22,7 +22,7 @@ namespace TalviNex.Player
         {
             Bakery = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
             Bakery.name = Bakery.id.value = "Bakery";
-            PresentsJob.Table();
+            PresentsJob.Items();
             var fish = ItemCategory.Create("Fish");
             var trout = ItemDefinition.Create("Trout", fish);
             var presents = Rows.Asset<NPCPresentTableAsset>("NPCPresentTableAsset", "_generalItemFilter", new ItemFilter(), "_characterPresentInfosList", new object[] {

@@ -14,24 +14,28 @@ namespace TalviNex.Player
         static PresentCategoryInfo Category(ItemCategory c, PresentRank rank) => Rows.Make<PresentCategoryInfo>("ItemCategory", c, "PresentRank", rank);
         public static PresentDefinitionInfo Item(ItemDefinition d, PresentRank rank) => Rows.Make<PresentDefinitionInfo>("ItemDefinition", d, "PresentRank", rank);
 
-        public static void Setup() => Rows.Database(Table());
-
-        public static NPCPresentTableAsset Table()
+        /// <summary>The present items: Apple and Cake (food), Rose (flowers), Rock (misc).</summary>
+        public static void Items()
         {
             var food = ItemCategory.Create("Food");
-            var flowers = ItemCategory.Create("Flowers");
-            var misc = ItemCategory.Create("Misc");
             Apple = ItemDefinition.Create("Apple", food);
             Cake = ItemDefinition.Create("Cake", food);
-            Rose = ItemDefinition.Create("Rose", flowers);
-            Rock = ItemDefinition.Create("Rock", misc);
-            return Rows.Asset<NPCPresentTableAsset>("NPCPresentTableAsset",
+            Rose = ItemDefinition.Create("Rose", ItemCategory.Create("Flowers"));
+            Rock = ItemDefinition.Create("Rock", ItemCategory.Create("Misc"));
+        }
+
+        public static void Setup()
+        {
+            Items();
+            var food = Apple.Category;
+            var flowers = Rose.Category;
+            Rows.Database(Rows.Asset<NPCPresentTableAsset>("NPCPresentTableAsset",
                 "_generalItemFilter", new ItemFilter(),
                 "_generalCategoryInfos", new object[] { Category(food, PresentRank.Like) },
                 "_generalDefinitionInfos", new object[] { Item(Rock, PresentRank.Hate) },
                 "_characterPresentInfosList", new object[] { Rows.Make<CharacterPresentInfos>("CharacterId", "Anna",
                     "CategoryInfos", new object[] { Category(food, PresentRank.Love), Category(flowers, PresentRank.Like) },
-                    "PresentInfos", new object[] { Item(Cake, PresentRank.Dislike), Item(Rock, PresentRank.Neutral) }) });
+                    "PresentInfos", new object[] { Item(Cake, PresentRank.Dislike), Item(Rock, PresentRank.Neutral) }) }));
         }
 
         public static string Describe(PresentData data) =>
