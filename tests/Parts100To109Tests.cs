@@ -228,7 +228,7 @@ namespace TalviNex.Tests
             var text = Run("craftingcatalog");
             Assert.Contains("opened with an empty bag: Chair + 11 blank;", text);
             Assert.Contains("submit while furniture crafting is locked: open 'GridCatalogUI'", text);
-            Assert.Contains("cancel: open '', [exit]", text);
+            Assert.Contains("cancel: open '', [exit], game time paused False", text);
             Assert.Contains("reopened with wood 5 and 80 money: Chair craftable + 11 blank", text);
             Assert.Contains("submit the chair: open 'NewDelivery', ingredient rows: 5/3, 80/50", text);
         }

@@ -2,8 +2,8 @@
 // OpenCollectiblesCraftingUI command opens it; the catalogue bridge lists the registered prop recipes of the selected
 // category and themes, each with whether its ingredients and money suffice, padded to the 4x3 page; the slot bridge
 // submits a recipe (refused with a notice while furniture crafting is locked, else the catalogue closes and the
-// ingredient page opens with the recipe) and its cancel reports the exit and closes the catalogue. (The pause the
-// catalogue bridge sets is taken back by the slot bridge, under another executor, so PauseController keeps it.)
+// ingredient page opens with the recipe) and its cancel reports the exit and closes the catalogue, whose bridge takes
+// back the pause it set.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -141,8 +141,6 @@ namespace TalviNex.UI.CollectiblesCraftingUI
         public override void OnCancel()
         {
             _uiData.ExitCallback?.Invoke();
-            // Balances the pause set when the catalog page connects.
-            PauseController.Resume(PauseType.Pause, new PauseResumeExecuteInfo(this));
         }
 
         public override void OnPropToItem(string propID, int amount)

@@ -47,7 +47,7 @@ namespace TalviNex.UI.CollectiblesCraftingUI
             UIContext.SetUpPropFilterPresenter(gridBuildingAssets.ToArray());
             UIContext.OnCategoryChangedAction += OnCategoryChanged;
 
-            // Paused here and resumed by the prop slot bridge's OnCancel.
+            // Paused here and resumed in OnDisconnect, when the catalogue closes.
             PauseController.Pause(PauseType.Pause, new PauseResumeExecuteInfo(this));
 
             SetUpCategoryController();
@@ -85,6 +85,7 @@ namespace TalviNex.UI.CollectiblesCraftingUI
 
         protected override void OnDisconnect()
         {
+            PauseController.Resume(PauseType.Pause, new PauseResumeExecuteInfo(this));
             UIContext.OnCategoryChangedAction -= OnCategoryChanged;
             _mainCategoryLastIndex = _mainCategoryTabController.SelectedIndex;
             _subCategoryLastIndex = _subCategoryTabController.SelectedIndex;
