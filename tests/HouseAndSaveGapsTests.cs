@@ -10,6 +10,23 @@ namespace TalviNex.Tests
         public HouseAndSaveGapsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
+        static string[] RunJob(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString().Split('\n');
+        }
+
+        [Fact]
+        public void ThePropInventoryAndTheWallpaperComeBackWithTheRoomAndBuildModeHidesEllieAndTheHudUntilLeft()
+        {
+            var lines = RunJob("gridbuilding");
+            Assert.EndsWith("wallpaper default; inventory:", lines.Single(l => l.StartsWith("clear:")).TrimEnd());
+            Assert.Contains("floor Oak, wallpaper Rose; inventory: Table 1/1, Vase 1/1, Rug 1/1, Clock 1/1, Oak 1/1, Rose 1/1", lines.Single(l => l.StartsWith("load:")));
+            Assert.EndsWith("Ellie shown False, map Playing.GridBuilding, input paused False, game time paused False, HUD shown False", lines.Single(l => l.StartsWith("mode:")).TrimEnd());
+            Assert.EndsWith("Ellie shown True, map Playing, input paused False, game time paused False, HUD shown True", lines.Single(l => l.StartsWith("leave:")).TrimEnd());
+        }
+
         [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {

@@ -1,7 +1,9 @@
 // Job 13 (057, 063): decorate the house in grid build mode. A room whose region map allows rug and ground props on the
 // floor and wall props on the wall above; the cursor is driven by the build-mode keys (arrows move, enter picks/places,
 // r rotates, esc undoes or leaves, x returns the held prop to the catalogue); "select <prop>" takes a prop from the
-// player's prop inventory as the catalogue does, "save"/"load" store and restore the room.
+// player's prop inventory as the catalogue does, "floor"/"wallpaper <material>" lay a material from it; "save"/"load"
+// store and restore the room and the prop inventory ("clear" empties both, as a fresh session would); "mode" enters
+// build mode at the station (the world paused, Ellie hidden, the build map) and "leave" leaves it.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -21,6 +23,9 @@ namespace TalviNex.Player
         public static GridCursor Cursor;
         public static PropDataInventory Inventory;
         public static GridSpaceSaver Saver;
+        public static PropDataInventoryOwner Owner;
+        public static GridBuildingSystem.GridBuildingSystem BuildSystem;
+        static EnterBuildModeProcess _station;
         // The main category of crafting props (PropData.IsCrafter): one of each kind per room.
         const string Crafters = "8303bf45512e43a45a4c8ce7ec69a091";
 
@@ -63,6 +68,7 @@ namespace TalviNex.Player
                 Prop("Clock", GridRegion.Wall, PropData.Attribute.None, Tile("Clock", PropRotation.Front, Vector2Int.one)),
                 Prop("Oven", GridRegion.Ground, PropData.Attribute.None, Tile("Oven", PropRotation.Front, Vector2Int.one)),
                 Rows.Asset<GridSpaceMaterial>("Oak", "ID", "Oak", "SubCategoryGUID", "Floors", "Type", IGridSpaceMaterial.RegionType.Floor),
+                Rows.Asset<GridSpaceMaterial>("Rose", "ID", "Rose", "SubCategoryGUID", "Wallpapers", "Type", IGridSpaceMaterial.RegionType.Wallpaper),
             };
             foreach (var asset in assets) Addressables.Register(asset.name, asset, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             Rows.Database(Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
@@ -103,13 +109,13 @@ namespace TalviNex.Player
             Space = room.AddComponent<GridSpace>();
             var cursorObject = UIJobs.Child(room, "GridCursor");
             Cursor = cursorObject.AddComponent<GridCursor>();
-            var player = new GameObject("Player");
-            var owner = player.AddComponent<PropDataInventoryOwner>();
-            Rows.Set(owner, "_useSave", false);
+            var player = new GameObject("Player") { tag = "Player" };
+            var owner = Owner = player.AddComponent<PropDataInventoryOwner>();
+            Rows.Set(owner, "_saveKey", "Player_PropDataInventory");
             Inventory = new PropDataInventory();
-            foreach (var id in new[] { "Table", "Vase", "Rug", "Clock", "Oak" }) Inventory.Add(id);
+            foreach (var id in new[] { "Table", "Vase", "Rug", "Clock", "Oak", "Rose" }) Inventory.Add(id);
             Rows.Set(owner, "_inventory", Inventory);
-            var system = UIJobs.Child(room, "GridBuildingSystem").AddComponent<GridBuildingSystem.GridBuildingSystem>();
+            var system = BuildSystem = UIJobs.Child(room, "GridBuildingSystem").AddComponent<GridBuildingSystem.GridBuildingSystem>();
             system.Player = player;
             var camera = new GameObject("Main Camera", typeof(Camera), typeof(global::Cinemachine.CinemachineBrain)) { tag = "MainCamera" };
             Player.Setup.Fill(system, 1);
@@ -153,6 +159,14 @@ namespace TalviNex.Player
             root.SetActive(false);
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
             root.SetActive(true);
+            // The desk with its animator and lamp, and the interaction guide on it that starts build mode (hidden while in it).
+            var desk = new GameObject("Desk", typeof(Animator));
+            desk.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+            var guide = UIJobs.Child(desk, "InteractionGuide");
+            guide.SetActive(false);
+            _station = UIJobs.Add<EnterBuildModeProcess>(guide, "_gridBuildingSystem", system, "_animator", desk.GetComponent<Animator>(),
+                "_light", UIJobs.Child(desk, "Lamp").AddComponent<VisualControl.ProgressiveSwitcher>());
+            guide.SetActive(true);
             room.SetActive(true);
             system.Initialize();
         }
@@ -162,9 +176,10 @@ namespace TalviNex.Player
             var props = string.Join(", ", Space.PropTilemaps.SelectMany(t => t.cellBounds.allPositionsWithin.Select(p => t.GetTile<PropTile>(p)).Where(p => p != null))
                 .Select(p => $"{p.PropID}@{p.Position.x},{p.Position.y} {p.Rotation}" + (p.HasChild ? $" with {p.Child.PropID}" : "")));
             var held = Cursor.HoldingPropData.PropData ? $"{Cursor.HoldingPropData.PropData.ID} {Cursor.HoldingPropData.Direction}" : "nothing";
-            var inventory = string.Join(", ", Inventory.ItemCollection.Select(i => $"{i.GridBuildingAsset.ID} {i.AmountOfUses}/{i.TotalAmount}"));
-            var floor = (((GridSpaceTileHandler)Player.Setup.Get(Space, "_floorTileHandler")).GridSpaceMaterial as GridSpaceMaterial)?.ID ?? "default";
-            return $"cursor {Cursor.CellPosition.x},{Cursor.CellPosition.y} {GridCursorState.GetCursorState(Cursor)}, holding {held}; placed: {(props.Length > 0 ? props : "none")}; floor {floor}; inventory: {inventory}";
+            var inventory = string.Join(", ", Owner.Inventory.ItemCollection.Select(i => $"{i.GridBuildingAsset.ID} {i.AmountOfUses}/{i.TotalAmount}"));
+            string Material(string handler) => (((GridSpaceTileHandler)Player.Setup.Get(Space, handler)).GridSpaceMaterial as GridSpaceMaterial)?.ID ?? "default";
+            return $"cursor {Cursor.CellPosition.x},{Cursor.CellPosition.y} {GridCursorState.GetCursorState(Cursor)}, holding {held}; placed: {(props.Length > 0 ? props : "none")}; " +
+                $"floor {Material("_floorTileHandler")}, wallpaper {Material("_wallpaperTileHandler")}; inventory: {inventory}";
         }
 
         static void Run(IEnumerator routine) { while (routine.MoveNext()) { } }
@@ -176,19 +191,26 @@ namespace TalviNex.Player
                 PropDatabase.TryGet(line.Substring(7), out PropData prop);
                 Cursor.ExecuteCommand(new PropSelectCommand(Inventory, prop, Cursor, null));
             }
-            else if (line.StartsWith("floor "))
+            else if (line.StartsWith("floor ") || line.StartsWith("wallpaper "))
             {
-                PropDatabase.TryGet(line.Substring(6), out GridSpaceMaterial floor);
-                if (Inventory.Use(floor.ID)) Space.SetGridSpaceMaterial(floor);
+                PropDatabase.TryGet(line.Split(' ')[1], out GridSpaceMaterial material);
+                if (Inventory.Use(material.ID)) Space.SetGridSpaceMaterial(material);
             }
-            else if (line == "save") Run(Saver.Save());
+            else if (line == "save") { Run(Saver.Save()); Run(Owner.Save()); }
             else if (line == "clear")
             {
                 foreach (var tilemap in Space.PropTilemaps) tilemap.ClearAllTiles();
                 Rows.Set(Space, "_placedCrafterHashSet", new System.Collections.Generic.HashSet<string>());
                 Space.SetGridSpaceMaterialDefault(IGridSpaceMaterial.RegionType.Floor);
+                Space.SetGridSpaceMaterialDefault(IGridSpaceMaterial.RegionType.Wallpaper);
+                Rows.Set(Owner, "_inventory", Inventory = new PropDataInventory());
             }
-            else if (line == "load") Run(Saver.Load());
+            else if (line == "load") { Run(Saver.Load()); Run(Owner.Load()); Inventory = Owner.Inventory; }
+            else if (line == "mode" || line == "leave")
+            {
+                if (line == "mode") _station.EnterBuildMode(); else BuildSystem.Deactivate();
+                PlayerLoopRunner.RunSeconds(3);
+            }
             else InputSystem.QueueKey(line);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -197,13 +219,14 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine("start: " + State());
+            string Mode() => $"; Ellie shown {BuildSystem.Player.activeSelf}, map {GameInputManager.PlayerInput.currentActionMap?.name}, input paused {PauseController.IsInputPaused}, game time paused {PauseController.IsGameTimePaused}, HUD shown {HUDVisibilityController.IsShowed(HUDType.All)}";
             var text = input.ReadToEnd().Trim();
             var lines = text.Length > 0 ? text.Split('\n') : new[] { "select Table", "right", "enter", "select Vase", "enter", "select Rug", "up", "enter",
-                "select Clock", "enter", "up", "up", "up", "enter", "down", "down", "down", "down", "enter", "esc", "enter", "x", "enter", "r", "enter", "select Vase", "enter", "floor Oak", "save", "clear", "load" };
+                "select Clock", "enter", "up", "up", "up", "enter", "down", "down", "down", "down", "enter", "esc", "enter", "x", "enter", "r", "enter", "select Vase", "enter", "floor Oak", "wallpaper Rose", "save", "clear", "load", "mode", "leave" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Do(line);
-                output.WriteLine($"{line}: {State()}");
+                output.WriteLine($"{line}: {State()}{(line == "mode" || line == "leave" ? Mode() : "")}");
             }
             return 0;
         }
