@@ -108,6 +108,8 @@ namespace TalviNex.Tests
                 "PlayerPrefsSetInt(SeenIntro, 1): done; SeenIntro 1",
                 "UnequipVehicle(): done; bag Apple x1",
                 "GiveItemWithPopup(Pebble, 1): done; bag Apple x1",
+                "GiveItemOrSendMailOnFailWithPopup(Gem, 12): mail sign True",
+                "confirmed: done; bag Gem x9; mails AddItemFailsafeSendMail [Gem x3]",
             }, lines.Skip(1));
         }
             [Fact]

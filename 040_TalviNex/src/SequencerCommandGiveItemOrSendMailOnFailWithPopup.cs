@@ -51,7 +51,7 @@ namespace TalviNex
                 InventoryUtility.AddItemWithFailsafe(inventory: null, addItemFailsafe: new MailAddItemFailsafe(), itemInfo: itemInfo);
 
                 Stop();
-            }, condition: InventoryUtility.CanAddItem(itemInfo: itemInfo) < itemInfo.Amount);
+            }, sendMailWithRemains: InventoryUtility.CanAddItem(inventory: null, itemInfo: itemInfo) < itemInfo.Amount);
         }
     }
 }

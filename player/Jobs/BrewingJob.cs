@@ -209,11 +209,13 @@ namespace TalviNex.Player
             player.SetActive(true);
             player.GetComponent<Inventory>().Initialize(true);
 
-            // The pot: its animator's result states send the events the flow waits for (the animator controller's clips).
+            // The pot (with its BrewingPot marker): its animator's result states send the events the flow waits for (the animator
+            // controller's clips).
             var prop = new GameObject("PotProp");
             Rows.Set(prop.AddComponent<GridBuildingSystem.PropObject>(), "PropId", PotID);
             var pot = UIJobs.Child(prop, "Pot");
             pot.SetActive(false);
+            pot.AddComponent<BrewingPot>();
             Pot = pot.AddComponent<BrewingFlowHandler>();
             TalviNex.Player.Setup.Fill(Pot, 2);
             var body = UIJobs.Child(pot, "Body");

@@ -2,6 +2,7 @@
 // sequence counts as finished once every command in it called Stop().
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using PixelCrushers.DialogueSystem;
 using TalviNex.Time;
 using TalviNex.VisualControl;
@@ -128,15 +129,23 @@ namespace TalviNex.Player
 
         public static int Presentation(string[] args, TextReader input, TextWriter output) { Lines(output, Presentation()); return 0; }
             // Job 29: an item given through the item popup (added once the popup is confirmed), items removed, fatigue recovered,
-        // a PlayerPrefs key set, the broomstick unequipped when none is equipped, an unknown item refused.
+        // a PlayerPrefs key set, the broomstick unequipped when none is equipped, an unknown item refused; gems given beyond
+        // the bag's room, the popup's mail sign shown and what did not fit mailed.
         public static List<string> Items()
         {
             PopupPrefab<ItemPopup>(popup =>
             {
                 Rows.Set(popup, "_staminaCategory", Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Meal"));
-                Rows.Set(popup, "_storeSigns", new GameObject[0]);
+                Rows.Set(popup, "_storeSigns", new[] { UIJobs.Child(popup.gameObject, "MailSign") });
             });
             var inventory = ItemsJob.Setup(4);
+            UnityEngine.Resources.Unregister("MailCatalogContainer/MailCatalogContainer");
+            UnityEngine.Resources.Register("MailCatalogContainer/MailCatalogContainer", Rows.Asset<TalviNex.MailSystem.MailCatalogContainer>("MailCatalogContainer",
+                "_catalogs", new object[] { new TalviNex.MailSystem.MailCatalog(TalviNex.MailSystem.AddItemFailsafeSendMail.CatalogID) }));
+            UnityEngine.AddressableAssets.Addressables.Clear();
+            UnityEngine.AddressableAssets.Addressables.Register($"Mails/{TalviNex.MailSystem.AddItemFailsafeSendMail.CatalogID}.asset",
+                Rows.Asset<TalviNex.MailSystem.MailAsset>(TalviNex.MailSystem.AddItemFailsafeSendMail.CatalogID, "_type", TalviNex.MailSystem.MailAsset.MailType.BoxMail));
+            new GameObject("MailSystem", typeof(TalviNex.MailSystem.MailBoxData));
             _sequencer = null;
             UIJobs.InputMaps("Gameplay", "UI");
             var player = inventory.gameObject;
@@ -162,6 +171,13 @@ namespace TalviNex.Player
             Step("PlayerPrefsSetInt(SeenIntro, 1)", () => $"SeenIntro {PlayerPrefs.GetInt("SeenIntro", 0)}");
             Step("UnequipVehicle()", Bag);
             Step("GiveItemWithPopup(Pebble, 1)", Bag);
+            _sequencer.PlaySequence("GiveItemOrSendMailOnFailWithPopup(Gem, 12)");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            lines.Add($"GiveItemOrSendMailOnFailWithPopup(Gem, 12): mail sign {((GameObject[])TalviNex.Player.Setup.Get(Object.FindObjectOfType<ItemPopup>(), "_storeSigns"))[0].activeSelf}");
+            Submit();
+            PlayerLoopRunner.RunSeconds(1.5f);
+            lines.Add($"confirmed: {(_sequencer.isPlaying ? "still running" : "done")}; bag Gem x{bag.GetItemAmount(ItemsJob.Gem)}; mails " +
+                string.Join(", ", TalviNex.MailSystem.MailBoxData.NormalMails.Select(m => $"{m.CatalogID} [{string.Join(", ", m.ItemIDWithAmount.Select(i => $"{i.Object} x{i.Amount}"))}]")));
             return lines;
         }
 

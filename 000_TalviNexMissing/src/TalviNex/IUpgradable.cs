@@ -1,10 +1,9 @@
 namespace TalviNex
 {
     /// <summary>
-    /// A workstation that can be upgraded (a brewing pot, a manufacture machine); its level picks its stats.
+    /// A workstation that can be upgraded; the brewing pot requires one on its object.
     /// </summary>
     public interface IUpgradable
     {
-        int UpgradeLevel { get; set; }
     }
 }

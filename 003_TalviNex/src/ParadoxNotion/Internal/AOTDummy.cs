@@ -11,7 +11,6 @@ using Opsive.UltimateInventorySystem.Crafting;
 using UnityEngine.Tilemaps;
 using UnityEngine.UIElements;
 using TalviNex.AudioControl;
-using TalviNex.UI.Ingredient;
 using TalviNex.UI.Core.UVMP.Shared;
 using TalviNex.GridBuildingSystem;
 using static TalviNex.GridBuildingSystem.PropData;
