@@ -28,6 +28,14 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ASaveOfTheOldestBuildGoesThroughEveryScriptItsBroomMovesIntoTheEquipmentAndTheToolsItNeverHadAreMailed()
+        {
+            var loaded = MigrationJob.OldSaveAndLoad(SaveMigration.MinimumVersion);
+            Assert.Contains("[\"System.ManufactureState_Desk\"]=2,", loaded);
+            Assert.EndsWith("vehicle driver [0 x0], equipment [7 x1]; migration mail: WitchNet x1 WitchPickaxe x1 WitchTrowel x1", loaded);
+        }
+
+        [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {
             var lines = RebindJob.Conflicts();

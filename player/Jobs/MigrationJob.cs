@@ -1,7 +1,13 @@
 // Job J3 (092, 075): a save of an older build is brought to the newest on load. SavedGameLoader hands the save to
 // SaveMigration, which runs every version script newer than the save in order (here 4.23.0.0's crafting-desk state, set
-// to 2 once Diane's first talk has run) and writes the migrated dialogue data back.
+// to 2 once Diane's first talk has run) and writes the migrated dialogue data back. A save of the oldest build that can
+// still be migrated, holding what such a save held (Ellie's inventories with her broom in the vehicle driver's, her quest
+// journal, the dialogue variables), goes through all the version scripts: the broom moves into the equipment (4.17) and
+// the tools she never had come in a migration mail (4.20.13).
 using System.IO;
+using System.Linq;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.SaveSystem;
 using PixelCrushers;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Friendship;
@@ -17,7 +23,7 @@ namespace TalviNex.Player
         /// <summary>Saves as <paramref name="version"/> a session whose dialogue data holds Diane's first talk with entry 1 in
         /// <paramref name="firstTalkStatus"/> ("d" run, "u" not) and the desk state 0, loads it back and returns the
         /// version and the dialogue text the loaded session holds.</summary>
-        public static string SaveAndLoad(string version, string firstTalkStatus)
+        public static string SaveAndLoad(string version, string firstTalkStatus, System.Action<SavedGameData> oldData = null)
         {
             TitleScene.Assets();
             // The tables the newer version scripts read (4.25.0.0 friendship, 4.29.0.0 tutorials); Database boots.
@@ -28,6 +34,7 @@ namespace TalviNex.Player
             var dialogue = new SavedGameData();
             dialogue.SetData("DialogueData", -1,
                 $"Variable={{[\"System.ManufactureState_Desk\"]=0, [\"Alert\"]=\"\", }}; Conversation[114].SimX=\"0;d;1;{firstTalkStatus}\"");
+            oldData?.Invoke(dialogue);
             ES3.Save("Player_Dialogue", SaveSystem.Serialize(dialogue), ES3SettingsCache.Default);
             Application.version = version;
             var path = SaveJob.SaveSession();
@@ -39,11 +46,85 @@ namespace TalviNex.Player
             return $"version {ES3.Load("System_SavedGameVersion", "none", ES3SettingsCache.Default)}, {loaded?.GetData("DialogueData") ?? "no dialogue"}";
         }
 
+        static readonly string[] OldQuests = { "카일라 이사 완료" };
+
+        const string mailKey = "94702b4e-9f36-4c1e-a3a5-4772873ef5fc_MailBoxData";
+
+        public const string VehicleKey = "VehicleDriver_Opsive.UltimateInventorySystem.SaveSystem.InventorySaver_Ellie_Vehicles",
+            EquipmentKey = "Equipment_Opsive.UltimateInventorySystem.SaveSystem.InventorySaver_EllieEquipment",
+            ItemsKey = "InventorySaver_Opsive.UltimateInventorySystem.SaveSystem.InventorySystemManagerItemSaver_InventorySystemManager",
+            BagKey = "Inventory_TalviNex.Save.FixedSizeInventorySaver_EllieInventory",
+            CurrencyKey = "Inventory_Opsive.UltimateInventorySystem.SaveSystem.CurrencyOwnerSaver_EllieCurrency";
+
+        static Opsive.Shared.Utility.Serialization Data(object data) => Opsive.Shared.Utility.Serialization.Serialize(data);
+
+        static IDAmountSaveData[][] Collections(params IDAmountSaveData[] first) => new[] { first };
+
+        // What a save of an older build held besides Diane's talk: Ellie's quest journal, the dialogue variables, and her
+        // inventories: she rides broom item 7 (her vehicle driver's inventory, before 4.17 moved vehicles into the equipment),
+        // her equipment's broom slot is empty, her bag and purse too.
+        public static void OldSession(SavedGameData dialogue)
+        {
+            // Ellie's quest journal (the "Player" record) with the quests the newer scripts look at, none of them done yet.
+            var quests = OldQuests.Select(id =>
+            {
+                var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+                quest.name = id;
+                quest.id.value = id;
+                quest.SetRuntimeReferences();
+                quest.SetState(PixelCrushers.QuestMachine.QuestState.Active);
+                return quest;
+            }).ToList();
+            Resources.Unregister("QuestDatabases");
+            Resources.Register("QuestDatabases", Rows.Asset<PixelCrushers.QuestMachine.QuestDatabase>("Quests", "questAssets", quests));
+            var journal = new PixelCrushers.QuestMachine.QuestListContainer.SaveData();
+            foreach (var quest in quests)
+            {
+                journal.staticQuestIds.Add(quest.id.value);
+                journal.staticQuestData.Add(new PixelCrushers.QuestMachine.QuestListContainer.StaticQuestSaveData { bytes = PixelCrushers.QuestMachine.QuestStateSerializer.Serialize(quest) });
+            }
+            dialogue.SetData("Player", 0, SaveSystem.Serialize(journal));
+            // The dialogue variables of that build: the witch net not bought from Diane yet.
+            dialogue.SetData("DialogueData", -1, dialogue.GetData("DialogueData").Replace("[\"Alert\"]=\"\", ", "[\"Alert\"]=\"\", [\"Store_Diane.Purchasable_WitchNet\"]=false, "));
+
+            var broom = ItemDefinition.Create("Broomstick_Standard", ItemCategory.Create("Broomstick"), 5001);
+            InventorySystemManager.RegisterItemDefinition(broom);
+            var inventory = new SaveData();
+            inventory.Set(ItemsKey, Data(new InventorySystemManagerItemSaver.ItemsSaveData { Items = new[] { new Item(broom, null, 7) } }));
+            inventory.Set(VehicleKey, Data(new InventorySaver.InventorySaveData { ItemIDAmountsPerCollection = Collections(new IDAmountSaveData(7, 1)) }));
+            inventory.Set(EquipmentKey, Data(new InventorySaver.InventorySaveData { ItemIDAmountsPerCollection = Collections(new IDAmountSaveData(0, 0)) }));
+            inventory.Set(BagKey, Data(new Save.FixedSizeInventorySaver.InventorySaveData { ItemIDAmountsPerCollection = Collections(), itemCollectionSizes = new[] { 12 } }));
+            inventory.Set(CurrencyKey, Data(new CurrencyOwnerSaver.CurrencyOwnerSaveData { CurrencyAmounts = new IDAmountSaveData[0] }));
+            ES3.Save("Player_Inventory", JsonUtility.ToJson(inventory), ES3SettingsCache.Default);
+        }
+
+        // What the loaded session holds: the vehicle driver's and the equipment's item IDs, and the migration mails' attachments.
+        public static string Inventories()
+        {
+            var inventory = JsonUtility.FromJson<SaveData>(ES3.Load("Player_Inventory", string.Empty, ES3SettingsCache.Default));
+            string Items(string key) => inventory != null && inventory.TryGetValue(key, out var data) && data.DeserializeFields() is InventorySaver.InventorySaveData saved
+                ? string.Join(" ", saved.ItemIDAmountsPerCollection.SelectMany(c => c).Select(a => a.ToString())) : "none";
+            var mails = ES3.KeyExists(mailKey, ES3SettingsCache.Default) ? ES3.Load<MailSystem.MailBoxDataSaver.MailBoxSaveData>(mailKey, ES3SettingsCache.Default).MigrationMails : null;
+            var attached = mails == null ? "none" : string.Join("; ", mails.Select(m => string.Join(" ", m.ItemIDWithAmount.Select(i => $"{i.Object} x{i.Amount}"))));
+            return $"vehicle driver [{Items(VehicleKey)}], equipment [{Items(EquipmentKey)}]; migration mail: {attached}";
+        }
+
+        public static string OldSaveAndLoad(string version)
+        {
+            var loaded = $"{SaveAndLoad(version, "d", OldSession)}; {Inventories()}";
+            Resources.Unregister("QuestDatabases");
+            ES3.DeleteKey("Player_Inventory", ES3SettingsCache.Default);
+            ES3.DeleteKey(mailKey, ES3SettingsCache.Default);
+            return loaded;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             var version = args.Length > 0 ? args[0] : OldVersion;
             output.WriteLine($"save of {version}, Diane's first talk run: {SaveAndLoad(version, "d")}");
             output.WriteLine($"save of {version}, Diane's first talk not run: {SaveAndLoad(version, "u")}");
+            var oldest = args.Length > 1 ? args[1] : SaveMigration.MinimumVersion;
+            output.WriteLine($"save of {oldest} riding a broom: {OldSaveAndLoad(oldest)}");
             return 0;
         }
     }

@@ -41,7 +41,7 @@ namespace TalviNex.SaveMigrations
 
         protected override void OnMigrate()
         {
-            ItemAmount vehicleDriverInventoryFirstItem = GetItemAmountsInInventory(InventoryType.Inventory,
+            ItemAmount vehicleDriverInventoryFirstItem = GetItemAmountsInInventory(InventoryType.Vehicle,
                 "VehicleDriver_Opsive.UltimateInventorySystem.SaveSystem.InventorySaver_Ellie_Vehicles").
                 FirstOrDefault(item => item.Amount > 0);
             // No broom to move means nothing is created or cleared, and the vehicle driver
@@ -92,7 +92,7 @@ namespace TalviNex.SaveMigrations
 
             // Clearing runs only after the broom is written to equipment, so the item is never
             // lost or kept in both places.
-            RemoveAllItemInInventory(InventoryType.Inventory, "VehicleDriver_Opsive.UltimateInventorySystem.SaveSystem.InventorySaver_Ellie_Vehicles");
+            RemoveAllItemInInventory(InventoryType.Vehicle, "VehicleDriver_Opsive.UltimateInventorySystem.SaveSystem.InventorySaver_Ellie_Vehicles");
             Debug.Log($"[{nameof(_4_17_0_0_VehicleDriverToEquipment)}] " +
                 $"VehicleDriver_Opsive.UltimateInventorySystem.SaveSystem.InventorySaver_Ellie_Vehicles의 내용을 지웠습니다.");
         }
