@@ -1,6 +1,9 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TalviNex.Player;
+using TalviNex.Save;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -33,6 +36,28 @@ namespace TalviNex.Tests
             var loaded = MigrationJob.OldSaveAndLoad(SaveMigration.MinimumVersion);
             Assert.Contains("[\"System.ManufactureState_Desk\"]=2,", loaded);
             Assert.EndsWith("vehicle driver [0 x0], equipment [7 x1]; migration mail: WitchNet x1 WitchPickaxe x1 WitchTrowel x1", loaded);
+        }
+
+        [Fact]
+        public void ALoadRunsTheLoadersByPriorityInTheOrderTheSaveRanTheirSavers()
+        {
+            TitleScene.Assets();
+            Boot.Start(null, null);
+            var runs = new List<string>();
+            IEnumerator Record(string name) { runs.Add(name); yield break; }
+            var operations = new[] { OrderableOperation.Priority.Low, OrderableOperation.Priority.VeryHigh, OrderableOperation.Priority.High }
+                .Select(p => (Save: new OrderableOperation(() => Record("save " + p), 1, p), Load: new OrderableOperation(() => Record("load " + p), 1, p))).ToArray();
+            foreach (var o in operations) SaveOperationHandler.RegisterOperationToEvent(o.Save, o.Load);
+            try
+            {
+                var path = SaveJob.SaveSession();
+                SaveJob.Load(path);
+            }
+            finally
+            {
+                foreach (var o in operations) SaveOperationHandler.UnregisterOperationToEvent(o.Save, o.Load);
+            }
+            Assert.Equal(new[] { "save VeryHigh", "save High", "save Low", "load VeryHigh", "load High", "load Low" }, runs);
         }
 
         [Fact]

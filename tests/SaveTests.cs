@@ -28,6 +28,7 @@ namespace TalviNex.Tests
             var (loaded, _) = SaveJob.SaveAndLoad(TitleScene.Version);
             var saved = SaveJob.SavedTime;
             Assert.Equal((saved.Year, saved.Month, saved.Day, saved.Hour, saved.Minute), (loaded.Year, loaded.Month, loaded.Day, loaded.Hour, loaded.Minute));
+            Assert.Equal("$0001 True, $0002 42, $0003 Rain", SaveJob.Variables());
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 // Jobs (091, 092, 095): J1 saves the current session through CurrentGameSessionSaver (the savers by priority, then the
 // save file) and J2 loads it back through SavedGameLoader, whose SaveMigration first brings a save of an older build to
-// the newest (J3).
+// the newest (J3). The session holds the game time and the global variables set before the save; both are moved on
+// after it, and the load brings back what was saved.
 using System.Collections.Generic;
 using System.IO;
 using GameplayIngredients;
@@ -37,13 +38,16 @@ namespace TalviNex.Player
         public static (GameDateTime Loaded, List<string> Migrations) SaveAndLoad(string version)
         {
             TitleScene.Assets();
-            Boot.Start(null, null);
-            Object.FindObjectOfType<GlobalVariableHandler>().gameObject.AddComponent<GlobalVariableSaver>();
+            GlobalVariablesJob.Setup();
             TimeManager.SetCurrentTime(SavedTime);
+            GlobalVariable.Set(1, true);
+            GlobalVariable.Set(2, 42);
+            GlobalVariable.Set(3, "Rain");
             Application.version = version;
             var path = SaveSession();
             Application.version = TitleScene.Version;
             TimeManager.SetCurrentTime(new GameDateTime(1000, 5, 1, 6, 0, 0));
+            GlobalVariable.Reset();
 
             var migrations = new List<string>();
             System.Action started = () => migrations.Add("start"), completed = () => migrations.Add("completed");
@@ -55,13 +59,15 @@ namespace TalviNex.Player
             return (TimeManager.CurrentTime, migrations);
         }
 
+        public static string Variables() => $"$0001 {GlobalVariable.Get(1)}, $0002 {GlobalVariable.Get(2)}, $0003 {GlobalVariable.Get(3)}";
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             var version = args.Length > 0 ? args[0] : TitleScene.Version;
             var (loaded, migrations) = SaveAndLoad(version);
             output.WriteLine($"saved {SavedTime} as version {version}; loaded back {loaded}");
             output.WriteLine($"migration: {(migrations.Count == 0 ? "none" : string.Join(", ", migrations))}; " +
-                $"int variables after load: {string.Join(", ", SaveFunction.Load<Dictionary<int, int>>("System_Variables_Int") ?? new Dictionary<int, int>())}");
+                $"variables after load: {Variables()}");
             return 0;
         }
     }
