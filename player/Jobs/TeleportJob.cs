@@ -1,5 +1,6 @@
 // Job (093): Teleporter moves an object to a marker or a position, within its scene or into another loaded scene
-// (under that scene's Environment), as TeleportData asks; with UseRigidbody the body keeps its depth (z).
+// (under that scene's Environment; the player, Ellie, stays at the scene's root), as TeleportData asks; with
+// UseRigidbody the body keeps its depth (z).
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -15,6 +16,7 @@ namespace TalviNex.Player
             Boot.Start("Village", scene =>
             {
                 new GameObject("Cat", typeof(Rigidbody2D));
+                new GameObject("Ellie") { tag = "Player" };
                 new GameObject("Well").transform.position = new Vector3(3, 4, 0);
             });
             SceneManager.RegisterSceneBuilder("Forest", scene =>
@@ -35,6 +37,9 @@ namespace TalviNex.Player
             lines.Add("to Forest's ForestGate: " + Where(Teleporter.Teleport(new TeleportData(cat, "ForestGate", "Respawn", "Forest", true))));
             lines.Add("to (1, 1) in Village: " + Where(Teleporter.Teleport(new TeleportData(cat, new Vector3(1, 1, 0), "Village"))));
             lines.Add("to Nowhere: " + Where(Teleporter.Teleport(new TeleportData(cat, "Nowhere"))));
+            var ellie = GameObject.Find("Ellie");
+            Teleporter.Teleport(new TeleportData(ellie, "ForestGate", "Respawn", "Forest", false));
+            lines.Add($"Ellie to Forest's ForestGate: Ellie in {ellie.scene.name}{(ellie.transform.parent ? "/" + ellie.transform.parent.name : "")} at {ellie.transform.position}");
             return lines;
         }
 
