@@ -60,6 +60,29 @@ namespace TalviNex.Tests
             Assert.Equal(new[] { "save VeryHigh", "save High", "save Low", "load VeryHigh", "load High", "load Low" }, runs);
         }
 
+        static string Line(System.Collections.Generic.List<string> lines, string start, int nth = 0) => lines.Where(l => l.StartsWith(start + ":")).ElementAt(nth);
+
+        [Fact]
+        public void EllieGraphShowsTheIndicatorWhileTheReleaseKeyIsHeldAndTheCrateSnapsOntoThePedestal()
+        {
+            var lines = GrabTasksJob.Run(GrabTasksJob.Example);
+            Assert.EndsWith("guides PutDown", Line(lines, "guide"));
+            Assert.Contains("indicator shown", Line(lines, "press space"));
+            Assert.Contains("indicator hidden", Line(lines, "press escape"));
+            Assert.Contains("carrying Crate, allow release False, indicator hidden", Line(lines, "release space", 1));
+            Assert.EndsWith("crate at 1.00,0.25, guides PutDown; released Crate, Crate will snap, snapped by Ellie", Line(lines, "release space", 2));
+            Assert.EndsWith("guides Throw", Line(lines, "guide", 1));
+            Assert.EndsWith("Ball lands on the porch", Line(lines, "wait 1.5"));
+        }
+
+        [Fact]
+        public void ASnapperTakesOnlyWhatItsConditionNames()
+        {
+            var lines = GrabTasksJob.Run(new[] { "grab Ball", "wait 0.3", "look 1 0", "release", "wait 1.5" });
+            Assert.EndsWith("carrying Ball, allow release True, indicator hidden, crate at 1.00,0.00, guides PutDown Throw; release refused", Line(lines, "release"));
+            Assert.DoesNotContain(lines, l => l.Contains("will snap"));
+        }
+
         [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {

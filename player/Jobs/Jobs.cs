@@ -136,6 +136,7 @@ namespace TalviNex.Player
             ["npcquests"] = NpcQuestsJob.Run,
             ["grabbing"] = GrabbingJob.Run,
             ["grablua"] = GrabLuaJob.Run,
+            ["grabtasks"] = GrabTasksJob.Run,
             ["questhud"] = QuestHudJob.Run,
             ["mail"] = MailJob.Run,
             ["noticeboard"] = NoticeBoardJob.Run,

@@ -192,7 +192,9 @@ namespace UnityEngine
         public static void Reset()
         {
             UnitySynchronizationContext.Install();
-            foreach (var s in SceneManager.AllLoaded(true).ToArray()) foreach (var r in s.m_Roots.ToArray()) if (Object.IsAlive(r)) r.DestroyNow();
+            // Again while roots remain: a component's OnDisable/OnDestroy may hand a child back to the scene root (a carried object let go).
+            for (int pass = 0; pass < 8 && SceneManager.AllLoaded(true).Any(s => s.m_Roots.Any(Object.IsAlive)); pass++)
+                foreach (var s in SceneManager.AllLoaded(true).ToArray()) foreach (var r in s.m_Roots.ToArray()) if (Object.IsAlive(r)) r.DestroyNow();
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear(); s_DelayedDestroy.Clear(); s_Pending.Clear(); s_PendingAssets.Clear();
             s_Suspend = 0; Exceptions.Clear();
             Time.Reset();
