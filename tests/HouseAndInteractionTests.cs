@@ -173,6 +173,8 @@ namespace TalviNex.Tests
             Assert.DoesNotContain("quest view", Line(lines, "j:", 2));
             Assert.Contains("tool FishingRod", Line(lines, "e:", 2));
             Assert.Contains("move (1.00, 0.00)", Line(lines, "resume"));
+            Assert.Contains("menu closed", Line(lines, "esc:"));
+            Assert.Contains("menu open", Line(lines, "esc:", 1));
         }
     
         [Fact]

@@ -84,6 +84,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheHudsQuickSlotShowsTheSelectedItemItsCountFromTwoAndATurnThatCannotChangeIt()
+        {
+            var lines = QuickSlotHudJob.Run(QuickSlotHudJob.Example);
+            Assert.Equal("start: slot icon shown, name 'Heal Potion', count 5", lines[0]);
+            Assert.Equal("next: slot icon shown, name 'Speed Potion', count hidden; changed", lines[1]);
+            Assert.Equal("remove JumpPotion 2: slot icon shown, name 'Heal Potion', count 5", lines[5]);
+            Assert.Equal("next: slot icon shown, name 'Heal Potion', count 5; could not change", lines[6]);
+        }
+
+        [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {
             var lines = RebindJob.Conflicts();

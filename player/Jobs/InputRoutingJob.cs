@@ -1,7 +1,7 @@
 // Job 19 (063): the player's input routed to gameplay and UI by PlayerInputController: WASD moves (the movement amount
 // the character reads), shift walks, space presses and releases the tool in hand, q/e turn the tool wheel, j opens the
-// quest view (a UI-open notification) and, in the quest view's map, closes it again; esc is the cancel. While input is
-// paused ("pause"/"resume") none of it reaches the game. Input lines: keys, "hold <key>"/"let <key>", "pause", "resume".
+// quest view (a UI-open notification) and, in the quest view's map, closes it again; esc is the cancel and opens the game
+// menu (MenuInputController). While input is paused ("pause"/"resume") none of it reaches the game. Input lines: keys, "hold <key>"/"let <key>", "pause", "resume".
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,6 +14,7 @@ namespace TalviNex.Player
     public static class InputRoutingJob
     {
         public static PlayerInputController Controller;
+        public static UIPanel Menu;
         public static readonly List<string> Events = new List<string>();
         static readonly PauseResumeExecuteInfo Pauser = new PauseResumeExecuteInfo("InputRoutingJob");
         static bool _listening;
@@ -31,6 +32,7 @@ namespace TalviNex.Player
             playing.AddAction("Change Tool", InputActionType.Value).AddCompositeBinding("1DAxis").With("Negative", "<Keyboard>/q").With("Positive", "<Keyboard>/e");
             playing.AddAction("QuestToggle", InputActionType.Button, "<Keyboard>/j");
             playing.AddAction("Cancel_", InputActionType.Button, "<Keyboard>/escape");
+            playing.AddAction("Escape(Menu)", InputActionType.Button, "<Keyboard>/escape");
             playing.AddAction("Open Inventory", InputActionType.Button, "<Keyboard>/i");
             asset.AddActionMap("UI.QuestView").AddAction("QuestToggle", InputActionType.Button, "<Keyboard>/j");
             asset.AddActionMap("UI.NewInventory").AddAction("Close Inventory", InputActionType.Button, "<Keyboard>/i");
@@ -41,6 +43,8 @@ namespace TalviNex.Player
             Controller = UIJobs.Add<PlayerInputController>(ellie, "_toolController", ToolsJob.Tools);
             var inventory = UIJobs.Child(ellie, "InventoryInput").AddComponent<InventoryInputController>();
             inventory.OpenInventoryInput += () => { Events.Add("inventory opens"); GameInputManager.SwitchCurrentActionMapWithBinding("UI.NewInventory"); };
+            Menu = UIJobs.Add<UIPanel>(new GameObject("GameMenu"), "_id", "Menu", "_firstSelection", UIJobs.Child(new GameObject("MenuButtons"), "Resume").AddComponent<UnityEngine.UI.Button>());
+            UIJobs.Add<MenuInputController>(UIJobs.Child(ellie, "MenuInput"), "_menuUIPanel", Menu);
             ellie.SetActive(true);
             Controller.OnPressAction += a => Events.Add($"press {a.name}");
             Controller.OnReleaseAction += a => Events.Add($"release {a.name}");
@@ -61,7 +65,7 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(1);
         }
 
-        public static string State() => $"move {Controller.MovementInputAmount}, walk {Controller.IsEnableWalk}, action {Controller.IsEnableAction}, tool {ToolsJob.Tools.CurrentToolType}, map {GameInputManager.PlayerInput.currentActionMap.name}";
+        public static string State() => $"move {Controller.MovementInputAmount}, walk {Controller.IsEnableWalk}, action {Controller.IsEnableAction}, tool {ToolsJob.Tools.CurrentToolType}, menu {(Menu.IsOpened ? "open" : "closed")}, map {GameInputManager.PlayerInput.currentActionMap.name}";
 
         public static void Do(string line)
         {
@@ -80,7 +84,7 @@ namespace TalviNex.Player
             output.WriteLine("start: " + State());
             var text = input.ReadToEnd().Trim();
             var lines = text.Length > 0 ? text.Split('\n') : new[] { "hold d", "hold w", "hold leftShift", "let d", "let w", "let leftShift", "hold space", "let space",
-                "e", "e", "q", "j", "space", "j", "i", "w", "i", "esc", "pause", "hold d", "space", "e", "j", "resume", "let d" };
+                "e", "e", "q", "j", "space", "j", "i", "w", "i", "pause", "hold d", "space", "e", "j", "esc", "resume", "let d", "esc" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Events.Clear();

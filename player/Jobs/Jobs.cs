@@ -127,6 +127,7 @@ namespace TalviNex.Player
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
             ["hud"] = HudJob.Run,
+            ["quickslothud"] = QuickSlotHudJob.Run,
             ["hudtasks"] = HudTasksJob.Run,
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
