@@ -43,7 +43,7 @@ namespace TalviNex.Tests
             var text = Run("continue");
             Assert.Contains("no save: discontinuable\n", text);
             Assert.Contains("a save of 4.29.0.0: continuable, continue proceeds\n", text);
-            Assert.Contains("the last save of 2.4.0.0: continuable\n", text);
+            Assert.Contains("the last save of 2.4.0.0: continuable; popup: This save was made by an older version and can no longer be loaded.\n", text);
         }
 
         [Fact]
@@ -53,6 +53,11 @@ namespace TalviNex.Tests
             Assert.Contains("Gem: buy 160 WitchMoney, sell at 0.5 80, buy in Money 800", text);
             Assert.Contains("Herb: buy 10 WitchMoney, sell at 0.5 5, buy in Money 48", text);
             Assert.Contains("TempLadle: buy 120 WitchMoney, sell at 0.5 0, buy in Money 600", text);
+            Assert.Contains("Carp: buy 20 WitchMoney, sell at 0.5 10, buy in Money 100\nGoldenCarp: buy 40 WitchMoney, sell at 0.5 20, buy in Money 200\n" +
+                "OldBoot: buy 0 WitchMoney, sell at 0.5 0, buy in Money 0\nPortChair: buy 50 WitchMoney, sell at 0.5 25, buy in Money 250\n" +
+                "LostChair: buy 0 WitchMoney, sell at 0.5 0, buy in Money 0\nChairRecipe: buy 10 WitchMoney, sell at 0.5 5, buy in Money 50\n" +
+                "OakBroom: buy 1240 WitchMoney, sell at 0.5 620, buy in Money 6200\nOakBroom_Red: buy 1840 WitchMoney, sell at 0.5 920, buy in Money 9200\n" +
+                "ListedBroom: buy 900 WitchMoney, sell at 0.5 300, buy in Money 4500\nHealPotion: buy 40 WitchMoney, sell at 0.5 24, buy in Money 200", text);
         }
 
         [Fact]
@@ -63,6 +68,9 @@ namespace TalviNex.Tests
             Assert.Contains("saved again: 0 lines", text);
             Assert.Contains("prop sprite loaded True: 1 held, valid True", text);
             Assert.Contains("(ReleaseAllAddressableLoadersAction): 0 held, the old handle valid False", text);
+            Assert.Contains("quest HUD, four accepted: tracked: Bread Fish Moss; untracked: Stars", text);
+            Assert.Contains("(FinalizeQuestMessageListenerUIAction), Tea accepted: tracked: Bread Fish Moss Tea; untracked: Stars", text);
+            Assert.Contains("info hub finalized, then a fish caught and a quest message: hub closed at y 0, dot off,", text);
         }
     }
 }

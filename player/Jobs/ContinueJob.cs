@@ -1,9 +1,11 @@
 // Job 34 (023): the title's continue check (ContinueGameChecker) on a fresh data folder: no save, then a save made by
-// this build, then one made by an older build (expired).
+// this build, then one made by an older build (expired: the check finds it, but a request to continue shows the
+// checker's expired-save popup instead of proceeding).
 using System;
 using System.IO;
 using TalviNex.Save.Utility;
 using UnityEngine;
+using UnityEngine.Localization;
 
 namespace TalviNex.Player
 {
@@ -25,6 +27,8 @@ namespace TalviNex.Player
             TitleScene.Assets();
             Boot.Start(null, null);
             var checker = new GameObject("ContinueGameChecker").AddComponent<ContinueGameChecker>();
+            checker.SaveFileExpiredPopup = checker.gameObject.AddComponent<OneButtonPopupHelper>();
+            Rows.Set(checker.SaveFileExpiredPopup, "_contentsText", new LocalizedString(TitleScene.Table, "ExpiredSave"));
             var line = saves + ":";
             checker.OnContinuable.AddListener(() => line += " continuable");
             checker.OnDiscontinuable.AddListener(() => line += " discontinuable");
@@ -32,7 +36,9 @@ namespace TalviNex.Player
             checker.CheckGameIsContinuable();
             PlayerLoopRunner.RunSeconds(1);
             checker.RequestContinueGame();
-            output.WriteLine(line);
+            PlayerLoopRunner.RunSeconds(1);
+            var texts = Program.ScreenTexts();
+            output.WriteLine(texts.Length > 0 ? $"{line}; popup: {string.Join(" | ", texts)}" : line);
         }
     }
 }

@@ -1,6 +1,8 @@
 // Job 35 (023): the session-teardown actions: the one that drops the in-game logs not saved yet (ResetInGameLogsAction),
-// seen through the in-game log files that the next save writes, and the one that lets go of the props' and cats' loaded
-// addressables (ReleaseAllAddressableLoadersAction), seen through the prop sprite loader's handles.
+// seen through the in-game log files that the next save writes, the one that lets go of the props' and cats' loaded
+// addressables (ReleaseAllAddressableLoadersAction), seen through the prop sprite loader's handles, and the one that
+// stops the HUD's quest listeners (FinalizeQuestMessageListenerUIAction): the quest HUD (in the scene, no HUD root)
+// no longer takes a quest over its limit off the HUD, and the HUD root's info hub no longer lights its dot.
 using System;
 using System.Collections;
 using System.IO;
@@ -38,6 +40,18 @@ namespace TalviNex.Player
             output.WriteLine($"prop sprite loaded {loaded}: {handles.Count} held, valid {held.All(h => h.IsValid())}");
             new GameObject("Teardown").AddComponent<ReleaseAllAddressableLoadersAction>().Execute();
             output.WriteLine($"addressables released (ReleaseAllAddressableLoadersAction): {handles.Count} held, the old handle valid {held.All(h => h.IsValid())}");
+
+            QuestHudJob.Setup();
+            foreach (var quest in new[] { "Bread", "Fish", "Moss", "Stars" }) QuestHudJob.Do("accept " + quest);
+            output.WriteLine($"quest HUD, four accepted: {QuestHudJob.State()}");
+            new GameObject("Teardown").AddComponent<FinalizeQuestMessageListenerUIAction>().Execute();
+            QuestHudJob.Do("accept Tea");
+            output.WriteLine($"quest listeners finalized (FinalizeQuestMessageListenerUIAction), Tea accepted: {QuestHudJob.State()}");
+            HubJob.Setup();
+            new GameObject("Teardown").AddComponent<FinalizeQuestMessageListenerUIAction>().Execute();
+            FishingJob.Cast(Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo.None);
+            PixelCrushers.MessageSystem.SendMessage(null, "Quest State Changed", "Q1");
+            output.WriteLine($"info hub finalized, then a fish caught and a quest message: {HubJob.State()}");
             return 0;
         }
     }
