@@ -35,6 +35,10 @@ namespace TalviNex.Tests
             Assert.Contains("villager stopped: Standing True", text);
             Assert.Contains("footsteps: x -2 speed 0.5: Step_Grass_Light; x -1 speed 1.5: Step_Grass; x 1.5 speed 3: Step_Sand_Heavy;", text);
             Assert.Contains("crates moved and reset: (0.00, 1.00, 0.00), (1.00, 1.00, 0.00)", text);
+            Assert.Contains("sand dust: x -2 off, x -1 off, x 1.5 on; back on grass off", text);
+            Assert.Contains("fish port FishPort_Carp: CarpImage over RainbowWater3 + RainbowReeds0, a second later RainbowWater1 + RainbowReeds2", text);
+            Assert.Contains("fish port FishPort_Carp_Unique: GoldenCarpImage over RainbowWater1 + RainbowReeds2,", text);
+            Assert.Contains("fish port FishPort_Pike: FallbackFish over GreenWater3 + GreenReeds1,", text);
         }
 
         [Fact]

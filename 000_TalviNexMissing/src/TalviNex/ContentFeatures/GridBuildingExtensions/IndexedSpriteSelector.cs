@@ -4,7 +4,8 @@ using UnityEngine;
 namespace TalviNex.ContentFeatures.GridBuildingExtensions
 {
     /// <summary>
-    /// Shows on its SpriteRenderer the sprite of IndexedSprites at Index (clamped to the list).
+    /// Shows on its SpriteRenderer the sprite of IndexedSprites at Index, counted round the list: the fishing port raises
+    /// Index twice a second from a random start, so its frames loop.
     /// </summary>
     [RequireComponent(typeof(SpriteRenderer))]
     public class IndexedSpriteSelector : MonoBehaviour
@@ -39,7 +40,7 @@ namespace TalviNex.ContentFeatures.GridBuildingExtensions
             var spriteRenderer = GetComponent<SpriteRenderer>();
             if (!spriteRenderer || !_indexedSprites || _indexedSprites.Length == 0) return;
 
-            spriteRenderer.sprite = _indexedSprites[Mathf.Clamp(_index, 0, _indexedSprites.Length - 1)];
+            spriteRenderer.sprite = _indexedSprites[(_index % _indexedSprites.Length + _indexedSprites.Length) % _indexedSprites.Length];
         }
     }
 }
