@@ -18,6 +18,8 @@ namespace TalviNex.Tests
             Assert.Contains("craft: True (Chair); recipe items 1, wood 2, chairs 1, money 30", text);
             Assert.Contains("craft again: False (wood and money short); crafted 1 time(s)", text);
             Assert.Contains("after a new session: registered False; loaded: registered True, crafted 1", text);
+            Assert.Contains("crafting effect: interactable False, Move enabled False, Accelerate enabled True, speed 0; " +
+                "accelerate pressed: interactable False, Move enabled False, Accelerate enabled True, speed 1.5; after: interactable True, Move enabled True, Accelerate enabled True, speed 1", text);
         }
     }
 }

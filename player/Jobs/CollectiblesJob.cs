@@ -1,6 +1,8 @@
 // Job 2 (019): collectibles crafting. A recipe item registers its recipe (and is used up), a craft spends the
 // ingredients and the currency for one output item and counts up, the Lua methods read the registrations, and the
-// saver keeps the counts.
+// saver keeps the counts. The workstation's effect player (CraftingEffectSequencePlayer) gives the crafting system its
+// effect; after a craft the crafting page waits on it: the workstation's interactable is hidden and the other input
+// blocked while "Crafting" and "Crafting_End" play, the acceleration key speeds the animator up, then all comes back.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,7 +13,9 @@ using Opsive.UltimateInventorySystem.Exchange;
 using PixelCrushers.DialogueSystem;
 using TalviNex.Core.CollectiblesCraftingSystem;
 using TalviNex.Core.ContentDatabase;
+using TalviNex.Core.Reform;
 using UnityEngine;
+using UnityEngine.InputSystem;
 
 namespace TalviNex.Player
 {
@@ -83,7 +87,50 @@ namespace TalviNex.Player
             FriendshipJob.Run(inventory.GetComponent<RegisteredCollectiblesCraftingRecipeDataSaver>().Load());
             CollectiblesCraftingSystemManager.TryGetCraftCount(Chair, out count);
             output.WriteLine($"; loaded: registered {CollectiblesCraftingSystemManager.IsRegistered(Chair)}, crafted {count}");
+            output.WriteLine(Effect());
             return 0;
+        }
+
+        /// <summary>The crafting effect at the workstation, as the crafting page waits on it after a craft, with the
+        /// acceleration key pressed half a second in.</summary>
+        public static string Effect()
+        {
+            UIJobs.InputMaps("Gameplay");
+            var map = GameInputManager.PlayerInput.actions.FindActionMap("Gameplay");
+            var move = map.AddAction("Move", binding: "<Keyboard>/upArrow");
+            var accelerate = map.AddAction("Accelerate", binding: "<Keyboard>/space");
+            map.Enable();
+            var station = new GameObject("Workstation");
+            station.SetActive(false);
+            var interactable = UIJobs.Child(station, "Interactable");
+            var animator = station.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { new AnimationClip { name = "Crafting", length = 1f }, new AnimationClip { name = "Crafting_End", length = 0.5f } } };
+            station.AddComponent<EndState>();
+            var effect = station.AddComponent<CraftingEffectSequencePlayer>();
+            Rows.Set(effect, "_accelerationInputActionReference", InputActionReference.Create(accelerate));
+            Rows.Set(effect, "_interactableObject", interactable);
+            station.SetActive(true);
+            effect.SetContext();
+            string State() => $"interactable {interactable.activeSelf}, Move enabled {move.enabled}, Accelerate enabled {accelerate.enabled}, speed {animator.GetFloat("Speed")}";
+            station.GetComponent<EndState>().StartCoroutine(CollectiblesCraftingSystemManager.CraftingEffectSequenceCoroutine);
+            PlayerLoopRunner.RunSeconds(0.5f);
+            var during = State();
+            InputSystem.QueueKey("space");
+            PlayerLoopRunner.RunFrames(2);
+            var accelerated = State();
+            PlayerLoopRunner.RunSeconds(2);
+            return $"crafting effect: {during}; accelerate pressed: {accelerated}; after: {State()}";
+        }
+
+        /// <summary>The workstation's animator controller: "Crafting" goes on to "Crafting_End".</summary>
+        public class EndState : MonoBehaviour
+        {
+            void Update()
+            {
+                var animator = GetComponent<Animator>();
+                var state = animator.GetCurrentAnimatorStateInfo(0);
+                if (state.IsName("Crafting") && state.normalizedTime >= 1f) animator.Play("Crafting_End");
+            }
         }
     }
 }
