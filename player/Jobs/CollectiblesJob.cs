@@ -44,12 +44,13 @@ namespace TalviNex.Player
                 Rows.Asset<CollectiblesCraftingCommonDataTableAsset>("CollectiblesCraftingCommonDataTableAsset", "GridBuildingPropCategory", furniture, "RecipeItemCategory", recipes) }
                 .Concat(more).ToArray());
             TalviNex.Player.Setup.Notifications();
-            // The player: inventory 1 with a bag of 4 stacks and a purse; the Lua functions registered as the dialogue does.
+            // The player: inventory 1 with a bag of 4 stacks (of up to 10 an item) and a purse; the Lua functions registered as the dialogue does.
             var player = new GameObject("Player");
             player.SetActive(false);
             var bag = new FixedSizeItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main };
             bag.SetNumberOfStacks(4);
             Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { bag });
+            player.GetComponent<Inventory>().AddRestriction(new FixedSizeItemCollectionStackSizeRestriction());
             player.AddComponent<CurrencyOwner>();
             player.AddComponent<InventoryIdentifier>();
             player.AddComponent<RegisteredCollectiblesCraftingRecipeDataSaver>();
