@@ -51,6 +51,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ALastSaveWhoseMetadataCannotBeReadIsNotContinuable()
+        {
+            System.Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexContinue", System.Guid.NewGuid().ToString("N")));
+            File.WriteAllText(TalviNex.Save.FileCacheSaver.GetMetadataPath(TitleJobs.MakeSave(TitleScene.Version)), "not metadata");
+            var output = new StringWriter();
+            ContinueJob.Check("a damaged save", output);
+            Assert.Equal("a damaged save: discontinuable", output.ToString().TrimEnd());
+        }
+
+        [Fact]
         public void PriceRulesAreCheckedInOrderBeforeThePriceTable()
         {
             var text = Run("pricerules");
