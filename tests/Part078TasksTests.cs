@@ -32,6 +32,8 @@ namespace TalviNex.Tests
             Assert.Contains("happy: state Happy, signal check holds, title ''", text);
             Assert.Contains("two nights without care: state FirstUnhappySignal, signal check passed, title 'Milo_Sulk'", text);
             Assert.Contains("signal seen: state FirstUnhappySignal, signal check holds, title ''", text);
+            Assert.Contains("reset while sulking: state FirstUnhappySignal, unhappiness 180", text);
+            Assert.Contains("reset after giving up was suggested: state Happy, unhappiness 0", text);
             Assert.Contains("given up: adopted '' (False), Milo given up 1 time(s)", text);
             Assert.Contains("all cats off: active none", text);
             Assert.Equal(Line(text, "village cats active: ").Substring(21), Line(text, "all cats on: active ").Substring(20));

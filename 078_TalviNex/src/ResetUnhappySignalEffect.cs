@@ -6,7 +6,7 @@ namespace TalviNex
 {
 
     /// <summary>
-    /// Resets the give-up manager only once it has completed, then checks the cat state signal
+    /// Resets the give-up manager only once it has suggested giving up, then checks the cat state signal
     /// again.
     /// </summary>
     [Category("✫ TalviNex/Utility")]
@@ -19,7 +19,7 @@ namespace TalviNex
         {
             var giveUpCatManager = GameplayIngredients.Manager.Get<GiveUpCatManager>();
 
-            if (giveUpCatManager.CurrentState == GiveUpCatManager.AdoptedCatState.Completed)
+            if (giveUpCatManager.CurrentState == GiveUpCatManager.AdoptedCatState.SuggestGiveUp)
             {
                 giveUpCatManager.Initialize();
             }

@@ -120,6 +120,12 @@ namespace TalviNex.Player
             giveUp.CheckCatStateSignal();
             cat.blackboard.GetVariable<string>("Title").value = "";
             output.WriteLine("signal seen: " + Check());
+            Act(new ResetUnhappySignalEffect());
+            output.WriteLine($"reset while sulking: state {giveUp.CurrentState}, unhappiness {giveUp.CurrentUnhappyPoint}");
+            for (var night = 0; night < 4; night++) CatAdoptJob.Night();
+            output.WriteLine($"four more nights: state {giveUp.CurrentState}, unhappiness {giveUp.CurrentUnhappyPoint}");
+            Act(new ResetUnhappySignalEffect());
+            output.WriteLine($"reset after giving up was suggested: state {giveUp.CurrentState}, unhappiness {giveUp.CurrentUnhappyPoint}");
             Run(new GiveUpCat());
             Start(Director.gameObject, new object[0], Fsm(new GetAdoptedCatID { SaveAs = Var<string>("CatID") }, new GetCatGiveUpCount { CatID = "Milo", SaveAs = Var<int>("GiveUps") }));
             PlayerLoopRunner.RunFrames(3);
