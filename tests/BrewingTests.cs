@@ -182,5 +182,35 @@ namespace TalviNex.Tests
             candyRecipe.SetOutputItem(candy);
             Assert.True(BrewingBonusHandler.CanGrantBonusPotion(candyRecipe, 0));
         }
+    
+        [Fact]
+        public void FireInterruptersComeOneAtATimeHeaviestFirstAndEachUndoesItsEffectAtItsEnd()
+        {
+            BrewingJob.Setup();
+            var fire = (FireControlPhaseData)BrewingJob.Recipe.BrewingSteps[1].BrewingPhase;
+            Rows.Set(fire, "InterrupterCheckCycle", 0.1f);
+            Rows.Set(fire, "ScoreDecreaseAmountPerSecond", 1f);
+            Rows.Set(fire, "HeatedPot_Duration", 1f);
+            Rows.Set(fire, "Smoke_Duration", 1f);
+            Rows.Set(fire, "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f });
+            Rows.Set(fire, "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, FireControlPhaseData.DifficultyDependentData> {
+                [BrewingDifficulty.Level1] = Rows.Make<FireControlPhaseData.DifficultyDependentData>("HeatedPot_InterrupterWeight", 100f, "Smoke_InterrupterWeight", 1f) });
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold space\nrelease space\n"), TextWriter.Null));
+            var smoke = (ParticleSystem)Setup.Get(BrewingJob.Pot, "_fireControl_Interrupter_SmokeParticle");
+            var states = new List<string>();
+            for (int i = 0; i < 4; i++)
+            {
+                BrewingJob.Feed(new StringReader("wait 0.5\n"), TextWriter.Null);
+                var cursor = BrewingJob.Pot.FireControl_CursorUIView.color;
+                states.Add($"{(cursor.g < 0.75f ? "heated" : cursor == Color.white ? "cursor white" : "cursor cooling")}, smoke {(smoke.isPlaying ? "on" : "off")}, " +
+                    string.Join("", BrewingJob.Pot.FireControl_SectionNumberValues));
+                BrewingJob.Feed(new StringReader("wait 0.5\n"), TextWriter.Null);
+            }
+            // The heated pot (weight 100) first, then the smoke (weight 1), then the number shuffle, whose weight of 0 only puts it last.
+            Assert.Equal(new[] { "heated, smoke off, 123", "cursor white, smoke on, 123", "cursor white, smoke off, 123", "cursor white, smoke off, 231" }, states);
+            Rows.Set(fire, "ScoreDecreaseAmountPerSecond", 100f);
+            Assert.True(BrewingJob.Feed(new StringReader("wait 4\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.Equal(new[] { 1, 2, 3 }, BrewingJob.Pot.FireControl_SectionNumberValues);
+        }
     }
 }
