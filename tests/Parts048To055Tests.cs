@@ -239,5 +239,63 @@ namespace TalviNex.Tests
             VfxJob.Ellie.LightingGameTimeGradientPreset = null;
             Assert.EndsWith("_UseLightingGameTimeGradientTex 0", Gradient());
         }
+
+        [Fact]
+        public void AScanRescansTheListedLevelsGraphsOnceAPathfinderIsActiveAndRefusesBadLists()
+        {
+            Assert.Equal(new[] {
+                "no pathfinder yet: scanned []",
+                "pathfinder made, two frames later: scanned [Forest, Village]",
+                "Cave: scanned [Cave]",
+                "Lake (no graph), Village: scanned [], logged [Exception: System.ArgumentNullException: Value cannot be null.]",
+                "empty list: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Astar 그래프를 재스캔할 게임레벨 이름을 하나 이상 입력하십시오. (AstarGraphScanAction)]",
+                "no list: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Astar 그래프를 재스캔할 게임레벨 이름 리스트를 생성하십시오. (AstarGraphScanAction)]",
+                "no pathfinder at all: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Active 된 AstarPath가 없습니다. (AstarGraphScanAction)]" },
+                Run("astarscan").Split('\n').Where(l => l.Contains(": scanned")).ToArray());
+        }
+
+        [Fact]
+        public void ALevelWithTwoGraphsOfItsNameHasOnlyTheFirstRescanned()
+        {
+            AstarScanJob.Setup();
+            var pathfinder = AstarScanJob.Pathfinder();
+            pathfinder.graphs[2].name = "Forest";
+            var seen = new System.Collections.Generic.List<Pathfinding.NavGraph>();
+            Pathfinding.OnGraphDelegate watch = seen.Add;
+            AstarPath.OnGraphPostScan += watch;
+            try { GameplayIngredients.Callable.Call(AstarScanJob.Scan("Forest")); }
+            finally { AstarPath.OnGraphPostScan -= watch; }
+            Assert.Equal(new[] { pathfinder.graphs[1] }, seen);
+        }
+
+        [Fact]
+        public void CatalogueActionsCreateAndDestroyAnnasDynamicCataloguesAndTheSaleConstraintLimitsWhatSheBuys()
+        {
+            Assert.Equal(new[] {
+                "before: sells False, no weekly collection",
+                "create Bram's catalogues (no such actor): sells False, no weekly collection",
+                "create Anna's catalogues: sells True, weekly [Gem x2, Herb x4, Shell x3], listed [Herb, Gem, Shell]",
+                "destroy Anna's catalogues: sells False, no weekly collection",
+                "Anna buys anything",
+                "herbs only: Anna buys Herb True, Gem False, Shell False",
+                "valuables: Anna buys Herb True, Gem True, Shell True",
+                "no categories: Anna buys anything" }, Run("catalogactions").TrimEnd().Split('\n').SkipWhile(l => !l.StartsWith("before")).ToArray());
+        }
+
+        [Fact]
+        public void ADynamicCatalogueIsCreatedOnlyWhileItsConditionHoldsButDestroyedRegardless()
+        {
+            CatalogActionsJob.Setup();
+            var open = RandomStockJob.Weekly.GetComponentInChildren<MerchantCatalogCondition>();
+            Rows.Set(open, "_luaCondition", "false");
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Create);
+            Assert.Equal("sells False, no weekly collection", RandomStockJob.Stock());
+            Rows.Set(open, "_luaCondition", "true");
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Create);
+            Rows.Set(open, "_luaCondition", "false");
+            Assert.StartsWith("sells True", RandomStockJob.Stock());
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Destroy);
+            Assert.Equal("sells False, no weekly collection", RandomStockJob.Stock());
+        }
     }
 }

@@ -227,6 +227,8 @@ namespace TalviNex.Player
             ["mailpage"] = MailPageJob.Run,
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
+            ["astarscan"] = AstarScanJob.Run,
+            ["catalogactions"] = CatalogActionsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -17,6 +17,12 @@ namespace TalviNex.Player
         public static void Setup()
         {
             MerchantJob.Setup();
+            AddWeekly();
+        }
+
+        /// <summary>Anna's weekly catalogue, on a merchant job's Anna.</summary>
+        public static void AddWeekly()
+        {
             var pool = Rows.Asset<ItemCatalogData>("AnnaWeeklyPool", "_salesItemList", new[] {
                 Rows.Make(Rows.Nested(typeof(ItemCatalogData), "SalesItemInfo"), "_itemDefinition", PricesJob.Herb, "_itemCount", 4, "_canReplenish", true),
                 Rows.Make(Rows.Nested(typeof(ItemCatalogData), "SalesItemInfo"), "_itemDefinition", PricesJob.Gem, "_itemCount", 2, "_canReplenish", true),

@@ -1,5 +1,6 @@
 // Stand-in for AstarPath (A* Pathfinding Project, global namespace): the active pathfinder; keeps its graphs and tag
-// names, applies nothing on graph updates, and hands path results back once per frame.
+// names, applies nothing on graph updates, tells who listens which graphs a scan went over, and hands path results back
+// once per frame.
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
@@ -10,6 +11,7 @@ public class AstarPath : MonoBehaviour
     public NavGraph[] graphs = new NavGraph[0];
     public string[] tagNames = new string[32];
     public bool isScanning { get; private set; }
+    public static OnGraphDelegate OnGraphPostScan;
 
     internal static readonly List<(Seeker seeker, Path path)> Pending = new List<(Seeker, Path)>();
     static AstarPath()
@@ -34,8 +36,16 @@ public class AstarPath : MonoBehaviour
     public NNInfo GetNearest(Vector3 position) => GetNearest(position, null);
     public NNInfo GetNearest(Vector3 position, NNConstraint constraint) => new NNInfo(new PointNode(position));
     public void Scan() => Scan(graphs);
-    public void Scan(NavGraph graphToScan) { foreach (var m in FindObjectsOfType<GraphModifier>()) m.OnPostScan(); }
-    public void Scan(NavGraph[] graphsToScan) { foreach (var m in FindObjectsOfType<GraphModifier>()) m.OnPostScan(); }
+    public void Scan(NavGraph graphToScan)
+    {
+        if (graphToScan == null) throw new System.ArgumentNullException();
+        Scan(new[] { graphToScan });
+    }
+    public void Scan(NavGraph[] graphsToScan)
+    {
+        foreach (var graph in graphsToScan ?? graphs) if (graph != null) OnGraphPostScan?.Invoke(graph);
+        foreach (var m in FindObjectsOfType<GraphModifier>()) m.OnPostScan();
+    }
     public void UpdateGraphs(Bounds bounds) { }
     public void UpdateGraphs(GraphUpdateObject ob) { }
     public void FlushGraphUpdates() { }
