@@ -297,5 +297,15 @@ namespace TalviNex.Tests
             GameplayIngredients.Callable.Call(CatalogActionsJob.Destroy);
             Assert.Equal("sells False, no weekly collection", RandomStockJob.Stock());
         }
+
+        [Fact]
+        public void AGateWithSeveralExitsLeadsToTheFirstUntilAGraphPicksAnotherByItsKey()
+        {
+            Assert.Equal(new[] {
+                "first exit: gate to Forest: now in Forest at (8.00, 2.00, 0.00)",
+                "graph picks Cave: gate to Cave: now in Cave at (-5.00, 1.00, 0.00)",
+                "Cave, then a graph with no key: gate to Cave: now in Cave at (-5.00, 1.00, 0.00)" },
+                Run("multiexitgate").Split('\n').Where(l => l.Contains("gate to")).ToArray());
+        }
     }
 }

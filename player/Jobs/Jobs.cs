@@ -229,6 +229,7 @@ namespace TalviNex.Player
             ["potionselector"] = PotionSelectorJob.Run,
             ["astarscan"] = AstarScanJob.Run,
             ["catalogactions"] = CatalogActionsJob.Run,
+            ["multiexitgate"] = MultiExitGateJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
