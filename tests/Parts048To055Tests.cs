@@ -307,5 +307,18 @@ namespace TalviNex.Tests
                 "Cave, then a graph with no key: gate to Cave: now in Cave at (-5.00, 1.00, 0.00)" },
                 Run("multiexitgate").Split('\n').Where(l => l.Contains("gate to")).ToArray());
         }
+
+        [Fact]
+        public void EnvironmentEffectsDriveTheirOwnRenderersBlocks()
+        {
+            var text = Run("envvfx");
+            Assert.Contains("portal, graph picks Starry: found True, _BackgroundTexture 4x1,", text);
+            Assert.Contains("portal, graph picks Lava: found False, _BackgroundTexture 2x1,", text);
+            Assert.Contains("lamp: _LightingAmount 0.6, _LightingUseMultiply 1, _LightingGameTimeGradientTex 8x1, _UseLightingGameTimeGradientTex 1, _LightingNoiseScaleAndSpeed (1.00, 1.00, 0.10, 0.10)\n", text);
+            Assert.Contains("star whale: _BaseColor RGBA(0.000, 0.000, 0.200, 1.000), _ColorA RGBA(0.500, 0.000, 1.000, 1.000), _NoiseScale 2, _SpeedA 0.5\n", text);
+            Assert.Contains("wall tilemap mode Individual, hole: _WorldCenter (0.00, 0.00, 0.00, 0.00), _HalfSize (1.50, 2.00, 0.00, 0.00), _MaxAlpha 0.4, _UseCustomMask 0\n", text);
+            Assert.Contains("moved: hole _WorldCenter (4.00, 1.00, 0.00, 0.00); fog _WorldCenter (-2.00, 6.00, 0.00, 0.00)\n", text);
+            Assert.Contains("flipped leaf: _LocalBoundMinMax (1.50, -0.50, -0.50, 2.50)", text);
+        }
     }
 }

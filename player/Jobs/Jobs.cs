@@ -230,6 +230,7 @@ namespace TalviNex.Player
             ["astarscan"] = AstarScanJob.Run,
             ["catalogactions"] = CatalogActionsJob.Run,
             ["multiexitgate"] = MultiExitGateJob.Run,
+            ["envvfx"] = EnvVfxJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -76,7 +76,7 @@ namespace TalviNex.Player
         {
             var block = new MaterialPropertyBlock();
             renderer.GetPropertyBlock(block);
-            return string.Join(", ", names.Select(n => block.HasVector(Shader.PropertyToID(n)) ? $"{n} {block.GetVector(n)}" : block.HasTexture(Shader.PropertyToID(n)) ? $"{n} {Size(block.GetTexture(n))}" : $"{n} {block.GetFloat(n):0.###}"));
+            return string.Join(", ", names.Select(n => block.HasVector(Shader.PropertyToID(n)) ? $"{n} {block.GetVector(n)}" : block.HasTexture(Shader.PropertyToID(n)) ? $"{n} {Size(block.GetTexture(n))}" : block.HasColor(Shader.PropertyToID(n)) ? $"{n} {block.GetColor(n)}" : $"{n} {block.GetFloat(n):0.###}"));
         }
 
         static string Size(Texture t) => t ? $"{t.width}x{t.height}" : "none";
