@@ -216,13 +216,8 @@ namespace TalviNex.Tests
         [Fact]
         public void ClearingAllNotificationsDropsTheQueuedMessages()
         {
-            NotificationsJob.Setup();
-            foreach (var text in new[] { "Bag is full", "Mail arrived", "Door locked" })
-                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(text));
-            NotificationsJob.Watch(0.3f);
-            EffectActionsJob.Wired<ClearAllNotificationAction>().Execute();
-            NotificationsJob.Watch(4f);
-            Assert.Equal(new[] { "Bag is full" }, NotificationsJob.Shown);
+            Assert.Equal(new[] { "three sent, 0.3 s: shown [Bag is full]", "all cleared, 4 s later: shown [Bag is full]" },
+                Run("clearnotifications").TrimEnd().Split('\n').SkipWhile(l => !l.StartsWith("three")).ToArray());
         }
 
         [Fact]

@@ -231,6 +231,7 @@ namespace TalviNex.Player
             ["catalogactions"] = CatalogActionsJob.Run,
             ["multiexitgate"] = MultiExitGateJob.Run,
             ["envvfx"] = EnvVfxJob.Run,
+            ["clearnotifications"] = ClearNotificationsJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
