@@ -315,5 +315,16 @@ namespace TalviNex.Tests
             Assert.Contains("moved: hole _WorldCenter (4.00, 1.00, 0.00, 0.00); fog _WorldCenter (-2.00, 6.00, 0.00, 0.00)\n", text);
             Assert.Contains("flipped leaf: _LocalBoundMinMax (1.50, -0.50, -0.50, 2.50)", text);
         }
+
+        [Fact]
+        public void ParticlesAreScatteredOverAStripAlongEachSplineRebuiltWhenASplineChanges()
+        {
+            Assert.Equal(new[] {
+                "stream 2.5 long: shape on, Mesh Edge, 48 indices, row spreads [0 0.38 0.71 0.92 1 0.92 0.71 0.38 0]",
+                "branch 1 long from the stream's middle knot added: shape on, Mesh Edge, 66 indices, row spreads [0 0.38 0.71 0.92 1 0.92 0.71 0.38 0 1 0.91 0.87 0]",
+                "stream shortened to 1.25: shape on, Mesh Edge, 42 indices, row spreads [0 0.71 1 0.71 0 0 0.87 0.87 0]",
+                "stream down to one knot: shape off, 0 indices, row spreads []" },
+                Run("splinescatter").TrimEnd().Split('\n').SkipWhile(l => !l.StartsWith("stream 2.5")).ToArray());
+        }
     }
 }

@@ -232,6 +232,7 @@ namespace TalviNex.Player
             ["multiexitgate"] = MultiExitGateJob.Run,
             ["envvfx"] = EnvVfxJob.Run,
             ["clearnotifications"] = ClearNotificationsJob.Run,
+            ["splinescatter"] = SplineScatterJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
