@@ -326,5 +326,18 @@ namespace TalviNex.Tests
                 "stream down to one knot: shape off, 0 indices, row spreads []" },
                 Run("splinescatter").TrimEnd().Split('\n').SkipWhile(l => !l.StartsWith("stream 2.5")).ToArray());
         }
+
+        [Fact]
+        public void FlowersOnTheWaterChangeOnlyThePlayersRipplesAndATeleportRestartsHerTrail()
+        {
+            var lines = Run("watersurface").TrimEnd().Split('\n').Where(l => l.Contains(": common")).ToArray();
+            Assert.Equal(new[] {
+                "on the water: common True, flowers False, trail playing True, glow playing True",
+                "cat in the flowers: common True, flowers False, trail playing True, glow playing True",
+                "Ellie in the flowers: common False, flowers True, trail playing True, glow playing True",
+                "Ellie out of them: common True, flowers False, trail playing True, glow playing True",
+                "teleported: common True, flowers False, trail playing False, glow playing True",
+                "a frame later: common True, flowers False, trail playing True, glow playing True" }, lines);
+        }
     }
 }

@@ -233,6 +233,7 @@ namespace TalviNex.Player
             ["envvfx"] = EnvVfxJob.Run,
             ["clearnotifications"] = ClearNotificationsJob.Run,
             ["splinescatter"] = SplineScatterJob.Run,
+            ["watersurface"] = WaterSurfaceJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
