@@ -339,5 +339,20 @@ namespace TalviNex.Tests
                 "teleported: common True, flowers False, trail playing False, glow playing True",
                 "a frame later: common True, flowers False, trail playing True, glow playing True" }, lines);
         }
+
+        [Fact]
+        public void ATallGrassBuffersTypeIsKeptWithinTheEightGrassTypes()
+        {
+            VfxJob.Setup();
+            var grass = new GameObject("Grass").AddComponent<SpriteRenderer>();
+            var buffer = grass.gameObject.AddComponent<TalviNex.EntityEnvironmentVFX.ShaderController.Buffer.TallGrassBuffer>();
+            buffer.Type = 9;
+            buffer.Height = 0.8f;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("_Type 7, _Height 0.8", VfxJob.Block(grass, "_Type", "_Height"));
+            buffer.Type = -2;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("_Type 0, _Height 0.8", VfxJob.Block(grass, "_Type", "_Height"));
+        }
     }
 }
