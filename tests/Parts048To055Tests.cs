@@ -216,13 +216,8 @@ namespace TalviNex.Tests
         [Fact]
         public void ClearingAllNotificationsDropsTheQueuedMessages()
         {
-            NotificationsJob.Setup();
-            foreach (var text in new[] { "Bag is full", "Mail arrived", "Door locked" })
-                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.Default, new SystemMessageFormat(text));
-            NotificationsJob.Watch(0.3f);
-            EffectActionsJob.Wired<ClearAllNotificationAction>().Execute();
-            NotificationsJob.Watch(4f);
-            Assert.Equal(new[] { "Bag is full" }, NotificationsJob.Shown);
+            Assert.Equal(new[] { "three sent, 0.3 s: shown [Bag is full]", "all cleared, 4 s later: shown [Bag is full]" },
+                Run("clearnotifications").TrimEnd().Split('\n').SkipWhile(l => !l.StartsWith("three")).ToArray());
         }
 
         [Fact]
@@ -238,6 +233,126 @@ namespace TalviNex.Tests
             Assert.Equal("_LightingGameTimeGradientTex 8x1, _UseLightingGameTimeGradientTex 1", Gradient());
             VfxJob.Ellie.LightingGameTimeGradientPreset = null;
             Assert.EndsWith("_UseLightingGameTimeGradientTex 0", Gradient());
+        }
+
+        [Fact]
+        public void AScanRescansTheListedLevelsGraphsOnceAPathfinderIsActiveAndRefusesBadLists()
+        {
+            Assert.Equal(new[] {
+                "no pathfinder yet: scanned []",
+                "pathfinder made, two frames later: scanned [Forest, Village]",
+                "Cave: scanned [Cave]",
+                "Lake (no graph), Village: scanned [], logged [Exception: System.ArgumentNullException: Value cannot be null.]",
+                "empty list: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Astar 그래프를 재스캔할 게임레벨 이름을 하나 이상 입력하십시오. (AstarGraphScanAction)]",
+                "no list: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Astar 그래프를 재스캔할 게임레벨 이름 리스트를 생성하십시오. (AstarGraphScanAction)]",
+                "no pathfinder at all: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Active 된 AstarPath가 없습니다. (AstarGraphScanAction)]" },
+                Run("astarscan").Split('\n').Where(l => l.Contains(": scanned")).ToArray());
+        }
+
+        [Fact]
+        public void ALevelWithTwoGraphsOfItsNameHasOnlyTheFirstRescanned()
+        {
+            AstarScanJob.Setup();
+            var pathfinder = AstarScanJob.Pathfinder();
+            pathfinder.graphs[2].name = "Forest";
+            var seen = new System.Collections.Generic.List<Pathfinding.NavGraph>();
+            Pathfinding.OnGraphDelegate watch = seen.Add;
+            AstarPath.OnGraphPostScan += watch;
+            try { GameplayIngredients.Callable.Call(AstarScanJob.Scan("Forest")); }
+            finally { AstarPath.OnGraphPostScan -= watch; }
+            Assert.Equal(new[] { pathfinder.graphs[1] }, seen);
+        }
+
+        [Fact]
+        public void CatalogueActionsCreateAndDestroyAnnasDynamicCataloguesAndTheSaleConstraintLimitsWhatSheBuys()
+        {
+            Assert.Equal(new[] {
+                "before: sells False, no weekly collection",
+                "create Bram's catalogues (no such actor): sells False, no weekly collection",
+                "create Anna's catalogues: sells True, weekly [Gem x2, Herb x4, Shell x3], listed [Herb, Gem, Shell]",
+                "destroy Anna's catalogues: sells False, no weekly collection",
+                "Anna buys anything",
+                "herbs only: Anna buys Herb True, Gem False, Shell False",
+                "valuables: Anna buys Herb True, Gem True, Shell True",
+                "no categories: Anna buys anything" }, Run("catalogactions").TrimEnd().Split('\n').SkipWhile(l => !l.StartsWith("before")).ToArray());
+        }
+
+        [Fact]
+        public void ADynamicCatalogueIsCreatedOnlyWhileItsConditionHoldsButDestroyedRegardless()
+        {
+            CatalogActionsJob.Setup();
+            var open = RandomStockJob.Weekly.GetComponentInChildren<MerchantCatalogCondition>();
+            Rows.Set(open, "_luaCondition", "false");
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Create);
+            Assert.Equal("sells False, no weekly collection", RandomStockJob.Stock());
+            Rows.Set(open, "_luaCondition", "true");
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Create);
+            Rows.Set(open, "_luaCondition", "false");
+            Assert.StartsWith("sells True", RandomStockJob.Stock());
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Destroy);
+            Assert.Equal("sells False, no weekly collection", RandomStockJob.Stock());
+        }
+
+        [Fact]
+        public void AGateWithSeveralExitsLeadsToTheFirstUntilAGraphPicksAnotherByItsKey()
+        {
+            Assert.Equal(new[] {
+                "first exit: gate to Forest: now in Forest at (8.00, 2.00, 0.00)",
+                "graph picks Cave: gate to Cave: now in Cave at (-5.00, 1.00, 0.00)",
+                "Cave, then a graph with no key: gate to Cave: now in Cave at (-5.00, 1.00, 0.00)" },
+                Run("multiexitgate").Split('\n').Where(l => l.Contains("gate to")).ToArray());
+        }
+
+        [Fact]
+        public void EnvironmentEffectsDriveTheirOwnRenderersBlocks()
+        {
+            var text = Run("envvfx");
+            Assert.Contains("portal, graph picks Starry: found True, _BackgroundTexture 4x1,", text);
+            Assert.Contains("portal, graph picks Lava: found False, _BackgroundTexture 2x1,", text);
+            Assert.Contains("lamp: _LightingAmount 0.6, _LightingUseMultiply 1, _LightingGameTimeGradientTex 8x1, _UseLightingGameTimeGradientTex 1, _LightingNoiseScaleAndSpeed (1.00, 1.00, 0.10, 0.10)\n", text);
+            Assert.Contains("star whale: _BaseColor RGBA(0.000, 0.000, 0.200, 1.000), _ColorA RGBA(0.500, 0.000, 1.000, 1.000), _NoiseScale 2, _SpeedA 0.5\n", text);
+            Assert.Contains("wall tilemap mode Individual, hole: _WorldCenter (0.00, 0.00, 0.00, 0.00), _HalfSize (1.50, 2.00, 0.00, 0.00), _MaxAlpha 0.4, _UseCustomMask 0\n", text);
+            Assert.Contains("moved: hole _WorldCenter (4.00, 1.00, 0.00, 0.00); fog _WorldCenter (-2.00, 6.00, 0.00, 0.00)\n", text);
+            Assert.Contains("flipped leaf: _LocalBoundMinMax (1.50, -0.50, -0.50, 2.50)", text);
+        }
+
+        [Fact]
+        public void ParticlesAreScatteredOverAStripAlongEachSplineRebuiltWhenASplineChanges()
+        {
+            Assert.Equal(new[] {
+                "stream 2.5 long: shape on, Mesh Edge, 48 indices, row spreads [0 0.38 0.71 0.92 1 0.92 0.71 0.38 0]",
+                "branch 1 long from the stream's middle knot added: shape on, Mesh Edge, 66 indices, row spreads [0 0.38 0.71 0.92 1 0.92 0.71 0.38 0 1 0.91 0.87 0]",
+                "stream shortened to 1.25: shape on, Mesh Edge, 42 indices, row spreads [0 0.71 1 0.71 0 0 0.87 0.87 0]",
+                "stream down to one knot: shape off, 0 indices, row spreads []" },
+                Run("splinescatter").TrimEnd().Split('\n').SkipWhile(l => !l.StartsWith("stream 2.5")).ToArray());
+        }
+
+        [Fact]
+        public void FlowersOnTheWaterChangeOnlyThePlayersRipplesAndATeleportRestartsHerTrail()
+        {
+            var lines = Run("watersurface").TrimEnd().Split('\n').Where(l => l.Contains(": common")).ToArray();
+            Assert.Equal(new[] {
+                "on the water: common True, flowers False, trail playing True, glow playing True",
+                "cat in the flowers: common True, flowers False, trail playing True, glow playing True",
+                "Ellie in the flowers: common False, flowers True, trail playing True, glow playing True",
+                "Ellie out of them: common True, flowers False, trail playing True, glow playing True",
+                "teleported: common True, flowers False, trail playing False, glow playing True",
+                "a frame later: common True, flowers False, trail playing True, glow playing True" }, lines);
+        }
+
+        [Fact]
+        public void ATallGrassBuffersTypeIsKeptWithinTheEightGrassTypes()
+        {
+            VfxJob.Setup();
+            var grass = new GameObject("Grass").AddComponent<SpriteRenderer>();
+            var buffer = grass.gameObject.AddComponent<TalviNex.EntityEnvironmentVFX.ShaderController.Buffer.TallGrassBuffer>();
+            buffer.Type = 9;
+            buffer.Height = 0.8f;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("_Type 7, _Height 0.8", VfxJob.Block(grass, "_Type", "_Height"));
+            buffer.Type = -2;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("_Type 0, _Height 0.8", VfxJob.Block(grass, "_Type", "_Height"));
         }
     }
 }

@@ -227,6 +227,13 @@ namespace TalviNex.Player
             ["mailpage"] = MailPageJob.Run,
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
+            ["astarscan"] = AstarScanJob.Run,
+            ["catalogactions"] = CatalogActionsJob.Run,
+            ["multiexitgate"] = MultiExitGateJob.Run,
+            ["envvfx"] = EnvVfxJob.Run,
+            ["clearnotifications"] = ClearNotificationsJob.Run,
+            ["splinescatter"] = SplineScatterJob.Run,
+            ["watersurface"] = WaterSurfaceJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
