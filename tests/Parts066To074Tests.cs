@@ -42,6 +42,8 @@ namespace TalviNex.Tests
             Assert.Contains("doll placed: PaintingModel(Clone), DollModel(Clone); Lua category of the first 1\n", text);
             Assert.Contains("painting taken: empty, DollModel(Clone)\n", text);
             Assert.Contains("doll filtered: doll waves\n", text);
+            Assert.Contains("the keeper talking: conversation active True, table open False\nthe keeper done: conversation active False, table open Gallery\n", text);
+            Assert.Contains("another conversation ended: table open False\n", text);
         }
 
         [Fact]

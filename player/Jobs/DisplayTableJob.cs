@@ -1,11 +1,13 @@
 // Job 27 (068 part): display tables. A gallery table that shows paintings and dolls opens on the inventory page under its
 // title, with plants refused; each item placed puts a copy of its display prefab on the slot it lies in, taking one out
-// clears that slot; the item filter runs the events of the category placed.
+// clears that slot; the item filter runs the events of the category placed. The gallery keeper's line asks (Lua
+// OpenDisplayTableUI) for the table to open once the conversation has ended.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
+using PixelCrushers.DialogueSystem;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization;
@@ -46,6 +48,22 @@ namespace TalviNex.Player
             return table;
         }
 
+        // The keeper's conversation: its first line runs OpenDisplayTableUI("Gallery"), its second line nothing.
+        public static DialogueSystemController Keeper()
+        {
+            var database = ScriptableObject.CreateInstance<DialogueDatabase>();
+            var talk = new Conversation(1, "Gallery Keeper");
+            talk.dialogueEntries.Add(new DialogueEntry(1, 0, 0, 0, "Have a look at the gallery.") { isRoot = true, userScript = "OpenDisplayTableUI(\"Gallery\")" });
+            talk.dialogueEntries.Add(new DialogueEntry(1, 1, 0, 0, "Nice weather."));
+            database.conversations.Add(talk);
+            DialogueManager.databaseManager.defaultDatabase = database;
+            DialogueManager.ResetDatabase();
+            foreach (var (key, _, method) in LuaUtility.FindAllLuaFunction(false)) Lua.RegisterFunction(key, null, method);
+            var keeper = new GameObject("Dialogue System").AddComponent<DialogueSystemController>();
+            keeper.waitForContinue = false;
+            return keeper;
+        }
+
         public static string Shown(DisplayTable table) => string.Join(", ", table.transform.Find("Slots").Cast<Transform>()
             .Select(slot => slot.childCount == 0 ? "empty" : slot.GetChild(0).name));
 
@@ -76,6 +94,19 @@ namespace TalviNex.Player
                 Rows.Make<UnityEventItemUnityEventDisplayableCategoryFilter>("_category", DisplayableCategory.Doll, "_onExecute", On("doll waves")),
             }).Invoke(Doll);
             output.WriteLine($"doll filtered: {heard.Trim()}");
+
+            var keeper = Keeper();
+            StorageJob.Opened = null;
+            keeper.StartConversation("Gallery Keeper");
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"the keeper talking: conversation active {keeper.isConversationActive}, table open {StorageJob.Opened != null}");
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"the keeper done: conversation active {keeper.isConversationActive}, table open {(StorageJob.Opened as UI.NewInventory.Contents.BasicItemReceiverInventoryPageOptions)?.TableTitle.GetLocalizedString() ?? "no"}");
+            StorageJob.Opened?.OnClose();
+            StorageJob.Opened = null;
+            keeper.StartConversation("Gallery Keeper", null, null, 1);
+            PlayerLoopRunner.RunSeconds(3);
+            output.WriteLine($"another conversation ended: table open {StorageJob.Opened != null}");
             return 0;
         }
     }
