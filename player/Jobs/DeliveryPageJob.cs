@@ -82,7 +82,7 @@ namespace TalviNex.Player
             return lines;
         }
 
-        static string NotificationsLine()
+        public static string NotificationsLine()
         {
             var queue = Player.Setup.Get(Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_systemNotificationPresenter"), "<Queue>k__BackingField");
             return queue is INotificationQueue<SystemMessageFormat> q && q.HasAny() ? q.Pull().Message : "none";

@@ -213,6 +213,7 @@ namespace TalviNex.Player
             ["displaytable"] = DisplayTableJob.Run,
             ["itemuse"] = ItemUseJob.Run,
             ["stairs"] = StairsJob.Run,
+            ["maprepair"] = MapRepairJob.Run,
             ["dropper"] = DropperJob.Run,
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,

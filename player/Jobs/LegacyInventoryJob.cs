@@ -33,6 +33,16 @@ namespace TalviNex.Player
             UIJobs.InputMaps("Gameplay", "UI.Inventory");
             var root = new GameObject("Inventory", typeof(RectTransform));
             root.SetActive(false);
+            Controller = Window(root);
+            ((UnityEngine.Events.UnityEvent)Player.Setup.Get(UI, "_onSlotChangeEnd")).AddListener(() => Events.Add("slots swapped"));
+            root.SetActive(true);
+            PlayerLoopRunner.RunFrames(2);
+            Events.Clear();
+        }
+
+        // The window under root (its slot menu of four slots, tooltip menu and controller), as its prefab holds it.
+        public static InventoryUIController Window(GameObject root)
+        {
             var menu = Player.Setup.Obj("SlotMenu", root.transform);
             var slots = Player.Setup.Obj("Slots", menu.transform);
             for (int i = 0; i < 4; i++)
@@ -58,11 +68,7 @@ namespace TalviNex.Player
             var window = Player.Setup.Obj("Window", root.transform);
             UI = UIJobs.Add<InventoryUI>(window, "_inventoryItemSlotMenu", slotMenu, "_tooltipMenu", tooltipMenu);
             Player.Setup.Fill(UI, 2);
-            ((UnityEngine.Events.UnityEvent)Player.Setup.Get(UI, "_onSlotChangeEnd")).AddListener(() => Events.Add("slots swapped"));
-            Controller = UIJobs.Add<InventoryUIController>(root, "_inventoryUI", UI, "_canvas", root.AddComponent<Canvas>());
-            root.SetActive(true);
-            PlayerLoopRunner.RunFrames(2);
-            Events.Clear();
+            return UIJobs.Add<InventoryUIController>(root, "_inventoryUI", UI, "_canvas", root.AddComponent<Canvas>());
         }
 
         public static string Window() => string.Join(", ", Slots.Cast<Transform>().Select(t => t.GetComponent<InventoryItemSlot>())
