@@ -24,7 +24,8 @@ namespace TalviNex.Player
         // The main category of crafting props (PropData.IsCrafter): one of each kind per room.
         const string Crafters = "8303bf45512e43a45a4c8ce7ec69a091";
 
-        static PropTileData Tile(string prop, PropRotation direction, Vector2Int size)
+        // A prop's tile and prefab; build adds what the prop's prefab holds beyond the plain prop.
+        public static PropTileData Tile(string prop, PropRotation direction, Vector2Int size, System.Action<GameObject> build = null)
         {
             var name = $"{prop}_{direction}";
             var sprite = Sprite.Create(null, new Rect(0, 0, 16 * size.x, 16 * size.y), Vector2.zero);
@@ -40,23 +41,26 @@ namespace TalviNex.Player
                 renderer.sprite = sprite;
                 UIJobs.Add<PropObject>(prefab, "GraphicsTransform", graphics.transform, "ChildTransform", child.transform, "MainSpriteRenderer", renderer,
                     "Collider", prefab.GetComponent<BoxCollider2D>(), "_propTileData", tile, "_placeEvent", new UnityEvent(), "_displaceEvent", new UnityEvent(), "_destroyEvent", new UnityEvent());
+                build?.Invoke(prefab);
                 PlayerLoopRunner.MakeAsset(prefab);
             });
             Addressables.Register(name + "_Prefab", prefab);
             return tile;
         }
 
-        static PropData Prop(string id, GridRegion region, PropData.Attribute attribute, params PropTileData[] tiles) =>
+        public static PropData Prop(string id, GridRegion region, PropData.Attribute attribute, params PropTileData[] tiles) =>
             Rows.Asset<PropData>(id, "ID", id, "SubCategoryGUID", id + "s", "Region", region, "Attributes", attribute, "Tiles", tiles);
 
         static Tilemap Tilemap(GameObject grid, string name) => UIJobs.Child(grid, name).AddComponent<Tilemap>();
 
-        public static void Setup()
+        // more: further props of the room's catalogue, made once the addressables are cleared.
+        public static void Setup(System.Func<GridBuildingAsset> more = null)
         {
             Boot.Start(null, null);
             Addressables.Clear();
             var assets = new GridBuildingAsset[]
             {
+                more?.Invoke(),
                 Prop("Table", GridRegion.Ground, PropData.Attribute.Parent, Tile("Table", PropRotation.Front, new Vector2Int(2, 1)), Tile("Table", PropRotation.Left, new Vector2Int(1, 2))),
                 Prop("Vase", GridRegion.Ground, PropData.Attribute.Child, Tile("Vase", PropRotation.Front, Vector2Int.one)),
                 Prop("Rug", GridRegion.Rug, PropData.Attribute.None, Tile("Rug", PropRotation.Front, new Vector2Int(2, 2))),
@@ -64,6 +68,7 @@ namespace TalviNex.Player
                 Prop("Oven", GridRegion.Ground, PropData.Attribute.None, Tile("Oven", PropRotation.Front, Vector2Int.one)),
                 Rows.Asset<GridSpaceMaterial>("Oak", "ID", "Oak", "SubCategoryGUID", "Floors", "Type", IGridSpaceMaterial.RegionType.Floor),
             };
+            assets = assets.Where(a => a != null).ToArray();
             foreach (var asset in assets) Addressables.Register(asset.name, asset, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             Rows.Database(Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
                 "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture"), Rows.Make<GridBuildingMainCategoryInfo>("GUID", Crafters) },

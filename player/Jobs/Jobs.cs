@@ -214,6 +214,7 @@ namespace TalviNex.Player
             ["itemuse"] = ItemUseJob.Run,
             ["stairs"] = StairsJob.Run,
             ["maprepair"] = MapRepairJob.Run,
+            ["placedstorage"] = PlacedStorageJob.Run,
             ["dropper"] = DropperJob.Run,
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,
