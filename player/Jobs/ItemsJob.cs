@@ -65,6 +65,18 @@ namespace TalviNex.Player
             InventoryUtility.RemoveMoney(1500);
             InventoryUtility.GiveCurrency(new CurrencyAmount(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), 30));
             output.WriteLine($"money {InventoryUtility.GetMoney()}, witch money {InventoryUtility.GetWitchMoney()}, ritoring {InventoryUtility.GetRitoringMoney()}");
+            // A pickup that tells the player and sends its "Add_<item>" message (what story triggers wait for).
+            var heard = 0;
+            GameplayIngredients.Messager.Message onApple = _ => heard++;
+            GameplayIngredients.Messager.RegisterMessage("Add_Apple", onApple);
+            var toasts = (INotificationQueue<IAcquireMessageFormat>)TalviNex.Player.Setup.Get(TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_acquireNotificationPresenter"), "<Queue>k__BackingField");
+            while (toasts.HasAny()) toasts.Pull();
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry("Item", "Apple_Name", "Apple");
+            InventoryUtility.AddItem(null, Info(Apple, 2), null, InventoryUtility.NotificationType.Default, sendMessage: true);
+            GameplayIngredients.Messager.RemoveMessage("Add_Apple", onApple);
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.GetTable("Item").RemoveEntry("Apple_Name");
+            var toast = toasts.HasAny() ? toasts.Pull().Text : "none";
+            output.WriteLine($"2 Apple picked up: Apple {InventoryUtility.GetItemCount(null, Apple)}, toast '{toast}', 'Add_Apple' heard {heard}");
             return 0;
         }
     }
