@@ -96,6 +96,7 @@ namespace TalviNex.Tests
             Assert.Contains("falling: 3 previews, dropped []\n", text);
             Assert.Contains("landed: [2 Apple at (2.3125, 10, 1), 2 Apple at (2.5, 10, 1), 2 Apple at (2.875, 10, 1)]; in the pond 0; drop-complete events 3\n", text);
             Assert.Contains("picked up: Apple 6, on the ground []\n", text);
+            Assert.Contains("chest opened by the player at (13, 0): gem in the air at (11.25, 0.85), dropped []\ngem landed: [1 Gem at (12.4375, 0.0625, 1)]\n", text);
         }
 
         static bool Available(ItemDefinition d) =>

@@ -1,6 +1,7 @@
 // Job 24 (066 part): a dropper in the world (an apple tree) drops items. Each drop's landing is simulated first and a new
 // spot drawn while it would land in a blocked place (a pond, layer 9); the item then falls as a preview and is placed on
-// the pixel grid, at the tree's height level, raising the drop-complete event; the player picks the apples up.
+// the pixel grid, at the tree's height level, raising the drop-complete event; the player picks the apples up. A gem
+// chest the player opens pops its gem up and towards the player, where it lands.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -44,6 +45,21 @@ namespace TalviNex.Player
             foreach (var apple in Object.FindObjectsOfType<DropItem>().Where(d => d.gameObject.activeInHierarchy).ToArray()) apple.PickupInteraction(player, "Pickup");
             PlayerLoopRunner.RunFrames(1);
             output.WriteLine($"picked up: Apple {InventoryUtility.GetItemCount(null, ItemsJob.Apple)}, on the ground [{Dropped()}]");
+
+            player.transform.position = new Vector3(13, 0, 1);
+            var chest = new GameObject("GemChest");
+            chest.SetActive(false);
+            chest.transform.position = new Vector3(10, 0, 1);
+            var pop = UIJobs.Add<ItemPopupAnimation>(chest, "_randomRange", Vector2.zero);
+            var chestDropper = UIJobs.Add<ItemDropper>(chest, "_dropItemDefinition", ItemsJob.Gem, "dropAnimation", pop,
+                "_dropItemPrefab", Resources.Load<DropItem>("ItemObjectPrefabs/DropObject"), "_onDropComplete", new UnityEvent());
+            chest.SetActive(true);
+            chestDropper.Drop(UIJobs.Child(player, "Interactor"), "Open");
+            PlayerLoopRunner.RunSeconds(0.4f);
+            var popping = Object.FindObjectsOfType<SpriteRenderer>().FirstOrDefault(r => r.name.StartsWith("ItemDropPreviewer"));
+            output.WriteLine($"chest opened by the player at (13, 0): gem in the air at ({popping?.transform.position.x:0.##}, {popping?.transform.position.y:0.##}), dropped [{Dropped()}]");
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"gem landed: [{Dropped()}]");
             return 0;
         }
 
