@@ -82,6 +82,7 @@ namespace TalviNex.Tests
             Assert.Contains("after 0.5 s: bottle at x 1.5\n", text);
             Assert.Contains("after 1.5 s: bottle gone True, product at x 3.0\n", text);
             Assert.Contains("burst on the slime (twice) and the player: slime Stun(Potion SlimePotion), received 1; player []\n", text);
+            Assert.Contains("aiming: line from x 0.0 to x 3.0, marker at x 3.0\na wall at x 2 in the way: line to x 1.25, marker at x 1.25\n", text);
         }
 
         [Fact]

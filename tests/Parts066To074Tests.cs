@@ -99,6 +99,38 @@ namespace TalviNex.Tests
             Assert.Contains("chest opened by the player at (13, 0): gem in the air at (11.25, 0.85), dropped []\ngem landed: [1 Gem at (12.4375, 0.0625, 1)]\n", text);
         }
 
+        [Fact]
+        public void RandomMashingCountsEveryBoundPressAndAGaugeLeftAloneFailsAndLiftsThePause()
+        {
+            var controller = ButtonMashingJob.Setup(MashingType.Random);
+            var value = controller.GetComponent<ButtonMashingValueController>();
+            var failed = 0;
+            controller.OnMashingFailed += () => failed++;
+            controller.InvokeMashingStartEvent();
+            Assert.True(PauseController.IsInputPaused && PauseController.IsGameTimePaused);
+            foreach (var key in new[] { "a", "a", "a" }) { UnityEngine.InputSystem.InputSystem.QueueKey(key); PlayerLoopRunner.RunFrames(1); }
+            Assert.True(value.CurrentValue > 95f);
+            PlayerLoopRunner.RunSeconds(11);
+            Assert.Equal(1, failed);
+            Assert.False(controller.ButtonMashing.IsMashing);
+            Assert.False(PauseController.IsInputPaused || PauseController.IsGameTimePaused);
+        }
+
+        [Fact]
+        public void BaitUnequippedIntoABagWithRoomForPartMovesThatPartAndReportsFailure()
+        {
+            var equipment = EquipJob.Setup();
+            EquipJob.Worm.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<int>("StackSize", 3));
+            var bag = InventoryUtility.PlayerInventory;
+            InventoryUtility.AddItem(bag, ItemsJob.Info(EquipJob.Worm, 3));
+            Assert.True(equipment.TryEquip(bag.MainItemCollection.GetAllItemStacks().First(s => s.Item?.ItemDefinition == EquipJob.Worm).ItemInfo));
+            InventoryUtility.AddItem(bag, ItemsJob.Info(ItemsJob.Apple, 30));
+            InventoryUtility.AddItem(bag, ItemsJob.Info(EquipJob.Worm, 1));
+            Assert.False(equipment.TryUnequip(InventoryUtility.EQUIPMENT_SLOT_NAME_BAIT, bag.MainItemCollection));
+            Assert.Equal(3, InventoryUtility.GetItemCount(null, EquipJob.Worm));
+            Assert.Equal(1, InventoryUtility.GetBaitEquipmentInfo().Amount);
+        }
+
         static bool Available(ItemDefinition d) =>
             StorageJob.Opened.OnPredicateAvailableItem(default, new ItemStack(new ItemAmount(InventorySystemManager.CreateItem(d), 1)));
 

@@ -48,17 +48,16 @@ namespace TalviNex.Player
             return table;
         }
 
-        // The keeper's conversation: its first line runs OpenDisplayTableUI("Gallery"), its second line nothing.
+        // The keeper's conversation (added to the loaded ones; its ID is the part's): its first line runs
+        // OpenDisplayTableUI("Gallery"), its second line nothing.
         public static DialogueSystemController Keeper()
         {
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();
-            var talk = new Conversation(1, "Gallery Keeper");
-            talk.dialogueEntries.Add(new DialogueEntry(1, 0, 0, 0, "Have a look at the gallery.") { isRoot = true, userScript = "OpenDisplayTableUI(\"Gallery\")" });
-            talk.dialogueEntries.Add(new DialogueEntry(1, 1, 0, 0, "Nice weather."));
+            var talk = new Conversation(68, "Gallery Keeper");
+            talk.dialogueEntries.Add(new DialogueEntry(68, 0, 0, 0, "Have a look at the gallery.") { isRoot = true, userScript = "OpenDisplayTableUI(\"Gallery\")" });
+            talk.dialogueEntries.Add(new DialogueEntry(68, 1, 0, 0, "Nice weather."));
             database.conversations.Add(talk);
-            DialogueManager.databaseManager.defaultDatabase = database;
-            DialogueManager.ResetDatabase();
-            foreach (var (key, _, method) in LuaUtility.FindAllLuaFunction(false)) Lua.RegisterFunction(key, null, method);
+            DialogueManager.AddDatabase(database);
             var keeper = new GameObject("Dialogue System").AddComponent<DialogueSystemController>();
             keeper.waitForContinue = false;
             return keeper;
@@ -107,6 +106,7 @@ namespace TalviNex.Player
             keeper.StartConversation("Gallery Keeper", null, null, 1);
             PlayerLoopRunner.RunSeconds(3);
             output.WriteLine($"another conversation ended: table open {StorageJob.Opened != null}");
+            DialogueManager.ResetDatabase();
             return 0;
         }
     }

@@ -1,6 +1,7 @@
 // Job 25 (066 part): potions drunk (one taken from the stack it lies in) and thrown (the bottle flies from the
 // thrower's start to its target at the throw speed, then bursts into the potion's product there). The potion's effect set
-// stuns who drinks it, and a slime the burst reaches (the player is spared).
+// stuns who drinks it, and a slime the burst reaches (the player is spared). While aiming, the trajectory line runs from
+// the hand to the target, or to the first wall in the way, with the target marker at its end.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -98,6 +99,22 @@ namespace TalviNex.Player
             foreach (var hit in new Collider2D[] { Slime.GetComponentInChildren<Collider2D>(), Slime.GetComponentInChildren<Collider2D>(), playerBody })
                 burst.SendMessage("OnTriggerEnter2D", hit);
             output.WriteLine($"burst on the slime (twice) and the player: slime {Effects(Slime)}, received {received}; player [{Effects(player)}]");
+
+            var aim = UIJobs.Child(thrower.gameObject, "Trajectory");
+            aim.SetActive(false);
+            aim.AddComponent<LineRenderer>();
+            var marker = UIJobs.Child(aim, "Marker").transform;
+            UIJobs.Add<TrajectoryDrawer>(aim, "_thrower", thrower, "_targetIndicatorTransform", marker);
+            aim.SetActive(true);
+            PlayerLoopRunner.RunFrames(1);
+            var line = aim.GetComponent<LineRenderer>();
+            output.WriteLine($"aiming: line from x {line.GetPosition(0).x:0.0} to x {line.GetPosition(1).x:0.0}, marker at x {marker.position.x:0.0}");
+            var wall = new GameObject("Wall") { layer = 8 }.AddComponent<BoxCollider2D>();
+            wall.transform.position = new Vector3(2, 0, 0);
+            wall.size = new Vector2(0.5f, 2);
+            Rows.Set(thrower, "_targetLayers", (LayerMask)(1 << 8));
+            PlayerLoopRunner.RunFrames(1);
+            output.WriteLine($"a wall at x 2 in the way: line to x {line.GetPosition(1).x:0.00}, marker at x {marker.position.x:0.00}");
             return 0;
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics2D (Unity Physics2D module): settings and ignore pairs kept; no simulation. Distance,
-// OverlapCircle (with a filter, into a list or an array) and Raycast work on the live colliders' bounds in the x-y plane; other queries find nothing.
+// OverlapCircle (with a filter, into a list or an array), Raycast and a filtered CircleCast (swept as the circle's square) work on the
+// live colliders' bounds in the x-y plane; other queries find nothing.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -103,8 +104,16 @@ namespace UnityEngine
         public static int Linecast(Vector2 start, Vector2 end, ContactFilter2D contactFilter, RaycastHit2D[] results) => 0;
         public static int Linecast(Vector2 start, Vector2 end, ContactFilter2D contactFilter, List<RaycastHit2D> results) { results.Clear(); return 0; }
         public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => default;
-        public static int CircleCast(Vector2 origin, float radius, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity) => 0;
-        public static int CircleCast(Vector2 origin, float radius, Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity) { results.Clear(); return 0; }
+        public static int CircleCast(Vector2 origin, float radius, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity)
+            => BoxCast(origin, new Vector2(radius * 2f, radius * 2f), 0f, direction, contactFilter, results, distance);
+        public static int CircleCast(Vector2 origin, float radius, Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results, float distance = float.PositiveInfinity)
+        {
+            var hits = new RaycastHit2D[64];
+            var n = CircleCast(origin, radius, direction, contactFilter, hits, distance);
+            results.Clear();
+            results.AddRange(hits.Take(n));
+            return n;
+        }
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => new RaycastHit2D[0];
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) => default;
         public static int BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity)
