@@ -214,6 +214,8 @@ namespace TalviNex.Player
             ["displaytable"] = DisplayTableJob.Run,
             ["itemuse"] = ItemUseJob.Run,
             ["stairs"] = StairsJob.Run,
+            ["maprepair"] = MapRepairJob.Run,
+            ["placedstorage"] = PlacedStorageJob.Run,
             ["dropper"] = DropperJob.Run,
             ["storagebox"] = StorageBoxJob.Run,
             ["legacyinventory"] = LegacyInventoryJob.Run,
