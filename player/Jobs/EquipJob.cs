@@ -14,9 +14,9 @@ namespace TalviNex.Player
     {
         public static ItemDefinition Broom, FastBroom, Worm;
 
-        public static EquipmentInventory Setup()
+        public static EquipmentInventory Setup(int stacks = 4)
         {
-            ItemsJob.Setup(4);
+            ItemsJob.Setup(stacks);
             var brooms = ItemCategory.Create("Broomstick", 3204120313);
             var baits = ItemCategory.Create("Bait", 17);
             InventorySystemManager.RegisterItemCategory(brooms);

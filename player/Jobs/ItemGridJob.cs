@@ -53,25 +53,8 @@ namespace TalviNex.Player
             EventSystem.current = new GameObject("EventSystem").AddComponent<EventSystem>();
             var page = new GameObject("InventoryPage", typeof(RectTransform));
             page.SetActive(false);
-            var cell = Player.Setup.Prefab("UI/InventoryGridItem", go =>
-            {
-                ((RectTransform)go.transform).sizeDelta = new Vector2(32, 32);
-                go.AddComponent<CanvasGroup>();
-                go.AddComponent<FancyGridItemUIView>();
-                var slotObject = UIJobs.Child(go, "Slot");
-                var slot = UIJobs.Add<ItemSlotUIView>(slotObject, "_tooltipParentLayoutView", UIJobs.Child(slotObject, "Tooltip").AddComponent<VerticalLayoutGroup>());
-                Player.Setup.Fill(slot, 2);
-                UIJobs.Add<InventoryGridItemUIViewModel>(go, "_itemSlotView", slot);
-            });
-            var grid = UIJobs.Child(page, "Grid");
-            var viewport = (RectTransform)UIJobs.Child(grid, "Viewport").AddComponent<RectTransform>().transform;
-            viewport.sizeDelta = new Vector2(96, 64);
-            UIJobs.Add<Scroller>(grid, "viewport", viewport);
-            grid.AddComponent<Selectable>();
-            View = UIJobs.Add<FancyGridUIView>(grid, "startAxisCellCount", 3, "<MaxVisibleRow>k__BackingField", 2, "<WrapRowSelection>k__BackingField", wrapRows,
-                "_itemPrefab", cell.GetComponent<FancyGridItemUIView>(), "cellContainer", UIJobs.Child(grid, "Content").transform,
-                "_onSelectionChanged", new UnityEvent<FancyGridUIView, int>());
-            Player.Setup.Fill(View, 1);
+            View = GridView(page, 3, 2, wrapRows);
+            var grid = View.gameObject;
             Grid = grid.AddComponent<InventoryGridUIViewModel>();
             var info = UIJobs.Child(page, "ItemInfo");
             Info = (ItemInfoUIView)Player.Setup.Fill(info.AddComponent<ItemInfoUIView>(), 2);
@@ -79,6 +62,34 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(1);
             // The page shows the detail of the item under the cursor.
             View.OnSelectionChanged += (_, index) => Info.SetContent(ItemAt(index)?.Item.ItemDefinition);
+        }
+
+        // The grid's cell prefab: a slot view under a FancyGrid item.
+        public static GameObject Cell() => Player.Setup.Prefab("UI/InventoryGridItem", go =>
+        {
+            ((RectTransform)go.transform).sizeDelta = new Vector2(32, 32);
+            go.AddComponent<CanvasGroup>();
+            go.AddComponent<FancyGridItemUIView>();
+            var slotObject = UIJobs.Child(go, "Slot");
+            var slot = UIJobs.Add<ItemSlotUIView>(slotObject, "_tooltipParentLayoutView", UIJobs.Child(slotObject, "Tooltip").AddComponent<VerticalLayoutGroup>());
+            Player.Setup.Fill(slot, 2);
+            UIJobs.Add<InventoryGridItemUIViewModel>(go, "_itemSlotView", slot);
+        });
+
+        // A grid of `columns` x `rows` visible cells of 32 pixels under `parent`, its cells made from the slot prefab.
+        public static FancyGridUIView GridView(GameObject parent, int columns, int rows, bool wrapRows = false)
+        {
+            var cell = Cell();
+            var grid = UIJobs.Child(parent, "Grid");
+            var viewport = (RectTransform)UIJobs.Child(grid, "Viewport").AddComponent<RectTransform>().transform;
+            viewport.sizeDelta = new Vector2(32 * columns, 32 * rows);
+            UIJobs.Add<Scroller>(grid, "viewport", viewport);
+            grid.AddComponent<Selectable>();
+            var view = UIJobs.Add<FancyGridUIView>(grid, "startAxisCellCount", columns, "<MaxVisibleRow>k__BackingField", rows, "<WrapRowSelection>k__BackingField", wrapRows,
+                "_itemPrefab", cell.GetComponent<FancyGridItemUIView>(), "cellContainer", UIJobs.Child(grid, "Content").transform,
+                "_onSelectionChanged", new UnityEvent<FancyGridUIView, int>());
+            Player.Setup.Fill(view, 1);
+            return view;
         }
 
         static Opsive.UltimateInventorySystem.Core.DataStructures.ItemStack ItemAt(int index)

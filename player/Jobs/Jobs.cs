@@ -227,6 +227,7 @@ namespace TalviNex.Player
             ["mailpage"] = MailPageJob.Run,
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
+            ["inventorypage"] = InventoryPageJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -1,0 +1,36 @@
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    // Issue 19, jobs 15-20: the new inventory page (129-131) with its bridges (130), the manufacture pages (125), the map page (126).
+    public class InventoryPageTests
+    {
+        public InventoryPageTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void InventoryPageDropsEatsEquipsDragsSortsAndUnequipsThroughItsContextMenu()
+        {
+            var text = Run("inventorypage");
+            Assert.Contains("opened: map UI.NewInventory, HUD inventory shown True -> False; bag 0; bag Pebble x7, Bread x3, Broom x1, Herb x2, -, -", text);
+            Assert.Contains("tap on the pebbles: menu [Drop*, Cancel]", text);
+            Assert.Contains("dropped: menu closed; bag Pebble x4, Bread x3", text);
+            Assert.Contains("eaten: stamina 60; bag Pebble x4, Bread x2, Broom x1", text);
+            Assert.Contains("equipped: bag Pebble x4, Bread x2, -, Herb x2, -, -; equipment Broom x1, -", text);
+            Assert.Contains("moved one slot right, dropped: bag Pebble x4, -, Bread x2, Herb x2, -, -", text);
+            Assert.Contains("sort: bag Bread x2, Herb x2, Pebble x4, -, -, -; notice 'Bag sorted'", text);
+            Assert.Contains("tap on the broom: menu [Unequip*, Cancel]", text);
+            Assert.Contains("unequipped: bag Bread x2, Herb x2, Pebble x4, Broom x1, -, -; equipment -, -", text);
+            Assert.Contains("closed: page open False, map Playing, HUD inventory shown True", text);
+        }
+    }
+}
