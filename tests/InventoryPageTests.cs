@@ -32,5 +32,22 @@ namespace TalviNex.Tests
             Assert.Contains("unequipped: bag Bread x2, Herb x2, Pebble x4, Broom x1, -, -; equipment -, -", text);
             Assert.Contains("closed: page open False, map Playing, HUD inventory shown True", text);
         }
+    
+
+        [Fact]
+        public void StoragePageMovesStacksBothWaysRefusesUnstorableItemsAndResumesOnClose()
+        {
+            var text = Run("storagepage");
+            Assert.Contains("opened: bag Pebble x7, Bread x3, Herb x2, -, -, -; shed ; bag 0; paused: game time True, input True", text);
+            Assert.Contains("tap on the pebbles: menu [Move all*, amount, Cancel]", text);
+            Assert.Contains("move all: bag -, Bread x3, Herb x2, -, -, -; shed Pebble x7; bag 0; events [put in]", text);
+            Assert.Contains("tap on the breads: menu closed, notice 'That slot is not available'", text);
+            Assert.Contains("amount 2 taken out: bag Pebble x2, Bread x3, Herb x2, -, -, -; shed Pebble x5; trading 0; events [put in, taken out]", text);
+            Assert.Contains("back to the bag, batch move: bag -, Bread x3, Herb x2, -, -, -; shed Pebble x7", text);
+            Assert.Contains("batch move again: notice 'Nothing matching to move'", text);
+            Assert.Contains("box, move all to the bag: bag Pebble x7, Bread x3, Herb x2, -, -, -; shed ; trading 0; notice 'Storage emptied'", text);
+            Assert.Contains("closed: page open False; events [put in, taken out, door closed]; paused: game time False, input False", text);
+            Assert.Contains("as a receiver titled 'Presents': bag -, Bread x3, Herb x2, -, -, -; shed Pebble x7", text);
+        }
     }
 }

@@ -154,22 +154,29 @@ namespace TalviNex.Player
                 "<LocalizedString_SystemMessage_NotEnoughPlayerInventorySlot>k__BackingField", Text("BagFull", "The bag is full"),
                 "<LocalizedString_SystemMessage_NotEnoughTradingInventorySlot>k__BackingField", Text("TradingFull", "No room there"));
             manager.AddComponent<DefaultInventoryUISystemBridge>();
+            var trading = new InventoryPageInputPromptOptions { PromptText_TapSubmit = Text("Prompt.Take", "Take out"), PromptText_ToggleInventory = Text("Prompt.Bag", "Bag") };
+            UIJobs.Add<StorageInventoryUISystemBridge>(manager, "_playerInventoryInputPromptOptions", prompt, "_tradingInventoryInputPromptOptions", trading,
+                "_localizedString_SystemMessage_BatchMoveCompleted", Text("BatchMoved", "Matching items moved"), "_localizedString_SystemMessage_StorageEmptied", Text("Emptied", "Storage emptied"),
+                "_localizedString_SystemMessage_MatchingItemNotFound", Text("NoMatch", "Nothing matching to move"));
+            TalviNex.Player.Setup.Fill(UIJobs.Add<BasicItemReceiverInventoryUISystemBridge>(manager, "_playerInventoryInputPromptOptions", prompt, "_tradingInventoryInputPromptOptions", trading,
+                "_presentTitleLocalizedString", Text("PresentTitle", "Presents")), 1);
 
             var model = UIJobs.Add<InventoryPageUIViewModel>(page, "<_view>k__BackingField", view, "_equipmentTransitionDuration", 0.2f,
                 "_moveActionReference", InputActionReference.Create(move), "_submitActionReference", Key("Submit", "enter"), "_cancelActionReference", cancel,
                 "_toggleItemInfoActionReference", Key("ToggleItemInfo", "i"), "_sortActionReference", Key("Sort", "s"), "_batchMoveActionReference", Key("BatchMove", "b"),
                 "_moveAllToCurrentActionReference", Key("MoveAll", "m"), "_toggleEquipmentActionReference", Key("ToggleEquipment", "tab"),
                 "_toggleTradingInventoryActionReference", Key("ToggleTrading", "t"), "_contextMenuViewModel", menu, "_bridgeManager", manager.GetComponent<InventoryUIBridgeManager>(),
-                "_layoutViewModelInfos", new[] { Layout(page, "default", true, false), Layout(page, "storage", false, true), Layout(page, "basic-item-receiver", false, true),
+                "_layoutViewModelInfos", new[] { Layout(page, "default", true, false), Layout(page, "storage", true, true), Layout(page, "basic-item-receiver", false, true),
                     Layout(page, "item-trading", false, true), Layout(page, "submit", false, false) });
             TalviNex.Player.Setup.Fill(model, 2);
         }
 
         public static PageUIView Page => UIManager.GetRootUI("DefaultUI").GetUIController<PageUIView>();
 
-        public static void Open(IUIData data = null)
+        // Opens the page from the default UI (or, with open false, waits for the page a caller opened).
+        public static void Open(IUIData data = null, bool open = true)
         {
-            UIManager.GetRootUI("DefaultUI").Open("NewInventory", data);
+            if (open) UIManager.GetRootUI("DefaultUI").Open("NewInventory", data);
             PlayerLoopRunner.RunFrames(5);
             Model = Page.GetComponent<InventoryPageUIViewModel>();
         }
@@ -187,7 +194,7 @@ namespace TalviNex.Player
             var menu = (ContextMenuUIViewModel)Model.ContextMenuPresenter;
             if (!menu.IsShowing) return "menu closed";
             var items = menu.GetComponentsInChildren<Button>(true).Where(b => b.gameObject.activeSelf)
-                .Select(b => (b.interactable ? "" : "(off) ") + b.GetComponentInChildren<TMP_Text>().text + (EventSystem.current.currentSelectedGameObject == b.gameObject ? "*" : ""));
+                .Select(b => (b.interactable ? "" : "(off) ") + (string.IsNullOrEmpty(b.GetComponentInChildren<TMP_Text>().text) ? "amount" : b.GetComponentInChildren<TMP_Text>().text) + (EventSystem.current.currentSelectedGameObject == b.gameObject ? "*" : ""));
             return $"menu [{string.Join(", ", items)}]";
         }
 

@@ -228,6 +228,7 @@ namespace TalviNex.Player
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
             ["inventorypage"] = InventoryPageJob.Run,
+            ["storagepage"] = StoragePageJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
