@@ -49,5 +49,18 @@ namespace TalviNex.Tests
             Assert.Contains("closed: page open False; events [put in, taken out, door closed]; paused: game time False, input False", text);
             Assert.Contains("as a receiver titled 'Presents': bag -, Bread x3, Herb x2, -, -, -; shed Pebble x7", text);
         }
+    
+
+        // The bag's cancel reads the caller's callback before the page closes: with no close transition the page
+        // disconnects its bridge at once, and the dialogue command waiting on the cancel used to stay open.
+        [Fact]
+        public void PickPageOffersOnlyReformableItemsAndItsCancelEndsTheDialogueCommand()
+        {
+            var text = Run("pickitem");
+            Assert.Contains("opened: command running True, dialogue panel alpha 0; bag Pebble x7, Chair x1, -, -; bag 0; HUD shown False", text);
+            Assert.Contains("tap on the pebbles: handed nothing, bag open True", text);
+            Assert.Contains("cancel: bag open False; command running False, dialogue panel alpha 1; HUD shown True", text);
+            Assert.Contains("again, tap on the chair: handed Chair, bag open False, reform page open True", text);
+        }
     }
 }

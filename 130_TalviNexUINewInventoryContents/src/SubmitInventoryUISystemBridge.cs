@@ -132,11 +132,11 @@ namespace TalviNex.UI.NewInventory.Contents
         private void PerformCancel()
         {
             // The page is closed before the cancel callback runs, so the callback sees it already
-            // closed.
+            // closed. The callback is read first: a page that closes at once disconnects this
+            // bridge, which clears the options.
+            var onCancel = _options.OnCancel;
             UIContext.ClosePage();
-
-            // Depends on options having been set in OnConnect.
-            _options.OnCancel?.Invoke();
+            onCancel?.Invoke();
         }
         #endregion
 

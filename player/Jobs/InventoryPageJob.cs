@@ -59,8 +59,8 @@ namespace TalviNex.Player
         }
 
         /// <summary>The equipment job's player (a bag of <paramref name="stacks"/> stacks, a broomstick and a bait slot),
-        /// breads to eat, pebbles to drop, herbs, and the default UI holding the inventory page with every bridge of 130.</summary>
-        public static void Setup(int stacks = 6)
+        /// breads to eat, pebbles to drop, herbs, and the default UI holding the inventory page with every bridge of 130 (and the given pages).</summary>
+        public static void Setup(int stacks = 6, params (string id, GameObject prefab)[] pages)
         {
             Equipment = EquipJob.Setup(stacks);
             var equippable = ItemCategory.Create("Equippable", 2433089822);
@@ -84,7 +84,9 @@ namespace TalviNex.Player
             var page = TalviNex.Player.Setup.Prefab("UI/NewInventory", go => BuildPage(go, map));
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
-            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "NewInventory", "Prefab", page) });
+            var template = Rows.Nested(typeof(RootUI), "UITemplate");
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(template, "Id", "NewInventory", "Prefab", page) }
+                .Concat(pages.Select(p => Rows.Make(template, "Id", p.id, "Prefab", p.prefab))).ToArray());
             root.SetActive(true);
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
@@ -158,6 +160,7 @@ namespace TalviNex.Player
             UIJobs.Add<StorageInventoryUISystemBridge>(manager, "_playerInventoryInputPromptOptions", prompt, "_tradingInventoryInputPromptOptions", trading,
                 "_localizedString_SystemMessage_BatchMoveCompleted", Text("BatchMoved", "Matching items moved"), "_localizedString_SystemMessage_StorageEmptied", Text("Emptied", "Storage emptied"),
                 "_localizedString_SystemMessage_MatchingItemNotFound", Text("NoMatch", "Nothing matching to move"));
+            UIJobs.Add<SubmitInventoryUISystemBridge>(manager, "_inputPromptOptions", new InventoryPageInputPromptOptions { PromptText_TapSubmit = Text("Prompt.Pick", "Pick"), PromptText_Cancel = Text("Prompt.Close", "Close") });
             TalviNex.Player.Setup.Fill(UIJobs.Add<BasicItemReceiverInventoryUISystemBridge>(manager, "_playerInventoryInputPromptOptions", prompt, "_tradingInventoryInputPromptOptions", trading,
                 "_presentTitleLocalizedString", Text("PresentTitle", "Presents")), 1);
 

@@ -229,6 +229,7 @@ namespace TalviNex.Player
             ["potionselector"] = PotionSelectorJob.Run,
             ["inventorypage"] = InventoryPageJob.Run,
             ["storagepage"] = StoragePageJob.Run,
+            ["pickitem"] = PickItemJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

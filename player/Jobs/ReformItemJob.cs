@@ -16,6 +16,7 @@ namespace TalviNex.Player
     public static class ReformItemJob
     {
         public static ItemDefinition Chair, RedChair, BlueChair, Dye;
+        static ItemCategory Furniture;
 
         static ItemDefinition Define(string name, uint id, ItemCategory category)
         {
@@ -26,7 +27,16 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
-            var furniture = ItemCategory.Create("Furniture");
+            Tables();
+            ItemsJob.Setup(4);
+            Items();
+            InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Chair, 1));
+        }
+
+        // The colour reform tables: the chair and its red and blue variants, dye as the ingredient.
+        public static void Tables()
+        {
+            var furniture = Furniture = ItemCategory.Create("Furniture");
             var materials = ItemCategory.Create("Dyes");
             var columns = Rows.Nested(typeof(ReformTypeSettingsDataTableAsset), "Columns");
             Rows.Database(
@@ -37,13 +47,15 @@ namespace TalviNex.Player
                         Rows.Make<ColorVariationInfo>("VariationID", 302u, "ColorVariationKey", "Red"), Rows.Make<ColorVariationInfo>("VariationID", 303u, "ColorVariationKey", "Blue") }),
                     Rows.Make<ColorReformDataColumns>("_key", 302u, "Name", "Red Chair", "_sourceItemKey", 301u, "_requiredIngredientAmount", 2),
                     Rows.Make<ColorReformDataColumns>("_key", 303u, "Name", "Blue Chair", "_sourceItemKey", 301u, "_requiredIngredientAmount", 2) }));
-            ItemsJob.Setup(4);
+        }
+
+        public static void Items()
+        {
             InventorySystemManager.RegisterItemDefinition(Dye);
-            Chair = Define("Chair", 301, furniture);
-            RedChair = Define("RedChair", 302, furniture);
-            BlueChair = Define("BlueChair", 303, furniture);
+            Chair = Define("Chair", 301, Furniture);
+            RedChair = Define("RedChair", 302, Furniture);
+            BlueChair = Define("BlueChair", 303, Furniture);
             ReformSystem.DisableTutorialMode();
-            InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Chair, 1));
         }
 
         public static string Bag() => string.Join(", ", InventoryUtility.PlayerInventory.MainItemCollection.GetAllItemStacks()
