@@ -62,5 +62,20 @@ namespace TalviNex.Tests
             Assert.Contains("cancel: bag open False; command running False, dialogue panel alpha 1; HUD shown True", text);
             Assert.Contains("again, tap on the chair: handed Chair, bag open False, reform page open True", text);
         }
+    
+
+        [Fact]
+        public void TradePageScoresOfferedStacksTradesForWholeOfferingsCarriesTheRestAndEndsTheCommandOnCancel()
+        {
+            var text = Run("trade");
+            Assert.Contains("opened: command running True, paused True; offer ×0 (0 / 10); bag Pebble x7, Bread x3, Herb x2, -, -, -", text);
+            Assert.Contains("tap on the pebbles: menu [amount*, Move all, Cancel]", text);
+            Assert.Contains("all offered: offer ×0 (7 / 10)", text);
+            Assert.Contains("tap on them again: notice 'All of it is offered already'", text);
+            Assert.Contains("2 herbs offered: offer ×1 (19 / 10); bag unchanged Pebble x7, Bread x3, Herb x2, -, -, -", text);
+            Assert.Contains("held submit: bag Amulet x1, Bread x3, -, -, -, -; offer ×0 (9 / 10); popup 1 | Amulet_Name", text);
+            Assert.Contains("held submit with nothing offered: notice 'Offer something first'", text);
+            Assert.Contains("cancel: page open False; command running False, paused False", text);
+        }
     }
 }

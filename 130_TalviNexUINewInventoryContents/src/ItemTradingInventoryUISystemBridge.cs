@@ -264,8 +264,10 @@ namespace TalviNex.UI.NewInventory.Contents
 
         private void PerformCancel()
         {
+            // Read before closing: a page that closes at once disconnects this bridge, which clears the options.
+            var onCancel = _options!.OnCancel;
             UIContext.ClosePage();
-            _options!.OnCancel?.Invoke();
+            onCancel?.Invoke();
         }
 
         /// <summary>

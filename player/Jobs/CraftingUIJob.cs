@@ -29,17 +29,9 @@ namespace TalviNex.Player
         public static CollectiblesIngredientDeliveryUISystemBridge Bridge;
         public static readonly List<string> Events = new List<string>();
 
-        public static void Setup()
+        // The popup canvas and the result popup (the item shown, one button).
+        public static void Popup()
         {
-            // The chair's furniture asset (found by the recipe's output name) with its thumbnail and 2x1 footprint.
-            Addressables.Clear();
-            Addressables.Register("Chair_Thumb", Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 32, 32), Vector2.zero));
-            Addressables.Register("Chair_Front", Sprite.Create(null, new Rect(0, 0, 32, 16), Vector2.zero));
-            var tile = Rows.Asset<PropTileData>("Chair_Front", "Direction", PropRotation.Front, "SpriteAddress", "Chair_Front", "Size", new Vector2Int(2, 1));
-            var thumbnail = (ThumbnailData)Rows.Make(typeof(ThumbnailData), "AtlasSpriteAddress", "Chair_Thumb", "PixelUV", new Rect(0, 0, 32, 32));
-            Addressables.Register("Chair", Rows.Asset<PropData>("Chair", "ID", "Chair", "SubCategoryGUID", "chairs", "ThemeGuid", "forest", "Tiles", new object[] { tile },
-                "ThumbnailData", thumbnail), PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
-            // The popup canvas and the result popup (the item shown, one button).
             Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
             Player.Setup.Prefab("DefaultPopupPrefabs/ItemPopup", go =>
             {
@@ -55,6 +47,19 @@ namespace TalviNex.Player
                 Rows.Set(popup, "_storeSigns", new GameObject[0]);
                 Player.Setup.Fill(popup, 2);
             });
+        }
+
+        public static void Setup()
+        {
+            // The chair's furniture asset (found by the recipe's output name) with its thumbnail and 2x1 footprint.
+            Addressables.Clear();
+            Addressables.Register("Chair_Thumb", Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 32, 32), Vector2.zero));
+            Addressables.Register("Chair_Front", Sprite.Create(null, new Rect(0, 0, 32, 16), Vector2.zero));
+            var tile = Rows.Asset<PropTileData>("Chair_Front", "Direction", PropRotation.Front, "SpriteAddress", "Chair_Front", "Size", new Vector2Int(2, 1));
+            var thumbnail = (ThumbnailData)Rows.Make(typeof(ThumbnailData), "AtlasSpriteAddress", "Chair_Thumb", "PixelUV", new Rect(0, 0, 32, 32));
+            Addressables.Register("Chair", Rows.Asset<PropData>("Chair", "ID", "Chair", "SubCategoryGUID", "chairs", "ThemeGuid", "forest", "Tiles", new object[] { tile },
+                "ThumbnailData", thumbnail), PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
+            Popup();
             CollectiblesJob.Setup(Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
                 "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture", "Editor_DisplayName", "Furniture") },
                 "_subCategoryFields", new object[] { Rows.Make<GridBuildingSubCategoryInfo>("GUID", "chairs", "MainCategoryGUID", "furniture", "ThumbnailScale", 0.5f) },

@@ -160,6 +160,12 @@ namespace TalviNex.Player
             UIJobs.Add<StorageInventoryUISystemBridge>(manager, "_playerInventoryInputPromptOptions", prompt, "_tradingInventoryInputPromptOptions", trading,
                 "_localizedString_SystemMessage_BatchMoveCompleted", Text("BatchMoved", "Matching items moved"), "_localizedString_SystemMessage_StorageEmptied", Text("Emptied", "Storage emptied"),
                 "_localizedString_SystemMessage_MatchingItemNotFound", Text("NoMatch", "Nothing matching to move"));
+            var offerAmount = TalviNex.Player.Setup.Obj("OfferAmount", manager.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            TalviNex.Player.Setup.Fill(UIJobs.Add<ItemTradingInventoryUISystemBridge>(manager, "_pageInputPromptOptions_PlayerInventory", prompt, "_pageInputPromptOptions_TradingInventory", trading,
+                "_offerAmountLabelView", offerAmount, "_localizedString_SystemMessage_ItemNotAvailable", Text("NotTradable", "Not for trading"),
+                "_localizedString_SystemMessage_NotEnoughTradingInventorySlot", Text("TradingFull", "No room there"), "_localizedString_SystemMessage_NotEnoughPlayerInventorySlot", Text("BagFull", "The bag is full"),
+                "_localizedString_SystemMessage_IsFullyDelivered", Text("AllGiven", "All of it is offered already"), "_localizedString_SystemMessage_NothingToTrade", Text("NothingGiven", "Offer something first"),
+                "_localizedString_SystemMessage_Failed", Text("TradeFailed", "The trade failed")), 2);
             UIJobs.Add<SubmitInventoryUISystemBridge>(manager, "_inputPromptOptions", new InventoryPageInputPromptOptions { PromptText_TapSubmit = Text("Prompt.Pick", "Pick"), PromptText_Cancel = Text("Prompt.Close", "Close") });
             TalviNex.Player.Setup.Fill(UIJobs.Add<BasicItemReceiverInventoryUISystemBridge>(manager, "_playerInventoryInputPromptOptions", prompt, "_tradingInventoryInputPromptOptions", trading,
                 "_presentTitleLocalizedString", Text("PresentTitle", "Presents")), 1);

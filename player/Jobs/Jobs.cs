@@ -230,6 +230,7 @@ namespace TalviNex.Player
             ["inventorypage"] = InventoryPageJob.Run,
             ["storagepage"] = StoragePageJob.Run,
             ["pickitem"] = PickItemJob.Run,
+            ["trade"] = TradeJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -67,6 +67,13 @@ namespace TalviNex.Player
         /// <summary>Puts the content database with these tables where the game loads it from (Resources), drops the previous one and boots.</summary>
         public static void Database(params ContentTableBase[] tables)
         {
+            Tables(tables);
+            Boot.Start(null, null);
+        }
+
+        /// <summary>The same without the boot: a job that has built its scene swaps the tables its game code reads next.</summary>
+        public static void Tables(params ContentTableBase[] tables)
+        {
             var old = Resources.Load<ContentDatabaseAsset>(ContentDatabaseAsset.ASSET_PATH);
             if (old) foreach (var table in old.Tables) Object.DestroyImmediate(table);
             Resources.Unregister(ContentDatabaseAsset.ASSET_PATH);
@@ -74,7 +81,6 @@ namespace TalviNex.Player
             Set(typeof(ContentDatabaseAsset), "_instance", null);
             // The handler's table cache is cleared at boot too, but tables initialised earlier in the same phase would read the old ones.
             ((IDictionary)typeof(ContentDatabaseHandler).GetField("_cachedTables", Any).GetValue(null)).Clear();
-            Boot.Start(null, null);
         }
     }
 }
