@@ -77,5 +77,18 @@ namespace TalviNex.Tests
             Assert.Contains("held submit with nothing offered: notice 'Offer something first'", text);
             Assert.Contains("cancel: page open False; command running False, paused False", text);
         }
+    
+
+        [Fact]
+        public void ManufacturePageListsRecipesOfUnlockedThemesCapsTheQuantityByIngredientsAndStartsTheMachine()
+        {
+            var text = Run("manufactureui");
+            Assert.Contains("kneader interacted: page open True, map UI.Manufacture, game time paused True, HUD shown False; recipes [Dough*, ?]", text);
+            Assert.Contains("the unlearnt recipe submitted: [Dough, ?*], no detail", text);
+            Assert.Contains("dough submitted: detail Dough from Flour 5 / 2, quantity 1", text);
+            Assert.Contains("right, start with 3: detail Dough from Flour 5 / 6 short, quantity 3; notice 'Not enough to make that many'; kneader Idle, flour 5", text);
+            Assert.Contains("back to the list: no detail, recipes [Dough*, ?]", text);
+            Assert.Contains("dough x2 started: page open False, map Playing, game time paused False, HUD shown True; kneader Working, flour 1", text);
+        }
     }
 }

@@ -231,6 +231,7 @@ namespace TalviNex.Player
             ["storagepage"] = StoragePageJob.Run,
             ["pickitem"] = PickItemJob.Run,
             ["trade"] = TradeJob.Run,
+            ["manufactureui"] = ManufactureUIJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -39,7 +39,7 @@ namespace TalviNex.Player
             return recipe;
         }
 
-        public static void Setup()
+        public static void Setup(params object[] pages)
         {
             // No creature bonus and no recipe time offset: the tables the incubator reads, with no rules.
             CollectiblesJob.Setup(Rows.Asset<CreatureAdditionalOutputTableAsset>("CreatureAdditionalOutputTableAsset", "_creatureAdditionalOutputRules", new object[0]),
@@ -48,7 +48,7 @@ namespace TalviNex.Player
             Flour = Define("Flour", food); Dough = Define("Dough", food); Egg = Define("Egg", food); Chick = Define("Chick", food);
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
-            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", pages);
             root.SetActive(true);
             InventoryUtility.PlayerInventory.gameObject.tag = "Player";
         }
