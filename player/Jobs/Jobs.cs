@@ -237,6 +237,11 @@ namespace TalviNex.Player
             ["clearnotifications"] = ClearNotificationsJob.Run,
             ["splinescatter"] = SplineScatterJob.Run,
             ["watersurface"] = WaterSurfaceJob.Run,
+            ["inventorypage"] = InventoryPageJob.Run,
+            ["storagepage"] = StoragePageJob.Run,
+            ["pickitem"] = PickItemJob.Run,
+            ["trade"] = TradeJob.Run,
+            ["manufactureui"] = ManufactureUIJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
