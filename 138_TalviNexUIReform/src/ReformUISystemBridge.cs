@@ -171,7 +171,7 @@ namespace TalviNex.UI.Reform
             if (ReformSystem.TryGetColumn(_itemInfoContext.Item, out BroomstickTypeReformDataColumns columns, out ReformDataTableBase<BroomstickTypeReformDataColumns> reformColumns) == false)
                 throw new InvalidOperationException();
             _currentReformTableContext = reformColumns;
-            _currentVariationType = ColorVariationType.Color;
+            _currentVariationType = ColorVariationType.Broomstick;
             FetchAllVariants(reformColumns, columns);
         }
 
@@ -237,10 +237,10 @@ namespace TalviNex.UI.Reform
                 yield break;
             // 이하 리폼 변형 컬럼 리스트
             Dictionary<BroomstickType, Sprite> broomstickCategoryIcons = _itemInfoContext.Item.ItemCategories
-                .ToDictionary((category) => category.TryGetAttributeValue<BroomstickType>("Type", out BroomstickType type) ? type : BroomstickType.Standard, 
+                .ToDictionary((category) => category.TryGetAttributeValue<BroomstickType>("Type", out BroomstickType type) ? type : BroomstickType.Balanced, 
                     k =>  k.TryGetCategoryAttributeValue<Sprite>("CategoryIcon", out Sprite icon) ? icon : _currentReformTypeData.PickerFallbackSprite);
             yield return CreateBroomstickPickItem(columns);
-            using IEnumerator<BroomstickTypeVariationInfo> enumerator = columns.VariationInfos.GetEnumerator();
+            using IEnumerator<BroomstickTypeVariationInfo> enumerator = columns.TypeVariationInfos.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 BroomstickTypeReformDataColumns variationColumn = reformColumns.GetColumns(enumerator.Current.VariationItemKey);
@@ -250,8 +250,8 @@ namespace TalviNex.UI.Reform
             {
                 return new NewDeliveryItemPickerItemUIModel
                 {
-                    PickingItemDescription = LocalizedStringID.GetItemDescription(c.Key)?.GetLocalizedStringSafe(_localizationPresetTable),
-                    Icon = broomstickCategoryIcons[c.BroomstickType],
+                    PickingItemDescription = InventoryPredefinedRule.Default.GetItemDescription(InventorySystemManager.GetItemDefinition(c.Key)),
+                    Icon = broomstickCategoryIcons[InventorySystemManager.GetItemDefinition(c.Key).Category.TryGetAttributeValue<BroomstickType>("Type", out BroomstickType type) ? type : BroomstickType.Balanced],
                     Color = Color.white,
                     VisibleCheck = _itemInfoContext.Item.ItemDefinitionID == c.Key,
                 };
@@ -290,15 +290,15 @@ namespace TalviNex.UI.Reform
                 _inputFormPresenter.UpdateDedicatedSubmitItemData(_ingredientItemModel, _selectedVariationData.Key == equipmentItemDefinitionID);
             }
             _resultPresenter.Background = _currentReformTypeData.ResultBackgroundSprite;
-            // The obsolete variation type still decides the preview path: Attribute builds a
-            // grid-building preview, and Color builds a broom sprite-sheet preview. Broomstick
-            // reforms set it to Color in FetchBroomstickTypeReformContextData.
+            // The obsolete variation type still decides the preview path: GridBuildingProp builds a
+            // grid-building preview, and Broomstick builds a broom sprite-sheet preview. Broomstick
+            // reforms set it to Broomstick in FetchBroomstickTypeReformContextData.
             switch (_currentVariationType)
             {
-                case ColorVariationType.Attribute: 
+                case ColorVariationType.GridBuildingProp: 
                     UpdateGridBuildingResult(_selectedVariationData);
                     break;
-                case ColorVariationType.Color: 
+                case ColorVariationType.Broomstick: 
                     UpdateBroomstickResult(_selectedVariationData);
                     break;
             }
@@ -336,7 +336,7 @@ namespace TalviNex.UI.Reform
             _resultPresenter.ReformInfo_Show(
                 InventoryPredefinedRule.Default.GetItemName(resultingItem),
                 themeInfo.LocalizedName.GetLocalizedStringSafe(), 
-                (asset as PropData)?.GetTileData(PropRotation.East).Size);
+                (asset as PropData)?.GetTileData(PropRotation.Right).Size);
         }
         
         private void UpdateBroomstickResult(ReformDataColumns selectedReformColumn)
@@ -368,7 +368,7 @@ namespace TalviNex.UI.Reform
             // used without logging an error.
             if (resultingItem.TryGetAttributeValue("ColorVariationKey", out string colorVariationKey) && colorVariationKey != string.Empty)
             {
-                if (ContentDatabaseHandler.GetTable<ColorVariationDataTableAsset>().TryGetColorVariationData(colorVariationKey, ColorVariationType.Color, out ColorVariationData data) == false)
+                if (ContentDatabaseHandler.GetTable<ColorVariationDataTableAsset>().TryGetColorVariationData(colorVariationKey, ColorVariationType.Broomstick, out ColorVariationData data) == false)
                     Debug.LogError($"[리폼] {colorVariationKey}를 키로하는 빗자루 색상 변형 데이터를 찾을 수 없습니다.");
                     else paletteMaterial = data.PaletteMaterial; 
             }
@@ -414,13 +414,13 @@ namespace TalviNex.UI.Reform
             // spent.
             if (_itemInfoContext.Item.ItemDefinitionID == _selectedVariationData.Key)
             {
-                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.System,
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High,
                     new SystemMessageFormat(_currentReformTypeData.LocalizedAlreadySelectedNotification));
                 return;
             }
             if (ReformSystem.TryReform(_currentReformType, _itemInfoContext, _selectedVariationData.Key, out _reformedItemInfo) == false && _reformedItemInfo.HasValue == false)
             {
-                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.System,
+                NotificationCenter.Notify(NotificationPath.SystemMessage, Priority.High,
                     new SystemMessageFormat(_currentReformTypeData.LocalizedIngredientRequiredNotification));
                 return;
             }
@@ -443,7 +443,7 @@ namespace TalviNex.UI.Reform
                 _ => null
             };
             _exitCallback?.Invoke(_reformedItemInfo);
-            Close();
+            UIContext.ClosePage();
         }
 
         protected override void OnClose()

@@ -2,13 +2,29 @@
 // its red and blue variants can be recoloured (not given a broomstick type); a variant costs its amount of the colour
 // reform's ingredient (dye), refused while the bag lacks it or for a key that is not one of the chair's variants; the
 // reformed chair takes the old one's place and can go back to its source. In the tutorial only the tutorial item is
-// reformable, for free. (The reform page's bridge, 138 ReformUISystemBridge, stays out of the build: README.)
+// reformable, for free. The reform page (138 ReformUISystemBridge on the NewDelivery page, opened by ReformSystem.OpenReformUI
+// once the chair is picked in the bag): the picker lists the source and its colours, the cursor shows each variant's name,
+// theme and size with its dye cost; submitting the current variant or without enough dye is refused with a notice, a
+// paid reform plays the colour effect, closes the page and leaves the reformed chair in the bag.
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.Reform;
+using TalviNex.GridBuildingSystem;
+using TalviNex.UI.Core.UVMP.Components;
+using TalviNex.UI.NewDelivery.ViewModels;
+using TalviNex.UI.NewDelivery.Views;
+using TalviNex.UI.NewInventory.Contents;
+using TalviNex.UI.Reform;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.InputSystem;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Settings;
 using static TalviNex.Core.ContentDatabase.ReformTypeSettingsDataTableAsset;
 
 namespace TalviNex.Player
@@ -24,19 +40,27 @@ namespace TalviNex.Player
             return definition;
         }
 
-        public static void Setup()
+        static LocalizedString Text(string key, string text)
+        {
+            LocalizationSettings.RegisterString("UI", key, text);
+            return new LocalizedString("UI", key);
+        }
+
+        public static void Setup(params ContentTableBase[] more)
         {
             var furniture = ItemCategory.Create("Furniture");
             var materials = ItemCategory.Create("Dyes");
             var columns = Rows.Nested(typeof(ReformTypeSettingsDataTableAsset), "Columns");
-            Rows.Database(
+            Rows.Database(new ContentTableBase[] {
                 Rows.Asset<ReformTypeSettingsDataTableAsset>("ReformTypeSettingsDataTableAsset", "_values", new[] {
-                    Rows.Make(columns, "Key", ReformType.Color, "Data", Rows.Make<SettingsData>("Ingredient", Dye = ItemDefinition.Create("Dye", materials), "TargetCategory", furniture)) }),
+                    Rows.Make(columns, "Key", ReformType.Color, "Data", Rows.Make<SettingsData>("Ingredient", Dye = ItemDefinition.Create("Dye", materials), "TargetCategory", furniture,
+                        "CategoryName", Text("Reform.Colour", "Recolour"), "CategoryHelpDescription", Text("Reform.ColourHelp", "Pick a colour"),
+                        "AlreadySelectedNotification", Text("Reform.Already", "It is already this colour"), "IngredientRequiredNotification", Text("Reform.NoDye", "Not enough dye"))) }),
                 Rows.Asset<GridBuildingColorReformTableAsset>("GridBuildingColorReformTableAsset", "_values", new object[] {
                     Rows.Make<ColorReformDataColumns>("_key", 301u, "Name", "Chair", "_requiredIngredientAmount", 1, "ColorVariationInfos", new object[] {
                         Rows.Make<ColorVariationInfo>("VariationID", 302u, "ColorVariationKey", "Red"), Rows.Make<ColorVariationInfo>("VariationID", 303u, "ColorVariationKey", "Blue") }),
                     Rows.Make<ColorReformDataColumns>("_key", 302u, "Name", "Red Chair", "_sourceItemKey", 301u, "_requiredIngredientAmount", 2),
-                    Rows.Make<ColorReformDataColumns>("_key", 303u, "Name", "Blue Chair", "_sourceItemKey", 301u, "_requiredIngredientAmount", 2) }));
+                    Rows.Make<ColorReformDataColumns>("_key", 303u, "Name", "Blue Chair", "_sourceItemKey", 301u, "_requiredIngredientAmount", 2) })}.Concat(more).ToArray());
             ItemsJob.Setup(4);
             InventorySystemManager.RegisterItemDefinition(Dye);
             Chair = Define("Chair", 301, furniture);
@@ -58,6 +82,127 @@ namespace TalviNex.Player
             return $"{from.name} -> {to.name}: {(done ? "reformed into " + reformed.Value.Item.ItemDefinition.name : "refused")}; bag {Bag()}";
         }
 
+        public static readonly List<string> Events = new List<string>();
+        public static NewDeliveryPageUIView Page => RepairJob.Page;
+
+        static PropData Prop(string id, Vector2Int front)
+        {
+            Addressables.Register(id + "_Thumb", Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 32, 32), Vector2.zero));
+            var thumbnail = (ThumbnailData)Rows.Make(typeof(ThumbnailData), "AtlasSpriteAddress", id + "_Thumb", "PixelUV", new Rect(0, 0, 32, 32));
+            PropTileData Tile(PropRotation direction, Vector2Int size) => Rows.Asset<PropTileData>(id + "_" + direction, "Direction", direction, "Size", size);
+            return Rows.Asset<PropData>(id, "ID", id, "SubCategoryGUID", "chairs", "ThemeGuid", "forest", "ThumbnailData", thumbnail,
+                "Tiles", new[] { Tile(PropRotation.Front, front), Tile(PropRotation.Right, new Vector2Int(front.y, front.x)) });
+        }
+
+        /// <summary>The reform job's tables and bag, with the chairs' furniture (2x1 facing front), their theme and colours, the
+        /// default UI holding the bag page (a plain page: the job picks the chair as the player would) and the NewDelivery page
+        /// with the reform bridge; <paramref name="dye"/> dye in the bag.</summary>
+        public static void SetupPage(int dye)
+        {
+            var colours = new ColorVariationDictionary { ["Red"] = new ColorVariationData(Color.red, null), ["Blue"] = new ColorVariationData(Color.blue, null) };
+            Setup(Rows.Asset<ColorVariationDataTableAsset>("ColorVariationDataTableAsset", "_gridBuildingPropColorVariationDictionary", colours),
+                Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
+                    "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture", "Editor_DisplayName", "Furniture") },
+                    "_subCategoryFields", new object[] { Rows.Make<GridBuildingSubCategoryInfo>("GUID", "chairs", "MainCategoryGUID", "furniture", "ThumbnailScale", 0.5f) },
+                    "_themeRarityFields", new object[0], "_themeFields", new SerializableDictionary<string, GridBuildingThemeInfo>(),
+                    "_newThemeFields", new object[] { Rows.Make<GridBuildingThemeInfo>("GUID", "forest", "LocalizedName", Text("Theme.Forest", "Forest")) }));
+            typeof(PropDatabase).GetMethod("Initialize", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IEnumerable<GridBuildingAsset>) }, null)
+                .Invoke(null, new object[] { new GridBuildingAsset[] { Prop("Chair", new Vector2Int(2, 1)), Prop("RedChair", new Vector2Int(2, 1)), Prop("BlueChair", new Vector2Int(1, 1)) } });
+            foreach (var (definition, name) in new[] { (Chair, "Chair"), (RedChair, "Red chair"), (BlueChair, "Blue chair"), (Dye, "Dye") })
+            {
+                LocalizationSettings.StringDatabase.AddEntry(Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, definition.name + "_Name", name);
+                if (definition != Dye) definition.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<string>("PropID", definition.name));
+            }
+            if (dye > 0) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Dye, dye));
+
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            asset.AddActionMap("Playing");
+            var delivery = Player.Setup.Prefab("UI/NewDelivery", go =>
+            {
+                RepairJob.BuildPage(go, asset.AddActionMap("UI.NewDelivery"));
+                var bridge = Player.Setup.Fill(UIJobs.Child(go.GetComponentInChildren<TalviNex.UI.NewDelivery.Shared.NewDeliveryUISystemBridge>(true).transform.parent.gameObject, "Reform").AddComponent<ReformUISystemBridge>(), 2);
+                Rows.Set(bridge, "_submitPromptString", Text("Reform.Submit", "Reform"));
+                Rows.Set(bridge, "_closePromptString", Text("Repair.Close", "Close"));
+                // Layout groups the page's tab bar and counters hold in the prefab.
+                foreach (var bar in go.GetComponentsInChildren<CategoryUIView>(true)) bar.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+                foreach (var counter in go.GetComponentsInChildren<AdjustCounterUIView>(true))
+                    if (Player.Setup.Get(counter, "_layoutGroupView") == null) Rows.Set(counter, "_layoutGroupView", counter.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>());
+                // The reform tabs' and the picker's item prefabs.
+                var tabs = go.GetComponentInChildren<NewDeliveryCategoryUIViewModel>(true);
+                Rows.Set(tabs, "_itemViewPrefab", Player.Setup.Prefab("UI/ReformTab", tab =>
+                    Player.Setup.Fill(tab.AddComponent<IndexedImageUIViewModel>(), 2)).AddComponent<CategoryItemUIView>());
+                var picker = go.GetComponentInChildren<NewDeliveryItemPickerUIViewModel>(true);
+                Rows.Set(Player.Setup.Get(picker, "<_view>k__BackingField"), "_listContainerItemTemplate", Player.Setup.Prefab("UI/ReformPickerItem", item =>
+                    Player.Setup.Fill(item.AddComponent<NewDeliveryItemPickerItemUIViewModel>(), 2)));
+            });
+            var bag = Player.Setup.Prefab("UI/NewInventory", go => Player.Setup.Fill(go.AddComponent<PageUIView>(), 1));
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            var template = Rows.Nested(typeof(RootUI), "UITemplate");
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(template, "Id", "NewDelivery", "Prefab", delivery), Rows.Make(template, "Id", "NewInventory", "Prefab", bag) });
+            root.SetActive(true);
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            Events.Clear();
+            ReformSystem.SetColorReformingEffect(Effect());
+            UIManager.GetRootUI("DefaultUI").GetUIController<PageUIView>().OnOpenEvent += data =>
+            {
+                // The player picks the chair in the bag: the page's submit with the chair's stack, as the bag page calls it.
+                var options = (SubmitInventoryPageOptions)data;
+                var chair = InventoryUtility.PlayerInventory.MainItemCollection.GetAllItemStacks().First(st => st.Item != null && options.OnPredicateAvailableItem(default, st));
+                Events.Add($"bag offers {chair.Item.ItemDefinition.name}");
+                options.OnSubmit(chair, true);
+            };
+        }
+
+        static IEnumerator Effect()
+        {
+            Events.Add("colour effect");
+            yield return new WaitForSecondsRealtime(0.5f);
+        }
+
+        public static void Open()
+        {
+            ReformSystem.OpenReformUI(() => Events.Add("bag closed"));
+            RepairJob.Focus();
+        }
+
+        public static string Picker()
+        {
+            var model = Page.GetComponent<NewDeliveryPageUIViewModel>();
+            var picker = model.InputFormPresenter.ItemPickerPresenter;
+            var ingredient = (TalviNex.UI.NewDelivery.Shared.Models.NewDeliveryItemUIModel)Player.Setup.Get(Object.FindObjectOfType<ReformUISystemBridge>(), "_ingredientItemModel");
+            var info = Page.GetComponentInChildren<AdditionalReformInfoUIView>(true).GetComponentsInChildren<TMPro.TMP_Text>(true).Select(t => t.text).Where(t => !string.IsNullOrEmpty(t));
+            return $"{model.Title}: picker [{string.Join(", ", ((List<TalviNex.UI.NewDelivery.Shared.Models.INewDeliveryItemPickerItemUISchema>)Player.Setup.Get(picker, "_modelList")).Select((m, i) => $"{(i == picker.Index ? ">" : "")}{(m.Color == Color.white ? "source" : m.Color == Color.red ? "red" : m.Color == Color.blue ? "blue" : m.Color.ToString())}{(m.VisibleCheck ? " (owned)" : "")}"))}]; " +
+                $"result {string.Join(" | ", info)}; {ingredient.Text} {ingredient.TotalAmount} of {ingredient.InventoryAmount}";
+        }
+
+        static string Notice()
+        {
+            var queue = Player.Setup.Get(Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_systemNotificationPresenter"), "<Queue>k__BackingField");
+            return queue is INotificationQueue<SystemMessageFormat> q && q.HasAny() ? q.Pull().Message : "none";
+        }
+
+        public static List<string> PageRun(int dye)
+        {
+            SetupPage(dye);
+            Open();
+            var lines = new List<string> { $"page on {string.Join(", ", Events)}: {Picker()}" };
+            RepairJob.Press("enter", 1.2f);
+            lines.Add($"submit the chair itself: notice '{Notice()}'; bag {Bag()}");
+            RepairJob.Press("rightArrow");
+            lines.Add("right: " + Picker());
+            RepairJob.Press("rightArrow");
+            lines.Add("right: " + Picker());
+            RepairJob.Press("rightArrow");
+            RepairJob.Press("leftArrow");
+            lines.Add("right at the end, left: " + Picker());
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(2);
+            lines.Add($"submit red: notice '{Notice()}'; page open {Page.IsOpened}; events [{string.Join(", ", Events)}]; bag {Bag()}");
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -74,6 +219,8 @@ namespace TalviNex.Player
             ReformSystem.EnableTutorialMode(Chair);
             output.WriteLine("tutorial (chair), no dye: " + Reform(Chair, BlueChair));
             ReformSystem.DisableTutorialMode();
+            foreach (var line in PageRun(1)) output.WriteLine("with 1 dye, " + line);
+            foreach (var line in PageRun(3)) output.WriteLine("with 3 dye, " + line);
             return 0;
         }
     }

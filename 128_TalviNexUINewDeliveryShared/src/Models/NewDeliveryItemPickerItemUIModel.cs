@@ -12,5 +12,7 @@ namespace TalviNex.UI.NewDelivery.Shared.Models
         public Color Color { get; set; }
 
         public bool VisibleCheck { get; set; }
+
+        public string PickingItemDescription { get; set; }
     }
 }

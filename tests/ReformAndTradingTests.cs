@@ -1,0 +1,28 @@
+// Parts 135-144 (fourth session): the reform page, the trading catalogue, the quest journal.
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class ReformAndTradingTests
+    {
+        static string Run(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ReformPagePicksAColourShowsItsCostAndReformsOnlyWhenPaid()
+        {
+            var text = Run("reformitem");
+            Assert.Contains("with 1 dye, page on bag offers Chair: Recolour: picker [>source (owned), red, blue]; result Chair | Forest | 1 | 2; Dye 0 of 1", text);
+            Assert.Contains("with 1 dye, submit the chair itself: notice 'It is already this colour'; bag Chair x1, Dye x1", text);
+            Assert.Contains("with 1 dye, right at the end, left: Recolour: picker [source (owned), >red, blue]; result Red chair | Forest | 1 | 2; Dye 2 of 1", text);
+            Assert.Contains("with 1 dye, submit red: notice 'Not enough dye'; page open True; events [bag offers Chair]; bag Chair x1, Dye x1", text);
+            Assert.Contains("with 3 dye, submit red: notice 'none'; page open False; events [bag offers Chair, colour effect]; bag RedChair x1, Dye x1", text);
+        }
+    }
+}
