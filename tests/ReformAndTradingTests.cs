@@ -24,5 +24,16 @@ namespace TalviNex.Tests
             Assert.Contains("with 1 dye, submit red: notice 'Not enough dye'; page open True; events [bag offers Chair]; bag Chair x1, Dye x1", text);
             Assert.Contains("with 3 dye, submit red: notice 'none'; page open False; events [bag offers Chair, colour effect]; bag RedChair x1, Dye x1", text);
         }
+
+        [Fact]
+        public void PurchaseLimitLevelComesFromLuaIsShownWhileSellingAndIsSavedWithWhatIsLeft()
+        {
+            var text = string.Join("\n", PurchaseLimitJob.Run());
+            Assert.Contains("Lua SetPurchaseLimitLevel(Anna, 1): level 1, shown '<sprite name=WitchMoney>40 남음.'", text);
+            Assert.Contains("sell 3 Herb at 6: done: shown '<sprite name=WitchMoney>10 남음.'", text);
+            Assert.Contains("saved, Lua ResetPurchaseLimit(Anna): level 1, shown '<sprite name=WitchMoney>40 남음.'", text);
+            Assert.Contains("loaded: level 1, shown '<sprite name=WitchMoney>10 남음.'", text);
+            Assert.Contains("Lua AddPurchaseLimitLevel(Anna) past the last level: level 1", text);
+        }
     }
 }

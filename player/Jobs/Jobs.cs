@@ -227,6 +227,7 @@ namespace TalviNex.Player
             ["mailpage"] = MailPageJob.Run,
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
+            ["purchaselimit"] = PurchaseLimitJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
