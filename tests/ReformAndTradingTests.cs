@@ -35,5 +35,25 @@ namespace TalviNex.Tests
             Assert.Contains("loaded: level 1, shown '<sprite name=WitchMoney>10 남음.'", text);
             Assert.Contains("Lua AddPurchaseLimitLevel(Anna) past the last level: level 1", text);
         }
+        [Fact]
+        public void QuestJournalShowsChapterMarksTheDetailsGoalAndStepsAndTheLockConditions()
+        {
+            var text = Run("questjournal");
+            Assert.Contains("given: chapters Chapter 1 (new) [1-1. Fresh bread]; Requests (empty) []", text);
+            Assert.Contains("read, flour bought: chapters Chapter 1 (unread) [1-1. Fresh bread]", text);
+            Assert.Contains("detail: 'Fresh bread': 'The baker needs flour', rewards [Hidden, Hidden], goal 'Bake at the oven', steps [<color=#8C8C8C>1. Buy flour</color>, <color=#ff0000>2. Bake the bread</color>], scroll 1", text);
+            Assert.Contains("finished (Successful): 'Fresh bread': 'The baker needs flour', rewards [Normal, Normal], goal '', steps [<color=#8C8C8C>1. Buy flour</color>, <color=#8C8C8C>2. Bake the bread</color>]", text);
+            Assert.Contains("lock page: [Finish chapter 1 met, Ring the bell not met], image 0", text);
+            Assert.Contains("lock page: [Finish chapter 1 met, Ring the bell met], image 1", text);
+        }
+
+        [Fact]
+        public void TheJournalsKeywordDotFollowsTheGeneralKeywordsItLists()
+        {
+            KeywordNotesJob.Setup();
+            Assert.False(KeywordNotesJob.Journal.IsDirty);
+            KeywordNotesJob.Acquire("OldMap", 7);
+            Assert.True(KeywordNotesJob.Journal.IsDirty);
+        }
     }
 }

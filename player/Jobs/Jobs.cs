@@ -228,6 +228,7 @@ namespace TalviNex.Player
             ["minimap"] = MiniMapJob.Run,
             ["potionselector"] = PotionSelectorJob.Run,
             ["purchaselimit"] = PurchaseLimitJob.Run,
+            ["questjournal"] = QuestJournalJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -44,7 +44,7 @@ namespace TalviNex.UI.Quest.ViewModels
         private bool IsAnyContentDirty()
         {
             var manager = Manager.Get<KeywordManager>();
-            foreach (var data in manager.GetKeywordDataList(KeywordCategory.Diary, true))
+            foreach (var data in manager.GetKeywordDataList(KeywordCategory.General, true))
             {
                 var meta = manager.GetKeywordMetadata(data.Id);
                 if (meta.Updated || !meta.ReadCheck)

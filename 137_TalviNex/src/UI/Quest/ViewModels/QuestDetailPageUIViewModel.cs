@@ -294,7 +294,7 @@ namespace TalviNex.UI.Quest.ViewModels
             // set.
             yield return null;
 
-            _storyProgressionScrollRectView.verticalNormalizedPosition = 0;
+            _storyProgressionScrollRectView.verticalNormalizedPosition = 1;
         }
 
         public void Close()
