@@ -229,6 +229,9 @@ namespace TalviNex.Player
             ["potionselector"] = PotionSelectorJob.Run,
             ["purchaselimit"] = PurchaseLimitJob.Run,
             ["questjournal"] = QuestJournalJob.Run,
+            ["inventorypage"] = InventoryPageJob.Run,
+            ["storagepage"] = StoragePageJob.Run,
+            ["pickitem"] = PickItemJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);
