@@ -229,6 +229,7 @@ namespace TalviNex.Player
             ["potionselector"] = PotionSelectorJob.Run,
             ["purchaselimit"] = PurchaseLimitJob.Run,
             ["questjournal"] = QuestJournalJob.Run,
+            ["tradingcatalog"] = TradingCatalogJob.Run,
             ["inventorypage"] = InventoryPageJob.Run,
             ["storagepage"] = StoragePageJob.Run,
             ["pickitem"] = PickItemJob.Run,

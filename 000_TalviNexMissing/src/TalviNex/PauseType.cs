@@ -52,7 +52,8 @@ namespace TalviNex
         Full = Pause,
         FullScreen = Pause,
         Freeze = Pause,
-        BLOCKING = Pause,
+        // The trading catalogue blocks under it while its merchant's phrase types out on WaitForSeconds.
+        BLOCKING = UI,
         SaveProgress = Pause,
         DebugConsole = Pause,
         Loading = Pause,

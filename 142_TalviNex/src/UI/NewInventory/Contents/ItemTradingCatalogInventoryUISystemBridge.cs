@@ -211,17 +211,19 @@ namespace TalviNex.UI.NewInventory.Contents
         private void PerformCancel()
         {
             // The page closes before the callback runs, so the callback sees the page already
-            // disconnected.
+            // disconnected; the options are kept first, as the disconnect clears _options.
+            var options = _options;
             UIContext.ClosePage();
-            // If OnClose is null this throws, because the null check applies only to _options.
-            _options?.OnClose.Invoke();
+            // If OnClose is null this throws, because the null check applies only to the options.
+            options?.OnClose.Invoke();
         }
 
         private void PerformSubmit(ItemDefinition itemDefinition)
         {
+            var options = _options;
             UIContext.ClosePage();
-            // Throws when OnSubmit is null, since only _options is null-checked.
-            _options?.OnSubmit.Invoke(itemDefinition);
+            // Throws when OnSubmit is null, since only the options are null-checked.
+            options?.OnSubmit.Invoke(itemDefinition);
         }
 
         #region Actions_Execution_Trade
