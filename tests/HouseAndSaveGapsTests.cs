@@ -94,6 +94,19 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheMoveGuideFollowsTheDeviceKindAKeyboardOverrideWinsOnTheKeyboardOnlyAndAScreensControllerShowsItsGroupWhileEnabled()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("keyguides", new string[0], new StringReader(""), output));
+            var lines = output.ToString().Split('\n').Where(l => !l.StartsWith("[")).ToList();
+            Assert.StartsWith("start: move wasd,", lines[0]);
+            Assert.StartsWith("<Gamepad>/buttonSouth: move stick,", lines[1]);
+            Assert.StartsWith("space: move arrows,", Line(lines, "space", 1));
+            Assert.StartsWith("<Gamepad>/buttonSouth: move stick,", Line(lines, "<Gamepad>/buttonSouth", 2));
+            Assert.Equal(new[] { "Menu", "Popup", "Menu", "" }, new[] { "open Menu", "open Popup", "close Popup", "close Menu" }.Select(l => Line(lines, l).Split("shown: ")[1].Trim()));
+        }
+
+        [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {
             var lines = RebindJob.Conflicts();

@@ -1,8 +1,10 @@
 // Job 20 (064): key guides for the active input device. The action key's guide shows the icon of the key bound on the
 // device the player last used (space on the keyboard, the south button on a gamepad); a device handler raises its
 // keyboard/gamepad/DualShock event and the input type is logged once per device; of the key-guide groups shown, only the
-// topmost is visible. Input lines: a key or control (e.g. "space", "<Gamepad>/buttonSouth",
-// "<DualShockGamepad>/buttonSouth"), "show <group>", "hide <group>".
+// topmost is visible. The movement guide (a group of keys, a stick) shows the icon drawn for the device kind, and a
+// keyboard icon set over it ("override") wins on the keyboard only. A screen's guide controller shows its group while it
+// is enabled. Input lines: a key or control (e.g. "space", "<Gamepad>/buttonSouth", "<DualShockGamepad>/buttonSouth"),
+// "show <group>", "hide <group>", "override", "open <group>"/"close <group>" (the group's controller).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -59,18 +61,32 @@ namespace TalviNex.Player
             foreach (var kind in new[] { "Keyboard", "Gamepad", "DualShock4" })
                 ((UnityEvent)Player.Setup.Get(handler, "_onChange" + kind)).AddListener(() => Events.Add(kind.ToLower() + " event"));
             Groups = new[] { "Field", "Menu", "Popup" }.ToDictionary(n => n, n => UIJobs.Child(hud, n).AddComponent<KeyGuideGroup>());
+            UnityEngine.Sprite Drawn(string name) { var sprite = UnityEngine.Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero); sprite.name = name; return sprite; }
+            MoveIcon = Player.Setup.Add<Image>(hud.transform, "MoveIcon");
+            Move = UIJobs.Add<IrregularKeyGuideIconSetter>(UIJobs.Child(hud, "MoveGuide"), "_icon", MoveIcon, "_keyData",
+                Rows.Asset<IrregularKeyIconData>("MoveKeys", "_keyboardIcon", Drawn("wasd"), "_gamepadIcon", Drawn("stick")));
+            Override = Rows.Asset<IrregularKeyIconData>("ArrowKeys", "_keyboardIcon", Drawn("arrows"), "_gamepadIcon", Drawn("dpad"));
+            Controllers = Groups.ToDictionary(g => g.Key, g => UIJobs.Add<KeyGuideGroupVisibleController>(UIJobs.Child(hud, g.Key + "Screen"), "_keyGuideGroup", g.Value));
+            foreach (var controller in Controllers.Values) controller.enabled = false;
             hud.SetActive(true);
             PlayerLoopRunner.RunFrames(1);
         }
 
+        static Image MoveIcon;
+        static IrregularKeyGuideIconSetter Move;
+        static IrregularKeyIconData Override;
+        static Dictionary<string, KeyGuideGroupVisibleController> Controllers;
+
         public static string State() =>
-            $"icon {(Icon.gameObject.activeSelf && Icon.sprite ? Icon.sprite.name : "none")}, guides shown: {string.Join(" ", Groups.Where(g => g.Value.gameObject.activeSelf).Select(g => g.Key))}";
+            $"move {(MoveIcon.sprite ? MoveIcon.sprite.name : "none")}, icon {(Icon.gameObject.activeSelf && Icon.sprite ? Icon.sprite.name : "none")}, guides shown: {string.Join(" ", Groups.Where(g => g.Value.gameObject.activeSelf).Select(g => g.Key))}";
 
         public static void Do(string line)
         {
             var w = line.Split(' ');
             if (w[0] == "show") Groups[w[1]].Show();
             else if (w[0] == "hide") Groups[w[1]].Hide();
+            else if (line == "override") Move.OverrideKeyboardIconData(Override);
+            else if (w[0] == "open" || w[0] == "close") Controllers[w[1]].enabled = w[0] == "open";
             else InputSystem.QueueKey(line);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -81,7 +97,8 @@ namespace TalviNex.Player
             output.WriteLine($"start: {State()}" + (Events.Count > 0 ? "; " + string.Join(", ", Events) : ""));
             var text = input.ReadToEnd().Trim();
             var lines = text.Length > 0 ? text.Split('\n') : new[] { "<Gamepad>/buttonSouth", "<Gamepad>/buttonSouth", "space", "<DualShockGamepad>/buttonSouth",
-                "show Field", "show Menu", "show Popup", "hide Popup", "show Field", "hide Field" };
+                "show Field", "show Menu", "show Popup", "hide Popup", "show Field", "hide Field", "override", "space", "<Gamepad>/buttonSouth", "space",
+                "hide Menu", "hide Field", "open Menu", "open Popup", "close Popup", "close Menu" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Events.Clear();
