@@ -107,6 +107,15 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AOneShotSearcherWaitsForATargetInteractsWithItOnceAndStops()
+        {
+            var lines = RunJob("interaction").ToList();
+            Assert.Equal("once: talk nothing, hand nothing;", Line(lines, "once").Trim());
+            Assert.Equal("goto 1.5 0: talk nothing, hand Chest; Chest targeted by Hand; Chest: interaction by Hand (Hand)", Line(lines, "goto 1.5 0").Trim());
+            Assert.Equal("goto -3 0: talk nothing, hand Chest;", Line(lines, "goto -3 0", 1).Trim());
+        }
+
+        [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {
             var lines = RebindJob.Conflicts();

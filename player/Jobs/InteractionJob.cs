@@ -1,7 +1,8 @@
 // Job 21 (065): find and interact with nearby things. The player carries two search areas: talking (priority 0, finds
 // dialogue targets) and the hand (priority 1, finds default ones); a continuous searcher targets the nearest thing each
 // area's filter takes, and the hand gives way while there is someone to talk to. Input lines: "goto x y" walks the
-// player there, "interact" presses the action on the talking target, or else on the hand's.
+// player there, "interact" presses the action on the talking target, or else on the hand's; "once" swaps the continuous
+// searcher for a one-shot one, which searches until the hand finds something, interacts with it once and ends.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -62,6 +63,11 @@ namespace TalviNex.Player
             var words = line.Split(' ');
             if (words[0] == "goto") Ellie.transform.position = new Vector2(float.Parse(words[1]), float.Parse(words[2]));
             else if (words[0] == "interact") ((ICommand)new InteractCommand(Talk.TargetInteractable ? Talk : Hand)).Execute();
+            else if (words[0] == "once")
+            {
+                Ellie.GetComponentInChildren<ContinuousInteractableSearcher>().enabled = false;
+                UIJobs.Add<OnceInteractableSearcher>(UIJobs.Child(Ellie, "OnceSearcher"), "_searchModules", new object[] { Hand.GetComponent<InteractableSearchModule>() });
+            }
             PlayerLoopRunner.RunFrames(12);
         }
 
@@ -72,7 +78,7 @@ namespace TalviNex.Player
             Setup();
             output.WriteLine($"start: talk {Name(Talk)}, hand {Name(Hand)}; {string.Join("; ", Events)}");
             var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "interact", "goto -3 0", "goto 2.5 0", "interact", "goto 9 0", "interact" };
+            var lines = text.Length > 0 ? text.Split('\n') : new[] { "interact", "goto -3 0", "goto 2.5 0", "interact", "goto 9 0", "interact", "once", "goto 1.5 0", "goto -3 0" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Events.Clear();
