@@ -229,10 +229,10 @@ namespace TalviNex.Tests
         public void TheQuestHudKeepsAtMostThreeQuestsTrackedAndUntrackingIsNeverRefused()
         {
             var lines = RunJob("questhud");
-            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "accept Stars").Split(": ", 2)[1].Trim());
-            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "track Stars").Split(": ", 2)[1].Trim());
-            Assert.Equal("tracked: Bread Moss Stars; untracked: Fish", Line(lines, "track Stars", 1).Split(": ", 2)[1].Trim());
-            Assert.Equal("tracked: Moss Stars Tea; untracked: Fish", Line(lines, "track Fish").Split(": ", 2)[1].Trim());
+            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "accept Stars").Split(": ", 2)[1].Split("; HUD")[0].Trim());
+            Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "track Stars").Split(": ", 2)[1].Split("; HUD")[0].Trim());
+            Assert.Equal("tracked: Bread Moss Stars; untracked: Fish", Line(lines, "track Stars", 1).Split(": ", 2)[1].Split("; HUD")[0].Trim());
+            Assert.Equal("tracked: Moss Stars Tea; untracked: Fish", Line(lines, "track Fish").Split(": ", 2)[1].Split("; HUD")[0].Trim());
         }
     
         [Fact]

@@ -116,6 +116,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheQuestHudShowsOneBlockPerTrackedQuestAndTheSortKeyCyclesDateAndCategoryOrders()
+        {
+            var lines = RunJob("questhud").Where(l => !l.StartsWith("[")).ToList();
+            Assert.EndsWith("HUD: Moss(Side) Fish(Main) Bread(Side)", Line(lines, "accept Stars"));
+            Assert.EndsWith("HUD: Tea(Side) Stars(Main) Moss(Side)", Line(lines, "track Fish"));
+            Assert.Equal(new[] { "Moss(Side) Stars(Main) Tea(Side); toast 'Oldest first'", "Stars(Main) Moss(Side) Tea(Side); toast 'Main quests first'",
+                "Moss(Side) Tea(Side) Stars(Main); toast 'Side quests first'", "Tea(Side) Stars(Main) Moss(Side); toast 'Newest first'" },
+                Enumerable.Range(0, 4).Select(i => Line(lines, "sort", i).Split("HUD: ")[1].Trim()));
+        }
+
+        [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {
             var lines = RebindJob.Conflicts();

@@ -1,13 +1,17 @@
 // Job 17 (061): the quest HUD's tracking limit. The player's journal takes quests; the HUD counts the active quests
 // tracked on it and, over its limit of three, takes the newest accepted or toggled quest off the HUD again (with the
-// system message); switching tracking off is never checked. Input lines: "accept <quest>", "track <quest>",
-// "untrack <quest>", "finish <quest>".
+// system message); switching tracking off is never checked. The HUD shows a block per tracked quest, with its category
+// (main quests before side ones under the category order), newest first; the sort key cycles the order (oldest first,
+// category order, category order reversed, newest first again) with a toast. The journal repaints its HUD after each
+// change. Input lines: "accept <quest>", "track <quest>", "untrack <quest>",
+// "finish <quest>", "sort".
 using System.IO;
 using System.Linq;
 using PixelCrushers;
 using PixelCrushers.QuestMachine;
 using UnityEngine;
 using UnityEngine.Localization;
+using TalviNex.UI.Core.UVMP.Components;
 
 namespace TalviNex.Player
 {
@@ -15,6 +19,9 @@ namespace TalviNex.Player
     {
         public static QuestJournal Journal;
         public static QuestHUDController Hud;
+        static Transform _blocks;
+        static ToastMessageUIView _toast;
+        static readonly string[] MainQuests = { "Fish", "Stars" };
 
         public static void Setup()
         {
@@ -26,19 +33,47 @@ namespace TalviNex.Player
                 var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
                 quest.name = id;
                 quest.id.value = id;
+                quest.group = new StringField(MainQuests.Contains(id) ? "Story" : "Errand");
                 quest.SetRuntimeReferences();
                 QuestMachine.RegisterQuestAsset(quest);
             }
+            foreach (var (key, text) in new[] { ("Main", "Main"), ("Side", "Side"), ("SortNew", "Newest first"), ("SortOld", "Oldest first"), ("SortUp", "Main quests first"), ("SortDown", "Side quests first") })
+                UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Quest", key, text);
+            var category = Rows.Nested(typeof(TalviNex.Quest.QuestGroupConverter), "Category");
+            object Category(string field, string group, int priority) => Rows.Make(category, "FieldName", field, "Groups", new[] { group }, "Text", new LocalizedString("Quest", field), "Priority", priority);
+            var categories = (System.Collections.IList)System.Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(category));
+            categories.Add(Category("Main", "Story", 0));
+            categories.Add(Category("Side", "Errand", 1));
+            var converter = Rows.Asset<TalviNex.Quest.QuestGroupConverter>("QuestGroups", "_categories", categories);
+            var block = TalviNex.Player.Setup.Prefab("QuestBlock", go =>
+            {
+                var label = UIJobs.Child(go, "Category");
+                label.AddComponent<TMPro.TextMeshProUGUI>();
+                label.SetActive(false);
+                var model = go.AddComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>();
+                Rows.Set(model, "_questGroupConverter", converter);
+                Rows.Set(model, "_questCategoryTemplate", label);
+                TalviNex.Player.Setup.Fill(model, 2);
+            });
             var ellie = new GameObject("Ellie");
             Journal = ellie.AddComponent<QuestJournal>();
             Journal.id.value = "Player";
             var hud = new GameObject("QuestHUD", typeof(RectTransform));
             hud.SetActive(false);
+            _blocks = UIJobs.Child(hud, "Blocks").AddComponent<RectTransform>();
             Hud = UIJobs.Add<QuestHUDController>(hud, "_maxTrackingSize", 3, "_questBlockPoolCount", 0,
                 "_cannotAcceptQuestMessage", new LocalizedString("Quest", "CannotAccept"), "_cannotToggleQuestMessage", new LocalizedString("Quest", "CannotToggle"),
-                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"));
+                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"), "_questGroupConverter", converter, "_questBlockTemplate", block, "_contentContainer", _blocks,
+                "_dateAscendingSortMessage", new LocalizedString("Quest", "SortNew"), "_dateDescendingSortMessage", new LocalizedString("Quest", "SortOld"),
+                "_categoryPriorityAscendingSortMessage", new LocalizedString("Quest", "SortUp"), "_categoryPriorityDescendingSortMessage", new LocalizedString("Quest", "SortDown"));
+            TalviNex.Player.Setup.Fill(Hud, 2);
+            _toast = (ToastMessageUIView)TalviNex.Player.Setup.Get(Hud, "_toastMessageView");
             hud.SetActive(true);
+            new GameObject("QuestMachine").AddComponent<QuestMachineConfiguration>().questHUD = Hud;
         }
+
+        public static string Blocks() => string.Join(" ", _blocks.Cast<Transform>().Where(b => b.gameObject.activeSelf)
+            .Select(b => b.GetComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>()).Select(b => $"{b.QuestInstance.id.value}({b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text})"));
 
         public static string State() => "tracked: " + string.Join(" ", Journal.questList.Where(q => q.GetState() == QuestState.Active && q.showInTrackHUD).Select(q => q.id.value)) +
             "; untracked: " + string.Join(" ", Journal.questList.Where(q => q.GetState() == QuestState.Active && !q.showInTrackHUD).Select(q => q.id.value));
@@ -46,7 +81,7 @@ namespace TalviNex.Player
         public static void Do(string line)
         {
             var w = line.Split(' ');
-            var quest = Journal.FindQuest(w[1]);
+            var quest = w.Length > 1 ? Journal.FindQuest(w[1]) : null;
             if (w[0] == "accept") QuestMachine.GiveQuest(w[1]);
             else if (w[0] == "track" || w[0] == "untrack")
             {
@@ -54,6 +89,9 @@ namespace TalviNex.Player
                 MessageSystem.SendMessage(quest, QuestMachineMessages.QuestTrackToggleChangedMessage, w[1], quest.showInTrackHUD);
             }
             else if (w[0] == "finish") quest.SetState(QuestState.Successful);
+            else if (w[0] == "sort") _blocks.GetComponentInChildren<UI.HUD.ViewModels.QuestBlockUIViewModel>().OnSortPerformed(null);
+            // The journal repaints its HUD after a change to its quests.
+            if (w[0] != "sort") Journal.RepaintUIs();
             PlayerLoopRunner.RunFrames(1);
         }
 
@@ -63,11 +101,11 @@ namespace TalviNex.Player
             output.WriteLine("start: " + State());
             var text = input.ReadToEnd().Trim();
             var lines = text.Length > 0 ? text.Split('\n') : new[] { "accept Bread", "accept Fish", "accept Moss", "accept Stars", "track Stars", "untrack Fish", "track Stars",
-                "finish Bread", "accept Tea", "track Fish" };
+                "finish Bread", "accept Tea", "track Fish", "sort", "sort", "sort", "sort" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Do(line);
-                output.WriteLine($"{line}: {State()}");
+                output.WriteLine($"{line}: {State()}; HUD: {Blocks()}" + (line == "sort" ? $"; toast '{_toast.GetComponentInChildren<TMPro.TMP_Text>(true)?.text}'" : ""));
             }
             return 0;
         }
