@@ -93,7 +93,7 @@ namespace TalviNex.Tests
             Assert.Contains("released: graph done", text);
             Assert.Contains("blocked but Action: enabled [Action]; D and space: move (0.00, 0.00), events [release Action, press Action]", text);
             Assert.Contains("blocked but Movement: enabled [Movement]; D and space: move (1.00, 0.00), events [try move]", text);
-            Assert.Contains("unblocked: enabled [Movement, Enable Walk, Action, Change Tool, QuestToggle, Cancel_, Open Inventory]", text);
+            Assert.Contains("unblocked: enabled [Movement, Enable Walk, Action, Change Tool, QuestToggle, Cancel_, Escape(Menu), Open Inventory]", text);
             Assert.Contains("quest view open (map UI.QuestView): graph waits in Idle", text);
             Assert.Contains("closed (map Playing): graph done", text);
         }
