@@ -1,7 +1,8 @@
 // Job 11 (016): the Star Sea Cave signal puzzle. A button lit by a mana flame sinks under the weight standing on it
 // (a bulk-up potion makes the player count twice) and, pressed to its threshold, sends its coloured signal down its
 // cable; the hub lights when both cables carry a signal, the gate behind it opens, and the puzzle manager, its gates
-// all open, clears the buttons and cables away. Flames, the open gate and the solved puzzle are saved with the scene.
+// all open, clears the buttons and cables away; the hall's barrier wall fades out over 3 s, blocking until it is gone.
+// Flames, the open gate and the solved puzzle are saved with the scene.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -64,6 +65,15 @@ namespace TalviNex.Player
             ((UnityEvent<SignalPuzzleManager>)Setup.Get(manager, "_onPuzzleSolved")).AddListener(m => Log.Add("puzzle solved"));
             ((UnityEvent<SignalPuzzleManager>)Setup.Get(manager, "_onLoadSolvedPuzzle")).AddListener(m => Log.Add("loaded solved"));
             Rows.Set(root.gameObject.AddComponent<AutoSaveApplier>(), "_savables", savables.ToArray());
+            var wall = Add<BarrierWall>("HallBarrier", root, "_collider2Ds", new Collider2D[] { new GameObject("HallBarrierBlock").AddComponent<BoxCollider2D>() });
+            ((UnityEvent)Setup.Get(wall, "_onOpenCompleted")).AddListener(() => Log.Add("barrier opened"));
+        }
+
+        static string Barrier()
+        {
+            var wall = GameObject.Find("HallBarrier").GetComponent<BarrierWall>();
+            return $"{BalloonJob.Flush()}; height {((TalviNex.EntityEnvironmentVFX.EnvironmentVFXController_WitchBarrier)Setup.Get(wall, "_witchBarrier")).Height:0.00}, " +
+                $"blocking {((Collider2D[])Setup.Get(wall, "_collider2Ds"))[0].enabled}";
         }
 
         public static void Start()
@@ -112,6 +122,11 @@ namespace TalviNex.Player
             GameObject.Find("Ellie").GetComponentInChildren<StatusEffectHandler>().Apply(BulkUp, StatusEffect.GiverType.Potion, null, 60f, null);
             PlayerLoopRunner.RunSeconds(6);
             output.WriteLine($"bulk-up potion: {State()}");
+            GameObject.Find("HallBarrier").GetComponent<BarrierWall>().Open();
+            PlayerLoopRunner.RunSeconds(1.5f);
+            output.WriteLine($"the hall barrier opening, 1.5 s: {Barrier()}");
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"3.5 s: {Barrier()}");
             BalloonJob.Reenter(Scene);
             output.WriteLine($"re-entered: {BalloonJob.Flush()}; gate {(GameObject.Find("HallGate").GetComponent<SignalGate>().IsCompleted ? "open" : "closed")}, " +
                 $"blue button lit {GameObject.Find("ButtonBlue").GetComponent<SignalButton>().HasManaFlame}");

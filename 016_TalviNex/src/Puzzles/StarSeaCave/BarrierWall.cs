@@ -57,9 +57,9 @@ namespace TalviNex.Puzzles.StarSeaCave
 
         private IEnumerator OpenInternal()
         {
-            // Yielding a DOTween tween waits until it completes; the colliders stay solid for the
+            // Waits until the tween completes; the colliders stay solid for the
             // whole fade.
-            yield return DOTween.To(() => _witchBarrier.Height, (value) => _witchBarrier.Height = value, 0f, _barrierOpenDuration);
+            yield return DOTween.To(() => _witchBarrier.Height, (value) => _witchBarrier.Height = value, 0f, _barrierOpenDuration).WaitForCompletion();
 
             foreach (var collider2D in _collider2Ds)
             {
