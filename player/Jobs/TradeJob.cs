@@ -34,7 +34,6 @@ namespace TalviNex.Player
             InventoryPageJob.Pebble.Category.AddParent(valuable);
             Amulet = ItemDefinition.Create("Amulet", InventoryPageJob.Pebble.Category);
             InventorySystemManager.RegisterItemDefinition(Amulet);
-            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry(Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, "Amulet_Name", "Amulet");
             foreach (var d in new[] { InventoryPageJob.Pebble, InventoryPageJob.Herb, Amulet }) d.SetAttribute(new Attribute<string>("IntrinsicValueKey", d.name));
             var rules = new[] {
                 Rows.Make<Rule>("<ScoreFormula>k__BackingField", ItemTradingScoreFormula.Type.NormalIngredients, "<ItemCategories>k__BackingField", new ItemCategory[0],
