@@ -90,5 +90,23 @@ namespace TalviNex.Tests
             Assert.Contains("back to the list: no detail, recipes [Dough*, ?]", text);
             Assert.Contains("dough x2 started: page open False, map Playing, game time paused False, HUD shown True; kneader Working, flour 1", text);
         }
+    
+
+        [Fact]
+        public void MapPageShowsTrackedMarkersPansAndShowsItsNoticeForLockedOrUnknownMaps()
+        {
+            var text = Run("minimappage");
+            Assert.Contains("opened: Whispering Forest, map ForestMap at (-48, 9.6); markers [Gate LockedGate at (-16, -9.6); Player WitchIcon at (16, 6.4)]; paused True, forest updated True", text);
+            Assert.Contains("left held 1 s: Whispering Forest, map ForestMap at (-18, 9.6)", text);
+            Assert.Contains("a gate appears at the well: Whispering Forest, map ForestMap at (-18, 9.6); markers [Gate LockedGate at (-16, -9.6); Gate OpenGate at (0, 0); Player WitchIcon at (16, 6.4)]", text);
+            Assert.Contains("gate destinations shown: Whispering Forest, map ForestMap at (-18, 9.6); markers [Gate CaveIcon at (-16, -9.6); Gate CaveIcon at (0, 0)", text);
+            Assert.Contains("the well's gate gone: Whispering Forest, map ForestMap at (-18, 9.6); markers [Gate LockedGate at (-16, -9.6); Player WitchIcon at (16, 6.4)]", text);
+            Assert.Contains("closed: closed, paused False, forest updated False", text);
+            Assert.Contains("Cave: notice 'You have no map of this place yet' (LockedMapIcon), map shown False; paused True, forest updated True", text);
+            Assert.Contains("Lab: notice 'No map of this place' (UnknownMapIcon), map shown False", text);
+            // Closing a notice clears the mark of its own scene; the page kept the last map's scene name, so closing the
+            // locked cave's notice cleared the forest's mark.
+            Assert.Contains("Cave closed: closed, paused False, forest updated True", text);
+        }
     }
 }

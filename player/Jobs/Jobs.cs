@@ -232,6 +232,7 @@ namespace TalviNex.Player
             ["pickitem"] = PickItemJob.Run,
             ["trade"] = TradeJob.Run,
             ["manufactureui"] = ManufactureUIJob.Run,
+            ["minimappage"] = MiniMapPageJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -41,10 +41,13 @@ namespace TalviNex.Player
             return sprite;
         }
 
+        public static MarkerViewPrefabSerializableDictionary Prefabs;
+
         static GameObject MarkerPrefab<T>(string name, params object[] fields) where T : MinimapMarkerView =>
             TalviNex.Player.Setup.Prefab("Markers/" + name, go => UIJobs.Add<T>(go, new object[] { "_image", UIJobs.Child(go, "Icon").AddComponent<Image>() }.Concat(fields).ToArray()));
 
-        public static void Setup()
+        // The forest's map (and, for each name in <paramref name="moreMaps"/>, a map scene with the same sprite).
+        public static void Setup(params string[] moreMaps)
         {
             ZoneTitleJob.Register();
             Map = Icon("ForestMap", 320, 160);
@@ -52,8 +55,9 @@ namespace TalviNex.Player
             Destination = Icon("CaveIcon", 12, 12);
             Locked = Icon("LockedGate", 10, 10);
             var maps = new SerializableDictionary<string, MiniMapData> { ["Forest"] = new MiniMapData { Sprite = Map } };
+            foreach (var name in moreMaps) maps[name] = new MiniMapData { Sprite = Map };
             Rows.Database(Rows.Asset<MiniMapDataTableAsset>("MiniMapDataTableAsset", "_miniMapSpriteDictionary", maps));
-            var prefabs = new MarkerViewPrefabSerializableDictionary
+            var prefabs = Prefabs = new MarkerViewPrefabSerializableDictionary
             {
                 [MarkerCategory.Player] = MarkerPrefab<PlayerMarkerView>("Player"),
                 [MarkerCategory.Gate] = MarkerPrefab<GateMarkerView>("Gate", "_lockedGateIcon", Locked, "_unlockedGateIcon", Icon("OpenGate", 10, 10)),

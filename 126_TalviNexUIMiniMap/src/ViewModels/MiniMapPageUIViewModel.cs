@@ -94,6 +94,8 @@ namespace TalviNex.UI.MiniMap.ViewModels
             base.View_OnOpen(viewData);
 
             if (viewData is not MiniMapUIData data) return;
+            // Set for every opening: closing clears this scene's "updated" mark, also after a notice.
+            _sceneName = data.SceneName;
 
             // A scene counts as unregistered when the handler doesn't know it or no tilemap was
             // supplied. Locked is checked only after registration.
@@ -126,7 +128,6 @@ namespace TalviNex.UI.MiniMap.ViewModels
                 _mapImageView.SetNativeSize();
                 _mapImageView.enabled = true;
 
-                _sceneName = data.SceneName;
                 _currentTilemap = data.CurrentTilemap;
                 Transform playerTransform = data.PlayerTransform;
                 IEnumerable<IMarkable> markables = data.Markables;
