@@ -42,6 +42,8 @@ namespace TalviNex.Tests
             Assert.Contains("doll placed: PaintingModel(Clone), DollModel(Clone); Lua category of the first 1\n", text);
             Assert.Contains("painting taken: empty, DollModel(Clone)\n", text);
             Assert.Contains("doll filtered: doll waves\n", text);
+            Assert.Contains("the keeper talking: conversation active True, table open False\nthe keeper done: conversation active False, table open Gallery\n", text);
+            Assert.Contains("another conversation ended: table open False\n", text);
         }
 
         [Fact]
@@ -53,6 +55,29 @@ namespace TalviNex.Tests
             Assert.Contains("chair kit used: furniture Chair01 x1; bag FurnitureBoxItem x1, Chair x1\n", text);
             Assert.Contains("tonic drunk: fatigue level 1, 90/120; bag FurnitureBoxItem x1, Tonic x1, Chair x1\n", text);
             Assert.Contains("box with the bag full: popup none; bag FurnitureBoxItem x1, Apple x1, Chair x1, Gem x1\n", text);
+        }
+
+        [Fact]
+        public void TheMapClosesTheInventoryAndIsKeptARepairKitMendsOnlyAnEquippedWornBroomstick()
+        {
+            var text = Run("maprepair");
+            Assert.Contains("map used: inventory open False, map popup shown, maps 1\nmap cancelled on Close: popup gone\n", text);
+            Assert.Contains("kit with nothing equipped: no broomstick, kits 3, told 'There is no broomstick to repair.', effects on the player 0\n", text);
+            Assert.Contains("broomstick equipped: its vehicle under the player True, hidden True\n", text);
+            Assert.Contains("kit on a new broomstick: broomstick 10/10, kits 3, told 'The broomstick needs no repair.', effects on the player 0\n", text);
+            Assert.Contains("kit on a broomstick worn to 5, from the open inventory: broomstick 8/10, kits 2, told 'none', effects on the player 1; inventory open False\n", text);
+            Assert.Contains("another kit: broomstick 10/10, kits 1, told 'none', effects on the player 2\n", text);
+        }
+
+        [Fact]
+        public void APlacedStorageChestKeepsItsLevelAndContentsWhenMovedOrReloadedAndGoesBackToTheCatalogueOnlyEmpty()
+        {
+            var text = Run("placedstorage");
+            Assert.Contains("level 3 set from Lua, 3 herbs put in: chest level 3, pages 4/2, holds Herb x3, saved as True\n", text);
+            Assert.Contains("enter, x: no chest; cursor 0,0 Holding, holding Chest Front; placed: none; floor default; inventory: Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1, Oak 0/1, Chest 1/1; told 'CannotPutInCatalog'\n", text);
+            Assert.Contains("right, enter: chest level 3, pages 4/2, holds Herb x3, saved as True; cursor 1,0 Over", text);
+            Assert.Contains("load: chest level 3, pages 4/2, holds Herb x3, saved as True; cursor 1,0 Over", text);
+            Assert.Contains("enter, x: no chest; cursor 1,0 Normal, holding nothing; placed: none; floor default; inventory: Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1, Oak 0/1, Chest 0/1\n", text);
         }
 
         [Fact]
@@ -71,6 +96,39 @@ namespace TalviNex.Tests
             Assert.Contains("falling: 3 previews, dropped []\n", text);
             Assert.Contains("landed: [2 Apple at (2.3125, 10, 1), 2 Apple at (2.5, 10, 1), 2 Apple at (2.875, 10, 1)]; in the pond 0; drop-complete events 3\n", text);
             Assert.Contains("picked up: Apple 6, on the ground []\n", text);
+            Assert.Contains("chest opened by the player at (13, 0): gem in the air at (11.25, 0.85), dropped []\ngem landed: [1 Gem at (12.4375, 0.0625, 1)]\n", text);
+        }
+
+        [Fact]
+        public void RandomMashingCountsEveryBoundPressAndAGaugeLeftAloneFailsAndLiftsThePause()
+        {
+            var controller = ButtonMashingJob.Setup(MashingType.Random);
+            var value = controller.GetComponent<ButtonMashingValueController>();
+            var failed = 0;
+            controller.OnMashingFailed += () => failed++;
+            controller.InvokeMashingStartEvent();
+            Assert.True(PauseController.IsInputPaused && PauseController.IsGameTimePaused);
+            foreach (var key in new[] { "a", "a", "a" }) { UnityEngine.InputSystem.InputSystem.QueueKey(key); PlayerLoopRunner.RunFrames(1); }
+            Assert.True(value.CurrentValue > 95f);
+            PlayerLoopRunner.RunSeconds(11);
+            Assert.Equal(1, failed);
+            Assert.False(controller.ButtonMashing.IsMashing);
+            Assert.False(PauseController.IsInputPaused || PauseController.IsGameTimePaused);
+        }
+
+        [Fact]
+        public void BaitUnequippedIntoABagWithRoomForPartMovesThatPartAndReportsFailure()
+        {
+            var equipment = EquipJob.Setup();
+            EquipJob.Worm.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<int>("StackSize", 3));
+            var bag = InventoryUtility.PlayerInventory;
+            InventoryUtility.AddItem(bag, ItemsJob.Info(EquipJob.Worm, 3));
+            Assert.True(equipment.TryEquip(bag.MainItemCollection.GetAllItemStacks().First(s => s.Item?.ItemDefinition == EquipJob.Worm).ItemInfo));
+            InventoryUtility.AddItem(bag, ItemsJob.Info(ItemsJob.Apple, 30));
+            InventoryUtility.AddItem(bag, ItemsJob.Info(EquipJob.Worm, 1));
+            Assert.False(equipment.TryUnequip(InventoryUtility.EQUIPMENT_SLOT_NAME_BAIT, bag.MainItemCollection));
+            Assert.Equal(3, InventoryUtility.GetItemCount(null, EquipJob.Worm));
+            Assert.Equal(1, InventoryUtility.GetBaitEquipmentInfo().Amount);
         }
 
         static bool Available(ItemDefinition d) =>
