@@ -1,5 +1,6 @@
 using System.IO;
 using TalviNex.Player;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -89,6 +90,29 @@ namespace TalviNex.Tests
             Assert.Contains("right, start with 3: detail Dough from Flour 5 / 6 short, quantity 3; notice 'Not enough to make that many'; kneader Idle, flour 5", text);
             Assert.Contains("back to the list: no detail, recipes [Dough*, ?]", text);
             Assert.Contains("dough x2 started: page open False, map Playing, game time paused False, HUD shown True; kneader Working, flour 1", text);
+            Assert.Contains("hatching submitted: detail Chick: 1h 30m, x1, 3 times, key 'Start'", text);
+            Assert.Contains("started: incubator Working, eggs 2, page open False", text);
+            Assert.Contains("stop key: incubator Idle, page open False, eggs 2", text);
+        }
+
+        // The incubator's page opens on an idle machine with its recipe list (it read a state the machine never reports
+        // and showed an empty running view), and opens a second time (its texts' variables were added again, which threw).
+        [Fact]
+        public void IncubatorPageOpensOnItsRecipesWhenIdleAndShowsWhatIsLeftWhenOpenedAgain()
+        {
+            ManufactureUIJob.Setup();
+            ManufactureUIJob.Incubator.OnInteract();
+            PlayerLoopRunner.RunFrames(2);
+            RepairJob.Press("enter");
+            Assert.Equal("detail Chick: 1h 30m, x1, 3 times, key 'Start'", ManufactureUIJob.IncubatorDetail());
+            RepairJob.Press("escape");
+            RepairJob.Press("escape");
+            Assert.False(ManufactureUIJob.IncubatorPage.IsOpened);
+            ManufactureUIJob.Incubator.OnInteract();
+            PlayerLoopRunner.RunFrames(2);
+            Assert.Equal("Chick*", ManufactureUIJob.Recipes(ManufactureUIJob.IncubatorPage));
+            RepairJob.Press("enter");
+            Assert.Equal("detail Chick: 1h 30m, x1, 3 times, key 'Start'", ManufactureUIJob.IncubatorDetail());
         }
     
 

@@ -173,14 +173,16 @@ namespace TalviNex.UI.Manufacture
         }
 
         /// <summary>
-        /// Adds the variables to the passed LocalizedString itself and returns that same instance;
-        /// names and values are paired by index, so both arrays must have the same length.
+        /// Sets the variables on the passed LocalizedString itself and returns that same instance;
+        /// names and values are paired by index, so both arrays must have the same length. The
+        /// same strings serve every opening, so a variable set before is replaced (adding it again
+        /// threw).
         /// </summary>
         private LocalizedString SetLocalizedStringReferenceWithVariable(LocalizedString stringReference, string[] variableNames, int[] values)
         {
             for (var i = 0; i < variableNames.Length; i++)
             {
-                stringReference.Add(variableNames[i], new UnityEngine.Localization.SmartFormat.PersistentVariables.IntVariable { Value = values[i] });
+                stringReference[variableNames[i]] = new UnityEngine.Localization.SmartFormat.PersistentVariables.IntVariable { Value = values[i] };
             }
 
             return stringReference;

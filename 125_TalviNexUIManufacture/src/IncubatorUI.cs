@@ -26,9 +26,9 @@ namespace TalviNex.UI.Manufacture
                 // The machine spec is applied before any view is refreshed or opened.
                 incubatorModel.SetMachineSpec(IncubatorStateInfo.MachineSpec);
             }
-            // None means idle, so recipe selection opens; any other state shows the running
+            // An idle incubator opens recipe selection; any other state shows the running
             // recipe's output.
-            if (IncubatorStateInfo.State == ManufactureProgressionState.None)
+            if (IncubatorStateInfo.State == ManufactureProgressionState.Idle)
             {
                 UpdateUI();
                 _recipeSelectMenu.Open();
