@@ -132,5 +132,62 @@ namespace TalviNex.Tests
             // locked cave's notice cleared the forest's mark.
             Assert.Contains("Cave closed: closed, paused False, forest updated True", text);
         }
+    
+
+        // A trade whose offering does not fit in the bag is refused before anything is taken: the offered items stay in
+        // the bag and on the list, with the bag-full notice.
+        [Fact]
+        public void TradeWhoseOfferingDoesNotFitTakesNothing()
+        {
+            TradeJob.Setup();
+            foreach (var d in new[] { EquipJob.Broom, EquipJob.FastBroom, EquipJob.Worm }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, 1));
+            TradeJob.Open();
+            InventoryPageJob.Press("rightArrow");
+            InventoryPageJob.Press("rightArrow");
+            InventoryPageJob.Press("enter");
+            InventoryPageJob.Press("downArrow");
+            InventoryPageJob.Press("enter");
+            Assert.Equal("offer ×1 (12 / 10)", TradeJob.Offer());
+            InventoryPageJob.Press("enter", 2.5f);
+            Assert.Equal("The bag is full", InventoryPageJob.LastNotice());
+            Assert.Equal("Pebble x7, Bread x3, Herb x2, Broom x1, FastBroom x1, Worm x1", InventoryPageJob.Bag());
+            Assert.Equal("offer ×1 (12 / 10)", TradeJob.Offer());
+        }
+
+        // Moving everything out of the box stops at the first item the bag has no room for: what fits (onto a stack the
+        // bag holds) moves, the rest stays in the box, with the bag-full notice instead of "emptied".
+        [Fact]
+        public void MovingAllOutOfAStorageBoxIntoAFullBagKeepsWhatDoesNotFit()
+        {
+            StoragePageJob.Setup();
+            foreach (var d in new[] { EquipJob.Broom, EquipJob.FastBroom, ItemsJob.Apple }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, 1));
+            InventoryUtility.AddItem(StoragePageJob.Shed.Inventory, ItemsJob.Info(InventoryPageJob.Herb, 4));
+            InventoryUtility.AddItem(StoragePageJob.Shed.Inventory, ItemsJob.Info(EquipJob.Worm, 1));
+            StoragePageJob.Shed.Open();
+            InventoryPageJob.Open(null, false);
+            InventoryPageJob.Press("t");
+            InventoryPageJob.Press("m");
+            Assert.Equal("The bag is full", InventoryPageJob.LastNotice());
+            Assert.Equal("Pebble x7, Bread x3, Herb x6, Broom x1, FastBroom x1, Apple x1", InventoryPageJob.Bag());
+            Assert.Equal("Worm x1", StorageJob.Contents(StoragePageJob.Shed));
+        }
+
+        // Unequipping into a full bag fails: the broom stays equipped and the player is told.
+        [Fact]
+        public void UnequippingIntoAFullBagKeepsTheItemEquipped()
+        {
+            InventoryPageJob.Setup(4);
+            InventoryPageJob.Equipment.TryEquip(ItemsJob.Info(EquipJob.Broom, 1));
+            foreach (var d in new[] { InventoryPageJob.Pebble, InventoryPageJob.Bread, InventoryPageJob.Herb, EquipJob.Worm }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, 1));
+            InventoryPageJob.Open();
+            InventoryPageJob.Press("tab");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            InventoryPageJob.Press("enter");
+            Assert.Equal("menu [Unequip*, Cancel]", InventoryPageJob.Menu());
+            InventoryPageJob.Press("enter");
+            Assert.Equal("Broom x1, -", InventoryPageJob.Equipped());
+            Assert.Equal("Pebble x1, Bread x1, Herb x1, Worm x1", InventoryPageJob.Bag());
+            Assert.NotEqual("none", InventoryPageJob.LastNotice());
+        }
     }
 }

@@ -55,7 +55,14 @@ namespace TalviNex.Player
             dialogue.SetActive(true);
         }
 
-        static string Offer()
+        public static void Open()
+        {
+            Command = new GameObject("Sequencer").AddComponent<Sequencer>();
+            Command.PlaySequence("StartItemTrading(Mira, Amulet)");
+            InventoryPageJob.Open(null, false);
+        }
+
+        public static string Offer()
         {
             var manager = InventoryPageJob.Page.transform.Find("Bridges");
             var gauge = manager.GetComponentInChildren<GaugeUIView>(true);
@@ -68,9 +75,7 @@ namespace TalviNex.Player
         {
             Setup();
             var lines = new List<string>();
-            Command = new GameObject("Sequencer").AddComponent<Sequencer>();
-            Command.PlaySequence("StartItemTrading(Mira, Amulet)");
-            InventoryPageJob.Open(null, false);
+            Open();
             lines.Add($"opened: {Dialogue()}; {Offer()}; bag {InventoryPageJob.Bag()}");
             InventoryPageJob.Press("enter");
             lines.Add($"tap on the pebbles: {InventoryPageJob.Menu()}");
