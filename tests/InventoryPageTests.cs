@@ -113,6 +113,9 @@ namespace TalviNex.Tests
             Assert.Equal("Chick*", ManufactureUIJob.Recipes(ManufactureUIJob.IncubatorPage));
             RepairJob.Press("enter");
             Assert.Equal("detail Chick: 1h 30m, x1, 3 times, key 'Start'", ManufactureUIJob.IncubatorDetail());
+            RepairJob.Press("escape");
+            RepairJob.Press("escape");
+            Assert.False(PauseController.IsGameTimePaused);
         }
     
 
@@ -152,6 +155,8 @@ namespace TalviNex.Tests
             Assert.Equal("The bag is full", InventoryPageJob.LastNotice());
             Assert.Equal("Pebble x7, Bread x3, Herb x2, Broom x1, FastBroom x1, Worm x1", InventoryPageJob.Bag());
             Assert.Equal("offer ×1 (12 / 10)", TradeJob.Offer());
+            InventoryPageJob.Press("escape");
+            Assert.False(PauseController.IsGameTimePaused);
         }
 
         // Moving everything out of the box stops at the first item the bag has no room for: what fits (onto a stack the
@@ -170,6 +175,9 @@ namespace TalviNex.Tests
             Assert.Equal("The bag is full", InventoryPageJob.LastNotice());
             Assert.Equal("Pebble x7, Bread x3, Herb x6, Broom x1, FastBroom x1, Apple x1", InventoryPageJob.Bag());
             Assert.Equal("Worm x1", StorageJob.Contents(StoragePageJob.Shed));
+            InventoryPageJob.Press("escape");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            Assert.False(PauseController.IsGameTimePaused);
         }
 
         // Unequipping into a full bag fails: the broom stays equipped and the player is told.
@@ -188,6 +196,10 @@ namespace TalviNex.Tests
             Assert.Equal("Broom x1, -", InventoryPageJob.Equipped());
             Assert.Equal("Pebble x1, Bread x1, Herb x1, Worm x1", InventoryPageJob.Bag());
             Assert.NotEqual("none", InventoryPageJob.LastNotice());
+            InventoryPageJob.Press("escape");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            InventoryPageJob.Press("escape");
+            Assert.False(InventoryPageJob.Page.IsOpened);
         }
     }
 }

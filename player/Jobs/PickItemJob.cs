@@ -66,6 +66,8 @@ namespace TalviNex.Player
             InventoryPageJob.Press("enter");
             PlayerLoopRunner.RunSeconds(1);
             lines.Add($"again, tap on the chair: handed {Handed}, bag open {InventoryPageJob.Page.IsOpened}, reform page open {ReformPage.IsOpened}");
+            UIManager.GetRootUI("DefaultUI").Close();
+            PlayerLoopRunner.RunSeconds(1);
             return lines;
         }
 
