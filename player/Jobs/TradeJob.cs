@@ -34,6 +34,9 @@ namespace TalviNex.Player
             InventoryPageJob.Pebble.Category.AddParent(valuable);
             Amulet = ItemDefinition.Create("Amulet", InventoryPageJob.Pebble.Category);
             InventorySystemManager.RegisterItemDefinition(Amulet);
+            // The popup shows the amulet's name and description (string tables outlive a boot: named here).
+            foreach (var (key, text) in new[] { ("Amulet_Name", "Amulet"), ("Amulet_Description", "A charm against bad weather") })
+                UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry(TalviNex.Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, key, text);
             foreach (var d in new[] { InventoryPageJob.Pebble, InventoryPageJob.Herb, Amulet }) d.SetAttribute(new Attribute<string>("IntrinsicValueKey", d.name));
             var rules = new[] {
                 Rows.Make<Rule>("<ScoreFormula>k__BackingField", ItemTradingScoreFormula.Type.NormalIngredients, "<ItemCategories>k__BackingField", new ItemCategory[0],
