@@ -74,7 +74,7 @@ namespace TalviNex.Tests
             Assert.Contains("all offered: offer ×0 (7 / 10)", text);
             Assert.Contains("tap on them again: notice 'All of it is offered already'", text);
             Assert.Contains("2 herbs offered: offer ×1 (19 / 10); bag unchanged Pebble x7, Bread x3, Herb x2, -, -, -", text);
-            Assert.Contains("held submit: bag Amulet x1, Bread x3, -, -, -, -; offer ×0 (9 / 10); popup 1 | Amulet_Name", text);
+            Assert.Contains("held submit: bag Amulet x1, Bread x3, -, -, -, -; offer ×0 (9 / 10); popup 1 | Amulet | A charm against bad weather", text);
             Assert.Contains("held submit with nothing offered: notice 'Offer something first'", text);
             Assert.Contains("cancel: page open False; command running False, paused False", text);
         }
