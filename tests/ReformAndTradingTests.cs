@@ -23,6 +23,8 @@ namespace TalviNex.Tests
             Assert.Contains("with 1 dye, right at the end, left: Recolour: picker [source (owned), >red, blue]; result Red chair | Forest | 1 | 2; Dye 2 of 1", text);
             Assert.Contains("with 1 dye, submit red: notice 'Not enough dye'; page open True; events [bag offers Chair]; bag Chair x1, Dye x1", text);
             Assert.Contains("with 3 dye, submit red: notice 'none'; page open False; events [bag offers Chair, colour effect]; bag RedChair x1, Dye x1", text);
+            Assert.Contains("broom page on bag offers OakBroom: Broom type: picker [>'Oak broom handles Balanced' icon (owned), 'Swift broom handles Speedy' icon, 'Sturdy broom handles Durable' icon]; result Oak broom; Dye 0 of 3", text);
+            Assert.Contains("submit: page open False; events [bag offers OakBroom, broom effect]; bag SwiftBroom x1, Dye x2", text);
         }
 
         [Fact]

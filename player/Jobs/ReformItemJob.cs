@@ -5,7 +5,9 @@
 // reformable, for free. The reform page (138 ReformUISystemBridge on the NewDelivery page, opened by ReformSystem.OpenReformUI
 // once the chair is picked in the bag): the picker lists the source and its colours, the cursor shows each variant's name,
 // theme and size with its dye cost; submitting the current variant or without enough dye is refused with a notice, a
-// paid reform plays the colour effect, closes the page and leaves the reformed chair in the bag.
+// paid reform plays the colour effect, closes the page and leaves the reformed chair in the bag. An oak broom's page offers
+// the broom types of its row (each with its description and the brooms' category icon), previews the picked broom and
+// reforms it with the broom effect.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -31,7 +33,7 @@ namespace TalviNex.Player
 {
     public static class ReformItemJob
     {
-        public static ItemDefinition Chair, RedChair, BlueChair, Dye;
+        public static ItemDefinition Chair, RedChair, BlueChair, Dye, OakBroom, SwiftBroom, SturdyBroom;
         static ItemCategory Furniture;
 
         static ItemDefinition Define(string name, uint id, ItemCategory category)
@@ -65,7 +67,10 @@ namespace TalviNex.Player
                 Rows.Asset<ReformTypeSettingsDataTableAsset>("ReformTypeSettingsDataTableAsset", "_values", new[] {
                     Rows.Make(columns, "Key", ReformType.Color, "Data", Rows.Make<SettingsData>("Ingredient", Dye = ItemDefinition.Create("Dye", materials), "TargetCategory", furniture,
                         "CategoryName", Text("Reform.Colour", "Recolour"), "CategoryHelpDescription", Text("Reform.ColourHelp", "Pick a colour"),
-                        "AlreadySelectedNotification", Text("Reform.Already", "It is already this colour"), "IngredientRequiredNotification", Text("Reform.NoDye", "Not enough dye"))) }),
+                        "AlreadySelectedNotification", Text("Reform.Already", "It is already this colour"), "IngredientRequiredNotification", Text("Reform.NoDye", "Not enough dye"))),
+                    Rows.Make(columns, "Key", ReformType.BroomstickType, "Data", Rows.Make<SettingsData>("Ingredient", Dye, "TargetCategory", furniture,
+                        "CategoryName", Text("Reform.Broom", "Broom type"), "CategoryHelpDescription", Text("Reform.BroomHelp", "Pick a type"),
+                        "AlreadySelectedNotification", Text("Reform.BroomAlready", "It is already this type"), "IngredientRequiredNotification", Text("Reform.NoDye", "Not enough dye"))) }),
                 Rows.Asset<GridBuildingColorReformTableAsset>("GridBuildingColorReformTableAsset", "_values", new object[] {
                     Rows.Make<ColorReformDataColumns>("_key", 301u, "Name", "Chair", "_requiredIngredientAmount", 1, "ColorVariationInfos", new object[] {
                         Rows.Make<ColorVariationInfo>("VariationID", 302u, "ColorVariationKey", "Red"), Rows.Make<ColorVariationInfo>("VariationID", 303u, "ColorVariationKey", "Blue") }),
@@ -109,10 +114,16 @@ namespace TalviNex.Player
         /// <summary>The reform job's tables and bag, with the chairs' furniture (2x1 facing front), their theme and colours, the
         /// default UI holding the bag page (a plain page: the job picks the chair as the player would) and the NewDelivery page
         /// with the reform bridge; <paramref name="dye"/> dye in the bag.</summary>
-        public static void SetupPage(int dye)
+        public static void SetupPage(int dye, bool broom = false)
         {
             var colours = new ColorVariationDictionary { ["Red"] = new ColorVariationData(Color.red, null), ["Blue"] = new ColorVariationData(Color.blue, null) };
-            Setup(Rows.Asset<ColorVariationDataTableAsset>("ColorVariationDataTableAsset", "_gridBuildingPropColorVariationDictionary", colours),
+            BroomstickTypeReformDataColumns Broom(uint key, uint source, int amount, params (uint id, BroomstickType type)[] variants) =>
+                Rows.Make<BroomstickTypeReformDataColumns>("_key", key, "_sourceItemKey", source, "_requiredIngredientAmount", amount,
+                    "<TypeVariationInfos>k__BackingField", variants.Select(v => (object)Rows.Make<BroomstickTypeVariationInfo>("<VariationID>k__BackingField", v.id, "<Type>k__BackingField", v.type)).ToArray());
+            Setup(Rows.Asset<BroomstickTypeReformTableAsset>("BroomstickTypeReformTableAsset", "_values", new[] {
+                    Broom(401, 0, 0, (402, BroomstickType.Speedy), (403, BroomstickType.Durable)), Broom(402, 401, 1), Broom(403, 401, 2) },
+                    "_newKeys", new[] { 401u, 402u, 403u }.Select(k => (object)(TalviNex.Core.LowLevelData.UIntPtr)k).ToArray()),
+                Rows.Asset<ColorVariationDataTableAsset>("ColorVariationDataTableAsset", "_gridBuildingPropColorVariationDictionary", colours),
                 Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
                     "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture", "Editor_DisplayName", "Furniture") },
                     "_subCategoryFields", new object[] { Rows.Make<GridBuildingSubCategoryInfo>("GUID", "chairs", "MainCategoryGUID", "furniture", "ThumbnailScale", 0.5f) },
@@ -124,6 +135,25 @@ namespace TalviNex.Player
             {
                 LocalizationSettings.StringDatabase.AddEntry(Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, definition.name + "_Name", name);
                 if (definition != Dye) definition.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<string>("PropID", definition.name));
+            }
+            // The brooms (one category with its icon), each with its type, sprite sheet and no colour variation.
+            var brooms = ItemCategory.Create("Broomsticks");
+            brooms.CategoryAttributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<Sprite>("CategoryIcon", Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero)));
+            foreach (var (name, id, type, label) in new[] { ("OakBroom", 401u, BroomstickType.Balanced, "Oak broom"), ("SwiftBroom", 402u, BroomstickType.Speedy, "Swift broom"), ("SturdyBroom", 403u, BroomstickType.Durable, "Sturdy broom") })
+            {
+                var definition = Define(name, id, brooms);
+                definition.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<BroomstickType>("Type", type));
+                definition.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<Sprite>("SpriteSheet", Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), Vector2.zero)));
+                definition.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<string>("ColorVariationKey", ""));
+                LocalizationSettings.StringDatabase.AddEntry(Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, name + "_Name", label);
+                LocalizationSettings.StringDatabase.AddEntry(Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, name + "_Description", label + " handles " + type);
+            }
+            (OakBroom, SwiftBroom, SturdyBroom) = (InventorySystemManager.GetItemDefinition(401u), InventorySystemManager.GetItemDefinition(402u), InventorySystemManager.GetItemDefinition(403u));
+            if (broom)
+            {
+                InventoryUtility.RemoveItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Chair, 1));
+                InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(OakBroom, 1));
+                ReformSystem.SetBroomStickReformingEffect(Effect("broom effect"));
             }
             if (dye > 0) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Dye, dye));
 
@@ -156,7 +186,7 @@ namespace TalviNex.Player
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
             Events.Clear();
-            ReformSystem.SetColorReformingEffect(Effect());
+            ReformSystem.SetColorReformingEffect(Effect("colour effect"));
             UIManager.GetRootUI("DefaultUI").GetUIController<PageUIView>().OnOpenEvent += data =>
             {
                 // The player picks the chair in the bag: the page's submit with the chair's stack, as the bag page calls it.
@@ -167,9 +197,9 @@ namespace TalviNex.Player
             };
         }
 
-        static IEnumerator Effect()
+        static IEnumerator Effect(string name)
         {
-            Events.Add("colour effect");
+            Events.Add(name);
             yield return new WaitForSecondsRealtime(0.5f);
         }
 
@@ -187,6 +217,30 @@ namespace TalviNex.Player
             var info = Page.GetComponentInChildren<AdditionalReformInfoUIView>(true).GetComponentsInChildren<TMPro.TMP_Text>(true).Select(t => t.text).Where(t => !string.IsNullOrEmpty(t));
             return $"{model.Title}: picker [{string.Join(", ", ((List<TalviNex.UI.NewDelivery.Shared.Models.INewDeliveryItemPickerItemUISchema>)Player.Setup.Get(picker, "_modelList")).Select((m, i) => $"{(i == picker.Index ? ">" : "")}{(m.Color == Color.white ? "source" : m.Color == Color.red ? "red" : m.Color == Color.blue ? "blue" : m.Color.ToString())}{(m.VisibleCheck ? " (owned)" : "")}"))}]; " +
                 $"result {string.Join(" | ", info)}; {ingredient.Text} {ingredient.TotalAmount} of {ingredient.InventoryAmount}";
+        }
+
+        public static string BroomPicker()
+        {
+            var model = Page.GetComponent<NewDeliveryPageUIViewModel>();
+            var picker = model.InputFormPresenter.ItemPickerPresenter;
+            var ingredient = (TalviNex.UI.NewDelivery.Shared.Models.NewDeliveryItemUIModel)Player.Setup.Get(Object.FindObjectOfType<ReformUISystemBridge>(), "_ingredientItemModel");
+            var info = Page.GetComponentInChildren<AdditionalReformInfoUIView>(true).GetComponentsInChildren<TMPro.TMP_Text>(true).Select(t => t.text).Where(t => !string.IsNullOrEmpty(t));
+            var items = ((List<TalviNex.UI.NewDelivery.Shared.Models.INewDeliveryItemPickerItemUISchema>)Player.Setup.Get(picker, "_modelList")).Cast<TalviNex.UI.NewDelivery.Shared.Models.NewDeliveryItemPickerItemUIModel>();
+            return $"{model.Title}: picker [{string.Join(", ", items.Select((m, i) => $"{(i == picker.Index ? ">" : "")}'{m.PickingItemDescription}'{(m.Icon ? " icon" : "")}{(m.VisibleCheck ? " (owned)" : "")}"))}]; " +
+                $"result {string.Join(" | ", info)}; {ingredient.Text} {ingredient.TotalAmount} of {ingredient.InventoryAmount}";
+        }
+
+        public static List<string> BroomPageRun()
+        {
+            SetupPage(3, true);
+            Open();
+            var lines = new List<string> { $"broom page on {string.Join(", ", Events)}: {BroomPicker()}" };
+            RepairJob.Press("rightArrow");
+            lines.Add("right: " + BroomPicker());
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(2);
+            lines.Add($"submit: page open {Page.IsOpened}; events [{string.Join(", ", Events)}]; bag {Bag()}");
+            return lines;
         }
 
         static string Notice()
@@ -233,6 +287,7 @@ namespace TalviNex.Player
             ReformSystem.DisableTutorialMode();
             foreach (var line in PageRun(1)) output.WriteLine("with 1 dye, " + line);
             foreach (var line in PageRun(3)) output.WriteLine("with 3 dye, " + line);
+            foreach (var line in BroomPageRun()) output.WriteLine(line);
             return 0;
         }
     }
