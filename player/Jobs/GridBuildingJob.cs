@@ -1,7 +1,9 @@
 // Job 13 (057, 063): decorate the house in grid build mode. A room whose region map allows rug and ground props on the
 // floor and wall props on the wall above; the cursor is driven by the build-mode keys (arrows move, enter picks/places,
 // r rotates, esc undoes or leaves, x returns the held prop to the catalogue); "select <prop>" takes a prop from the
-// player's prop inventory as the catalogue does, "save"/"load" store and restore the room.
+// player's prop inventory as the catalogue does, "floor"/"wallpaper <material>" lay a material from it; "save"/"load"
+// store and restore the room and the prop inventory ("clear" empties both, as a fresh session would); "mode" enters
+// build mode at the station (the world paused, Ellie hidden, the build map) and "leave" leaves it.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -21,10 +23,14 @@ namespace TalviNex.Player
         public static GridCursor Cursor;
         public static PropDataInventory Inventory;
         public static GridSpaceSaver Saver;
+        public static PropDataInventoryOwner Owner;
+        public static GridBuildingSystem.GridBuildingSystem BuildSystem;
+        static EnterBuildModeProcess _station;
         // The main category of crafting props (PropData.IsCrafter): one of each kind per room.
         const string Crafters = "8303bf45512e43a45a4c8ce7ec69a091";
 
-        static PropTileData Tile(string prop, PropRotation direction, Vector2Int size)
+        // A prop's tile and prefab; build adds what the prop's prefab holds beyond the plain prop.
+        public static PropTileData Tile(string prop, PropRotation direction, Vector2Int size, System.Action<GameObject> build = null)
         {
             var name = $"{prop}_{direction}";
             var sprite = Sprite.Create(null, new Rect(0, 0, 16 * size.x, 16 * size.y), Vector2.zero);
@@ -40,30 +46,35 @@ namespace TalviNex.Player
                 renderer.sprite = sprite;
                 UIJobs.Add<PropObject>(prefab, "GraphicsTransform", graphics.transform, "ChildTransform", child.transform, "MainSpriteRenderer", renderer,
                     "Collider", prefab.GetComponent<BoxCollider2D>(), "_propTileData", tile, "_placeEvent", new UnityEvent(), "_displaceEvent", new UnityEvent(), "_destroyEvent", new UnityEvent());
+                build?.Invoke(prefab);
                 PlayerLoopRunner.MakeAsset(prefab);
             });
             Addressables.Register(name + "_Prefab", prefab);
             return tile;
         }
 
-        static PropData Prop(string id, GridRegion region, PropData.Attribute attribute, params PropTileData[] tiles) =>
+        public static PropData Prop(string id, GridRegion region, PropData.Attribute attribute, params PropTileData[] tiles) =>
             Rows.Asset<PropData>(id, "ID", id, "SubCategoryGUID", id + "s", "Region", region, "Attributes", attribute, "Tiles", tiles);
 
         static Tilemap Tilemap(GameObject grid, string name) => UIJobs.Child(grid, name).AddComponent<Tilemap>();
 
-        public static void Setup()
+        // more: further props of the room's catalogue, made once the addressables are cleared.
+        public static void Setup(System.Func<GridBuildingAsset> more = null)
         {
             Boot.Start(null, null);
             Addressables.Clear();
             var assets = new GridBuildingAsset[]
             {
+                more?.Invoke(),
                 Prop("Table", GridRegion.Ground, PropData.Attribute.Parent, Tile("Table", PropRotation.Front, new Vector2Int(2, 1)), Tile("Table", PropRotation.Left, new Vector2Int(1, 2))),
                 Prop("Vase", GridRegion.Ground, PropData.Attribute.Child, Tile("Vase", PropRotation.Front, Vector2Int.one)),
                 Prop("Rug", GridRegion.Rug, PropData.Attribute.None, Tile("Rug", PropRotation.Front, new Vector2Int(2, 2))),
                 Prop("Clock", GridRegion.Wall, PropData.Attribute.None, Tile("Clock", PropRotation.Front, Vector2Int.one)),
                 Prop("Oven", GridRegion.Ground, PropData.Attribute.None, Tile("Oven", PropRotation.Front, Vector2Int.one)),
                 Rows.Asset<GridSpaceMaterial>("Oak", "ID", "Oak", "SubCategoryGUID", "Floors", "Type", IGridSpaceMaterial.RegionType.Floor),
+                Rows.Asset<GridSpaceMaterial>("Rose", "ID", "Rose", "SubCategoryGUID", "Wallpapers", "Type", IGridSpaceMaterial.RegionType.Wallpaper),
             };
+            assets = assets.Where(a => a != null).ToArray();
             foreach (var asset in assets) Addressables.Register(asset.name, asset, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             Rows.Database(Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
                 "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture"), Rows.Make<GridBuildingMainCategoryInfo>("GUID", Crafters) },
@@ -103,13 +114,13 @@ namespace TalviNex.Player
             Space = room.AddComponent<GridSpace>();
             var cursorObject = UIJobs.Child(room, "GridCursor");
             Cursor = cursorObject.AddComponent<GridCursor>();
-            var player = new GameObject("Player");
-            var owner = player.AddComponent<PropDataInventoryOwner>();
-            Rows.Set(owner, "_useSave", false);
+            var player = new GameObject("Player") { tag = "Player" };
+            var owner = Owner = player.AddComponent<PropDataInventoryOwner>();
+            Rows.Set(owner, "_saveKey", "Player_PropDataInventory");
             Inventory = new PropDataInventory();
-            foreach (var id in new[] { "Table", "Vase", "Rug", "Clock", "Oak" }) Inventory.Add(id);
+            foreach (var id in new[] { "Table", "Vase", "Rug", "Clock", "Oak", "Rose" }) Inventory.Add(id);
             Rows.Set(owner, "_inventory", Inventory);
-            var system = UIJobs.Child(room, "GridBuildingSystem").AddComponent<GridBuildingSystem.GridBuildingSystem>();
+            var system = BuildSystem = UIJobs.Child(room, "GridBuildingSystem").AddComponent<GridBuildingSystem.GridBuildingSystem>();
             system.Player = player;
             var camera = new GameObject("Main Camera", typeof(Camera), typeof(global::Cinemachine.CinemachineBrain)) { tag = "MainCamera" };
             Player.Setup.Fill(system, 1);
@@ -153,6 +164,14 @@ namespace TalviNex.Player
             root.SetActive(false);
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
             root.SetActive(true);
+            // The desk with its animator and lamp, and the interaction guide on it that starts build mode (hidden while in it).
+            var desk = new GameObject("Desk", typeof(Animator));
+            desk.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+            var guide = UIJobs.Child(desk, "InteractionGuide");
+            guide.SetActive(false);
+            _station = UIJobs.Add<EnterBuildModeProcess>(guide, "_gridBuildingSystem", system, "_animator", desk.GetComponent<Animator>(),
+                "_light", UIJobs.Child(desk, "Lamp").AddComponent<VisualControl.ProgressiveSwitcher>());
+            guide.SetActive(true);
             room.SetActive(true);
             system.Initialize();
         }
@@ -162,9 +181,10 @@ namespace TalviNex.Player
             var props = string.Join(", ", Space.PropTilemaps.SelectMany(t => t.cellBounds.allPositionsWithin.Select(p => t.GetTile<PropTile>(p)).Where(p => p != null))
                 .Select(p => $"{p.PropID}@{p.Position.x},{p.Position.y} {p.Rotation}" + (p.HasChild ? $" with {p.Child.PropID}" : "")));
             var held = Cursor.HoldingPropData.PropData ? $"{Cursor.HoldingPropData.PropData.ID} {Cursor.HoldingPropData.Direction}" : "nothing";
-            var inventory = string.Join(", ", Inventory.ItemCollection.Select(i => $"{i.GridBuildingAsset.ID} {i.AmountOfUses}/{i.TotalAmount}"));
-            var floor = (((GridSpaceTileHandler)Player.Setup.Get(Space, "_floorTileHandler")).GridSpaceMaterial as GridSpaceMaterial)?.ID ?? "default";
-            return $"cursor {Cursor.CellPosition.x},{Cursor.CellPosition.y} {GridCursorState.GetCursorState(Cursor)}, holding {held}; placed: {(props.Length > 0 ? props : "none")}; floor {floor}; inventory: {inventory}";
+            var inventory = string.Join(", ", Owner.Inventory.ItemCollection.Select(i => $"{i.GridBuildingAsset.ID} {i.AmountOfUses}/{i.TotalAmount}"));
+            string Material(string handler) => (((GridSpaceTileHandler)Player.Setup.Get(Space, handler)).GridSpaceMaterial as GridSpaceMaterial)?.ID ?? "default";
+            return $"cursor {Cursor.CellPosition.x},{Cursor.CellPosition.y} {GridCursorState.GetCursorState(Cursor)}, holding {held}; placed: {(props.Length > 0 ? props : "none")}; " +
+                $"floor {Material("_floorTileHandler")}, wallpaper {Material("_wallpaperTileHandler")}; inventory: {inventory}";
         }
 
         static void Run(IEnumerator routine) { while (routine.MoveNext()) { } }
@@ -176,19 +196,26 @@ namespace TalviNex.Player
                 PropDatabase.TryGet(line.Substring(7), out PropData prop);
                 Cursor.ExecuteCommand(new PropSelectCommand(Inventory, prop, Cursor, null));
             }
-            else if (line.StartsWith("floor "))
+            else if (line.StartsWith("floor ") || line.StartsWith("wallpaper "))
             {
-                PropDatabase.TryGet(line.Substring(6), out GridSpaceMaterial floor);
-                if (Inventory.Use(floor.ID)) Space.SetGridSpaceMaterial(floor);
+                PropDatabase.TryGet(line.Split(' ')[1], out GridSpaceMaterial material);
+                if (Inventory.Use(material.ID)) Space.SetGridSpaceMaterial(material);
             }
-            else if (line == "save") Run(Saver.Save());
+            else if (line == "save") { Run(Saver.Save()); Run(Owner.Save()); }
             else if (line == "clear")
             {
                 foreach (var tilemap in Space.PropTilemaps) tilemap.ClearAllTiles();
                 Rows.Set(Space, "_placedCrafterHashSet", new System.Collections.Generic.HashSet<string>());
                 Space.SetGridSpaceMaterialDefault(IGridSpaceMaterial.RegionType.Floor);
+                Space.SetGridSpaceMaterialDefault(IGridSpaceMaterial.RegionType.Wallpaper);
+                Rows.Set(Owner, "_inventory", Inventory = new PropDataInventory());
             }
-            else if (line == "load") Run(Saver.Load());
+            else if (line == "load") { Run(Saver.Load()); Run(Owner.Load()); Inventory = Owner.Inventory; }
+            else if (line == "mode" || line == "leave")
+            {
+                if (line == "mode") _station.EnterBuildMode(); else BuildSystem.Deactivate();
+                PlayerLoopRunner.RunSeconds(3);
+            }
             else InputSystem.QueueKey(line);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -197,13 +224,14 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine("start: " + State());
+            string Mode() => $"; Ellie shown {BuildSystem.Player.activeSelf}, map {GameInputManager.PlayerInput.currentActionMap?.name}, input paused {PauseController.IsInputPaused}, game time paused {PauseController.IsGameTimePaused}, HUD shown {HUDVisibilityController.IsShowed(HUDType.All)}";
             var text = input.ReadToEnd().Trim();
             var lines = text.Length > 0 ? text.Split('\n') : new[] { "select Table", "right", "enter", "select Vase", "enter", "select Rug", "up", "enter",
-                "select Clock", "enter", "up", "up", "up", "enter", "down", "down", "down", "down", "enter", "esc", "enter", "x", "enter", "r", "enter", "select Vase", "enter", "floor Oak", "save", "clear", "load" };
+                "select Clock", "enter", "up", "up", "up", "enter", "down", "down", "down", "down", "enter", "esc", "enter", "x", "enter", "r", "enter", "select Vase", "enter", "floor Oak", "wallpaper Rose", "save", "clear", "load", "mode", "leave" };
             foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
             {
                 Do(line);
-                output.WriteLine($"{line}: {State()}");
+                output.WriteLine($"{line}: {State()}{(line == "mode" || line == "leave" ? Mode() : "")}");
             }
             return 0;
         }
