@@ -1,5 +1,6 @@
 using System.IO;
 using TalviNex.Player;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -89,6 +90,104 @@ namespace TalviNex.Tests
             Assert.Contains("right, start with 3: detail Dough from Flour 5 / 6 short, quantity 3; notice 'Not enough to make that many'; kneader Idle, flour 5", text);
             Assert.Contains("back to the list: no detail, recipes [Dough*, ?]", text);
             Assert.Contains("dough x2 started: page open False, map Playing, game time paused False, HUD shown True; kneader Working, flour 1", text);
+            Assert.Contains("hatching submitted: detail Chick: 1h 30m, x1, 3 times, key 'Start'", text);
+            Assert.Contains("started: incubator Working, eggs 2, page open False", text);
+            Assert.Contains("stop key: incubator Idle, page open False, eggs 2", text);
+        }
+
+        // The incubator's page opens on an idle machine with its recipe list (it read a state the machine never reports
+        // and showed an empty running view), and opens a second time (its texts' variables were added again, which threw).
+        [Fact]
+        public void IncubatorPageOpensOnItsRecipesWhenIdleAndShowsWhatIsLeftWhenOpenedAgain()
+        {
+            ManufactureUIJob.Setup();
+            ManufactureUIJob.Incubator.OnInteract();
+            PlayerLoopRunner.RunFrames(2);
+            RepairJob.Press("enter");
+            Assert.Equal("detail Chick: 1h 30m, x1, 3 times, key 'Start'", ManufactureUIJob.IncubatorDetail());
+            RepairJob.Press("escape");
+            RepairJob.Press("escape");
+            Assert.False(ManufactureUIJob.IncubatorPage.IsOpened);
+            ManufactureUIJob.Incubator.OnInteract();
+            PlayerLoopRunner.RunFrames(2);
+            Assert.Equal("Chick*", ManufactureUIJob.Recipes(ManufactureUIJob.IncubatorPage));
+            RepairJob.Press("enter");
+            Assert.Equal("detail Chick: 1h 30m, x1, 3 times, key 'Start'", ManufactureUIJob.IncubatorDetail());
+        }
+    
+
+        [Fact]
+        public void MapPageShowsTrackedMarkersPansAndShowsItsNoticeForLockedOrUnknownMaps()
+        {
+            var text = Run("minimappage");
+            Assert.Contains("opened: Whispering Forest, map ForestMap at (-48, 9.6); markers [Gate LockedGate at (-16, -9.6); Player WitchIcon at (16, 6.4)]; paused True, forest updated True", text);
+            Assert.Contains("left held 1 s: Whispering Forest, map ForestMap at (-18, 9.6)", text);
+            Assert.Contains("a gate appears at the well: Whispering Forest, map ForestMap at (-18, 9.6); markers [Gate LockedGate at (-16, -9.6); Gate OpenGate at (0, 0); Player WitchIcon at (16, 6.4)]", text);
+            Assert.Contains("gate destinations shown: Whispering Forest, map ForestMap at (-18, 9.6); markers [Gate CaveIcon at (-16, -9.6); Gate CaveIcon at (0, 0)", text);
+            Assert.Contains("the well's gate gone: Whispering Forest, map ForestMap at (-18, 9.6); markers [Gate LockedGate at (-16, -9.6); Player WitchIcon at (16, 6.4)]", text);
+            Assert.Contains("closed: closed, paused False, forest updated False", text);
+            Assert.Contains("Cave: notice 'You have no map of this place yet' (LockedMapIcon), map shown False; paused True, forest updated True", text);
+            Assert.Contains("Lab: notice 'No map of this place' (UnknownMapIcon), map shown False", text);
+            // Closing a notice clears the mark of its own scene; the page kept the last map's scene name, so closing the
+            // locked cave's notice cleared the forest's mark.
+            Assert.Contains("Cave closed: closed, paused False, forest updated True", text);
+        }
+    
+
+        // A trade whose offering does not fit in the bag is refused before anything is taken: the offered items stay in
+        // the bag and on the list, with the bag-full notice.
+        [Fact]
+        public void TradeWhoseOfferingDoesNotFitTakesNothing()
+        {
+            TradeJob.Setup();
+            foreach (var d in new[] { EquipJob.Broom, EquipJob.FastBroom, EquipJob.Worm }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, 1));
+            TradeJob.Open();
+            InventoryPageJob.Press("rightArrow");
+            InventoryPageJob.Press("rightArrow");
+            InventoryPageJob.Press("enter");
+            InventoryPageJob.Press("downArrow");
+            InventoryPageJob.Press("enter");
+            Assert.Equal("offer ×1 (12 / 10)", TradeJob.Offer());
+            InventoryPageJob.Press("enter", 2.5f);
+            Assert.Equal("The bag is full", InventoryPageJob.LastNotice());
+            Assert.Equal("Pebble x7, Bread x3, Herb x2, Broom x1, FastBroom x1, Worm x1", InventoryPageJob.Bag());
+            Assert.Equal("offer ×1 (12 / 10)", TradeJob.Offer());
+        }
+
+        // Moving everything out of the box stops at the first item the bag has no room for: what fits (onto a stack the
+        // bag holds) moves, the rest stays in the box, with the bag-full notice instead of "emptied".
+        [Fact]
+        public void MovingAllOutOfAStorageBoxIntoAFullBagKeepsWhatDoesNotFit()
+        {
+            StoragePageJob.Setup();
+            foreach (var d in new[] { EquipJob.Broom, EquipJob.FastBroom, ItemsJob.Apple }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, 1));
+            InventoryUtility.AddItem(StoragePageJob.Shed.Inventory, ItemsJob.Info(InventoryPageJob.Herb, 4));
+            InventoryUtility.AddItem(StoragePageJob.Shed.Inventory, ItemsJob.Info(EquipJob.Worm, 1));
+            StoragePageJob.Shed.Open();
+            InventoryPageJob.Open(null, false);
+            InventoryPageJob.Press("t");
+            InventoryPageJob.Press("m");
+            Assert.Equal("The bag is full", InventoryPageJob.LastNotice());
+            Assert.Equal("Pebble x7, Bread x3, Herb x6, Broom x1, FastBroom x1, Apple x1", InventoryPageJob.Bag());
+            Assert.Equal("Worm x1", StorageJob.Contents(StoragePageJob.Shed));
+        }
+
+        // Unequipping into a full bag fails: the broom stays equipped and the player is told.
+        [Fact]
+        public void UnequippingIntoAFullBagKeepsTheItemEquipped()
+        {
+            InventoryPageJob.Setup(4);
+            InventoryPageJob.Equipment.TryEquip(ItemsJob.Info(EquipJob.Broom, 1));
+            foreach (var d in new[] { InventoryPageJob.Pebble, InventoryPageJob.Bread, InventoryPageJob.Herb, EquipJob.Worm }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, 1));
+            InventoryPageJob.Open();
+            InventoryPageJob.Press("tab");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            InventoryPageJob.Press("enter");
+            Assert.Equal("menu [Unequip*, Cancel]", InventoryPageJob.Menu());
+            InventoryPageJob.Press("enter");
+            Assert.Equal("Broom x1, -", InventoryPageJob.Equipped());
+            Assert.Equal("Pebble x1, Bread x1, Herb x1, Worm x1", InventoryPageJob.Bag());
+            Assert.NotEqual("none", InventoryPageJob.LastNotice());
         }
     }
 }
