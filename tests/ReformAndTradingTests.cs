@@ -61,9 +61,9 @@ namespace TalviNex.Tests
         public void TradingCatalogueListsTheAvailableOffersAndHandsThePickOrTheCloseToItsCaller()
         {
             var text = string.Join("\n", TradingCatalogJob.Run());
-            Assert.Contains("opened: open True, paused True, HUD shown False; bag 0; info 'Amulet'; phrase 'Anything catch your eye?'; events []", text);
+            Assert.Contains("opened: open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []", text);
             Assert.Contains("tap: open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events [picked Ring]", text);
-            Assert.Contains("crown allowed, opened, right x3: [Amulet, Crown, Ring, Ring]", text);
+            Assert.Contains("crown allowed, opened, right x3: [Brooch, Crown, Ring, Ring]", text);
             Assert.Contains("cancel: open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events [closed]", text);
         }
     }

@@ -1,7 +1,7 @@
-// Job 18 (142): pick from a trading catalogue. Mira trades items for items; her trading table offers an amulet, a ring
+// Job 18 (142): pick from a trading catalogue. Nell trades items for items; her trading table offers a brooch, a ring
 // and a crown (the crown only once the dialogue's Lua allows it). ItemTradingMerchantObject.OpenTradingCatalog opens the
 // inventory page with the catalogue options: the bridge lays the offers into the bag grid (one slot an offer, the
-// player's own items not shown), shows the selected offer's details and Mira's catalogue phrase, hides the HUD and
+// player's own items not shown), shows the selected offer's details and Nell's catalogue phrase, hides the HUD and
 // pauses the game; a tap closes the page and hands the chosen offer to the caller, cancel closes it with the close
 // callback, and either gives the pause and HUD back. (Each case starts from a fresh page.)
 using System.Collections.Generic;
@@ -25,8 +25,8 @@ namespace TalviNex.Player
 {
     public static class TradingCatalogJob
     {
-        public static ItemTradingMerchantObject Mira;
-        public static ItemDefinition Amulet, Ring, Crown;
+        public static ItemTradingMerchantObject Nell;
+        public static ItemDefinition Brooch, Ring, Crown;
         public static readonly List<string> Events = new List<string>();
 
         static ItemDefinition Offer(string name, ItemCategory category)
@@ -43,19 +43,19 @@ namespace TalviNex.Player
         }
 
         /// <summary>The inventory page job's player and page, the page also holding the catalogue bridge and its layout (the
-        /// bag grid); Mira with her trading table, her dialogue actor and her phrases.</summary>
+        /// bag grid); Nell with her trading table, her dialogue actor and her phrases.</summary>
         public static void Setup()
         {
             var treasures = ItemCategory.Create("Treasures");
-            Amulet = Offer("Amulet", treasures);
+            Brooch = Offer("Brooch", treasures);
             Ring = Offer("Ring", treasures);
             Crown = Offer("Crown", treasures);
             TradeOfferInfo Info(ItemDefinition item, string lua = null) => Rows.Make<TradeOfferInfo>("<OfferingItem>k__BackingField", item, "<LuaCondition>k__BackingField", lua);
             Rows.Database(Rows.Asset<MerchantItemTradingTableAsset>("MerchantItemTradingTableAsset", "_records", new object[] {
-                Rows.Make<Record>("<ID>k__BackingField", "Mira", "<Offers>k__BackingField", new List<TradeOfferInfo> { Info(Amulet), Info(Crown, "Variable[\"CrownTrade\"] == true"), Info(Ring) }) }));
+                Rows.Make<Record>("<ID>k__BackingField", "Nell", "<Offers>k__BackingField", new List<TradeOfferInfo> { Info(Brooch), Info(Crown, "Variable[\"CrownTrade\"] == true"), Info(Ring) }) }));
             InventoryPageJob.Setup();
             InventorySystemManager.RegisterItemCategory(treasures);
-            foreach (var d in new[] { Amulet, Ring, Crown }) InventorySystemManager.RegisterItemDefinition(d);
+            foreach (var d in new[] { Brooch, Ring, Crown }) InventorySystemManager.RegisterItemDefinition(d);
             DialogueLua.SetVariable("CrownTrade", false);
 
             // The page again, now also with the catalogue bridge and its layout (the root UI makes its pages when it wakes).
@@ -83,15 +83,15 @@ namespace TalviNex.Player
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "NewInventory", "Prefab", page) });
             root.SetActive(true);
 
-            var mira = new GameObject("Mira");
+            var mira = new GameObject("Nell");
             mira.SetActive(false);
             var actor = mira.AddComponent<DialogueActor>();
-            actor.actor = "Mira";
+            actor.actor = "Nell";
             var phrases = mira.AddComponent<MerchantDialoguePack>();
             Rows.Set(phrases, "_dialoguePacks", new object[] {
-                Rows.Make(Rows.Nested(typeof(MerchantDialoguePack), "DialoguePack"), "Phrase", MerchantDialoguePack.MerchantPhrases.ItemTradingCatalogShowed, "LocalizedContext", Text("Mira.Catalog", "Anything catch your eye?")) });
+                Rows.Make(Rows.Nested(typeof(MerchantDialoguePack), "DialoguePack"), "Phrase", MerchantDialoguePack.MerchantPhrases.ItemTradingCatalogShowed, "LocalizedContext", Text("Nell.Catalog", "Anything catch your eye?")) });
             var store = UIJobs.Add<StoreMerchantObject>(mira, "_dialogueActor", actor, "_dialoguePack", phrases, "_merchantInventory", mira.AddComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>());
-            Mira = mira.AddComponent<ItemTradingMerchantObject>();
+            Nell = mira.AddComponent<ItemTradingMerchantObject>();
             mira.SetActive(true);
             store.Initialize(new Opsive.UltimateInventorySystem.Exchange.Currency[0]);
             Events.Clear();
@@ -99,7 +99,7 @@ namespace TalviNex.Player
 
         public static void Open()
         {
-            Mira.OpenTradingCatalog(item => Events.Add("picked " + item.name), () => Events.Add("closed"));
+            Nell.OpenTradingCatalog(item => Events.Add("picked " + item.name), () => Events.Add("closed"));
             InventoryPageJob.Open(null, false);
         }
 
