@@ -11,6 +11,7 @@ using TalviNex.NewBrewing.PotData;
 using TalviNex.Player;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.InputSystem;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -211,6 +212,41 @@ namespace TalviNex.Tests
             Rows.Set(fire, "ScoreDecreaseAmountPerSecond", 100f);
             Assert.True(BrewingJob.Feed(new StringReader("wait 4\nenter\nwait 3\n"), TextWriter.Null));
             Assert.Equal(new[] { 1, 2, 3 }, BrewingJob.Pot.FireControl_SectionNumberValues);
+        }
+    
+        [Fact]
+        public void AHardenedPotStopsTheLadleUntilTheMashKeyIsHitEnoughTimes()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            // The pot's mashing gauge: one key, a point a hit, no failure (the interrupter starts it empty).
+            var mash = GameInputManager.PlayerInput.actions.FindActionMap("UI.NewBrewing").AddAction("Mash", binding: "<Keyboard>/x");
+            var gauge = new GameObject("ButtonMashing");
+            gauge.SetActive(false);
+            var controller = gauge.AddComponent<ButtonMashingController>();
+            Rows.Set(controller, "_inputActionReferences", new[] { InputActionReference.Create(mash) });
+            var value = gauge.AddComponent<ButtonMashingValueController>();
+            Rows.Set(value, "_buttonMashingController", controller);
+            value.PlusValue = 1;
+            value.UseFailureEvent = false;
+            Rows.Set(BrewingJob.Pot, "Ladle_ButtonMashing", controller);
+            Rows.Set(BrewingJob.Pot, "Ladle_ButtonMashingValue", value);
+            var ladle = Rows.Asset<LadleStirPhaseData>("Ladle", "TimeToSuccess", 1f, "ScoreDecreaseAmountPerSecond", 1f, "InterrupterCheckCycle", 0.1f, "InterrupterCooldown", 100f,
+                "ButtonMashing_HitCount", 3,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f },
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, LadleStirPhaseData.DifficultyDependentData> {
+                    [BrewingDifficulty.Level1] = Rows.Make<LadleStirPhaseData.DifficultyDependentData>("ButtonMashing_InterrupterWeight", 100f) });
+            Rows.Set(BrewingJob.Recipe, "BrewingSteps", new[] { BrewingJob.Recipe.BrewingSteps[0],
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", ladle, "GoalData", Rows.Make<LadleStirPhaseGoalData>("GoalDirection", LadleStirPhaseGoalData.LadleDirection.ClockWise, "StirCount", 1u)) });
+            // Four seconds of stirring the goal's way (a second fills the phase) while the pot is hardened.
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold leftArrow\nwait 4\n"), TextWriter.Null));
+            Assert.Equal((true, 0f, 3f), (gauge.activeSelf, value.CurrentValue, value.MaxValue));
+            Assert.False(BrewingJob.Feed(new StringReader("x\nx\nwait 2\n"), TextWriter.Null));
+            Assert.Equal(2f, value.CurrentValue);
+            Assert.True(BrewingJob.Feed(new StringReader("x\nwait 2\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.False(gauge.activeSelf);
+            Assert.Equal(new[] { "success HealPotion" }, events);
+            Assert.False(PauseController.IsGameTimePaused || PauseController.IsInputPaused);
         }
     }
 }
