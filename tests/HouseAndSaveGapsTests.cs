@@ -1,0 +1,98 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TalviNex.Player;
+using TalviNex.Save;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class HouseAndSaveGapsTests
+    {
+        public HouseAndSaveGapsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
+        static string[] RunJob(string job)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            return output.ToString().Split('\n');
+        }
+
+        [Fact]
+        public void ThePropInventoryAndTheWallpaperComeBackWithTheRoomAndBuildModeHidesEllieAndTheHudUntilLeft()
+        {
+            var lines = RunJob("gridbuilding");
+            Assert.EndsWith("wallpaper default; inventory:", lines.Single(l => l.StartsWith("clear:")).TrimEnd());
+            Assert.Contains("floor Oak, wallpaper Rose; inventory: Table 1/1, Vase 1/1, Rug 1/1, Clock 1/1, Oak 1/1, Rose 1/1", lines.Single(l => l.StartsWith("load:")));
+            Assert.EndsWith("Ellie shown False, map Playing.GridBuilding, input paused False, game time paused False, HUD shown False", lines.Single(l => l.StartsWith("mode:")).TrimEnd());
+            Assert.EndsWith("Ellie shown True, map Playing, input paused False, game time paused False, HUD shown True", lines.Single(l => l.StartsWith("leave:")).TrimEnd());
+        }
+
+        [Fact]
+        public void ASaveOfTheOldestBuildGoesThroughEveryScriptItsBroomMovesIntoTheEquipmentAndTheToolsItNeverHadAreMailed()
+        {
+            var loaded = MigrationJob.OldSaveAndLoad(SaveMigration.MinimumVersion);
+            Assert.Contains("[\"System.ManufactureState_Desk\"]=2,", loaded);
+            Assert.EndsWith("vehicle driver [0 x0], equipment [7 x1]; migration mail: WitchNet x1 WitchPickaxe x1 WitchTrowel x1", loaded);
+        }
+
+        [Fact]
+        public void ALoadRunsTheLoadersByPriorityInTheOrderTheSaveRanTheirSavers()
+        {
+            TitleScene.Assets();
+            Boot.Start(null, null);
+            var runs = new List<string>();
+            IEnumerator Record(string name) { runs.Add(name); yield break; }
+            var operations = new[] { OrderableOperation.Priority.Low, OrderableOperation.Priority.VeryHigh, OrderableOperation.Priority.High }
+                .Select(p => (Save: new OrderableOperation(() => Record("save " + p), 1, p), Load: new OrderableOperation(() => Record("load " + p), 1, p))).ToArray();
+            foreach (var o in operations) SaveOperationHandler.RegisterOperationToEvent(o.Save, o.Load);
+            try
+            {
+                var path = SaveJob.SaveSession();
+                SaveJob.Load(path);
+            }
+            finally
+            {
+                foreach (var o in operations) SaveOperationHandler.UnregisterOperationToEvent(o.Save, o.Load);
+            }
+            Assert.Equal(new[] { "save VeryHigh", "save High", "save Low", "load VeryHigh", "load High", "load Low" }, runs);
+        }
+
+        static string Line(System.Collections.Generic.List<string> lines, string start, int nth = 0) => lines.Where(l => l.StartsWith(start + ":")).ElementAt(nth);
+
+        [Fact]
+        public void EllieGraphShowsTheIndicatorWhileTheReleaseKeyIsHeldAndTheCrateSnapsOntoThePedestal()
+        {
+            var lines = GrabTasksJob.Run(GrabTasksJob.Example);
+            Assert.EndsWith("guides PutDown", Line(lines, "guide"));
+            Assert.Contains("indicator shown", Line(lines, "press space"));
+            Assert.Contains("indicator hidden", Line(lines, "press escape"));
+            Assert.Contains("carrying Crate, allow release False, indicator hidden", Line(lines, "release space", 1));
+            Assert.EndsWith("crate at 1.00,0.25, guides PutDown; released Crate, Crate will snap, snapped by Ellie", Line(lines, "release space", 2));
+            Assert.EndsWith("guides Throw", Line(lines, "guide", 1));
+            Assert.EndsWith("Ball lands on the porch", Line(lines, "wait 1.5"));
+        }
+
+        [Fact]
+        public void ASnapperTakesOnlyWhatItsConditionNames()
+        {
+            var lines = GrabTasksJob.Run(new[] { "grab Ball", "wait 0.3", "look 1 0", "release", "wait 1.5" });
+            Assert.EndsWith("carrying Ball, allow release True, indicator hidden, crate at 1.00,0.00, guides PutDown Throw; release refused", Line(lines, "release"));
+            Assert.DoesNotContain(lines, l => l.Contains("will snap"));
+        }
+
+        [Fact]
+        public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
+        {
+            var lines = RebindJob.Conflicts();
+            Assert.Equal("preset 3 of 2: preset 1, UI/Cancel on <Keyboard>/backspace, Player/Interact on <Keyboard>/space", lines[0]);
+            Assert.Contains("NeedsConfirm; draft UI/Submit default, UI/Cancel <Keyboard>/backspace,", lines[1]);
+            Assert.EndsWith("confirmed: draft UI/Submit default, UI/Cancel <Keyboard>/space, Player/Interact <Keyboard>/space (waiting), Broom/Mount default", lines[1]);
+            Assert.StartsWith("Player/Interact -> <Keyboard>/enter: BlockedByCommonConflict;", lines[2]);
+            Assert.StartsWith("Player/Interact -> <Keyboard>/f: BlockedByCurrentGroupReadOnlyConflict by Broom/Mount;", lines[3]);
+            Assert.Equal("next start: preset 1, UI/Cancel on <Keyboard>/space, Player/Interact on <Keyboard>/x", lines.Last());
+        }
+    }
+}
