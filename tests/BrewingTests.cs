@@ -248,5 +248,38 @@ namespace TalviNex.Tests
             Assert.Equal(new[] { "success HealPotion" }, events);
             Assert.False(PauseController.IsGameTimePaused || PauseController.IsInputPaused);
         }
+    
+        [Fact]
+        public void WhileBubblesRiseTheLadleMustRestStirringCostsScoreAndRestartsTheRestGauge()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            var ladle = Rows.Asset<LadleStirPhaseData>("Ladle", "TimeToSuccess", 1f, "ScoreDecreaseAmountPerSecond", 10f, "InterrupterCheckCycle", 0.1f, "InterrupterCooldown", 100f,
+                "StopStirring_Duration", 1f, "StopStirring_KeepStopStateDuration", 1f,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f },
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, LadleStirPhaseData.DifficultyDependentData> {
+                    [BrewingDifficulty.Level1] = Rows.Make<LadleStirPhaseData.DifficultyDependentData>("StopStirring_InterrupterWeight", 100f) });
+            Rows.Set(BrewingJob.Recipe, "BrewingSteps", new[] { BrewingJob.Recipe.BrewingSteps[0],
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", ladle, "GoalData", Rows.Make<LadleStirPhaseGoalData>("GoalDirection", LadleStirPhaseGoalData.LadleDirection.ClockWise, "StirCount", 1u)) });
+            var gauge = BrewingJob.Pot.Ladle_StopStirringGaugeUIView;
+            var icon = BrewingJob.Pot.Ladle_StopStirringIcon;
+            float Score() => BrewingJob.Pot.LifeUIView.Amount;
+            // A second of stirring the goal's way (which alone would fill the phase) while the bubbles rise: it fills nothing and costs score.
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold leftArrow\nwait 1\n"), TextWriter.Null));
+            Assert.Equal((true, 0f, true), (gauge.gameObject.activeSelf, gauge.PrimaryAmount, icon.activeSelf));
+            var score = Score();
+            Assert.True(score < 1f);
+            Assert.False(BrewingJob.Feed(new StringReader("release leftArrow\nwait 0.5\n"), TextWriter.Null));
+            Assert.True(gauge.PrimaryAmount > 0.3f && !icon.activeSelf);
+            // Stirring again empties the rest gauge.
+            Assert.False(BrewingJob.Feed(new StringReader("hold leftArrow\nwait 0.2\n"), TextWriter.Null));
+            Assert.Equal((0f, true), (gauge.PrimaryAmount, icon.activeSelf));
+            Assert.True(Score() < score);
+            // A full rest ends the bubbles; then the stirring fills the phase.
+            Assert.False(BrewingJob.Feed(new StringReader("release leftArrow\nwait 2\n"), TextWriter.Null));
+            Assert.False(gauge.gameObject.activeSelf);
+            Assert.True(BrewingJob.Feed(new StringReader("hold leftArrow\nwait 3\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.Equal(new[] { "success HealPotion" }, events);
+        }
     }
 }
