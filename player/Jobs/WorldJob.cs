@@ -152,15 +152,13 @@ namespace TalviNex.Player
             var go = new GameObject(propID);
             go.SetActive(false);
             Rows.Set(go.AddComponent<PropObject>(), "PropId", propID);
-            var port = go.AddComponent<GridBuildingFishPortProp>();
             IndexedSpriteSelector Layer(string name) { var layer = UIJobs.Child(go, name); layer.AddComponent<SpriteRenderer>(); return layer.AddComponent<IndexedSpriteSelector>(); }
             var water = Layer("Background");
             var reeds = Layer("Foreground");
             var fish = UIJobs.Child(go, "Fish").AddComponent<SpriteRenderer>();
-            var fields = new object[] { "_backgroundIndexedSpriteSelector", water, "_foregroundIndexedSpriteSelector", reeds, "_fishRenderer", fish, "_defaultFallbackFishSprite", Fallback,
-                "_greenForest_BackgroundIndexedSprites", GreenWater, "_greenForest_ForegroundIndexedSprites", GreenReeds,
-                "_rainbowForest_BackgroundIndexedSprites", RainbowWater, "_rainbowForest_ForegroundIndexedSprites", RainbowReeds };
-            for (int i = 0; i < fields.Length; i += 2) Rows.Set(port, (string)fields[i], fields[i + 1]);
+            UIJobs.Add<GridBuildingFishPortProp>(go, "_backgroundIndexedSpriteSelector", water, "_foregroundIndexedSpriteSelector", reeds, "_fishRenderer", fish,
+                "_defaultFallbackFishSprite", Fallback, "_greenForest_BackgroundIndexedSprites", GreenWater, "_greenForest_ForegroundIndexedSprites", GreenReeds,
+                "_rainbowForest_BackgroundIndexedSprites", RainbowWater, "_rainbowForest_ForegroundIndexedSprites", RainbowReeds);
             go.SetActive(true);
             PlayerLoopRunner.RunFrames(1);
             string Frames() => $"{water.GetComponent<SpriteRenderer>().sprite?.name} + {reeds.GetComponent<SpriteRenderer>().sprite?.name}";
