@@ -281,5 +281,35 @@ namespace TalviNex.Tests
             Assert.True(BrewingJob.Feed(new StringReader("hold leftArrow\nwait 3\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
             Assert.Equal(new[] { "success HealPotion" }, events);
         }
+    
+        [Fact]
+        public void AWhirlpoolTurnsTheLadleByItselfWhileItLastsWithTheWaterMirroredToItsWay()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            var ladle = Rows.Asset<LadleStirPhaseData>("Ladle", "TimeToSuccess", 10f, "ScoreDecreaseAmountPerSecond", 1f, "InterrupterCheckCycle", 0.1f, "InterrupterCooldown", 100f,
+                "Whirlpool_Duration", 1f,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f },
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, LadleStirPhaseData.DifficultyDependentData> {
+                    [BrewingDifficulty.Level1] = Rows.Make<LadleStirPhaseData.DifficultyDependentData>("Whirlpool_InterrupterWeight", 100f) });
+            Rows.Set(BrewingJob.Recipe, "BrewingSteps", new[] { BrewingJob.Recipe.BrewingSteps[0],
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", ladle, "GoalData", Rows.Make<LadleStirPhaseGoalData>("GoalDirection", LadleStirPhaseGoalData.LadleDirection.ClockWise, "StirCount", 1u)) });
+            var water = (SpriteRenderer)Setup.Get(BrewingJob.Pot, "_waterSpriteRenderer");
+            // A touch of stirring starts the phase (and the whirlpool); then the ladle is let go for four seconds.
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold leftArrow\nrelease leftArrow\n"), TextWriter.Null));
+            var turns = new List<(float direction, bool mirrored)>();
+            for (int frame = 0; frame < 240; frame++)
+            {
+                PlayerLoopRunner.RunFrames(1);
+                turns.Add((BrewingJob.Pot.Animator.GetFloat("LadleDirection"), water.flipX));
+            }
+            // This whirlpool turns the ladle the other way (counter-clockwise, the water mirrored) at half speed, then lets it rest.
+            Assert.Contains(turns, t => t.direction < -0.45f && t.mirrored);
+            Assert.DoesNotContain(turns, t => t.direction < -0.1f && !t.mirrored);
+            Assert.True(System.Math.Abs(turns[^1].direction) < 0.01f && !turns[^1].mirrored);
+            Rows.Set(ladle, "TimeToSuccess", 1f);
+            Assert.True(BrewingJob.Feed(new StringReader("hold leftArrow\nwait 3\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.Equal(new[] { "success HealPotion" }, events);
+        }
     }
 }
