@@ -25,6 +25,8 @@ namespace TalviNex.Player
             foreach (var device in UnityEngine.InputSystem.InputSystem.devices.ToArray())
                 if (device is UnityEngine.InputSystem.Keyboard || device is UnityEngine.InputSystem.Mouse) UnityEngine.InputSystem.InputSystem.ResetDevice(device);
                 else UnityEngine.InputSystem.InputSystem.RemoveDevice(device);
+            // No dialogue paused by a screen of an earlier run.
+            PixelCrushers.DialogueSystem.DialogueManager.Unpause();
             // The global variables' manager prefab, with no variables (a job fills the bundle it needs).
             Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
                 Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[0])));

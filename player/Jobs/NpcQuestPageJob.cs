@@ -87,6 +87,8 @@ namespace TalviNex.Player
             SequencerJobs.Play("OpenIndividualQuestUI(Anna)");
             PlayerLoopRunner.RunSeconds(1);
             output.WriteLine($"opened again: {Shown()}");
+            UIManager.GetRootUI("DefaultUI").Close();
+            PlayerLoopRunner.RunSeconds(1);
             return 0;
         }
     }
