@@ -72,7 +72,9 @@ namespace TalviNex.Player
             InventoryUtility.AddItem(inventory, Info(Wood, 5));
             InventoryUtility.PlayerCurrencyOwner.AddCurrency(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), 80);
             output.WriteLine($"can craft before registering: {CollectiblesCraftingSystemManager.CanCraft(Chair)}");
-            output.WriteLine($"register: {CollectiblesCraftingSystemManager.TryRegisterRecipe(Info(ChairRecipe, 1))}, again: {CollectiblesCraftingSystemManager.TryRegisterRecipe(Info(ChairRecipe, 1))}; {Held()}");
+            // The recipe item used from the bag (its item action registers the recipe it carries).
+            new RegisterCollectiblesCraftingRecipeAction().InvokeAction(Info(ChairRecipe, 1), null);
+            output.WriteLine($"register: {CollectiblesCraftingSystemManager.IsRegistered(Chair)}, again: {CollectiblesCraftingSystemManager.TryRegisterRecipe(Info(ChairRecipe, 1))}; {Held()}");
             output.WriteLine($"Lua GetRegisteredGridBuildingPropCraftingRecipeCount() = {Lua.Run("return GetRegisteredGridBuildingPropCraftingRecipeCount()").AsInt}");
             output.WriteLine($"craft: {CollectiblesCraftingSystemManager.TryCraft(Recipe, out var crafted)} ({crafted?.Item?.name}); {Held()}");
             CollectiblesCraftingSystemManager.TryGetCraftCount(Chair, out var count);

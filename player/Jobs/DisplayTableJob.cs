@@ -1,7 +1,7 @@
 // Job 27 (068 part): display tables. A gallery table that shows paintings and dolls opens on the inventory page under its
 // title, with plants refused; each item placed puts a copy of its display prefab on the slot it lies in, taking one out
 // clears that slot; the item filter runs the events of the category placed. The gallery keeper's line asks (Lua
-// OpenDisplayTableUI) for the table to open once the conversation has ended.
+// OpenDisplayTableUI) for the table to open once the player has read on to the conversation's end.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -58,9 +58,7 @@ namespace TalviNex.Player
             talk.dialogueEntries.Add(new DialogueEntry(68, 1, 0, 0, "Nice weather."));
             database.conversations.Add(talk);
             DialogueManager.AddDatabase(database);
-            var keeper = new GameObject("Dialogue System").AddComponent<DialogueSystemController>();
-            keeper.waitForContinue = false;
-            return keeper;
+            return new GameObject("Dialogue System").AddComponent<DialogueSystemController>();
         }
 
         public static string Shown(DisplayTable table) => string.Join(", ", table.transform.Find("Slots").Cast<Transform>()
@@ -99,12 +97,15 @@ namespace TalviNex.Player
             keeper.StartConversation("Gallery Keeper");
             PlayerLoopRunner.RunSeconds(1);
             output.WriteLine($"the keeper talking: conversation active {keeper.isConversationActive}, table open {StorageJob.Opened != null}");
-            PlayerLoopRunner.RunSeconds(2);
+            keeper.OnConversationContinueAll();
+            PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"the keeper done: conversation active {keeper.isConversationActive}, table open {(StorageJob.Opened as UI.NewInventory.Contents.BasicItemReceiverInventoryPageOptions)?.TableTitle.GetLocalizedString() ?? "no"}");
             StorageJob.Opened?.OnClose();
             StorageJob.Opened = null;
+            PlayerLoopRunner.RunSeconds(0.1f);
             keeper.StartConversation("Gallery Keeper", null, null, 1);
-            PlayerLoopRunner.RunSeconds(3);
+            keeper.OnConversationContinueAll();
+            PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"another conversation ended: table open {StorageJob.Opened != null}");
             DialogueManager.ResetDatabase();
             return 0;
