@@ -74,7 +74,7 @@ namespace TalviNex.Tests
         {
             var text = Run("placedstorage");
             Assert.Contains("level 3 set from Lua, 3 herbs put in: chest level 3, pages 4/2, holds Herb x3, saved as True\n", text);
-            Assert.Contains("enter, x: no chest; cursor 0,0 Holding, holding Chest Front; placed: none; floor default; inventory: Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1, Oak 0/1, Chest 1/1; told 'CannotPutInCatalog'\n", text);
+            Assert.Contains("enter, x: no chest; cursor 0,0 Holding, holding Chest Front; placed: none; floor default; inventory: Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1, Oak 0/1, Chest 1/1; told 'Empty it first.'\n", text);
             Assert.Contains("right, enter: chest level 3, pages 4/2, holds Herb x3, saved as True; cursor 1,0 Over", text);
             Assert.Contains("load: chest level 3, pages 4/2, holds Herb x3, saved as True; cursor 1,0 Over", text);
             Assert.Contains("enter, x: no chest; cursor 1,0 Normal, holding nothing; placed: none; floor default; inventory: Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1, Oak 0/1, Chest 0/1\n", text);

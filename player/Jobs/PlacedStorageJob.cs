@@ -35,6 +35,7 @@ namespace TalviNex.Player
             Herb = ItemDefinition.Create("Herb", ItemCategory.Create("Herbs"));
             InventorySystemManager.RegisterItemDefinition(Herb);
             new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry("GridBuilding", "CannotPutInCatalog", "Empty it first.");
         }
 
         public static string Chest()
@@ -65,6 +66,7 @@ namespace TalviNex.Player
             ItemStorageBoxCache.TryGetValue("Chest", out var box);
             InventoryUtility.RemoveItem(box.Inventory, new ItemInfo(Herb, 3));
             Do("enter", "x");
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.GetTable("GridBuilding").RemoveEntry("CannotPutInCatalog");
             return 0;
         }
     }
