@@ -28,6 +28,7 @@ namespace TalviNex.Tests
             var (loaded, _) = SaveJob.SaveAndLoad(TitleScene.Version);
             var saved = SaveJob.SavedTime;
             Assert.Equal((saved.Year, saved.Month, saved.Day, saved.Hour, saved.Minute), (loaded.Year, loaded.Month, loaded.Day, loaded.Hour, loaded.Minute));
+            Assert.Equal("$0001 True, $0002 42, $0003 Rain", SaveJob.Variables());
         }
 
         [Fact]
@@ -59,6 +60,7 @@ namespace TalviNex.Tests
                 "to Forest's ForestGate: Cat in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 5.00))",
                 "to (1, 1) in Village: Cat in Village at (1.00, 1.00, 0.00) (returned (1.00, 1.00, 0.00))",
                 "to Nowhere: Cat in Village at (1.00, 1.00, 0.00) (returned none)",
+                "Ellie to Forest's ForestGate: Ellie in Forest at (10.00, -2.00, 5.00)",
             }, lines);
         }
 
