@@ -73,11 +73,12 @@ namespace TalviNex.Tests
         public void APlacedStorageChestKeepsItsLevelAndContentsWhenMovedOrReloadedAndGoesBackToTheCatalogueOnlyEmpty()
         {
             var text = Run("placedstorage");
+            Assert.Contains("select Chest, enter: chest level 1, pages 2/0, holds nothing, saved as True; placed at 0,0, not held, catalogue chests 1/1\n", text);
             Assert.Contains("level 3 set from Lua, 3 herbs put in: chest level 3, pages 4/2, holds Herb x3, saved as True\n", text);
-            Assert.Contains("enter, x: no chest; cursor 0,0 Holding, holding Chest Front; placed: none; floor default; inventory: Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1, Oak 0/1, Chest 1/1; told 'Empty it first.'\n", text);
-            Assert.Contains("right, enter: chest level 3, pages 4/2, holds Herb x3, saved as True; cursor 1,0 Over", text);
-            Assert.Contains("load: chest level 3, pages 4/2, holds Herb x3, saved as True; cursor 1,0 Over", text);
-            Assert.Contains("enter, x: no chest; cursor 1,0 Normal, holding nothing; placed: none; floor default; inventory: Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1, Oak 0/1, Chest 0/1\n", text);
+            Assert.Contains("enter, x: no chest; not placed, held, catalogue chests 1/1; told 'Empty it first.'\n", text);
+            Assert.Contains("right, enter: chest level 3, pages 4/2, holds Herb x3, saved as True; placed at 1,0, not held, catalogue chests 1/1\n", text);
+            Assert.Contains("load: chest level 3, pages 4/2, holds Herb x3, saved as True; placed at 1,0, not held, catalogue chests 1/1\n", text);
+            Assert.Contains("enter, x: no chest; not placed, not held, catalogue chests 0/1\n", text);
         }
 
         [Fact]
@@ -129,6 +130,51 @@ namespace TalviNex.Tests
             Assert.False(equipment.TryUnequip(InventoryUtility.EQUIPMENT_SLOT_NAME_BAIT, bag.MainItemCollection));
             Assert.Equal(3, InventoryUtility.GetItemCount(null, EquipJob.Worm));
             Assert.Equal(1, InventoryUtility.GetBaitEquipmentInfo().Amount);
+        }
+
+        [Fact]
+        public void AStorageFillsItsFirstPageThenTheNextAndRefusesWhatItsLevelHasNoSlotFor()
+        {
+            StorageJob.Setup();
+            var box = StorageJob.Box("Shed");
+            box.SetUnlockLevel(4);
+            var added = Enumerable.Range(0, 33).Select(i =>
+            {
+                var definition = ItemDefinition.Create("Keepsake" + i, StorageJob.Stone.Category);
+                InventorySystemManager.RegisterItemDefinition(definition);
+                return InventoryUtility.AddItem(box.Inventory, new ItemInfo(InventorySystemManager.CreateItem(definition), 1));
+            }).ToList();
+            Assert.Equal("24/8/0", StorageJob.Pages(box));
+            Assert.Equal(new[] { 24, 8 }, box.Inventory.ItemCollectionsReadOnly.Take(2).Select(c => c.GetAllItemStacks().Count(s => s.Item != null)));
+            Assert.Equal(32, added.Take(32).Sum());
+            Assert.Equal(0, added[32]);
+        }
+
+        [Fact]
+        public void AChestPoppingItsItemInARandomDirectionIsStoppedByTheWallsAroundIt()
+        {
+            var dropper = DropperJob.Setup();
+            var chest = new GameObject("WalledChest");
+            chest.SetActive(false);
+            chest.transform.position = new Vector3(20, 0, 1);
+            var pop = UIJobs.Add<ItemPopupAnimation>(chest, "_playerTowards", false);
+            var chestDropper = UIJobs.Add<ItemDropper>(chest, "_dropItemDefinition", ItemsJob.Gem, "dropAnimation", pop,
+                "_dropItemPrefab", Resources.Load<DropItem>("ItemObjectPrefabs/DropObject"), "_onDropComplete", new UnityEngine.Events.UnityEvent());
+            chest.SetActive(true);
+            foreach (var (at, size) in new[] { (new Vector3(21.1f, 0, 1), new Vector2(0.2f, 2.4f)), (new Vector3(18.9f, 0, 1), new Vector2(0.2f, 2.4f)),
+                (new Vector3(20, 1.1f, 1), new Vector2(2.4f, 0.2f)), (new Vector3(20, -1.1f, 1), new Vector2(2.4f, 0.2f)) })
+            {
+                var wall = new GameObject("Wall") { layer = 9 }.AddComponent<BoxCollider2D>();
+                wall.transform.position = at;
+                wall.size = size;
+            }
+            PlayerLoopRunner.RunFrames(1);
+            Random.InitState(5);
+            chestDropper.Drop(3);
+            PlayerLoopRunner.RunSeconds(1.5f);
+            var gems = Object.FindObjectsOfType<DropItem>().Where(d => d.gameObject.activeInHierarchy && d.Item.ItemDefinition == ItemsJob.Gem).ToList();
+            Assert.Equal(3, gems.Count);
+            Assert.All(gems, g => Assert.True(Mathf.Abs(g.transform.position.x - 20) < 1f && Mathf.Abs(g.transform.position.y) < 1.2f, $"{g.transform.position}"));
         }
 
         static bool Available(ItemDefinition d) =>

@@ -4,6 +4,7 @@
 // furniture catalogue, an empty one can.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
@@ -46,6 +47,16 @@ namespace TalviNex.Player
                 $"holds {(StorageJob.Contents(box).Length > 0 ? StorageJob.Contents(box) : "nothing")}, saved as {box.GetComponent<ItemStorageBoxSaver>().FullKey == prop.InstanceID + ItemStorageBoxSaver.SAVE_KEY_POSTFIX}";
         }
 
+        // Where the chest stands or that the cursor holds it, and the catalogue's chests (in use / owned).
+        static string Room()
+        {
+            var placed = GridBuildingJob.Space.PropTilemaps.SelectMany(t => t.cellBounds.allPositionsWithin.Select(p => t.GetTile<PropTile>(p)))
+                .Where(p => p != null && p.PropID == "Chest").Select(p => $"{p.Position.x},{p.Position.y}").ToList();
+            var held = GridBuildingJob.Cursor.HoldingPropData.PropData?.ID == "Chest";
+            var chests = GridBuildingJob.Inventory.ItemCollection.FirstOrDefault(i => i.GridBuildingAsset.ID == "Chest");
+            return $"{(placed.Count > 0 ? "placed at " + string.Join(" ", placed) : "not placed")}, {(held ? "held" : "not held")}, catalogue chests {(chests == null ? "none" : $"{chests.AmountOfUses}/{chests.TotalAmount}")}";
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -53,7 +64,7 @@ namespace TalviNex.Player
             {
                 foreach (var line in lines) GridBuildingJob.Do(line);
                 var told = DeliveryPageJob.NotificationsLine();
-                output.WriteLine($"{string.Join(", ", lines)}: {Chest()}; {GridBuildingJob.State()}{(told == "none" ? "" : $"; told '{told}'")}");
+                output.WriteLine($"{string.Join(", ", lines)}: {Chest()}; {Room()}{(told == "none" ? "" : $"; told '{told}'")}");
             }
             Do("select Chest", "enter");
             StorageJob.Lua("SetStorageLevel(\"Chest\", 3)");

@@ -53,8 +53,8 @@ namespace TalviNex.Player
             new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
         }
 
-        // A box as its prefab holds it: the box, its inventory (the first page a fixed-size collection) and its saver;
-        // 8 slots a level, 24 a page, levels 1 to 9 unless fields say otherwise.
+        // A box as its prefab holds it: the box, its inventory (the first page a fixed-size collection, one stack a slot up
+        // to the item's stack size) and its saver; 8 slots a level, 24 a page, levels 1 to 9 unless fields say otherwise.
         public static ItemStorageBox Box(string id, params object[] fields)
         {
             var go = new GameObject(id);
@@ -64,6 +64,7 @@ namespace TalviNex.Player
                 "_blacklistItemDefinitions", new ItemDefinition[0], "_whitelistItemDefinitions", new ItemDefinition[0],
                 "_onOpen", new UnityEvent(), "_onPutIn", new UnityEvent(), "_onPutOut", new UnityEvent(), "_onClose", new UnityEvent());
             for (int i = 0; i < fields.Length; i += 2) Rows.Set(box, (string)fields[i], fields[i + 1]);
+            go.GetComponent<Inventory>().AddRestriction(new FixedSizeItemCollectionStackSizeRestriction());
             go.AddComponent<ItemStorageBoxSaver>();
             go.SetActive(true);
             PlayerLoopRunner.RunFrames(1);
