@@ -51,6 +51,14 @@ namespace Opsive.UltimateInventorySystem.Core.InventoryCollections
             return base.AddInternal(originalItemInfo, itemInfo, stack, notifyAdd);
         }
 
+        // With no slot holding the item and none empty, nothing more fits (a restriction may narrow it further).
+        public override ItemInfo? CanAddItem(ItemInfo itemInfo)
+        {
+            var result = base.CanAddItem(itemInfo);
+            if (result is { } r && r.ItemStack == null && !m_ItemStacks.Exists(s => s.Item == null || s.Amount <= 0 || Matches(s.Item, r.Item))) return null;
+            return result;
+        }
+
         public ItemInfo AddItem(ItemInfo itemInfo, int index)
         {
             if (index < 0 || index >= m_ItemStacks.Count) return new ItemInfo(itemInfo.Item, 0, this);
