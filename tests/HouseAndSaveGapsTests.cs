@@ -84,6 +84,49 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheHudsQuickSlotShowsTheSelectedItemItsCountFromTwoAndATurnThatCannotChangeIt()
+        {
+            var lines = QuickSlotHudJob.Run(QuickSlotHudJob.Example);
+            Assert.Equal("start: slot icon shown, name 'Heal Potion', count 5", lines[0]);
+            Assert.Equal("next: slot icon shown, name 'Speed Potion', count hidden; changed", lines[1]);
+            Assert.Equal("remove JumpPotion 2: slot icon shown, name 'Heal Potion', count 5", lines[5]);
+            Assert.Equal("next: slot icon shown, name 'Heal Potion', count 5; could not change", lines[6]);
+        }
+
+        [Fact]
+        public void TheMoveGuideFollowsTheDeviceKindAKeyboardOverrideWinsOnTheKeyboardOnlyAndAScreensControllerShowsItsGroupWhileEnabled()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("keyguides", new string[0], new StringReader(""), output));
+            var lines = output.ToString().Split('\n').Where(l => !l.StartsWith("[")).ToList();
+            Assert.StartsWith("start: move wasd,", lines[0]);
+            Assert.StartsWith("<Gamepad>/buttonSouth: move stick,", lines[1]);
+            Assert.StartsWith("space: move arrows,", Line(lines, "space", 1));
+            Assert.StartsWith("<Gamepad>/buttonSouth: move stick,", Line(lines, "<Gamepad>/buttonSouth", 2));
+            Assert.Equal(new[] { "Menu", "Popup", "Menu", "" }, new[] { "open Menu", "open Popup", "close Popup", "close Menu" }.Select(l => Line(lines, l).Split("shown: ")[1].Trim()));
+        }
+
+        [Fact]
+        public void AOneShotSearcherWaitsForATargetInteractsWithItOnceAndStops()
+        {
+            var lines = RunJob("interaction").ToList();
+            Assert.Equal("once: talk nothing, hand nothing;", Line(lines, "once").Trim());
+            Assert.Equal("goto 1.5 0: talk nothing, hand Chest; Chest targeted by Hand; Chest: interaction by Hand (Hand)", Line(lines, "goto 1.5 0").Trim());
+            Assert.Equal("goto -3 0: talk nothing, hand Chest;", Line(lines, "goto -3 0", 1).Trim());
+        }
+
+        [Fact]
+        public void TheQuestHudShowsOneBlockPerTrackedQuestAndTheSortKeyCyclesDateAndCategoryOrders()
+        {
+            var lines = RunJob("questhud").Where(l => !l.StartsWith("[")).ToList();
+            Assert.EndsWith("HUD: Moss(Side) Fish(Main) Bread(Side)", Line(lines, "accept Stars"));
+            Assert.EndsWith("HUD: Tea(Side) Stars(Main) Moss(Side)", Line(lines, "track Fish"));
+            Assert.Equal(new[] { "Moss(Side) Stars(Main) Tea(Side); toast 'Oldest first'", "Stars(Main) Moss(Side) Tea(Side); toast 'Main quests first'",
+                "Moss(Side) Tea(Side) Stars(Main); toast 'Side quests first'", "Tea(Side) Stars(Main) Moss(Side); toast 'Newest first'" },
+                Enumerable.Range(0, 4).Select(i => Line(lines, "sort", i).Split("HUD: ")[1].Trim()));
+        }
+
+        [Fact]
         public void ACommonKeyAsksBeforeTakingAFieldKeyAndAFieldKeyMayTakeNeitherACommonNorAReadOnlyKey()
         {
             var lines = RebindJob.Conflicts();

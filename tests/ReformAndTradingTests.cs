@@ -23,6 +23,8 @@ namespace TalviNex.Tests
             Assert.Contains("with 1 dye, right at the end, left: Recolour: picker [source (owned), >red, blue]; result Red chair | Forest | 1 | 2; Dye 2 of 1", text);
             Assert.Contains("with 1 dye, submit red: notice 'Not enough dye'; page open True; events [bag offers Chair]; bag Chair x1, Dye x1", text);
             Assert.Contains("with 3 dye, submit red: notice 'none'; page open False; events [bag offers Chair, colour effect]; bag RedChair x1, Dye x1", text);
+            Assert.Contains("broom page on bag offers OakBroom: Broom type: picker [>'Oak broom handles Balanced' icon (owned), 'Swift broom handles Speedy' icon, 'Sturdy broom handles Durable' icon]; result Oak broom; Dye 0 of 3", text);
+            Assert.Contains("submit: page open False; events [bag offers OakBroom, broom effect]; bag SwiftBroom x1, Dye x2", text);
         }
 
         [Fact]
@@ -59,9 +61,9 @@ namespace TalviNex.Tests
         public void TradingCatalogueListsTheAvailableOffersAndHandsThePickOrTheCloseToItsCaller()
         {
             var text = string.Join("\n", TradingCatalogJob.Run());
-            Assert.Contains("opened: open True, paused True, HUD shown False; bag 0; info 'Amulet'; phrase 'Anything catch your eye?'; events []", text);
+            Assert.Contains("opened: open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []", text);
             Assert.Contains("tap: open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events [picked Ring]", text);
-            Assert.Contains("crown allowed, opened, right x3: [Amulet, Crown, Ring, Ring]", text);
+            Assert.Contains("crown allowed, opened, right x3: [Brooch, Crown, Ring, Ring]", text);
             Assert.Contains("cancel: open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events [closed]", text);
         }
     }

@@ -127,6 +127,7 @@ namespace TalviNex.Player
             ["interaction"] = InteractionJob.Run,
             ["holding"] = HoldingJob.Run,
             ["hud"] = HudJob.Run,
+            ["quickslothud"] = QuickSlotHudJob.Run,
             ["hudtasks"] = HudTasksJob.Run,
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
@@ -245,6 +246,7 @@ namespace TalviNex.Player
             ["pickitem"] = PickItemJob.Run,
             ["trade"] = TradeJob.Run,
             ["manufactureui"] = ManufactureUIJob.Run,
+            ["minimappage"] = MiniMapPageJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

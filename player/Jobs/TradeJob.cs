@@ -34,6 +34,9 @@ namespace TalviNex.Player
             InventoryPageJob.Pebble.Category.AddParent(valuable);
             Amulet = ItemDefinition.Create("Amulet", InventoryPageJob.Pebble.Category);
             InventorySystemManager.RegisterItemDefinition(Amulet);
+            // The popup shows the amulet's name and description (string tables outlive a boot: named here).
+            foreach (var (key, text) in new[] { ("Amulet_Name", "Amulet"), ("Amulet_Description", "A charm against bad weather") })
+                UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry(TalviNex.Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, key, text);
             foreach (var d in new[] { InventoryPageJob.Pebble, InventoryPageJob.Herb, Amulet }) d.SetAttribute(new Attribute<string>("IntrinsicValueKey", d.name));
             var rules = new[] {
                 Rows.Make<Rule>("<ScoreFormula>k__BackingField", ItemTradingScoreFormula.Type.NormalIngredients, "<ItemCategories>k__BackingField", new ItemCategory[0],
@@ -55,7 +58,14 @@ namespace TalviNex.Player
             dialogue.SetActive(true);
         }
 
-        static string Offer()
+        public static void Open()
+        {
+            Command = new GameObject("Sequencer").AddComponent<Sequencer>();
+            Command.PlaySequence("StartItemTrading(Mira, Amulet)");
+            InventoryPageJob.Open(null, false);
+        }
+
+        public static string Offer()
         {
             var manager = InventoryPageJob.Page.transform.Find("Bridges");
             var gauge = manager.GetComponentInChildren<GaugeUIView>(true);
@@ -68,9 +78,7 @@ namespace TalviNex.Player
         {
             Setup();
             var lines = new List<string>();
-            Command = new GameObject("Sequencer").AddComponent<Sequencer>();
-            Command.PlaySequence("StartItemTrading(Mira, Amulet)");
-            InventoryPageJob.Open(null, false);
+            Open();
             lines.Add($"opened: {Dialogue()}; {Offer()}; bag {InventoryPageJob.Bag()}");
             InventoryPageJob.Press("enter");
             lines.Add($"tap on the pebbles: {InventoryPageJob.Menu()}");
