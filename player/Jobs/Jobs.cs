@@ -131,6 +131,7 @@ namespace TalviNex.Player
             ["hudtasks"] = HudTasksJob.Run,
             ["keyguides"] = KeyGuidesJob.Run,
             ["inputrouting"] = InputRoutingJob.Run,
+            ["inputcontrollers"] = InputControllersJob.Run,
             ["inputtasks"] = InputTasksJob.Run,
             ["legacyholding"] = LegacyHoldingJob.Run,
             ["itemhold"] = ItemHoldJob.Run,

@@ -1,0 +1,101 @@
+// Job 19 (063, 065): the per-screen input controllers that the inputrouting job does not run. The vehicle input controller
+// mounts the equipped broomstick with the ride key only while the HUD's submit prompt shows, reports the start of the
+// movement input once, and gets off with the get-off key only when the broom is slow enough; none of it while input is
+// paused. (The manufacture input controller's start and cancel keys run in the manufactureui job.)
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.AttributeSystem;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
+using TalviNex.Input;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+
+namespace TalviNex.Player
+{
+    public static class InputControllersJob
+    {
+        public static VehicleDriver Driver;
+        public static int MovementStarts;
+        static readonly PauseResumeExecuteInfo Pauser = new PauseResumeExecuteInfo("InputControllersJob");
+
+        // The broomstick set-up of the maprepair job, an equipped broom, the player's input controller (its movement
+        // amount steers the broom) and the vehicle input controller with the ride (b), get-off (g) and WASD movement keys.
+        public static void VehicleSetup()
+        {
+            MapRepairJob.Setup();
+            CameraJob.Rig();
+            var actions = GameInputManager.PlayerInput.actions;
+            actions.FindActionMap("Playing").AddAction("Ride Broomstick", InputActionType.Button, "<Keyboard>/b");
+            var riding = actions.FindActionMap("Playing.Broomstick");
+            riding.AddAction("Get Off Broomstick", InputActionType.Button, "<Keyboard>/g");
+            riding.AddAction("Movement", InputActionType.Value).AddCompositeBinding("2DVector")
+                .With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s").With("Left", "<Keyboard>/a").With("Right", "<Keyboard>/d");
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            var bag = InventoryUtility.PlayerInventory;
+            var player = bag.gameObject;
+            player.AddComponent<PlayerInputController>();
+            player.AddComponent<Animator>();
+            InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.Factory.CreateItem(EquipJob.Broom, new AttributeBase[] { new Attribute<float>("Durability", 10f) }), 1));
+            MapRepairJob.Equipment.TryEquip(bag.MainItemCollection.GetAllItemStacks().First(s => s.Item != null && s.Item.ItemDefinition == EquipJob.Broom).ItemInfo);
+            Driver = player.GetComponent<VehicleDriver>();
+            // The broom's effects and wind animator, which the maprepair job's broom leaves empty.
+            var visual = Driver.VehicleController.GetComponent<BroomstickVisual>();
+            TalviNex.Player.Setup.Fill(visual, 1);
+            visual.MountFxPrefab = TalviNex.Player.Setup.Prefab("FX/BroomMount", go => { });
+            // The broom's speeds (faster than the broomstick job's, so that it can fly too fast to get off).
+            var profile = TalviNex.Player.Setup.Get(Driver.VehicleController.Vehicle, "_customStatProfile");
+            foreach (var (field, value) in new[] { ("MoveSpeed", 6f), ("BoostSpeed", 10f), ("DepartureAccelTime", 0.2f), ("BrakeDrag", 5f), ("Drag", 1.5f) })
+                Rows.Set(profile, field, value);
+            MovementStarts = 0;
+            var start = new UnityEvent();
+            start.AddListener(() => MovementStarts++);
+            UIJobs.Add<VehicleInputController>(new GameObject("VehicleInput"), "_driver", Driver, "_onMovementStart", start);
+            PlayerLoopRunner.RunFrames(1);
+        }
+
+        public static string Vehicle() => $"mounted {Driver.IsMounted}, map {GameInputManager.PlayerInput.currentActionMap.name}, " +
+            $"speed {Driver.VehicleController.Velocity.magnitude:0.0}, movement starts {MovementStarts}";
+
+        public static List<string> RunVehicle()
+        {
+            VehicleSetup();
+            var lines = new List<string>();
+            void Step(string what) => lines.Add($"{what}: {Vehicle()}");
+            HUDVisibilityController.Hide(HUDType.Submit);
+            RepairJob.Press("b");
+            Step("ride key, submit prompt hidden");
+            HUDVisibilityController.Show(HUDType.Submit);
+            PauseController.Pause(PauseType.Input, Pauser);
+            RepairJob.Press("b");
+            Step("ride key, input paused");
+            PauseController.Resume(PauseType.Input, Pauser);
+            RepairJob.Press("b");
+            Step("ride key");
+            InputSystem.PressKey("d");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            InputSystem.PressKey("w");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            Step("hold d, then w as well, 1 s");
+            RepairJob.Press("g");
+            Step("get-off key while flying");
+            InputSystem.ReleaseKey("d");
+            InputSystem.ReleaseKey("w");
+            // The stand-in runs no physics, so drag never slows the broom: it is stopped by its own Stop.
+            Driver.VehicleController.Vehicle.Stop();
+            PlayerLoopRunner.RunFrames(1);
+            Step("let go, the broom stopped");
+            RepairJob.Press("g");
+            Step("get-off key");
+            return lines;
+        }
+
+        public static int Run(string[] args, TextReader input, TextWriter output)
+        {
+            foreach (var line in RunVehicle()) output.WriteLine(line);
+            return 0;
+        }
+    }
+}
