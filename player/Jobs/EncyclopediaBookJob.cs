@@ -28,6 +28,14 @@ namespace TalviNex.Player
             UIJobs.InputMaps("Gameplay", "UI.Encyclopedia");
             var root = Player.Setup.Obj("Encyclopedia", null);
             root.SetActive(false);
+            Book = Build(root);
+            root.SetActive(true);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        /// <summary>The book's objects under <paramref name="root"/> (a scene object, or a prefab of the default UI).</summary>
+        public static EncyclopediaUI Build(GameObject root)
+        {
             var tabs = Player.Setup.Obj("Tabs", root.transform);
             var categories = new[] { Encyclopedia.DataType.Creature, Encyclopedia.DataType.Consumable, Encyclopedia.DataType.Potion }
                 .Select(t => UIJobs.Add<EncyclopediaCategoryView>(Player.Setup.Obj(t.ToString(), tabs.transform), "_categoryType", t)).ToList();
@@ -45,13 +53,12 @@ namespace TalviNex.Player
             var pages = Player.Setup.Obj("Pages", root.transform);
             var list = UIJobs.Add<EncyclopediaListView>(pages, "_pageViewPool", pool, "_listViewElementParent", pages.transform);
             Player.Setup.Fill(list, 1);
-            // $0001 unlocks the rainbow forest (and the star sea cave) and the book itself.
-            Book = UIJobs.Add<EncyclopediaUI>(root, "_categories", categories, "_listView", list, "_categoryNavigationConfigure", navigation,
-                "_rainbowForestUnlockID", 1, "_starSeaCaveUnlockID", 1, "_featureUnlockGlobalVariableID", 1);
-            Player.Setup.Fill(Book, 2);
-            root.AddComponent<SequentialActionPlayer>();
-            root.SetActive(true);
-            PlayerLoopRunner.RunFrames(2);
+            // $0001 unlocks the rainbow forest (and the star sea cave) and the book itself; the book's action player is the
+            // one its pages queue their animations on.
+            var book = UIJobs.Add<EncyclopediaUI>(root, "_categories", categories, "_listView", list, "_categoryNavigationConfigure", navigation,
+                "_rainbowForestUnlockID", 1, "_starSeaCaveUnlockID", 1, "_featureUnlockGlobalVariableID", 1, "<ActionPlayer>k__BackingField", root.AddComponent<SequentialActionPlayer>());
+            Player.Setup.Fill(book, 2);
+            return book;
         }
 
         static string Shown() => $"category {Book.CurrentCategoryIndex} page {Book.CurrentPageIndex}: " +
@@ -66,7 +73,8 @@ namespace TalviNex.Player
             Encyclopedia.UnlockOrCountUp("Bat");
             PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
             ((IUIController)Book).Open(null);
-            PlayerLoopRunner.RunFrames(2);
+            // The newly unlocked pages' animations play out first (a move while they play only skips them).
+            PlayerLoopRunner.RunSeconds(5);
             output.WriteLine($"opened: {Shown()}, tabs [{string.Join(", ", Book.GetComponentsInChildren<EncyclopediaCategoryView>().Select(c => c.CategoryType))}]");
             Move(MoveDirection.Right);
             PlayerLoopRunner.RunFrames(2);
@@ -75,7 +83,7 @@ namespace TalviNex.Player
             GlobalVariable.Set(1, true);
             ((IUIController)Book).Open(null);
             Move(MoveDirection.Right);
-            PlayerLoopRunner.RunSeconds(2);
+            PlayerLoopRunner.RunSeconds(5);
             output.WriteLine($"rainbow forest unlocked, reopened, right: {Shown()}");
             Move(MoveDirection.Down);
             PlayerLoopRunner.RunFrames(2);

@@ -37,6 +37,7 @@ namespace TalviNex
         private bool _hasCurrent;
         private bool _currentDone;
         private bool _skipRequested;
+        private bool _finished;
         private int _sequence;
 
         public event Action OnComplete;
@@ -62,7 +63,11 @@ namespace TalviNex
                 return;
             }
 
-            _playing = StartCoroutine(PlayQueue());
+            _finished = false;
+            var playing = StartCoroutine(PlayQueue());
+            // The first step runs at once: a queue that ends there is not left marked as playing.
+            if (!_finished)
+                _playing = playing;
         }
 
         /// <summary>
@@ -124,6 +129,7 @@ namespace TalviNex
             }
 
             _playing = null;
+            _finished = true;
             _skipRequested = false;
             OnComplete?.Invoke();
         }
