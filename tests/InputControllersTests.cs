@@ -21,5 +21,20 @@ namespace TalviNex.Tests
             Assert.StartsWith("get-off key while flying: mounted True", lines[4]);
             Assert.Equal("get-off key: mounted False, map Playing, speed 0.0, movement starts 1", lines[6]);
         }
+
+        [Fact]
+        public void EncyclopediaInputSkipsThePlayingAnimationBeforeTogglingAndOpensTheRemotePageOnlyWhileBound()
+        {
+            Assert.Equal(new[]
+            {
+                "t, book closed: book closed, animation done, toggles 0, remote page closed",
+                "slime unlocked, book opened: book open, animation playing, toggles 0, remote page closed",
+                "t: book open, animation done, toggles 0, remote page closed",
+                "t: book open, animation done, toggles 1, remote page closed",
+                "r: book open, animation done, toggles 1, remote page open",
+                "book closed, t: book closed, animation done, toggles 1, remote page closed",
+                "reopened (nothing new to animate), t: book open, animation done, toggles 2, remote page closed",
+            }, InputControllersJob.RunEncyclopedia());
+        }
     }
 }

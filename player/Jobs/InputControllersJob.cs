@@ -1,7 +1,8 @@
 // Job 19 (063, 065): the per-screen input controllers that the inputrouting job does not run. The vehicle input controller
 // mounts the equipped broomstick with the ride key only while the HUD's submit prompt shows, reports the start of the
 // movement input once, and gets off with the get-off key only when the broom is slow enough; none of it while input is
-// paused. (The manufacture input controller's start and cancel keys run in the manufactureui job.)
+// paused. The encyclopedia input controller, bound while the book is open, toggles the recipe output with t unless the
+// press only skips the book's playing animation, and opens the remote page with r where the category has one. (The manufacture input controller's start and cancel keys run in the manufactureui job.)
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -92,9 +93,81 @@ namespace TalviNex.Player
             return lines;
         }
 
+        public static EncyclopediaUI Book;
+        public static int Toggles;
+        static readonly System.Action CountToggle = () => Toggles++;
+
+        // The encyclopedia book job's book as a page of the default UI (opened by id), its input map with the toggle (t)
+        // and remote page (r) keys, and the encyclopedia input controller bound while the book is open (the scene's
+        // listeners on the book's open and close events).
+        public static void EncyclopediaSetup()
+        {
+            EncyclopediaBookJob.Setup();
+            Object.DestroyImmediate(EncyclopediaBookJob.Book.gameObject);
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            asset.AddActionMap("Playing");
+            var map = asset.AddActionMap("UI.Encyclopedia");
+            map.AddAction("ToggleRecipeOutput", InputActionType.Button, "<Keyboard>/t");
+            map.AddAction("Open RemotePage", InputActionType.Button, "<Keyboard>/r");
+            asset.AddActionMap("UI.EncyclopediaRemotePage");
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            var page = TalviNex.Player.Setup.Prefab("UI/EncyclopediaBook", go => EncyclopediaBookJob.Build(go));
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "Encyclopedia", "Prefab", page) });
+            root.SetActive(true);
+            Book = UIManager.GetRootUI("DefaultUI").GetUIController<EncyclopediaUI>();
+            var controller = new GameObject("EncyclopediaInput").AddComponent<EncyclopediaInputController>();
+            Book.OnOpen += controller.BindInputAction;
+            Book.OnClose += controller.UnbindInputAction;
+            Toggles = 0;
+            Opsive.Shared.Events.EventHandler.UnregisterEvent("EncyclopediaToggleRecipeOutput", CountToggle);
+            Opsive.Shared.Events.EventHandler.RegisterEvent("EncyclopediaToggleRecipeOutput", CountToggle);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        static string RemotePage() => Book.GetComponentInChildren<TalviNex.UI.Encyclopedia.Views.RemotePage_PageUIView>(true).IsOpened ? "open" : "closed";
+
+        public static string Encyclopedia() => $"book {(Book.IsOpened ? "open" : "closed")}, animation {(Book.ActionPlayer.IsPlaying ? "playing" : "done")}, " +
+            $"toggles {Toggles}, remote page {RemotePage()}";
+
+        public static List<string> RunEncyclopedia()
+        {
+            EncyclopediaSetup();
+            var lines = new List<string>();
+            void Step(string what) => lines.Add($"{what}: {Encyclopedia()}");
+            RepairJob.Press("t");
+            Step("t, book closed");
+            TalviNex.Encyclopedia.UnlockOrCountUp("Slime");
+            UIManager.GetRootUI("DefaultUI").Open("Encyclopedia");
+            GameInputManager.SwitchCurrentActionMapWithBinding("UI.Encyclopedia");
+            PlayerLoopRunner.RunFrames(2);
+            Step("slime unlocked, book opened");
+            RepairJob.Press("t");
+            Step("t");
+            RepairJob.Press("t");
+            Step("t");
+            RepairJob.Press("r");
+            PlayerLoopRunner.RunSeconds(1);
+            Step("r");
+            UIManager.GetRootUI("DefaultUI").Close();
+            GameInputManager.SwitchCurrentActionMapWithBinding("UI.Encyclopedia");
+            RepairJob.Press("t");
+            Step("book closed, t");
+            UIManager.GetRootUI("DefaultUI").Open("Encyclopedia");
+            PlayerLoopRunner.RunFrames(2);
+            RepairJob.Press("t");
+            Step("reopened (nothing new to animate), t");
+            UIManager.GetRootUI("DefaultUI").Close();
+            Opsive.Shared.Events.EventHandler.UnregisterEvent("EncyclopediaToggleRecipeOutput", CountToggle);
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             foreach (var line in RunVehicle()) output.WriteLine(line);
+            foreach (var line in RunEncyclopedia()) output.WriteLine(line);
             return 0;
         }
     }
