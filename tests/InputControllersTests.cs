@@ -36,5 +36,15 @@ namespace TalviNex.Tests
                 "reopened (nothing new to animate), t: book open, animation done, toggles 2, remote page closed",
             }, InputControllersJob.RunEncyclopedia());
         }
+
+        [Fact]
+        public void NpcInteractionMarkerIsHeldForTheScheduleAndReadByTheCondition()
+        {
+            Assert.Equal(new[]
+            {
+                "schedule started: baker interacting True, condition True, events [start with Mira]",
+                "31 s (game minutes) later: baker interacting False, condition False, events [finish]",
+            }, InputControllersJob.RunMarker());
+        }
     }
 }

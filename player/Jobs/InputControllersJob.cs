@@ -2,7 +2,9 @@
 // mounts the equipped broomstick with the ride key only while the HUD's submit prompt shows, reports the start of the
 // movement input once, and gets off with the get-off key only when the broom is slow enough; none of it while input is
 // paused. The encyclopedia input controller, bound while the book is open, toggles the recipe output with t unless the
-// press only skips the book's playing animation, and opens the remote page with r where the category has one. (The manufacture input controller's start and cancel keys run in the manufactureui job.)
+// press only skips the book's playing animation, and opens the remote page with r where the category has one. An NPC's
+// interaction marker (065) is taken by a villager's schedule action for its 30 game minutes, and the interacting-for-NPC
+// condition reads it. (The manufacture input controller's start and cancel keys run in the manufactureui job.)
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -164,8 +166,35 @@ namespace TalviNex.Player
             return lines;
         }
 
+        public static List<string> RunMarker()
+        {
+            Boot.Start(null, null);
+            var events = new List<string>();
+            var baker = new GameObject("Baker");
+            var marker = baker.AddComponent<NPCInteractionMarker>();
+            marker.OnStartInteract.AddListener(() => events.Add("start with " + marker.Interactor.name));
+            marker.OnFinishInteract.AddListener(() => events.Add("finish"));
+            var signal = ScriptableObject.CreateInstance<global::NodeCanvas.Framework.SignalDefinition>();
+            var villager = new GameObject("Mira");
+            var owner = Graphs.Start(villager, new object[] { "Baker", baker },
+                new TalviNex.NodeCanvas.ScheduleAction { GameObjectToInteract = Graphs.Var<GameObject>("Baker"), MinutesToGo = 30, ActionStartSignal = signal }, null);
+            var check = new IsInteractingForNPC { GameObjectToCheck = Graphs.Var<GameObject>("Baker") };
+            var lines = new List<string>();
+            void Step(string what)
+            {
+                lines.Add($"{what}: baker interacting {marker.IsInteracting}, condition {check.CheckOnce(villager.transform, owner.blackboard)}, events [{string.Join(", ", events)}]");
+                events.Clear();
+            }
+            PlayerLoopRunner.RunFrames(1);
+            Step("schedule started");
+            PlayerLoopRunner.RunSeconds(31);
+            Step("31 s (game minutes) later");
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            foreach (var line in RunMarker()) output.WriteLine(line);
             foreach (var line in RunVehicle()) output.WriteLine(line);
             foreach (var line in RunEncyclopedia()) output.WriteLine(line);
             return 0;
