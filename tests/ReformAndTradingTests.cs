@@ -21,10 +21,12 @@ namespace TalviNex.Tests
             Assert.Contains("with 1 dye, page on bag offers Chair: Recolour: picker [>source (owned), red, blue]; result Chair | Forest | 1 | 2; Dye 0 of 1", text);
             Assert.Contains("with 1 dye, submit the chair itself: notice 'It is already this colour'; bag Chair x1, Dye x1", text);
             Assert.Contains("with 1 dye, right at the end, left: Recolour: picker [source (owned), >red, blue]; result Red chair | Forest | 1 | 2; Dye 2 of 1", text);
-            Assert.Contains("with 1 dye, submit red: notice 'Not enough dye'; page open True; events [bag offers Chair]; bag Chair x1, Dye x1", text);
-            Assert.Contains("with 3 dye, submit red: notice 'none'; page open False; events [bag offers Chair, colour effect]; bag RedChair x1, Dye x1", text);
+            Assert.Contains("with 1 dye, submit red: notice 'Not enough dye'; page open True; workstation shown True, page submit enabled True", text);
+            Assert.Contains("with 1 dye, after the effect: page open True; workstation shown True, page submit enabled True; events [bag offers Chair]; bag Chair x1, Dye x1", text);
+            Assert.Contains("with 3 dye, submit red: notice 'none'; page open True; workstation shown False, page submit enabled False", text);
+            Assert.Contains("with 3 dye, after the effect: page open False; workstation shown True, page submit enabled False; events [bag offers Chair]; bag RedChair x1, Dye x1", text);
             Assert.Contains("broom page on bag offers OakBroom: Broom type: picker [>'Oak broom handles Balanced' icon (owned), 'Swift broom handles Speedy' icon, 'Sturdy broom handles Durable' icon]; result Oak broom; Dye 0 of 3", text);
-            Assert.Contains("submit: page open False; events [bag offers OakBroom, broom effect]; bag SwiftBroom x1, Dye x2", text);
+            Assert.Contains("submit: page open False; workstation shown True, page submit enabled False; events [bag offers OakBroom]; bag SwiftBroom x1, Dye x2", text);
         }
 
         [Fact]

@@ -5,9 +5,9 @@
 // reformable, for free. The reform page (138 ReformUISystemBridge on the NewDelivery page, opened by ReformSystem.OpenReformUI
 // once the chair is picked in the bag): the picker lists the source and its colours, the cursor shows each variant's name,
 // theme and size with its dye cost; submitting the current variant or without enough dye is refused with a notice, a
-// paid reform plays the colour effect, closes the page and leaves the reformed chair in the bag. An oak broom's page offers
+// paid reform plays the workshop's reform effect (the workstation hidden and the page's input blocked until it ends), closes the page and leaves the reformed chair in the bag. An oak broom's page offers
 // the broom types of its row (each with its description and the brooms' category icon), previews the picked broom and
-// reforms it with the broom effect.
+// reforms it with the workshop's type-change effect.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -153,7 +153,6 @@ namespace TalviNex.Player
             {
                 InventoryUtility.RemoveItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Chair, 1));
                 InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(OakBroom, 1));
-                ReformSystem.SetBroomStickReformingEffect(Effect("broom effect"));
             }
             if (dye > 0) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(Dye, dye));
 
@@ -183,10 +182,23 @@ namespace TalviNex.Player
             var template = Rows.Nested(typeof(RootUI), "UITemplate");
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(template, "Id", "NewDelivery", "Prefab", delivery), Rows.Make(template, "Id", "NewInventory", "Prefab", bag) });
             root.SetActive(true);
+            // The workshop's effect player gives the reform system its effects (023 CraftingEffectSequencePlayer): the
+            // workstation hides and the other input is blocked while "Reform" (or "ChangeType") and its "_End" play.
+            var accelerate = asset.FindActionMap("UI.NewDelivery").AddAction("Accelerate", InputActionType.Button, "<Keyboard>/space");
+            var station = new GameObject("Workstation");
+            station.SetActive(false);
+            Workstation = UIJobs.Child(station, "Interactable");
+            station.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { "Reform", "Reform_End", "ChangeType", "ChangeType_End" }
+                .Select(n => new AnimationClip { name = n, length = 0.5f }).ToArray() };
+            station.AddComponent<EndState>();
+            var effect = station.AddComponent<CraftingEffectSequencePlayer>();
+            Rows.Set(effect, "_accelerationInputActionReference", InputActionReference.Create(accelerate));
+            Rows.Set(effect, "_interactableObject", Workstation);
+            station.SetActive(true);
+            effect.SetContext();
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
             Events.Clear();
-            ReformSystem.SetColorReformingEffect(Effect("colour effect"));
             UIManager.GetRootUI("DefaultUI").GetUIController<PageUIView>().OnOpenEvent += data =>
             {
                 // The player picks the chair in the bag: the page's submit with the chair's stack, as the bag page calls it.
@@ -197,10 +209,24 @@ namespace TalviNex.Player
             };
         }
 
-        static IEnumerator Effect(string name)
+        public static GameObject Workstation;
+
+        /// <summary>The workstation's animator controller: each effect state goes on to its "_End" state.</summary>
+        public class EndState : MonoBehaviour
         {
-            Events.Add(name);
-            yield return new WaitForSecondsRealtime(0.5f);
+            void Update()
+            {
+                var animator = GetComponent<Animator>();
+                var state = animator.GetCurrentAnimatorStateInfo(0);
+                foreach (var name in new[] { "Reform", "ChangeType" })
+                    if (state.IsName(name) && state.normalizedTime >= 1f) animator.Play(name + "_End");
+            }
+        }
+
+        static string Effect()
+        {
+            var submit = GameInputManager.PlayerInput.actions.FindActionMap("UI.NewDelivery").FindAction("Submit");
+            return $"workstation shown {Workstation.activeSelf}, page submit enabled {submit.enabled}";
         }
 
         public static void Open()
@@ -239,7 +265,7 @@ namespace TalviNex.Player
             lines.Add("right: " + BroomPicker());
             RepairJob.Press("enter", 1.2f);
             PlayerLoopRunner.RunSeconds(2);
-            lines.Add($"submit: page open {Page.IsOpened}; events [{string.Join(", ", Events)}]; bag {Bag()}");
+            lines.Add($"submit: page open {Page.IsOpened}; {Effect()}; events [{string.Join(", ", Events)}]; bag {Bag()}");
             return lines;
         }
 
@@ -264,8 +290,9 @@ namespace TalviNex.Player
             RepairJob.Press("leftArrow");
             lines.Add("right at the end, left: " + Picker());
             RepairJob.Press("enter", 1.2f);
+            lines.Add($"submit red: notice '{Notice()}'; page open {Page.IsOpened}; {Effect()}");
             PlayerLoopRunner.RunSeconds(2);
-            lines.Add($"submit red: notice '{Notice()}'; page open {Page.IsOpened}; events [{string.Join(", ", Events)}]; bag {Bag()}");
+            lines.Add($"after the effect: page open {Page.IsOpened}; {Effect()}; events [{string.Join(", ", Events)}]; bag {Bag()}");
             return lines;
         }
 
