@@ -11,6 +11,7 @@ using TalviNex.NewBrewing.PotData;
 using TalviNex.Player;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.InputSystem;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -211,6 +212,104 @@ namespace TalviNex.Tests
             Rows.Set(fire, "ScoreDecreaseAmountPerSecond", 100f);
             Assert.True(BrewingJob.Feed(new StringReader("wait 4\nenter\nwait 3\n"), TextWriter.Null));
             Assert.Equal(new[] { 1, 2, 3 }, BrewingJob.Pot.FireControl_SectionNumberValues);
+        }
+    
+        [Fact]
+        public void AHardenedPotStopsTheLadleUntilTheMashKeyIsHitEnoughTimes()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            // The pot's mashing gauge: one key, a point a hit, no failure (the interrupter starts it empty).
+            var mash = GameInputManager.PlayerInput.actions.FindActionMap("UI.NewBrewing").AddAction("Mash", binding: "<Keyboard>/x");
+            var gauge = new GameObject("ButtonMashing");
+            gauge.SetActive(false);
+            var controller = gauge.AddComponent<ButtonMashingController>();
+            Rows.Set(controller, "_inputActionReferences", new[] { InputActionReference.Create(mash) });
+            var value = gauge.AddComponent<ButtonMashingValueController>();
+            Rows.Set(value, "_buttonMashingController", controller);
+            value.PlusValue = 1;
+            value.UseFailureEvent = false;
+            Rows.Set(BrewingJob.Pot, "Ladle_ButtonMashing", controller);
+            Rows.Set(BrewingJob.Pot, "Ladle_ButtonMashingValue", value);
+            var ladle = Rows.Asset<LadleStirPhaseData>("Ladle", "TimeToSuccess", 1f, "ScoreDecreaseAmountPerSecond", 1f, "InterrupterCheckCycle", 0.1f, "InterrupterCooldown", 100f,
+                "ButtonMashing_HitCount", 3,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f },
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, LadleStirPhaseData.DifficultyDependentData> {
+                    [BrewingDifficulty.Level1] = Rows.Make<LadleStirPhaseData.DifficultyDependentData>("ButtonMashing_InterrupterWeight", 100f) });
+            Rows.Set(BrewingJob.Recipe, "BrewingSteps", new[] { BrewingJob.Recipe.BrewingSteps[0],
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", ladle, "GoalData", Rows.Make<LadleStirPhaseGoalData>("GoalDirection", LadleStirPhaseGoalData.LadleDirection.ClockWise, "StirCount", 1u)) });
+            // Four seconds of stirring the goal's way (a second fills the phase) while the pot is hardened.
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold leftArrow\nwait 4\n"), TextWriter.Null));
+            Assert.Equal((true, 0f, 3f), (gauge.activeSelf, value.CurrentValue, value.MaxValue));
+            Assert.False(BrewingJob.Feed(new StringReader("x\nx\nwait 2\n"), TextWriter.Null));
+            Assert.Equal(2f, value.CurrentValue);
+            Assert.True(BrewingJob.Feed(new StringReader("x\nwait 2\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.False(gauge.activeSelf);
+            Assert.Equal(new[] { "success HealPotion" }, events);
+            Assert.False(PauseController.IsGameTimePaused || PauseController.IsInputPaused);
+        }
+    
+        [Fact]
+        public void WhileBubblesRiseTheLadleMustRestStirringCostsScoreAndRestartsTheRestGauge()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            var ladle = Rows.Asset<LadleStirPhaseData>("Ladle", "TimeToSuccess", 1f, "ScoreDecreaseAmountPerSecond", 10f, "InterrupterCheckCycle", 0.1f, "InterrupterCooldown", 100f,
+                "StopStirring_Duration", 1f, "StopStirring_KeepStopStateDuration", 1f,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f },
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, LadleStirPhaseData.DifficultyDependentData> {
+                    [BrewingDifficulty.Level1] = Rows.Make<LadleStirPhaseData.DifficultyDependentData>("StopStirring_InterrupterWeight", 100f) });
+            Rows.Set(BrewingJob.Recipe, "BrewingSteps", new[] { BrewingJob.Recipe.BrewingSteps[0],
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", ladle, "GoalData", Rows.Make<LadleStirPhaseGoalData>("GoalDirection", LadleStirPhaseGoalData.LadleDirection.ClockWise, "StirCount", 1u)) });
+            var gauge = BrewingJob.Pot.Ladle_StopStirringGaugeUIView;
+            var icon = BrewingJob.Pot.Ladle_StopStirringIcon;
+            float Score() => BrewingJob.Pot.LifeUIView.Amount;
+            // A second of stirring the goal's way (which alone would fill the phase) while the bubbles rise: it fills nothing and costs score.
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold leftArrow\nwait 1\n"), TextWriter.Null));
+            Assert.Equal((true, 0f, true), (gauge.gameObject.activeSelf, gauge.PrimaryAmount, icon.activeSelf));
+            var score = Score();
+            Assert.True(score < 1f);
+            Assert.False(BrewingJob.Feed(new StringReader("release leftArrow\nwait 0.5\n"), TextWriter.Null));
+            Assert.True(gauge.PrimaryAmount > 0.3f && !icon.activeSelf);
+            // Stirring again empties the rest gauge.
+            Assert.False(BrewingJob.Feed(new StringReader("hold leftArrow\nwait 0.2\n"), TextWriter.Null));
+            Assert.Equal((0f, true), (gauge.PrimaryAmount, icon.activeSelf));
+            Assert.True(Score() < score);
+            // A full rest ends the bubbles; then the stirring fills the phase.
+            Assert.False(BrewingJob.Feed(new StringReader("release leftArrow\nwait 2\n"), TextWriter.Null));
+            Assert.False(gauge.gameObject.activeSelf);
+            Assert.True(BrewingJob.Feed(new StringReader("hold leftArrow\nwait 3\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.Equal(new[] { "success HealPotion" }, events);
+        }
+    
+        [Fact]
+        public void AWhirlpoolTurnsTheLadleByItselfWhileItLastsWithTheWaterMirroredToItsWay()
+        {
+            BrewingJob.Setup();
+            var events = PotEvents();
+            var ladle = Rows.Asset<LadleStirPhaseData>("Ladle", "TimeToSuccess", 10f, "ScoreDecreaseAmountPerSecond", 1f, "InterrupterCheckCycle", 0.1f, "InterrupterCooldown", 100f,
+                "Whirlpool_Duration", 1f,
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float> { [BrewingDifficulty.Level1] = 1f },
+                "_difficultyDependentData", new SerializableDictionary<BrewingDifficulty, LadleStirPhaseData.DifficultyDependentData> {
+                    [BrewingDifficulty.Level1] = Rows.Make<LadleStirPhaseData.DifficultyDependentData>("Whirlpool_InterrupterWeight", 100f) });
+            Rows.Set(BrewingJob.Recipe, "BrewingSteps", new[] { BrewingJob.Recipe.BrewingSteps[0],
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", ladle, "GoalData", Rows.Make<LadleStirPhaseGoalData>("GoalDirection", LadleStirPhaseGoalData.LadleDirection.ClockWise, "StirCount", 1u)) });
+            var water = (SpriteRenderer)Setup.Get(BrewingJob.Pot, "_waterSpriteRenderer");
+            // A touch of stirring starts the phase (and the whirlpool); then the ladle is let go for four seconds.
+            Assert.False(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 0\nwait 2\npick 1\nwait 3\nhold leftArrow\nrelease leftArrow\n"), TextWriter.Null));
+            var turns = new List<(float direction, bool mirrored)>();
+            for (int frame = 0; frame < 240; frame++)
+            {
+                PlayerLoopRunner.RunFrames(1);
+                turns.Add((BrewingJob.Pot.Animator.GetFloat("LadleDirection"), water.flipX));
+            }
+            // This whirlpool turns the ladle the other way (counter-clockwise, the water mirrored) at half speed, then lets it rest.
+            Assert.Contains(turns, t => t.direction < -0.45f && t.mirrored);
+            Assert.DoesNotContain(turns, t => t.direction < -0.1f && !t.mirrored);
+            Assert.True(System.Math.Abs(turns[^1].direction) < 0.01f && !turns[^1].mirrored);
+            Rows.Set(ladle, "TimeToSuccess", 1f);
+            Assert.True(BrewingJob.Feed(new StringReader("hold leftArrow\nwait 3\nrelease leftArrow\nwait 4\nenter\nwait 3\n"), TextWriter.Null));
+            Assert.Equal(new[] { "success HealPotion" }, events);
         }
     }
 }
