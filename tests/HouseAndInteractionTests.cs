@@ -33,6 +33,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AMistakenLineIsRefusedAndTheJobGoesOnAndAMistakenSeedEndsTheJobWithARefusal()
+        {
+            var lines = RunJob("questhud", "track Ghost\naccept Bread");
+            Assert.Contains("track Ghost: refused, no 'Ghost'", lines);
+            Assert.StartsWith("tracked: Bread;", Line(lines, "accept Bread").Split(": ", 2)[1]);
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("noticeboard", new[] { "x" }, new StringReader(""), output));
+            Assert.Equal("refused: The input string 'x' was not in a correct format.", output.ToString().Trim());
+        }
+
+        [Fact]
         public void OneCrafterOfAKindFitsARoomAndUnplaceableCategoriesAreRefused()
         {
             GridBuildingJob.Setup();

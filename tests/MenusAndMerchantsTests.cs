@@ -11,6 +11,9 @@ namespace TalviNex.Tests
 {
     public class MenusAndMerchantsTests
     {
+        public MenusAndMerchantsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
         static string Run(string job)
         {
             var output = new StringWriter();

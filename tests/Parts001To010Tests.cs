@@ -65,6 +65,7 @@ namespace TalviNex.Tests
             var text = Run("savelist");
             Assert.Contains("the last two one of ours, one of ours, action map UI, first selected True\n", text);
             Assert.Contains("cancel: opened False, slots left 0, action map Gameplay\n", text);
+            Assert.Contains("down to the last slot: selected True\n", text);
             Assert.Contains("submit on True: opened False, action map Gameplay, loaded time 1000/4/2 15:30:0", text);
         }
 

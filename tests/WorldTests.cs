@@ -44,6 +44,7 @@ namespace TalviNex.Tests
         [Fact]
         public void ContinueNeedsALastSaveThatHasNotExpired()
         {
+            System.Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexContinue", System.Guid.NewGuid().ToString("N")));
             var text = Run("continue");
             Assert.Contains("no save: discontinuable\n", text);
             Assert.Contains("a save of 4.29.0.0: continuable, continue proceeds\n", text);

@@ -37,13 +37,12 @@ namespace TalviNex.Player
             controller.OnMashingFailed += () => output.WriteLine("failure");
             controller.InvokeMashingStartEvent();
             output.WriteLine($"start: {value.CurrentValue:0.#}, mashing {controller.ButtonMashing.IsMashing}");
-            var text = input.ReadToEnd().Trim();
-            foreach (var line in (text.Length > 0 ? text : "a\na\nd\nd\na\nd").Split('\n'))
+            Jobs.Lines(input, output, new[] { "a", "a", "d", "d", "a", "d" }, line =>
             {
                 if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
-                else { InputSystem.QueueKey(line.Trim()); PlayerLoopRunner.RunFrames(1); }
-                output.WriteLine($"{line.Trim()}: {value.CurrentValue:0.#}, mashing {controller.ButtonMashing.IsMashing}");
-            }
+                else { InputSystem.QueueKey(line); PlayerLoopRunner.RunFrames(1); }
+                output.WriteLine($"{line}: {value.CurrentValue:0.#}, mashing {controller.ButtonMashing.IsMashing}");
+            });
             return 0;
         }
     }

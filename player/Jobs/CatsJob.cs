@@ -84,7 +84,7 @@ namespace TalviNex.Player
                 UnityEngine.AddressableAssets.Addressables.Register("Cats/" + asset.ID, prefab);
                 Rows.Set(asset, "<CatPrefabAddress>k__BackingField", "Cats/" + asset.ID);
             }
-            foreach (var f in LuaUtility.FindAllLuaFunction(false).Where(f => f.value.DeclaringType.Namespace == "TalviNex.Cat")) Lua.RegisterFunction(f.key, null, f.value);
+            new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
             PlayerLoopRunner.RunFrames(1);
         }
 

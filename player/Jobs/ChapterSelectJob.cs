@@ -39,7 +39,6 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
-            Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexChapters", Guid.NewGuid().ToString("N")));
             foreach (var (key, text) in new[] { ("Ch1", "Chapter 1: The Old Forest"), ("Ch1.Summary", "Help the cats find the lost bell."),
                 ("Ch2", "Chapter 2: Starsea Cave"), ("Ch2.Summary", "Coming soon.") })
                 LocalizationSettings.RegisterString("UI", key, text);

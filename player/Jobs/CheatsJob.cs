@@ -28,9 +28,8 @@ namespace TalviNex.Player
             Bag.gameObject.tag = "Player";
             new GameObject("Dialogue").transform.SetParent(Bag.transform);
             Bag.transform.GetChild(0).gameObject.AddComponent<DialogueInputController>();
-            // The dialogue's money functions (043 CustomDialogueLuaFunctions, still out of the build, hands them on to these).
-            foreach (var name in new[] { "GiveMoney", "GiveWitchMoney", "GiveRitoringMoney" })
-                PixelCrushers.DialogueSystem.Lua.RegisterFunction(name, null, typeof(InventoryUtility).GetMethod(name));
+            // The dialogue manager's Lua functions (043), the money ones among them.
+            new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
             Console = QuantumConsole.Instance;
             RecipeManager.ForceUnlock = false;
         }

@@ -13,7 +13,6 @@ namespace TalviNex.Player
     {
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexContinue", Guid.NewGuid().ToString("N")));
             Check("no save", output);
             TitleJobs.MakeSave(TitleScene.Version);
             Check("a save of " + TitleScene.Version, output);

@@ -23,7 +23,7 @@ namespace TalviNex.Player
         /// <summary>The page of the repair job, a bag of 5 twigs and 2 oil, the client Mira and her order (4 twigs, 2 oil for 100 money).</summary>
         public static void Setup()
         {
-            RepairJob.Setup(twigs: 5, oil: 2);
+            RepairJob.Setup();
             InventorySystemManager.RegisterCurrency(Currency.Create(InventoryUtility.CURRENCY_NAME_MONEY));
             UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Fence", "Fence repair");
             Order = Rows.Asset<NormalDeliveryData>("FenceOrder", "<Key>k__BackingField", "FenceOrder", "<DeliveryName>k__BackingField", new LocalizedString("UI", "Fence"),

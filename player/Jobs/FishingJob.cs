@@ -54,7 +54,7 @@ namespace TalviNex.Player
             Bait = new ItemInfo(1, InventorySystemManager.CreateItem(bait));
             var records = new GameObject("FishingRecords", typeof(FishingRecordDataManager));
             Rows.Set(records.AddComponent(Boot.Game.GetType("TalviNex.FishingRecordDataManagerSaver")), "_manager", records.GetComponent<FishingRecordDataManager>());
-            foreach (var f in LuaUtility.FindAllLuaFunction(false).Where(f => f.key.Contains("FishingEncyclopedia"))) Lua.RegisterFunction(f.key, null, f.value);
+            new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
         }
 
         public static string Cast(ItemInfo bait)

@@ -3,7 +3,8 @@
 // r rotates, esc undoes or leaves, x returns the held prop to the catalogue); "select <prop>" takes a prop from the
 // player's prop inventory as the catalogue does, "floor"/"wallpaper <material>" lay a material from it; "save"/"load"
 // store and restore the room and the prop inventory ("clear" empties both, as a fresh session would); "mode" enters
-// build mode at the station (the world paused, Ellie hidden, the build map) and "leave" leaves it.
+// build mode at the station (input and game time paused only while the screen fades in and out; in the mode Ellie and the
+// HUD hidden, the build map) and "leave" leaves it.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -194,12 +195,12 @@ namespace TalviNex.Player
             if (line.StartsWith("select "))
             {
                 PropDatabase.TryGet(line.Substring(7), out PropData prop);
-                Cursor.ExecuteCommand(new PropSelectCommand(Inventory, prop, Cursor, null));
+                Cursor.ExecuteCommand(new PropSelectCommand(Inventory, Jobs.Known(prop, line.Substring(7)), Cursor, null));
             }
             else if (line.StartsWith("floor ") || line.StartsWith("wallpaper "))
             {
                 PropDatabase.TryGet(line.Split(' ')[1], out GridSpaceMaterial material);
-                if (Inventory.Use(material.ID)) Space.SetGridSpaceMaterial(material);
+                if (Inventory.Use(Jobs.Known(material, line.Split(' ')[1]).ID)) Space.SetGridSpaceMaterial(material);
             }
             else if (line == "save") { Run(Saver.Save()); Run(Owner.Save()); }
             else if (line == "clear")
@@ -225,14 +226,12 @@ namespace TalviNex.Player
             Setup();
             output.WriteLine("start: " + State());
             string Mode() => $"; Ellie shown {BuildSystem.Player.activeSelf}, map {GameInputManager.PlayerInput.currentActionMap?.name}, input paused {PauseController.IsInputPaused}, game time paused {PauseController.IsGameTimePaused}, HUD shown {HUDVisibilityController.IsShowed(HUDType.All)}";
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "select Table", "right", "enter", "select Vase", "enter", "select Rug", "up", "enter",
-                "select Clock", "enter", "up", "up", "up", "enter", "down", "down", "down", "down", "enter", "esc", "enter", "x", "enter", "r", "enter", "select Vase", "enter", "floor Oak", "wallpaper Rose", "save", "clear", "load", "mode", "leave" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "select Table", "right", "enter", "select Vase", "enter", "select Rug", "up", "enter",
+                "select Clock", "enter", "up", "up", "up", "enter", "down", "down", "down", "down", "enter", "esc", "enter", "x", "enter", "r", "enter", "select Vase", "enter", "floor Oak", "wallpaper Rose", "save", "clear", "load", "mode", "leave" }, line =>
             {
                 Do(line);
                 output.WriteLine($"{line}: {State()}{(line == "mode" || line == "leave" ? Mode() : "")}");
-            }
+            });
             return 0;
         }
     }

@@ -70,14 +70,12 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine("start: " + State());
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "time 3 14 0 30", "time 3 15 12 0", "time 12 31 23 59", "next", "previous", "add 3", "add 3", "add 6", "drop 9" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "time 3 14 0 30", "time 3 15 12 0", "time 12 31 23 59", "next", "previous", "add 3", "add 3", "add 6", "drop 9" }, line =>
             {
                 Events.Clear();
                 Do(line);
                 output.WriteLine($"{line}: {State()}");
-            }
+            });
             return 0;
         }
     }

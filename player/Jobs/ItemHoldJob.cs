@@ -30,7 +30,7 @@ namespace TalviNex.Player
             ellie.SetActive(true);
         }
 
-        static ItemInfo Potion() => InventoryUtility.PlayerInventory.MainItemCollection.GetAllItemStacks().First(s => s.Item != null).ItemInfo;
+        static ItemInfo Potion() => Jobs.Known(InventoryUtility.PlayerInventory.MainItemCollection.GetAllItemStacks().FirstOrDefault(s => s.Item != null), "potion").ItemInfo;
 
         public static string State() => $"{LegacyHoldingJob.State()}; map {GameInputManager.PlayerInput.currentActionMap.name}, potions {InventoryUtility.GetItemCount(null, PotionsJob.Potion)}, " +
             $"bursts {Object.FindObjectsOfType<PotionProduct>().Count(p => p.gameObject.activeInHierarchy)}";
@@ -39,9 +39,7 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine("start: " + State());
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "hold", "cancel", "hold", "use", "wait 1.5" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "hold", "cancel", "hold", "use", "wait 1.5" }, line =>
             {
                 if (line == "hold") Hands.HoldItem(Potion());
                 else if (line == "use") Hands.PerformAction();
@@ -49,7 +47,7 @@ namespace TalviNex.Player
                 if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
                 else PlayerLoopRunner.RunFrames(1);
                 output.WriteLine($"{line}: {State()}");
-            }
+            });
             return 0;
         }
     }

@@ -230,8 +230,6 @@ namespace TalviNex.Player
             ["deliverypage"] = DeliveryPageJob.Run,
             ["noticeboardui"] = NoticeBoardUIJob.Run,
             ["mailpage"] = MailPageJob.Run,
-            ["minimap"] = MiniMapJob.Run,
-            ["potionselector"] = PotionSelectorJob.Run,
             ["astarscan"] = AstarScanJob.Run,
             ["catalogactions"] = CatalogActionsJob.Run,
             ["multiexitgate"] = MultiExitGateJob.Run,
@@ -255,7 +253,23 @@ namespace TalviNex.Player
         public static int Run(string name, string[] args, TextReader input, TextWriter output)
         {
             if (!All.TryGetValue(name, out var job)) { output.WriteLine($"unknown job '{name}'; jobs: {string.Join(", ", Names)}"); return 2; }
-            return job(args, input, output);
+            try { return job(args, input, output); }
+            catch (Exception e) when (Mistaken(e)) { output.WriteLine("refused: " + e.Message); return 0; }
         }
+
+        /// <summary>Runs each line of the job's input (trimmed, blank ones skipped; its own lines when there is no input); a
+        /// mistaken line is refused with one line and the job goes on with the next, as Program.Play does for an unknown key.</summary>
+        public static void Lines(TextReader input, TextWriter output, string[] defaults, Action<string> run)
+        {
+            var text = input.ReadToEnd().Trim();
+            foreach (var line in (text.Length > 0 ? text.Split('\n') : defaults).Select(l => l.Trim()).Where(l => l.Length > 0))
+                try { run(line); } catch (Exception e) when (Mistaken(e)) { output.WriteLine($"{line}: refused, {e.Message}"); }
+        }
+
+        /// <summary>A harmless mistake in the input: a malformed number or date, a missing word, an unknown key or name.</summary>
+        static bool Mistaken(Exception e) => e is FormatException or OverflowException or ArgumentException or IndexOutOfRangeException or KeyNotFoundException;
+
+        /// <summary>What the input named, refused when there is none of that name.</summary>
+        public static T Known<T>(T found, string name) where T : class => found ?? throw new KeyNotFoundException($"no '{name}'");
     }
 }

@@ -95,16 +95,14 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine($"start: {State()}" + (Events.Count > 0 ? "; " + string.Join(", ", Events) : ""));
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "<Gamepad>/buttonSouth", "<Gamepad>/buttonSouth", "space", "<DualShockGamepad>/buttonSouth",
+            Jobs.Lines(input, output, new[] { "<Gamepad>/buttonSouth", "<Gamepad>/buttonSouth", "space", "<DualShockGamepad>/buttonSouth",
                 "show Field", "show Menu", "show Popup", "hide Popup", "show Field", "hide Field", "override", "space", "<Gamepad>/buttonSouth", "space",
-                "hide Menu", "hide Field", "open Menu", "open Popup", "close Popup", "close Menu" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+                "hide Menu", "hide Field", "open Menu", "open Popup", "close Popup", "close Menu" }, line =>
             {
                 Events.Clear();
                 Do(line);
                 output.WriteLine($"{line}: {State()}" + (Events.Count > 0 ? "; " + string.Join(", ", Events) : ""));
-            }
+            });
             return 0;
         }
     }

@@ -71,13 +71,11 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine("start: " + State());
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "look 0 -1", "hold Potion true true", "look 1 0", "drop", "hold Stone true false", "drop", "take Crate", "release", "release" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "look 0 -1", "hold Potion true true", "look 1 0", "drop", "hold Stone true false", "drop", "take Crate", "release", "release" }, line =>
             {
                 Do(line);
                 output.WriteLine($"{line}: {State()}");
-            }
+            });
             return 0;
         }
     }

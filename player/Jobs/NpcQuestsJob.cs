@@ -77,7 +77,7 @@ namespace TalviNex.Player
         {
             var w = line.Split(' ');
             if (w[0] == "give") QuestMachine.GiveQuest(Id);
-            else if (w[0] == "read") Manager_.GetQuestDataSet(Id).AlreadyReadQuestIDList.Add(Id);
+            else if (w[0] == "read") Jobs.Known(Manager_.GetQuestDataSet(Id), Id).AlreadyReadQuestIDList.Add(Id);
             else if (w[0] == "node")
             {
                 foreach (var node in QuestMachine.GetQuestInstance(Id).nodeList.Where(n => n.GetState() == QuestNodeState.Active)) node.SetState(QuestNodeState.True);
@@ -92,13 +92,11 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine("start: " + State());
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "give", "node Bake", "read", "node Deliver", "abandon", "succeed" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "give", "node Bake", "read", "node Deliver", "abandon", "succeed" }, line =>
             {
                 Do(line);
                 output.WriteLine($"{line}: {State()}");
-            }
+            });
             return 0;
         }
     }

@@ -116,16 +116,14 @@ namespace TalviNex.Player
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "open", "right", "enter", "up", "up", "left", "enter", "wait", "restrict RainbowForest", "open", "enter", "wait" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "open", "right", "enter", "up", "up", "left", "enter", "wait", "restrict RainbowForest", "open", "enter", "wait" }, line =>
             {
                 if (line == "wait") PlayerLoopRunner.RunSeconds(1.5f);
                 else if (line == "open") { Open(); PlayerLoopRunner.RunSeconds(0.6f); }
                 else if (line.StartsWith("restrict ")) PotionUsageRestrictionManager.SetAvailableTheme((LevelThemeType)System.Enum.Parse(typeof(LevelThemeType), line.Substring(9)));
                 else Press(line == "esc" ? "escape" : line == "up" ? "upArrow" : line == "down" ? "downArrow" : line == "left" ? "leftArrow" : line == "right" ? "rightArrow" : line);
                 output.WriteLine($"{line}: {State()}");
-            }
+            });
             return 0;
         }
     }

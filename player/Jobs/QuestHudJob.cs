@@ -85,10 +85,10 @@ namespace TalviNex.Player
             if (w[0] == "accept") QuestMachine.GiveQuest(w[1]);
             else if (w[0] == "track" || w[0] == "untrack")
             {
-                quest.showInTrackHUD = w[0] == "track";
+                Jobs.Known(quest, w[1]).showInTrackHUD = w[0] == "track";
                 MessageSystem.SendMessage(quest, QuestMachineMessages.QuestTrackToggleChangedMessage, w[1], quest.showInTrackHUD);
             }
-            else if (w[0] == "finish") quest.SetState(QuestState.Successful);
+            else if (w[0] == "finish") Jobs.Known(quest, w[1]).SetState(QuestState.Successful);
             else if (w[0] == "sort") _blocks.GetComponentInChildren<UI.HUD.ViewModels.QuestBlockUIViewModel>().OnSortPerformed(null);
             // The journal repaints its HUD after a change to its quests.
             if (w[0] != "sort") Journal.RepaintUIs();
@@ -99,14 +99,12 @@ namespace TalviNex.Player
         {
             Setup();
             output.WriteLine("start: " + State());
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "accept Bread", "accept Fish", "accept Moss", "accept Stars", "track Stars", "untrack Fish", "track Stars",
-                "finish Bread", "accept Tea", "track Fish", "sort", "sort", "sort", "sort" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "accept Bread", "accept Fish", "accept Moss", "accept Stars", "track Stars", "untrack Fish", "track Stars",
+                "finish Bread", "accept Tea", "track Fish", "sort", "sort", "sort", "sort" }, line =>
             {
                 Do(line);
                 output.WriteLine($"{line}: {State()}; HUD: {Blocks()}" + (line == "sort" ? $"; toast '{_toast.GetComponentInChildren<TMPro.TMP_Text>(true)?.text}'" : ""));
-            }
+            });
             return 0;
         }
     }

@@ -58,12 +58,10 @@ namespace TalviNex.Player
             output.WriteLine("bag: " + string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(Bag.MainItemCollection.GetAllItemStacks(), s => s.Item != null), s => $"{s.Item.ItemDefinition.name} x{s.Amount}")));
             output.WriteLine($"start: {string.Join("; ", Events)}; current {Name(Slots.CurrentSlotItem)}");
             Events.Clear();
-            var lines = input.ReadToEnd().Split('\n', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
-            if (lines.Length == 0) lines = new[] { "next", "next", "use", "next", "previous", "remove JumpPotion 2", "remove SpeedPotion 1", "use", "equip HealPotion" };
-            foreach (var line in lines)
+            Jobs.Lines(input, output, new[] { "next", "next", "use", "next", "previous", "remove JumpPotion 2", "remove SpeedPotion 1", "use", "equip HealPotion" }, line =>
             {
                 var word = line.Split(' ');
-                ItemDefinition Def() => InventorySystemManager.GetItemDefinition(word[1]);
+                ItemDefinition Def() => Jobs.Known(InventorySystemManager.GetItemDefinition(word[1]), word[1]);
                 switch (word[0])
                 {
                     case "next": Slots.MoveNextSlot(); break;
@@ -74,7 +72,7 @@ namespace TalviNex.Player
                 }
                 output.WriteLine($"> {line}: {string.Join("; ", Events)}; current {Name(Slots.CurrentSlotItem)}");
                 Events.Clear();
-            }
+            });
             return 0;
         }
     }

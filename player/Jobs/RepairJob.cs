@@ -3,7 +3,7 @@
 // 'NewDelivery' page of the default UI with the pot's management data; the repair bridge lists the offered materials
 // (owned first), left/right change a row's amount up to what the pot still lacks, auto-fill picks the closest set and
 // a second press clears it, the held submit takes the items out of the bag and recovers the pot (clamped to its
-// maximum), and closing the page reports to the caller.
+// maximum), and closing the page reports to the caller. Args: the pot's durability (6 of 20) and repair efficiency (1).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -53,9 +53,9 @@ namespace TalviNex.Player
         }
 
         /// <summary>The pot's management data (materials twig 2, oil 5, stone 4), the pot as the dialogue's blackboard variables
-        /// (durability <paramref name="current"/> of 20), the player's bag, and the default UI holding the NewDelivery page with
+        /// (durability <paramref name="current"/> of 20), the player's bag (5 twigs, 2 oil), and the default UI holding the NewDelivery page with
         /// the repair bridge.</summary>
-        public static void Setup(float current = 6f, int twigs = 5, int oil = 2, float efficiency = 1f)
+        public static void Setup(float current = 6f, float efficiency = 1f)
         {
             InventorySystemManager.Clear();
             _ = InventorySystemManager.Instance;
@@ -77,8 +77,8 @@ namespace TalviNex.Player
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
             var bag = InventoryUtility.PlayerInventory;
-            InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Twig), twigs));
-            if (oil > 0) InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Oil), oil));
+            InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Twig), 5));
+            InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.CreateItem(Oil), 2));
 
             Events.Clear();
             // The success effect is kept across openings until set again; none for this pot.
@@ -201,9 +201,9 @@ namespace TalviNex.Player
 
         public static string Bag() => $"twig {InventoryUtility.GetItemCount(null, Twig)}, oil {InventoryUtility.GetItemCount(null, Oil)}";
 
-        public static List<string> Run()
+        public static List<string> Run(string[] args)
         {
-            Setup();
+            Setup(args.Length > 0 ? float.Parse(args[0]) : 6f, args.Length > 1 ? float.Parse(args[1]) : 1f);
             var lines = new List<string>();
             var sequencer = OpenFromDialogue();
             lines.Add($"{Dialogue(sequencer)}; opened: pot {Pot.CurrentValue}/{Pot.MaxValue}; rows {Offers()}; preview {Preview()}");
@@ -227,7 +227,7 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            foreach (var line in Run()) output.WriteLine(line);
+            foreach (var line in Run(args)) output.WriteLine(line);
             return 0;
         }
     }

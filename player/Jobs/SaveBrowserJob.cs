@@ -20,7 +20,6 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
-            Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexSaveBrowser", Guid.NewGuid().ToString("N")));
             TitleScene.Assets();
             var panel = TalviNex.Player.Setup.Prefab("SaveProgressPanel", go =>
             {

@@ -64,8 +64,14 @@ namespace TalviNex.Player
             Send(ExecuteEvents.cancelHandler);
             output.WriteLine($"cancel: opened {List.IsOpened}, slots left {List.GetComponentsInChildren<XboxSaveFileSlot>(true).Length}, action map {GameInputManager.PlayerInput.currentActionMap.name}");
             List.Open();
-            var last = List.GetComponentsInChildren<XboxSaveFileSlot>().Last();
-            EventSystem.current.SetSelectedGameObject(last.gameObject);
+            var slots = List.GetComponentsInChildren<XboxSaveFileSlot>();
+            var last = slots.Last();
+            foreach (var _ in slots.Skip(1))
+            {
+                ExecuteEvents.Execute(Selected, new AxisEventData(EventSystem.current) { moveDir = MoveDirection.Down }, ExecuteEvents.moveHandler);
+                PlayerLoopRunner.RunFrames(2);
+            }
+            output.WriteLine($"down to the last slot: selected {Selected == last.gameObject}");
             var loaded = false;
             Manager.Get<SavedGameLoader>().OnLoadingFinished += () => loaded = true;
             Send(ExecuteEvents.submitHandler);

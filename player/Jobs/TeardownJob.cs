@@ -19,7 +19,6 @@ namespace TalviNex.Player
     {
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexTeardown", Guid.NewGuid().ToString("N")));
             Boot.Start(null, null);
             // The lines the save adds to the in-game log files (under the folder the log storage was given at start).
             var logs = Path.GetDirectoryName(LogManager.InGameLogPendingPath);
