@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using TalviNex.Player;
 using Xunit;
 
@@ -41,6 +42,21 @@ namespace TalviNex.Tests
             Assert.Contains("12:00 light (1.00, 1.00, 1.00) intensity 1.00", text);
             Assert.Contains("21:00 light (0.40, 0.43, 0.60) intensity 0.50", text);
         }
+
+        [Fact]
+        public void ZoneLightBlendsNightIntoMorningPastMidnight()
+        {
+            ZoneLightingJob.Setup();
+            // Night (0.2, 0.3, 0.6) at 18:00 to morning (1, 0.8, 0.6) at 06:00; the clock runs on a few minutes meanwhile.
+            foreach (var (h, m, r, g) in new[] { (0, 0, 0.60f, 0.55f), (3, 10, 0.81f, 0.68f) })
+            {
+                TalviNex.Time.TimeManager.SetCurrentHourAndMinute(h, m);
+                UnityEngine.PlayerLoopRunner.RunSeconds(1.1f);
+                var c = ZoneLightingJob.Light.color;
+                Assert.InRange(c.r - r, -0.02f, 0.02f);
+                Assert.InRange(c.g - g, -0.02f, 0.02f);
+            }
+        }
     
 
         [Fact]
@@ -49,10 +65,19 @@ namespace TalviNex.Tests
             var text = Run("broomstick");
             Assert.Contains("type Unique, max durability 3, drag 1.5", text);
             Assert.Contains("cruise at 2 u/s, 1 frame: speed 2.00, drag 1.50, wear 0.050", text);
-            Assert.Contains("boost at 2 u/s, 1 frame: speed 2.00, drag 1.50, wear 0.100", text);
+            Assert.Contains("boost at 2 u/s, 1 frame: speed 1.94, drag 1.50, wear 0.097", text);
             Assert.Contains("drag 3.09", text);
-            Assert.Contains("drag 1.50, wear 0.183, durability 0.000", text);
+            Assert.Contains("drag 1.50, wear 1.017, durability 0.000", text);
             Assert.Contains("repaired 2: durability 2, recovery events 1\nrepaired 5: durability 3", text);
+        }
+
+        [Fact]
+        public void BrakingSlowsTheBroomAndTheBoostLevelsOffUnderItsDrag()
+        {
+            var lines = Run("broomstick").Split('\n');
+            float Speed(string start) => float.Parse(lines.First(l => l.StartsWith(start)).Split("speed ")[1].Split(',')[0], System.Globalization.CultureInfo.InvariantCulture);
+            Assert.InRange(Speed("brake 0.5 s"), 0.1f, 1.9f);
+            Assert.InRange(Speed("boost until broken"), 1f, 8f);
         }
 
         [Fact]

@@ -207,10 +207,18 @@ namespace TalviNex.Tests
             Assert.Contains("carrying Crate, crate at 0.75,0.60", Line(lines, "grab Crate"));
             Assert.Contains("carrying nothing, crate at -0.67,0.00", Line(lines, "release"));
             Assert.EndsWith("Ball thrown, released Ball", Line(lines, "release", 1).TrimEnd());
-            Assert.Contains("ball at 1.79,0.00, indicator views 0; Ball lands at 1.79,0.00", Line(lines, "wait 1.5"));
+            Assert.Contains("ball at 1.75,0.00, indicator views 0; Ball lands at 1.75,0.00", Line(lines, "wait 1.5"));
             // The release indicator turned off while carrying removes its view; turned on again, it shows one.
             Assert.EndsWith("indicator views 0", Line(lines, "wait 0.1").TrimEnd());
             Assert.EndsWith("indicator views 1", Line(lines, "indicator on").TrimEnd());
+        }
+
+        [Fact]
+        public void AThrownBallStopsFlushAgainstTheWallInItsPath()
+        {
+            // The wall is 1 wide and the ball 0.5: it stops with its side on the wall's face.
+            foreach (var (wall, lands) in new[] { ("2", "1.25"), ("3", "2.25") })
+                Assert.EndsWith($"Ball lands at {lands},0.00", Line(RunJob("grabbing", $"grab Crate\nlook -1 0\nrelease\ngrab Ball\nlook 1 0\nrelease\nwall {wall}\nwait 1.5"), "wait 1.5").TrimEnd());
         }
     
         [Fact]

@@ -313,7 +313,7 @@ namespace TalviNex.Tests
             Assert.Contains("star whale: _BaseColor RGBA(0.000, 0.000, 0.200, 1.000), _ColorA RGBA(0.500, 0.000, 1.000, 1.000), _NoiseScale 2, _SpeedA 0.5\n", text);
             Assert.Contains("wall tilemap mode Individual, hole: _WorldCenter (0.00, 0.00, 0.00, 0.00), _HalfSize (1.50, 2.00, 0.00, 0.00), _MaxAlpha 0.4, _UseCustomMask 0\n", text);
             Assert.Contains("moved: hole _WorldCenter (4.00, 1.00, 0.00, 0.00); fog _WorldCenter (-2.00, 6.00, 0.00, 0.00)\n", text);
-            Assert.Contains("flipped leaf: _LocalBoundMinMax (1.50, -0.50, -0.50, 2.50)", text);
+            Assert.Contains("flipped leaf: _LocalBoundMinMax (1.50, -0.50, -0.50, 2.50); plain sprite: _LocalBoundMinMax 0\n", text);
         }
 
         [Fact]

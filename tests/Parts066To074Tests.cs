@@ -101,6 +101,14 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ADropSpotIsCheckedWhereItIsSnappedSoNoneLandsOnThePondsEdge()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("dropper", new[] { "1" }, new StringReader(""), output));
+            Assert.Contains("; in the pond 0;", output.ToString());
+        }
+
+        [Fact]
         public void RandomMashingCountsEveryBoundPressAndAGaugeLeftAloneFailsAndLiftsThePause()
         {
             var controller = ButtonMashingJob.Setup(MashingType.Random);

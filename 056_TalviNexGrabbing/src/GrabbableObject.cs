@@ -710,7 +710,7 @@ namespace TalviNex.Grabbing
                 if (!snapper || (snapper && !snapper.ForceSnapMode))
                 {
                     /* 이번 프레임에 진행할 경로상의 충돌체 탐색 */
-                    int castCount = Evaluate_ThrowingPathScan(rate, ref x);
+                    int castCount = Evaluate_ThrowingPathScan(ThrowingDistance * rate, ref x);
                     for (int i = 0; i < castCount; i++)
                     {
                         RaycastHit2D hit2D = x.boxCastResults[i];
@@ -721,7 +721,7 @@ namespace TalviNex.Grabbing
                             // When a hit blocks the path, this step's movement fraction is clamped
                             // between 0 and its planned value, so the object never moves further
                             // than planned and never moves backwards.
-                            rate = Mathf.Clamp(hit2D.distance / rate, 0f, rate);
+                            rate = Mathf.Clamp(hit2D.distance / ThrowingDistance, 0f, rate);
                             break;
                         }
                     }

@@ -151,6 +151,8 @@ namespace TalviNex
                 // Runs the simulation coroutine to its end in one frame; the tick callback keeps
                 // the last position it reports.
                 while (coroutine.MoveNext()) { }
+                // The spot checked is the one ItemDropper places the item at: snapped to its 16-pixel grid.
+                dropPosition = new PixelGrid.PixelGridSnapper().SnapToGrid(dropPosition);
 
                 if (args.UseSelfZPosition)
                 {

@@ -2,7 +2,8 @@
 // their material property blocks: the witch station portal's background picked by name from a graph (an unknown name
 // falls back to the first), a dedicated light with its time-of-day gradient, the star whale's colours, the see-through
 // hole over a tilemap (which it switches to per-tile rendering while playing) following its object, a star fog's
-// centre, and a flipped sprite's local bounds mirrored for its UVs.
+// centre, and a flipped sprite's local bounds mirrored for its UVs (a plain sprite beside it, whose default shader has no
+// such property, is left alone).
 using System.IO;
 using TalviNex.Core.DataAsset;
 using TalviNex.EntityEnvironmentVFX;
@@ -21,15 +22,21 @@ namespace TalviNex.Player
         public static EnvironmentVFXController_StarWhale Whale;
         public static EnvironmentVFXController_VisibleThroughEffect Hole;
         public static EnvironmentVFXController_StarFog Fog;
-        public static Renderer PortalView, LampGlow, WhaleSky, Wall, FogCloud, Leaf;
+        public static Renderer PortalView, LampGlow, WhaleSky, Wall, FogCloud, Leaf, PlainSprite;
+
+        static Renderer View(GameObject parent, string name, string shader)
+        {
+            var renderer = new GameObject(name).AddComponent<SpriteRenderer>();
+            renderer.transform.SetParent(parent.transform, false);
+            renderer.sharedMaterial = new Material(Shader.Find(shader));
+            return renderer;
+        }
 
         static T Controller<T>(string name, string shader, out Renderer renderer, params object[] fields) where T : MonoBehaviour
         {
             var go = new GameObject(name);
             go.SetActive(false);
-            renderer = new GameObject(name + "View").AddComponent<SpriteRenderer>();
-            renderer.transform.SetParent(go.transform, false);
-            renderer.sharedMaterial = new Material(Shader.Find(shader));
+            renderer = View(go, name + "View", shader);
             var controller = UIJobs.Add<T>(go, fields);
             go.SetActive(true);
             return controller;
@@ -64,9 +71,15 @@ namespace TalviNex.Player
             Hole = UIJobs.Add<EnvironmentVFXController_VisibleThroughEffect>(wall, "<HalfSize>k__BackingField", new Vector2(1.5f, 2), "<MaxAlpha>k__BackingField", 0.4f);
             wall.SetActive(true);
             Fog = Controller<EnvironmentVFXController_StarFog>("StarFog", "TalviNex/StarFog", out FogCloud);
-            Controller<EnvironmentVFXController_UVHelper>("Leaves", "TalviNex/LeafSway", out Leaf);
-            Leaf.localBounds = new Bounds(new Vector3(0.5f, 1), new Vector3(2, 3));
+            Shader.Declare("TalviNex/LeafSway", "_RandomSeed", "_LocalBoundMinMax");
+            var leaves = new GameObject("Leaves");
+            leaves.SetActive(false);
+            Leaf = View(leaves, "LeavesView", "TalviNex/LeafSway");
+            PlainSprite = View(leaves, "PlainSprite", "Sprites/Default");
+            Leaf.localBounds = PlainSprite.localBounds = new Bounds(new Vector3(0.5f, 1), new Vector3(2, 3));
             ((SpriteRenderer)Leaf).flipX = true;
+            leaves.AddComponent<EnvironmentVFXController_UVHelper>();
+            leaves.SetActive(true);
         }
 
         public static string PortalState() => VfxJob.Block(PortalView, "_BackgroundTexture", "_BackgroundTextureTiling", "_WobbleSpeed", "_WaveTime");
@@ -93,7 +106,7 @@ namespace TalviNex.Player
             Fog.transform.position = new Vector3(-2, 6);
             PlayerLoopRunner.RunFrames(1);
             output.WriteLine("moved: hole " + VfxJob.Block(Wall, "_WorldCenter") + "; fog " + VfxJob.Block(FogCloud, "_WorldCenter"));
-            output.WriteLine("flipped leaf: " + VfxJob.Block(Leaf, "_LocalBoundMinMax"));
+            output.WriteLine("flipped leaf: " + VfxJob.Block(Leaf, "_LocalBoundMinMax") + "; plain sprite: " + VfxJob.Block(PlainSprite, "_LocalBoundMinMax"));
             return 0;
         }
     }

@@ -109,6 +109,7 @@ namespace UnityEngine
                 Time.inFixedTimeStep = true; Time.deltaTime = Time.fixedDeltaTime;
                 Each(s_Behaviours.ToArray(), mb => mb.m_Started, "FixedUpdate");
                 StepCoroutines(Phase.Fixed);
+                Rigidbody2D.Step(Time.fixedDeltaTime);
                 Time.inFixedTimeStep = false; Time.deltaTime = frameDelta;
             }
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody2D (Unity Physics2D module), with RigidbodyType2D, RigidbodyConstraints2D, ForceMode2D,
 // RigidbodyInterpolation2D, CollisionDetectionMode2D and RigidbodySleepMode2D: no simulation; MovePosition/MoveRotation
-// place the transform, forces change the kept velocity.
+// place the transform, forces change the kept velocity, and each physics step applies the linear drag to it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,6 +14,17 @@ namespace UnityEngine
 
     public sealed class Rigidbody2D : Component
     {
+        static readonly List<Rigidbody2D> s_Bodies = new List<Rigidbody2D>();
+        public Rigidbody2D() => s_Bodies.Add(this);
+
+        // The physics step's linear drag, as the engine damps a dynamic body: v / (1 + dt * drag).
+        internal static void Step(float dt)
+        {
+            s_Bodies.RemoveAll(b => !IsAlive(b));
+            foreach (var b in s_Bodies)
+                if (b.gameObject != null && b.bodyType == RigidbodyType2D.Dynamic && b.simulated && b.drag > 0f && b.gameObject.activeInHierarchy) b.velocity /= 1f + dt * b.drag;
+        }
+
         public RigidbodyType2D bodyType { get; set; }
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public bool simulated { get; set; } = true;

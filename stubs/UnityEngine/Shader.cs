@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Shader (Unity engine): property ids, global properties and keywords kept in memory.
+// Stand-in for UnityEngine.Shader (Unity engine): property ids, global properties and keywords kept in memory; a shader's
+// own properties are those the player declares for it (its source's Properties block).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,8 +26,18 @@ namespace UnityEngine
             return s;
         }
 
+        string[] m_Properties = new string[0];
+
+        /// <summary>Not in Unity: the player declares the properties the named shader's source holds.</summary>
+        public static Shader Declare(string name, params string[] properties)
+        {
+            var s = Find(name);
+            s.m_Properties = properties;
+            return s;
+        }
+
         public bool isSupported => true;
-        public int FindPropertyIndex(string propertyName) => PropertyToID(propertyName);
+        public int FindPropertyIndex(string propertyName) => System.Array.IndexOf(m_Properties, propertyName);
 
         static T Get<T>(int id) => s_Globals.TryGetValue(id, out var v) && v is T t ? t : default;
         public static void SetGlobalFloat(string name, float value) => s_Globals[PropertyToID(name)] = value;

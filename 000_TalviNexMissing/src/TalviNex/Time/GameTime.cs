@@ -63,7 +63,14 @@ namespace TalviNex.Time
 
         public void AddSeconds(long seconds) => _totalMilliSeconds += seconds * MillisecondsPerSecond;
 
-        public GameTime GetAbsoluteDifference(GameTime other) => new GameTime(Math.Abs(_totalMilliSeconds - other._totalMilliSeconds));
+        /// <summary>
+        /// The shorter way around the clock between two times of day (23:00 and 01:00 are two hours apart).
+        /// </summary>
+        public GameTime GetAbsoluteDifference(GameTime other)
+        {
+            var d = Math.Abs(_totalMilliSeconds - other._totalMilliSeconds) % MillisecondsPerDay;
+            return new GameTime(Math.Min(d, MillisecondsPerDay - d));
+        }
 
         public int CompareTo(GameTime other) => _totalMilliSeconds.CompareTo(other._totalMilliSeconds);
         public bool Equals(GameTime other) => _totalMilliSeconds == other._totalMilliSeconds;
