@@ -132,8 +132,9 @@ namespace TalviNex.Tests
             var text = Run("bells");
             Assert.Contains("signal to the west tower, no bell: ; towers silent/silent, door closed", text);
             Assert.Contains("bell put into its receiver: TowerWest bell installed; gate counts 1 bells; TowerWest rang; towers rung/silent, door closed", text);
-            Assert.Contains("signal to the east tower (bell from the start): gate counts 2 bells; TowerEast rang; gate unlocked; towers rung/rung, door closed", text);
-            Assert.Contains("Ellie at the bell gate: door opened; towers rung/rung, door open", text);
+            Assert.Contains("gateposts (direction, off): PostLeft dir (-1, 0) False, PostUp dir (0, 1) False", text);
+            Assert.Contains("signal to the east tower (bell from the start): gate counts 2 bells; TowerEast rang; gate unlocked; towers rung/rung, door closed; FX trigger True, its sound event plays 1", text);
+            Assert.Contains("Ellie in the sensor: door opened; towers rung/rung, door open; PostLeft dir (-1, 0) True, PostUp dir (0, 1) True; FX sounds 0, after its sound event 0", text);
             Assert.Contains("re-entered: gate loaded unlocked; towers rung/rung, door open", text);
         }
 

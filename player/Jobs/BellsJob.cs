@@ -1,9 +1,12 @@
 // Job 11 (016), its bell half: two bell towers in the Star Sea Cave. A tower rings when it has its bell and its
 // button sends a signal: the first has no bell until one is put into its item receiver, the second has one from the
 // start. Each ring reaches the bell gate through the connector, which lights one indicator a ring; with every
-// indicator lit the gate unlocks and, when Ellie stands at it, opens. Towers and gate are saved with the scene.
+// indicator lit the gate unlocks and, when Ellie stands in its sensor (a ring while she is in asks again; she steps
+// out before the last one, in after it), opens: its two gateposts (facing left and up) turn off. The gate's effect
+// sounds on its clip's event until the bell group fades. Towers and gate are saved with the scene.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
@@ -63,13 +66,19 @@ namespace TalviNex.Player
             savables.Add(gateSaver);
             var bellGroup = new GameObject("BellGroup");
             bellGroup.transform.SetParent(root, false);
-            var bellGate = BalloonJob.Add<BellSignalGate>("BellGate", root, "_signalGate", gate, "_bellGroup", bellGroup, "_bellIndicators", new[] {
+            foreach (var post in new[] { "Left", "Up" })
+                BalloonJob.Add<SignalGatepost>("Post" + post, gate.transform, "_doorDirection", System.Enum.Parse(Rows.Nested(typeof(SignalGatepost), "Direction"), post),
+                    "_disappearObject", new GameObject("Post" + post + "Sprite").AddComponent<DisappearObject>());
+            var fx = BalloonJob.Add<BellSignalGateFX>("BellGateFX", root, "_fxAudioID", "BellGateFX");
+            Rows.Set(fx, "_locationalAudioPlayer", fx.gameObject.AddComponent<TalviNex.AudioControl.LocationalAudioPlayer>());
+            var bellGate = BalloonJob.Add<BellSignalGate>("BellGate", root, "_signalGate", gate, "_bellGroup", bellGroup, "_bellSignalGateFX", fx, "_bellIndicators", new[] {
                 BalloonJob.Add<BellIndicator>("IndicatorWest", bellGroup.transform), BalloonJob.Add<BellIndicator>("IndicatorEast", bellGroup.transform) });
             ((UnityEvent<BellSignalGate, int>)Setup.Get(bellGate, "_onBellCountIncreased")).AddListener((g, n) => Log.Add($"gate counts {n} bells"));
             ((UnityEvent<BellSignalGate>)Setup.Get(bellGate, "_onUnlocked")).AddListener(g => Log.Add("gate unlocked"));
             ((UnityEvent<BellSignalGate>)Setup.Get(bellGate, "_onLoadUnlocked")).AddListener(g => Log.Add("gate loaded unlocked"));
             ((UnityEvent<SignalGate>)Setup.Get(gate, "_onOpenCompleted")).AddListener(g => Log.Add("door opened"));
             BalloonJob.Add<BellSignalConnector>("BellConnector", root);
+            BalloonJob.Add<BellSignalGateSensor>("BellSensor", root, "_bellSignalGates", new[] { bellGate });
             Rows.Set(root.gameObject.AddComponent<AutoSaveApplier>(), "_savables", savables.ToArray());
         }
 
@@ -94,20 +103,33 @@ namespace TalviNex.Player
 
         public static string State() => $"{BalloonJob.Flush()}; towers {Rung("TowerWest")}/{Rung("TowerEast")}, door {(GameObject.Find("BellDoor").GetComponent<SignalGate>().IsCompleted ? "open" : "closed")}";
 
+        static string Posts() => string.Join(", ", new[] { "PostLeft", "PostUp" }.Select(p => (p, a: (Animator)Setup.Get(GameObject.Find(p).GetComponent<SignalGatepost>(), "_animator"))).Select(((string p, Animator a) x) =>
+            $"{x.p} dir ({x.a.GetFloat("dirX")}, {x.a.GetFloat("dirY")}) {x.a.GetBool("TurnOff")}"));
+
+        /// <summary>The gate effect's clip reaching its sound event; the count of that sound played so far.</summary>
+        static int FxEvent()
+        {
+            GameObject.Find("BellGateFX").SendMessage("AnimationEvent_PlayEffectWhenBellRing");
+            return AudioController.GetPlayingAudioObjects("BellGateFX").Count;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Start();
+            output.WriteLine($"gateposts (direction, off): {Posts()}");
+            GameObject.Find("BellSensor").SendMessage("OnTriggerEnter2D", GameObject.Find("Ellie").GetComponent<Collider2D>());
             SignalsJob.Flame("ButtonWest");
             SignalsJob.StepOn("Rock", "ButtonWest");
             output.WriteLine($"signal to the west tower, no bell: {State()}");
             PutBell("TowerWest");
             output.WriteLine($"bell put into its receiver: {State()}");
+            GameObject.Find("BellSensor").SendMessage("OnTriggerExit2D", GameObject.Find("Ellie").GetComponent<Collider2D>());
             SignalsJob.Flame("ButtonEast");
             SignalsJob.StepOn("Rock2", "ButtonEast");
-            output.WriteLine($"signal to the east tower (bell from the start): {State()}");
-            GameObject.Find("BellGate").SendMessage("OnTriggerEnter2D", GameObject.Find("Ellie").GetComponent<Collider2D>());
+            output.WriteLine($"Ellie out of the sensor, signal to the east tower (bell from the start): {State()}; FX trigger {((Animator)Setup.Get(GameObject.Find("BellGateFX").GetComponent<BellSignalGateFX>(), "_animator")).GetBool("Play")}, its sound event plays {FxEvent()}");
+            GameObject.Find("BellSensor").SendMessage("OnTriggerEnter2D", GameObject.Find("Ellie").GetComponent<Collider2D>());
             PlayerLoopRunner.RunSeconds(4);
-            output.WriteLine($"Ellie at the bell gate: {State()}");
+            output.WriteLine($"Ellie in the sensor: {State()}; {Posts()}; FX sounds {AudioController.GetPlayingAudioObjects("BellGateFX").Count}, after its sound event {FxEvent()}");
             BalloonJob.Reenter(Scene);
             output.WriteLine($"re-entered: {State()}");
             return 0;

@@ -157,6 +157,7 @@ namespace TalviNex.Player
             ["bells"] = BellsJob.Run,
             ["hanging"] = HangingJob.Run,
             ["floatingstones"] = FloatingStonesJob.Run,
+            ["icyroad"] = IcyRoadJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["effectstats"] = EffectStatTasksJob.Run,
             ["clock"] = ClockJob.Run,

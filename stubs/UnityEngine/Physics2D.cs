@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics2D (Unity Physics2D module): settings and ignore pairs kept; no simulation. Distance,
-// OverlapCircle (with a filter, into a list or an array), Raycast and a filtered CircleCast (swept as the circle's square) work on the
+// OverlapCircle (with a filter, into a list or an array), OverlapCapsule (its box, into a list), Raycast and a filtered CircleCast (swept as the circle's square) work on the
 // live colliders' bounds in the x-y plane; other queries find nothing.
 using System.Collections.Generic;
 using System.Linq;
@@ -170,7 +170,12 @@ namespace UnityEngine
         public static int OverlapArea(Vector2 pointA, Vector2 pointB, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
         public static Collider2D OverlapCapsule(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, int layerMask = DefaultRaycastLayers) => null;
         public static int OverlapCapsule(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, ContactFilter2D contactFilter, Collider2D[] results) => 0;
-        public static int OverlapCapsule(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
+        public static int OverlapCapsule(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, ContactFilter2D contactFilter, List<Collider2D> results)
+        {
+            results.Clear();
+            results.AddRange(Colliders(contactFilter).Where(c => { var b = c.bounds; b.center = new Vector3(b.center.x, b.center.y, 0); return b.Intersects(new Bounds(point, size)); }));
+            return results.Count;
+        }
         static IEnumerable<Collider2D> Overlapping(Collider2D collider, ContactFilter2D f) => Colliders(f).Where(c => c != collider && c.bounds.Intersects(collider.bounds));
         public static int OverlapCollider(Collider2D collider, ContactFilter2D contactFilter, Collider2D[] results)
         {
