@@ -181,7 +181,9 @@ namespace TalviNex.Tests
             Assert.Contains("flames in the ferry stone and its switch, Ellie on the switch: FerryStone lit; switch activated; FerryToSwitch travelled; ferry at (30.00, 0.00, 0.00)", text);
             Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
             Assert.Contains("an apple thrown on the ice: ; ice alpha 1\na heat potion thrown on the ice: ice melting; ice melted; ice alpha 0\nanother heat potion: \n", text);
-            Assert.Contains("Ellie lands on the pillar: pillar GoingDownStarted; pillar GoingDownStopped; pillar top at 0.0, Ellie at 0.0\nshe steps off: pillar GoingUpStarted; pillar GoingUpStopped; pillar top at 3.0", text);
+            Assert.Contains("0.5 s on the pillar, arrows up/down alpha 0.0/1.0\nEllie lands on the pillar: pillar GoingDownStarted; pillar GoingDownStopped; pillar top at 0.0, Ellie at 0.0, arrows up/down alpha 0.0/0.0\n" +
+                "0.5 s after stepping off, arrows up/down alpha 1.0/0.0\nshe steps off: pillar GoingUpStarted; pillar GoingUpStopped; pillar top at 3.0", text.Replace("\r", ""));
+            Assert.Contains("re-entered: ferry switch lit True", text);
         }
     
         [Fact]

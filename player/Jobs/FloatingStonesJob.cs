@@ -2,8 +2,8 @@
 // circle activates it and the stone travels its next path (there, then back), carrying whoever stands on it; its
 // entrances open to the side the path names. A cube dropped into an open cube slot activates both. The stone's flame is
 // saved with the scene. A heat potion landing in the icy road's sensor melts the ice, once.
-// A pillar sinks under the player landing on it and rises when she steps off. A switch with a flame, stepped on,
-// calls a ferry stone along its start path.
+// A pillar sinks under the player landing on it and rises when she steps off, its down or up arrow lit meanwhile. A
+// switch with a flame, stepped on, calls a ferry stone along its start path; the switch's flame is saved with the scene.
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
@@ -98,6 +98,9 @@ namespace TalviNex.Player
             TalviNex.Player.Setup.Fill(ferrySwitch, 1);
             ((UnityEvent<FloatingStoneSwitch>)Setup.Get(ferrySwitch, "_onActivate")).AddListener(x => Log.Add("switch activated"));
             Rows.Set(remote, "_floatingStoneSwitches", new[] { ferrySwitch });
+            var switchSaver = switchObject.AddComponent<FloatingStoneSwitchSaver>();
+            Rows.Set(switchSaver, "_floatingStoneSwitch", ferrySwitch);
+            Rows.Set(remote.gameObject.AddComponent<AutoSaveApplier>(), "_savables", new Object[] { switchSaver });
             Rows.Set(remote, "_defaultFloatingStoneSwitch", ferrySwitch);
 
             var slot = Add<StarSeaCaveCubeSlot>("CubeSlot", null, "_isClosed", true, "_grabbableObjectSnapper", new GameObject("CubeSnapper", typeof(BoxCollider2D)).AddComponent<GrabbableObjectSnapper>());
@@ -124,6 +127,15 @@ namespace TalviNex.Player
             var pillar = Add<PillarArea>("Pillar", pillarRoot, "_moveDistance", -3f, "_movingPlatformArea", pillarTop.AddComponent<MovingPlatformArea>(),
                 "_bodyObstacle", Box("PillarBody", pillarRoot, false), "_platformTrigger", Box("PillarStand", pillarTop.transform),
                 "_upperGroundTrigger", Box("PillarUpperGround", pillarRoot), "_lowerGroundTrigger", Box("PillarLowerGround", pillarRoot), "_barricades", new Barricade[0]);
+            foreach (var arrow in new[] { "_upArrow", "_downArrow" })
+            {
+                var sprite = new GameObject(arrow + "Sprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+                sprite.transform.SetParent(pillarRoot, false);
+                sprite.color = new Color(1, 1, 1, 0);
+                DOTweenAnimation Fade(float alpha) { var a = sprite.gameObject.AddComponent<DOTweenAnimation>(); a.animationType = DOTweenAnimation.AnimationType.Fade; a.target = sprite; a.endValueFloat = alpha; a.duration = 0.5f; a.autoGenerate = false; return a; }
+                Rows.Set(Setup.Get(pillar, arrow), "_activateAnimations", new object[] { Fade(1) });
+                Rows.Set(Setup.Get(pillar, arrow), "_deactivateAnimations", new object[] { Fade(0) });
+            }
             foreach (var e in new[] { "GoingDownStarted", "GoingDownStopped", "GoingUpStarted", "GoingUpStopped" })
                 ((UnityEvent<PillarArea>)Setup.Get(pillar, "_on" + e)).AddListener(x => Log.Add($"pillar {e}"));
         }
@@ -179,6 +191,8 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(2);
         }
 
+        static string Arrows() => $", arrows up/down alpha {GameObject.Find("_upArrowSprite").GetComponent<SpriteRenderer>().color.a:0.0}/{GameObject.Find("_downArrowSprite").GetComponent<SpriteRenderer>().color.a:0.0}";
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Start();
@@ -217,11 +231,17 @@ namespace TalviNex.Player
             output.WriteLine($"flames in the ferry stone and its switch, Ellie on the switch: {BalloonJob.Flush()}; ferry at {ferry.MovingPlatformTransform.position}");
             var top = GameObject.Find("PillarTop").transform;
             GameObject.Find("PillarUpperGround").SendMessage("OnTriggerEnter2D", Ellie.GetComponent<Collider2D>());
-            PlayerLoopRunner.RunSeconds(3);
-            output.WriteLine($"Ellie lands on the pillar: {BalloonJob.Flush()}; pillar top at {top.position.y:0.0}, Ellie at {Ellie.transform.position.y:0.0}");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            output.WriteLine($"0.5 s on the pillar{Arrows()}");
+            PlayerLoopRunner.RunSeconds(2.5f);
+            output.WriteLine($"Ellie lands on the pillar: {BalloonJob.Flush()}; pillar top at {top.position.y:0.0}, Ellie at {Ellie.transform.position.y:0.0}{Arrows()}");
             top.GetComponent<MovingPlatformArea>().Detach(Ellie.GetComponent<Collider2D>());
-            PlayerLoopRunner.RunSeconds(3);
-            output.WriteLine($"she steps off: {BalloonJob.Flush()}; pillar top at {top.position.y:0.0}");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            output.WriteLine($"0.5 s after stepping off{Arrows()}");
+            PlayerLoopRunner.RunSeconds(2.5f);
+            output.WriteLine($"she steps off: {BalloonJob.Flush()}; pillar top at {top.position.y:0.0}{Arrows()}");
+            BalloonJob.Reenter(Scene);
+            output.WriteLine($"re-entered: ferry switch lit {GameObject.Find("FerrySwitch").GetComponent<FloatingStoneSwitch>().HasManaFlame}");
             return 0;
         }
     }
