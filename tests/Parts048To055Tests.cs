@@ -159,7 +159,9 @@ namespace TalviNex.Tests
                 "refresh Anna's catalogue, restock condition false: stock Herb x1",
                 "refresh Anna's catalogue, restock condition true: stock Herb x5, Gem x1",
                 "buy 5 Herb at 10: done -> stock Gem x1",
-                "refresh the whole store: stock Gem x1, Herb x5" }, Run("storeactions").TrimEnd().Split('\n'));
+                "refresh the whole store: stock Gem x1, Herb x5",
+                "buy 3 Herb at 10: done: Lua GetAllItemCountByMerchant(Anna) 3",
+                "Lua RefreshCatalogStock(Anna, Goods): stock Gem x1, Herb x5, count 6" }, Run("storeactions").TrimEnd().Split('\n'));
         }
 
         [Fact]

@@ -178,6 +178,7 @@ namespace TalviNex.Player
             ["chapters"] = ChapterSelectJob.Run,
             ["brewing"] = BrewingJob.Run,
             ["merchant"] = MerchantJob.Run,
+            ["store"] = StoreJob.Run,
             ["fishingflow"] = FishingFlowJob.Run,
             ["brewingresult"] = BrewingResultJob.Run,
             ["deliverycomplete"] = DeliveryCompleteJob.Run,

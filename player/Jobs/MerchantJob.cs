@@ -45,7 +45,7 @@ namespace TalviNex.Player
                 Rows.Make<PurchaseLimit>("_currencyLimitAmount", -1), Rows.Make<PurchaseLimit>("_currencyLimitAmount", 40) });
             var limiter = UIJobs.Add<PurchaseLimiter>(anna, "_limitData", limits);
             Anna = UIJobs.Add<StoreMerchantObject>(anna, "_dialogueActor", anna.GetComponent<DialogueActor>(), "_merchantInventory", annaInventory,
-                "_purchaseLimiter", limiter);
+                "_purchaseLimiter", limiter, "_dialoguePack", StoreJob.Phrases(anna));
             var goods = UIJobs.Child(anna, "Goods");
             goods.AddComponent<MerchantCatalogSelector>();
             var daily = UIJobs.Child(goods, "Daily");

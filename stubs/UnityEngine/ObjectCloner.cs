@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine.Events;
@@ -162,6 +163,14 @@ namespace UnityEngine
                 case UnityEventBase e: return e.CloneFor(x => x != null && map.TryGetValue(x, out var r) ? (Object)r : x);
             }
             var type = v.GetType();
+            // A struct's object references (a Selectable's explicit navigation) point into the copy, as Unity remaps them.
+            if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && depth <= 12 && type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is var sf
+                && sf.Any(f => typeof(Object).IsAssignableFrom(f.FieldType)))
+            {
+                var copy = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(v);
+                foreach (var f in sf) f.SetValue(copy, CloneValue(f.GetValue(copy), map, depth + 1));
+                return copy;
+            }
             if (type.IsValueType || depth > 12 || type.IsPointer || v is Type || v is Delegate) return v;
             if (map.TryGetValue(v, out var done)) return done;
             if (v is Array arr)

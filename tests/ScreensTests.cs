@@ -1,0 +1,34 @@
+// Issue 34: screens opened as the game opens them and worked with the player's keys (the store, ...).
+using System.IO;
+using TalviNex.Player;
+using Xunit;
+
+namespace TalviNex.Tests
+{
+    public class ScreensTests
+    {
+        static string Run(string job, string keys, params string[] args)
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run(job, args, new StringReader(keys), output));
+            return output.ToString().Replace("\r", "");
+        }
+
+        [Fact]
+        public void StoreBuysAndSellsThroughItsPanelsQuantityPickerAndConfirmMenu()
+        {
+            var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\ndump\nenter\nwait 1\ndump\nenter\nwait 1\nescape\n");
+            Assert.Contains("OpenStore(purchase, Anna): done", text);
+            Assert.Contains("3\nHerb_Name\n10\n× 5\n1500\nHow many?", text);
+            Assert.Contains("> Yes\nNo\n", text);
+            Assert.Contains("3 for <sprite name=WitchMoney>30, all right?", text);
+            Assert.Contains("stock Herb x2, Gem x1; purse 1470 WitchMoney, Shell x10, Herb x3; store open False, dialogue paused False", text);
+            // Selling: the bag's shells, No cancels the first offer, Yes sells on the second.
+            text = Run("store", "wait 1\nenter\nwait 1\nenter\nwait 1\nrightArrow\nenter\nwait 1\ndump\nenter\nwait 1\nenter\nwait 1\nenter\nwait 1\ndump\nescape\n", "sales");
+            Assert.Contains("What a shame.", text);
+            Assert.Contains("> Shell_Name\n> 9\n", text);
+            Assert.Contains("Thanks! More to sell?", text);
+            Assert.Contains("purse 1515 WitchMoney, Shell x9; store open False", text);
+        }
+    }
+}
