@@ -33,6 +33,7 @@ namespace TalviNex.Tests
                 "drop 2 Apple: dropped; bag Apple x3, Gem x2; on the ground [Apple x2]; drop events 1",
                 "drop 1 Gem: This item can't be dropped.; bag Apple x3, Gem x2; on the ground [Apple x2]; drop events 1",
                 "drop 1 Apple: You can't drop items here.; bag Apple x3, Gem x2; on the ground [Apple x2]; drop events 1",
+                "drop 1 Gem: This item can't be dropped.; bag Apple x3, Gem x2; on the ground [Apple x2]; drop events 1",
                 "drop 3 Apple: dropped; bag Gem x2; on the ground [Apple x2, Apple x3]; drop events 2",
             }, ItemDropJob.Run());
         }
