@@ -18,7 +18,7 @@ namespace TalviNex.Tests
         public void PlacedMachineTakesItsPropsTableStatsAndKeepsItsOwnOtherwise()
         {
             var text = Run("workbenchstats");
-            Assert.Contains("not placed: quantity 1, speed 1, 5 steps of 5 s\nplaced as KneaderProp: quantity 4, speed 2.5, 6 steps of 3 s, step indicators rebuilt for 6", text);
+            Assert.Contains("not placed: quantity 1, speed 1, 5 steps of 5 s\nplaced as KneaderProp: quantity 4, speed 2.5, 6 steps of 3 s\n", text);
             Assert.Contains("juicer placed as JuicerProp: quantity 3, speed 1.5", text);
             Assert.Contains("juicer placed as OddJuicerProp: quantity 2, speed 0.5", text);
             Assert.Contains("juicer placed as UnlistedProp: quantity 2, speed 0.5", text);

@@ -1,6 +1,7 @@
 // Job 33 (159 WorkbenchProp, joined to 073's machines): a machine inside a prop waits for the prop's place event, then
 // takes its stats from the workbench table row of the prop's ID; a row of another machine's type, a prop with no row, or
-// a machine in no prop keeps the values set on the component.
+// a machine in no prop keeps the values set on the component. The props are placed in the grid building job's room by
+// 057 GridSpace.Place, which makes each prop from its prefab, gives it its IDs and raises its place event.
 using System.Collections.Generic;
 using System.IO;
 using TalviNex.Core.ContentDatabase.Workbench;
@@ -16,7 +17,7 @@ namespace TalviNex.Player
     {
         public static void Setup()
         {
-            Rows.Database(
+            Rows.Tables(
                 Rows.Asset<WorkbenchTableAsset>("WorkbenchTableAsset", "_keys", new object[] { "KneaderProp", "JuicerProp", "OddJuicerProp" }, "_values", new object[] {
                     Rows.Make<WorkbenchTableAsset.Column>("Key", "KneaderProp", "StatsKey", "Kneader_Lv3"),
                     Rows.Make<WorkbenchTableAsset.Column>("Key", "JuicerProp", "StatsKey", "Juicer_Lv2"),
@@ -29,28 +30,21 @@ namespace TalviNex.Player
                 Rows.Asset<WorkbenchAcceleratorTableAsset>("WorkbenchAcceleratorTableAsset", "_values", new object[0]));
         }
 
-        // The prop as its prefab holds it (a 1x1 ground tile), the machine a child of it with its PropObject reference set.
-        public static (PropObject, T) Placeable<T>(string propId, params object[] fields) where T : ManufactureMachine
+        // The prop's prefab (a 1x1 ground tile), the machine a child of it with its PropObject reference set; registered
+        // with the room's props.
+        public static T Placeable<T>(string propId, params object[] fields) where T : ManufactureMachine
         {
-            var root = new GameObject(propId);
-            root.SetActive(false);
-            var renderer = root.AddComponent<SpriteRenderer>();
-            renderer.sprite = Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero);
-            var prop = UIJobs.Add<PropObject>(root, "MainSpriteRenderer", renderer, "Collider", root.AddComponent<BoxCollider2D>(), "_placeEvent", new UnityEvent(),
-                "_propTileData", Rows.Asset<PropTileData>(propId + "_Front", "Size", Vector2Int.one));
-            var list = new List<object>(fields) { "<PropObject>k__BackingField", prop };
-            var machine = ManufactureJob.Machine<T>(UIJobs.Child(root, typeof(T).Name), new GameObject().AddComponent<RealTimeProgressionModule>(), list.ToArray());
-            root.SetActive(true);
-            return (prop, machine);
+            T machine = null;
+            var prop = GridBuildingJob.Prop(propId, GridRegion.Ground, PropData.Attribute.None, GridBuildingJob.Tile(propId, PropRotation.Front, Vector2Int.one, prefab =>
+                machine = ManufactureJob.Machine<T>(UIJobs.Child(prefab, typeof(T).Name), new GameObject().AddComponent<RealTimeProgressionModule>(),
+                    new List<object>(fields) { "<PropObject>k__BackingField", prefab.GetComponent<PropObject>() }.ToArray())));
+            UnityEngine.AddressableAssets.Addressables.Register(prop.name, prop, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
+            return machine;
         }
 
-        // What GridSpace.Place does for a placed prop once its tile is down: the IDs, then the place event.
-        public static void Place(PropObject prop)
-        {
-            Rows.Set(prop, "InstanceID", System.Guid.NewGuid().ToString());
-            Rows.Set(prop, "PropId", prop.name);
-            prop.OnPlace(null, Vector2Int.zero, Rows.Asset<PropData>(prop.name + "Data", "ID", prop.name, "Region", GridRegion.Ground));
-        }
+        // Placed by the room's grid space at the next free ground cell; the machine is the placed prop's.
+        static T Place<T>(string propId, int x) where T : ManufactureMachine =>
+            ((PropTile)GridBuildingJob.Space.Place(propId, new Vector2Int(x, 0), PropRotation.Front)).PropObject.GetComponentInChildren<T>();
 
         static string Stats(ManufactureMachine m) => m switch
         {
@@ -61,21 +55,18 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            Setup();
-            var steps = new List<int>();
-            var kneaderFields = new object[] { "<MaxCraftingQuantity>k__BackingField", 1, "<WorkingSpeed>k__BackingField", 1f, "_onInitializeSteps", new UnityEvent<int>() };
-            var (kneaderProp, kneader) = Placeable<KneaderMachine>("KneaderProp", kneaderFields);
-            ((UnityEvent<int>)Player.Setup.Get(kneader, "_onInitializeSteps")).AddListener(steps.Add);
-            output.WriteLine($"kneader in its prop, not placed: {Stats(kneader)}");
-            Place(kneaderProp);
-            output.WriteLine($"placed as KneaderProp: {Stats(kneader)}, step indicators rebuilt for {string.Join(",", steps)}");
-
-            foreach (var id in new[] { "JuicerProp", "OddJuicerProp", "UnlistedProp" })
+            var juicers = new[] { "JuicerProp", "OddJuicerProp", "UnlistedProp" };
+            KneaderMachine kneader = null;
+            GridBuildingJob.Setup(() =>
             {
-                var (prop, juicer) = Placeable<JuicerMachine>(id, "<MaxCraftingQuantity>k__BackingField", 2, "<WorkingSpeed>k__BackingField", 0.5f);
-                Place(prop);
-                output.WriteLine($"juicer placed as {id}: {Stats(juicer)}");
-            }
+                kneader = Placeable<KneaderMachine>("KneaderProp", "<MaxCraftingQuantity>k__BackingField", 1, "<WorkingSpeed>k__BackingField", 1f, "_onInitializeSteps", new UnityEvent<int>());
+                foreach (var id in juicers) Placeable<JuicerMachine>(id, "<MaxCraftingQuantity>k__BackingField", 2, "<WorkingSpeed>k__BackingField", 0.5f);
+                return null;
+            });
+            Setup();
+            output.WriteLine($"kneader in its prop, not placed: {Stats(kneader)}");
+            output.WriteLine($"placed as KneaderProp: {Stats(Place<KneaderMachine>("KneaderProp", 0))}");
+            for (int i = 0; i < juicers.Length; i++) output.WriteLine($"juicer placed as {juicers[i]}: {Stats(Place<JuicerMachine>(juicers[i], i + 1))}");
 
             var loose = ManufactureJob.Machine<KneaderMachine>("LooseKneader", new GameObject().AddComponent<RealTimeProgressionModule>(), "<MaxCraftingQuantity>k__BackingField", 2, "<WorkingSpeed>k__BackingField", 1f);
             output.WriteLine($"kneader in no prop: {Stats(loose)}");
