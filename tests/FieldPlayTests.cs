@@ -56,10 +56,11 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void ZoneTitleComesFromTheEntryOrTheSetDefaults()
+        public void ZoneTitlesAreShownByTheZoneNoticeTheMapPopupAndTheMapPage()
         {
             var text = Run("zonetitle");
-            Assert.Contains("Forest: \"Whispering Forest\", Fade 0.5/0.5 s\nCave: \"Star Sea Cave\", Iris 1.5/0.8 s\nVillage: no entry, Fade 0.5/0.5 s", text);
+            Assert.Contains("Cave: entering shows \"Star Sea Cave\"; the map popup \"Star Sea Cave\"; the map page Star Sea Cave\n", text);
+            Assert.Contains("Village: entering shows nothing; the map popup \"\"; the map page notice 'No map of this place'", text);
         }
     
 
