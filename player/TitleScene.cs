@@ -191,7 +191,7 @@ namespace TalviNex.Player
 
             var pages = Obj("PagesCanvas", null, typeof(Canvas)).transform;
             var saveFileLoadUI = SaveFileLoadUI(pages);
-            var settingUI = SettingUI(pages);
+            var settingUI = SettingsJob.Build(pages, true, Manager.Get<GameVersionUI>().gameObject);
             var inputSettingsPage = Add<PageUIView>(pages, "InputSettingsPage");
             Add<TextMeshProUGUI>(inputSettingsPage.transform, "Title").text = "Input Settings";
             inputSettingsPage.gameObject.SetActive(false);
@@ -255,21 +255,6 @@ namespace TalviNex.Player
                 if (inputSettingsPage && inputSettingsPage.IsOpened) inputSettingsPage.Close();
                 else if (saveFileLoadUI && saveFileLoadUI.IsOpened) saveFileLoadUI.Close();
             });
-        }
-
-        /// <summary>The settings: one tab with its page of one entry; Cancel on an entry closes the settings.</summary>
-        static SettingUI SettingUI(Transform canvas)
-        {
-            var settingUI = Add<SettingUI>(canvas, "SettingUI");
-            var tabs = (SettingTabController)Get(settingUI, "_settingTabController");
-            tabs.transform.SetParent(((GameObject)Get(settingUI, "_visual")).transform, false);
-            Add<TextMeshProUGUI>(Add<SettingTab>(((GameObject)Get(tabs, "_tabParent")).transform, "DisplayTab").transform, "Label").text = "Display";
-            var page = Add<SettingPage>(((GameObject)Get(tabs, "_pageParent")).transform, "DisplayPage");
-            var scroll = (ScrollRect)Get(page, "_scrollRect");
-            scroll.content = Obj("Content", scroll.transform).GetComponent<RectTransform>();
-            Add<TextMeshProUGUI>(Add<SelectableUiElementWithMove>(scroll.content, "Brightness").transform, "Label").text = "Brightness";
-            ((UnityEngine.Events.UnityEvent)Get(tabs, "_onCancelEvent")).AddPersistentListener(settingUI, "Close");
-            return settingUI;
         }
 
         static SaveFileLoadUIController SaveFileLoadUI(Transform canvas)

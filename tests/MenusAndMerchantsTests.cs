@@ -29,18 +29,29 @@ namespace TalviNex.Tests
         }
     
         [Fact]
-        public void SettingsSwitchTabsWrappingAndSaveTheVolumeOnClose()
+        public void SettingsTakeThePlayersKeysWrapTabsChangeTargetedRowsAndSaveOnClose()
         {
-            var text = Run("settings");
-            Assert.Contains("opened: open True, tab SoundTab, page SoundPage, selected Music, map UI", text);
-            Assert.Contains("right: open True, tab DisplayTab, page DisplayPage, selected ScreenMode", text);
-            Assert.Contains("right again: open True, tab SoundTab, page SoundPage", text);
-            Assert.Contains("agreed: data consent True, checked True", text);
-            Assert.Contains("cancel: open False, tab DisplayTab, page DisplayPage, selected none, map Gameplay", text);
-            Assert.Contains("next start: music 0.6 (category 0.6)", text);
+            // A first run: nothing saved yet.
+            System.Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+            var output = new StringWriter();
+            var keys = "right\nright\nenter\nleft\nesc\nright\nenter\nright\nesc\ndown\ndown\nenter\ndown\nenter\nwait 2\nenter\nwait 2\nesc\n";
+            Assert.Equal(0, Jobs.Run("settings", new string[0], new StringReader(keys), output));
+            var text = output.ToString();
+            var lines = text.Split('\n').Where(l => l.Contains(": open ")).ToArray();
+            Assert.StartsWith("opened: open True, tab SoundTab, page SoundPage, selected Music, targeted none, map UI; music 1 (category 1), effects 1/1, screen mode FullScreen, vsync True, data consent False, HUD hidden 1", lines[0]);
+            Assert.StartsWith("right: open True, tab DisplayTab, page DisplayPage, selected ScreenMode, targeted none", lines[1]);
+            Assert.StartsWith("right: open True, tab SoundTab, page SoundPage, selected Music", lines[2]);
+            Assert.Contains("selected Music, targeted Music, map UI; music 0.9 (category 0.9)", lines[4]);
+            Assert.Contains("tab SoundTab, page SoundPage, selected Music, targeted none", lines[5]);
+            Assert.Contains("targeted ScreenMode, map UI; music 0.9 (category 0.9), effects 1/1, screen mode Windowed", lines[8]);
+            Assert.Contains("selected VSync, targeted none, map UI; music 0.9 (category 0.9), effects 1/1, screen mode Windowed, vsync False", lines[12]);
+            Assert.Contains("selected Terms, targeted none, map UI; music 0.9 (category 0.9), effects 1/1, screen mode Windowed, vsync False, data consent True", lines[17]);
+            Assert.StartsWith("esc: open False, tab DisplayTab, page DisplayPage, selected none, targeted none, map Gameplay", lines[18]);
+            Assert.EndsWith("HUD hidden 0", lines[18].TrimEnd());
+            Assert.Contains("next start: music 0.9 (category 0.9)", text);
             Assert.Contains("reset: music 1 (category 1)", text);
         }
-    
+
         [Fact]
         public void ConfirmPopupRunsTheButtonAtTheHideOrAfterTheCloseAsAsked()
         {

@@ -168,16 +168,28 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void SettingsOpenTheirPageAndCancelOnAnEntryClosesThemBackToTheMenu()
+        public void SettingsSwitchTabsSetTheMusicVolumeAndCloseBackToTheMenuAndTheNextStartLoadsTheVolume()
         {
             FirstRun();
             ToMenu();
             Press("down");
             Press("enter", 2);
-            Assert.Equal(new[] { "Display", "> Brightness" }, Screen().Skip(1));
+            Assert.Equal(new[] { "Sound", "(current tab)", "Display", "> Music", "> 100", "Effects", "100" }, Screen().Take(7));
+            Press("right");
+            Assert.Equal(new[] { "Sound", "Display", "(current tab)", "> ScreenMode" }, Screen().Take(4));
+            Press("left");
+            Press("enter");
+            Press("left");
+            Press("left");
+            Assert.Contains("> 80", Screen());
+            Assert.Equal(0.8f, AudioSetter.MusicVolume, 3);
+            Press("esc");
             Press("esc", 2);
-            Assert.DoesNotContain("Brightness", Screen());
+            Assert.DoesNotContain("Music", Screen());
             Assert.Contains("> Settings", Screen());
+            AudioSetter.MusicVolume = 1f;
+            ToMenu(firstRun: false);
+            Assert.Equal(0.8f, AudioSetter.MusicVolume, 3);
         }
 
         [Fact]

@@ -1,8 +1,13 @@
-// Job 14 (141): the settings menu. Opening shows the first tab's page and selects its first row; a slider row sets the
-// music volume; moving right from a row switches to the next tab (wrapping at the end); cancel closes the menu and
-// saves, so the next start loads the volume again; a row's reset goes back to its default.
+// Job 14 (141): the settings menu, as the title and the game open it (one builder: Build). Opening shows the Sound tab
+// and selects its first row; the player's keys from stdin work it (dump prints the screen): left/right on a row switch
+// tabs (wrapping); enter on a slider or choice row targets it, then left/right change its value (the music slider the
+// music volume, the effects slider ambience and effects, the screen mode row the window mode) until enter or esc; enter
+// on VSync switches it; enter on Terms opens the terms popup; esc closes the menu and saves. After each key the job
+// prints the tab, page, selection and the values the game's setters hold; then the next start loads the saved volume.
 using System.IO;
 using System.Linq;
+using TalviNex.UI.Settings.ViewModels;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -12,40 +17,104 @@ namespace TalviNex.Player
     public static class SettingsJob
     {
         public static SettingUI Menu;
-        public static Slider Music;
         public static BackgroundMusicVolumeSetter MusicSetter;
 
-        static SettingPage Page(GameObject parent, string name, params string[] rows)
+        static GameObject Row(GameObject content, string name)
         {
-            var page = TalviNex.Player.Setup.Obj(name, parent.transform);
-            var content = new GameObject("Content", typeof(RectTransform));
-            content.transform.SetParent(page.transform, false);
-            foreach (var row in rows)
-            {
-                var go = new GameObject(row, typeof(RectTransform));
-                go.transform.SetParent(content.transform, false);
-                go.AddComponent<SelectableUiElementWithMove>();
-                if (row == "Music")
-                {
-                    var slider = UIJobs.Child(go, "Slider").AddComponent<Slider>();
-                    slider.maxValue = 100;
-                    var menuSlider = go.AddComponent<SettingMenuSlider>();
-                    MusicSetter = UIJobs.Add<BackgroundMusicVolumeSetter>(go, "_slider", slider, "_settingMenuSlider", menuSlider);
-                    slider.onValueChanged.AddListener(_ => MusicSetter.ApplyBackgroundMusicVolume());
-                    Music = slider;
-                }
-                if (row == "Terms")
-                {
-                    var checkbox = UIJobs.Add<SettingMenuCheckbox>(go, "_checkMark", UIJobs.Child(go, "Checked"));
-                    UIJobs.Add<TalviNex.UI.Settings.ViewModels.TermsConsentSetter>(go, "_settingMenuCheckbox", checkbox,
-                        "_selectableUiElement", go.GetComponent<SelectableUiElementWithMove>());
-                }
-            }
+            var go = TalviNex.Player.Setup.Obj(name, content.transform);
+            go.AddComponent<SelectableUiElementWithMove>();
+            TalviNex.Player.Setup.Add<TextMeshProUGUI>(go.transform, "Label").text = name;
+            return go;
+        }
+
+        static Slider Slider(GameObject row)
+        {
+            var slider = TalviNex.Player.Setup.Add<Slider>(row.transform, "Slider");
+            slider.maxValue = 100;
+            slider.navigation = new Navigation { mode = Navigation.Mode.None };
+            UIJobs.Add<SettingMenuSlider>(row, "_slider", slider, "_label", TalviNex.Player.Setup.Add<TextMeshProUGUI>(row.transform, "Value"));
+            return slider;
+        }
+
+        static SettingMenuHorizontal Choice(GameObject row, params string[] options) =>
+            UIJobs.Add<SettingMenuHorizontal>(row, "_options", options, "_label", TalviNex.Player.Setup.Add<TextMeshProUGUI>(row.transform, "Value"));
+
+        static GameObject KeyGuide(GameObject visual, string name, string keys)
+        {
+            var group = TalviNex.Player.Setup.Obj(name, visual.transform);
+            TalviNex.Player.Setup.Add<TextMeshProUGUI>(group.transform, "Guide").text = keys;
+            return group;
+        }
+
+        static GameObject Page(GameObject pages, string name)
+        {
+            var page = TalviNex.Player.Setup.Obj(name, pages.transform);
+            var content = TalviNex.Player.Setup.Obj("Content", page.transform);
             var scroll = page.AddComponent<ScrollRect>();
             scroll.content = (RectTransform)content.transform;
             UIJobs.Add<SettingPage>(page, "_scrollRect", scroll, "_autoScroll", UIJobs.Add<ScrollRectEnsureVisible>(page, "_scrollRect", scroll),
                 "_autoConfigure", UIJobs.Add<VerticalNavigationAutoConfigure>(page, "_verticalLayoutGroup", content.AddComponent<VerticalLayoutGroup>()));
-            return page.GetComponent<SettingPage>();
+            return content;
+        }
+
+        /// <summary>The settings menu as its prefab holds it, under <paramref name="parent"/>: the Sound tab (music, effects)
+        /// and the Display tab (screen mode, monitor, VSync, terms); while open it hides <paramref name="hidden"/>'s texts
+        /// and images (and, outside the title, the HUD). Cancel on a row closes it.</summary>
+        public static SettingUI Build(Transform parent, bool isTitleScene, params GameObject[] hidden)
+        {
+            var root = TalviNex.Player.Setup.Obj("SettingUI", parent);
+            var visual = TalviNex.Player.Setup.Obj("Visual", root.transform);
+            var tabs = TalviNex.Player.Setup.Obj("Tabs", visual.transform);
+            foreach (var name in new[] { "Sound", "Display" })
+            {
+                var tab = TalviNex.Player.Setup.Obj(name + "Tab", tabs.transform);
+                var highlight = TalviNex.Player.Setup.Obj("Highlight", tab.transform);
+                TalviNex.Player.Setup.Add<TextMeshProUGUI>(tab.transform, "Label").text = name;
+                TalviNex.Player.Setup.Add<TextMeshProUGUI>(highlight.transform, "Mark").text = "(current tab)";
+                UIJobs.Add<SettingTab>(tab, "_highlight", highlight);
+            }
+            var pages = TalviNex.Player.Setup.Obj("Pages", visual.transform);
+
+            var sound = Page(pages, "SoundPage");
+            var music = Row(sound, "Music");
+            var musicSlider = Slider(music);
+            MusicSetter = UIJobs.Add<BackgroundMusicVolumeSetter>(music, "_slider", musicSlider, "_settingMenuSlider", music.GetComponent<SettingMenuSlider>());
+            musicSlider.onValueChanged.AddListener(_ => MusicSetter.ApplyBackgroundMusicVolume());
+            var effects = Row(sound, "Effects");
+            var effectsSlider = Slider(effects);
+            var effectsSetter = UIJobs.Add<AmbienceAndSfxVolumeSetter>(effects, "_slider", effectsSlider, "_settingMenuSlider", effects.GetComponent<SettingMenuSlider>());
+            effectsSlider.onValueChanged.AddListener(_ => effectsSetter.ApplyAmbienceAndSfxVolume());
+
+            var display = Page(pages, "DisplayPage");
+            var screenMode = Row(display, "ScreenMode");
+            var modeSetter = UIJobs.Add<ScreenModeSetter>(screenMode, "_settingMenuHorizontal", Choice(screenMode, "Borderless", "Windowed"));
+            ((UnityEngine.Events.UnityEvent<int>)TalviNex.Player.Setup.Get(screenMode.GetComponent<SettingMenuHorizontal>(), "_onValueChanged")).AddListener(_ => modeSetter.ApplyWindowMode());
+            var monitor = Row(display, "Monitor");
+            var monitorSetter = UIJobs.Add<DisplayMonitorSetter>(monitor, "_settingMenuHorizontal", Choice(monitor, "Monitor 1"));
+            ((UnityEngine.Events.UnityEvent<int>)TalviNex.Player.Setup.Get(monitor.GetComponent<SettingMenuHorizontal>(), "_onValueChanged")).AddListener(_ => monitorSetter.ApplyDisplayMonitor());
+            var vsync = TalviNex.Player.Setup.Obj("VSync", display.transform);
+            TalviNex.Player.Setup.Add<TextMeshProUGUI>(vsync.transform, "Label").text = "VSync";
+            var toggle = vsync.AddComponent<Toggle>();
+            var toggleItem = vsync.AddComponent<ToggleItem>();
+            toggle.onValueChanged.AddListener(toggleItem.OnToggleValueChanged);
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(toggleItem, "_onSelected")).AddListener(() => ScreenSetter.SetVSyncEnabled(true));
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(toggleItem, "_onDeselected")).AddListener(() => ScreenSetter.SetVSyncEnabled(false));
+            var terms = Row(display, "Terms");
+            var checkbox = UIJobs.Add<SettingMenuCheckbox>(terms, "_checkMark", TalviNex.Player.Setup.Obj("Checked", terms.transform));
+            UIJobs.Add<TermsConsentSetter>(terms, "_settingMenuCheckbox", checkbox, "_selectableUiElement", terms.GetComponent<SelectableUiElementWithMove>());
+
+            var controller = UIJobs.Add<SettingTabController>(root, "_tabParent", tabs, "_pageParent", pages);
+            var menu = UIJobs.Add<SettingUI>(root, "_settingTabController", controller, "_visual", visual,
+                "_targetedKeyGuideGroup", KeyGuide(visual, "TargetedKeys", "Left/Right: Change  Enter/Esc: Done"),
+                "_untargetedKeyGuideGroup", KeyGuide(visual, "UntargetedKeys", "Left/Right: Tab  Enter: Change  Esc: Close"));
+            visual.transform.Find("TargetedKeys").gameObject.SetActive(false);
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(controller, "_onCancelEvent")).AddPersistentListener(menu, "Close");
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(toggleItem, "_onCancel")).AddPersistentListener(menu, "Close");
+            var visibility = UIJobs.Add<VisibilityUIViewModel>(root, "_isTitleScene", isTitleScene, "_targetViews", hidden);
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(menu, "_onOpen")).AddPersistentListener(visibility, "Hide");
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(menu, "_onOpen")).AddListener(() => toggle.SetIsOnWithoutNotify(ScreenSetter.CurrentVSyncEnabled));
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(menu, "_onClose")).AddPersistentListener(visibility, "Show");
+            return menu;
         }
 
         public static void Setup()
@@ -53,38 +122,11 @@ namespace TalviNex.Player
             TitleScene.Assets();
             Boot.Start("Title", _ =>
             {
-                var root = new GameObject("Settings");
-                var visual = UIJobs.Child(root, "Visual");
-                var tabs = UIJobs.Child(visual, "Tabs");
-                foreach (var name in new[] { "SoundTab", "DisplayTab" })
-                {
-                    var tab = UIJobs.Child(tabs, name);
-                    UIJobs.Add<SettingTab>(tab, "_highlight", UIJobs.Child(tab, "Highlight"));
-                }
-                var pages = UIJobs.Child(visual, "Pages");
-                Page(pages, "SoundPage", "Music", "Effects");
-                Page(pages, "DisplayPage", "ScreenMode", "Terms");
-                var controller = UIJobs.Add<SettingTabController>(root, "_tabParent", tabs, "_pageParent", pages);
-                Menu = UIJobs.Add<SettingUI>(root, "_settingTabController", controller, "_visual", visual,
-                    "_targetedKeyGuideGroup", UIJobs.Child(root, "TargetedKeys"), "_untargetedKeyGuideGroup", UIJobs.Child(root, "UntargetedKeys"));
-                ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(controller, "_onCancelEvent")).AddListener(Menu.Close);
+                var hud = TalviNex.Player.Setup.Obj("HUD", null);
+                TalviNex.Player.Setup.Add<TextMeshProUGUI>(hud.transform, "Clock").text = "Day 1 10:00";
+                Menu = Build(null, false, hud);
             });
             UIJobs.InputMaps("Gameplay", "UI");
-            PlayerLoopRunner.RunFrames(2);
-        }
-
-        static void Send<T>(ExecuteEvents.EventFunction<T> handler, BaseEventData data) where T : IEventSystemHandler =>
-            ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, data, handler);
-
-        public static void Move(MoveDirection direction)
-        {
-            Send(ExecuteEvents.moveHandler, new AxisEventData(EventSystem.current) { moveDir = direction });
-            PlayerLoopRunner.RunFrames(2);
-        }
-
-        public static void Cancel()
-        {
-            Send(ExecuteEvents.cancelHandler, new BaseEventData(EventSystem.current));
             PlayerLoopRunner.RunFrames(2);
         }
 
@@ -93,40 +135,28 @@ namespace TalviNex.Player
             var visual = Menu.transform.Find("Visual");
             var tab = visual.Find("Tabs").Cast<Transform>().FirstOrDefault(t => t.Find("Highlight").gameObject.activeSelf)?.name ?? "none";
             var page = visual.Find("Pages").Cast<Transform>().FirstOrDefault(t => t.gameObject.activeSelf)?.name ?? "none";
+            var targeted = Menu.GetComponentsInChildren<SettingMenuBase>(true).FirstOrDefault(row => row.IsTargeted)?.name ?? "none";
             return $"open {visual.gameObject.activeSelf}, tab {tab}, page {page}, selected {EventSystem.current.currentSelectedGameObject?.name ?? "none"}, " +
-                $"map {GameInputManager.PlayerInput.currentActionMap.name}";
+                $"targeted {targeted}, map {GameInputManager.PlayerInput.currentActionMap.name}";
         }
 
         static string Volume() => $"music {AudioSetter.MusicVolume:0.##} (category {(global::AudioController.GetCategoryVolume("Music")):0.##})";
+
+        public static string Values() => $"{Volume()}, effects {AudioSetter.AmbienceVolume:0.##}/{AudioSetter.SfxVolume:0.##}, screen mode {(ScreenSetter.ScreenMode)ScreenSetter.CurrentScreenMode}, " +
+            $"vsync {ScreenSetter.CurrentVSyncEnabled}, data consent {ConsentManager.IsGranted}, HUD hidden {HUDVisibilityController.VisibilityCount.Max()}";
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
             Menu.Open();
             PlayerLoopRunner.RunFrames(2);
-            output.WriteLine("opened: " + State());
-            Music.value = 60;
-            output.WriteLine("music slider 60: " + Volume());
-            Move(MoveDirection.Right);
-            output.WriteLine("right: " + State());
-            Move(MoveDirection.Right);
-            output.WriteLine("right again: " + State());
-            Move(MoveDirection.Right);
-            ConsentManager.SaveConsent(false);
-            var terms = GameObject.Find("Terms");
-            output.WriteLine($"data consent {ConsentManager.IsGranted}, checked {terms.transform.Find("Checked").gameObject.activeSelf}");
-            EventSystem.current.SetSelectedGameObject(terms);
-            Send(ExecuteEvents.submitHandler, new BaseEventData(EventSystem.current));
-            PlayerLoopRunner.RunSeconds(2);
-            output.WriteLine($"terms opened, read to the end: selected {EventSystem.current.currentSelectedGameObject?.name}");
-            Send(ExecuteEvents.submitHandler, new BaseEventData(EventSystem.current));
-            PlayerLoopRunner.RunSeconds(2);
-            output.WriteLine($"agreed: data consent {ConsentManager.IsGranted}, checked {terms.transform.Find("Checked").gameObject.activeSelf}");
-            EventSystem.current.SetSelectedGameObject(terms);
-            Cancel();
-            output.WriteLine("cancel: " + State());
-            AudioSetter.MusicVolume = 0.25f;
-            output.WriteLine("changed without the menu: " + Volume());
+            output.WriteLine($"opened: {State()}; {Values()}");
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                Program.Play(new StringReader(line), output);
+                if (line.Trim() != "dump") output.WriteLine($"{line.Trim()}: {State()}; {Values()}");
+            }
             Setup();
             output.WriteLine("next start: " + Volume());
             MusicSetter.ResetBackgroundMusicVolume();

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 namespace TalviNex
 {
     /// <summary>
-    /// A settings row choosing one of its options with left and right; the choice is shown on its
+    /// A settings row choosing one of its options with left and right while targeted; the choice is shown on its
     /// label and by the content views under it, and reported by its event.
     /// </summary>
     public class SettingMenuHorizontal : SettingMenuBase, IMoveHandler
@@ -16,6 +16,8 @@ namespace TalviNex
         [SerializeField] private UnityEvent<int> _onValueChanged = new UnityEvent<int>();
 
         public int CurrentIndex { get; set; }
+
+        protected override bool IsTargetable => true;
 
         public void UpdateView()
         {
@@ -32,6 +34,7 @@ namespace TalviNex
 
         public void OnMove(AxisEventData eventData)
         {
+            if (!IsTargeted) return;
             var count = Mathf.Max(_options.Length, 1);
             switch (eventData.moveDir)
             {
