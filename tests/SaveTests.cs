@@ -68,8 +68,22 @@ namespace TalviNex.Tests
         public void ScreenSettingsAreKeptAndAppliedAtTheNextStart()
         {
             var lines = ScreenSettingsJob.Run(1280, 720);
-            Assert.Equal("next start: 1280x720 Windowed, brightness 0.25, stretch 1, vsync 0, 60 fps", lines.Last());
+            Assert.Equal("next start: 1280x720 Windowed, brightness 0.25, stretch 1, vsync 0, 60 fps, gamma 0.25", lines.Last());
             Assert.StartsWith("changed, not saved: 1600x900 ExclusiveFullScreen", lines[1]);
+        }
+
+        [Fact]
+        public void TheScreenSettingsPanelTakesThePlayersKeysRowByRowAndWraps()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("screensettings", new string[0], new StringReader("right\ndown\nright\nright\ndown\nleft\nup\nup\nleft\n"), output));
+            var lines = output.ToString().Split('\n').SkipWhile(l => !l.StartsWith("panel opened")).Select(l => l.TrimEnd()).ToArray();
+            Assert.StartsWith("panel opened: > Resolution 1920 x 1080 The size of the game's window | ScreenMode Borderless How the game fills the screen | Scaling Stretch", lines[0]);
+            Assert.StartsWith("right: > Resolution 1280 x 720 The size of the game's window | ScreenMode Borderless How the game fills the screen | Scaling Stretch Keep 16:9 or fill the screen; screen 1280x720 FullScreenWindow", lines[1]);
+            Assert.Contains("> ScreenMode Windowed A window on the desktop | Scaling Stretch Keep 16:9 or fill the screen; screen 1280x720 Windowed", lines[3]);
+            Assert.Contains("> ScreenMode Full screen How the game fills the screen | Scaling Stretch Keep 16:9 or fill the screen; screen 1280x720 ExclusiveFullScreen", lines[4]);
+            Assert.Contains("> Scaling Keep 16:9 Keep 16:9 or fill the screen; screen 1280x720 ExclusiveFullScreen, brightness 0.25, stretch 0", lines[6]);
+            Assert.StartsWith("left: > Resolution 1920 x 1080", lines[9]);
         }
 
         [Fact]
