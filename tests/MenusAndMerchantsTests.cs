@@ -34,20 +34,23 @@ namespace TalviNex.Tests
             // A first run: nothing saved yet.
             System.Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
             var output = new StringWriter();
-            var keys = "right\nright\nenter\nleft\nesc\nright\nenter\nright\nesc\ndown\ndown\nenter\ndown\nenter\nwait 2\nenter\nwait 2\nesc\n";
+            var keys = "right\nright\nenter\nleft\nesc\ndown\nenter\nleft\nesc\nright\nenter\nright\nesc\ndown\nenter\nright\nesc\ndown\nenter\ndown\nenter\nwait 2\nenter\nwait 2\nesc\n";
             Assert.Equal(0, Jobs.Run("settings", new string[0], new StringReader(keys), output));
             var text = output.ToString();
             var lines = text.Split('\n').Where(l => l.Contains(": open ")).ToArray();
-            Assert.StartsWith("opened: open True, tab SoundTab, page SoundPage, selected Music, targeted none, map UI; music 1 (category 1), effects 1/1, screen mode FullScreen, vsync True, data consent False, HUD hidden 1", lines[0]);
+            Assert.StartsWith("opened: open True, tab SoundTab, page SoundPage, selected Music, targeted none, map UI; music 1 (category 1), effects 1/1, screen mode FullScreen", lines[0]);
+            Assert.EndsWith("HUD hidden 1", lines[0].TrimEnd());
             Assert.StartsWith("right: open True, tab DisplayTab, page DisplayPage, selected ScreenMode, targeted none", lines[1]);
             Assert.StartsWith("right: open True, tab SoundTab, page SoundPage, selected Music", lines[2]);
-            Assert.Contains("selected Music, targeted Music, map UI; music 0.9 (category 0.9)", lines[4]);
+            Assert.Contains("selected Music, targeted Music, map UI; music 0.9 (category 0.9), effects 1/1", lines[4]);
             Assert.Contains("tab SoundTab, page SoundPage, selected Music, targeted none", lines[5]);
-            Assert.Contains("targeted ScreenMode, map UI; music 0.9 (category 0.9), effects 1/1, screen mode Windowed", lines[8]);
-            Assert.Contains("selected VSync, targeted none, map UI; music 0.9 (category 0.9), effects 1/1, screen mode Windowed, vsync False", lines[12]);
-            Assert.Contains("selected Terms, targeted none, map UI; music 0.9 (category 0.9), effects 1/1, screen mode Windowed, vsync False, data consent True", lines[17]);
-            Assert.StartsWith("esc: open False, tab DisplayTab, page DisplayPage, selected none, targeted none, map Gameplay", lines[18]);
-            Assert.EndsWith("HUD hidden 0", lines[18].TrimEnd());
+            Assert.Contains("targeted Effects, map UI; music 0.9 (category 0.9), effects 0.9/0.9", lines[8]);
+            Assert.Contains("targeted ScreenMode, map UI; music 0.9 (category 0.9), effects 0.9/0.9, screen mode Windowed (1920x1080 Windowed)", lines[12]);
+            Assert.Contains("selected Monitor, targeted Monitor", lines[16]);
+            Assert.Contains("selected VSync, targeted none, map UI; music 0.9 (category 0.9), effects 0.9/0.9, screen mode Windowed (1920x1080 Windowed), vsync False", lines[19]);
+            Assert.Contains("selected Terms, targeted none, map UI; music 0.9 (category 0.9), effects 0.9/0.9, screen mode Windowed (1920x1080 Windowed), vsync False, data consent True", lines[24]);
+            Assert.StartsWith("esc: open False, tab DisplayTab, page DisplayPage, selected none, targeted none, map Gameplay", lines[25]);
+            Assert.EndsWith("HUD hidden 0", lines[25].TrimEnd());
             Assert.Contains("next start: music 0.9 (category 0.9)", text);
             Assert.Contains("reset: music 1 (category 1)", text);
         }

@@ -1,9 +1,10 @@
-// Job 14 (141): the settings menu, as the title and the game open it (one builder: Build). Opening shows the Sound tab
-// and selects its first row; the player's keys from stdin work it (dump prints the screen): left/right on a row switch
-// tabs (wrapping); enter on a slider or choice row targets it, then left/right change its value (the music slider the
-// music volume, the effects slider ambience and effects, the screen mode row the window mode) until enter or esc; enter
-// on VSync switches it; enter on Terms opens the terms popup; esc closes the menu and saves. After each key the job
-// prints the tab, page, selection and the values the game's setters hold; then the next start loads the saved volume.
+// Job 14 (141): the settings menu, as the title and the game open it (one builder: Build). Opening hides the HUD's texts
+// and selects the Sound tab's first row; the player's keys from stdin work it (dump prints the screen): left/right on a
+// row switch tabs (wrapping); enter on a slider or choice row targets it, then left/right change its value (music: the
+// music volume; effects: ambience and effects; screen mode: the window mode; monitor: the display, its resolution set
+// again) until enter or esc; enter on VSync switches it; enter on Terms opens the terms popup; esc closes the menu,
+// saves and shows the HUD. After each key the job prints the tab, page, selection, targeted row and the values the
+// game's setters hold; then the next start loads the saved volume, and the music row's reset goes back to its default.
 using System.IO;
 using System.Linq;
 using TalviNex.UI.Settings.ViewModels;
@@ -142,7 +143,8 @@ namespace TalviNex.Player
 
         static string Volume() => $"music {AudioSetter.MusicVolume:0.##} (category {(global::AudioController.GetCategoryVolume("Music")):0.##})";
 
-        public static string Values() => $"{Volume()}, effects {AudioSetter.AmbienceVolume:0.##}/{AudioSetter.SfxVolume:0.##}, screen mode {(ScreenSetter.ScreenMode)ScreenSetter.CurrentScreenMode}, " +
+        public static string Values() => $"{Volume()}, effects {AudioSetter.AmbienceVolume:0.##}/{AudioSetter.SfxVolume:0.##}, screen mode {(ScreenSetter.ScreenMode)ScreenSetter.CurrentScreenMode} " +
+            $"({Screen.width}x{Screen.height} {Screen.fullScreenMode}), " +
             $"vsync {ScreenSetter.CurrentVSyncEnabled}, data consent {ConsentManager.IsGranted}, HUD hidden {HUDVisibilityController.VisibilityCount.Max()}";
 
         public static int Run(string[] args, TextReader input, TextWriter output)
