@@ -2,7 +2,8 @@
 // and selects the Sound tab's first row; the player's keys from stdin work it (dump prints the screen): left/right on a
 // row switch tabs (wrapping); enter on a slider or choice row targets it, then left/right change its value (music: the
 // music volume; effects: ambience and effects; screen mode: the window mode; monitor: the display, its resolution set
-// again) until enter or esc; enter on VSync switches it; enter on Terms opens the terms popup; esc closes the menu,
+// again) until enter or esc; enter on Resolution shows its list (up/down, enter chooses the resolution, esc keeps it; the
+// row is selected again); enter on VSync switches it; enter on Terms opens the terms popup; esc closes the menu,
 // saves and shows the HUD. After each key the job prints the tab, page, selection, targeted row and the values the
 // game's setters hold; then the next start loads the saved volume, and the music row's reset goes back to its default.
 using System.IO;
@@ -59,7 +60,7 @@ namespace TalviNex.Player
         }
 
         /// <summary>The settings menu as its prefab holds it, under <paramref name="parent"/>: the Sound tab (music, effects)
-        /// and the Display tab (screen mode, monitor, VSync, terms); while open it hides <paramref name="hidden"/>'s texts
+        /// and the Display tab (screen mode, monitor, resolution, VSync, terms); while open it hides <paramref name="hidden"/>'s texts
         /// and images (and, outside the title, the HUD). Cancel on a row closes it.</summary>
         public static SettingUI Build(Transform parent, bool isTitleScene, params GameObject[] hidden)
         {
@@ -93,6 +94,12 @@ namespace TalviNex.Player
             var monitor = Row(display, "Monitor");
             var monitorSetter = UIJobs.Add<DisplayMonitorSetter>(monitor, "_settingMenuHorizontal", Choice(monitor, "Monitor 1"));
             ((UnityEngine.Events.UnityEvent<int>)TalviNex.Player.Setup.Get(monitor.GetComponent<SettingMenuHorizontal>(), "_onValueChanged")).AddListener(_ => monitorSetter.ApplyDisplayMonitor());
+            var resolution = Row(display, "Resolution");
+            var dropdown = TalviNex.Player.Setup.Obj("Dropdown", resolution.transform).AddComponent<TMP_DropdownWithNoCancel>();
+            dropdown.captionText = TalviNex.Player.Setup.Add<TextMeshProUGUI>(dropdown.transform, "Caption");
+            dropdown.AddOptions(ScreenSetter.Resolutions.Select(r => $"{r.width} x {r.height}").ToList());
+            dropdown.onValueChanged.AddListener(i => ScreenSetter.SetResolution(ScreenSetter.Resolutions[i]));
+            resolution.GetComponent<SelectableUiElementWithMove>().SubmitEvent.AddPersistentListener(dropdown, "Show");
             var vsync = TalviNex.Player.Setup.Obj("VSync", display.transform);
             TalviNex.Player.Setup.Add<TextMeshProUGUI>(vsync.transform, "Label").text = "VSync";
             var toggle = vsync.AddComponent<Toggle>();
@@ -113,7 +120,11 @@ namespace TalviNex.Player
             ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(toggleItem, "_onCancel")).AddPersistentListener(menu, "Close");
             var visibility = UIJobs.Add<VisibilityUIViewModel>(root, "_isTitleScene", isTitleScene, "_targetViews", hidden);
             ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(menu, "_onOpen")).AddPersistentListener(visibility, "Hide");
-            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(menu, "_onOpen")).AddListener(() => toggle.SetIsOnWithoutNotify(ScreenSetter.CurrentVSyncEnabled));
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(menu, "_onOpen")).AddListener(() =>
+            {
+                toggle.SetIsOnWithoutNotify(ScreenSetter.CurrentVSyncEnabled);
+                dropdown.SetValueWithoutNotify(ScreenSetter.Resolutions.FindIndex(r => r.width == ScreenSetter.CurrentResolution.width && r.height == ScreenSetter.CurrentResolution.height));
+            });
             ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(menu, "_onClose")).AddPersistentListener(visibility, "Show");
             return menu;
         }
