@@ -34,7 +34,7 @@ namespace TalviNex.Tests
             // A first run: nothing saved yet.
             System.Environment.SetEnvironmentVariable("TALVINEX_DATA", Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
             var output = new StringWriter();
-            var keys = "right\nright\nenter\nleft\nesc\ndown\nenter\nleft\nesc\nright\nenter\nright\nesc\ndown\nenter\nright\nesc\ndown\nenter\nup\nenter\ndown\nenter\ndown\nenter\nwait 2\nenter\nwait 2\nesc\n";
+            var keys = "right\nright\nenter\nleft\nesc\ndown\nenter\nleft\nesc\nright\nenter\nright\nesc\ndown\nenter\nright\nesc\ndown\nenter\nup\nenter\ndown\nenter\ndown\nenter\nwait 2\nenter\nwait 2\nup\nesc\n";
             Assert.Equal(0, Jobs.Run("settings", new string[0], new StringReader(keys), output));
             var text = output.ToString();
             var lines = text.Split('\n').Where(l => l.Contains(": open ")).ToArray();
@@ -51,8 +51,10 @@ namespace TalviNex.Tests
             Assert.Contains("selected Resolution, targeted none, map UI; music 0.9 (category 0.9), effects 0.9/0.9, screen mode Windowed (1600x900 Windowed)", lines[21]);
             Assert.Contains("selected VSync, targeted none, map UI; music 0.9 (category 0.9), effects 0.9/0.9, screen mode Windowed (1600x900 Windowed), vsync False", lines[23]);
             Assert.Contains("selected Terms, targeted none, map UI; music 0.9 (category 0.9), effects 0.9/0.9, screen mode Windowed (1600x900 Windowed), vsync False, data consent True", lines[28]);
-            Assert.StartsWith("esc: open False, tab DisplayTab, page DisplayPage, selected none, targeted none, map Gameplay", lines[29]);
-            Assert.EndsWith("HUD hidden 0", lines[29].TrimEnd());
+            // Cancel on VSync (its ToggleItem) closes the menu too.
+            Assert.StartsWith("up: open True, tab DisplayTab, page DisplayPage, selected VSync", lines[29]);
+            Assert.StartsWith("esc: open False, tab DisplayTab, page DisplayPage, selected none, targeted none, map Gameplay", lines[30]);
+            Assert.EndsWith("HUD hidden 0", lines[30].TrimEnd());
             Assert.Contains("next start: music 0.9 (category 0.9)", text);
             Assert.Contains("reset: music 1 (category 1)", text);
         }
