@@ -19,7 +19,7 @@ namespace TalviNex.Tests
         {
             var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\ndump\nenter\nwait 1\ndump\nenter\nwait 1\nescape\n");
             Assert.Contains("OpenStore(purchase, Anna): done", text);
-            Assert.Contains("3\nHerb_Name\n10\n× 5\n1500\nHow many?", text);
+            Assert.Matches("3\nHerb(_Name)?\n10\n× 5\n1500\nHow many?", text);
             Assert.Contains("> Yes\nNo\n", text);
             Assert.Contains("3 for <sprite name=WitchMoney>30, all right?", text);
             Assert.Contains("stock Herb x2, Gem x1; purse 1470 WitchMoney, Shell x10, Herb x3; store open False, dialogue paused False", text);

@@ -50,7 +50,7 @@ namespace TalviNex.Player
             visual.MountFxPrefab = TalviNex.Player.Setup.Prefab("FX/BroomMount", go => { });
             // The broom's speeds (faster than the broomstick job's, so that it can fly too fast to get off).
             var profile = TalviNex.Player.Setup.Get(Driver.VehicleController.Vehicle, "_customStatProfile");
-            foreach (var (field, value) in new[] { ("MoveSpeed", 6f), ("BoostSpeed", 10f), ("DepartureAccelTime", 0.2f), ("BrakeDrag", 5f), ("Drag", 1.5f) })
+            foreach (var (field, value) in new[] { ("MoveSpeed", 6f), ("BoostSpeed", 10f), ("DepartureAccelTime", 0.2f), ("BrakeDrag", 5f), ("Drag", 0.2f) })
                 Rows.Set(profile, field, value);
             MovementStarts = 0;
             var start = new UnityEvent();
@@ -86,10 +86,8 @@ namespace TalviNex.Player
             Step("get-off key while flying");
             InputSystem.ReleaseKey("d");
             InputSystem.ReleaseKey("w");
-            // The stand-in runs no physics, so drag never slows the broom: it is stopped by its own Stop.
-            Driver.VehicleController.Vehicle.Stop();
-            PlayerLoopRunner.RunFrames(1);
-            Step("let go, the broom stopped");
+            PlayerLoopRunner.RunSeconds(2f);
+            Step("let go, 2 s");
             RepairJob.Press("g");
             Step("get-off key");
             return lines;
