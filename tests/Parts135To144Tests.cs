@@ -9,6 +9,9 @@ namespace TalviNex.Tests
 {
     public class Parts135To144Tests
     {
+        public Parts135To144Tests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
         static string Run(string job)
         {
             var output = new StringWriter();

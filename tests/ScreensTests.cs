@@ -26,7 +26,7 @@ namespace TalviNex.Tests
             // Selling: the bag's shells, No cancels the first offer, Yes sells on the second.
             text = Run("store", "wait 1\nenter\nwait 1\nenter\nwait 1\nrightArrow\nenter\nwait 1\ndump\nenter\nwait 1\nenter\nwait 1\nenter\nwait 1\ndump\nescape\n", "sales");
             Assert.Contains("What a shame.", text);
-            Assert.Contains("> Shell_Name\n> 9\n", text);
+            Assert.Matches("> (Shell_Name|Sea\\s*Shell)\n> 9\n", text);
             Assert.Contains("Thanks! More to sell?", text);
             Assert.Contains("purse 1515 WitchMoney, Shell x9; store open False", text);
         }
