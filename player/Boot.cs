@@ -1,8 +1,14 @@
 // The Unity player's boot: runs the game's [RuntimeInitializeOnLoadMethod]s in Unity's order around the first scene.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using TalviNex.Cat;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.Friendship;
+using TalviNex.GridBuildingSystem;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.SceneManagement;
 
 namespace TalviNex.Player
@@ -27,9 +33,9 @@ namespace TalviNex.Player
                 else UnityEngine.InputSystem.InputSystem.RemoveDevice(device);
             // No dialogue paused by a screen of an earlier run.
             PixelCrushers.DialogueSystem.DialogueManager.Unpause();
-            // The global variables' manager prefab, with no variables (a job fills the bundle it needs).
-            Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
-                Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new object[0])));
+            // The global variables' manager prefab, with only the variables a load reads (a job fills the bundle it needs).
+            Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata", Variables()));
+            Assets();
             // The encyclopedia's content asset, with no pages or themes (a job registers its own and calls Encyclopedia.Reset).
             Resources.Unregister("Encyclopedia Content Data");
             Resources.Register("Encyclopedia Content Data", Rows.Asset<EncyclopediaContentData>("Encyclopedia Content Data", "_contents", new object[0], "_levelThemes", new object[0]));
@@ -41,6 +47,59 @@ namespace TalviNex.Player
             }
             PlayerLoopRunner.FlushSceneLoads();
             RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
+        }
+
+        /// <summary>The global variables' metadata: <paramref name="rows"/> from $0001, then unused ones up to the basement
+        /// expansions that a load reads ($0203-$0205, ints at 0).</summary>
+        public static GlobalVariableMetadataBundle Variables(params object[] rows)
+        {
+            var bundle = new GlobalVariableMetadata[Math.Max(rows.Length, 205)];
+            rows.CopyTo(bundle, 0);
+            for (int id = rows.Length + 1; id <= 205; id++)
+                if (id >= 203) bundle[id - 1] = new GlobalVariableMetadata { Use = true, InitialValue = new GlobalVariableData { ValueType = GlobalVariableData.Type.Int } };
+            return Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", bundle);
+        }
+
+        /// <summary>What the game's Resources and Addressables hold for its start-up hooks and its loads, in their plainest form,
+        /// where the job put none of its own: the console, notification and camera prefabs, a blank floor under the props' label, the
+        /// empty tables, and the gameplay scene a load opens (the player, the friendship data).</summary>
+        static void Assets()
+        {
+            if (!Resources.Load("ExtendedQuantumConsole/ExtendedQuantumConsole"))
+                Setup.Prefab("ExtendedQuantumConsole/ExtendedQuantumConsole", go =>
+                {
+                    go.AddComponent<QFSW.QC.QuantumConsole>();
+                    Setup.Obj("EventSystem", go.transform, typeof(UnityEngine.EventSystems.EventSystem)).SetActive(false);
+                });
+            if (!Resources.Load("Notification")) Setup.NotificationPrefab();
+            if (!Resources.Load("CameraManager")) Setup.Prefab("CameraManager", go => Setup.Fill(go.AddComponent<CameraManager>(), 0));
+            if (Addressables.LoadResourceLocationsAsync(PropDatabase.PROP_ADDRESSABLE_LABEL_NAME, typeof(GridBuildingAsset)).Result.Count == 0)
+                Addressables.Register("Floor", Rows.Asset<GridSpaceMaterial>("Floor", "ID", "Floor"), PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
+
+            var database = Resources.Load<ContentDatabaseAsset>(ContentDatabaseAsset.ASSET_PATH);
+            var tables = new List<ContentTableBase>(database ? database.Tables : new ContentTableBase[0]);
+            void Table<T>(params object[] fields) where T : ContentTableBase { if (!tables.OfType<T>().Any()) tables.Add(Rows.Asset<T>(typeof(T).Name, fields)); }
+            Table<KeyBindingTableAsset>("_allowedControls", new string[0], "_keyBindingGroups", new object[0]);
+            Table<CatDataTable>("_catDataList", new object[0]);
+            Table<MiniMapDataTableAsset>("_miniMapSpriteDictionary", new SerializableDictionary<string, MiniMapData>());
+            Table<TutorialDataTable>();
+            // Friendship: no actions, no cats, and one villager (the game's villager achievements take the highest level of some).
+            Table<NPCFriendshipActionTable>("_actions", new object[0]);
+            Table<CatFriendshipActionTable>("_actions", new object[0]);
+            Table<NPCFriendshipTable>("_pointsToNextLevel", new object[0], "_characters", new[] { Rows.Make<CharacterFriendshipDataField>("_id", "Villager",
+                "_pointsToNextLevelOverrides", new object[0], "_friendshipActionOverrides", new object[0]) });
+            Table<CatFriendshipTable>("_pointsToNextLevel", new object[0], "_characters", new object[0]);
+            if (database) Rows.Set(database, "Tables", tables.ToArray());
+            else Resources.Register(ContentDatabaseAsset.ASSET_PATH, Rows.Asset<ContentDatabaseAsset>("ContentDatabaseAsset", "Tables", tables.ToArray()));
+            Rows.Set(typeof(ContentDatabaseAsset), "_instance", null);
+
+            SceneManager.RegisterSceneBuilder("Gameplay", scene =>
+            {
+                Setup.Player("Ellie");
+                var friendship = new GameObject("FriendshipData", typeof(FriendshipDataContainerSaver));
+                Rows.Set(new GameObject("NPCFriendship").AddComponent<NPCFriendshipDataInjector>(), "_dataContainerGameObject", friendship);
+                Rows.Set(new GameObject("CatFriendship").AddComponent<CatFriendshipDataInjector>(), "_dataContainerGameObject", friendship);
+            });
         }
 
         /// <summary>The game's initializers by phase, found once: every boot runs them again.</summary>

@@ -44,10 +44,38 @@ namespace TalviNex.Player
         public static void Notifications()
         {
             if (UnityEngine.Object.FindObjectOfType<TalviNex.NotificationCenter>()) return;
-            var hub = new GameObject("Notification");
-            hub.SetActive(false);
-            Fill(hub.AddComponent<TalviNex.NotificationCenter>(), 2);
-            hub.SetActive(true);
+            UnityEngine.Object.Instantiate(Resources.Load("Notification") ?? NotificationPrefab());
+        }
+
+        /// <summary>The notification hub's prefab as Resources holds it: its channels, the system and side channels showing a line prefab (the side ones move it).</summary>
+        public static GameObject NotificationPrefab()
+        {
+            var line = Prefab("UI/NotificationSingleLine", go =>
+            {
+                Fill(go.AddComponent<TalviNex.NotificationSingleLineUI>(), 1);
+                Rows.Set(go.AddComponent<TalviNex.TweenableUIElement>(), "_rectTransform", go.GetComponent<RectTransform>());
+            }).GetComponent<TalviNex.NotificationSingleLineUI>();
+            return Prefab("Notification", go =>
+            {
+                foreach (var presenter in Fill(go.AddComponent<TalviNex.NotificationCenter>(), 2).GetComponentsInChildren<MonoBehaviour>(true))
+                    foreach (var field in new[] { "_prefab", "_viewerPrefab" })
+                        for (var t = presenter.GetType(); t != null; t = t.BaseType)
+                            if (t.GetField(field, Fields)?.FieldType == typeof(TalviNex.NotificationSingleLineUI)) Rows.Set(presenter, field, line);
+            });
+        }
+
+        /// <summary>The player as the game's prefab holds her: tagged Player, the object parent of what she carries, her inventory
+        /// (the player's ID) and the broomstick whose effector receives her teleports; <paramref name="components"/> added.</summary>
+        public static GameObject Player(string name = "Ellie", params Type[] components)
+        {
+            var player = new GameObject(name) { tag = "Player" };
+            player.SetActive(false);
+            foreach (var type in new[] { typeof(ObjectParent), typeof(Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory),
+                typeof(Opsive.UltimateInventorySystem.Exchange.CurrencyOwner), typeof(Opsive.UltimateInventorySystem.Core.InventoryCollections.InventoryIdentifier) }.Concat(components))
+                if (!player.GetComponent(type)) player.AddComponent(type);
+            new GameObject("Broomstick", typeof(BroomstickEffector)).transform.SetParent(player.transform, false);
+            player.SetActive(true);
+            return player;
         }
 
         /// <summary>Fills each empty serialized reference to a UI component or object with a child made for it (the view

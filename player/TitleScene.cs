@@ -68,7 +68,6 @@ namespace TalviNex.Player
                 input.defaultControlScheme = "Keyboard";
                 input.defaultActionMap = "UI";
             });
-            Prefab("CameraManager", go => Fill(go.AddComponent<CameraManager>(), 0));
             Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
                 Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariableMetadataBundle", "_bundle", new object[0])));
             Prefab("GameVersionUI", go => Rows.Set(go.AddComponent<GameVersionUI>(), "_versionText", Add<TextMeshProUGUI>(go.transform, "Version")));
@@ -283,6 +282,7 @@ namespace TalviNex.Player
             var showMore = Prefab("ShowMoreButton", go => Fill(go.AddComponent<ShowMoreButton>(), 1));
             var controller = Add<SaveFileLoadUIController>(canvas, "SaveFileLoadUI");
             var panel = (SaveFileSlotPanel)Get(controller, "_saveFileSlotPanel");
+            panel.transform.SetParent(((GameObject)Get(controller, "_visual")).transform, false);
             Rows.Set(panel, "_autoSaveSlotPrefab", Slot("AutoSaveSlot"));
             Rows.Set(panel, "_manualSaveSlotPrefab", Slot("ManualSaveSlot"));
             Rows.Set(panel, "_showMoreButtonPrefab", showMore);
@@ -300,7 +300,6 @@ namespace TalviNex.Player
         static void RegisterStandInScenes()
         {
             foreach (var name in new[] { "Loading", "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }) SceneManager.RegisterScene(name);
-            SceneManager.RegisterSceneBuilder("Gameplay", scene => new GameObject("Ellie") { tag = "Player" });
             SceneManager.RegisterSceneBuilder("Credits", scene =>
             {
                 var page = Add<CreditsPageUIView>(null, "CreditsPage");

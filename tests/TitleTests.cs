@@ -138,7 +138,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void AnExpiredSaveShowsThePopupInsteadOfLoadingAndThePopupCloses()
+        public void AnExpiredSaveShowsThePopupInsteadOfLoadingAndTheLoadListRefusesIt()
         {
             FirstRun();
             TitleJobs.MakeSave(TitleJobs.OldVersion);
@@ -149,7 +149,12 @@ namespace TalviNex.Tests
             Press("enter", 3);
             Assert.DoesNotContain("This save was made by an older version and can no longer be loaded.", Screen());
             Assert.Contains("> Continue", Screen());
+            Press("down");
+            Press("enter", 3);
+            Assert.Contains($"> {TitleJobs.OldVersion}", Screen());
+            Press("enter", 10);
             Assert.False(Loaded("Gameplay"));
+            Assert.Contains($"> {TitleJobs.OldVersion}", Screen());
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace TalviNex.Player
         public static object Variable(GlobalVariableData.Type type, object initial, bool use = true) => Rows.Make<GlobalVariableMetadata>("Use", use, "InitialValue",
             Rows.Make<GlobalVariableData>("ValueType", type, type == GlobalVariableData.Type.Boolean ? "BoolValue" : type == GlobalVariableData.Type.Int ? "IntValue" : "StringValue", initial));
 
-        /// <summary>The variables' manager prefab with its metadata: $0001 bool, $0002 int, $0003 string, then <paramref name="more"/>.</summary>
+        /// <summary>The variables' manager prefab with its metadata: $0001 bool, $0002 int, $0003 string, then <paramref name="more"/> (and those a load reads).</summary>
         public static void Setup(params object[] more)
         {
             Boot.Start(null, null);
@@ -22,7 +22,7 @@ namespace TalviNex.Player
             var bundle = new object[] { Variable(GlobalVariableData.Type.Boolean, false), Variable(GlobalVariableData.Type.Int, 0), Variable(GlobalVariableData.Type.String, "Sunny") };
             TalviNex.Player.Setup.Prefab("GlobalVariableManager", go =>
             {
-                Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata", Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(bundle, more))));
+                Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata", Boot.Variables(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(bundle, more))));
                 go.AddComponent<GlobalVariableSaver>();
             });
             GlobalVariable.Reset();

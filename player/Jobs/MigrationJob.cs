@@ -26,10 +26,8 @@ namespace TalviNex.Player
         public static string SaveAndLoad(string version, string firstTalkStatus, System.Action<SavedGameData> oldData = null)
         {
             TitleScene.Assets();
-            // The tables the newer version scripts read (4.25.0.0 friendship, 4.29.0.0 tutorials); Database boots.
-            Rows.Database(Rows.Asset<NPCFriendshipActionTable>("NPCFriendshipActionTable", "_actions", new object[0]),
-                Rows.Asset<NPCFriendshipTable>("NPCFriendshipTable", "_pointsToNextLevel", new object[] { 10 }, "_characters", new object[0]),
-                Rows.Asset<TutorialDataTable>("TutorialDataTable"));
+            // The tables the newer version scripts read (4.25.0.0 friendship, 4.29.0.0 tutorials) come with the boot.
+            Boot.Start(null, null);
             Object.FindObjectOfType<GlobalVariableHandler>().gameObject.AddComponent<GlobalVariableSaver>();
             var dialogue = new SavedGameData();
             dialogue.SetData("DialogueData", -1,

@@ -60,13 +60,18 @@ namespace TalviNex
         }
 
         /// <summary>
-        /// A save whose metadata could not be read is not loaded.
+        /// A save whose metadata could not be read, or that is expired (as Continue checks it), is not loaded.
         /// </summary>
         public void LoadSaveFile()
         {
             if (_data.IsMetadataUnavailable)
             {
                 Debug.LogWarning($"[SaveFileSlot] {_data.SaveFilePath} can't be loaded: its metadata is unavailable.");
+                return;
+            }
+            if (new Save.Metadata.SaveMetadata { Version = _data.Version }.IsExpiredVersion())
+            {
+                Debug.LogWarning($"[SaveFileSlot] {_data.SaveFilePath} can't be loaded: version {_data.Version} is expired.");
                 return;
             }
 

@@ -70,7 +70,7 @@ namespace UnityEngine.AddressableAssets
                     : mode == MergeMode.Intersection ? result.Intersect(found).ToList() : result.Union(found).ToList();
             }
             result ??= new List<TObject>();
-            if (result.Count == 0) return Done<IList<TObject>>(null, new InvalidKeyException(keys, typeof(TObject)));
+            if (result.Count == 0) return Done<IList<TObject>>(null, new InvalidKeyException(string.Join(", ", keys.Cast<object>().Select(KeyOf)), typeof(TObject)));
             if (callback != null) foreach (var r in result) callback(r);
             return Done<IList<TObject>>(result, null);
         }
