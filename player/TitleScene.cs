@@ -80,6 +80,15 @@ namespace TalviNex.Player
                 scroll.content = Obj("Content", scroll.viewport).GetComponent<RectTransform>();
                 Add<TextMeshProUGUI>(scroll.content, "Terms").text = "Terms of service";
             });
+            // The two-button popup the key settings page asks to save with.
+            Prefab("DefaultPopupPrefabs/TwoButtonPopup", go =>
+            {
+                var save = Add<SelectableUiElement>(go.transform, "Left");
+                var discard = Add<SelectableUiElement>(go.transform, "Right");
+                var animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController();
+                Fill(UIJobs.Add<TwoButtonPopup>(go, "_id", "TwoButtonPopup", "_windowAnimator", animator, "_firstSelection", save, "_leftButton", save, "_rightButton", discard), 1);
+            });
             Prefab("DefaultPopupPrefabs/InputPresetPopup", go =>
             {
                 var popup = Popup<InputPresetPopup>(go, "_selectable");
@@ -94,16 +103,26 @@ namespace TalviNex.Player
                 }).ToArray());
             });
 
+            // The key icons the key settings page shows: a blank sprite for each key of the keyboard.
+            var icons = ScriptableObject.CreateInstance<KeyIconData>();
+            icons.KeyDataList.Add(new KeyIconData.KeyData { ControlScheme = "Keyboard", KeyIconPairs = Keyboard.current.allKeys.Select(k =>
+                new KeyIconData.KeyIconPair { Key = k.path.Substring(Keyboard.current.path.Length + 1), Icon = Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero) }).ToList() });
+            Resources.Unregister(nameof(KeyIconData));
+            Resources.Register(nameof(KeyIconData), icons);
+            Rows.Set(typeof(KeyIconData), "_instance", null);
+
             var submit = Rows.Asset<InputControlInfo>("UI_Submit", "_id", "UI/Submit", "_inputControl", "<Keyboard>/enter", "_useAllActionsFromControl", true);
             var cancel = Rows.Asset<InputControlInfo>("UI_Cancel", "_id", "UI/Cancel", "_inputControl", "<Keyboard>/escape", "_useAllActionsFromControl", true);
-            KeyBindingInfo Info(InputControlInfo control) => Rows.Make<KeyBindingInfo>("_type", KeyBindingInfo.InfoType.Rebind, "_inputControlInfo", control);
+            foreach (var (key, text) in new[] { ("CommonKeys", "Common keys"), ("Submit", "Submit"), ("Cancel", "Cancel"),
+                ("SaveKeys", "Save the key settings?"), ("KeysNotSaved", "Some keys are bound twice or not bound yet.") }) LocalizationSettings.RegisterString(Table, key, text);
+            KeyBindingInfo Info(InputControlInfo control, string name) => Rows.Make<KeyBindingInfo>("_type", KeyBindingInfo.InfoType.Rebind, "_inputControlInfo", control, "_displayName", Text(name));
             var old = Resources.Load<ContentDatabaseAsset>(ContentDatabaseAsset.ASSET_PATH);
             if (old) foreach (var table in old.Tables) UnityEngine.Object.DestroyImmediate(table);
             Resources.Unregister(ContentDatabaseAsset.ASSET_PATH);
             Resources.Register(ContentDatabaseAsset.ASSET_PATH, Rows.Asset<ContentDatabaseAsset>("ContentDatabaseAsset", "Tables", new object[] {
-                Rows.Asset<KeyBindingTableAsset>("KeyBindingTableAsset", "_keyBindingGroups", new object[]
+                Rows.Asset<KeyBindingTableAsset>("KeyBindingTableAsset", "_allowedControls", new[] { "<Keyboard>/*" }, "_keyBindingGroups", new object[]
                 {
-                    Rows.Make<KeyBindingGroup>("_isCommon", true, "_keyBindingInfos", new object[] { Info(submit), Info(cancel) }),
+                    Rows.Make<KeyBindingGroup>("_isCommon", true, "_displayName", Text("CommonKeys"), "_keyBindingInfos", new object[] { Info(submit, "Submit"), Info(cancel, "Cancel") }),
                 }),
                 Rows.Asset<InputPresetTableAsset>("InputPresetTableAsset", "_inputPresets", new object[]
                 {
@@ -133,8 +152,8 @@ namespace TalviNex.Player
             var ui = asset.AddActionMap("UI");
             ui.AddAction("Move", InputActionType.PassThrough).AddCompositeBinding("2DVector")
                 .With("Up", "<Keyboard>/upArrow").With("Down", "<Keyboard>/downArrow").With("Left", "<Keyboard>/leftArrow").With("Right", "<Keyboard>/rightArrow");
-            ui.AddAction("Submit", InputActionType.Button, "<Keyboard>/enter");
-            ui.AddAction("Cancel", InputActionType.Button, "<Keyboard>/escape");
+            ui.AddAction("Submit", InputActionType.Button, "<Keyboard>/enter", groups: "Keyboard");
+            ui.AddAction("Cancel", InputActionType.Button, "<Keyboard>/escape", groups: "Keyboard");
             var player = asset.AddActionMap("Player");
             player.AddAction("Move", InputActionType.Value).AddCompositeBinding("2DVector")
                 .With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s").With("Left", "<Keyboard>/a").With("Right", "<Keyboard>/d");
@@ -191,9 +210,7 @@ namespace TalviNex.Player
             var pages = Obj("PagesCanvas", null, typeof(Canvas)).transform;
             var saveFileLoadUI = SaveFileLoadUI(pages);
             var settingUI = SettingUI(pages);
-            var inputSettingsPage = Add<PageUIView>(pages, "InputSettingsPage");
-            Add<TextMeshProUGUI>(inputSettingsPage.transform, "Title").text = "Input Settings";
-            inputSettingsPage.gameObject.SetActive(false);
+            var inputSettingsPage = InputSettingsJob.Build(pages);
             var quiter = Add<ApplicationQuiter>(canvas);
             var expiredPopup = Add<OneButtonPopupHelper>(canvas, "ExpiredSavePopup");
             Rows.Set(expiredPopup, "_contentsText", Text("ExpiredSave"));
@@ -244,15 +261,14 @@ namespace TalviNex.Player
             };
             for (int i = 0; i < fields.Length; i += 2) Rows.Set(title, (string)fields[i], fields[i + 1]);
 
-            // The pages' close events bring the title back (as the scene's inspector wires them); Cancel closes the open page.
+            // The pages' close events bring the title back (as the scene's inspector wires them); Cancel closes the save list.
             void Back() { title.InitializeTitleEffects(); title.ShowMenuItems(); }
             ((UnityEngine.Events.UnityEvent)Get(settingUI, "_onClose")).AddListener(Back);
             ((UnityEngine.Events.UnityEvent)Get(saveFileLoadUI, "_onClose")).AddListener(Back);
             inputSettingsPage.OnCloseEvent += _ => Back();
             Cancel(() =>
             {
-                if (inputSettingsPage && inputSettingsPage.IsOpened) inputSettingsPage.Close();
-                else if (saveFileLoadUI && saveFileLoadUI.IsOpened) saveFileLoadUI.Close();
+                if (saveFileLoadUI && saveFileLoadUI.IsOpened) saveFileLoadUI.Close();
             });
         }
 

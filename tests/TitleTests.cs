@@ -222,7 +222,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void KeysBoundTwiceShowTheConflictPopupThenTheInputSettingsPageBeforeTheMenu()
+        public void KeysBoundTwiceShowTheConflictPopupThenTheKeySettingsPageWhichWillNotCloseWhileTheyAre()
         {
             FirstRun();
             ToMenu();
@@ -230,11 +230,38 @@ namespace TalviNex.Tests
             ToMenu(firstRun: false);
             Assert.Contains("Some keys are bound twice. Please check the input settings.", Screen());
             Press("enter", 3);
-            Assert.Contains("Input Settings", Screen());
-            Assert.DoesNotContain("New Game", Screen());
+            Assert.Equal(new[] { "Input Settings", "> Common keys", "Submit", "Cancel" }, Screen().Skip(1));
+            Press("enter", 2);
+            Assert.Contains("Some keys are bound twice or not bound yet.", Screen());
+            Assert.True(InputSettingsSetter.IsLoadConflictResolutionActive);
+            InputSettingsSetter.IsLoadConflictResolutionActive = false;
+            InputSettingsSetter.SetInputPreset(0);
+            InputSettingsSetter.ApplyOverrides(true);
+        }
+
+        [Fact]
+        public void InputSettingsOpenTheKeyPageWhereARebindIsSavedForTheNextStart()
+        {
+            FirstRun();
+            ToMenu();
+            Press("down");
+            Press("down");
+            Press("enter", 2);
+            Assert.Equal(new[] { "Input Settings", "> Common keys", "Submit", "Cancel" }, Screen().Skip(1));
+            Press("enter");
+            Press("down");
+            Press("enter");
+            Press("backspace");
+            Assert.Equal(new[] { "Input Settings", "Common keys *", "> Submit", "> Cancel *" }, Screen().Skip(1));
+            Press("esc", 2);
+            Assert.Contains("Save the key settings?", Screen());
             Press("enter", 3);
-            Assert.False(InputSettingsSetter.IsLoadConflictResolutionActive);
-            Assert.Contains("> New Game", Screen());
+            Assert.Contains("New Game", Screen());
+            Assert.DoesNotContain("Cancel *", Screen());
+            ToMenu(firstRun: false);
+            Assert.Equal("<Keyboard>/backspace", GameInputManager.PlayerInput.actions.FindAction("UI/Cancel").bindings[0].effectivePath);
+            InputSettingsSetter.SetInputPreset(0);
+            InputSettingsSetter.ApplyOverrides(true);
         }
 
         [Fact]

@@ -25,52 +25,59 @@ namespace TalviNex.Player
         {
             var go = Player.Setup.Obj(name, parent.transform);
             var view = go.AddComponent<FancyScrollUIView>();
+            go.AddComponent<ContextableUIView>();
             Rows.Set(view, "_itemPrefab", Player.Setup.Prefab(cell, c =>
             {
+                ((RectTransform)c.transform).sizeDelta = new Vector2(200, 20);
                 var item = (FancyScrollItemUIView)Player.Setup.Fill(c.AddComponent<FancyScrollItemUIView>(), 2);
                 var model = c.AddComponent(cellModel);
                 Rows.Set(model, "<_view>k__BackingField", item);
                 Player.Setup.Fill(model, 2);
+                // The cell's styles: every colour opaque white (the prefab's own colours are art).
+                foreach (var f in cellModel.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Where(f => f.FieldType.Name == "ItemStyle"))
+                {
+                    var style = System.Activator.CreateInstance(f.FieldType, true);
+                    foreach (var colour in f.FieldType.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)) colour.SetValue(style, Color.white);
+                    f.SetValue(model, style);
+                }
             }).GetComponent<FancyScrollItemUIView>());
             Player.Setup.Fill(view, 2);
+            // Room for a few cells: the list is its own viewport and holds them.
+            ((RectTransform)go.transform).sizeDelta = new Vector2(200, 100);
+            Rows.Set(view, "cellContainer", go.transform);
+            Rows.Set(go.GetComponent<FancyScrollView.Scroller>() ?? go.AddComponent<FancyScrollView.Scroller>(), "viewport", go.transform);
             return (T)(Component)UIJobs.Add<T>(go, "<_view>k__BackingField", view);
         }
 
         public static void Setup()
         {
-            // The two-button popup that asks to save (its default prefab is loaded at boot).
-            Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
-            Player.Setup.Prefab("DefaultPopupPrefabs/TwoButtonPopup", go =>
-            {
-                var save = UIJobs.Child(go, "Left").AddComponent<SelectableUiElement>();
-                var discard = UIJobs.Child(go, "Right").AddComponent<SelectableUiElement>();
-                var animator = go.AddComponent<Animator>();
-                animator.runtimeAnimatorController = new RuntimeAnimatorController();
-                Player.Setup.Fill(UIJobs.Add<TwoButtonPopup>(go, "_id", "TwoButtonPopup", "_windowAnimator", animator, "_firstSelection", save, "_leftButton", save, "_rightButton", discard), 1);
-            });
             TitleScene.Start();
             // The settings page in a scene of its own, away from the title's sequence (its key bindings stay loaded).
             UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Settings", _ => { });
             UnityEngine.SceneManagement.SceneManager.LoadScene("Settings");
             PlayerLoopRunner.RunFrames(2);
             InputSettingsSetter.SetInputPreset(0);
-            Rows.Set(KeyBindingTableAsset.Table, "_allowedControls", new[] { "<Keyboard>/*" });
-            // The actions' bindings belong to the keyboard scheme's group, as in the game's action asset.
-            foreach (var id in new[] { "UI/Submit", "UI/Cancel" })
-            {
-                var bindings = (System.Collections.Generic.List<InputBinding>)Player.Setup.Get(GameInputManager.PlayerInput.actions.FindAction(id), "m_Bindings");
-                for (int i = 0; i < bindings.Count; i++) { var b = bindings[i]; b.groups = "Keyboard"; bindings[i] = b; }
-            }
-            var root = Player.Setup.Obj("InputSettings", null);
+            Build(null);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        /// <summary>The game's key settings page under <paramref name="parent"/>, closed: its title, the key binding groups and the keys
+        /// of the chosen group in scroll lists inside the page's input context (selecting a list activates it: the cancel key).</summary>
+        public static PageUIView Build(Transform parent)
+        {
+            var root = Player.Setup.Obj("InputSettings", parent);
             root.SetActive(false);
             Page = root.AddComponent<PageUIView>();
-            var keyboard = Player.Setup.Obj("Keyboard", root.transform);
+            Player.Setup.Add<TMPro.TextMeshProUGUI>(root.transform, "Title").text = "Input Settings";
+            var context = Player.Setup.Add<PassiveInputContextUIView>(root.transform, "Context");
+            var keyboard = Player.Setup.Obj("Keyboard", context.transform);
             Groups = List<KeyBindingGroupListUIViewModel>(keyboard, "Groups", "KeyBindingGroupCell", typeof(KeyBindingGroupListItemUIViewModel));
             Keys = List<KeyBindingListUIViewModel>(keyboard, "Keys", "KeyBindingCell", typeof(KeyBindingListItemUIViewModel));
-            var context = Player.Setup.Add<PassiveInputContextUIView>(root.transform, "Context");
-            var cancel = InputActionReference.Create(GameInputManager.PlayerInput.actions.FindAction("UI/Cancel"));
+            var cancel = InputActionReference.Create(GameplayIngredients.Manager.Get<GameInputManager>().GetComponent<PlayerInput>().actions.FindAction("UI/Cancel"));
             var model = UIJobs.Add<InputSettingsPageUIViewModel>(root, "<_view>k__BackingField", Page, "_keyBindingGroupListUIViewModel", Groups, "_keyboardContainer", keyboard,
-                "_keyBindingGroupPassiveInputContextView", context, "_cancelInputActionReference", cancel);
+                "_keyBindingGroupPassiveInputContextView", context, "_cancelInputActionReference", cancel,
+                "_saveConfirmContentText", new UnityEngine.Localization.LocalizedString(TitleScene.Table, "SaveKeys"),
+                "_saveNotAllowedContentText", new UnityEngine.Localization.LocalizedString(TitleScene.Table, "KeysNotSaved"));
             Player.Setup.Fill(model, 2);
             Rows.Set(Groups, "_keyBindingListViewModel", Keys);
             Rows.Set(Groups, "_inputSettingsPageViewModel", model);
@@ -79,8 +86,7 @@ namespace TalviNex.Player
             Player.Setup.Fill(Groups, 2);
             Rows.Set(Keys, "_inputSettingsPageViewModel", model);
             Player.Setup.Fill(Keys, 2);
-            root.SetActive(true);
-            PlayerLoopRunner.RunFrames(2);
+            return Page;
         }
 
         static string Binding(string id) => GameInputManager.PlayerInput.actions.FindAction(id).bindings[0].effectivePath;
