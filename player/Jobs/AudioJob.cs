@@ -24,7 +24,7 @@ namespace TalviNex.Player
             var times = Rows.Asset<LetterTimeSet>("VillageTimes", "_letterTimes", new object[] { new LetterTime("Day", 6, 0, 18, 0), new LetterTime("Night", 18, 0, 6, 0) });
             var audios = new StringGlobalAudioDictionary { ["Day"] = new GlobalAudio("Village_Day", "Birds"), ["Night"] = new GlobalAudio("Village_Night", "Crickets") };
             var sunny = Rows.Asset<LetterTimeDefinedGlobalAudios>("VillageSunny", "_letterTimeSet", times, "_globalAudios", audios);
-            var zone = Rows.Asset<ZoneGlobalAudio>("VillageAudio", "_letterTimeDefinedGlobalAudiosSet", new StringLetterTimeDefinedGlobalAudiosDictionary { ["Sunny"] = sunny }, "_currentKey", "Sunny");
+            var zone = Rows.Asset<ZoneGlobalAudio>("VillageAudio", "_letterTimeDefinedGlobalAudiosSet", new StringLetterTimeDefinedGlobalAudiosDictionary { ["Sunny"] = sunny });
             var go = new GameObject("GlobalAudio");
             go.SetActive(false);
             UIJobs.Add<GlobalAudioController>(go, "_zoneGlobalAudios", new StringZoneGlobalAudioDictionary { ["Village"] = zone });

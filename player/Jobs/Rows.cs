@@ -14,11 +14,12 @@ namespace TalviNex.Player
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
+        /// <summary>An asset as Unity loads it: its fields set, then Awake/OnEnable.</summary>
         public static T Asset<T>(string name, params object[] fields) where T : ScriptableObject
         {
-            var asset = ScriptableObject.CreateInstance<T>();
-            asset.name = name;
-            return Load(asset, fields);
+            T asset = null;
+            PlayerLoopRunner.Build(() => { asset = ScriptableObject.CreateInstance<T>(); asset.name = name; Load(asset, fields); });
+            return asset;
         }
 
         public static T Make<T>(params object[] fields) => (T)Make(typeof(T), fields);

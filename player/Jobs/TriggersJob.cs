@@ -62,7 +62,7 @@ namespace TalviNex.Player
 
             var sets = new StringLetterTimeDefinedGlobalAudiosDictionary();
             foreach (var key in new[] { "Sunny", "Evening", "Cozy" }) sets[key] = Rows.Asset<LetterTimeDefinedGlobalAudios>(key);
-            Audio = Rows.Asset<ZoneGlobalAudio>("ForestAudio", "_letterTimeDefinedGlobalAudiosSet", sets, "_currentKey", "Sunny");
+            Audio = Rows.Asset<ZoneGlobalAudio>("ForestAudio", "_letterTimeDefinedGlobalAudiosSet", sets);
             Wired<OnGameTimeUpdateEvent>("OnGameTimeUpdate", new Callable[] { Wired<ChangeCurrentKeyOfZoneGlobalAudioAction>("_zoneGlobalAudio", Audio, "ChangeKeyAs", "Evening") });
             var cozy = Wired<ChangeCurrentKeyOfZoneGlobalAudioAction>("_zoneGlobalAudio", Audio, "ChangeKeyAs", "Cozy");
             Wired<OnGridBuildingAssetPlacedEvent>("_checkType", Rows.Nested(typeof(GridBuildingEventBase), "CheckType").GetField("PropIDContains").GetValue(null), "_containsPropID", "Lamp", "_calls", new Callable[] { cozy });
