@@ -54,20 +54,26 @@ namespace TalviNex.Player
         /// pieces a prefab would hold); prefabs and templates are left to the caller.</summary>
         public static Component Fill(Component c, int depth)
         {
+            // A category bar's prefab holds its layout group on the same object (the view finds it there when it enables).
+            if (c is TalviNex.UI.Core.UVMP.Components.CategoryUIView && !c.GetComponent<UnityEngine.UI.LayoutGroup>()) c.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
                 {
                     if (f.IsStatic || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                     var ft = f.FieldType == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : f.FieldType;
                     if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
+                    // A layout group the view names sits on the view's own object.
+                    if (ft == typeof(UnityEngine.UI.LayoutGroup)) { f.SetValue(c, c.GetComponent<UnityEngine.UI.LayoutGroup>() ?? c.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>()); continue; }
                     if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || f.Name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0) continue;
                     if (ft == typeof(GameObject)) { f.SetValue(c, Obj(f.Name.TrimStart('_'), c.transform)); continue; }
                     if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.IsGenericTypeDefinition || typeof(GameplayIngredients.Manager).IsAssignableFrom(ft)) continue;
                     if (depth <= 0 && (ft.Namespace ?? "").StartsWith("TalviNex")) continue;
                     var child = new GameObject(f.Name.TrimStart('_'), typeof(RectTransform));
+                    child.SetActive(false);
                     child.transform.SetParent(c.transform, false);
                     var added = child.GetComponent(ft) ?? child.AddComponent(ft);
                     if ((ft.Namespace ?? "").StartsWith("TalviNex")) Fill(added, depth - 1);
+                    child.SetActive(true);
                     if (added is UnityEngine.Localization.Components.LocalizeStringEvent localized)
                         localized.OnUpdateString.AddPersistentListener(child.AddComponent<TMPro.TextMeshProUGUI>(), "text");
                     f.SetValue(c, added);

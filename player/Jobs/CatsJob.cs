@@ -79,6 +79,7 @@ namespace TalviNex.Player
                     var priority = UIJobs.Add<AudioControl.PriorityAudioPlayer>(voice, "_priorityDictionary", new AudioControl.StringPrioritySerializableDictionary());
                     Rows.Set(priority, "_locationalAudioPlayer", voice.GetComponent<AudioControl.LocationalAudioPlayer>());
                     Rows.Set(controller.CatAudioController, "_priorityAudioPlayer", priority);
+                    Rows.Set(controller.CatAudioController, "_defaultCoolTimeList", new[] { 100f });
                     controller.CatFSMOwner.blackboard.AddVariable("FirstCatScheduleFSM", typeof(global::NodeCanvas.StateMachines.FSM));
                 });
                 UnityEngine.AddressableAssets.Addressables.Register("Cats/" + asset.ID, prefab);

@@ -164,10 +164,6 @@ namespace TalviNex.Player
                 var bridge = Player.Setup.Fill(UIJobs.Child(go.GetComponentInChildren<TalviNex.UI.NewDelivery.Shared.NewDeliveryUISystemBridge>(true).transform.parent.gameObject, "Reform").AddComponent<ReformUISystemBridge>(), 2);
                 Rows.Set(bridge, "_submitPromptString", Text("Reform.Submit", "Reform"));
                 Rows.Set(bridge, "_closePromptString", Text("Repair.Close", "Close"));
-                // Layout groups the page's tab bar and counters hold in the prefab.
-                foreach (var bar in go.GetComponentsInChildren<CategoryUIView>(true)) bar.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
-                foreach (var counter in go.GetComponentsInChildren<AdjustCounterUIView>(true))
-                    if (Player.Setup.Get(counter, "_layoutGroupView") == null) Rows.Set(counter, "_layoutGroupView", counter.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>());
                 // The reform tabs' and the picker's item prefabs.
                 var tabs = go.GetComponentInChildren<NewDeliveryCategoryUIViewModel>(true);
                 Rows.Set(tabs, "_itemViewPrefab", Player.Setup.Prefab("UI/ReformTab", tab =>
