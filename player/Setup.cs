@@ -47,6 +47,9 @@ namespace TalviNex.Player
             var hub = new GameObject("Notification");
             hub.SetActive(false);
             Fill(hub.AddComponent<TalviNex.NotificationCenter>(), 2);
+            // The item channels' line prefab.
+            var line = Prefab("Notification/AcquireLine", go => { Fill(go.AddComponent<TalviNex.AcquireSingleLineUI>(), 2); Fill(go.AddComponent<TalviNex.TweenableUIElement>(), 1); }).GetComponent<TalviNex.AcquireSingleLineUI>();
+            foreach (var presenter in hub.GetComponentsInChildren<TalviNex.AcquireNotificationPresenter>(true)) Rows.Set(presenter, "_prefab", line);
             hub.SetActive(true);
         }
 

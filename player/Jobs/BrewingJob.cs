@@ -149,10 +149,7 @@ namespace TalviNex.Player
             var statics = ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset"));
             Resources.Unregister("StaticVariables");
             Resources.Register("StaticVariables", statics);
-            var hub = new GameObject("Notification");
-            hub.SetActive(false);
-            TalviNex.Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-            hub.SetActive(true);
+            TalviNex.Player.Setup.Notifications();
             Resources.Unregister("Encyclopedia Content Data");
             Resources.Register("Encyclopedia Content Data", content);
             Encyclopedia.Reset();

@@ -55,6 +55,7 @@ namespace TalviNex.Player
             player.SetActive(true);
             Bag.Initialize(true);
             Bag.AddItem(new ItemInfo(InventorySystemManager.GetItemDefinition("Cat_Adopt_Item"), 1));
+            UIJobs.DefaultUI();
             new GameObject("CatAdoptSystem").AddComponent<CatAdoptSystem>();
             Manager.Get<AdoptedCatScheduleManager>().gameObject.AddComponent<AdoptedCatScheduleSaver>();
             Manager.Get<GiveUpCatManager>().gameObject.AddComponent<GiveUpCatDataSaver>();

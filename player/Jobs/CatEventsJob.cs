@@ -28,6 +28,7 @@ namespace TalviNex.Player
         public static void Setup()
         {
             CatAdoptJob.Setup();
+            Player.Setup.Notifications();
             var letterTimes = Rows.Asset<LetterTimeSet>("HomeLetterTimes", "_letterTimes", new object[] { new LetterTime("Day", 6, 0, 18, 0), new LetterTime("Night", 18, 0, 6, 0) });
             TimeScheduleData Place(string scene) => Rows.Make<TimeScheduleData>("<SceneName>k__BackingField", scene, "<Weight>k__BackingField", 1f, "_alwaysUnlocked", true);
             var schedule = Rows.Asset<AdoptedCatScheduleData>("HomeSchedule", "<LetterTimeSet>k__BackingField", letterTimes, "_timeScheduleDataList", new object[] {

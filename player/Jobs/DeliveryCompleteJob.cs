@@ -48,10 +48,7 @@ namespace TalviNex.Player
             Resources.Register("StaticVariables", ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset")));
             UIJobs.InputMaps("Gameplay", "UI");
             EventSystem.current.SetSelectedGameObject(GameObject.Find("Counter"));
-            var hub = new GameObject("Notification");
-            hub.SetActive(false);
-            TalviNex.Player.Setup.Fill(hub.AddComponent<NotificationCenter>(), 2);
-            hub.SetActive(true);
+            TalviNex.Player.Setup.Notifications();
             Money = Currency.Create(InventoryUtility.CURRENCY_NAME_MONEY);
             InventorySystemManager.RegisterCurrency(Money);
 

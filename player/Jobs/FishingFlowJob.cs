@@ -31,6 +31,7 @@ namespace TalviNex.Player
                     "_button", ok, "_firstSelection", ok);
             });
             FishingJob.Setup();
+            Player.Setup.Notifications();
             var map = new GameObject("Terrain", typeof(Grid), typeof(Tilemap), typeof(TerrainMetadata)).GetComponent<TerrainMetadata>();
             for (int x = 0; x < 4; x++) map.BakedTilemap.SetTile(new Vector3Int(x, 0, 0), water);
             FishingJob.Zone.gameObject.layer = 4;

@@ -37,8 +37,11 @@ namespace TalviNex.Player
             rod.AddComponent<FishingFlowController>();
             var note = new GameObject("Note");
             note.SetActive(false);
+            Player.Setup.Fill(note.AddComponent<TalviNex.UI.Note.Views.NotePageUIView>(), 1);
             var fishingPage = (FishingEncyclopediaPageUIViewModel)Player.Setup.Fill(UIJobs.Add<FishingEncyclopediaPageUIViewModel>(UIJobs.Child(note, "Fishing"),
                 "_featureUnlockGlobalVariableID", 1, "_page", ConsolidateNotePageUIViewModel.CategoryPage.Fishing), 1);
+            var fishList = (Component)Player.Setup.Get(fishingPage, "_fishListAreaUIViewModel");
+            Rows.Set(fishList, "_categoryView", Player.Setup.Add<TalviNex.UI.Core.UVMP.Components.CategoryUIView>(fishList.transform, "Categories"));
             UIJobs.Add<NotePageUIViewModel>(note, "_pages", new List<ConsolidateNotePageUIViewModel> { fishingPage });
             note.SetActive(true);
 

@@ -38,6 +38,7 @@ namespace TalviNex.Player
             asset.AddActionMap("UI.NewInventory").AddAction("Close Inventory", InputActionType.Button, "<Keyboard>/i");
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            UIJobs.DefaultUI();
             var ellie = ToolsJob.Tools.gameObject;
             ellie.SetActive(false);
             Controller = UIJobs.Add<PlayerInputController>(ellie, "_toolController", ToolsJob.Tools);

@@ -69,9 +69,6 @@ namespace TalviNex.Player
                 Resources.Register("RuntimeVisualApplier_Profile_" + which, ScriptableObject.CreateInstance<VolumeProfile>());
             }
             ZoneLightingJob.Setup();
-            ZoneLightingJob.Light.gameObject.AddComponent<Volume>();
-            Object.DestroyImmediate(ZoneLightingJob.Light.GetComponent<RuntimeVisualPresetApplier>());
-            ZoneLightingJob.Light.gameObject.AddComponent<RuntimeVisualPresetApplier>();
             _sequencer = null;
             var lines = new List<string>();
             foreach (var sequence in new[] { "SetDateTime(1000, 3, 7, 9, 30)", "AddHour(4)", "AddTime(2, 45)", "SetTime(20)", "SetDate(-1, 4, 1)",

@@ -38,9 +38,13 @@ namespace TalviNex.Player
                     Rows.Make<IntrinsicValueDataRecord>("ID", "BerryCandy", "Value", 100), Rows.Make<IntrinsicValueDataRecord>("ID", "RainbowCandy", "Value", 100) }),
                 Rows.Asset<CurrencyInfoTableAsset>("CurrencyInfoTableAsset", "_fields", new[] { Info(CurrencyAlias.WitchMoney), Info(CurrencyAlias.Money) }));
             GlobalVariablesJob.Setup(GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false), GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false),
-                GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0), GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0));
+                GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0), GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0),
+                GlobalVariablesJob.Variable(GlobalVariableData.Type.String, ""), GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false));
 
             var statics = ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset"));
+            // The first S rank is kept in $0008, the S-rank tutorial's flag in $0009.
+            Rows.Set(statics, "_savedFirstSRankVariableID", 8);
+            Rows.Set(statics, "_alreadyPlaySRankTutorialVariableID", 9);
             Resources.Unregister("StaticVariables");
             Resources.Register("StaticVariables", statics);
             Rows.Set(statics.GetType(), "_instance", null);

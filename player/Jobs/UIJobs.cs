@@ -21,6 +21,21 @@ namespace TalviNex.Player
             return go;
         }
 
+        /// <summary>The default UI root as the game's scene holds it (its notebook page among its pages), unless one is there.</summary>
+        public static void DefaultUI()
+        {
+            if (UIManager.GetRootUI("DefaultUI", false) != null) return;
+            var note = Setup.Prefab("UI/NotePage", go =>
+            {
+                Setup.Fill(go.AddComponent<TalviNex.UI.Note.Views.NotePageUIView>(), 1);
+                go.AddComponent<TalviNex.UI.Note.ViewModels.NotePageUIViewModel>();
+            });
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "Note", "Prefab", note) });
+            root.SetActive(true);
+        }
+
         /// <summary>Gives the game's input manager an action asset with these (empty) maps and starts on the first.</summary>
         public static void InputMaps(params string[] maps)
         {

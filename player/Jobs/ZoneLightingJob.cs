@@ -26,6 +26,7 @@ namespace TalviNex.Player
             {
                 var go = new GameObject("GlobalLight");
                 Light = go.AddComponent<Light2D>();
+                go.AddComponent<UnityEngine.Rendering.Volume>();
                 UIJobs.Add<RuntimeVisualPresetApplier>(go, "_light2D", Light);
             });
             ZoneVisualSelector.SetCurrentVisual("Forest");
