@@ -89,10 +89,17 @@ namespace TalviNex.Tests
         [Fact]
         public void LoadingASaveGrantsTheAchievementsItsProgressEarned()
         {
-            Assert.Empty(AchievementsJob.LoadWith(0, 0));
+            Assert.Empty(AchievementsJob.LoadWith(0, 0, new Tool.Type[0]));
             Assert.Equal(new[] { "ACH_HAVE_GOLD_5000", "ACH_HAVE_LUNACOIN_5000", "ACH_HAVE_LUNACOIN_10000", "ACH_MAIN_QUEST_CLEAR_ESCAPE_TRAIN",
                 "ACH_MAIN_QUEST_CLEAR_START_WITCHHOUSE", "ACH_MAIN_QUEST_CLEAR_GREENFOREST", "ACH_MAIN_QUEST_CLEAR_FESTIVAL_PLAZA",
-                "ACH_MAIN_QUEST_CLEAR_RAINBOWFOREST", "ACH_TALK_BARTENDER" }, AchievementsJob.LoadWith(7000, 12000, (1400, 2), (327, 325)));
+                "ACH_MAIN_QUEST_CLEAR_RAINBOWFOREST", "ACH_TALK_BARTENDER" }, AchievementsJob.LoadWith(7000, 12000, new Tool.Type[0], (1400, 2), (327, 325)));
+        }
+
+        [Fact]
+        public void TheAllWitchToolsAchievementWaitsUntilTheWandTheMopAndTheWateringCanAreAllAvailable()
+        {
+            Assert.DoesNotContain("ACH_EQUIP_ALL_WITCHTOOL", AchievementsJob.LoadWith(0, 0, new[] { Tool.Type.Wand, Tool.Type.Mop }));
+            Assert.Equal(new[] { "ACH_EQUIP_ALL_WITCHTOOL" }, AchievementsJob.LoadWith(0, 0, new[] { Tool.Type.Wand, Tool.Type.Mop, Tool.Type.WateringCan }));
         }
     
         [Fact]

@@ -27,6 +27,9 @@ namespace TalviNex
             Pickaxe,
             Trowel,
             CatToy,
+            Wand,
+            Mop,
+            WateringCan,
             /// <summary>
             /// None is pinned to 200 so new tool types can be added before it without changing its
             /// stored value.

@@ -1,7 +1,8 @@
 // Job J14 (100): platform achievements granted retroactively. RetroactiveAchievementUnlocker (after the first scene)
 // hooks SavedGameLoader.OnLoadingFinished; loading a saved session runs every unlocker against the loaded game. The
-// loaded game: the gameplay scene holds the player with her money; the dialogue entries already shown are set as the
-// load starts (after the dialogue database is reset).
+// loaded game: the gameplay scene holds the player with her money and her tools (hand, wand, mop, watering can; the
+// witch tools available as given); the dialogue entries already shown are set as the load starts (after the dialogue
+// database is reset).
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -25,12 +26,12 @@ namespace TalviNex.Player
             "ACH_HAVE_GOLD_5000", "ACH_HAVE_GOLD_10000", "ACH_HAVE_LUNACOIN_5000", "ACH_HAVE_LUNACOIN_10000",
             "ACH_MAIN_QUEST_CLEAR_ESCAPE_TRAIN", "ACH_MAIN_QUEST_CLEAR_START_WITCHHOUSE", "ACH_MAIN_QUEST_CLEAR_GREENFOREST",
             "ACH_MAIN_QUEST_CLEAR_FESTIVAL_PLAZA", "ACH_MAIN_QUEST_CLEAR_RAINBOWFOREST", "ACH_MAIN_QUEST_CLEAR_FESTIVAL_THEATER",
-            "ACH_TALK_BARTENDER", "ACH_CLEAN_WITCHGARDEN",
+            "ACH_TALK_BARTENDER", "ACH_CLEAN_WITCHGARDEN", "ACH_EQUIP_ALL_WITCHTOOL",
         };
 
-        /// <summary>Saves a session, then loads it back into a game where the player holds these amounts and has seen
-        /// these dialogue entries (conversation, entry); returns the achievements the player has after the load.</summary>
-        public static string[] LoadWith(int gold, int moons, params (int Conversation, int Entry)[] shown)
+        /// <summary>Saves a session, then loads it back into a game where the player holds these amounts and witch tools
+        /// and has seen these dialogue entries (conversation, entry); returns the achievements the player has after the load.</summary>
+        public static string[] LoadWith(int gold, int moons, Tool.Type[] tools, params (int Conversation, int Entry)[] shown)
         {
             TitleScene.Assets();
             ItemsJob.Setup();
@@ -43,6 +44,16 @@ namespace TalviNex.Player
                 var ellie = new GameObject("Ellie") { tag = "Player" };
                 ellie.SetActive(false);
                 var currencies = ellie.AddComponent<CurrencyOwner>();
+                var toolList = new System.Collections.Generic.List<Tool>();
+                foreach (var type in new[] { Tool.Type.Hand, Tool.Type.Wand, Tool.Type.Mop, Tool.Type.WateringCan })
+                {
+                    var tool = new GameObject(type.ToString()).AddComponent<Tool>();
+                    tool.transform.SetParent(ellie.transform);
+                    Rows.Set(tool, "_toolType", type);
+                    tool.IsAvailable = type == Tool.Type.Hand || tools.Contains(type);
+                    toolList.Add(tool);
+                }
+                UIJobs.Add<ToolController>(ellie, "_tools", toolList);
                 ellie.AddComponent<Inventory>();
                 ellie.AddComponent<InventoryIdentifier>();
                 ellie.SetActive(true);
@@ -66,9 +77,12 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            output.WriteLine("new game: " + string.Join(", ", LoadWith(0, 0)));
+            var witchTools = new[] { Tool.Type.Wand, Tool.Type.Mop, Tool.Type.WateringCan };
+            output.WriteLine("new game: " + string.Join(", ", LoadWith(0, 0, new Tool.Type[0])));
             output.WriteLine("7000 gold, 12000 moons, Rainbow Forest cleared, bartender met: " +
-                string.Join(", ", LoadWith(7000, 12000, (1400, 2), (327, 325))));
+                string.Join(", ", LoadWith(7000, 12000, new Tool.Type[0], (1400, 2), (327, 325))));
+            output.WriteLine("wand and mop: " + string.Join(", ", LoadWith(0, 0, new[] { Tool.Type.Wand, Tool.Type.Mop })));
+            output.WriteLine("wand, mop and watering can: " + string.Join(", ", LoadWith(0, 0, witchTools)));
             return 0;
         }
     }

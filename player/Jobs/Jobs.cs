@@ -118,6 +118,7 @@ namespace TalviNex.Player
             ["sequencer-presentation"] = SequencerJobs.Presentation,
             ["sequencer-items"] = SequencerJobs.Items,
             ["sequencer-scenes"] = SequencerJobs.Scenes,
+            ["faces"] = FacesJob.Run,
             ["keywords"] = KeywordJob.Run,
             ["conversationtrack"] = ConversationTrackJob.Run,
             ["delivery"] = DeliveryJob.Run,

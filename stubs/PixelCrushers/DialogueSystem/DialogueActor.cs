@@ -13,6 +13,7 @@ namespace PixelCrushers.DialogueSystem
         {
             public SubtitlePanelNumber subtitlePanelNumber = SubtitlePanelNumber.Default;
             public RuntimeAnimatorController portraitAnimatorController;
+            public FaceInfo faceInfo = new FaceInfo();
         }
 
         [ActorPopup(true)] public string actor;
