@@ -7,6 +7,7 @@ namespace TalviNex
 	{
 		private static GameObject _gameVersionUIObject;
 
+		[Command]
 		private static void SetHUDVisibility(string visible)
 		{
 			// Any argument starting with "off", in any case, hides; everything else shows.

@@ -4,6 +4,7 @@ namespace TalviNex
 {
 	public static partial class SystemCommands
 	{
+		[QFSW.QC.Command]
 		private static void SetPlayerZPosition(float value)
 		{
 			Transform player = PlayerCharacterFinder.GameObject.transform;

@@ -5,6 +5,7 @@ namespace TalviNex
 {
 	public static class RecoverableValueCommands
 	{
+		[Command]
 		public static void SetGodMode(bool enable)
 		{
 			Fatigue fatigue =

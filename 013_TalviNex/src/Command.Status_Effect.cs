@@ -8,12 +8,14 @@ namespace TalviNex
 {
 	public static partial class SystemCommands
 	{
+		[Command]
 		private static void ApplyOthersStatusEffect(string statusEffectName)
 		{
 			StatusEffectUtility.Apply(PlayerCharacterFinder.GameObject, statusEffectName,
 				StatusEffect.GiverType.Other, null, null, null);
 		}
 
+		[Command]
 		private static void ApplyPotionStatusEffect(string potionItemName)
 		{
 			GameObject gameObject = PlayerCharacterFinder.GameObject;
@@ -40,17 +42,20 @@ namespace TalviNex
 				StatusEffect.GiverType.Potion, potionItem, null, null);
 		}
 
+		[Command]
 		private static void ApplyFoodStatusEffect(string statusEffectName)
 		{
 			StatusEffectUtility.Apply(PlayerCharacterFinder.GameObject, statusEffectName,
 				StatusEffect.GiverType.Food, null, null, null);
 		}
 
+		[Command]
 		private static void ReleaseStatusEffect(string statusEffectName)
 		{
 			StatusEffectUtility.Release(PlayerCharacterFinder.GameObject, statusEffectName);
 		}
 
+		[Command]
 		private static void ReleaseStatusEffectAll()
 		{
 			StatusEffectUtility.GetStatusEffectHandler(PlayerCharacterFinder.GameObject).ReleaseAll();

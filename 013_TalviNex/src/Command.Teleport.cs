@@ -6,6 +6,7 @@ namespace TalviNex
 {
 	public static partial class SystemCommands
 	{
+		[Command]
 		public static void Teleport(string sceneName, float x, float y)
 		{
 			GameObject target = PlayerCharacterFinder.GameObject;
@@ -19,6 +20,7 @@ namespace TalviNex
 				.StartTransition(transitionData, out _);
 		}
 
+		[Command]
 		public static void Teleport(string sceneName, string positionName)
 		{
 			GameObject target = PlayerCharacterFinder.GameObject;
@@ -33,6 +35,7 @@ namespace TalviNex
 				.StartTransition(transitionData, out _);
 		}
 		
+		[Command]
 		private static void TeleportPlayer(string gameLevelName)
 		{
 			// An unknown level name is rejected before any transition starts.

@@ -6,6 +6,7 @@ namespace TalviNex
 {
 	public class TimeCommands : MonoBehaviour
 	{
+		[Command]
 		private static void set_time_scale(int value)
 		{
 			// The change is deferred through the console, presumably so it applies after the
@@ -16,6 +17,7 @@ namespace TalviNex
 			});
 		}
 
+		[Command]
 		private static void set_time(int hour, int minute = 0)
 		{
 			// Keeps the current date and sets only hour and minute, with seconds reset to zero.
@@ -24,6 +26,7 @@ namespace TalviNex
 				new GameDateTime(now.Year, now.Month, now.Day, hour, minute, 0));
 		}
 
+		[Command]
 		private static void SetDate(int month, int day)
 		{
 			// Keeps the current year; the time of day is whatever this constructor gives.
@@ -31,6 +34,7 @@ namespace TalviNex
 				new GameDateTime(TimeManager.CurrentTime.Year, month, day));
 		}
 		
+		[Command]
 		private static void PauseGameTimeToggle()
 		{
 			bool is_paused = PauseController.IsGameTimePaused;

@@ -6,6 +6,7 @@ namespace TalviNex
 {
 	public static class PresentCommands
 	{
+		[QFSW.QC.Command]
 		private static void UnlockPresent(string characterID, string itemName)
 		{
 			MethodInfo method = typeof(PresentSystem).GetMethod(
@@ -16,6 +17,7 @@ namespace TalviNex
 			method?.Invoke(null, new[] { characterID, itemName });
 		}
 
+		[QFSW.QC.Command]
 		private static void UnlockPresentAll(string characterID)
 		{
 			MethodInfo method = typeof(PresentSystem).GetMethod(

@@ -9,6 +9,7 @@ namespace TalviNex
         /// With completely set, UnlockOrCountUp runs five times so the entry reaches its top count;
         /// otherwise it is only unlocked.
         /// </summary>
+        [QFSW.QC.Command]
         private static void Unlock(string id, bool completely = true)
         {
 	        if(!completely)
@@ -23,6 +24,7 @@ namespace TalviNex
 	        TryUnlockTheme(id);
         }
         
+        [QFSW.QC.Command]
         private static void UnlockAll(bool completely = true)
         {
 	        foreach (var pair in Encyclopedia.GetEnumerable())
@@ -34,6 +36,7 @@ namespace TalviNex
 	        }
         }
         
+        [QFSW.QC.Command]
         private static void Complete(string id)
         {
 	        Complete(id, true);
@@ -42,6 +45,7 @@ namespace TalviNex
         /// <summary>
         /// The refresh event fires once after the loop instead of once per entry.
         /// </summary>
+        [QFSW.QC.Command]
         private static void CompleteAll()
         {
 	        foreach (var pair in Encyclopedia.GetEnumerable())

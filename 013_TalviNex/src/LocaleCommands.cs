@@ -5,6 +5,7 @@ namespace TalviNex
 		/// <summary>
 		/// The code is passed through unchanged, with no check here.
 		/// </summary>
+		[QFSW.QC.Command]
 		public static void SetLocale(string code)
 		{
 			LocaleManager.SetLocale(code);

@@ -6,6 +6,7 @@ namespace TalviNex
 	{
 		private static int? _sourceFrameRate;
 		
+		[QFSW.QC.Command]
 		public static void SetMaximumFrameRate(int frames)
 		{
 			// Keeps the rate from before the first call only, so ResetFrameRate restores that
@@ -20,6 +21,7 @@ namespace TalviNex
 			Debug.Log($"[{nameof(PerformanceCommands)}] 최대 프레임 설정 됨 : {Application.targetFrameRate}");
 		}
 		
+		[QFSW.QC.Command]
 		public static void ResetFrameRate()
 		{
 			// Does nothing until SetMaximumFrameRate has run.

@@ -25,17 +25,27 @@ namespace TalviNex.Player
 
         public static void Setup(params ContentTableBase[] otherTables)
         {
+            Rows.Database(Tables().Concat(otherTables).ToArray());
+            foreach (var level in new[] { 1, 2, 3 }) PlayerPrefs.DeleteKey("Achievement_ACH_GAIN_FRIENDSHIP_NPC_LV" + level);
+            Scene();
+        }
+
+        /// <summary>The villagers' (Anna, Bob) and cats' (Plump_Momo) friendship tables and actions.</summary>
+        public static ContentTableBase[] Tables()
+        {
             object Action(string id, string name, int point, int allowance) => Rows.Make<FriendshipAction>("_id", id, "Name", name, "Point", point, "MaxPerformAllowance", allowance);
             object Character(string id, params object[] overrides) => Rows.Make<CharacterFriendshipDataField>("_id", id, "_pointsToNextLevelOverrides", new object[0],
                 "_friendshipActionOverrides", Array.ConvertAll(overrides, o => Rows.Make(Boot.Game.GetType("TalviNex.Friendship.FriendshipActionOverride"), "_id", o, "_overridePoint", 15)));
-            Rows.Database(new ContentTableBase[] {
+            return new ContentTableBase[] {
                 Rows.Asset<NPCFriendshipActionTable>("NPCFriendshipActionTable", "_actions", new[] { Action("talk", "Talk", 4, 2), Action("gift", "Gift", 10, -1), Action("scold", "Scold", -20, -1), Action("ignore", "Ignore", 5, 0) }),
                 Rows.Asset<NPCFriendshipTable>("NPCFriendshipTable", "_pointsToNextLevel", new object[] { 10, 20, 30 }, "_characters", new[] { Character("Anna"), Character("Bob", "gift") }),
                 Rows.Asset<CatFriendshipActionTable>("CatFriendshipActionTable", "_actions", new[] { Action("pet", "Pet", 3, -1) }),
-                Rows.Asset<CatFriendshipTable>("CatFriendshipTable", "_pointsToNextLevel", new object[] { 5, 5 }, "_characters", new[] { Character("Plump_Momo") }) }
-                .Concat(otherTables).ToArray());
-            foreach (var level in new[] { 1, 2, 3 }) PlayerPrefs.DeleteKey("Achievement_ACH_GAIN_FRIENDSHIP_NPC_LV" + level);
-            // The scene: the data container with its saver, and the villager and cat injectors pointed at it.
+                Rows.Asset<CatFriendshipTable>("CatFriendshipTable", "_pointsToNextLevel", new object[] { 5, 5 }, "_characters", new[] { Character("Plump_Momo") }) };
+        }
+
+        /// <summary>The scene: the data container with its saver, and the villager and cat injectors pointed at it.</summary>
+        public static void Scene()
+        {
             Container = new GameObject("FriendshipData", typeof(FriendshipDataContainerSaver));
             Rows.Set(new GameObject("NPCFriendship").AddComponent<NPCFriendshipDataInjector>(), "_dataContainerGameObject", Container);
             Rows.Set(new GameObject("CatFriendship").AddComponent<CatFriendshipDataInjector>(), "_dataContainerGameObject", Container);

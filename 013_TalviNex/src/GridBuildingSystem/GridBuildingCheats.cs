@@ -8,6 +8,7 @@ namespace TalviNex.GridBuildingSystem
 		/// <summary>
 		/// Gives every registered prop the same amount.
 		/// </summary>
+		[Command]
 		private static void GivePropAll(int amount = 1)
 		{
 			foreach (IGridBuildingAsset asset in PropDatabase.AllGridBuildingAssets)
@@ -15,6 +16,7 @@ namespace TalviNex.GridBuildingSystem
 				GiveProp(asset.ID, amount);
 			}
 		}
+		[Command]
 		private static void GiveProp(string id, int amount = 1)
 		{
 			// The lookup includes inactive children, so props are added even if the inventory

@@ -26,6 +26,7 @@ namespace TalviNex.Terrain.QuantumConsole
             HideTerrains();
         }
 
+        [QFSW.QC.Command(COMMAND_SHOW_TERRAINS)]
         private static void ShowTerrains()
         {
             // Hides first, so calling show twice does not stack renderers.
@@ -50,6 +51,7 @@ namespace TalviNex.Terrain.QuantumConsole
             }
         }
 
+        [QFSW.QC.Command(COMMAND_HIDE_TERRAINS)]
         private static void HideTerrains()
         {
             foreach(var renderer in _previewRenderers)

@@ -1,4 +1,4 @@
-// Stand-in for QFSW.QC.QuantumConsoleProcessor (Quantum Console): finds [Command] members in the loaded assemblies and runs them by name with parsed arguments.
+// Stand-in for QFSW.QC.QuantumConsoleProcessor (Quantum Console): finds [Command] members in the loaded assemblies and runs them by name with each argument parsed as its parameter's type (one that does not parse refuses the command).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -107,14 +107,22 @@ namespace QFSW.QC
                 ? found : new object[] { found[0] };
         }
 
+        // Each argument is parsed as its parameter's type; one that does not parse refuses the whole command.
         static object Parse(string text, Type type)
         {
-            if (type == typeof(string)) return text;
-            if (type.IsEnum) return Enum.Parse(type, text, true);
-            if (type == typeof(bool)) return text == "1" || bool.Parse(text);
-            var underlying = Nullable.GetUnderlyingType(type);
-            if (underlying != null) return text == "null" ? null : Parse(text, underlying);
-            return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            try
+            {
+                if (type == typeof(string)) return text;
+                if (type.IsEnum) return Enum.Parse(type, text, true);
+                if (type == typeof(bool)) return text == "1" || text != "0" && bool.Parse(text);
+                var underlying = Nullable.GetUnderlyingType(type);
+                if (underlying != null) return text == "null" ? null : Parse(text, underlying);
+                return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            }
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException || e is InvalidCastException)
+            {
+                throw new ArgumentException($"Cannot parse '{text}' as {type.Name}");
+            }
         }
     }
 }

@@ -12,6 +12,7 @@ namespace TalviNex.Cheat.Command
 		/// </summary>
 		private const float VARIANT_PROBABILITY = .1f;
 
+		[QFSW.QC.Command]
 		private static void RegisterRandomFish(
 			int count = 1,
 			bool ignoredThemeUnlocked = false,
@@ -35,6 +36,7 @@ namespace TalviNex.Cheat.Command
 			}
 		}
 		
+		[QFSW.QC.Command]
 		private static void RegisterFishByName(
 			string fishName, int count = 1,
 			float variantProbability = VARIANT_PROBABILITY)
@@ -66,6 +68,7 @@ namespace TalviNex.Cheat.Command
 			}
 		}
 
+		[QFSW.QC.Command]
 		private static void RegisterFishForGoal(
 			bool ignoredThemeUnlocked = false)
 		{

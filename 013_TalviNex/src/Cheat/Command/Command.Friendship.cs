@@ -8,6 +8,7 @@ namespace TalviNex.Cheat.Command
 {
 	public static class FriendshipCommands
 	{
+		[QFSW.QC.Command]
 		private static void AddFriendshipPoint(string characterID, int point)
 		{
 			var (id, data) =
@@ -42,6 +43,7 @@ namespace TalviNex.Cheat.Command
 				new object[] { characterID, "Cheat", point });
 		}
 
+		[QFSW.QC.Command]
 		private static void FriendshipLevelUp(string characterID)
 		{
 			FriendshipHandler.FriendshipLevelUp(characterID);

@@ -12,6 +12,7 @@ namespace TalviNex.Cheat.Command
 
 		private bool _isEnabled;
 
+		[QFSW.QC.Command]
 		private void EnableCheat()
 		{
 			// Speed is boosted only while V is held; releasing it restores the multiplier to 1.
@@ -19,6 +20,7 @@ namespace TalviNex.Cheat.Command
 			_isEnabled = true;
 		}
 
+		[QFSW.QC.Command]
 		private void DisableCheat()
 		{
 			_multipliedFloatGroup.Multiplier = 1;
