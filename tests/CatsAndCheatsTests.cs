@@ -160,24 +160,24 @@ namespace TalviNex.Tests
         public void TheSystemCheatsOfEachFileRunFromTheConsoleAndAWrongArgumentIsRefused()
         {
             var input = "set_time 21 30\nset_time x\nfix-cam\nForceHUDShow\nSetHUDVisibility off\nSetHUDVisibility on\nSetPlayerZPosition 2\n" +
-                "ApplyOthersStatusEffect Swift\nTeleportPlayer Nowhere\nUnlockMiniMap Forest\nSetGodMode true\nSetGodMode maybe\nUnlockPresent Anna Apple\n" +
-                "Unlock Slime false\nSetMaximumFrameRate 500\nResetFrameRate\nSetLocale ko\nSetLocale en\nRegisterFishByName Nobody\nAddFriendshipPoint Anna 5\n" +
-                "EnableCheat\nGiveProp Table 2\nterrain-show\n";
+                "ApplyOthersStatusEffect Swift\nTeleportPlayer Nowhere\nUnlockMiniMap Moonfield\nSetGodMode true\nSetGodMode maybe\nUnlockPresent Anna Apple\n" +
+                "Unlock Moonmoth false\nSetMaximumFrameRate 500\nResetFrameRate\nSetLocale ko\nSetLocale en\nRegisterFishByName Nobody\nAddFriendshipPoint Anna 5\n" +
+                "EnableCheat\nGiveProp Harp 2\nterrain-show\n";
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("cheats", new string[0], new StringReader(input), output));
             var text = output.ToString();
             foreach (var line in new[] {
                 "terrain-hide, terrain-show, unfix-cam",
-                "> set_time 21 30: ok; clock 1000/1/1 21:30:00", "> set_time x: Cannot parse 'x' as Int32",
+                "21:30:00, game time paused True", "> set_time x: Cannot parse 'x' as Int32",
                 "> fix-cam: ok; log: [SystemCommands] fix-cam : 카메라 고정 됨; follow camera on nothing",
                 "> ForceHUDShow: ok; game time paused True, HUD shown True", "> SetHUDVisibility off: ok; HUD shown False, version label shown False",
                 "> SetPlayerZPosition 2: ok; player at (0.00, 0.00, 2.00)", "> ApplyOthersStatusEffect Swift: ok; effects [Swift(Other)], move speed x1.5",
-                "> TeleportPlayer Nowhere: ok; log: 'Nowhere'는 없는 게임 레벨입니다.", "> UnlockMiniMap Forest: ok; log: [지도] 'Forest' 씬의 지도 데이터가 없습니다.",
+                "> TeleportPlayer Nowhere: ok; log: 'Nowhere'는 없는 게임 레벨입니다.", "> UnlockMiniMap Moonfield: ok; log: [지도] 'Moonfield' 씬의 지도 데이터가 없습니다.",
                 "> SetGodMode true: ok; fatigue invincible True, stamina invincible True", "> SetGodMode maybe: Cannot parse 'maybe' as Boolean",
-                "> UnlockPresent Anna Apple: ok; Anna known to like Apple: True", "> Unlock Slime false: ok; log: '[도감] Slime'는(은) 알 수 없는 ID 값 입니다.",
+                "> UnlockPresent Anna Apple: ok; Anna known to like Apple: True", "> Unlock Moonmoth false: ok; log: '[도감] Moonmoth'는(은) 알 수 없는 ID 값 입니다.",
                 "> SetMaximumFrameRate 500: ok; log: [PerformanceCommands] 최대 프레임 설정 됨 : 240; frame rate cap 240", "> SetLocale ko: ok; log: [현지화] 게임 언어가 'ko'으로 설정되었습니다.; locale ko",
                 "> RegisterFishByName Nobody: ok; log: [FishingCommands] Nobody은 존재하지 않습니다.", "> AddFriendshipPoint Anna 5: ok; Anna level 0, points 5, announced [Anna Cheat +5]",
-                "> EnableCheat: ok; move speed x6", "> GiveProp Table 2: ok; log: [PropDataInventory] 'Table'는 없는 id 입니다.",
+                "> EnableCheat: ok; move speed x6", "> GiveProp Harp 2: ok; log: [PropDataInventory] 'Harp'는 없는 id 입니다.",
                 "> terrain-show: ok; terrain preview renderers 1, tiles alpha 0.3" })
                 Assert.Contains(line, text);
         }

@@ -34,15 +34,15 @@ namespace TalviNex.Player
         {
             Boot.Start(null, null);
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();
-            database.actors.Add(new PixelCrushers.DialogueSystem.Actor(1, "Ellie", true));
-            database.actors.Add(new PixelCrushers.DialogueSystem.Actor(2, "Anna"));
-            var talk = new Conversation(1, "Anna_Faces", 1, 2);
-            talk.dialogueEntries.Add(new DialogueEntry(1, 0, 1, 2, "") { Title = "START" });
-            talk.dialogueEntries.Add(new DialogueEntry(1, 1, 2, 1, "I baked a pie for you!", "SetFace(Anna, Smile)"));
-            talk.dialogueEntries.Add(new DialogueEntry(1, 2, 1, 2, "I can't eat pie...", "SetPlayerFace(Sad, Straw)"));
-            talk.dialogueEntries.Add(new DialogueEntry(1, 3, 2, 1, "Oh. More for me, then.", "SetFace(Anna, Calm)"));
+            database.actors.Add(new PixelCrushers.DialogueSystem.Actor(71, "Ellie", true));
+            database.actors.Add(new PixelCrushers.DialogueSystem.Actor(72, "Anna"));
+            var talk = new Conversation(71, "Anna_Faces", 71, 72);
+            talk.dialogueEntries.Add(new DialogueEntry(71, 0, 71, 72, "") { Title = "START" });
+            talk.dialogueEntries.Add(new DialogueEntry(71, 1, 72, 71, "I baked a pie for you!", "SetFace(Anna, Smile)"));
+            talk.dialogueEntries.Add(new DialogueEntry(71, 2, 71, 72, "I can't eat pie...", "SetPlayerFace(Sad, Straw)"));
+            talk.dialogueEntries.Add(new DialogueEntry(71, 3, 72, 71, "Oh. More for me, then.", "SetFace(Anna, Calm)"));
             for (int i = 0; i < 3; i++)
-                talk.dialogueEntries[i].outgoingLinks.Add(new Link { originConversationID = 1, originDialogueID = i, destinationConversationID = 1, destinationDialogueID = i + 1 });
+                talk.dialogueEntries[i].outgoingLinks.Add(new Link { originConversationID = 71, originDialogueID = i, destinationConversationID = 71, destinationDialogueID = i + 1 });
             database.conversations.Add(talk);
 
             var dialogue = new GameObject("Dialogue Manager");
