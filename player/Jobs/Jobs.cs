@@ -119,6 +119,7 @@ namespace TalviNex.Player
             ["sequencer-items"] = SequencerJobs.Items,
             ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
+            ["faces"] = FacesJob.Run,
             ["keywords"] = KeywordJob.Run,
             ["conversationtrack"] = ConversationTrackJob.Run,
             ["delivery"] = DeliveryJob.Run,
