@@ -28,4 +28,46 @@ namespace TalviNex.Tests
             }, DialogueCommandsJob.Moves());
         }
     }
+
+    // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.
+    public class DialogueLuaFunctionsTests
+    {
+        public DialogueLuaFunctionsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
+        [Fact]
+        public void TimeFunctionsSetKeepAndAddTimeUnlessPausedAndAManualSaveLoadsBack()
+        {
+            var lines = DialogueCommandsJob.LuaTime();
+            Assert.Equal(new[]
+            {
+                "SetDateTime(1000, 3, 7, 9, 30): 1000/3/7 9:30, day of week 5; light (1.00, 0.92, 0.83)",
+                "SetDateTime(-1, -1, 8, -1, 0): 1000/3/8 9:0, day of week 6; light (1.00, 0.90, 0.80)",
+                "SetTime(20, 15): 1000/3/8 20:15, day of week 6; light (0.35, 0.39, 0.60)",
+                "AddTime(3, 50, false): 1000/3/9 0:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "AddTime(1, 0, false): 1000/3/9 0:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "AddTime(1, 0, true): 1000/3/9 1:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "SaveManually(): 1000/3/9 1:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "save files +1",
+                "SetDateTime(1001, 1, 1, 6, 0): 1001/1/1 6:0, day of week 4; light (1.00, 0.80, 0.60)",
+            }, lines.GetRange(0, 9));
+            Assert.StartsWith("LoadLatestManualSaveFile(): clock 1000/3/9 01:05", lines[9]);
+        }
+
+        [Fact]
+        public void PlayerFunctionsGrowTheBagSwitchToolsAndSendTheConversantAnEvent()
+        {
+            Assert.Equal(new[]
+            {
+                "at first: 4 slots, 4 free",
+                "GiveItem('Apple', 2); AddInventorySlotSize(2.9): 6 slots, 5 free",
+                "AddInventorySlotSize(-1): 5 slots, 4 free",
+                "SetToolAvailable('Quill', false): false, fishing rod true",
+                "SetToolAvailable('quill', true): false",
+                "SetToolAvailable('Quill', true): true",
+                "SendEventForFSM('Greeted') with no conversant: Mira there True",
+                "SendEventForFSM('Greeted') talking to Mira: Mira there False",
+            }, DialogueCommandsJob.LuaPlayer());
+        }
+    }
 }

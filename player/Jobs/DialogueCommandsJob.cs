@@ -4,10 +4,21 @@
 // sequencer-moves: an NPC and the player moved into the forest scene onto markers (MoveScene, PlayerMoveScene,
 // TeleportNPCWithTag), the player teleported to a point and into the forest level by a code read from Lua ($ parameters),
 // the player's height set by number and by marker; an NPC that is not there is skipped.
+// lua-time: the dialogue's Lua sets the date and time (a negative part kept), adds time (dropped while game time is
+// paused unless forced), reads each part back; the zone's light follows at once; a manual save is made and the latest
+// manual save loaded back.
+// lua-player: the dialogue's Lua reads and grows the bag's slots, takes a tool away and gives it back (a misspelt tool
+// refused), and sends an event to the conversant's state machine, on which Mira leaves (none without a conversant).
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using NodeCanvas.Tasks.Actions;
+using NodeCanvas.Tasks.Conditions;
 using PixelCrushers.DialogueSystem;
+using TalviNex.Time;
+using TalviNex.VisualControl;
 using UnityEngine;
+using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
 namespace TalviNex.Player
@@ -47,7 +58,7 @@ namespace TalviNex.Player
             return go;
         }
 
-        /// <summary>Says one line (no text) with <paramref name="sequence"/> and <paramref name="script"/>, with the
+        /// <summary>Says one line (no text; after the conversation's START) with <paramref name="sequence"/> and <paramref name="script"/>, with the
         /// <paramref name="conversant"/>; runs frames until the conversation ends (at most <paramref name="seconds"/>).</summary>
         public static string Say(string sequence, string script = "", float seconds = 5f, Transform conversant = null)
         {
@@ -55,7 +66,10 @@ namespace TalviNex.Player
             var id = ++_id;
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();
             var conversation = new Conversation(id, "Line " + id);
-            conversation.dialogueEntries.Add(new DialogueEntry(id, 0, 0, 0, "", sequence) { isRoot = true, userScript = script });
+            var start = new DialogueEntry(id, 0, 0, 0, "") { isRoot = true, Title = "START" };
+            start.outgoingLinks.Add(new Link(id, 0, id, 1));
+            conversation.dialogueEntries.Add(start);
+            conversation.dialogueEntries.Add(new DialogueEntry(id, 1, 0, 0, "", sequence) { userScript = script });
             database.conversations.Add(conversation);
             DialogueManager.AddDatabase(database);
             manager.StartConversation("Line " + id, null, conversant);
@@ -64,11 +78,12 @@ namespace TalviNex.Player
             return manager.isConversationActive ? "still running" : "done";
         }
 
-        /// <summary>Runs the Lua <paramref name="code"/> as a line's script and returns what it left in Variable["Result"].</summary>
-        public static string Lua(string code)
+        /// <summary>Runs the Lua <paramref name="code"/> as a line's script, then keeps <paramref name="read"/> in the dialogue's
+        /// variable Result and returns it.</summary>
+        public static string Lua(string code, string read = "'-'")
         {
             DialogueLua.SetVariable("Result", "-");
-            Say("", code);
+            Say("", $"{code}; Variable['Result'] = {read}");
             return DialogueLua.GetVariable("Result").AsString;
         }
 
@@ -123,5 +138,71 @@ namespace TalviNex.Player
         }
 
         public static int Moves(string[] args, TextReader input, TextWriter output) => Print(Moves(), output);
+
+        public static List<string> LuaTime()
+        {
+            foreach (var which in new[] { "Previous", "Next", "Current" })
+            {
+                Resources.Unregister("RuntimeVisualApplier_Profile_" + which);
+                Resources.Register("RuntimeVisualApplier_Profile_" + which, ScriptableObject.CreateInstance<VolumeProfile>());
+            }
+            ZoneLightingJob.Setup();
+            ZoneLightingJob.Light.gameObject.AddComponent<Volume>();
+            Object.DestroyImmediate(ZoneLightingJob.Light.GetComponent<RuntimeVisualPresetApplier>());
+            ZoneLightingJob.Light.gameObject.AddComponent<RuntimeVisualPresetApplier>();
+            var lines = new List<string>();
+            const string Read = "GetYear() .. '/' .. GetMonth() .. '/' .. GetDay() .. ' ' .. GetHour() .. ':' .. GetMinute() .. ', day of week ' .. GetDayOfWeek()";
+            void Step(string code)
+            {
+                var read = Lua(code, Read);
+                var c = ZoneLightingJob.Light.color;
+                lines.Add($"{code}: {read}; light ({c.r:0.00}, {c.g:0.00}, {c.b:0.00})");
+            }
+            Step("SetDateTime(1000, 3, 7, 9, 30)");
+            Step("SetDateTime(-1, -1, 8, -1, 0)");
+            Step("SetTime(20, 15)");
+            Step("AddTime(3, 50, false)");
+            // While a cutscene holds game time.
+            var cutscene = new PauseResumeExecuteInfo("Cutscene");
+            PauseController.Pause(PauseType.TimePause, cutscene);
+            Step("AddTime(1, 0, false)");
+            Step("AddTime(1, 0, true)");
+            PauseController.Resume(PauseType.TimePause, cutscene);
+            var files = Save.Utility.SaveFileGetter.GetAllSaveFiles().Count();
+            Step("SaveManually()");
+            PlayerLoopRunner.RunSeconds(1);
+            lines.Add($"save files +{Save.Utility.SaveFileGetter.GetAllSaveFiles().Count() - files}");
+            Step("SetDateTime(1001, 1, 1, 6, 0)");
+            Lua("LoadLatestManualSaveFile()");
+            PlayerLoopRunner.RunSeconds(2);
+            lines.Add($"LoadLatestManualSaveFile(): clock {TimeManager.CurrentTime}");
+            return Done(lines);
+        }
+
+        public static int LuaTime(string[] args, TextReader input, TextWriter output) => Print(LuaTime(), output);
+
+        public static List<string> LuaPlayer()
+        {
+            ToolsJob.Setup();
+            var mira = new GameObject("Mira");
+            Graphs.Start(mira, new object[0], Graphs.Fsm(null, new CheckEvent("Greeted"), new SetObjectActive { setTo = SetObjectActive.SetActiveMode.Disable }));
+            var lines = new List<string>();
+            void Step(string code, string read) => lines.Add($"{(code == "" ? "at first" : code)}: {Lua(code, read)}");
+            Step("", "GetInventorySlotSize() .. ' slots, ' .. GetRemainInventorySlotSize() .. ' free'");
+            Step("GiveItem('Apple', 2); AddInventorySlotSize(2.9)", "GetInventorySlotSize() .. ' slots, ' .. GetRemainInventorySlotSize() .. ' free'");
+            Step("AddInventorySlotSize(-1)", "GetInventorySlotSize() .. ' slots, ' .. GetRemainInventorySlotSize() .. ' free'");
+            Step("SetToolAvailable('Quill', false)", "tostring(IsAvailableTool('Quill')) .. ', fishing rod ' .. tostring(IsAvailableTool('FishingRod'))");
+            Step("SetToolAvailable('quill', true)", "tostring(IsAvailableTool('Quill'))");
+            Step("SetToolAvailable('Quill', true)", "tostring(IsAvailableTool('Quill'))");
+            Say("", "SendEventForFSM('Greeted')");
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"SendEventForFSM('Greeted') with no conversant: Mira there {mira.activeSelf}");
+            Say("", "SendEventForFSM('Greeted')", 5f, mira.transform);
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"SendEventForFSM('Greeted') talking to Mira: Mira there {mira.activeSelf}");
+            return Done(lines);
+        }
+
+        public static int LuaPlayer(string[] args, TextReader input, TextWriter output) => Print(LuaPlayer(), output);
     }
 }

@@ -119,6 +119,8 @@ namespace TalviNex.Player
             ["sequencer-items"] = SequencerJobs.Items,
             ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
+            ["lua-time"] = DialogueCommandsJob.LuaTime,
+            ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["keywords"] = KeywordJob.Run,
             ["conversationtrack"] = ConversationTrackJob.Run,
             ["delivery"] = DeliveryJob.Run,
