@@ -67,7 +67,24 @@ namespace TalviNex.Tests
                 "SetToolAvailable('Quill', true): true",
                 "SendEventForFSM('Greeted') with no conversant: Mira there True",
                 "SendEventForFSM('Greeted') talking to Mira: Mira there False",
+                "logs: expand Garden East; save auto False by Bed, Gold 250, LunaCoin 0, Ritoring 0",
             }, DialogueCommandsJob.LuaPlayer());
+        }
+
+        [Fact]
+        public void WorldFunctionsRevealPresentsOnceReadThePotsRepairContextAndTheNoticeBoard()
+        {
+            const string note = "Anna's note level updated False, name updated False, unread presents ";
+            Assert.Equal(new[]
+            {
+                "RevealPeoplePresent('Anna', 'Cake'): " + note + "[Cake], unlocked [], unread memos []",
+                "RevealPeoplePresent('Anna', 'Cake'): " + note + "[Cake], unlocked [], unread memos []",
+                "asked: false, reward received false",
+                "MarkAsReceivedPeoplePresentUnlockReward('Anna'): false, reward received true",
+                "NotifyNoteUIUnlockMessage('Anna'): " + note + "[Cake, Cake, Trout], unlocked [Cake, Trout], unread memos []",
+                "pot durability: 6/20 (0.30000001192092896); after that conversation: -1/-1 (-1)",
+                "herb quest posted: false; after the night's posts true",
+            }, DialogueCommandsJob.LuaWorld());
         }
     }
 }

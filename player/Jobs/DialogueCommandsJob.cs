@@ -8,7 +8,11 @@
 // paused unless forced), reads each part back; the zone's light follows at once; a manual save is made and the latest
 // manual save loaded back.
 // lua-player: the dialogue's Lua reads and grows the bag's slots, takes a tool away and gives it back (a misspelt tool
-// refused), and sends an event to the conversant's state machine, on which Mira leaves (none without a conversant).
+// refused), sends an event to the conversant's state machine, on which Mira leaves (none without a conversant), and
+// writes analytics logs (a place expanded, a save with the money held).
+// lua-world: the dialogue's Lua over the world's data: a villager's presents revealed (once), all her shown presents
+// unlocked or not, her unlock reward marked, her note's notifications; the durability of the pot whose state machine
+// set up the repair context (none once the conversation ended); whether a quest is posted on the notice board after the night's new posts.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -200,9 +204,63 @@ namespace TalviNex.Player
             Say("", "SendEventForFSM('Greeted')", 5f, mira.transform);
             PlayerLoopRunner.RunFrames(2);
             lines.Add($"SendEventForFSM('Greeted') talking to Mira: Mira there {mira.activeSelf}");
+            var logs = new List<string>();
+            void Logged(ILogSchema log) => logs.Add(log is Log_Save save ? $"save auto {save.IsAuto} by {save.SaveTrigger}, {string.Join(", ", save.CurrentProperties.Select(p => p.Type + " " + p.Value))}"
+                : log is Log_ExpandPlace place ? $"expand {place.PlaceName} {place.ExpandOption}" : log.GetType().Name);
+            LogManager.OnLogWritten += Logged;
+            Lua("GiveMoney(250); WriteLog_ExpandPlace('Garden', 'East'); WriteLog_Save(false, 'Bed')");
+            LogManager.OnLogWritten -= Logged;
+            lines.Add($"logs: {string.Join("; ", logs)}");
             return Done(lines);
         }
 
         public static int LuaPlayer(string[] args, TextReader input, TextWriter output) => Print(LuaPlayer(), output);
+
+        public static List<string> LuaWorld()
+        {
+            NotebookJob.Setup();
+            NoticeBoardJob.Setup();
+            // The settings asset's superscripts of the villagers' note notifications.
+            Resources.Unregister("StaticVariables");
+            var settings = ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset"));
+            Rows.Set(settings, "_noteUIUnlockNotificationSuperscript", new UnityEngine.Localization.LocalizedString("People", "NoteUnlocked"));
+            Rows.Set(settings, "_revealPeoplePresentNotificationSuperscript", new UnityEngine.Localization.LocalizedString("People", "PresentRevealed"));
+            Resources.Register("StaticVariables", settings);
+            GlobalVariablesJob.Run(NoticeBoardJob.Data.GetComponent<NoticeBoardDataSaver>().Load());
+            // The villagers' notebook keeps up with the presents (the board's scene came after the notebook's).
+            TalviNex.Player.Setup.Notifications();
+            new GameObject("PeopleNote").AddComponent<TalviNex.People.PeopleNoteEventHandler>();
+            Manager();
+            var lines = new List<string>();
+            void Step(string code, string read) => lines.Add($"{(code == "" ? "asked" : code)}: {Lua(code, read)}");
+            void Note(string code) { Lua(code); lines.Add($"{code}: Anna's note {NotebookJob.Note("Anna")}"); }
+            Note("RevealPeoplePresent('Anna', 'Cake')");
+            Note("RevealPeoplePresent('Anna', 'Cake')");
+            Step("", "tostring(IsAllPeoplePresentsUnlocked('Anna')) .. ', reward received ' .. tostring(HasReceivedPeoplePresentUnlockReward('Anna'))");
+            foreach (var item in new[] { "Cake", "Rock", "Trout" }) PresentSystem.UnlockPresent("Anna", item);
+            Step("MarkAsReceivedPeoplePresentUnlockReward('Anna')", "tostring(IsAllPeoplePresentsUnlocked('Anna')) .. ', reward received ' .. tostring(HasReceivedPeoplePresentUnlockReward('Anna'))");
+            Note("NotifyNoteUIUnlockMessage('Anna')");
+
+            // The pot's state machine hands its blackboard variables to the repair context.
+            var pot = new GameObject("BrewingPot");
+            Graphs.Start(pot, new object[] { "Key", "BrewingPot_Basement", "Durability", 6f, "MaxDurability", 20f, "Efficiency", 1f },
+                new SetupManagementWithBBVariablesSequencerTask { KeyVariable = Graphs.Var<string>("Key"), CurrentValueVariable = Graphs.Var<float>("Durability"),
+                    MaxValueVariable = Graphs.Var<float>("MaxDurability"), RecoverEfficiencyVariable = Graphs.Var<float>("Efficiency") });
+            PlayerLoopRunner.RunFrames(2);
+            const string Durability = "GetCurrentManageableDurability() .. '/' .. GetMaxManageableDurability() .. ' (' .. GetManageableDurabilityPercent() .. ')'";
+            lines.Add($"pot durability: {Lua("", Durability)}; after that conversation: {Lua("", Durability)}");
+
+
+            const string Posted = "tostring(CheckQuestIsPosted('Q_Herbs'))";
+            var before = Lua("", Posted);
+            DialogueLua.SetVariable("HerbQuestOpen", true);
+            NoticeBoardDataManager.Instance.LevelUp();
+            UnityEngine.Random.InitState(1);
+            NoticeBoardDataManager.Instance.GetNewPosts();
+            lines.Add($"herb quest posted: {before}; after the night's posts {Lua("", Posted)}");
+            return Done(lines);
+        }
+
+        public static int LuaWorld(string[] args, TextReader input, TextWriter output) => Print(LuaWorld(), output);
     }
 }

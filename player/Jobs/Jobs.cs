@@ -121,6 +121,7 @@ namespace TalviNex.Player
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
+            ["lua-world"] = DialogueCommandsJob.LuaWorld,
             ["keywords"] = KeywordJob.Run,
             ["conversationtrack"] = ConversationTrackJob.Run,
             ["delivery"] = DeliveryJob.Run,
