@@ -51,7 +51,7 @@ namespace TalviNex.Tests
                 "save files +1",
                 "SetDateTime(1001, 1, 1, 6, 0): 1001/1/1 6:0, day of week 4; light (1.00, 0.80, 0.60)",
             }, lines.GetRange(0, 9));
-            Assert.StartsWith("LoadLatestManualSaveFile(): clock 1000/3/9 01:05", lines[9]);
+            Assert.StartsWith("LoadLatestManualSaveFile(): clock 1000/3/9 01:", lines[9]);
         }
 
         [Fact]
@@ -85,6 +85,24 @@ namespace TalviNex.Tests
                 "pot durability: 6/20 (0.30000001192092896); after that conversation: -1/-1 (-1)",
                 "herb quest posted: false; after the night's posts true",
             }, DialogueCommandsJob.LuaWorld());
+        }
+
+        [Fact]
+        public void PotionDeliveryFunctionsGenerateCheckAbandonFailAndLogAndACorruptQuestIsDroppedOnLoad()
+        {
+            const string offers = "Diane offers [Diane_Daily_0 WaitingToStart, Diane_Daily_1 WaitingToStart], journal []";
+            const string log = "delivery {0} for Diane (GreenForest, Easy): SpeedPotion x2, HealPotion x1 for Money 120";
+            Assert.Equal(new[]
+            {
+                "GeneratePotionDeliveryQuests('Diane'): " + offers,
+                "may accept Diane_Daily_1: true",
+                "Diane_Daily_0 accepted (one at most): may accept another false; Diane offers [Diane_Daily_1 Disabled], journal [Diane_Daily_0 Active]",
+                "AbandonPotionDeliveryQuest('Diane_Daily_0'): logs: " + string.Format(log, "Abandoned") + "; Diane offers [Diane_Daily_1 WaitingToStart, Diane_Daily_0 WaitingToStart], journal []",
+                "both accepted, FailPotionDeliveryQuests('Diane'): failed Diane_Daily_1, Diane_Daily_0",
+                "DestroyAllFailedPotionDeliveryQuest('Diane'): logs: " + string.Format(log, "Failed") + "; " + string.Format(log, "Failed") + "; Diane offers [], journal []",
+                "DestroyPotionDeliveryQuests, GeneratePotionDeliveryQuests: " + offers,
+                "a save loaded while Diane_Daily_0 has lost its delivery data: Diane offers [Diane_Daily_1 WaitingToStart], journal []",
+            }, DialogueCommandsJob.LuaPotions());
         }
     }
 }

@@ -13,12 +13,16 @@
 // lua-world: the dialogue's Lua over the world's data: a villager's presents revealed (once), all her shown presents
 // unlocked or not, her unlock reward marked, her note's notifications; the durability of the pot whose state machine
 // set up the repair context (none once the conversation ended); whether a quest is posted on the notice board after the night's new posts.
+// lua-potions: the dialogue's Lua over a giver's potion-delivery quests: generated for Diane, whether one more may be
+// accepted, an accepted one abandoned (logged), all of hers failed, their IDs listed and the failed ones removed
+// (logged), her offers removed; a quest whose delivery data is gone is dropped from her list when a save is loaded.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NodeCanvas.Tasks.Actions;
 using NodeCanvas.Tasks.Conditions;
 using PixelCrushers.DialogueSystem;
+using TalviNex.Core.Delivery.Potion;
 using TalviNex.Time;
 using TalviNex.VisualControl;
 using UnityEngine;
@@ -178,7 +182,7 @@ namespace TalviNex.Player
             lines.Add($"save files +{Save.Utility.SaveFileGetter.GetAllSaveFiles().Count() - files}");
             Step("SetDateTime(1001, 1, 1, 6, 0)");
             Lua("LoadLatestManualSaveFile()");
-            PlayerLoopRunner.RunSeconds(2);
+            PlayerLoopRunner.RunSeconds(4);
             lines.Add($"LoadLatestManualSaveFile(): clock {TimeManager.CurrentTime}");
             return Done(lines);
         }
@@ -204,13 +208,7 @@ namespace TalviNex.Player
             Say("", "SendEventForFSM('Greeted')", 5f, mira.transform);
             PlayerLoopRunner.RunFrames(2);
             lines.Add($"SendEventForFSM('Greeted') talking to Mira: Mira there {mira.activeSelf}");
-            var logs = new List<string>();
-            void Logged(ILogSchema log) => logs.Add(log is Log_Save save ? $"save auto {save.IsAuto} by {save.SaveTrigger}, {string.Join(", ", save.CurrentProperties.Select(p => p.Type + " " + p.Value))}"
-                : log is Log_ExpandPlace place ? $"expand {place.PlaceName} {place.ExpandOption}" : log.GetType().Name);
-            LogManager.OnLogWritten += Logged;
-            Lua("GiveMoney(250); WriteLog_ExpandPlace('Garden', 'East'); WriteLog_Save(false, 'Bed')");
-            LogManager.OnLogWritten -= Logged;
-            lines.Add($"logs: {string.Join("; ", logs)}");
+            lines.Add(Logs(() => Lua("GiveMoney(250); WriteLog_ExpandPlace('Garden', 'East'); WriteLog_Save(false, 'Bed')")));
             return Done(lines);
         }
 
@@ -262,5 +260,68 @@ namespace TalviNex.Player
         }
 
         public static int LuaWorld(string[] args, TextReader input, TextWriter output) => Print(LuaWorld(), output);
+
+        /// <summary>The analytics logs written while <paramref name="act"/> runs.</summary>
+        public static string Logs(System.Action act)
+        {
+            var logs = new List<string>();
+            void Logged(ILogSchema log) => logs.Add(log switch
+            {
+                Log_Save save => $"save auto {save.IsAuto} by {save.SaveTrigger}, {string.Join(", ", save.CurrentProperties.Select(p => p.Type + " " + p.Value))}",
+                Log_ExpandPlace place => $"expand {place.PlaceName} {place.ExpandOption}",
+                Log_CandyDelivery delivery => $"delivery {delivery.Status} for {delivery.QuestGiver} ({delivery.LevelTheme}, {delivery.Difficulty}): {string.Join(", ", delivery.Costs.Select(c => c.ItemID + " x" + c.Count))} for {string.Join(", ", delivery.Rewards.Select(r => r.Type + " " + r.Value))}",
+                _ => log.GetType().Name,
+            });
+            LogManager.OnLogWritten += Logged;
+            try { act(); }
+            finally { LogManager.OnLogWritten -= Logged; }
+            return "logs: " + (logs.Count == 0 ? "none" : string.Join("; ", logs));
+        }
+
+        public static List<string> LuaPotions()
+        {
+            // Diane sells for money, and pays 120 for each potion delivery.
+            Rows.Database(Rows.Asset<TalviNex.Core.ContentDatabase.NPCMerchantTableAsset>("NPCMerchantTableAsset", "_fields",
+                new SerializableDictionary<string, TalviNex.Core.ContentDatabase.MerchantInfo> { ["Diane"] = Rows.Make<TalviNex.Core.ContentDatabase.MerchantInfo>("Currency",
+                    Opsive.UltimateInventorySystem.Exchange.Currency.Create(InventoryUtility.CURRENCY_NAME_MONEY)) }));
+            var (giver, generator) = PotionQuestsJob.Setup();
+            Rows.Set(Resources.Load<PotionDeliveryData>("PotionDeliveryData/GreenPotions"), "_rewardValues", new[] {
+                Rows.Make(Rows.Nested(typeof(PotionDeliveryData), "RewardValue"), "QuestGiverID", "Diane", "Value", 120f, "IsFactor", false) });
+            // Beside her, as her scene holds them: her delivery client (her key) and her shop.
+            var client = new GameObject("DianeDelivery");
+            client.SetActive(false);
+            client.transform.SetParent(giver.transform);
+            client.AddComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>();
+            UIJobs.Add<DeliveryClient>(client, "<Key>k__BackingField", "Diane", "_useSaver", false);
+            var shop = UIJobs.Child(giver.gameObject, "DianeShop");
+            var actor = shop.AddComponent<DialogueActor>();
+            actor.actor = "Diane";
+            UIJobs.Add<StoreMerchantObject>(shop, "_dialogueActor", actor);
+            client.SetActive(true);
+            Manager();
+            var journal = PixelCrushers.QuestMachine.QuestMachine.GetQuestJournal("Player");
+            string Quests(PixelCrushers.QuestMachine.IdentifiableQuestListContainer list) => "[" + string.Join(", ", list.questList.Select(q => $"{q.id.value} {q.GetState()}")) + "]";
+            string State() => $"Diane offers {Quests(giver)}, journal {Quests(journal)}";
+            var lines = new List<string>();
+            Lua("GeneratePotionDeliveryQuests('Diane')");
+            lines.Add($"GeneratePotionDeliveryQuests('Diane'): {State()}");
+            var can = $"tostring(CanAcceptPotionDeliveryQuest('{giver.questList[1].id.value}'))";
+            lines.Add($"may accept {giver.questList[1].id.value}: {Lua("", can)}");
+            var first = giver.GiveQuestToQuester(giver.questList[0], "Player").id.value;
+            lines.Add($"{first} accepted (one at most): may accept another {Lua("", can)}; {State()}");
+            lines.Add($"AbandonPotionDeliveryQuest('{first}'): {Logs(() => Lua($"AbandonPotionDeliveryQuest('{first}')"))}; {State()}");
+            foreach (var quest in giver.questList.ToArray()) giver.GiveQuestToQuester(quest, "Player");
+            lines.Add($"both accepted, FailPotionDeliveryQuests('Diane'): failed {Lua("FailPotionDeliveryQuests('Diane')", "GetFailedPotionDeliveryQuestIDs('Diane')[0] .. ', ' .. GetFailedPotionDeliveryQuestIDs('Diane')[1]")}");
+            lines.Add($"DestroyAllFailedPotionDeliveryQuest('Diane'): {Logs(() => Lua("DestroyAllFailedPotionDeliveryQuest('Diane')"))}; {State()}");
+            Lua("DestroyPotionDeliveryQuests('Diane'); GeneratePotionDeliveryQuests('Diane')");
+            lines.Add($"DestroyPotionDeliveryQuests, GeneratePotionDeliveryQuests: {State()}");
+            // A save whose quest lost its delivery data (its data container) is mended as it loads.
+            DeliveryQuestUtility.GetPotionDeliveryQuestDataContainer(giver.questList[0]).DeliveryData = null;
+            GlobalVariablesJob.Run(new GameObject("SaveFixer").AddComponent<CorruptedPotionDeliveryQuestSaveFixer>().Load());
+            lines.Add($"a save loaded while Diane_Daily_0 has lost its delivery data: {State()}");
+            return Done(lines);
+        }
+
+        public static int LuaPotions(string[] args, TextReader input, TextWriter output) => Print(LuaPotions(), output);
     }
 }

@@ -122,6 +122,7 @@ namespace TalviNex.Player
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
+            ["lua-potions"] = DialogueCommandsJob.LuaPotions,
             ["keywords"] = KeywordJob.Run,
             ["conversationtrack"] = ConversationTrackJob.Run,
             ["delivery"] = DeliveryJob.Run,

@@ -18,7 +18,8 @@ namespace TalviNex.Player
 {
     public static class PotionQuestsJob
     {
-        public static List<string> Run()
+        /// <summary>The giver Diane with her generator (a group "Daily" of two slots, two accepted at most) and the potions.</summary>
+        public static (QuestGiver, DeliveryQuestGenerator) Setup()
         {
             var data = Rows.Asset<PotionDeliveryData>("GreenPotions", "Key", "GreenPotions", "_levelThemeType", LevelThemeType.GreenForest,
                 "_difficulty", PotionDeliveryDifficulty.Easy, "_offeringItemSelectConditionSets", new OfferingItemSelectConditionSet[0]);
@@ -53,8 +54,12 @@ namespace TalviNex.Player
             var generator = diane.AddComponent<DeliveryQuestGenerator>();
             Rows.Set(generator, "_questGroups", new List<DeliveryQuestGroup> { Rows.Make<DeliveryQuestGroup>("_tag", "Daily", "_maxAcceptedQuestCountId", 2, "_quests", new[] { slot, slot }) });
             diane.SetActive(true);
-            var giver = diane.GetComponent<QuestGiver>();
+            return (diane.GetComponent<QuestGiver>(), generator);
+        }
 
+        public static List<string> Run()
+        {
+            var (giver, generator) = Setup();
             var lines = new List<string>();
             string Offered() => string.Join("; ", giver.questList.Select(q => $"{q.id.value} {q.GetState()}: " +
                 string.Join(", ", DeliveryQuestUtility.GetPotionDeliveryQuestDataContainer(q).OfferingList.OfType<SlotItemAmount>().Select(o => $"{o.ItemDefinition.name} x{o.Amount}"))));
