@@ -27,6 +27,21 @@ namespace TalviNex.Tests
                 "TeleportPlayerCharacter(Forest, 6, 3, false): done; Ellie in Forest at (6, 3)",
             }, DialogueCommandsJob.Moves());
         }
+
+        [Fact]
+        public void DeliveryCommandsHoldTheLineWhileThePageIsOpenReportTheResultAndTheStashLoadsBack()
+        {
+            const string closed = "page open False, conversation ended, dialogue panel alpha 1";
+            Assert.Equal(new[]
+            {
+                "OpenDeliveryUI(RosaFence, Rosa, false): page open True, conversation held, dialogue panel alpha 0; rows Twig 0 (bag 5, stash 0/4), Lamp oil 0 (bag 2, stash 0/2)",
+                "3 twigs handed in, page left: done; " + closed + "; stash twig 3, oil 0, bag twig 2, oil 2; DeliveryResult false",
+                "saved under Delivery_Rosa, stash emptied: twig 0, oil 0",
+                "loaded: stash twig 3, oil 0",
+                "opened again, filled: done; " + closed + "; stash twig 4, oil 2, bag twig 1, oil 0, money +0; DeliveryResult true",
+                "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1: done; " + closed + "; DeliveryResult false",
+            }, DialogueCommandsJob.Delivery());
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

@@ -28,7 +28,8 @@ namespace TalviNex.Player
             return text;
         }
 
-        public static void Setup()
+        /// <summary>The delivery-complete popup's default prefab (and the popup canvas), with its texts.</summary>
+        public static void Popup()
         {
             foreach (var (table, key, text) in new[] { ("UI", "Baker", "Baker Bertha"), ("UI", "Reward", "{0} x{1}"), ("Common", "NormalCoin", "Coins") })
                 LocalizationSettings.RegisterString(table, key, text);
@@ -43,6 +44,11 @@ namespace TalviNex.Player
                     "_onCompletelyClosed", new UnityEvent(), "_clientName", Text(go, "Client"), "_button", ok, "_firstSelection", ok,
                     "_rewardView", UIJobs.Add<DeliveryRewardView>(rewards, "_listText", rewards.AddComponent<TextMeshProUGUI>(), "_rewardTemplate", new LocalizedString("UI", "Reward")));
             });
+        }
+
+        public static void Setup()
+        {
+            Popup();
             Boot.Start("Village", _ => new GameObject("Counter").AddComponent<SelectableUiElement>());
             Resources.Unregister("StaticVariables");
             Resources.Register("StaticVariables", ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset")));

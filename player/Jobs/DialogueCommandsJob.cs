@@ -16,6 +16,11 @@
 // lua-potions: the dialogue's Lua over a giver's potion-delivery quests: generated for Diane, whether one more may be
 // accepted, an accepted one abandoned (logged), all of hers failed, their IDs listed and the failed ones removed
 // (logged), her offers removed; a quest whose delivery data is gone is dropped from her list when a save is loaded.
+// sequencer-delivery: OpenDeliveryUI(order, client, display) from a line opens the delivery page for Rosa's order with
+// the dialogue panel hidden and holds the line; the player hands in part of it and leaves (Lua DeliveryResult false),
+// Rosa's stash is saved by her DeliverySaver and loaded back; opened again, the player fills the order (the page
+// closes, DeliveryResult true, the panel shown again; the page pays nothing itself); CloseDeliveryViewer() closes the
+// open page (DeliveryResult false).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -41,9 +46,13 @@ namespace TalviNex.Player
             var existing = Object.FindObjectOfType<DialogueSystemController>();
             if (existing) return existing;
             var go = new GameObject("Dialogue Manager");
+            go.SetActive(false);
             Object.DontDestroyOnLoad(go);
             go.AddComponent<CustomDialogueLuaFunctions>();
-            return go.AddComponent<DialogueSystemController>();
+            var controller = go.AddComponent<DialogueSystemController>();
+            controller.dialogueUIComponent = UIJobs.Child(go, "Dialogue UI").AddComponent<StandardDialogueUI>();
+            go.SetActive(true);
+            return controller;
         }
 
         /// <summary>Ends the job: the dialogue manager goes (the next job's scene brings its own).</summary>
@@ -70,6 +79,13 @@ namespace TalviNex.Player
         /// <paramref name="conversant"/>; runs frames until the conversation ends (at most <paramref name="seconds"/>).</summary>
         public static string Say(string sequence, string script = "", float seconds = 5f, Transform conversant = null)
         {
+            Begin(sequence, script, conversant);
+            return Wait(seconds);
+        }
+
+        /// <summary>Starts that line's conversation and leaves it running.</summary>
+        public static void Begin(string sequence, string script = "", Transform conversant = null)
+        {
             var manager = Manager();
             var id = ++_id;
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();
@@ -81,6 +97,12 @@ namespace TalviNex.Player
             database.conversations.Add(conversation);
             DialogueManager.AddDatabase(database);
             manager.StartConversation("Line " + id, null, conversant);
+        }
+
+        /// <summary>Runs frames until the conversation ends (at most <paramref name="seconds"/>).</summary>
+        public static string Wait(float seconds = 5f)
+        {
+            var manager = Manager();
             var end = UnityEngine.Time.unscaledTime + seconds;
             while (manager.isConversationActive && UnityEngine.Time.unscaledTime < end) PlayerLoopRunner.Frame();
             return manager.isConversationActive ? "still running" : "done";
@@ -323,5 +345,59 @@ namespace TalviNex.Player
         }
 
         public static int LuaPotions(string[] args, TextReader input, TextWriter output) => Print(LuaPotions(), output);
+
+        public static List<string> Delivery()
+        {
+            // Rosa's order, as the game's data folder holds it (its items are made with the page's bag).
+            var order = Rows.Asset<NormalDeliveryData>("RosaFence", "<Key>k__BackingField", "RosaFence");
+            Resources.Unregister("DeliveryData/RosaFence");
+            Resources.Register("DeliveryData/RosaFence", order);
+            DeliveryCompleteJob.Popup();
+            DeliveryPageJob.Setup();
+            foreach (var field in new[] { "_offeringList", "_rewardList", "<DeliveryName>k__BackingField" }) Rows.Set(order, field, TalviNex.Player.Setup.Get(DeliveryPageJob.Order, field));
+            InventoryUtility.PlayerInventory.gameObject.AddComponent<Opsive.UltimateInventorySystem.Exchange.CurrencyOwner>();
+            // Rosa keeps what she is handed for her order, and saves it.
+            var rosa = new GameObject("Rosa");
+            rosa.SetActive(false);
+            Rows.Set(rosa.AddComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>(), "m_ItemCollections",
+                new List<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemCollection> { new Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemCollection { Name = "Default", Purpose = Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemCollectionPurpose.Main } });
+            var client = UIJobs.Add<DeliveryClient>(rosa, "<Key>k__BackingField", "Rosa");
+            rosa.SetActive(true);
+            client.RegisterDelivery(order);
+            var manager = Manager();
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>();
+            string Stash()
+            {
+                var stash = rosa.GetComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>().GetItemCollection("RosaFence");
+                return stash == null ? "none" : $"twig {stash.GetItemAmount(RepairJob.Twig)}, oil {stash.GetItemAmount(RepairJob.Oil)}";
+            }
+            string State() => $"page open {RepairJob.Page.IsOpened}, conversation {(manager.isConversationActive ? "held" : "ended")}, dialogue panel alpha {(panel.GetComponent<CanvasGroup>() ? panel.GetComponent<CanvasGroup>().alpha : 1)}";
+            var lines = new List<string>();
+            Begin("OpenDeliveryUI(RosaFence, Rosa, false)");
+            RepairJob.Focus();
+            lines.Add($"OpenDeliveryUI(RosaFence, Rosa, false): {State()}; rows {DeliveryPageJob.RowsText()}");
+            for (var i = 0; i < 3; i++) RepairJob.Press("rightArrow");
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(1);
+            RepairJob.Press("escape");
+            lines.Add($"3 twigs handed in, page left: {Wait()}; {State()}; stash {Stash()}, bag {RepairJob.Bag()}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            var saver = rosa.GetComponent<DeliverySaver>();
+            saver.Save();
+            rosa.GetComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>().GetItemCollection("RosaFence").RemoveAll();
+            lines.Add($"saved under {saver.FullKey}, stash emptied: {Stash()}");
+            saver.Load();
+            lines.Add($"loaded: stash {Stash()}");
+            var money = InventoryUtility.GetMoney();
+            Begin("OpenDeliveryUI(RosaFence, Rosa, false)");
+            RepairJob.Focus();
+            RepairJob.Press("f");
+            RepairJob.Press("enter", 1.2f);
+            lines.Add($"opened again, filled: {Wait()}; {State()}; stash {Stash()}, bag {RepairJob.Bag()}, money +{InventoryUtility.GetMoney() - money}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            const string closing = "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1";
+            lines.Add($"{closing}: {Say(closing)}; {State()}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            return Done(lines);
+        }
+
+        public static int Delivery(string[] args, TextReader input, TextWriter output) => Print(Delivery(), output);
     }
 }

@@ -119,6 +119,7 @@ namespace TalviNex.Player
             ["sequencer-items"] = SequencerJobs.Items,
             ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
+            ["sequencer-delivery"] = DialogueCommandsJob.Delivery,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
