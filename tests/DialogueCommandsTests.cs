@@ -27,5 +27,97 @@ namespace TalviNex.Tests
                 "TeleportPlayerCharacter(Forest, 6, 3, false): done; Ellie in Forest at (6, 3)",
             }, DialogueCommandsJob.Moves());
         }
+
+        [Fact]
+        public void DeliveryCommandsHoldTheLineWhileThePageIsOpenReportTheResultAndTheStashLoadsBack()
+        {
+            const string closed = "page open False, conversation ended, dialogue panel alpha 1";
+            Assert.Equal(new[]
+            {
+                "OpenDeliveryUI(RosaFence, Rosa, false): page open True, conversation held, dialogue panel alpha 0; rows Twig 0 (bag 5, stash 0/4), Lamp oil 0 (bag 2, stash 0/2)",
+                "3 twigs handed in, page left: done; " + closed + "; stash twig 3, oil 0, bag twig 2, oil 2; DeliveryResult false",
+                "saved under Delivery_Rosa, stash emptied: twig 0, oil 0",
+                "loaded: stash twig 3, oil 0",
+                "opened again, filled: done; " + closed + "; stash twig 4, oil 2, bag twig 1, oil 0, money +0; DeliveryResult true",
+                "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1: done; " + closed + "; DeliveryResult false",
+            }, DialogueCommandsJob.Delivery());
+        }
+    }
+
+    // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.
+    public class DialogueLuaFunctionsTests
+    {
+        public DialogueLuaFunctionsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+            Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
+
+        [Fact]
+        public void TimeFunctionsSetKeepAndAddTimeUnlessPausedAndAManualSaveLoadsBack()
+        {
+            var lines = DialogueCommandsJob.LuaTime();
+            Assert.Equal(new[]
+            {
+                "SetDateTime(1000, 3, 7, 9, 30): 1000/3/7 9:30, day of week 5; light (1.00, 0.92, 0.83)",
+                "SetDateTime(-1, -1, 8, -1, 0): 1000/3/8 9:0, day of week 6; light (1.00, 0.90, 0.80)",
+                "SetTime(20, 15): 1000/3/8 20:15, day of week 6; light (0.35, 0.39, 0.60)",
+                "AddTime(3, 50, false): 1000/3/9 0:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "AddTime(1, 0, false): 1000/3/9 0:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "AddTime(1, 0, true): 1000/3/9 1:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "SaveManually(): 1000/3/9 1:5, day of week 0; light (1.00, 0.80, 0.60)",
+                "save files +1",
+                "SetDateTime(1001, 1, 1, 6, 0): 1001/1/1 6:0, day of week 4; light (1.00, 0.80, 0.60)",
+            }, lines.GetRange(0, 9));
+            Assert.StartsWith("LoadLatestManualSaveFile(): clock 1000/3/9 01:", lines[9]);
+        }
+
+        [Fact]
+        public void PlayerFunctionsGrowTheBagSwitchToolsAndSendTheConversantAnEvent()
+        {
+            Assert.Equal(new[]
+            {
+                "at first: 4 slots, 4 free",
+                "GiveItem('Apple', 2); AddInventorySlotSize(2.9): 6 slots, 5 free",
+                "AddInventorySlotSize(-1): 5 slots, 4 free",
+                "SetToolAvailable('Quill', false): false, fishing rod true",
+                "SetToolAvailable('quill', true): false",
+                "SetToolAvailable('Quill', true): true",
+                "SendEventForFSM('Greeted') with no conversant: Mira there True",
+                "SendEventForFSM('Greeted') talking to Mira: Mira there False",
+                "logs: expand Garden East; save auto False by Bed, Gold 250, LunaCoin 0, Ritoring 0",
+            }, DialogueCommandsJob.LuaPlayer());
+        }
+
+        [Fact]
+        public void WorldFunctionsRevealPresentsOnceReadThePotsRepairContextAndTheNoticeBoard()
+        {
+            const string note = "Anna's note level updated False, name updated False, unread presents ";
+            Assert.Equal(new[]
+            {
+                "RevealPeoplePresent('Anna', 'Cake'): " + note + "[Cake], unlocked [], unread memos []",
+                "RevealPeoplePresent('Anna', 'Cake'): " + note + "[Cake], unlocked [], unread memos []",
+                "asked: false, reward received false",
+                "MarkAsReceivedPeoplePresentUnlockReward('Anna'): false, reward received true",
+                "NotifyNoteUIUnlockMessage('Anna'): " + note + "[Cake, Cake, Trout], unlocked [Cake, Trout], unread memos []",
+                "pot durability: 6/20 (0.30000001192092896); after that conversation: -1/-1 (-1)",
+                "herb quest posted: false; after the night's posts true",
+            }, DialogueCommandsJob.LuaWorld());
+        }
+
+        [Fact]
+        public void PotionDeliveryFunctionsGenerateCheckAbandonFailAndLogAndACorruptQuestIsDroppedOnLoad()
+        {
+            const string offers = "Diane offers [Diane_Daily_0 WaitingToStart, Diane_Daily_1 WaitingToStart], journal []";
+            const string log = "delivery {0} for Diane (GreenForest, Easy): SpeedPotion x2, HealPotion x1 for Money 120";
+            Assert.Equal(new[]
+            {
+                "GeneratePotionDeliveryQuests('Diane'): " + offers,
+                "may accept Diane_Daily_1: true",
+                "Diane_Daily_0 accepted (one at most): may accept another false; Diane offers [Diane_Daily_1 Disabled], journal [Diane_Daily_0 Active]",
+                "AbandonPotionDeliveryQuest('Diane_Daily_0'): logs: " + string.Format(log, "Abandoned") + "; Diane offers [Diane_Daily_1 WaitingToStart, Diane_Daily_0 WaitingToStart], journal []",
+                "both accepted, FailPotionDeliveryQuests('Diane'): failed Diane_Daily_1, Diane_Daily_0",
+                "DestroyAllFailedPotionDeliveryQuest('Diane'): logs: " + string.Format(log, "Failed") + "; " + string.Format(log, "Failed") + "; Diane offers [], journal []",
+                "DestroyPotionDeliveryQuests, GeneratePotionDeliveryQuests: " + offers,
+                "a save loaded while Diane_Daily_0 has lost its delivery data: Diane offers [Diane_Daily_1 WaitingToStart], journal []",
+            }, DialogueCommandsJob.LuaPotions());
+        }
     }
 }

@@ -4,10 +4,34 @@
 // sequencer-moves: an NPC and the player moved into the forest scene onto markers (MoveScene, PlayerMoveScene,
 // TeleportNPCWithTag), the player teleported to a point and into the forest level by a code read from Lua ($ parameters),
 // the player's height set by number and by marker; an NPC that is not there is skipped.
+// lua-time: the dialogue's Lua sets the date and time (a negative part kept), adds time (dropped while game time is
+// paused unless forced), reads each part back; the zone's light follows at once; a manual save is made and the latest
+// manual save loaded back.
+// lua-player: the dialogue's Lua reads and grows the bag's slots, takes a tool away and gives it back (a misspelt tool
+// refused), sends an event to the conversant's state machine, on which Mira leaves (none without a conversant), and
+// writes analytics logs (a place expanded, a save with the money held).
+// lua-world: the dialogue's Lua over the world's data: a villager's presents revealed (once), all her shown presents
+// unlocked or not, her unlock reward marked, her note's notifications; the durability of the pot whose state machine
+// set up the repair context (none once the conversation ended); whether a quest is posted on the notice board after the night's new posts.
+// lua-potions: the dialogue's Lua over a giver's potion-delivery quests: generated for Diane, whether one more may be
+// accepted, an accepted one abandoned (logged), all of hers failed, their IDs listed and the failed ones removed
+// (logged), her offers removed; a quest whose delivery data is gone is dropped from her list when a save is loaded.
+// sequencer-delivery: OpenDeliveryUI(order, client, display) from a line opens the delivery page for Rosa's order with
+// the dialogue panel hidden and holds the line; the player hands in part of it and leaves (Lua DeliveryResult false),
+// Rosa's stash is saved by her DeliverySaver and loaded back; opened again, the player fills the order (the page
+// closes, DeliveryResult true, the panel shown again; the page pays nothing itself); CloseDeliveryViewer() closes the
+// open page (DeliveryResult false).
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using NodeCanvas.Tasks.Actions;
+using NodeCanvas.Tasks.Conditions;
 using PixelCrushers.DialogueSystem;
+using TalviNex.Core.Delivery.Potion;
+using TalviNex.Time;
+using TalviNex.VisualControl;
 using UnityEngine;
+using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
 namespace TalviNex.Player
@@ -22,9 +46,13 @@ namespace TalviNex.Player
             var existing = Object.FindObjectOfType<DialogueSystemController>();
             if (existing) return existing;
             var go = new GameObject("Dialogue Manager");
+            go.SetActive(false);
             Object.DontDestroyOnLoad(go);
             go.AddComponent<CustomDialogueLuaFunctions>();
-            return go.AddComponent<DialogueSystemController>();
+            var controller = go.AddComponent<DialogueSystemController>();
+            controller.dialogueUIComponent = UIJobs.Child(go, "Dialogue UI").AddComponent<StandardDialogueUI>();
+            go.SetActive(true);
+            return controller;
         }
 
         /// <summary>Ends the job: the dialogue manager goes (the next job's scene brings its own).</summary>
@@ -47,28 +75,45 @@ namespace TalviNex.Player
             return go;
         }
 
-        /// <summary>Says one line (no text) with <paramref name="sequence"/> and <paramref name="script"/>, with the
+        /// <summary>Says one line (no text; after the conversation's START) with <paramref name="sequence"/> and <paramref name="script"/>, with the
         /// <paramref name="conversant"/>; runs frames until the conversation ends (at most <paramref name="seconds"/>).</summary>
         public static string Say(string sequence, string script = "", float seconds = 5f, Transform conversant = null)
+        {
+            Begin(sequence, script, conversant);
+            return Wait(seconds);
+        }
+
+        /// <summary>Starts that line's conversation and leaves it running.</summary>
+        public static void Begin(string sequence, string script = "", Transform conversant = null)
         {
             var manager = Manager();
             var id = ++_id;
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();
             var conversation = new Conversation(id, "Line " + id);
-            conversation.dialogueEntries.Add(new DialogueEntry(id, 0, 0, 0, "", sequence) { isRoot = true, userScript = script });
+            var start = new DialogueEntry(id, 0, 0, 0, "") { isRoot = true, Title = "START" };
+            start.outgoingLinks.Add(new Link(id, 0, id, 1));
+            conversation.dialogueEntries.Add(start);
+            conversation.dialogueEntries.Add(new DialogueEntry(id, 1, 0, 0, "", sequence) { userScript = script });
             database.conversations.Add(conversation);
             DialogueManager.AddDatabase(database);
             manager.StartConversation("Line " + id, null, conversant);
+        }
+
+        /// <summary>Runs frames until the conversation ends (at most <paramref name="seconds"/>).</summary>
+        public static string Wait(float seconds = 5f)
+        {
+            var manager = Manager();
             var end = UnityEngine.Time.unscaledTime + seconds;
             while (manager.isConversationActive && UnityEngine.Time.unscaledTime < end) PlayerLoopRunner.Frame();
             return manager.isConversationActive ? "still running" : "done";
         }
 
-        /// <summary>Runs the Lua <paramref name="code"/> as a line's script and returns what it left in Variable["Result"].</summary>
-        public static string Lua(string code)
+        /// <summary>Runs the Lua <paramref name="code"/> as a line's script, then keeps <paramref name="read"/> in the dialogue's
+        /// variable Result and returns it.</summary>
+        public static string Lua(string code, string read = "'-'")
         {
             DialogueLua.SetVariable("Result", "-");
-            Say("", code);
+            Say("", $"{code}; Variable['Result'] = {read}");
             return DialogueLua.GetVariable("Result").AsString;
         }
 
@@ -123,5 +168,236 @@ namespace TalviNex.Player
         }
 
         public static int Moves(string[] args, TextReader input, TextWriter output) => Print(Moves(), output);
+
+        public static List<string> LuaTime()
+        {
+            foreach (var which in new[] { "Previous", "Next", "Current" })
+            {
+                Resources.Unregister("RuntimeVisualApplier_Profile_" + which);
+                Resources.Register("RuntimeVisualApplier_Profile_" + which, ScriptableObject.CreateInstance<VolumeProfile>());
+            }
+            ZoneLightingJob.Setup();
+            ZoneLightingJob.Light.gameObject.AddComponent<Volume>();
+            Object.DestroyImmediate(ZoneLightingJob.Light.GetComponent<RuntimeVisualPresetApplier>());
+            ZoneLightingJob.Light.gameObject.AddComponent<RuntimeVisualPresetApplier>();
+            var lines = new List<string>();
+            const string Read = "GetYear() .. '/' .. GetMonth() .. '/' .. GetDay() .. ' ' .. GetHour() .. ':' .. GetMinute() .. ', day of week ' .. GetDayOfWeek()";
+            void Step(string code)
+            {
+                var read = Lua(code, Read);
+                var c = ZoneLightingJob.Light.color;
+                lines.Add($"{code}: {read}; light ({c.r:0.00}, {c.g:0.00}, {c.b:0.00})");
+            }
+            Step("SetDateTime(1000, 3, 7, 9, 30)");
+            Step("SetDateTime(-1, -1, 8, -1, 0)");
+            Step("SetTime(20, 15)");
+            Step("AddTime(3, 50, false)");
+            // While a cutscene holds game time.
+            var cutscene = new PauseResumeExecuteInfo("Cutscene");
+            PauseController.Pause(PauseType.TimePause, cutscene);
+            Step("AddTime(1, 0, false)");
+            Step("AddTime(1, 0, true)");
+            PauseController.Resume(PauseType.TimePause, cutscene);
+            var files = Save.Utility.SaveFileGetter.GetAllSaveFiles().Count();
+            Step("SaveManually()");
+            PlayerLoopRunner.RunSeconds(1);
+            lines.Add($"save files +{Save.Utility.SaveFileGetter.GetAllSaveFiles().Count() - files}");
+            Step("SetDateTime(1001, 1, 1, 6, 0)");
+            Lua("LoadLatestManualSaveFile()");
+            PlayerLoopRunner.RunSeconds(4);
+            lines.Add($"LoadLatestManualSaveFile(): clock {TimeManager.CurrentTime}");
+            return Done(lines);
+        }
+
+        public static int LuaTime(string[] args, TextReader input, TextWriter output) => Print(LuaTime(), output);
+
+        public static List<string> LuaPlayer()
+        {
+            ToolsJob.Setup();
+            var mira = new GameObject("Mira");
+            Graphs.Start(mira, new object[0], Graphs.Fsm(null, new CheckEvent("Greeted"), new SetObjectActive { setTo = SetObjectActive.SetActiveMode.Disable }));
+            var lines = new List<string>();
+            void Step(string code, string read) => lines.Add($"{(code == "" ? "at first" : code)}: {Lua(code, read)}");
+            Step("", "GetInventorySlotSize() .. ' slots, ' .. GetRemainInventorySlotSize() .. ' free'");
+            Step("GiveItem('Apple', 2); AddInventorySlotSize(2.9)", "GetInventorySlotSize() .. ' slots, ' .. GetRemainInventorySlotSize() .. ' free'");
+            Step("AddInventorySlotSize(-1)", "GetInventorySlotSize() .. ' slots, ' .. GetRemainInventorySlotSize() .. ' free'");
+            Step("SetToolAvailable('Quill', false)", "tostring(IsAvailableTool('Quill')) .. ', fishing rod ' .. tostring(IsAvailableTool('FishingRod'))");
+            Step("SetToolAvailable('quill', true)", "tostring(IsAvailableTool('Quill'))");
+            Step("SetToolAvailable('Quill', true)", "tostring(IsAvailableTool('Quill'))");
+            Say("", "SendEventForFSM('Greeted')");
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"SendEventForFSM('Greeted') with no conversant: Mira there {mira.activeSelf}");
+            Say("", "SendEventForFSM('Greeted')", 5f, mira.transform);
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"SendEventForFSM('Greeted') talking to Mira: Mira there {mira.activeSelf}");
+            lines.Add(Logs(() => Lua("GiveMoney(250); WriteLog_ExpandPlace('Garden', 'East'); WriteLog_Save(false, 'Bed')")));
+            return Done(lines);
+        }
+
+        public static int LuaPlayer(string[] args, TextReader input, TextWriter output) => Print(LuaPlayer(), output);
+
+        public static List<string> LuaWorld()
+        {
+            NotebookJob.Setup();
+            NoticeBoardJob.Setup();
+            // The settings asset's superscripts of the villagers' note notifications.
+            Resources.Unregister("StaticVariables");
+            var settings = ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset"));
+            Rows.Set(settings, "_noteUIUnlockNotificationSuperscript", new UnityEngine.Localization.LocalizedString("People", "NoteUnlocked"));
+            Rows.Set(settings, "_revealPeoplePresentNotificationSuperscript", new UnityEngine.Localization.LocalizedString("People", "PresentRevealed"));
+            Resources.Register("StaticVariables", settings);
+            GlobalVariablesJob.Run(NoticeBoardJob.Data.GetComponent<NoticeBoardDataSaver>().Load());
+            // The villagers' notebook keeps up with the presents (the board's scene came after the notebook's).
+            TalviNex.Player.Setup.Notifications();
+            new GameObject("PeopleNote").AddComponent<TalviNex.People.PeopleNoteEventHandler>();
+            Manager();
+            var lines = new List<string>();
+            void Step(string code, string read) => lines.Add($"{(code == "" ? "asked" : code)}: {Lua(code, read)}");
+            void Note(string code) { Lua(code); lines.Add($"{code}: Anna's note {NotebookJob.Note("Anna")}"); }
+            Note("RevealPeoplePresent('Anna', 'Cake')");
+            Note("RevealPeoplePresent('Anna', 'Cake')");
+            Step("", "tostring(IsAllPeoplePresentsUnlocked('Anna')) .. ', reward received ' .. tostring(HasReceivedPeoplePresentUnlockReward('Anna'))");
+            foreach (var item in new[] { "Cake", "Rock", "Trout" }) PresentSystem.UnlockPresent("Anna", item);
+            Step("MarkAsReceivedPeoplePresentUnlockReward('Anna')", "tostring(IsAllPeoplePresentsUnlocked('Anna')) .. ', reward received ' .. tostring(HasReceivedPeoplePresentUnlockReward('Anna'))");
+            Note("NotifyNoteUIUnlockMessage('Anna')");
+
+            // The pot's state machine hands its blackboard variables to the repair context.
+            var pot = new GameObject("BrewingPot");
+            Graphs.Start(pot, new object[] { "Key", "BrewingPot_Basement", "Durability", 6f, "MaxDurability", 20f, "Efficiency", 1f },
+                new SetupManagementWithBBVariablesSequencerTask { KeyVariable = Graphs.Var<string>("Key"), CurrentValueVariable = Graphs.Var<float>("Durability"),
+                    MaxValueVariable = Graphs.Var<float>("MaxDurability"), RecoverEfficiencyVariable = Graphs.Var<float>("Efficiency") });
+            PlayerLoopRunner.RunFrames(2);
+            const string Durability = "GetCurrentManageableDurability() .. '/' .. GetMaxManageableDurability() .. ' (' .. GetManageableDurabilityPercent() .. ')'";
+            lines.Add($"pot durability: {Lua("", Durability)}; after that conversation: {Lua("", Durability)}");
+
+
+            const string Posted = "tostring(CheckQuestIsPosted('Q_Herbs'))";
+            var before = Lua("", Posted);
+            DialogueLua.SetVariable("HerbQuestOpen", true);
+            NoticeBoardDataManager.Instance.LevelUp();
+            UnityEngine.Random.InitState(1);
+            NoticeBoardDataManager.Instance.GetNewPosts();
+            lines.Add($"herb quest posted: {before}; after the night's posts {Lua("", Posted)}");
+            return Done(lines);
+        }
+
+        public static int LuaWorld(string[] args, TextReader input, TextWriter output) => Print(LuaWorld(), output);
+
+        /// <summary>The analytics logs written while <paramref name="act"/> runs.</summary>
+        public static string Logs(System.Action act)
+        {
+            var logs = new List<string>();
+            void Logged(ILogSchema log) => logs.Add(log switch
+            {
+                Log_Save save => $"save auto {save.IsAuto} by {save.SaveTrigger}, {string.Join(", ", save.CurrentProperties.Select(p => p.Type + " " + p.Value))}",
+                Log_ExpandPlace place => $"expand {place.PlaceName} {place.ExpandOption}",
+                Log_CandyDelivery delivery => $"delivery {delivery.Status} for {delivery.QuestGiver} ({delivery.LevelTheme}, {delivery.Difficulty}): {string.Join(", ", delivery.Costs.Select(c => c.ItemID + " x" + c.Count))} for {string.Join(", ", delivery.Rewards.Select(r => r.Type + " " + r.Value))}",
+                _ => log.GetType().Name,
+            });
+            LogManager.OnLogWritten += Logged;
+            try { act(); }
+            finally { LogManager.OnLogWritten -= Logged; }
+            return "logs: " + (logs.Count == 0 ? "none" : string.Join("; ", logs));
+        }
+
+        public static List<string> LuaPotions()
+        {
+            // Diane sells for money, and pays 120 for each potion delivery.
+            Rows.Database(Rows.Asset<TalviNex.Core.ContentDatabase.NPCMerchantTableAsset>("NPCMerchantTableAsset", "_fields",
+                new SerializableDictionary<string, TalviNex.Core.ContentDatabase.MerchantInfo> { ["Diane"] = Rows.Make<TalviNex.Core.ContentDatabase.MerchantInfo>("Currency",
+                    Opsive.UltimateInventorySystem.Exchange.Currency.Create(InventoryUtility.CURRENCY_NAME_MONEY)) }));
+            var (giver, generator) = PotionQuestsJob.Setup();
+            Rows.Set(Resources.Load<PotionDeliveryData>("PotionDeliveryData/GreenPotions"), "_rewardValues", new[] {
+                Rows.Make(Rows.Nested(typeof(PotionDeliveryData), "RewardValue"), "QuestGiverID", "Diane", "Value", 120f, "IsFactor", false) });
+            // Beside her, as her scene holds them: her delivery client (her key) and her shop.
+            var client = new GameObject("DianeDelivery");
+            client.SetActive(false);
+            client.transform.SetParent(giver.transform);
+            client.AddComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>();
+            UIJobs.Add<DeliveryClient>(client, "<Key>k__BackingField", "Diane", "_useSaver", false);
+            var shop = UIJobs.Child(giver.gameObject, "DianeShop");
+            var actor = shop.AddComponent<DialogueActor>();
+            actor.actor = "Diane";
+            UIJobs.Add<StoreMerchantObject>(shop, "_dialogueActor", actor);
+            client.SetActive(true);
+            Manager();
+            var journal = PixelCrushers.QuestMachine.QuestMachine.GetQuestJournal("Player");
+            string Quests(PixelCrushers.QuestMachine.IdentifiableQuestListContainer list) => "[" + string.Join(", ", list.questList.Select(q => $"{q.id.value} {q.GetState()}")) + "]";
+            string State() => $"Diane offers {Quests(giver)}, journal {Quests(journal)}";
+            var lines = new List<string>();
+            Lua("GeneratePotionDeliveryQuests('Diane')");
+            lines.Add($"GeneratePotionDeliveryQuests('Diane'): {State()}");
+            var can = $"tostring(CanAcceptPotionDeliveryQuest('{giver.questList[1].id.value}'))";
+            lines.Add($"may accept {giver.questList[1].id.value}: {Lua("", can)}");
+            var first = giver.GiveQuestToQuester(giver.questList[0], "Player").id.value;
+            lines.Add($"{first} accepted (one at most): may accept another {Lua("", can)}; {State()}");
+            lines.Add($"AbandonPotionDeliveryQuest('{first}'): {Logs(() => Lua($"AbandonPotionDeliveryQuest('{first}')"))}; {State()}");
+            foreach (var quest in giver.questList.ToArray()) giver.GiveQuestToQuester(quest, "Player");
+            lines.Add($"both accepted, FailPotionDeliveryQuests('Diane'): failed {Lua("FailPotionDeliveryQuests('Diane')", "GetFailedPotionDeliveryQuestIDs('Diane')[0] .. ', ' .. GetFailedPotionDeliveryQuestIDs('Diane')[1]")}");
+            lines.Add($"DestroyAllFailedPotionDeliveryQuest('Diane'): {Logs(() => Lua("DestroyAllFailedPotionDeliveryQuest('Diane')"))}; {State()}");
+            Lua("DestroyPotionDeliveryQuests('Diane'); GeneratePotionDeliveryQuests('Diane')");
+            lines.Add($"DestroyPotionDeliveryQuests, GeneratePotionDeliveryQuests: {State()}");
+            // A save whose quest lost its delivery data (its data container) is mended as it loads.
+            DeliveryQuestUtility.GetPotionDeliveryQuestDataContainer(giver.questList[0]).DeliveryData = null;
+            GlobalVariablesJob.Run(new GameObject("SaveFixer").AddComponent<CorruptedPotionDeliveryQuestSaveFixer>().Load());
+            lines.Add($"a save loaded while Diane_Daily_0 has lost its delivery data: {State()}");
+            return Done(lines);
+        }
+
+        public static int LuaPotions(string[] args, TextReader input, TextWriter output) => Print(LuaPotions(), output);
+
+        public static List<string> Delivery()
+        {
+            // Rosa's order, as the game's data folder holds it (its items are made with the page's bag).
+            var order = Rows.Asset<NormalDeliveryData>("RosaFence", "<Key>k__BackingField", "RosaFence");
+            Resources.Unregister("DeliveryData/RosaFence");
+            Resources.Register("DeliveryData/RosaFence", order);
+            DeliveryCompleteJob.Popup();
+            DeliveryPageJob.Setup();
+            foreach (var field in new[] { "_offeringList", "_rewardList", "<DeliveryName>k__BackingField" }) Rows.Set(order, field, TalviNex.Player.Setup.Get(DeliveryPageJob.Order, field));
+            InventoryUtility.PlayerInventory.gameObject.AddComponent<Opsive.UltimateInventorySystem.Exchange.CurrencyOwner>();
+            // Rosa keeps what she is handed for her order, and saves it.
+            var rosa = new GameObject("Rosa");
+            rosa.SetActive(false);
+            Rows.Set(rosa.AddComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>(), "m_ItemCollections",
+                new List<Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemCollection> { new Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemCollection { Name = "Default", Purpose = Opsive.UltimateInventorySystem.Core.InventoryCollections.ItemCollectionPurpose.Main } });
+            var client = UIJobs.Add<DeliveryClient>(rosa, "<Key>k__BackingField", "Rosa");
+            rosa.SetActive(true);
+            client.RegisterDelivery(order);
+            var manager = Manager();
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>();
+            string Stash()
+            {
+                var stash = rosa.GetComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>().GetItemCollection("RosaFence");
+                return stash == null ? "none" : $"twig {stash.GetItemAmount(RepairJob.Twig)}, oil {stash.GetItemAmount(RepairJob.Oil)}";
+            }
+            string State() => $"page open {RepairJob.Page.IsOpened}, conversation {(manager.isConversationActive ? "held" : "ended")}, dialogue panel alpha {(panel.GetComponent<CanvasGroup>() ? panel.GetComponent<CanvasGroup>().alpha : 1)}";
+            var lines = new List<string>();
+            Begin("OpenDeliveryUI(RosaFence, Rosa, false)");
+            RepairJob.Focus();
+            lines.Add($"OpenDeliveryUI(RosaFence, Rosa, false): {State()}; rows {DeliveryPageJob.RowsText()}");
+            for (var i = 0; i < 3; i++) RepairJob.Press("rightArrow");
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(1);
+            RepairJob.Press("escape");
+            lines.Add($"3 twigs handed in, page left: {Wait()}; {State()}; stash {Stash()}, bag {RepairJob.Bag()}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            var saver = rosa.GetComponent<DeliverySaver>();
+            saver.Save();
+            rosa.GetComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>().GetItemCollection("RosaFence").RemoveAll();
+            lines.Add($"saved under {saver.FullKey}, stash emptied: {Stash()}");
+            saver.Load();
+            lines.Add($"loaded: stash {Stash()}");
+            var money = InventoryUtility.GetMoney();
+            Begin("OpenDeliveryUI(RosaFence, Rosa, false)");
+            RepairJob.Focus();
+            RepairJob.Press("f");
+            RepairJob.Press("enter", 1.2f);
+            lines.Add($"opened again, filled: {Wait()}; {State()}; stash {Stash()}, bag {RepairJob.Bag()}, money +{InventoryUtility.GetMoney() - money}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            const string closing = "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1";
+            lines.Add($"{closing}: {Say(closing)}; {State()}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            return Done(lines);
+        }
+
+        public static int Delivery(string[] args, TextReader input, TextWriter output) => Print(Delivery(), output);
     }
 }
