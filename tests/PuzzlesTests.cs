@@ -121,8 +121,8 @@ namespace TalviNex.Tests
             Assert.Contains("rock on the unlit blue button: ; platforms at 0.0/1.0, cables off/off, hub off, gate closed", text);
             Assert.Contains("flame in the blue button: ; platforms at 0.0/1.0, cables on/off, hub off, gate closed", text);
             Assert.Contains("Ellie on the lit yellow button (needs 2): ; platforms at 0.0/0.5, cables on/off, hub off, gate closed", text);
-            Assert.Contains("bulk-up potion: gate opened; puzzle solved; platforms at 0.0/0.0, cables on/on, hub on, gate open", text);
-            Assert.Contains("the hall barrier opening, 1.5 s: ; height 0.24, blocking True\n3.5 s: barrier opened; height 0.00, blocking False", text.Replace("\r", ""));
+            Assert.Contains("bulk-up potion: gate opened; puzzle solved; platforms at 0.0/0.0, cables on/on, hub on, gate open; balance weight alpha 0", text);
+            Assert.Contains("the hall barrier opening, 1.5 s: ; height 0.24, blocking True\n3.5 s: barrier opened; height 0.00, blocking False; balance weight gone", text.Replace("\r", ""));
             Assert.Contains("re-entered: loaded solved; gate open, blue button lit True", text);
         }
 

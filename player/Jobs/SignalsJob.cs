@@ -1,7 +1,7 @@
 // Job 11 (016): the Star Sea Cave signal puzzle. A button lit by a mana flame sinks under the weight standing on it
 // (a bulk-up potion makes the player count twice) and, pressed to its threshold, sends its coloured signal down its
 // cable; the hub lights when both cables carry a signal, the gate behind it opens, and the puzzle manager, its gates
-// all open, clears the buttons and cables away; the hall's barrier wall fades out over 3 s, blocking until it is gone.
+// all open, clears the buttons, cables and the balance weight away; the hall's barrier wall fades out over 3 s, blocking until it is gone.
 // Flames, the open gate and the solved puzzle are saved with the scene.
 using System.Collections.Generic;
 using System.IO;
@@ -58,7 +58,13 @@ namespace TalviNex.Player
             var gateSaver = gate.gameObject.AddComponent<SignalGateSaver>();
             Rows.Set(gateSaver, "_signalGate", gate);
             savables.Add(gateSaver);
-            var group = Add<DisappearGroup>("Leftovers", root, "_signalButtons", new[] { blue, yellow }, "_signalCables", new[] { cableBlue, cableYellow }, "_signalHubs", new[] { hub });
+            var weight = new GameObject("BalanceWeight", typeof(Rigidbody2D), typeof(TalviNex.Interaction.Interactable));
+            weight.transform.SetParent(root, false);
+            var balance = weight.AddComponent<SignalButtonBalanceWeight>();
+            Rows.Set(balance, "_grabbableObject", weight.AddComponent<TalviNex.Grabbing.GrabbableObject>());
+            Rows.Set(balance, "_spriteRenderers", new[] { weight.AddComponent<SpriteRenderer>() });
+            Setup.Fill(balance, 1);
+            var group = Add<DisappearGroup>("Leftovers", root, "_signalButtons", new[] { blue, yellow }, "_signalCables", new[] { cableBlue, cableYellow }, "_signalHubs", new[] { hub }, "_signalButtonBalanceWeights", new[] { balance });
             var manager = Add<SignalPuzzleManager>("SignalPuzzleManager", root, "_connectedSignalGates", new[] { gate }, "_disappearGroup", group);
             savables.Add(manager);
             ((UnityEvent<SignalGate>)Setup.Get(gate, "_onOpenCompleted")).AddListener(g => Log.Add("gate opened"));
@@ -121,12 +127,12 @@ namespace TalviNex.Player
             output.WriteLine($"Ellie on the lit yellow button (needs 2): {State()}");
             GameObject.Find("Ellie").GetComponentInChildren<StatusEffectHandler>().Apply(BulkUp, StatusEffect.GiverType.Potion, null, 60f, null);
             PlayerLoopRunner.RunSeconds(6);
-            output.WriteLine($"bulk-up potion: {State()}");
+            output.WriteLine($"bulk-up potion: {State()}; balance weight alpha {GameObject.Find("BalanceWeight")?.GetComponent<SpriteRenderer>().color.a.ToString() ?? "gone"}");
             GameObject.Find("HallBarrier").GetComponent<BarrierWall>().Open();
             PlayerLoopRunner.RunSeconds(1.5f);
             output.WriteLine($"the hall barrier opening, 1.5 s: {Barrier()}");
             PlayerLoopRunner.RunSeconds(2);
-            output.WriteLine($"3.5 s: {Barrier()}");
+            output.WriteLine($"3.5 s: {Barrier()}; balance weight {(GameObject.Find("BalanceWeight") ? "there" : "gone")}");
             BalloonJob.Reenter(Scene);
             output.WriteLine($"re-entered: {BalloonJob.Flush()}; gate {(GameObject.Find("HallGate").GetComponent<SignalGate>().IsCompleted ? "open" : "closed")}, " +
                 $"blue button lit {GameObject.Find("ButtonBlue").GetComponent<SignalButton>().HasManaFlame}");
