@@ -160,6 +160,7 @@ namespace TalviNex.Player
             ["icyroad"] = IcyRoadJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["effectstats"] = EffectStatTasksJob.Run,
+            ["foodeffects"] = FoodEffectsJob.Run,
             ["clock"] = ClockJob.Run,
             ["terrain"] = TerrainJob.Run,
             ["tools"] = ToolsJob.Run,

@@ -141,6 +141,12 @@ namespace TalviNex
 
             _statusEffects.Add(statusEffect);
             OnApply?.Invoke(statusEffect);
+
+            // An effect spent by its start (a duration of 0, such as an instant recovery) ends at once.
+            if (IsExhausted(statusEffect))
+            {
+                Remove(statusEffect);
+            }
         }
 
         private void Remove(StatusEffect statusEffect)
