@@ -21,6 +21,8 @@ namespace TalviNex.Tests
             Assert.Contains("SetLocale(\"ko\"): locale ko, dialogue ko; text size 24 auto True (18-26), colour RGBA(0.000, 0.000, 0.000, 1.000)", text);
             Assert.Contains("SetLocale(\"fr\"), not available: locale en, dialogue en; text size 30", text);
             Assert.Contains("nothing saved, system language Korean: locale ko, dialogue ko", text);
+            Assert.Contains("alignment Center, font Font_en (FontMaterial_en)", text);
+            Assert.Contains("alignment TopLeft, font Font_ko (FontMaterial_ko)", text);
         }
 
         [Fact]

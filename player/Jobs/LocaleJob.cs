@@ -1,6 +1,7 @@
 // Job J2 (004): choose the game language. At start the saved choice ("SelectedLanguageCode") picks the locale, else the
 // system language; SetLocale switches the localized text and the dialogue language together (an unknown code falls
-// back to the project locale), and a text with per-locale settings restyles itself on each switch.
+// back to the project locale), and a text with per-locale settings restyles itself on each switch, its font and font
+// material swapped per locale.
 using System.Globalization;
 using System.IO;
 using TMPro;
@@ -34,12 +35,24 @@ namespace TalviNex.Player
             var settings = go.AddComponent<LocalizeTextSettingEvent>();
             settings.AssetReference = new LocalizedAsset<TextSettingAsset> { TableReference = "TextSettings", TableEntryReference = "Body" };
             settings.OnUpdateAsset.AddListener(settings.SetTextSetting);
+            foreach (var code in new[] { "en", "ko", "ja" })
+            {
+                var font = Rows.Asset<TMP_FontAsset>("Font_" + code);
+                assets.AddAsset("Fonts", "Body", font, code);
+                assets.AddAsset("Fonts", "BodyMaterial", new Material((Shader)null) { name = "FontMaterial_" + code }, code);
+            }
+            var fontEvent = go.AddComponent<LocalizeFontAssetEvent>();
+            fontEvent.AssetReference = new LocalizedAsset<TMP_FontAsset> { TableReference = "Fonts", TableEntryReference = "Body" };
+            fontEvent.OnUpdateAsset.AddPersistentListener(Label, "font");
+            var materialEvent = go.AddComponent<LocalizeFontMaterialEvent>();
+            materialEvent.AssetReference = new LocalizedAsset<Material> { TableReference = "Fonts", TableEntryReference = "BodyMaterial" };
+            materialEvent.OnUpdateAsset.AddPersistentListener(Label, "fontSharedMaterial");
             go.AddComponent<DialogueSystemLocaleInitializer>();
             go.SetActive(true);
             PlayerLoopRunner.Frame();
         }
 
-        static string State() => $"locale {LocalizationSettings.SelectedLocale.Identifier.Code}, dialogue {PixelCrushers.TextTable.currentLanguage}; text size {Label.fontSize} auto {Label.enableAutoSizing} ({Label.fontSizeMin}-{Label.fontSizeMax}), colour {Label.color}, alignment {Label.alignment}";
+        static string State() => $"locale {LocalizationSettings.SelectedLocale.Identifier.Code}, dialogue {PixelCrushers.TextTable.currentLanguage}; text size {Label.fontSize} auto {Label.enableAutoSizing} ({Label.fontSizeMin}-{Label.fontSizeMax}), colour {Label.color}, alignment {Label.alignment}, font {(Label.font ? Label.font.name : "none")} ({(Label.fontSharedMaterial ? Label.fontSharedMaterial.name : "none")})";
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
