@@ -59,6 +59,8 @@ namespace TalviNex.Tests
             Assert.Contains("Lua PlayMusic(\"Festival\"), then 07:00: music Festival, ambience Birds\n", text);
             Assert.Contains("Lua StopMusic(): music Village_Day, ambience Birds\n", text);
             Assert.Contains("Chime, Chime, Alarm, Chime by priority: playing Birds, Village_Day, Alarm\n", text);
+            Assert.Contains("the shrine area's player plays: music Shrine, ambience Wind\nit stops them: music Village_Day, ambience Birds\n", text);
+            Assert.Contains("cutscene at 1.0 s: Thunder on Player, pitch 1.5", text);
         }
 
         [Fact]

@@ -1,7 +1,10 @@
 // Job J8 (008): zone music and ambience by time of day. The controller plays the music and ambience the zone's audio
 // profile gives the current letter time when the player enters the zone and on each clock tick; a Lua PlayMusic holds
-// the zone music off until StopMusic hands it back. A priority player lets a sound cut in only over a lower priority.
+// the zone music off until StopMusic hands it back, as an event area's global audio player does with its music and
+// ambience. A priority player lets a sound cut in only over a lower priority. A cutscene's audio track plays its clip's
+// sound when it starts (at 1 s), at its 1.5x speed, following the player.
 using System.IO;
+using System.Linq;
 using ClockStone;
 using GameplayIngredients;
 using PixelCrushers.DialogueSystem;
@@ -67,6 +70,36 @@ namespace TalviNex.Player
             Priority.PlayGlobalByPriority("Alarm");
             Priority.PlayGlobalByPriority("Chime");
             output.WriteLine($"Chime, Chime, Alarm, Chime by priority: playing {string.Join(", ", System.Linq.Enumerable.Select(AudioController.GetPlayingAudioObjects(), a => a.audioID))}");
+
+            var area = new GameObject("ShrineArea").AddComponent<GlobalAudioPlayer>();
+            area.MusicName = "Shrine";
+            area.AmbienceSoundName = "Wind";
+            area.PlayMusic();
+            area.PlayAmbienceSound();
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"the shrine area's player plays: {Playing()}");
+            area.StopMusic();
+            area.StopAmbienceSound();
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"it stops them: {Playing()}");
+
+            var timeline = ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+            var clip = timeline.CreateTrack<AudioControlTrack>("Sounds").CreateClip<AudioControlClip>();
+            clip.start = 1;
+            clip.duration = 2;
+            clip.clipIn = 0.5;
+            clip.timeScale = 1.5;
+            var sound = ((AudioControlClip)clip.asset).Template;
+            sound.AudioID = "Thunder";
+            sound.UseFadeOutEffect = true;
+            sound.FadeOutTime = 0.5f;
+            var director = new GameObject("Cutscene").AddComponent<UnityEngine.Playables.PlayableDirector>();
+            director.extrapolationMode = UnityEngine.Playables.DirectorWrapMode.None;
+            director.playableAsset = timeline;
+            director.Play();
+            PlayerLoopRunner.RunUntil(() => AudioController.GetPlayingAudioObjects("Thunder").Count > 0, 300);
+            var thunder = AudioController.GetPlayingAudioObjects("Thunder").FirstOrDefault();
+            output.WriteLine($"cutscene at {director.time:0.0} s: " + (thunder ? $"Thunder on {thunder.transform.parent?.name ?? "none"}, pitch {thunder.primaryAudioSource.pitch}" : "no Thunder"));
             return 0;
         }
     }
