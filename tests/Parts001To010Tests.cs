@@ -21,6 +21,8 @@ namespace TalviNex.Tests
             Assert.Contains("SetLocale(\"ko\"): locale ko, dialogue ko; text size 24 auto True (18-26), colour RGBA(0.000, 0.000, 0.000, 1.000)", text);
             Assert.Contains("SetLocale(\"fr\"), not available: locale en, dialogue en; text size 30", text);
             Assert.Contains("nothing saved, system language Korean: locale ko, dialogue ko", text);
+            Assert.Contains("alignment Center, font Font_en (FontMaterial_en)", text);
+            Assert.Contains("alignment TopLeft, font Font_ko (FontMaterial_ko)", text);
         }
 
         [Fact]
@@ -57,6 +59,8 @@ namespace TalviNex.Tests
             Assert.Contains("Lua PlayMusic(\"Festival\"), then 07:00: music Festival, ambience Birds\n", text);
             Assert.Contains("Lua StopMusic(): music Village_Day, ambience Birds\n", text);
             Assert.Contains("Chime, Chime, Alarm, Chime by priority: playing Birds, Village_Day, Alarm\n", text);
+            Assert.Contains("the shrine area's player plays: music Shrine, ambience Wind\nit stops them: music Village_Day, ambience Birds\n", text);
+            Assert.Contains("cutscene at 1.0 s: Thunder on Player, pitch 1.5", text);
         }
 
         [Fact]
