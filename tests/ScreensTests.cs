@@ -30,5 +30,16 @@ namespace TalviNex.Tests
             Assert.Contains("Thanks! More to sell?", text);
             Assert.Contains("purse 1515 WitchMoney, Shell x9; store open False", text);
         }
+
+        [Fact]
+        public void NotificationPresentersShowRewardZoneQuestHeaderAndTutorialAsTheGameSendsThem()
+        {
+            var text = Run("notifications", "dump\nwait 3\ndump\nwait 3\ndump\n", "presenters");
+            // First the zone's name in the large centre (the quest's acceptance waits), the header, the tutorial, the reward.
+            Assert.StartsWith("The lost cat\nErrand\nWhispering Forest\nHold the key to run.\n+250\n", text);
+            // 3 s on: the acceptance in the centre, the tutorial gone.
+            Assert.Contains("+250\nThe lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
+            Assert.EndsWith("The lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
+        }
     }
 }
