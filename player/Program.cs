@@ -25,8 +25,9 @@ namespace TalviNex.Player
             return 0;
         }
 
-        /// <summary>Runs frames, one batch per line of input: a key or control to press, or "dump". Ends at end of input or on quit.</summary>
-        public static void Play(TextReader input, TextWriter output)
+        /// <summary>Runs frames, one batch per line of input: a key or control to press, or "dump" (or a line the job's
+        /// <paramref name="command"/> takes: it returns true). Ends at end of input or on quit.</summary>
+        public static void Play(TextReader input, TextWriter output, Func<string, bool> command = null)
         {
             PlayerLoopRunner.RunFrames(FramesPerLine);
             string line;
@@ -36,6 +37,7 @@ namespace TalviNex.Player
                 if (line.Length == 0) { }
                 else if (line == "dump") Dump(output);
                 else if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
+                else if (command != null && command(line)) { }
                 else
                 {
                     try { InputSystem.QueueKey(line); }

@@ -41,5 +41,15 @@ namespace TalviNex.Tests
             Assert.Contains("+250\nThe lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
             Assert.EndsWith("The lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
         }
+
+        [Fact]
+        public void PopupHelpersOpenTheirPopupsAndRunTheirButtonEvents()
+        {
+            var text = Run("popuphelpers", "show text\nwait 1\ndump\nenter\nwait 1\nshow two\nwait 1\ndump\nrightArrow\nenter\nwait 1\n" +
+                "show tips\nwait 1\ndump\nenter\nrightArrow\ndump\nrightArrow\ndump\nenter\nwait 1\ndump\nshow keyword\nwait 1\ndump\nenter\nwait 1\n");
+            // The tips popup: enter on the first page does not close it; the close guide shows on the last page only.
+            Assert.Equal("The door is locked.\ntext-only popup: OK\n> Sleep\nStay up\nRest until morning?\ntwo-button popup: right (Stay up)\n" +
+                "Tip 1: brew at the pot\nTip 2: sell at the store\nTip 3: sleep to save\n[Enter] Close\nStarmoss (keyword)\nkeyword popup: OK\n", text);
+        }
     }
 }

@@ -18,6 +18,7 @@ namespace TalviNex.Player
             ["credits"] = CreditsJob.Run,
             ["indicators"] = IndicatorsJob.Run,
             ["popup"] = PopupJob.Run,
+            ["popuphelpers"] = PopupHelpersJob.Run,
             ["pricerules"] = PriceRulesJob.Run,
             ["prices"] = PricesJob.Run,
             ["screens"] = ScreensJob.Run,
