@@ -51,5 +51,13 @@ namespace TalviNex.Tests
             Assert.Equal("The door is locked.\ntext-only popup: OK\n> Sleep\nStay up\nRest until morning?\ntwo-button popup: right (Stay up)\n" +
                 "Tip 1: brew at the pot\nTip 2: sell at the store\nTip 3: sleep to save\n[Enter] Close\nStarmoss (keyword)\nkeyword popup: OK\n", text);
         }
+
+        [Fact]
+        public void MapPopupShowsNormalObstacleAndQuestMarkersInTheirGroups()
+        {
+            var text = Run("minimap", "dump\n", "markers");
+            Assert.Contains("markers [Obstacle BoulderIcon at (-6.4, 9.6); Normal WellIcon at (0, 0); Gate LockedGate at (-16, -9.6); Quest LostCatIcon at (22.4, -3.2); Player WitchIcon at (16, 6.4)]", text);
+            Assert.EndsWith("\nWhispering Forest\n", text);
+        }
     }
 }

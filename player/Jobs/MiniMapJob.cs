@@ -2,7 +2,8 @@
 // would: scene name, tilemap, player, markables) gives the zone's name, the scene's map sprite cut to its border,
 // markers at their tile positions grouped by category, the map moved so the player is at the centre; it pauses the
 // game and hides the HUD; the gate toggle swaps gate icons for their destinations; closing resumes, shows the HUD
-// and clears the scene's "updated" mark.
+// and clears the scene's "updated" mark. `minimap markers`: the forest also holds a well, a boulder and a quest spot,
+// whose normal, obstacle and quest marker views come up in their groups; then keys, `wait` or `dump` from standard input.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -122,9 +123,35 @@ namespace TalviNex.Player
                 $"marker area {V(area.anchoredPosition)} size {V(area.sizeDelta)}; markers [{string.Join("; ", markers)}]; {state}";
         }
 
+        /// <summary>The normal, obstacle and quest markers: their views in the popup prefab's dictionary and sort order, and a
+        /// well, a boulder and a quest spot in the scene.</summary>
+        static void MoreMarkers()
+        {
+            Prefabs[MarkerCategory.Normal] = MarkerPrefab<NormalMarkerView>("Normal");
+            Prefabs[MarkerCategory.Obstacle] = MarkerPrefab<ObstacleMarkerView>("Obstacle");
+            Prefabs[MarkerCategory.Quest] = MarkerPrefab<QuestMarkerView>("Quest");
+            Rows.Set(Resources.Load<GameObject>("DefaultPopupPrefabs/MiniMapPopup").GetComponent<MiniMapPopup>(), "_markerCategorySortingOrder",
+                new List<MarkerCategory> { MarkerCategory.Obstacle, MarkerCategory.Normal, MarkerCategory.Gate, MarkerCategory.Quest, MarkerCategory.Player });
+            foreach (var (name, kind, at) in new[] { ("Well", MarkerCategory.Normal, new Vector3(0, 0, 0)), ("Boulder", MarkerCategory.Obstacle, new Vector3(-2, 3, 0)),
+                ("LostCat", MarkerCategory.Quest, new Vector3(7, -1, 0)) })
+            {
+                var spot = new GameObject(name).transform;
+                spot.position = at;
+                Marker(name + "Marker", spot, kind, Icon(name + "Icon", 8, 8));
+            }
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
+            if (args.Length > 0 && args[0] == "markers")
+            {
+                MoreMarkers();
+                Open();
+                output.WriteLine("opened: " + State());
+                Program.Play(input, output);
+                return 0;
+            }
             output.WriteLine("before: " + State());
             var popup = Open();
             output.WriteLine("opened: " + State());
