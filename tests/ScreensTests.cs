@@ -59,5 +59,13 @@ namespace TalviNex.Tests
             Assert.Contains("markers [Obstacle BoulderIcon at (-6.4, 9.6); Normal WellIcon at (0, 0); Gate LockedGate at (-16, -9.6); Quest LostCatIcon at (22.4, -3.2); Player WitchIcon at (16, 6.4)]", text);
             Assert.EndsWith("\nWhispering Forest\n", text);
         }
+
+        [Fact]
+        public void BrewingPageListsOnlyTheTutorialsImportantRecipe()
+        {
+            var text = Run("brewingpage", "dump\n", "tutorial");
+            Assert.Contains("Lua AddImportantRecipe(GlowPotionRecipe), opened: tabs [All, Quest, Forest, Rainbow] on 'All recipes': [?]", text);
+            Assert.EndsWith("All recipes\n> ?\n", text);
+        }
     }
 }

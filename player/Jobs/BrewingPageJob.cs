@@ -3,6 +3,8 @@
 // opens its information page (ingredients held against those needed for the count, auto brewing from task tier 1),
 // the count steps with left/right, and the auto button shows the confirm popup (or the shortage notice), whose Brew
 // closes the page and hands the recipe to the pot (IBrewingEvent), which brews it (the brewing job's pot).
+// `brewingpage tutorial`: the tutorial's Lua AddImportantRecipe names the glow potion, so the page the pot opens lists
+// that recipe alone (RemoveAllImportantRecipes afterwards); then keys, `wait` or `dump` from standard input.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -279,6 +281,18 @@ namespace TalviNex.Player
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
+            if (args.Length > 0 && args[0] == "tutorial")
+            {
+                GlobalVariable.Set(5, true);
+                new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
+                PixelCrushers.DialogueSystem.Lua.Run($"AddImportantRecipe(\"{GlowRecipe.ID}\")");
+                BrewingJob.Pot.OpenBrewingRecipeSelectUI();
+                PlayerLoopRunner.RunFrames(10);
+                output.WriteLine($"Lua AddImportantRecipe({GlowRecipe.ID}), opened: " + ListShown());
+                Program.Play(input, output);
+                PixelCrushers.DialogueSystem.Lua.Run("RemoveAllImportantRecipes()");
+                return 0;
+            }
             BrewingJob.Pot.OpenBrewingRecipeSelectUI();
             PlayerLoopRunner.RunFrames(10);
             output.WriteLine("opened (green forest open): " + ListShown());
