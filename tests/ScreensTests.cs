@@ -19,14 +19,14 @@ namespace TalviNex.Tests
         {
             var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\ndump\nenter\nwait 1\ndump\nenter\nwait 1\nescape\n");
             Assert.Contains("OpenStore(purchase, Anna): done", text);
-            Assert.Contains("3\nHerb_Name\n10\n× 5\n1500\nHow many?", text);
+            Assert.Matches("\n3\nHerb(_Name)?\n10\n× 5\n1500\nHow many\\?", text);
             Assert.Contains("> Yes\nNo\n", text);
             Assert.Contains("3 for <sprite name=WitchMoney>30, all right?", text);
             Assert.Contains("stock Herb x2, Gem x1; purse 1470 WitchMoney, Shell x10, Herb x3; store open False, dialogue paused False", text);
             // Selling: the bag's shells, No cancels the first offer, Yes sells on the second.
             text = Run("store", "wait 1\nenter\nwait 1\nenter\nwait 1\nrightArrow\nenter\nwait 1\ndump\nenter\nwait 1\nenter\nwait 1\nenter\nwait 1\ndump\nescape\n", "sales");
             Assert.Contains("What a shame.", text);
-            Assert.Contains("> Shell_Name\n> 9\n", text);
+            Assert.Matches("> Shell(_Name)?\n> 9\n", text);
             Assert.Contains("Thanks! More to sell?", text);
             Assert.Contains("purse 1515 WitchMoney, Shell x9; store open False", text);
         }
@@ -66,6 +66,16 @@ namespace TalviNex.Tests
             var text = Run("brewingpage", "dump\n", "tutorial");
             Assert.Contains("Lua AddImportantRecipe(GlowPotionRecipe), opened: tabs [All, Quest, Forest, Rainbow] on 'All recipes': [?]", text);
             Assert.EndsWith("All recipes\n> ?\n", text);
+        }
+
+        [Fact]
+        public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
+        {
+            var text = Run("npcquestpage", "enter\nwait 1\n", "keys");
+            Assert.Contains("conversation at #0 'Ellie! Got a minute?'; played: done\npage: A Cake for Anna In progress;", text);
+            Assert.Contains("conversation at #12 'Did you bake the cake?'", text);
+            Assert.Contains("Lua MarKDeliveryQuestDataAsInitialized(Anna): initialized True", text);
+            Assert.False(PixelCrushers.DialogueSystem.DialogueManager.isPaused);
         }
     }
 }

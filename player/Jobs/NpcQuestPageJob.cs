@@ -1,7 +1,9 @@
 // Job 10 (118): an NPC's personal quest page, opened from dialogue. The sequencer command OpenIndividualQuestUI(Anna)
 // opens the DefaultUI page with Anna's quests (each row its title and state) and her delivery requests behind one
 // button per theme; the dialogue waits, paused, while the page is open, and closing it resumes the dialogue and hands
-// back the player's input map.
+// back the player's input map. `npcquestpage keys`: Anna's conversation "Anna/Cake" is running when the page opens; the
+// player's keys (or `wait`, `dump`) then work the page: submitting her quest's row jumps the conversation to the quest's
+// entry (#12); then the dialogue's Lua MarKDeliveryQuestDataAsInitialized(Anna) marks her requests set up.
 using System.IO;
 using System.Linq;
 using PixelCrushers.DialogueSystem;
@@ -49,6 +51,8 @@ namespace TalviNex.Player
                 var templates = Player.Setup.Obj("Templates", go.transform);
                 templates.SetActive(false);
                 var template = Row(templates, "QuestRow", false);
+                var row = template.GetComponent<QuestListContainerItemUIViewModel>();
+                ((UnityEngine.UI.Button)Player.Setup.Get(row, "_selectionButtonView")).onClick.AddPersistentListener(row, nameof(row.ItemButton_Click));
                 var listView = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", template);
                 var quests = UIJobs.Add<QuestListContainerUIViewModel>(list, "<_view>k__BackingField", listView, "_individualNpcQuestPageUIView", view);
                 Player.Setup.Fill(quests, 2);
@@ -74,10 +78,35 @@ namespace TalviNex.Player
             string.Join(" | ", Page.GetComponentsInChildren<QuestListContainerItemUIViewModel>().Where(r => r.isActiveAndEnabled)
                 .Select(r => string.Join(" ", r.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text))));
 
+        static string Line() => DialogueManager.currentConversationState?.subtitle?.dialogueEntry is DialogueEntry e ? $"#{e.id} '{e.DialogueText}'" : "none";
+
+        public static void Keys(TextReader input, TextWriter output)
+        {
+            var database = ScriptableObject.CreateInstance<DialogueDatabase>();
+            var talk = new Conversation(118, "Anna/Cake");
+            talk.dialogueEntries.Add(new DialogueEntry(118, 0, 0, 0, "Ellie! Got a minute?") { isRoot = true });
+            talk.dialogueEntries.Add(new DialogueEntry(118, 12, 0, 0, "Did you bake the cake?"));
+            database.conversations.Add(talk);
+            DialogueManager.AddDatabase(database);
+            new GameObject("Lua functions").AddComponent<CustomDialogueLuaFunctions>();
+            DialogueManager.StartConversation("Anna/Cake");
+            output.WriteLine($"conversation at {Line()}; played: {SequencerJobs.Play("OpenIndividualQuestUI(Anna)")}");
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"page: {Shown()}; selected {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name}");
+            Program.Play(input, output);
+            output.WriteLine($"page: {Shown()}; conversation at {Line()}, dialogue paused {DialogueManager.isPaused}");
+            Lua.Run("MarKDeliveryQuestDataAsInitialized(\"Anna\")");
+            output.WriteLine($"Lua MarKDeliveryQuestDataAsInitialized(Anna): initialized {NpcQuestsJob.Manager_.GetDeliveryQuestDataSetByNPCName("Anna").IsInitialized}");
+            DialogueManager.conversationController?.Close();
+            if (Page != null && Page.IsOpened) UIManager.GetRootUI("DefaultUI").Close();
+            PlayerLoopRunner.RunSeconds(1);
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
             NpcQuestsJob.Do("give");
+            if (args.Length > 0 && args[0] == "keys") { Keys(input, output); return 0; }
             output.WriteLine("played: " + SequencerJobs.Play("OpenIndividualQuestUI(Anna)"));
             PlayerLoopRunner.RunSeconds(1);
             output.WriteLine($"page: {Shown()}; selected {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name}, map {GameInputManager.PlayerInput.currentActionMap?.name}, dialogue paused {DialogueManager.isPaused}");
