@@ -1,4 +1,5 @@
-// Job 17 (061): the quest HUD's tracking limit. The player's journal takes quests; the HUD counts the active quests
+// Job 17 (061): the quest HUD's tracking limit. The quest HUD is a template of the HUD root; the quest machine's
+// configuration gets it from its injector (QuestMachineConfigurationQuestHUDInjector). The player's journal takes quests; the HUD counts the active quests
 // tracked on it and, over its limit of three, takes the newest accepted or toggled quest off the HUD again (with the
 // system message); switching tracking off is never checked. The HUD shows a block per tracked quest, with its category
 // (main quests before side ones under the category order), newest first; the sort key cycles the order (oldest first,
@@ -58,18 +59,20 @@ namespace TalviNex.Player
             var ellie = new GameObject("Ellie");
             Journal = ellie.AddComponent<QuestJournal>();
             Journal.id.value = "Player";
-            var hud = new GameObject("QuestHUD", typeof(RectTransform));
-            hud.SetActive(false);
-            _blocks = UIJobs.Child(hud, "Blocks").AddComponent<RectTransform>();
-            Hud = UIJobs.Add<QuestHUDController>(hud, "_maxTrackingSize", 3, "_questBlockPoolCount", 0,
+            // The quest HUD is a template of the HUD root; the quest machine's injector hands it to the configuration.
+            var hud = TalviNex.Player.Setup.Prefab("QuestHUD", go => TalviNex.Player.Setup.Fill(UIJobs.Add<QuestHUDController>(go, "_maxTrackingSize", 3, "_questBlockPoolCount", 0,
                 "_cannotAcceptQuestMessage", new LocalizedString("Quest", "CannotAccept"), "_cannotToggleQuestMessage", new LocalizedString("Quest", "CannotToggle"),
-                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"), "_questGroupConverter", converter, "_questBlockTemplate", block, "_contentContainer", _blocks,
+                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"), "_questGroupConverter", converter, "_questBlockTemplate", block, "_contentContainer", UIJobs.Child(go, "Blocks").AddComponent<RectTransform>(),
                 "_dateAscendingSortMessage", new LocalizedString("Quest", "SortNew"), "_dateDescendingSortMessage", new LocalizedString("Quest", "SortOld"),
-                "_categoryPriorityAscendingSortMessage", new LocalizedString("Quest", "SortUp"), "_categoryPriorityDescendingSortMessage", new LocalizedString("Quest", "SortDown"));
-            TalviNex.Player.Setup.Fill(Hud, 2);
+                "_categoryPriorityAscendingSortMessage", new LocalizedString("Quest", "SortUp"), "_categoryPriorityDescendingSortMessage", new LocalizedString("Quest", "SortDown")), 2));
+            var root = new GameObject("HUD");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "HUD", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "QuestHUD", "Prefab", hud) });
+            root.SetActive(true);
+            Hud = UIManager.GetRootUI("HUD").GetUIController<QuestHUDController>();
+            _blocks = (RectTransform)TalviNex.Player.Setup.Get(Hud, "_contentContainer");
             _toast = (ToastMessageUIView)TalviNex.Player.Setup.Get(Hud, "_toastMessageView");
-            hud.SetActive(true);
-            new GameObject("QuestMachine").AddComponent<QuestMachineConfiguration>().questHUD = Hud;
+            new GameObject("QuestMachine").AddComponent<QuestMachineConfigurationQuestHUDInjector>();
         }
 
         public static string Blocks() => string.Join(" ", _blocks.Cast<Transform>().Where(b => b.gameObject.activeSelf)
