@@ -77,5 +77,12 @@ namespace TalviNex.Tests
             Assert.Contains("Lua MarKDeliveryQuestDataAsInitialized(Anna): initialized True", text);
             Assert.False(PixelCrushers.DialogueSystem.DialogueManager.isPaused);
         }
+
+        [Fact]
+        public void IndicatorGroupShowsInteractPromptOverEffectAsThePlayerWalksUp()
+        {
+            var text = Run("indicators", "sparkle\ngoto -2.5 0\nfade\nwait 1\ngoto 9 0\n", "rules");
+            Assert.Equal("start (graph refreshed the groups): none\nsparkle: [sparkle]\ngoto -2.5 0: [interact]\nfade: [interact]\ngoto 9 0: none\n", text);
+        }
     }
 }
