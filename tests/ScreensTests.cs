@@ -19,7 +19,7 @@ namespace TalviNex.Tests
         {
             var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\ndump\nenter\nwait 1\ndump\nenter\nwait 1\nescape\n");
             Assert.Contains("OpenStore(purchase, Anna): done", text);
-            Assert.Matches("3\nHerb(_Name)?\n10\n× 5\n1500\nHow many?", text);
+            Assert.Matches("\n3\nHerb(_Name)?\n10\n× 5\n1500\nHow many\\?", text);
             Assert.Contains("> Yes\nNo\n", text);
             Assert.Contains("3 for <sprite name=WitchMoney>30, all right?", text);
             Assert.Contains("stock Herb x2, Gem x1; purse 1470 WitchMoney, Shell x10, Herb x3; store open False, dialogue paused False", text);
@@ -29,6 +29,60 @@ namespace TalviNex.Tests
             Assert.Matches("> (Shell_Name|Sea\\s*Shell)\n> 9\n", text);
             Assert.Contains("Thanks! More to sell?", text);
             Assert.Contains("purse 1515 WitchMoney, Shell x9; store open False", text);
+        }
+
+        [Fact]
+        public void NotificationPresentersShowRewardZoneQuestHeaderAndTutorialAsTheGameSendsThem()
+        {
+            var text = Run("notifications", "dump\nwait 3\ndump\nwait 3\ndump\n", "presenters");
+            // First the zone's name in the large centre (the quest's acceptance waits), the header, the tutorial, the reward.
+            Assert.StartsWith("The lost cat\nErrand\nWhispering Forest\nHold the key to run.\n+250\n", text);
+            // 3 s on: the acceptance in the centre, the tutorial gone.
+            Assert.Contains("+250\nThe lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
+            Assert.EndsWith("The lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
+        }
+
+        [Fact]
+        public void PopupHelpersOpenTheirPopupsAndRunTheirButtonEvents()
+        {
+            var text = Run("popuphelpers", "show text\nwait 1\ndump\nenter\nwait 1\nshow two\nwait 1\ndump\nrightArrow\nenter\nwait 1\n" +
+                "show tips\nwait 1\ndump\nenter\nrightArrow\ndump\nrightArrow\ndump\nenter\nwait 1\ndump\nshow keyword\nwait 1\ndump\nenter\nwait 1\n");
+            // The tips popup: enter on the first page does not close it; the close guide shows on the last page only.
+            Assert.Equal("The door is locked.\ntext-only popup: OK\n> Sleep\nStay up\nRest until morning?\ntwo-button popup: right (Stay up)\n" +
+                "Tip 1: brew at the pot\nTip 2: sell at the store\nTip 3: sleep to save\n[Enter] Close\nStarmoss (keyword)\nkeyword popup: OK\n", text);
+        }
+
+        [Fact]
+        public void MapPopupShowsNormalObstacleAndQuestMarkersInTheirGroups()
+        {
+            var text = Run("minimap", "dump\n", "markers");
+            Assert.Contains("markers [Obstacle BoulderIcon at (-6.4, 9.6); Normal WellIcon at (0, 0); Gate LockedGate at (-16, -9.6); Quest LostCatIcon at (22.4, -3.2); Player WitchIcon at (16, 6.4)]", text);
+            Assert.EndsWith("\nWhispering Forest\n", text);
+        }
+
+        [Fact]
+        public void BrewingPageListsOnlyTheTutorialsImportantRecipe()
+        {
+            var text = Run("brewingpage", "dump\n", "tutorial");
+            Assert.Contains("Lua AddImportantRecipe(GlowPotionRecipe), opened: tabs [All, Quest, Forest, Rainbow] on 'All recipes': [?]", text);
+            Assert.EndsWith("All recipes\n> ?\n", text);
+        }
+
+        [Fact]
+        public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
+        {
+            var text = Run("npcquestpage", "enter\nwait 1\n", "keys");
+            Assert.Contains("conversation at #0 'Ellie! Got a minute?'; played: done\npage: A Cake for Anna In progress;", text);
+            Assert.Contains("conversation at #12 'Did you bake the cake?'", text);
+            Assert.Contains("Lua MarKDeliveryQuestDataAsInitialized(Anna): initialized True", text);
+            Assert.False(PixelCrushers.DialogueSystem.DialogueManager.isPaused);
+        }
+
+        [Fact]
+        public void IndicatorGroupShowsInteractPromptOverEffectAsThePlayerWalksUp()
+        {
+            var text = Run("indicators", "sparkle\ngoto -2.5 0\nfade\nwait 1\ngoto 9 0\n", "rules");
+            Assert.Equal("start (graph refreshed the groups): none\nsparkle: [sparkle]\ngoto -2.5 0: [interact]\nfade: [interact]\ngoto 9 0: none\n", text);
         }
     }
 }
