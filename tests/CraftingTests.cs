@@ -18,6 +18,7 @@ namespace TalviNex.Tests
             Assert.Contains("can craft before registering: False", text);
             Assert.Contains("register: True, again: False; recipe items 1, wood 5, chairs 0, money 80", text);
             Assert.Contains("Lua GetRegisteredGridBuildingPropCraftingRecipeCount() = 1", text);
+            Assert.Contains("conversation's Lua: unlocked: furniture false, broomstick true, skin false; recipes: furniture 1, broomstick 0, skin 0", text);
             Assert.Contains("craft: True (Chair); recipe items 1, wood 2, chairs 1, money 30", text);
             Assert.Contains("craft again: False (wood and money short); crafted 1 time(s)", text);
             Assert.Contains("after a new session: registered False; loaded: registered True, crafted 1", text);

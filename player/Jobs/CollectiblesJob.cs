@@ -1,6 +1,6 @@
 // Job 2 (019): collectibles crafting. A recipe item registers its recipe (and is used up), a craft spends the
-// ingredients and the currency for one output item and counts up, the Lua methods read the registrations, and the
-// saver keeps the counts. The workstation's effect player (CraftingEffectSequencePlayer) gives the crafting system its
+// ingredients and the currency for one output item and counts up, the Lua methods read the registrations (and, from a
+// conversation line, which kinds of crafting the story opened), and the saver keeps the counts. The workstation's effect player (CraftingEffectSequencePlayer) gives the crafting system its
 // effect; after a craft the crafting page waits on it: the workstation's interactable is hidden and the other input
 // blocked while "Crafting" and "Crafting_End" play, the acceleration key speeds the animator up, then all comes back.
 using System.Collections.Generic;
@@ -81,6 +81,7 @@ namespace TalviNex.Player
             new RegisterCollectiblesCraftingRecipeAction().InvokeAction(Info(ChairRecipe, 1), null);
             output.WriteLine($"register: {CollectiblesCraftingSystemManager.IsRegistered(Chair)}, again: {CollectiblesCraftingSystemManager.TryRegisterRecipe(Info(ChairRecipe, 1))}; {Held()}");
             output.WriteLine($"Lua GetRegisteredGridBuildingPropCraftingRecipeCount() = {Lua.Run("return GetRegisteredGridBuildingPropCraftingRecipeCount()").AsInt}");
+            output.WriteLine(LuaLine());
             output.WriteLine($"craft: {CollectiblesCraftingSystemManager.TryCraft(Recipe, out var crafted)} ({crafted?.Item?.name}); {Held()}");
             CollectiblesCraftingSystemManager.TryGetCraftCount(Chair, out var count);
             output.WriteLine($"craft again: {CollectiblesCraftingSystemManager.TryCraft(Recipe, out _)} (wood and money short); crafted {count} time(s)");
@@ -92,6 +93,27 @@ namespace TalviNex.Player
             output.WriteLine($"; loaded: registered {CollectiblesCraftingSystemManager.IsRegistered(Chair)}, crafted {count}");
             output.WriteLine(Effect());
             return 0;
+        }
+
+        /// <summary>The crafting system's Lua functions read by a conversation line on the dialogue manager, with broomstick
+        /// crafting opened by the story ($0002; furniture $0001 and Ellie's skins $0003 still closed).</summary>
+        static string LuaLine()
+        {
+            if (GameplayIngredients.Manager.TryGet(out GlobalVariableHandler old)) Object.DestroyImmediate(old.gameObject);
+            Player.Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata", Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables",
+                "_bundle", new[] { GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false), GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false), GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false) })));
+            GlobalVariable.Reset();
+            var table = ContentDatabaseHandler.GetTable<CollectiblesCraftingCommonDataTableAsset>();
+            Rows.Set(table, "GridBuildingPropCraftUnlockGlobalVariableID", 1);
+            Rows.Set(table, "BroomstickCraftUnlockGlobalVariableID", 2);
+            Rows.Set(table, "EllieSkinCraftUnlockGlobalVariableID", 3);
+            GlobalVariable.Set(2, true);
+            DialogueCommandsJob.Say("", "Variable['Crafting'] = 'unlocked: furniture ' .. tostring(IsGridBuildingPropCraftUnlocked()) .. ', broomstick ' .. tostring(IsBroomstickCraftUnlocked())" +
+                " .. ', skin ' .. tostring(IsEllieSkinCraftUnlocked()) .. '; recipes: furniture ' .. GetRegisteredGridBuildingPropCraftingRecipeCount() .. ', broomstick '" +
+                " .. GetRegisteredBroomstickCraftingRecipeCount() .. ', skin ' .. GetRegisteredEllieSkinCraftingRecipeCount()");
+            var line = "conversation's Lua: " + DialogueLua.GetVariable("Crafting").AsString;
+            DialogueCommandsJob.Done(new List<string>());
+            return line;
         }
 
         /// <summary>The crafting effect at the workstation, as the crafting page waits on it after a craft, with the
