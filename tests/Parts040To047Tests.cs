@@ -136,9 +136,9 @@ namespace TalviNex.Tests
             {
                 "GiveKeywordWithPopup(OldMap): popup shows 'OldMap (keyword)', still running; acquired False",
                 "confirmed: done; acquired True (Lua True) on 1000/3/7 09:01:30; events 1",
-                "Moonstone twice, Festival: events 3; Keyword list [Moonstone (keyword), OldMap (keyword)]; Content list [Festival (keyword)]",
+                "Lua GiveKeyword Moonstone twice, Festival: events 3; Keyword list [Moonstone (keyword), OldMap (keyword)]; Content list [Festival (keyword)]",
                 "ask actor 5 about OldMap: True, again: False; actor 9: False; contacts [5], updated True",
-                "Moonstone removed: Keyword list [OldMap (keyword)]; removed on 1000/3/7 09:03:01",
+                "Lua RemoveKeyword Moonstone: Keyword list [OldMap (keyword)]; removed on 1000/3/7 09:03:01",
                 "metadata reset: OldMap contacts []",
                 "loaded: OldMap contacts [5], updated True, acquired on 1000/3/7 09:01:30",
             }, KeywordJob.Run());

@@ -1,6 +1,7 @@
 // Job 7 (042): collect keywords and ask NPCs about them. A keyword given from dialogue through its popup is acquired once
 // the popup is confirmed (Lua Keyword[name].Acquired, acquisition date); the keyword list shows the acquired ones of a
-// category; asking a related NPC records the contact (others are not recorded); the metadata is saved and loaded back.
+// category; a conversation line's Lua gives keywords (GiveKeyword, once each) and takes one back (RemoveKeyword); asking
+// a related NPC records the contact (others are not recorded); the metadata is saved and loaded back.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -53,14 +54,15 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1.5f);
             lines.Add($"confirmed: {(sequencer.isPlaying ? "still running" : "done")}; acquired {keywords.IsAcquired(2)} (Lua {Lua.Run("return Keyword[\"OldMap\"].Acquired").AsBool}) " +
                 $"on {new GameDateTime(keywords.GetKeywordMetadata(2).AcquiredDate)}; events {acquiredEvents}");
-            keywords.Acquire("Moonstone");
-            keywords.Acquire("Moonstone");
-            keywords.Acquire("Festival");
-            lines.Add($"Moonstone twice, Festival: events {acquiredEvents}; {List(KeywordCategory.Keyword)}; {List(KeywordCategory.Content)}");
+            // The dialogue's Lua gives Moonstone twice and Festival.
+            DialogueCommandsJob.Manager();
+            DialogueCommandsJob.Say("", "GiveKeyword('Moonstone'); GiveKeyword('Moonstone'); GiveKeyword('Festival')");
+            lines.Add($"Lua GiveKeyword Moonstone twice, Festival: events {acquiredEvents}; {List(KeywordCategory.Keyword)}; {List(KeywordCategory.Content)}");
             lines.Add($"ask actor 5 about OldMap: {keywords.TryUpdateKeywordMetadata(2, 5)}, again: {keywords.TryUpdateKeywordMetadata(2, 5)}; actor 9: {keywords.TryUpdateKeywordMetadata(2, 9)}; " +
                 $"contacts [{string.Join(", ", keywords.GetKeywordMetadata(2).ContactActors)}], updated {keywords.GetKeywordMetadata(2).Updated}");
-            keywords.Unacquire("Moonstone");
-            lines.Add($"Moonstone removed: {List(KeywordCategory.Keyword)}; removed on {new GameDateTime(keywords.GetKeywordMetadata(1).UnacquiredDate)}");
+            DialogueCommandsJob.Say("", "RemoveKeyword('Moonstone')");
+            DialogueCommandsJob.Done(lines);
+            lines.Add($"Lua RemoveKeyword Moonstone: {List(KeywordCategory.Keyword)}; removed on {new GameDateTime(keywords.GetKeywordMetadata(1).UnacquiredDate)}");
 
             var saver = Object.FindObjectOfType<KeywordSaver>();
             GlobalVariablesJob.Run(saver.Save());
