@@ -62,7 +62,7 @@ namespace TalviNex.Player
 
         /// <summary>What the game's Resources and Addressables hold for its start-up hooks and its loads, in their plainest form,
         /// where the job put none of its own: the console, notification and camera prefabs, a blank floor under the props' label, the
-        /// empty tables, and the gameplay scene a load opens (the player, the friendship data).</summary>
+        /// empty tables, and the gameplay scene a load opens (the player with her inventory, the friendship data).</summary>
         static void Assets()
         {
             if (!Resources.Load("ExtendedQuantumConsole/ExtendedQuantumConsole"))
@@ -95,7 +95,8 @@ namespace TalviNex.Player
 
             SceneManager.RegisterSceneBuilder("Gameplay", scene =>
             {
-                Setup.Player("Ellie");
+                Setup.Player("Ellie", typeof(Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory),
+                    typeof(Opsive.UltimateInventorySystem.Exchange.CurrencyOwner), typeof(Opsive.UltimateInventorySystem.Core.InventoryCollections.InventoryIdentifier));
                 var friendship = new GameObject("FriendshipData", typeof(FriendshipDataContainerSaver));
                 Rows.Set(new GameObject("NPCFriendship").AddComponent<NPCFriendshipDataInjector>(), "_dataContainerGameObject", friendship);
                 Rows.Set(new GameObject("CatFriendship").AddComponent<CatFriendshipDataInjector>(), "_dataContainerGameObject", friendship);

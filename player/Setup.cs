@@ -64,16 +64,14 @@ namespace TalviNex.Player
             });
         }
 
-        /// <summary>The player as the game's prefab holds her: tagged Player, the object parent of what she carries, her inventory
-        /// (the player's ID) and the broomstick whose effector receives her teleports; <paramref name="components"/> added.</summary>
+        /// <summary>The player as the game's prefab holds her: tagged Player, the object parent of what she carries, and the
+        /// broomstick whose effector receives her teleports; <paramref name="components"/> added.</summary>
         public static GameObject Player(string name = "Ellie", params Type[] components)
         {
             var player = new GameObject(name) { tag = "Player" };
             player.SetActive(false);
-            foreach (var type in new[] { typeof(ObjectParent), typeof(Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory),
-                typeof(Opsive.UltimateInventorySystem.Exchange.CurrencyOwner), typeof(Opsive.UltimateInventorySystem.Core.InventoryCollections.InventoryIdentifier) }.Concat(components))
-                if (!player.GetComponent(type)) player.AddComponent(type);
-            new GameObject("Broomstick", typeof(BroomstickEffector)).transform.SetParent(player.transform, false);
+            foreach (var type in components.Prepend(typeof(ObjectParent))) if (!player.GetComponent(type)) player.AddComponent(type);
+            Obj("Broomstick", player.transform, typeof(BroomstickEffector));
             player.SetActive(true);
             return player;
         }

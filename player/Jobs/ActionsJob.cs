@@ -45,7 +45,7 @@ namespace TalviNex.Player
             var stats = Manager.Get<StatsAndAchievementManager>();
             foreach (var name in new[] { "Ellie", "Cat", "Ellie" })
             {
-                var visitor = new GameObject(name);
+                var visitor = name == "Ellie" ? TalviNex.Player.Setup.Player() : new GameObject(name);
                 Callable.Call(Door, visitor);
                 PlayerLoopRunner.RunFrames(60);
                 output.WriteLine($"{name} at the door: visits {DialogueLua.GetVariable("Visits").AsInt}, stat {stats.GetIntStat("STAT_VISITS")}, " +

@@ -30,7 +30,7 @@ namespace TalviNex.Player
             UIJobs.Add<GlobalAudioController>(go, "_zoneGlobalAudios", new StringZoneGlobalAudioDictionary { ["Village"] = zone });
             go.SetActive(true);
             Object.DontDestroyOnLoad(go);
-            Player = new GameObject("Player") { tag = "Player" };
+            Player = TalviNex.Player.Setup.Player("Player");
             var priority = new GameObject("Bell");
             priority.SetActive(false);
             var player = priority.AddComponent<LocationalAudioPlayer>();

@@ -33,7 +33,7 @@ namespace TalviNex.Player
                 Transposer = follow.gameObject.AddComponent<CinemachineFramingTransposer>();
                 Transposer.m_LookaheadTime = 0.5f;
                 Transposer.m_LookaheadSmoothing = 10f;
-                Player = new GameObject("Player") { tag = "Player" };
+                Player = TalviNex.Player.Setup.Player("Player");
                 follow.Follow = Player.transform;
             });
             // The level the player enters holds a sequence of two step cameras.

@@ -45,7 +45,7 @@ namespace TalviNex.Player
             var data = new GameObject("GateUsage", typeof(GateUsageDataHandler));
             Saver = data.AddComponent<GateUsageDataSaver>();
             Object.DontDestroyOnLoad(data);
-            Player = new GameObject("Ellie", typeof(GateUser)) { tag = "Player" };
+            Player = TalviNex.Player.Setup.Player("Ellie", typeof(GateUser));
             Object.DontDestroyOnLoad(Player);
         }
 

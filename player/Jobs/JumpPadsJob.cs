@@ -34,7 +34,7 @@ namespace TalviNex.Player
 
         public static void Build()
         {
-            Ellie = new GameObject("Ellie", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ObjectParent)) { tag = "Player" };
+            Ellie = TalviNex.Player.Setup.Player("Ellie", typeof(Rigidbody2D), typeof(BoxCollider2D));
             new GameObject("Effects", typeof(StatusEffectHandler)).transform.SetParent(Ellie.transform, false);
             var receiver = new GameObject("Jumper", typeof(JumpDataReceiver)).GetComponent<JumpDataReceiver>();
             receiver.transform.SetParent(Ellie.transform, false);

@@ -39,7 +39,7 @@ namespace TalviNex.Player
             playing.AddAction("Pause", InputActionType.Button, "<Keyboard>/escape");
             GameInputManager.PlayerInput.actions = actions;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
-            Ellie = new GameObject("Ellie") { tag = "Player" };
+            Ellie = TalviNex.Player.Setup.Player();
             Object.DontDestroyOnLoad(Ellie);
 
             var pause = Wired<PauseResumeAction>("PauseType", PauseType.Input);

@@ -34,7 +34,7 @@ namespace TalviNex.Player
                 go.SetActive(true);
             });
             Object.DontDestroyOnLoad(new GameObject("GateUsage", typeof(GateUsageDataHandler)));
-            GatesJob.Player = new GameObject("Ellie", typeof(GateUser)) { tag = "Player" };
+            GatesJob.Player = TalviNex.Player.Setup.Player("Ellie", typeof(GateUser));
             Object.DontDestroyOnLoad(GatesJob.Player);
         }
 

@@ -45,7 +45,7 @@ namespace TalviNex.Player
                 greet.luaCode = "Variable[\"Arrived\"] = true";
                 greeter.SetActive(true);
             });
-            var player = new GameObject("Player") { tag = "Player" };
+            var player = TalviNex.Player.Setup.Player("Player");
             Object.DontDestroyOnLoad(player);
             GlobalCoroutineRunner.StartCoroutine(SceneTransistor.StartTransitRoutine(SceneTransistor.TransitMode.Player, player, "Forest", new Vector3(2, 3, 0)));
             PlayerLoopRunner.RunSeconds(3f);

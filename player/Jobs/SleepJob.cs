@@ -32,7 +32,7 @@ namespace TalviNex.Player
             _ = InventorySystemManager.Instance;
             foreach (var name in new[] { InventoryUtility.CURRENCY_NAME_MONEY, InventoryUtility.CURRENCY_NAME_WITCH_MONEY, InventoryUtility.CURRENCY_NAME_RITORING })
                 InventorySystemManager.RegisterCurrency(Currency.Create(name));
-            var player = new GameObject("Player") { tag = "Player" };
+            var player = TalviNex.Player.Setup.Player("Player");
             player.SetActive(false);
             player.AddComponent<Animator>();
             Rows.Set(player.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { new ItemCollection { Name = "Bag" } });

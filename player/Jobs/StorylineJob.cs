@@ -43,7 +43,7 @@ namespace TalviNex.Player
             Boot.Start(null, null);
             SceneManager.RegisterSceneBuilder("WitchHouse", scene =>
             {
-                Ellie = new GameObject("Ellie") { tag = "Player" };
+                Ellie = TalviNex.Player.Setup.Player();
                 Ellie.AddComponent<QuestJournal>();
                 foreach (var name in Shown) new GameObject(name);
                 foreach (var name in Hidden) new GameObject(name).SetActive(false);

@@ -16,7 +16,7 @@ namespace TalviNex.Player
             Boot.Start("Village", scene =>
             {
                 new GameObject("Cat", typeof(Rigidbody2D));
-                new GameObject("Ellie") { tag = "Player" };
+                TalviNex.Player.Setup.Player();
                 new GameObject("Well").transform.position = new Vector3(3, 4, 0);
             });
             SceneManager.RegisterSceneBuilder("Forest", scene =>
