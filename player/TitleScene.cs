@@ -68,6 +68,7 @@ namespace TalviNex.Player
                 input.defaultControlScheme = "Keyboard";
                 input.defaultActionMap = "UI";
             });
+            Prefab("CameraManager", go => Fill(go.AddComponent<CameraManager>(), 0));
             Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
                 Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariableMetadataBundle", "_bundle", new object[0])));
             Prefab("GameVersionUI", go => Rows.Set(go.AddComponent<GameVersionUI>(), "_versionText", Add<TextMeshProUGUI>(go.transform, "Version")));
