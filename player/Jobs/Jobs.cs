@@ -120,6 +120,7 @@ namespace TalviNex.Player
             ["sequencer-scenes"] = SequencerJobs.Scenes,
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
             ["sequencer-delivery"] = DialogueCommandsJob.Delivery,
+            ["sequencer-keywords"] = DialogueCommandsJob.Keywords,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
