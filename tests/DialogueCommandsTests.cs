@@ -57,6 +57,19 @@ namespace TalviNex.Tests
                 "again, in the next category picked Festival (keyword): True; Mira talks her default talk",
             }, DialogueCommandsJob.Keywords());
         }
+
+        [Fact]
+        public void FriendshipActionsFromDialogueStopAtTodaysAllowanceUntilTheNightsReset()
+        {
+            Assert.Equal(new[]
+            {
+                "PerformFriendshipAction(Anna, Talk): done; [Anna Talk +4] Anna level 0, Talk left 1",
+                "PerformFriendshipAction(Anna, Talk): done; [Anna Talk +4] Anna level 0, Talk left 0",
+                "PerformFriendshipAction(Anna, Talk): done; [Anna Talk refused] Anna level 0, Talk left 0",
+                "SendMessage(ResetAllFriendshipActionPerformAllowances, , FriendshipReset): done; [] Anna level 0, Talk left 2",
+                "PerformFriendshipAction(Anna, Gift): done; [Anna Gift +10] Anna level 0, Talk left 2",
+            }, DialogueCommandsJob.Friendship());
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

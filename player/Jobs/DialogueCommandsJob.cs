@@ -25,6 +25,9 @@
 // line's speaker) opens the keyword panel with the keywords she knows about, listed by category; the player moves the
 // cursor, changes category and picks one: the talk goes on in her conversation about it and the contact is recorded;
 // a keyword she has no talk about leads to her default keyword talk.
+// sequencer-friendship: PerformFriendshipAction(character, action) lines add an action's points while today's allowance
+// lasts (then refused); the night's reset (the resetter the scene holds, sent a line's SendMessage) gives the allowance
+// back.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -492,5 +495,29 @@ namespace TalviNex.Player
         }
 
         public static int Keywords(string[] args, TextReader input, TextWriter output) => Print(Keywords(), output);
+
+        public static List<string> Friendship()
+        {
+            FriendshipJob.Setup();
+            new GameObject("FriendshipReset").AddComponent(Boot.Game.GetType("TalviNex.Friendship.FriendshipActionPerformAllowanceResetter"));
+            var lines = new List<string>();
+            var heard = new List<string>();
+            TalviNex.Friendship.FriendshipHandler.FriendshipActionPerformedDelegate performed = (id, action, delta) => heard.Add($"{id} {action} {delta:+0;-0;0}");
+            TalviNex.Friendship.FriendshipHandler.FriendshipActionPerformFailedDelegate refused = (id, action) => heard.Add($"{id} {action} refused");
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformed += performed;
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformFailed += refused;
+            string Anna() => $"Anna level {TalviNex.Friendship.FriendshipHandler.GetFriendshipLevel("Anna")}, Talk left {TalviNex.Friendship.FriendshipHandler.GetFriendshipActionAllowance("Anna", "Talk")}";
+            foreach (var sequence in new[] { "PerformFriendshipAction(Anna, Talk)", "PerformFriendshipAction(Anna, Talk)", "PerformFriendshipAction(Anna, Talk)",
+                "SendMessage(ResetAllFriendshipActionPerformAllowances, , FriendshipReset)", "PerformFriendshipAction(Anna, Gift)" })
+            {
+                heard.Clear();
+                lines.Add($"{sequence}: {Say(sequence)}; [{string.Join(", ", heard)}] {Anna()}");
+            }
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformed -= performed;
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformFailed -= refused;
+            return Done(lines);
+        }
+
+        public static int Friendship(string[] args, TextReader input, TextWriter output) => Print(Friendship(), output);
     }
 }

@@ -121,6 +121,7 @@ namespace TalviNex.Player
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
             ["sequencer-delivery"] = DialogueCommandsJob.Delivery,
             ["sequencer-keywords"] = DialogueCommandsJob.Keywords,
+            ["sequencer-friendship"] = DialogueCommandsJob.Friendship,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
