@@ -70,6 +70,19 @@ namespace TalviNex.Tests
                 "PerformFriendshipAction(Anna, Gift): done; [Anna Gift +10] Anna level 0, Talk left 2",
             }, DialogueCommandsJob.Friendship());
         }
+
+        [Fact]
+        public void ScreenCommandsShakeTheCameraCoverTheScreenNameTheZoneAndHoldOnAPopup()
+        {
+            Assert.Equal(new[]
+            {
+                "ShakeCamera(CloseUpCam, 2, 1.5): noise 2 after 0.5 s; done, noise 0",
+                "TransitionOut(Iris, 0.5): done; screen covered 1 after 0.6 s",
+                "TransitionIn(Iris): done; screen covered 0 after 0.6 s",
+                "ShowZoneEnterText(Forest): done; on screen 'Whispering Forest'",
+                "ShowStaticPopup(Popups/Notice): popup shown True; closed: done",
+            }, DialogueCommandsJob.Screen());
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

@@ -28,6 +28,9 @@
 // sequencer-friendship: PerformFriendshipAction(character, action) lines add an action's points while today's allowance
 // lasts (then refused); the night's reset (the resetter the scene holds, sent a line's SendMessage) gives the allowance
 // back.
+// sequencer-screen: presentation lines: ShakeCamera(camera, force, seconds) shakes a virtual camera's noise and settles
+// it, TransitionOut/TransitionIn(name, seconds) cover and uncover the screen, ShowZoneEnterText(zone) puts the zone's
+// name up, ShowStaticPopup(address) holds the line until the player closes the popup.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -519,5 +522,49 @@ namespace TalviNex.Player
         }
 
         public static int Friendship(string[] args, TextReader input, TextWriter output) => Print(Friendship(), output);
+
+        public static List<string> Screen()
+        {
+            ZoneTitleJob.Register();
+            SequencerJobs.PopupPrefab<StaticPopup>(null);
+            UnityEngine.AddressableAssets.Addressables.Register("Popups/Notice", Resources.Load<GameObject>("DefaultPopupPrefabs/StaticPopup"));
+            Boot.Start("Forest", _ => { });
+            UIJobs.InputMaps("Gameplay", "UI");
+            TalviNex.Player.Setup.Notifications();
+            // The zone name's viewer (its text, its "Enter" clip) on the hub's large centre presenter.
+            var viewer = TalviNex.Player.Setup.Prefab("UI/ZoneEnterViewer", go =>
+            {
+                go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { new AnimationClip { name = "Enter", length = 3f } } };
+                var text = UIJobs.Child(go, "Text").AddComponent<UnityEngine.Localization.Components.LocalizeStringEvent>();
+                text.OnUpdateString.AddPersistentListener(text.gameObject.AddComponent<TMPro.TextMeshProUGUI>(), "text");
+                UIJobs.Add<ZoneEnterNotificationViewer>(go, "_zoneEnterText", text);
+            });
+            Rows.Set(TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_largeCenterNotificationPresenter"), "_zoneEnterNotificationViewerPrefab",
+                viewer.GetComponent<ZoneEnterNotificationViewer>());
+            var camera = new GameObject("CloseUpCam").AddComponent<global::Cinemachine.CinemachineVirtualCamera>();
+            var noise = camera.AddCinemachineComponent<global::Cinemachine.CinemachineBasicMultiChannelPerlin>();
+            var lines = new List<string>();
+            Begin("ShakeCamera(CloseUpCam, 2, 1.5)");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            var shaking = noise.m_AmplitudeGain;
+            lines.Add($"ShakeCamera(CloseUpCam, 2, 1.5): noise {shaking} after 0.5 s; {Wait()}, noise {noise.m_AmplitudeGain}");
+            foreach (var sequence in new[] { "TransitionOut(Iris, 0.5)", "TransitionIn(Iris)" })
+            {
+                var state = Say(sequence);
+                PlayerLoopRunner.RunSeconds(0.6f);
+                lines.Add($"{sequence}: {state}; screen covered {ScreenTransition.Coverage} after 0.6 s");
+            }
+            var zone = Say("ShowZoneEnterText(Forest)");
+            PlayerLoopRunner.RunSeconds(1);
+            lines.Add($"ShowZoneEnterText(Forest): {zone}; on screen '{string.Join(" | ", Program.ScreenTexts())}'");
+            Begin("ShowStaticPopup(Popups/Notice)");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            var popup = Object.FindObjectOfType<StaticPopup>() != null;
+            SequencerJobs.Submit();
+            lines.Add($"ShowStaticPopup(Popups/Notice): popup shown {popup}; closed: {Wait()}");
+            return Done(lines);
+        }
+
+        public static int Screen(string[] args, TextReader input, TextWriter output) => Print(Screen(), output);
     }
 }

@@ -122,6 +122,7 @@ namespace TalviNex.Player
             ["sequencer-delivery"] = DialogueCommandsJob.Delivery,
             ["sequencer-keywords"] = DialogueCommandsJob.Keywords,
             ["sequencer-friendship"] = DialogueCommandsJob.Friendship,
+            ["sequencer-screen"] = DialogueCommandsJob.Screen,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
