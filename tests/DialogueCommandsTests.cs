@@ -83,6 +83,30 @@ namespace TalviNex.Tests
                 "ShowStaticPopup(Popups/Notice): popup shown True; closed: done",
             }, DialogueCommandsJob.Screen());
         }
+
+        [Fact]
+        public void HoldAndReleaseLinesMakeEllieCarryACopyAndLetItGo()
+        {
+            Assert.Equal(new[]
+            {
+                "at first: carrying nothing, allow release True, lanterns 0",
+                "HoldObject(Ellie, Lantern): done; carrying Lantern(Clone), allow release False, lanterns 1",
+                "ReleaseObject(Ellie): done; carrying nothing, allow release True, lanterns 0",
+                "PrepareStore(): done; carrying nothing, allow release True, lanterns 0",
+            }, DialogueCommandsJob.Holding());
+        }
+
+        [Fact]
+        public void CraftingLuaReadsUnlocksAndRecipesAndTheCatalogueHoldsTheLineUntilLeft()
+        {
+            Assert.Equal(new[]
+            {
+                "at first: crafting open false, false, false; recipes 0, 0, 0",
+                "chair recipe registered, crafting opened: crafting open true, true, true; recipes 1, 0, 0",
+                "OpenCollectiblesCraftingUI(): open 'GridCatalogUI', Chair + 11 blank, dialogue panel alpha 0, conversation held True",
+                "left the catalogue: done; open '', dialogue panel alpha 1",
+            }, DialogueCommandsJob.Crafting());
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

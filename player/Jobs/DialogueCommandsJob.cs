@@ -31,6 +31,11 @@
 // sequencer-screen: presentation lines: ShakeCamera(camera, force, seconds) shakes a virtual camera's noise and settles
 // it, TransitionOut/TransitionIn(name, seconds) cover and uncover the screen, ShowZoneEnterText(zone) puts the zone's
 // name up, ShowStaticPopup(address) holds the line until the player closes the popup.
+// sequencer-holding: HoldObject(grabber, resource) lines make Ellie carry a copy of the lantern, ReleaseObject(grabber)
+// lets it go (the copy destroyed); PrepareStore() (obsolete) only ends.
+// sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
+// share one switch here) and how many recipes of each kind are registered; OpenCollectiblesCraftingUI() opens the
+// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -566,5 +571,51 @@ namespace TalviNex.Player
         }
 
         public static int Screen(string[] args, TextReader input, TextWriter output) => Print(Screen(), output);
+
+        public static List<string> Holding()
+        {
+            GrabLuaJob.Setup();
+            var lines = new List<string> { "at first: " + GrabLuaJob.State() };
+            foreach (var sequence in new[] { "HoldObject(Ellie, Lantern)", "ReleaseObject(Ellie)", "PrepareStore()" })
+            {
+                var state = Say(sequence);
+                PlayerLoopRunner.RunFrames(1);
+                lines.Add($"{sequence}: {state}; {GrabLuaJob.State()}");
+            }
+            return Done(lines);
+        }
+
+        public static int Holding(string[] args, TextReader input, TextWriter output) => Print(Holding(), output);
+
+        public static List<string> Crafting()
+        {
+            CraftingCatalogJob.Setup();
+            var common = TalviNex.Core.ContentDatabase.ContentDatabaseHandler.GetTable<TalviNex.Core.ContentDatabase.CollectiblesCraftingCommonDataTableAsset>();
+            Rows.Set(common, "BroomstickCraftUnlockGlobalVariableID", 1);
+            Rows.Set(common, "EllieSkinCraftUnlockGlobalVariableID", 1);
+            // The player carries her furniture inventory.
+            var player = InventoryUtility.PlayerInventory.gameObject;
+            player.tag = "Player";
+            Object.FindObjectOfType<TalviNex.GridBuildingSystem.PropDataInventoryOwner>().transform.SetParent(player.transform);
+            var manager = Manager();
+            var lines = new List<string>();
+            const string Read = "tostring(IsGridBuildingPropCraftUnlocked()) .. ', ' .. tostring(IsBroomstickCraftUnlocked()) .. ', ' .. tostring(IsEllieSkinCraftUnlocked()) .. '; recipes ' .. " +
+                "GetRegisteredGridBuildingPropCraftingRecipeCount() .. ', ' .. GetRegisteredBroomstickCraftingRecipeCount() .. ', ' .. GetRegisteredEllieSkinCraftingRecipeCount()";
+            lines.Add($"at first: crafting open {Lua("", Read)}");
+            TalviNex.Core.CollectiblesCraftingSystem.CollectiblesCraftingSystemManager.TryRegisterRecipe(new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(
+                Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(CollectiblesJob.ChairRecipe), 1));
+            GlobalVariable.Set(1, true);
+            lines.Add($"chair recipe registered, crafting opened: crafting open {Lua("", Read)}");
+            Begin("OpenCollectiblesCraftingUI()");
+            PlayerLoopRunner.RunFrames(10);
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>().GetComponent<CanvasGroup>();
+            lines.Add($"OpenCollectiblesCraftingUI(): open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', {CraftingCatalogJob.Shown()}, dialogue panel alpha {panel.alpha}, conversation held {manager.isConversationActive}");
+            UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
+            lines.Add($"left the catalogue: {Wait()}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
+            return Done(lines);
+        }
+
+        public static int Crafting(string[] args, TextReader input, TextWriter output) => Print(Crafting(), output);
     }
 }

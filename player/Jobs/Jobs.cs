@@ -123,6 +123,8 @@ namespace TalviNex.Player
             ["sequencer-keywords"] = DialogueCommandsJob.Keywords,
             ["sequencer-friendship"] = DialogueCommandsJob.Friendship,
             ["sequencer-screen"] = DialogueCommandsJob.Screen,
+            ["sequencer-holding"] = DialogueCommandsJob.Holding,
+            ["sequencer-crafting"] = DialogueCommandsJob.Crafting,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
