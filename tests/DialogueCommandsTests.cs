@@ -29,7 +29,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void DeliveryCommandsHoldTheLineWhileThePageIsOpenReportTheResultAndTheStashLoadsBack()
+        public void DeliveryCommandsHoldTheLineWhileThePageIsOpenReportTheResultCompleteTheQuestAndTheStashLoadsBack()
         {
             const string closed = "page open False, conversation ended, dialogue panel alpha 1";
             Assert.Equal(new[]
@@ -40,6 +40,8 @@ namespace TalviNex.Tests
                 "loaded: stash twig 3, oil 0",
                 "opened again, filled: done; " + closed + "; stash twig 4, oil 2, bag twig 1, oil 0, money +0; DeliveryResult true",
                 "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1: done; " + closed + "; DeliveryResult false",
+                "OpenDeliveryUIWithQuest(Q_RosaFence, Rosa): rows Twig 4 (bag 4, stash 0/4), Lamp oil 2 (bag 2, stash 0/2); filled and handed in: done; " + closed +
+                    "; bag twig 0, oil 0; quest Successful, deliveries counted +1",
             }, DialogueCommandsJob.Delivery());
         }
 

@@ -20,7 +20,8 @@
 // the dialogue panel hidden and holds the line; the player hands in part of it and leaves (Lua DeliveryResult false),
 // Rosa's stash is saved by her DeliverySaver and loaded back; opened again, the player fills the order (the page
 // closes, DeliveryResult true, the panel shown again; the page pays nothing itself); CloseDeliveryViewer() closes the
-// open page (DeliveryResult false).
+// open page (DeliveryResult false); OpenDeliveryUIWithQuest(quest, client) opens her order as the player's quest, to be
+// handed in at once, and completes the quest (counted in the delivery stat).
 // sequencer-keywords: the dialogue's Lua gives a keyword and takes one away; in Mira's conversation ShowKeyword() (the
 // line's speaker) opens the keyword panel with the keywords she knows about, listed by category; the player moves the
 // cursor, changes category and picks one: the talk goes on in her conversation about it and the contact is recorded;
@@ -410,6 +411,25 @@ namespace TalviNex.Player
             lines.Add($"opened again, filled: {Wait()}; {State()}; stash {Stash()}, bag {RepairJob.Bag()}, money +{InventoryUtility.GetMoney() - money}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
             const string closing = "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1";
             lines.Add($"{closing}: {Say(closing)}; {State()}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            // Rosa's order as the player's quest: handed in at once and the quest completed.
+            var journal = new GameObject("Journal").AddComponent<PixelCrushers.QuestMachine.QuestJournal>();
+            journal.id = new PixelCrushers.StringField("Player");
+            var template = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            template.id = new PixelCrushers.StringField("Q_RosaFence");
+            template.isProcedurallyGenerated = true;
+            template.SetDeliveryData(order, "Daily");
+            journal.AddQuest(template).SetState(PixelCrushers.QuestMachine.QuestState.Active);
+            foreach (var (item, amount) in new[] { (RepairJob.Twig, 3), (RepairJob.Oil, 2) })
+                InventoryUtility.AddItem(InventoryUtility.PlayerInventory, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(item), amount));
+            var stats = GameplayIngredients.Manager.Get<TalviNex.StatsAndAchievement.StatsAndAchievementManager>();
+            var delivered = stats.GetIntStat("STAT_CANDY_DELIVERY_COUNT");
+            Begin("OpenDeliveryUIWithQuest(Q_RosaFence, Rosa)");
+            RepairJob.Focus();
+            var rows = DeliveryPageJob.RowsText();
+            RepairJob.Press("f");
+            RepairJob.Press("enter", 1.2f);
+            lines.Add($"OpenDeliveryUIWithQuest(Q_RosaFence, Rosa): rows {rows}; filled and handed in: {Wait()}; {State()}; bag {RepairJob.Bag()}; " +
+                $"quest {PixelCrushers.QuestMachine.QuestMachine.GetQuestInstance("Q_RosaFence").GetState()}, deliveries counted +{stats.GetIntStat("STAT_CANDY_DELIVERY_COUNT") - delivered}");
             return Done(lines);
         }
 
