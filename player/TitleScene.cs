@@ -272,7 +272,7 @@ namespace TalviNex.Player
             return settingUI;
         }
 
-        static SaveFileLoadUIController SaveFileLoadUI(Transform canvas)
+        internal static SaveFileLoadUIController SaveFileLoadUI(Transform canvas)
         {
             GameObject Slot(string path) => Prefab(path, go =>
             {

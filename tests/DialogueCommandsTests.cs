@@ -109,6 +109,16 @@ namespace TalviNex.Tests
                 "left the catalogue: done; open '', dialogue panel alpha 1",
             }, DialogueCommandsJob.Crafting());
         }
+
+        [Fact]
+        public void OpenLoadUIHoldsTheLineWithThePanelHiddenUntilTheListCloses()
+        {
+            Assert.Equal(new[]
+            {
+                "OpenLoadUI(): save list open True, dialogue panel alpha 0, conversation held",
+                "the player closes the list: done; save list open False, dialogue panel alpha 1, conversation ended",
+            }, DialogueCommandsJob.LoadUI());
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

@@ -37,6 +37,8 @@
 // sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
 // share one switch here) and how many recipes of each kind are registered; OpenCollectiblesCraftingUI() opens the
 // furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it.
+// sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line until the player
+// closes the list, when the panel comes back.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -637,5 +639,25 @@ namespace TalviNex.Player
         }
 
         public static int Crafting(string[] args, TextReader input, TextWriter output) => Print(Crafting(), output);
+
+        public static List<string> LoadUI()
+        {
+            TitleScene.Assets();
+            GlobalVariablesJob.Setup();
+            UIJobs.InputMaps("Gameplay", "UI");
+            SaveJob.SaveSession();
+            var list = TitleScene.SaveFileLoadUI(new GameObject("Canvas", typeof(RectTransform)).transform);
+            var manager = Manager();
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>();
+            string State() => $"save list open {list.IsOpened}, dialogue panel alpha {(panel.GetComponent<CanvasGroup>() ? panel.GetComponent<CanvasGroup>().alpha : 1)}, conversation {(manager.isConversationActive ? "held" : "ended")}";
+            Begin("OpenLoadUI()");
+            PlayerLoopRunner.RunFrames(10);
+            var lines = new List<string> { $"OpenLoadUI(): {State()}" };
+            list.Close();
+            lines.Add($"the player closes the list: {Wait()}; {State()}");
+            return Done(lines);
+        }
+
+        public static int LoadUI(string[] args, TextReader input, TextWriter output) => Print(LoadUI(), output);
     }
 }

@@ -125,6 +125,7 @@ namespace TalviNex.Player
             ["sequencer-screen"] = DialogueCommandsJob.Screen,
             ["sequencer-holding"] = DialogueCommandsJob.Holding,
             ["sequencer-crafting"] = DialogueCommandsJob.Crafting,
+            ["sequencer-loadui"] = DialogueCommandsJob.LoadUI,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
