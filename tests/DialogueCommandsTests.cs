@@ -107,6 +107,7 @@ namespace TalviNex.Tests
                 "chair recipe registered, crafting opened: crafting open true, true, true; recipes 1, 0, 0",
                 "OpenCollectiblesCraftingUI(): open 'GridCatalogUI', Chair + 11 blank, dialogue panel alpha 0, conversation held True",
                 "left the catalogue: done; open '', dialogue panel alpha 1",
+                "ForceUIClose() with 'GridCatalogUI' open: done; open '', exits []",
             }, DialogueCommandsJob.Crafting());
         }
 

@@ -36,7 +36,8 @@
 // lets it go (the copy destroyed); PrepareStore() (obsolete) only ends.
 // sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
 // share one switch here) and how many recipes of each kind are registered; OpenCollectiblesCraftingUI() opens the
-// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it.
+// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it; ForceUIClose()
+// shuts a page left open.
 // sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line until the player
 // closes the list, when the panel comes back.
 using System.Collections.Generic;
@@ -635,6 +636,12 @@ namespace TalviNex.Player
             UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
                 new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
             lines.Add($"left the catalogue: {Wait()}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
+            // A page left open when a story line forces every page shut (and any broomstick ride ended).
+            player.AddComponent<VehicleDriver>();
+            CraftingCatalogJob.Open();
+            PlayerLoopRunner.RunFrames(5);
+            var open = UIManager.GetRootUI("DefaultUI").GetOpenedUI();
+            lines.Add($"ForceUIClose() with '{open}' open: {Say("ForceUIClose()")}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', exits [{string.Join(", ", CraftingCatalogJob.Events)}]");
             return Done(lines);
         }
 
