@@ -120,6 +120,16 @@ namespace TalviNex.Tests
                 "the player closes the list: done; save list open False, dialogue panel alpha 1, conversation ended",
             }, DialogueCommandsJob.LoadUI());
         }
+
+        [Fact]
+        public void OpenItemTradingCatalogPausesAndHoldsTheLineUntilCancelled()
+        {
+            Assert.Equal(new[]
+            {
+                "OpenItemTradingCatalog(Nell): open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation held",
+                "cancel: done; open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events []; conversation ended",
+            }, DialogueCommandsJob.Trading());
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

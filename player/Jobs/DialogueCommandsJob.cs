@@ -40,6 +40,8 @@
 // shuts a page left open.
 // sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line until the player
 // closes the list, when the panel comes back.
+// sequencer-trading: OpenItemTradingCatalog(merchant) opens Nell's trading catalogue with the game paused and holds the
+// line; the player's cancel ends it and gives the pause back.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -666,5 +668,21 @@ namespace TalviNex.Player
         }
 
         public static int LoadUI(string[] args, TextReader input, TextWriter output) => Print(LoadUI(), output);
+
+        public static List<string> Trading()
+        {
+            TradingCatalogJob.Setup();
+            var manager = Manager();
+            string State() => $"{TradingCatalogJob.State()}; conversation {(manager.isConversationActive ? "held" : "ended")}";
+            Begin("OpenItemTradingCatalog(Nell)");
+            PlayerLoopRunner.RunSeconds(1);
+            InventoryPageJob.Open(null, false);
+            var lines = new List<string> { "OpenItemTradingCatalog(Nell): " + State() };
+            InventoryPageJob.Press("escape");
+            lines.Add($"cancel: {Wait()}; {State()}");
+            return Done(lines);
+        }
+
+        public static int Trading(string[] args, TextReader input, TextWriter output) => Print(Trading(), output);
     }
 }

@@ -126,6 +126,7 @@ namespace TalviNex.Player
             ["sequencer-holding"] = DialogueCommandsJob.Holding,
             ["sequencer-crafting"] = DialogueCommandsJob.Crafting,
             ["sequencer-loadui"] = DialogueCommandsJob.LoadUI,
+            ["sequencer-trading"] = DialogueCommandsJob.Trading,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
