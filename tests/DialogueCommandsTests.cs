@@ -186,6 +186,7 @@ namespace TalviNex.Tests
                 "MarkAsReceivedPeoplePresentUnlockReward('Anna'): false, reward received true",
                 "NotifyNoteUIUnlockMessage('Anna'): " + note + "[Cake, Cake, Trout], unlocked [Cake, Trout], unread memos []",
                 "pot durability: 6/20 (0.30000001192092896); after that conversation: -1/-1 (-1)",
+                "NotifyQuestHeaderMessage('Q_Lantern'): header 'Find the lantern | Main quest'",
                 "herb quest posted: false; after the night's posts true",
             }, DialogueCommandsJob.LuaWorld());
         }

@@ -12,7 +12,7 @@
 // writes analytics logs (a place expanded, a save with the money held).
 // lua-world: the dialogue's Lua over the world's data: a villager's presents revealed (once), all her shown presents
 // unlocked or not, her unlock reward marked, her note's notifications; the durability of the pot whose state machine
-// set up the repair context (none once the conversation ended); whether a quest is posted on the notice board after the night's new posts.
+// set up the repair context (none once the conversation ended); a quest's header shown (its title and category); whether a quest is posted on the notice board after the night's new posts.
 // lua-potions: the dialogue's Lua over a giver's potion-delivery quests: generated for Diane, whether one more may be
 // accepted, an accepted one abandoned (logged), all of hers failed, their IDs listed and the failed ones removed
 // (logged), her offers removed; a quest whose delivery data is gone is dropped from her list when a save is loaded.
@@ -291,6 +291,20 @@ namespace TalviNex.Player
             const string Durability = "GetCurrentManageableDurability() .. '/' .. GetMaxManageableDurability() .. ' (' .. GetManageableDurabilityPercent() .. ')'";
             lines.Add($"pot durability: {Lua("", Durability)}; after that conversation: {Lua("", Durability)}");
 
+
+            // The quest header on the hub: the quest's title and its group's category.
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.Main", "Main quest");
+            var lantern = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            lantern.id = new PixelCrushers.StringField("Q_Lantern");
+            lantern.title = new PixelCrushers.StringField("Find the lantern");
+            lantern.group = new PixelCrushers.StringField("Chapter1");
+            PixelCrushers.QuestMachine.QuestMachine.RegisterQuestAsset(lantern);
+            var header = TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_questHeaderNotificationPresenter");
+            Rows.Set(header, "_questGroupConverter", Rows.Asset<TalviNex.Quest.QuestGroupConverter>("QuestGroups", "_categories", new[] {
+                Rows.Make(Rows.Nested(typeof(TalviNex.Quest.QuestGroupConverter), "Category"), "FieldName", "Main", "Groups", new[] { "Chapter1" }, "Text", new UnityEngine.Localization.LocalizedString("UI", "Quest.Main")) }));
+            Lua("NotifyQuestHeaderMessage('Q_Lantern')");
+            PlayerLoopRunner.RunFrames(3);
+            lines.Add($"NotifyQuestHeaderMessage('Q_Lantern'): header '{string.Join(" | ", ((Component)TalviNex.Player.Setup.Get(header, "_viewer")).GetComponentsInChildren<TMPro.TMP_Text>(true).Select(t => t.text))}'");
 
             const string Posted = "tostring(CheckQuestIsPosted('Q_Herbs'))";
             var before = Lua("", Posted);
