@@ -130,6 +130,18 @@ namespace TalviNex.Tests
                 "cancel: done; open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events []; conversation ended",
             }, DialogueCommandsJob.Trading());
         }
+
+        [Fact]
+        public void TheBubbleSizerPicksTheBubbleByLineCountOnceTheTypewriterHasShownTheLine()
+        {
+            var lines = DialogueCommandsJob.Bubble();
+            Assert.EndsWith("after the screen woke True", lines[0]);
+            Assert.Equal(new[]
+            {
+                "'Good morning!': bubble Small, text hidden that frame True, shown after True; frame offsets (2.00, 3.00) (-2.00, -3.00)",
+                "'The lantern went out. / The well is dark. / Could you bring oil?': bubble Medium, text hidden that frame True, shown after True; frame offsets (2.00, 3.00) (-2.00, -3.00)",
+            }, lines.GetRange(1, 2));
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

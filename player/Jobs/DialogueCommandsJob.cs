@@ -42,6 +42,9 @@
 // closes the list, when the panel comes back.
 // sequencer-trading: OpenItemTradingCatalog(merchant) opens Nell's trading catalogue with the game paused and holds the
 // line; the player's cancel ends it and gives the pause back.
+// bubble (042): the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
+// a line, and once it is shown the bubble sizer picks the small bubble for up to two lines, the medium one for more,
+// hides the text for the rest of the frame and fits the frame to the bubble.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -698,5 +701,40 @@ namespace TalviNex.Player
         }
 
         public static int Trading(string[] args, TextReader input, TextWriter output) => Print(Trading(), output);
+
+        public static List<string> Bubble()
+        {
+            Boot.Start("Village", _ => { });
+            var before = Febucci.UI.Core.TAnimBuilder.IsGlobalDatabaseInitialized;
+            new GameObject("DialogueScreen").AddComponent<TextAnimatorDatabaseInitializer>();
+            var lines = new List<string> { $"text animator database initialized: before {before}, after the screen woke {Febucci.UI.Core.TAnimBuilder.IsGlobalDatabaseInitialized}" };
+            // The bubble as its prefab holds it: the animator with its sizes, the text with its typewriter, the frame.
+            var bubble = new GameObject("Bubble", typeof(RectTransform));
+            bubble.SetActive(false);
+            var animator = bubble.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { new AnimationClip { name = "Small", length = 0.2f }, new AnimationClip { name = "Medium", length = 0.2f } } };
+            var textObject = new GameObject("Text", typeof(RectTransform));
+            textObject.transform.SetParent(bubble.transform, false);
+            var text = textObject.AddComponent<TMPro.TextMeshProUGUI>();
+            var typewriter = textObject.AddComponent<CustomTextAnimatorPlayer>();
+            var frame = new GameObject("Frame", typeof(RectTransform));
+            frame.transform.SetParent(bubble.transform, false);
+            var fitter = UIJobs.Add<ContentSizeFitterFromParentBorder>(frame, "_border", new RectOffset(2, 2, 3, 3));
+            var sizer = UIJobs.Add<TextBubbleSizeSetter>(bubble, "_text", text, "_animator", animator, "_sizeFitter", fitter);
+            typewriter.onTextShowed.AddListener(sizer.SetBubbleSize);
+            bubble.SetActive(true);
+            foreach (var line in new[] { "Good morning!", "The lantern went out.\nThe well is dark.\nCould you bring oil?" })
+            {
+                typewriter.ShowText(line);
+                var hidden = !textObject.activeSelf;
+                PlayerLoopRunner.RunFrames(2);
+                var rect = (RectTransform)frame.transform;
+                lines.Add($"'{line.Replace("\n", " / ")}': bubble {(animator.GetCurrentAnimatorStateInfo(0).IsName("Small") ? "Small" : animator.GetCurrentAnimatorStateInfo(0).IsName("Medium") ? "Medium" : "?")}, " +
+                    $"text hidden that frame {hidden}, shown after {textObject.activeSelf}; frame offsets {rect.offsetMin} {rect.offsetMax}");
+            }
+            return lines;
+        }
+
+        public static int Bubble(string[] args, TextReader input, TextWriter output) => Print(Bubble(), output);
     }
 }

@@ -127,6 +127,7 @@ namespace TalviNex.Player
             ["sequencer-crafting"] = DialogueCommandsJob.Crafting,
             ["sequencer-loadui"] = DialogueCommandsJob.LoadUI,
             ["sequencer-trading"] = DialogueCommandsJob.Trading,
+            ["bubble"] = DialogueCommandsJob.Bubble,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
