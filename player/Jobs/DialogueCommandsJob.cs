@@ -1,6 +1,6 @@
 // Jobs (040, 043): dialogue commands run as the game's dialogue runs them: each step is a line of a conversation started
 // on the dialogue manager (which holds the game's Lua functions), its sequence and Lua script played, and the job prints
-// what the commands left in the scene once the line ended.
+// what the commands left in the scene once the line ended (the bubble job shows the dialogue screen's own parts).
 // sequencer-moves: an NPC and the player moved into the forest scene onto markers (MoveScene, PlayerMoveScene,
 // TeleportNPCWithTag), the player teleported to a point and into the forest level by a code read from Lua ($ parameters),
 // the player's height set by number and by marker; an NPC that is not there is skipped.
@@ -12,7 +12,8 @@
 // writes analytics logs (a place expanded, a save with the money held).
 // lua-world: the dialogue's Lua over the world's data: a villager's presents revealed (once), all her shown presents
 // unlocked or not, her unlock reward marked, her note's notifications; the durability of the pot whose state machine
-// set up the repair context (none once the conversation ended); a quest's header shown (its title and category); whether a quest is posted on the notice board after the night's new posts.
+// set up the repair context (none once the conversation ended); a quest's header shown (its title and category);
+// whether a quest is posted on the notice board after the night's new posts.
 // lua-potions: the dialogue's Lua over a giver's potion-delivery quests: generated for Diane, whether one more may be
 // accepted, an accepted one abandoned (logged), all of hers failed, their IDs listed and the failed ones removed
 // (logged), her offers removed; a quest whose delivery data is gone is dropped from her list when a save is loaded.
@@ -38,8 +39,8 @@
 // share one switch here) and how many recipes of each kind are registered; OpenCollectiblesCraftingUI() opens the
 // furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it; ForceUIClose()
 // shuts a page left open.
-// sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line until the player
-// closes the list, when the panel comes back.
+// sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line
+// until the player closes the list, when the panel comes back.
 // sequencer-trading: OpenItemTradingCatalog(merchant) opens Nell's trading catalogue with the game paused and holds the
 // line; the player's cancel ends it and gives the pause back.
 // bubble (042): the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
