@@ -142,6 +142,16 @@ namespace TalviNex.Tests
                 "'The lantern went out. / The well is dark. / Could you bring oil?': bubble Medium, text hidden that frame True, shown after True; frame offsets (2.00, 3.00) (-2.00, -3.00)",
             }, lines.GetRange(1, 2));
         }
+
+        [Fact]
+        public void OpenManagementUIOpensTheEquippedBroomsticksRepairPageAndHoldsTheLineUntilClosed()
+        {
+            Assert.Equal(new[]
+            {
+                "OpenManagementUI(): page open True, dialogue panel alpha 0, input paused True, conversation held; rows RepairKit_Name 0/2",
+                "closed: done; page open False, dialogue panel alpha 1, input paused False, conversation ended",
+            }, DialogueCommandsJob.Management());
+        }
     }
 
     // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.

@@ -46,6 +46,8 @@
 // bubble (042): the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
 // a line, and once it is shown the bubble sizer picks the small bubble for up to two lines, the medium one for more,
 // hides the text for the rest of the frame and fits the frame to the bubble.
+// sequencer-management: with a worn broomstick equipped, OpenManagementUI() opens its repair page (the broomstick's
+// management data) with the dialogue panel hidden and input frozen, and holds the line until the player closes it.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -737,5 +739,45 @@ namespace TalviNex.Player
         }
 
         public static int Bubble(string[] args, TextReader input, TextWriter output) => Print(Bubble(), output);
+
+        public static List<string> Management()
+        {
+            // The broomstick's management data, as the game's data folder holds it (its materials are made with the bag).
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Broom.Repair", "Broomstick repair");
+            var data = Rows.Asset<ManagementData>("Broom", "<Key>k__BackingField", "Broom", "<ManagementTitle>k__BackingField", new UnityEngine.Localization.LocalizedString("UI", "Broom.Repair"),
+                "<TargetName>k__BackingField", new UnityEngine.Localization.LocalizedString("UI", "Broom.Repair"), "<OfferingList>k__BackingField", new ISlotItem[0]);
+            Resources.Unregister("ManagementData/Broom");
+            Resources.Register("ManagementData/Broom", data);
+            MapRepairJob.Setup();
+            Rows.Set(data, "<OfferingList>k__BackingField", new ISlotItem[] { new SlotItemWeight { ItemDefinition = MapRepairJob.Kit, Weight = 3 } });
+            var bag = InventoryUtility.PlayerInventory;
+            InventoryUtility.AddItem(bag, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.Factory.CreateItem(EquipJob.Broom,
+                new Opsive.UltimateInventorySystem.Core.AttributeSystem.AttributeBase[] { new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<float>("Durability", 10f) }), 1));
+            bag.AddItem(MapRepairJob.Kit, 2);
+            // The broomstick's sprite sheet (a blank placeholder), which the repair page shows.
+            EquipJob.Broom.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<Sprite>("SpriteSheet", Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero)));
+            MapRepairJob.Equipment.TryEquip(bag.MainItemCollection.GetAllItemStacks().First(st => st.Item != null && st.Item.ItemDefinition == EquipJob.Broom).ItemInfo);
+            InventoryUtility.GetBroomstickEquipmentInfo().Item.GetAttribute<Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<float>>("Durability").SetOverrideValue(5f);
+            // The default UI with the repair page.
+            Object.DestroyImmediate(GameObject.Find("DefaultUI"));
+            var page = TalviNex.Player.Setup.Prefab("UI/NewDelivery", go => RepairJob.BuildPage(go, UnityEngine.InputSystem.InputActionSetupExtensions.AddActionMap(GameInputManager.PlayerInput.actions, "UI.NewDelivery")));
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "NewDelivery", "Prefab", page) });
+            root.SetActive(true);
+            var manager = Manager();
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>();
+            string State() => $"page open {RepairJob.Page.IsOpened}, dialogue panel alpha {(panel.GetComponent<CanvasGroup>() ? panel.GetComponent<CanvasGroup>().alpha : 1)}, " +
+                $"input paused {PauseController.IsInputPaused}, conversation {(manager.isConversationActive ? "held" : "ended")}";
+            Begin("OpenManagementUI()");
+            RepairJob.Focus();
+            var lines = new List<string> { $"OpenManagementUI(): {State()}; rows {RepairJob.Offers()}" };
+            RepairJob.Press("escape");
+            PlayerLoopRunner.RunSeconds(1);
+            lines.Add($"closed: {Wait()}; {State()}");
+            return Done(lines);
+        }
+
+        public static int Management(string[] args, TextReader input, TextWriter output) => Print(Management(), output);
     }
 }

@@ -128,6 +128,7 @@ namespace TalviNex.Player
             ["sequencer-loadui"] = DialogueCommandsJob.LoadUI,
             ["sequencer-trading"] = DialogueCommandsJob.Trading,
             ["bubble"] = DialogueCommandsJob.Bubble,
+            ["sequencer-management"] = DialogueCommandsJob.Management,
             ["lua-time"] = DialogueCommandsJob.LuaTime,
             ["lua-player"] = DialogueCommandsJob.LuaPlayer,
             ["lua-world"] = DialogueCommandsJob.LuaWorld,
