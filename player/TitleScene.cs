@@ -273,7 +273,7 @@ namespace TalviNex.Player
             });
         }
 
-        static SaveFileLoadUIController SaveFileLoadUI(Transform canvas)
+        internal static SaveFileLoadUIController SaveFileLoadUI(Transform canvas)
         {
             GameObject Slot(string path) => Prefab(path, go =>
             {

@@ -29,7 +29,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void DeliveryCommandsHoldTheLineWhileThePageIsOpenReportTheResultAndTheStashLoadsBack()
+        public void DeliveryCommandsHoldTheLineWhileThePageIsOpenReportTheResultCompleteTheQuestAndTheStashLoadsBack()
         {
             const string closed = "page open False, conversation ended, dialogue panel alpha 1";
             Assert.Equal(new[]
@@ -40,7 +40,117 @@ namespace TalviNex.Tests
                 "loaded: stash twig 3, oil 0",
                 "opened again, filled: done; " + closed + "; stash twig 4, oil 2, bag twig 1, oil 0, money +0; DeliveryResult true",
                 "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1: done; " + closed + "; DeliveryResult false",
+                "OpenDeliveryUIWithQuest(Q_RosaFence, Rosa): rows Twig 4 (bag 4, stash 0/4), Lamp oil 2 (bag 2, stash 0/2); filled and handed in: done; " + closed +
+                    "; bag twig 0, oil 0; quest Successful, deliveries counted +1",
             }, DialogueCommandsJob.Delivery());
+        }
+
+        [Fact]
+        public void ShowKeywordListsTheSpeakersKeywordsAndAPickMovesTheTalkAndRecordsTheContact()
+        {
+            Assert.Equal(new[]
+            {
+                "GiveKeyword('Moonstone'); GiveKeyword('OldMap'); GiveKeyword('Festival'): acquired true, true",
+                "RemoveKeyword('Moonstone'): acquired false",
+                "Mira's ShowKeyword(): panel open True, category Keyword, cells [Moonstone (keyword), OldMap (keyword)], selected Moonstone (keyword)",
+                "cursor down: selected OldMap (keyword)",
+                "next category: panel open True, category Content, cells [Festival (keyword)], selected Festival (keyword)",
+                "picked OldMap (keyword): True; Mira talks about the old map, panel open False, OldMap contacts [5]",
+                "again, in the next category picked Festival (keyword): True; Mira talks her default talk",
+            }, DialogueCommandsJob.Keywords());
+        }
+
+        [Fact]
+        public void FriendshipActionsFromDialogueStopAtTodaysAllowanceUntilTheNightsReset()
+        {
+            Assert.Equal(new[]
+            {
+                "PerformFriendshipAction(Anna, Talk): done; [Anna Talk +4] Anna level 0, Talk left 1",
+                "PerformFriendshipAction(Anna, Talk): done; [Anna Talk +4] Anna level 0, Talk left 0",
+                "PerformFriendshipAction(Anna, Talk): done; [Anna Talk refused] Anna level 0, Talk left 0",
+                "SendMessage(ResetAllFriendshipActionPerformAllowances, , FriendshipReset): done; [] Anna level 0, Talk left 2",
+                "PerformFriendshipAction(Anna, Gift): done; [Anna Gift +10] Anna level 0, Talk left 2",
+            }, DialogueCommandsJob.Friendship());
+        }
+
+        [Fact]
+        public void ScreenCommandsShakeTheCameraCoverTheScreenNameTheZoneAndHoldOnAPopup()
+        {
+            Assert.Equal(new[]
+            {
+                "ShakeCamera(CloseUpCam, 2, 1.5): noise 2 after 0.5 s; done, noise 0",
+                "TransitionOut(Iris, 0.5): done; screen covered 1 after 0.6 s",
+                "TransitionIn(Iris): done; screen covered 0 after 0.6 s",
+                "ShowZoneEnterText(Forest): done; on screen 'Whispering Forest'",
+                "ShowStaticPopup(Popups/Notice): popup shown True; closed: done",
+            }, DialogueCommandsJob.Screen());
+        }
+
+        [Fact]
+        public void HoldAndReleaseLinesMakeEllieCarryACopyAndLetItGo()
+        {
+            Assert.Equal(new[]
+            {
+                "at first: carrying nothing, allow release True, lanterns 0",
+                "HoldObject(Ellie, Lantern): done; carrying Lantern(Clone), allow release False, lanterns 1",
+                "ReleaseObject(Ellie): done; carrying nothing, allow release True, lanterns 0",
+                "PrepareStore(): done; carrying nothing, allow release True, lanterns 0",
+            }, DialogueCommandsJob.Holding());
+        }
+
+        [Fact]
+        public void CraftingLuaReadsUnlocksAndRecipesAndTheCatalogueHoldsTheLineUntilLeft()
+        {
+            Assert.Equal(new[]
+            {
+                "at first: crafting open false, false, false; recipes 0, 0, 0",
+                "chair recipe registered, crafting opened: crafting open true, true, true; recipes 1, 0, 0",
+                "OpenCollectiblesCraftingUI(): open 'GridCatalogUI', Chair + 11 blank, dialogue panel alpha 0, conversation held True",
+                "left the catalogue: done; open '', dialogue panel alpha 1",
+                "ForceUIClose() with 'GridCatalogUI' open: done; open '', exits []",
+            }, DialogueCommandsJob.Crafting());
+        }
+
+        [Fact]
+        public void OpenLoadUIHoldsTheLineWithThePanelHiddenUntilTheListCloses()
+        {
+            Assert.Equal(new[]
+            {
+                "OpenLoadUI(): save list open True, dialogue panel alpha 0, conversation held",
+                "the player closes the list: done; save list open False, dialogue panel alpha 1, conversation ended",
+            }, DialogueCommandsJob.LoadUI());
+        }
+
+        [Fact]
+        public void OpenItemTradingCatalogPausesAndHoldsTheLineUntilCancelled()
+        {
+            Assert.Equal(new[]
+            {
+                "OpenItemTradingCatalog(Nell): open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation held",
+                "cancel: done; open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events []; conversation ended",
+            }, DialogueCommandsJob.Trading());
+        }
+
+        [Fact]
+        public void TheBubbleSizerPicksTheBubbleByLineCountOnceTheTypewriterHasShownTheLine()
+        {
+            var lines = DialogueCommandsJob.Bubble();
+            Assert.EndsWith("after the screen woke True", lines[0]);
+            Assert.Equal(new[]
+            {
+                "'Good morning!': bubble Small, text hidden that frame True, shown after True; frame offsets (2.00, 3.00) (-2.00, -3.00)",
+                "'The lantern went out. / The well is dark. / Could you bring oil?': bubble Medium, text hidden that frame True, shown after True; frame offsets (2.00, 3.00) (-2.00, -3.00)",
+            }, lines.GetRange(1, 2));
+        }
+
+        [Fact]
+        public void OpenManagementUIOpensTheEquippedBroomsticksRepairPageAndHoldsTheLineUntilClosed()
+        {
+            Assert.Equal(new[]
+            {
+                "OpenManagementUI(): page open True, dialogue panel alpha 0, input paused True, conversation held; rows RepairKit_Name 0/2",
+                "closed: done; page open False, dialogue panel alpha 1, input paused False, conversation ended",
+            }, DialogueCommandsJob.Management());
         }
     }
 
@@ -98,6 +208,7 @@ namespace TalviNex.Tests
                 "MarkAsReceivedPeoplePresentUnlockReward('Anna'): false, reward received true",
                 "NotifyNoteUIUnlockMessage('Anna'): " + note + "[Cake, Cake, Trout], unlocked [Cake, Trout], unread memos []",
                 "pot durability: 6/20 (0.30000001192092896); after that conversation: -1/-1 (-1)",
+                "NotifyQuestHeaderMessage('Q_Lantern'): header 'Find the lantern | Main quest'",
                 "herb quest posted: false; after the night's posts true",
             }, DialogueCommandsJob.LuaWorld());
         }

@@ -1,6 +1,6 @@
 // Jobs (040, 043): dialogue commands run as the game's dialogue runs them: each step is a line of a conversation started
 // on the dialogue manager (which holds the game's Lua functions), its sequence and Lua script played, and the job prints
-// what the commands left in the scene once the line ended.
+// what the commands left in the scene once the line ended (the bubble job shows the dialogue screen's own parts).
 // sequencer-moves: an NPC and the player moved into the forest scene onto markers (MoveScene, PlayerMoveScene,
 // TeleportNPCWithTag), the player teleported to a point and into the forest level by a code read from Lua ($ parameters),
 // the player's height set by number and by marker; an NPC that is not there is skipped.
@@ -12,7 +12,8 @@
 // writes analytics logs (a place expanded, a save with the money held).
 // lua-world: the dialogue's Lua over the world's data: a villager's presents revealed (once), all her shown presents
 // unlocked or not, her unlock reward marked, her note's notifications; the durability of the pot whose state machine
-// set up the repair context (none once the conversation ended); whether a quest is posted on the notice board after the night's new posts.
+// set up the repair context (none once the conversation ended); a quest's header shown (its title and category);
+// whether a quest is posted on the notice board after the night's new posts.
 // lua-potions: the dialogue's Lua over a giver's potion-delivery quests: generated for Diane, whether one more may be
 // accepted, an accepted one abandoned (logged), all of hers failed, their IDs listed and the failed ones removed
 // (logged), her offers removed; a quest whose delivery data is gone is dropped from her list when a save is loaded.
@@ -20,7 +21,33 @@
 // the dialogue panel hidden and holds the line; the player hands in part of it and leaves (Lua DeliveryResult false),
 // Rosa's stash is saved by her DeliverySaver and loaded back; opened again, the player fills the order (the page
 // closes, DeliveryResult true, the panel shown again; the page pays nothing itself); CloseDeliveryViewer() closes the
-// open page (DeliveryResult false).
+// open page (DeliveryResult false); OpenDeliveryUIWithQuest(quest, client) opens her order as the player's quest, to be
+// handed in at once, and completes the quest (counted in the delivery stat).
+// sequencer-keywords: the dialogue's Lua gives a keyword and takes one away; in Mira's conversation ShowKeyword() (the
+// line's speaker) opens the keyword panel with the keywords she knows about, listed by category; the player moves the
+// cursor, changes category and picks one: the talk goes on in her conversation about it and the contact is recorded;
+// a keyword she has no talk about leads to her default keyword talk.
+// sequencer-friendship: PerformFriendshipAction(character, action) lines add an action's points while today's allowance
+// lasts (then refused); the night's reset (the resetter the scene holds, sent a line's SendMessage) gives the allowance
+// back.
+// sequencer-screen: presentation lines: ShakeCamera(camera, force, seconds) shakes a virtual camera's noise and settles
+// it, TransitionOut/TransitionIn(name, seconds) cover and uncover the screen, ShowZoneEnterText(zone) puts the zone's
+// name up, ShowStaticPopup(address) holds the line until the player closes the popup.
+// sequencer-holding: HoldObject(grabber, resource) lines make Ellie carry a copy of the lantern, ReleaseObject(grabber)
+// lets it go (the copy destroyed); PrepareStore() (obsolete) only ends.
+// sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
+// share one switch here) and how many recipes of each kind are registered; OpenCollectiblesCraftingUI() opens the
+// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it; ForceUIClose()
+// shuts a page left open.
+// sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line
+// until the player closes the list, when the panel comes back.
+// sequencer-trading: OpenItemTradingCatalog(merchant) opens Nell's trading catalogue with the game paused and holds the
+// line; the player's cancel ends it and gives the pause back.
+// bubble (042): the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
+// a line, and once it is shown the bubble sizer picks the small bubble for up to two lines, the medium one for more,
+// hides the text for the rest of the frame and fits the frame to the bubble.
+// sequencer-management: with a worn broomstick equipped, OpenManagementUI() opens its repair page (the broomstick's
+// management data) with the dialogue panel hidden and input frozen, and holds the line until the player closes it.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -271,6 +298,20 @@ namespace TalviNex.Player
             lines.Add($"pot durability: {Lua("", Durability)}; after that conversation: {Lua("", Durability)}");
 
 
+            // The quest header on the hub: the quest's title and its group's category.
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.Main", "Main quest");
+            var lantern = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            lantern.id = new PixelCrushers.StringField("Q_Lantern");
+            lantern.title = new PixelCrushers.StringField("Find the lantern");
+            lantern.group = new PixelCrushers.StringField("Chapter1");
+            PixelCrushers.QuestMachine.QuestMachine.RegisterQuestAsset(lantern);
+            var header = TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_questHeaderNotificationPresenter");
+            Rows.Set(header, "_questGroupConverter", Rows.Asset<TalviNex.Quest.QuestGroupConverter>("QuestGroups", "_categories", new[] {
+                Rows.Make(Rows.Nested(typeof(TalviNex.Quest.QuestGroupConverter), "Category"), "FieldName", "Main", "Groups", new[] { "Chapter1" }, "Text", new UnityEngine.Localization.LocalizedString("UI", "Quest.Main")) }));
+            Lua("NotifyQuestHeaderMessage('Q_Lantern')");
+            PlayerLoopRunner.RunFrames(3);
+            lines.Add($"NotifyQuestHeaderMessage('Q_Lantern'): header '{string.Join(" | ", ((Component)TalviNex.Player.Setup.Get(header, "_viewer")).GetComponentsInChildren<TMPro.TMP_Text>(true).Select(t => t.text))}'");
+
             const string Posted = "tostring(CheckQuestIsPosted('Q_Herbs'))";
             var before = Lua("", Posted);
             DialogueLua.SetVariable("HerbQuestOpen", true);
@@ -395,9 +436,348 @@ namespace TalviNex.Player
             lines.Add($"opened again, filled: {Wait()}; {State()}; stash {Stash()}, bag {RepairJob.Bag()}, money +{InventoryUtility.GetMoney() - money}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
             const string closing = "OpenDeliveryUI(RosaFence, Rosa, false); CloseDeliveryViewer()@1";
             lines.Add($"{closing}: {Say(closing)}; {State()}; DeliveryResult {Lua("", "tostring(DeliveryResult())")}");
+            // Rosa's order as the player's quest: handed in at once and the quest completed.
+            var journal = new GameObject("Journal").AddComponent<PixelCrushers.QuestMachine.QuestJournal>();
+            journal.id = new PixelCrushers.StringField("Player");
+            var template = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            template.id = new PixelCrushers.StringField("Q_RosaFence");
+            template.isProcedurallyGenerated = true;
+            template.SetDeliveryData(order, "Daily");
+            journal.AddQuest(template).SetState(PixelCrushers.QuestMachine.QuestState.Active);
+            foreach (var (item, amount) in new[] { (RepairJob.Twig, 3), (RepairJob.Oil, 2) })
+                InventoryUtility.AddItem(InventoryUtility.PlayerInventory, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(item), amount));
+            var stats = GameplayIngredients.Manager.Get<TalviNex.StatsAndAchievement.StatsAndAchievementManager>();
+            var delivered = stats.GetIntStat("STAT_CANDY_DELIVERY_COUNT");
+            Begin("OpenDeliveryUIWithQuest(Q_RosaFence, Rosa)");
+            RepairJob.Focus();
+            var rows = DeliveryPageJob.RowsText();
+            RepairJob.Press("f");
+            RepairJob.Press("enter", 1.2f);
+            lines.Add($"OpenDeliveryUIWithQuest(Q_RosaFence, Rosa): rows {rows}; filled and handed in: {Wait()}; {State()}; bag {RepairJob.Bag()}; " +
+                $"quest {PixelCrushers.QuestMachine.QuestMachine.GetQuestInstance("Q_RosaFence").GetState()}, deliveries counted +{stats.GetIntStat("STAT_CANDY_DELIVERY_COUNT") - delivered}");
             return Done(lines);
         }
 
         public static int Delivery(string[] args, TextReader input, TextWriter output) => Print(Delivery(), output);
+
+        static Conversation Talk(int id, string title, string script, int target = -2, int keyword = -2)
+        {
+            var conversation = new Conversation(id, title, 1, 5);
+            if (target > -2) Field.SetValue(conversation.fields, "Target", target.ToString(), FieldType.Number);
+            if (keyword > -2) Field.SetValue(conversation.fields, "Keyword", keyword.ToString(), FieldType.Number);
+            conversation.dialogueEntries.Add(new DialogueEntry(id, 0, 5, 1, "", "None()") { isRoot = true, userScript = script });
+            return conversation;
+        }
+
+        public static List<string> Keywords()
+        {
+            KeywordJob.Data(1, "Moonstone", KeywordCategory.Keyword, 5);
+            KeywordJob.Data(2, "OldMap", KeywordCategory.Keyword, 5);
+            KeywordJob.Data(3, "Festival", KeywordCategory.Content);
+            Boot.Start(null, null);
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Keyword", "Nothing", "(nothing to ask)");
+            var database = ScriptableObject.CreateInstance<DialogueDatabase>();
+            database.actors.AddRange(new[] { new Actor(1, "Ellie", true), new Actor(5, "Mira") });
+            database.keywords.AddRange(new[] { new Keyword(1, "Moonstone"), new Keyword(2, "OldMap"), new Keyword(3, "Festival") });
+            // Mira's talk (its line runs the sequence), her talk about the old map, and her default keyword talk.
+            var talk = Talk(20, "Mira Talk", "");
+            talk.dialogueEntries[0].Sequence = "ShowKeyword()";
+            talk.dialogueEntries.Add(new DialogueEntry(20, 1, 5, 1, "", "None()") { Title = "End", userScript = "Variable['Heard'] = 'goodbye'" });
+            database.conversations.AddRange(new[] { talk, Talk(21, "Mira OldMap", "Variable['Heard'] = 'about the old map'", 5, 2),
+                Talk(22, "Mira Default", "Variable['Heard'] = 'her default talk'", 5, -1) });
+            DialogueManager.databaseManager.defaultDatabase = database;
+            DialogueManager.ResetDatabase();
+            var keywords = GameplayIngredients.Manager.Get<KeywordManager>();
+            keywords.InitializeKeywordMetadata();
+            var manager = Manager();
+
+            // The dialogue screen's keyword panel: a list per category (cells from the cell prefab) inside the viewport.
+            var cell = TalviNex.Player.Setup.Prefab("UI/KeywordCell", go => UIJobs.Add<KeywordCell>(go, "_name", UIJobs.Child(go, "Name").AddComponent<TMPro.TextMeshProUGUI>(),
+                "_description", UIJobs.Child(go, "Description").AddComponent<TMPro.TextMeshProUGUI>(), "_icon", UIJobs.Child(go, "Icon").AddComponent<UnityEngine.UI.Image>()));
+            var screen = new GameObject("DialogueScreen");
+            screen.SetActive(false);
+            GameObject Rect(GameObject parent, string name) { var go = new GameObject(name, typeof(RectTransform)); go.transform.SetParent(parent.transform, false); return go; }
+            var viewport = Rect(screen, "Viewport");
+            UIJobs.Add<ViewportBorder>(viewport, "_borderTransform", viewport.GetComponent<RectTransform>());
+            var panel = Rect(viewport, "KeywordPanel");
+            KeywordScrollView List(KeywordCategory category)
+            {
+                var go = Rect(panel, category + "List");
+                go.AddComponent<CanvasGroup>();
+                go.SetActive(false);
+                return UIJobs.Add<KeywordScrollView>(go, "scroller", go.AddComponent<FancyScrollView.Scroller>(), "cellPrefab", cell, "cellContainer", go.transform,
+                    "_keywordCategory", category, "_categoryName", new UnityEngine.Localization.LocalizedString("Keyword", category.ToString()),
+                    "_nothingKeywordName", new UnityEngine.Localization.LocalizedString("Keyword", "Nothing"));
+            }
+            var lists = new[] { List(KeywordCategory.Keyword), List(KeywordCategory.Content) };
+            var controller = UIJobs.Add<KeywordController>(panel, "_keywordCircularLists", lists, "_keywordPanel", panel,
+                "_categoryName", UIJobs.Child(panel, "Category").AddComponent<UnityEngine.Localization.Components.LocalizeStringEvent>(),
+                "_dotIndicators", new[] { UIJobs.Child(panel, "Dot0").AddComponent<UnityEngine.UI.Image>(), UIJobs.Child(panel, "Dot1").AddComponent<UnityEngine.UI.Image>() },
+                "_leftArrowObject", UIJobs.Child(panel, "Left"), "_rightArrowObject", UIJobs.Child(panel, "Right"),
+                "_focusAnimators", new AnimatorTriggerSetter[0], "_unfocusAnimators", new AnimatorTriggerSetter[0]);
+            UIJobs.Add<DialogueController>(screen, "_keywordController", controller);
+            screen.SetActive(true);
+            PlayerLoopRunner.RunFrames(2);
+
+            var lines = new List<string>();
+            string Shown() => $"panel open {controller.IsOpened}, category {controller.CurrentKeywordList.CategoryName.TableEntryReference}, " +
+                $"cells [{string.Join(", ", controller.CurrentKeywordList.GetComponentsInChildren<KeywordCell>().Select(c => ((TMPro.TMP_Text)TalviNex.Player.Setup.Get(c, "_name")).text))}], " +
+                $"selected {controller.CurrentKeywordList.Selected.Name}";
+            lines.Add($"GiveKeyword('Moonstone'); GiveKeyword('OldMap'); GiveKeyword('Festival'): acquired " +
+                Lua("GiveKeyword('Moonstone'); GiveKeyword('OldMap'); GiveKeyword('Festival')", "tostring(Keyword['Moonstone'].Acquired) .. ', ' .. tostring(Keyword['OldMap'].Acquired)"));
+            lines.Add($"RemoveKeyword('Moonstone'): acquired {Lua("RemoveKeyword('Moonstone')", "tostring(Keyword['Moonstone'].Acquired)")}");
+            Lua("GiveKeyword('Moonstone')");
+            manager.StartConversation("Mira Talk");
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"Mira's ShowKeyword(): {Shown()}");
+            controller.MoveOneUnit(1);
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"cursor down: selected {controller.CurrentKeywordList.Selected.Name}");
+            controller.MoveCategory(1);
+            lines.Add($"next category: {Shown()}");
+            controller.MoveCategory(-1);
+            DialogueLua.SetVariable("Heard", "-");
+            lines.Add($"picked {controller.CurrentKeywordList.Selected.Name}: {controller.Select()}; Mira talks {DialogueLua.GetVariable("Heard").AsString}, panel open {controller.IsOpened}, " +
+                $"OldMap contacts [{string.Join(", ", keywords.GetKeywordMetadata(2).ContactActors)}]");
+            Wait();
+            manager.StartConversation("Mira Talk");
+            PlayerLoopRunner.RunFrames(2);
+            controller.MoveCategory(1);
+            lines.Add($"again, in the next category picked {controller.CurrentKeywordList.Selected.Name}: {controller.Select()}; Mira talks {DialogueLua.GetVariable("Heard").AsString}");
+            return Done(lines);
+        }
+
+        public static int Keywords(string[] args, TextReader input, TextWriter output) => Print(Keywords(), output);
+
+        public static List<string> Friendship()
+        {
+            FriendshipJob.Setup();
+            new GameObject("FriendshipReset").AddComponent(Boot.Game.GetType("TalviNex.Friendship.FriendshipActionPerformAllowanceResetter"));
+            var lines = new List<string>();
+            var heard = new List<string>();
+            TalviNex.Friendship.FriendshipHandler.FriendshipActionPerformedDelegate performed = (id, action, delta) => heard.Add($"{id} {action} {delta:+0;-0;0}");
+            TalviNex.Friendship.FriendshipHandler.FriendshipActionPerformFailedDelegate refused = (id, action) => heard.Add($"{id} {action} refused");
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformed += performed;
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformFailed += refused;
+            string Anna() => $"Anna level {TalviNex.Friendship.FriendshipHandler.GetFriendshipLevel("Anna")}, Talk left {TalviNex.Friendship.FriendshipHandler.GetFriendshipActionAllowance("Anna", "Talk")}";
+            foreach (var sequence in new[] { "PerformFriendshipAction(Anna, Talk)", "PerformFriendshipAction(Anna, Talk)", "PerformFriendshipAction(Anna, Talk)",
+                "SendMessage(ResetAllFriendshipActionPerformAllowances, , FriendshipReset)", "PerformFriendshipAction(Anna, Gift)" })
+            {
+                heard.Clear();
+                lines.Add($"{sequence}: {Say(sequence)}; [{string.Join(", ", heard)}] {Anna()}");
+            }
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformed -= performed;
+            TalviNex.Friendship.FriendshipHandler.OnFriendshipActionPerformFailed -= refused;
+            return Done(lines);
+        }
+
+        public static int Friendship(string[] args, TextReader input, TextWriter output) => Print(Friendship(), output);
+
+        public static List<string> Screen()
+        {
+            ZoneTitleJob.Register();
+            SequencerJobs.PopupPrefab<StaticPopup>(null);
+            UnityEngine.AddressableAssets.Addressables.Register("Popups/Notice", Resources.Load<GameObject>("DefaultPopupPrefabs/StaticPopup"));
+            Boot.Start("Forest", _ => { });
+            UIJobs.InputMaps("Gameplay", "UI");
+            TalviNex.Player.Setup.Notifications();
+            // The zone name's viewer (its text, its "Enter" clip) on the hub's large centre presenter.
+            var viewer = TalviNex.Player.Setup.Prefab("UI/ZoneEnterViewer", go =>
+            {
+                go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { new AnimationClip { name = "Enter", length = 3f } } };
+                var text = UIJobs.Child(go, "Text").AddComponent<UnityEngine.Localization.Components.LocalizeStringEvent>();
+                text.OnUpdateString.AddPersistentListener(text.gameObject.AddComponent<TMPro.TextMeshProUGUI>(), "text");
+                UIJobs.Add<ZoneEnterNotificationViewer>(go, "_zoneEnterText", text);
+            });
+            Rows.Set(TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_largeCenterNotificationPresenter"), "_zoneEnterNotificationViewerPrefab",
+                viewer.GetComponent<ZoneEnterNotificationViewer>());
+            var camera = new GameObject("CloseUpCam").AddComponent<global::Cinemachine.CinemachineVirtualCamera>();
+            var noise = camera.AddCinemachineComponent<global::Cinemachine.CinemachineBasicMultiChannelPerlin>();
+            var lines = new List<string>();
+            Begin("ShakeCamera(CloseUpCam, 2, 1.5)");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            var shaking = noise.m_AmplitudeGain;
+            lines.Add($"ShakeCamera(CloseUpCam, 2, 1.5): noise {shaking} after 0.5 s; {Wait()}, noise {noise.m_AmplitudeGain}");
+            foreach (var sequence in new[] { "TransitionOut(Iris, 0.5)", "TransitionIn(Iris)" })
+            {
+                var state = Say(sequence);
+                PlayerLoopRunner.RunSeconds(0.6f);
+                lines.Add($"{sequence}: {state}; screen covered {ScreenTransition.Coverage} after 0.6 s");
+            }
+            var zone = Say("ShowZoneEnterText(Forest)");
+            PlayerLoopRunner.RunSeconds(1);
+            lines.Add($"ShowZoneEnterText(Forest): {zone}; on screen '{string.Join(" | ", Program.ScreenTexts())}'");
+            Begin("ShowStaticPopup(Popups/Notice)");
+            PlayerLoopRunner.RunSeconds(1.5f);
+            var popup = Object.FindObjectOfType<StaticPopup>() != null;
+            SequencerJobs.Submit();
+            lines.Add($"ShowStaticPopup(Popups/Notice): popup shown {popup}; closed: {Wait()}");
+            return Done(lines);
+        }
+
+        public static int Screen(string[] args, TextReader input, TextWriter output) => Print(Screen(), output);
+
+        public static List<string> Holding()
+        {
+            GrabLuaJob.Setup();
+            var lines = new List<string> { "at first: " + GrabLuaJob.State() };
+            foreach (var sequence in new[] { "HoldObject(Ellie, Lantern)", "ReleaseObject(Ellie)", "PrepareStore()" })
+            {
+                var state = Say(sequence);
+                PlayerLoopRunner.RunFrames(1);
+                lines.Add($"{sequence}: {state}; {GrabLuaJob.State()}");
+            }
+            return Done(lines);
+        }
+
+        public static int Holding(string[] args, TextReader input, TextWriter output) => Print(Holding(), output);
+
+        public static List<string> Crafting()
+        {
+            CraftingCatalogJob.Setup();
+            var common = TalviNex.Core.ContentDatabase.ContentDatabaseHandler.GetTable<TalviNex.Core.ContentDatabase.CollectiblesCraftingCommonDataTableAsset>();
+            Rows.Set(common, "BroomstickCraftUnlockGlobalVariableID", 1);
+            Rows.Set(common, "EllieSkinCraftUnlockGlobalVariableID", 1);
+            // The player carries her furniture inventory.
+            var player = InventoryUtility.PlayerInventory.gameObject;
+            player.tag = "Player";
+            Object.FindObjectOfType<TalviNex.GridBuildingSystem.PropDataInventoryOwner>().transform.SetParent(player.transform);
+            var manager = Manager();
+            var lines = new List<string>();
+            const string Read = "tostring(IsGridBuildingPropCraftUnlocked()) .. ', ' .. tostring(IsBroomstickCraftUnlocked()) .. ', ' .. tostring(IsEllieSkinCraftUnlocked()) .. '; recipes ' .. " +
+                "GetRegisteredGridBuildingPropCraftingRecipeCount() .. ', ' .. GetRegisteredBroomstickCraftingRecipeCount() .. ', ' .. GetRegisteredEllieSkinCraftingRecipeCount()";
+            lines.Add($"at first: crafting open {Lua("", Read)}");
+            TalviNex.Core.CollectiblesCraftingSystem.CollectiblesCraftingSystemManager.TryRegisterRecipe(new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(
+                Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(CollectiblesJob.ChairRecipe), 1));
+            GlobalVariable.Set(1, true);
+            lines.Add($"chair recipe registered, crafting opened: crafting open {Lua("", Read)}");
+            Begin("OpenCollectiblesCraftingUI()");
+            PlayerLoopRunner.RunFrames(10);
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>().GetComponent<CanvasGroup>();
+            lines.Add($"OpenCollectiblesCraftingUI(): open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', {CraftingCatalogJob.Shown()}, dialogue panel alpha {panel.alpha}, conversation held {manager.isConversationActive}");
+            UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
+            lines.Add($"left the catalogue: {Wait()}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
+            // A page left open when a story line forces every page shut (and any broomstick ride ended).
+            player.AddComponent<VehicleDriver>();
+            CraftingCatalogJob.Open();
+            PlayerLoopRunner.RunFrames(5);
+            var open = UIManager.GetRootUI("DefaultUI").GetOpenedUI();
+            lines.Add($"ForceUIClose() with '{open}' open: {Say("ForceUIClose()")}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', exits [{string.Join(", ", CraftingCatalogJob.Events)}]");
+            return Done(lines);
+        }
+
+        public static int Crafting(string[] args, TextReader input, TextWriter output) => Print(Crafting(), output);
+
+        public static List<string> LoadUI()
+        {
+            TitleScene.Assets();
+            GlobalVariablesJob.Setup();
+            UIJobs.InputMaps("Gameplay", "UI");
+            SaveJob.SaveSession();
+            var list = TitleScene.SaveFileLoadUI(new GameObject("Canvas", typeof(RectTransform)).transform);
+            var manager = Manager();
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>();
+            string State() => $"save list open {list.IsOpened}, dialogue panel alpha {(panel.GetComponent<CanvasGroup>() ? panel.GetComponent<CanvasGroup>().alpha : 1)}, conversation {(manager.isConversationActive ? "held" : "ended")}";
+            Begin("OpenLoadUI()");
+            PlayerLoopRunner.RunFrames(10);
+            var lines = new List<string> { $"OpenLoadUI(): {State()}" };
+            list.Close();
+            lines.Add($"the player closes the list: {Wait()}; {State()}");
+            return Done(lines);
+        }
+
+        public static int LoadUI(string[] args, TextReader input, TextWriter output) => Print(LoadUI(), output);
+
+        public static List<string> Trading()
+        {
+            TradingCatalogJob.Setup();
+            var manager = Manager();
+            string State() => $"{TradingCatalogJob.State()}; conversation {(manager.isConversationActive ? "held" : "ended")}";
+            Begin("OpenItemTradingCatalog(Nell)");
+            PlayerLoopRunner.RunSeconds(1);
+            InventoryPageJob.Open(null, false);
+            var lines = new List<string> { "OpenItemTradingCatalog(Nell): " + State() };
+            InventoryPageJob.Press("escape");
+            lines.Add($"cancel: {Wait()}; {State()}");
+            return Done(lines);
+        }
+
+        public static int Trading(string[] args, TextReader input, TextWriter output) => Print(Trading(), output);
+
+        public static List<string> Bubble()
+        {
+            Boot.Start("Village", _ => { });
+            var before = Febucci.UI.Core.TAnimBuilder.IsGlobalDatabaseInitialized;
+            new GameObject("DialogueScreen").AddComponent<TextAnimatorDatabaseInitializer>();
+            var lines = new List<string> { $"text animator database initialized: before {before}, after the screen woke {Febucci.UI.Core.TAnimBuilder.IsGlobalDatabaseInitialized}" };
+            // The bubble as its prefab holds it: the animator with its sizes, the text with its typewriter, the frame.
+            var bubble = new GameObject("Bubble", typeof(RectTransform));
+            bubble.SetActive(false);
+            var animator = bubble.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { new AnimationClip { name = "Small", length = 0.2f }, new AnimationClip { name = "Medium", length = 0.2f } } };
+            var textObject = new GameObject("Text", typeof(RectTransform));
+            textObject.transform.SetParent(bubble.transform, false);
+            var text = textObject.AddComponent<TMPro.TextMeshProUGUI>();
+            var typewriter = textObject.AddComponent<CustomTextAnimatorPlayer>();
+            var frame = new GameObject("Frame", typeof(RectTransform));
+            frame.transform.SetParent(bubble.transform, false);
+            var fitter = UIJobs.Add<ContentSizeFitterFromParentBorder>(frame, "_border", new RectOffset(2, 2, 3, 3));
+            var sizer = UIJobs.Add<TextBubbleSizeSetter>(bubble, "_text", text, "_animator", animator, "_sizeFitter", fitter);
+            typewriter.onTextShowed.AddListener(sizer.SetBubbleSize);
+            bubble.SetActive(true);
+            foreach (var line in new[] { "Good morning!", "The lantern went out.\nThe well is dark.\nCould you bring oil?" })
+            {
+                typewriter.ShowText(line);
+                var hidden = !textObject.activeSelf;
+                PlayerLoopRunner.RunFrames(2);
+                var rect = (RectTransform)frame.transform;
+                lines.Add($"'{line.Replace("\n", " / ")}': bubble {(animator.GetCurrentAnimatorStateInfo(0).IsName("Small") ? "Small" : animator.GetCurrentAnimatorStateInfo(0).IsName("Medium") ? "Medium" : "?")}, " +
+                    $"text hidden that frame {hidden}, shown after {textObject.activeSelf}; frame offsets {rect.offsetMin} {rect.offsetMax}");
+            }
+            return lines;
+        }
+
+        public static int Bubble(string[] args, TextReader input, TextWriter output) => Print(Bubble(), output);
+
+        public static List<string> Management()
+        {
+            // The broomstick's management data, as the game's data folder holds it (its materials are made with the bag).
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Broom.Repair", "Broomstick repair");
+            var data = Rows.Asset<ManagementData>("Broom", "<Key>k__BackingField", "Broom", "<ManagementTitle>k__BackingField", new UnityEngine.Localization.LocalizedString("UI", "Broom.Repair"),
+                "<TargetName>k__BackingField", new UnityEngine.Localization.LocalizedString("UI", "Broom.Repair"), "<OfferingList>k__BackingField", new ISlotItem[0]);
+            Resources.Unregister("ManagementData/Broom");
+            Resources.Register("ManagementData/Broom", data);
+            MapRepairJob.Setup();
+            Rows.Set(data, "<OfferingList>k__BackingField", new ISlotItem[] { new SlotItemWeight { ItemDefinition = MapRepairJob.Kit, Weight = 3 } });
+            var bag = InventoryUtility.PlayerInventory;
+            InventoryUtility.AddItem(bag, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.Factory.CreateItem(EquipJob.Broom,
+                new Opsive.UltimateInventorySystem.Core.AttributeSystem.AttributeBase[] { new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<float>("Durability", 10f) }), 1));
+            bag.AddItem(MapRepairJob.Kit, 2);
+            // The broomstick's sprite sheet (a blank placeholder), which the repair page shows.
+            EquipJob.Broom.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<Sprite>("SpriteSheet", Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero)));
+            MapRepairJob.Equipment.TryEquip(bag.MainItemCollection.GetAllItemStacks().First(st => st.Item != null && st.Item.ItemDefinition == EquipJob.Broom).ItemInfo);
+            InventoryUtility.GetBroomstickEquipmentInfo().Item.GetAttribute<Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<float>>("Durability").SetOverrideValue(5f);
+            // The default UI with the repair page.
+            Object.DestroyImmediate(GameObject.Find("DefaultUI"));
+            var page = TalviNex.Player.Setup.Prefab("UI/NewDelivery", go => RepairJob.BuildPage(go, UnityEngine.InputSystem.InputActionSetupExtensions.AddActionMap(GameInputManager.PlayerInput.actions, "UI.NewDelivery")));
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "NewDelivery", "Prefab", page) });
+            root.SetActive(true);
+            var manager = Manager();
+            var panel = manager.GetComponentInChildren<StandardDialogueUI>();
+            string State() => $"page open {RepairJob.Page.IsOpened}, dialogue panel alpha {(panel.GetComponent<CanvasGroup>() ? panel.GetComponent<CanvasGroup>().alpha : 1)}, " +
+                $"input paused {PauseController.IsInputPaused}, conversation {(manager.isConversationActive ? "held" : "ended")}";
+            Begin("OpenManagementUI()");
+            RepairJob.Focus();
+            var lines = new List<string> { $"OpenManagementUI(): {State()}; rows {RepairJob.Offers()}" };
+            RepairJob.Press("escape");
+            PlayerLoopRunner.RunSeconds(1);
+            lines.Add($"closed: {Wait()}; {State()}");
+            return Done(lines);
+        }
+
+        public static int Management(string[] args, TextReader input, TextWriter output) => Print(Management(), output);
     }
 }
