@@ -23,5 +23,18 @@ namespace TalviNex.Tests
             Assert.Contains("off the ice: Ellie stops; Ellie at 9.1,-5.0, ball at 0.0,-1.0; paused False, release allowed True, input on True", text);
             Assert.Contains("Ellie throws it right, 4 s: ball slips, ball stops; Ellie at 0.0,0.0, ball at 9.3,0.0;", text);
         }
+    
+
+        [Fact]
+        public void ABubbleFromALitCircleCarriesThePlayerToTheOtherOrThroughTheSpecialCirclesGate()
+        {
+            var text = Run("bubbleride");
+            Assert.Contains("flames in both circles, Ellie on the west one: ; Ellie at 0.0,0.0, bubbles 0.0,0.0, paused False", text);
+            Assert.Contains("she steps into the bubble, 1 s: ; Ellie at 4.3,2.6, bubbles 4.4,2.6, paused True", text);
+            Assert.Contains("6 s: ; Ellie at 10.0,0.0, bubbles none, paused False", text);
+            Assert.Contains("she steps off, 5 s: ; Ellie at 0.0,0.0, bubbles none, paused False", text);
+            Assert.Contains("on the shrine's special circle, into its bubble, 8 s: ; Ellie at 3.0,3.0, bubbles none, paused True, scene StarSeaCaveShrineTop", text);
+            PauseController.Reset();
+        }
     }
 }

@@ -158,6 +158,7 @@ namespace TalviNex.Player
             ["hanging"] = HangingJob.Run,
             ["floatingstones"] = FloatingStonesJob.Run,
             ["icyroad"] = IcyRoadJob.Run,
+            ["bubbleride"] = BubbleRideJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["effectstats"] = EffectStatTasksJob.Run,
             ["foodeffects"] = FoodEffectsJob.Run,

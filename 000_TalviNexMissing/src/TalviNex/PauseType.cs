@@ -47,17 +47,19 @@ namespace TalviNex
         LevelCoroutineEvent = UI,
         StarSeaCavePuzzle = UI,
 
-        Pause = All | UnityTime,
-        PauseMenu = Pause,
-        Full = Pause,
-        FullScreen = Pause,
-        Freeze = Pause,
+        // The bubble ride pauses under Pause while its carrier moves on fixed steps, so Pause leaves Unity time
+        // running; the freezes stop it.
+        Pause = All,
+        Freeze = All | UnityTime,
+        PauseMenu = Freeze,
+        Full = Freeze,
+        FullScreen = Freeze,
         // The trading catalogue blocks under it while its merchant's phrase types out on WaitForSeconds.
         BLOCKING = UI,
-        SaveProgress = Pause,
-        DebugConsole = Pause,
-        Loading = Pause,
-        LoadingGameplay = Pause,
-        System = Pause,
+        SaveProgress = Freeze,
+        DebugConsole = Freeze,
+        Loading = Freeze,
+        LoadingGameplay = Freeze,
+        System = Freeze,
     }
 }
