@@ -36,5 +36,19 @@ namespace TalviNex.Tests
             Assert.Contains("on the shrine's special circle, into its bubble, 8 s: ; Ellie at 3.0,3.0, bubbles none, paused True, scene StarSeaCaveShrineTop", text);
             PauseController.Reset();
         }
+    
+
+        [Fact]
+        public void ASpawnedManaFlameFadesInIsTakenDimsInDarknessSilencesAWitchSignAndIsReplacedWhenUsed()
+        {
+            var text = Run("flameprops").Replace("\r", "");
+            Assert.Contains("at start: spawner prop True, no flame\nthe spawn clip's event, 0.25 s: spawner prop True, flame under FlameSpawner, light 0.8 r 4/1, takeable False\n" +
+                "0.75 s: spawner prop True, flame under FlameSpawner, light 1.0 r 4/1, takeable True\n", text);
+            Assert.Contains("Ellie takes it: spawner prop False,", text);
+            Assert.Contains("its light reaches the witch sign: sign interaction False\nand leaves it: sign interaction True", text);
+            Assert.Contains("darkness on the flame: spawner prop False, flame under ManaFlame(Clone) (Grabbed), light 1.0 r 1.5/0.5, takeable False", text);
+            Assert.Contains("darkness gone: spawner prop False, flame under ManaFlame(Clone) (Grabbed), light 1.0 r 4/1, takeable True", text);
+            Assert.Contains("a bottle dropped in the lake: floating True\nthe flame used up: spawner prop True, no flame", text);
+        }
     }
 }

@@ -159,6 +159,7 @@ namespace TalviNex.Player
             ["floatingstones"] = FloatingStonesJob.Run,
             ["icyroad"] = IcyRoadJob.Run,
             ["bubbleride"] = BubbleRideJob.Run,
+            ["flameprops"] = FlamePropsJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["effectstats"] = EffectStatTasksJob.Run,
             ["foodeffects"] = FoodEffectsJob.Run,
