@@ -50,5 +50,17 @@ namespace TalviNex.Tests
             Assert.Contains("darkness gone: spawner prop False, flame under ManaFlame(Clone) (Grabbed), light 1.0 r 4/1, takeable True", text);
             Assert.Contains("a bottle dropped in the lake: floating True\nthe flame used up: spawner prop True, no flame", text);
         }
+    
+
+        [Fact]
+        public void AHookedLanternAndACarriedCrateAreRestoredOnReentryAndTheBoxHandsOnItsItems()
+        {
+            var text = Run("hangobjects");
+            Assert.Contains("the lantern dropped on the hook, Ellie takes the crate: hook taken; lantern hung; carrying Crate, lantern under HookEnd, hung True", text);
+            Assert.Contains("re-entered: box sends ; hook taken; lantern hung; carrying Crate, lantern under HookEnd, hung True", text);
+            Assert.Contains("she lifts the lantern off: hook free; carrying Lantern, lantern under Lantern (Grabbed), hung False, its holder free of the hook", text);
+            Assert.Contains("3 acorns sent to the box, the box closes: box sends 3 Acorn", text);
+            Assert.Contains("the prop's graph toggles its hang point: shown False, was True", text);
+        }
     }
 }

@@ -160,6 +160,7 @@ namespace TalviNex.Player
             ["icyroad"] = IcyRoadJob.Run,
             ["bubbleride"] = BubbleRideJob.Run,
             ["flameprops"] = FlamePropsJob.Run,
+            ["hangobjects"] = HangObjectsJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["effectstats"] = EffectStatTasksJob.Run,
             ["foodeffects"] = FoodEffectsJob.Run,
