@@ -112,7 +112,7 @@ namespace TalviNex.Player
             Grabber.Interactor_OnInteract(GameObject.Find("Lantern").GetComponentInChildren<GrabbableObjectInteractable>());
             handler.UnityEvent_OnRise(Grabber, GameObject.Find("Lantern").GetComponent<GrabbableObject>());
             PlayerLoopRunner.RunFrames(2);
-            output.WriteLine($"she lifts the lantern off: {State()} , its holder {(GameObject.Find("Lantern").transform.parent.parent ? "on the hook" : "free of the hook")}");
+            output.WriteLine($"she lifts the lantern off: {State()}, its holder {(GameObject.Find("Lantern").transform.parent.parent ? "on the hook" : "free of the hook")}");
 
             var sender = GameObject.Find("PuzzleBox").GetComponent<ItemStorageBoxItemSender>();
             sender.SendItemInfoToItemStorage(new ItemInfo(InventorySystemManager.CreateItem(Acorn), 3));
