@@ -16,6 +16,7 @@ namespace TalviNex.Tests
             Assert.Equal(0, Jobs.Run("collectibles", new string[0], new StringReader(""), output));
             var text = output.ToString();
             Assert.Contains("can craft before registering: False", text);
+            Assert.Contains("recipe items of craftable outputs (pool rule): ChairRecipe", text);
             Assert.Contains("register: True, again: False; recipe items 1, wood 5, chairs 0, money 80", text);
             Assert.Contains("Lua GetRegisteredGridBuildingPropCraftingRecipeCount() = 1", text);
             Assert.Contains("craft: True (Chair); recipe items 1, wood 2, chairs 1, money 30", text);

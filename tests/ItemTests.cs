@@ -121,6 +121,7 @@ namespace TalviNex.Tests
             Assert.Contains("rarity Uncommon: Chair01Item, Table01Item\n", text);
             Assert.Contains("main category furniture: Chair01Item, Shell01Item\n", text);
             Assert.Contains("sub category tables: Table01Item\n", text);
+            Assert.Contains("colour variants left out: Chair01Item, LostItem, Table01Item\n", text);
         }
 
         [Fact]

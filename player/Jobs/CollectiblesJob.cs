@@ -77,6 +77,7 @@ namespace TalviNex.Player
             InventoryUtility.AddItem(inventory, Info(Wood, 5));
             InventoryUtility.PlayerCurrencyOwner.AddCurrency(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), 80);
             output.WriteLine($"can craft before registering: {CollectiblesCraftingSystemManager.CanCraft(Chair)}");
+            output.WriteLine($"recipe items of craftable outputs (pool rule): {string.Join(", ", PoolingJob.Module(new TalviNex.ItemPoolingRule.FindCollectiblesCraftingRecipeByOutputItemRule()).RequestPooledResult().Select(d => d.name))}");
             // The recipe item used from the bag (its item action registers the recipe it carries).
             new RegisterCollectiblesCraftingRecipeAction().InvokeAction(Info(ChairRecipe, 1), null);
             output.WriteLine($"register: {CollectiblesCraftingSystemManager.IsRegistered(Chair)}, again: {CollectiblesCraftingSystemManager.TryRegisterRecipe(Info(ChairRecipe, 1))}; {Held()}");

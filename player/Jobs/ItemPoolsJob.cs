@@ -1,5 +1,6 @@
 // Job J3 (001 part): the item pooling rules on furniture items: each keeps the items whose prop (found by the item's
 // PropID) has the theme, theme rarity, main category or sub category it names; an item with no known prop is dropped.
+// The colour-reform rule keeps furniture that is no colour variant of another (the shell is the chair's red variant).
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -20,7 +21,7 @@ namespace TalviNex.Player
             foreach (var (id, sub, theme) in new[] { ("Chair01", "chairs", "forest"), ("Table01", "tables", "forest"), ("Shell01", "chairs", "sea") })
             {
                 Addressables.Register(id, Rows.Asset<PropData>(id, "ID", id, "SubCategoryGUID", sub, "ThemeGuid", theme), PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
-                Item(id + "Item", id);
+                Rows.Set(Item(id + "Item", id), "m_ID", (uint)(id == "Chair01" ? 101 : id == "Shell01" ? 102 : 103));
             }
             Item("LostItem", "Missing01");
             Item("Apple", null);
@@ -31,14 +32,18 @@ namespace TalviNex.Player
                 "_subCategoryFields", new[] { Sub("chairs", "furniture"), Sub("tables", "decor") },
                 "_themeRarityFields", new object[0],
                 "_themeFields", new SerializableDictionary<string, GridBuildingThemeInfo>(),
-                "_newThemeFields", new[] { Theme("forest", GridBuildingThemeRarity.Uncommon), Theme("sea", GridBuildingThemeRarity.Common) }));
+                "_newThemeFields", new[] { Theme("forest", GridBuildingThemeRarity.Uncommon), Theme("sea", GridBuildingThemeRarity.Common) }),
+                Rows.Asset<GridBuildingColorReformTableAsset>("GridBuildingColorReformTableAsset", "_values", new object[] {
+                    Rows.Make<ColorReformDataColumns>("_key", 101u, "Name", "Chair", "ColorVariationInfos", new object[] { Rows.Make<ColorVariationInfo>("VariationID", 102u, "ColorVariationKey", "Red") }),
+                    Rows.Make<ColorReformDataColumns>("_key", 102u, "Name", "Red Chair", "_sourceItemKey", 101u) }));
         }
 
-        static void Item(string name, string propID)
+        static ItemDefinition Item(string name, string propID)
         {
             var definition = ItemDefinition.Create(name, null);
             if (propID != null) definition.Attributes.SetAttribute(new Attribute<string>("PropID", propID));
             InventorySystemManager.RegisterItemDefinition(definition);
+            return definition;
         }
 
         public static int Run(string[] args, TextReader input, TextWriter output)
@@ -50,6 +55,7 @@ namespace TalviNex.Player
             Pool("rarity Uncommon", Rows.Make<RestrictGridBuildingRarityRule>("_targetRarity", GridBuildingThemeRarity.Uncommon));
             Pool("main category furniture", Rows.Make<RestrictGridBuildingMainCategoryRule>("_mainCategoryGUID", "furniture"));
             Pool("sub category tables", Rows.Make<RestrictGridBuildingSubCategoryRule>("_subCategoryGUID", "tables"));
+            Pool("colour variants left out", new ExcludeGridBuildingColorReformPropRule());
             return 0;
         }
     }
