@@ -62,5 +62,16 @@ namespace TalviNex.Tests
             Assert.Contains("3 acorns sent to the box, the box closes: box sends 3 Acorn", text);
             Assert.Contains("the prop's graph toggles its hang point: shown False, was True", text);
         }
+    
+
+        [Fact]
+        public void BoardingARaftSetsThePlayerOnItsLandingPointAndItsGraphSeesHerThereUntilTheExitTask()
+        {
+            var text = Run("platformarea");
+            Assert.Contains("swimming by, the raft's graph asks: Idle; Ellie at 0.0,0.0 facing (0, 0), swimming True, raft passable False", text);
+            Assert.Contains("Ellie boards the raft: EnterArea; Ellie at 5.0,1.0 facing (0, 1), swimming False, raft passable True", text);
+            Assert.Contains("the graph asks: Area; Ellie at 5.0,1.0", text);
+            Assert.Contains("its ExitPlatformArea task: ExitArea; Ellie at 5.0,1.0 facing (0, 1), swimming True, raft passable False", text);
+        }
     }
 }

@@ -85,6 +85,7 @@ namespace TalviNex
                 _playerAnimator = interactorTransform.GetComponentInChildren<Animator>();
                 SetLookDirection();
                 interactorTransform.position = _targetPoint.position;
+                _interactorOnPlatformArea = true;
                 _onEnterAreaEvent.Invoke();
             }
             else

@@ -161,6 +161,7 @@ namespace TalviNex.Player
             ["bubbleride"] = BubbleRideJob.Run,
             ["flameprops"] = FlamePropsJob.Run,
             ["hangobjects"] = HangObjectsJob.Run,
+            ["platformarea"] = PlatformAreaJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["effectstats"] = EffectStatTasksJob.Run,
             ["foodeffects"] = FoodEffectsJob.Run,
