@@ -19,7 +19,7 @@ namespace TalviNex.Tests
             var text = Run("swim");
             Assert.Contains("on land: swimming False\nin water: swimming True\non shallow ground: swimming False\noff the ground: swimming True, dive guide False", text);
             Assert.Contains("sprint before the stroke ends: dash False", text);
-            Assert.Contains("sprint after the stroke: dash True, again False\nleft the water: swimming False", text);
+            Assert.Contains("sprint after the stroke: dash True, again False\ninto deep water: dive allowed True\nleft the water: swimming False", text);
         }
 
         [Fact]

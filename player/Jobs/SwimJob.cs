@@ -1,4 +1,5 @@
 // Job 32 (161): a swimmer (tag "Swimmer") enters a water area and a shallow-ground patch, and sprints for a one-shot dash.
+// A reef's trigger event tells its diving checker to forbid diving (no dive guide); the deep water's allows it again.
 using System.IO;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -40,7 +41,9 @@ namespace TalviNex.Player
             Touch(Ground, true);
             output.WriteLine($"on shallow ground: swimming {Swimmer.IsSwimming}");
             Touch(Ground, false);
-            Swimmer.AllowDive = false;
+            var reef = new UnityEngine.Events.UnityEvent<Collider2D>();
+            reef.AddPersistentListener(new GameObject("Reef").AddComponent<DivingAllowedChecker>(), "SetDivingDisallowed");
+            reef.Invoke(Swimmer.GetComponent<Collider2D>());
             output.WriteLine($"off the ground: swimming {Swimmer.IsSwimming}, dive guide {Swimmer.transform.GetChild(0).gameObject.activeSelf}");
             InputSystem.QueueKey("<Keyboard>/leftShift");
             PlayerLoopRunner.RunFrames(2);
@@ -50,6 +53,10 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"sprint after the stroke: dash {Swimmer.DoDash}, again {Swimmer.DoDash}");
             Touch(Water, false);
+            var deep = new UnityEngine.Events.UnityEvent<Collider2D>();
+            deep.AddPersistentListener(new GameObject("DeepWater").AddComponent<DivingAllowedChecker>(), "SetDivingAllowed");
+            deep.Invoke(Swimmer.GetComponent<Collider2D>());
+            output.WriteLine($"into deep water: dive allowed {Swimmer.AllowDive}");
             output.WriteLine($"left the water: swimming {Swimmer.IsSwimming}");
             return 0;
         }
