@@ -162,6 +162,7 @@ namespace TalviNex.Player
             ["flameprops"] = FlamePropsJob.Run,
             ["hangobjects"] = HangObjectsJob.Run,
             ["platformarea"] = PlatformAreaJob.Run,
+            ["scenehelpers"] = SceneHelpersJob.Run,
             ["statuseffects"] = StatusEffectsJob.Run,
             ["effectstats"] = EffectStatTasksJob.Run,
             ["foodeffects"] = FoodEffectsJob.Run,
