@@ -1,4 +1,5 @@
 // Job 28 (157): a night flower draws its bloom time for the day, blooms with a light fade when the clock reaches it, and stays open until 2 o'clock.
+// Its saver keeps the bloom (a new session's flower loads it back); a zone's light controller turns its lamps on and off.
 using System.IO;
 using TalviNex.Time;
 using UnityEngine;
@@ -30,6 +31,23 @@ namespace TalviNex.Player
             output.WriteLine($"01:00, not yet bloomed: {State()}");
             TimeManager.SetCurrentTime(new GameDateTime(1000, 1, 3, 3, 0));
             output.WriteLine($"03:00: {State()}");
+            var saver = go.AddComponent<FlowerLightSaver>();
+            Rows.Set(saver, "_flowerLightController", flower);
+            TimeManager.SetCurrentTime(TimeManager.CurrentTime.Date + new GameTime(23, 0, 0));
+            PlayerLoopRunner.RunSeconds(3f);
+            var bloom = flower.BloomTime;
+            FriendshipJob.Run(saver.Save());
+            flower.Initialize(false, new GameTime(20, 0, 0), TimeManager.CurrentTime);
+            output.WriteLine($"23:00 (bloom time {bloom}) saved, then reset: {State()}");
+            FriendshipJob.Run(saver.Load());
+            output.WriteLine($"loaded: bloom time {flower.BloomTime}, {State()}");
+            var lamps = new GameObject("Lamps").AddComponent<LightController>();
+            var lamp = UIJobs.Child(lamps.gameObject, "Lamp").AddComponent<UnityEngine.Rendering.Universal.Light2D>();
+            Rows.Set(lamps, "_lights", new[] { lamp, null });
+            lamps.TurnOff();
+            var off = lamp.gameObject.activeSelf;
+            lamps.TurnOn();
+            output.WriteLine($"lamps turned off: lit {off}; on: lit {lamp.gameObject.activeSelf}");
             return 0;
         }
     }
