@@ -21,6 +21,8 @@ namespace TalviNex.Tests
             Assert.Contains("reward claimed: CarpTrophy\nreward claimed: CarpCrown\nreward claimed: EelTrophy\n", text);
             Assert.DoesNotContain("reward claimed: EelCrown", text);
             Assert.Contains("loaded: 2 records, Carp 18 caught, trophy received True", text);
+            Assert.DoesNotContain("Golden", text.Substring(0, text.IndexOf("festival on")));
+            Assert.Contains("festival on: Carp [★], GoldenCarp [★★★]", text);
         }
 
         [Fact]

@@ -3,6 +3,7 @@
 using System.Collections;
 using System.IO;
 using System.Linq;
+using GameplayIngredients;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using Opsive.UltimateInventorySystem.Core.DataStructures;
@@ -89,6 +90,28 @@ namespace TalviNex.Player
             Run(saver.Load());
             FishingRecordDataHandler.TryGetFishRecordData(Carp, out var carp);
             output.WriteLine($"loaded: {FishingRecordDataHandler.GetAllFishRecordData().Count(r => r.recordData != null)} records, Carp {carp.TotalCatchCount} caught, trophy received {carp.HasReceivedNormalReward}");
+
+            // The festival lake: its pool selector, while the festival variable ($0001) is on, picks the festival pool,
+            // which adds its golden fish to the lake's own.
+            if (Manager.TryGet(out GlobalVariableHandler old)) Object.DestroyImmediate(old.gameObject);
+            TalviNex.Player.Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
+                Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle", new[] { GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false) })));
+            GlobalVariable.Reset();
+            var golden = Fish("GoldenCarp", ItemCategory.Create("Fishing"), FishType.Fish, FishGrade.Three, FishAppearanceTime.All, 1);
+            var lake = new GameObject("FestivalLake", typeof(BoxCollider2D));
+            lake.SetActive(false);
+            var selector = UIJobs.Child(lake, "FestivalPool").AddComponent<FishPoolSelector_CheckGlobalVariable>();
+            Rows.Set(selector, "_pool", Rows.Asset<OverrideFishPoolAsset>("FestivalPond", "_fishDataPool", new object[] { Rows.Make<FishPoolElement>("_fishData", golden, "_useFixedProbability", true, "_fixedProbability", 0.5f) },
+                "_parentPool", Rows.Asset<FishPoolAsset>("Lake", "_fishDataPool", new object[] { Rows.Make<FishPoolElement>("_fishData", Carp) })));
+            Rows.Set(selector, "_condition", Rows.Make<GlobalVariableComparison>("_lhsVariableId", 1, "_boolComparison", GlobalVariableBoolComparisonOperation.Operator.Equal, "_boolComparator", true));
+            var festival = lake.AddComponent<FishingZone>();
+            Rows.Set(festival, "_defaultFishPool", Rows.Asset<FishPoolAsset>("Lake", "_fishDataPool", new object[] { Rows.Make<FishPoolElement>("_fishData", Carp) }));
+            lake.SetActive(true);
+            string Lake() => string.Join(", ", Enumerable.Range(0, 6).Select(_ => festival.GetRandomFish(ItemInfo.None)?.Data.ToString() ?? "nothing"));
+            TimeManager.SetCurrentHourAndMinute(12, 0);
+            output.WriteLine($"festival lake, festival off: {Lake()}");
+            GlobalVariable.Set(1, true);
+            output.WriteLine($"festival on: {Lake()}");
             return 0;
         }
     }
