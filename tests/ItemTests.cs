@@ -72,6 +72,8 @@ namespace TalviNex.Tests
         {
             var text = Run("buttonmashing");
             Assert.Contains("start: 40, mashing True\na: 59.8, mashing True\na: 59.7, mashing True\nd: 79.5, mashing True\nd: 79.3, mashing True\na: 99.2, mashing True\nsuccess\nd: 100, mashing False\n", text.Replace("\r", ""));
+            Assert.Contains("before: gauge shown False, fill 1\n", text);
+            Assert.Contains("after the first key: gauge shown True, fill 0.6; at the end: gauge shown False, fill 1", text);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Job 32 (074 part): the button-mashing minigame. Two actions (a, d) pressed in turn fill a gauge that drains each
-// second; full is success, empty is failure. Input lines are keys (default: a a d d a d), "wait <s>" waits.
+// second; full is success, empty is failure. Input lines are keys (default: a a d d a d), "wait <s>" waits. Its UI
+// shows the gauge while mashing, filled to the value, and hides it at the end.
 using System.IO;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -25,6 +26,11 @@ namespace TalviNex.Player
             var value = go.AddComponent<ButtonMashingValueController>();
             Rows.Set(value, "_buttonMashingController", controller);
             value.PlusValue = 20; value.MinusValue = 10; value.DefaultValue = 40; value.MaxValue = 100;
+            var gauge = UIJobs.Child(go, "Gauge").AddComponent<UnityEngine.UI.Image>();
+            gauge.gameObject.SetActive(false);
+            Rows.Set(go.AddComponent<ButtonMashingUIApplier>(), "ButtonMashingController", controller);
+            Rows.Set(go.GetComponent<ButtonMashingUIApplier>(), "ButtonMashingValueController", value);
+            Rows.Set(go.GetComponent<ButtonMashingUIApplier>(), "_mashingCurrentValueIndicator", gauge);
             go.SetActive(true);
             return controller;
         }
@@ -35,15 +41,21 @@ namespace TalviNex.Player
             var value = controller.GetComponent<ButtonMashingValueController>();
             controller.OnMashingComplete += () => output.WriteLine("success");
             controller.OnMashingFailed += () => output.WriteLine("failure");
+            var gauge = controller.transform.Find("Gauge").GetComponent<UnityEngine.UI.Image>();
+            string Gauge() => $"gauge shown {gauge.gameObject.activeSelf}, fill {gauge.fillAmount:0.##}";
+            output.WriteLine($"before: {Gauge()}");
             controller.InvokeMashingStartEvent();
             output.WriteLine($"start: {value.CurrentValue:0.#}, mashing {controller.ButtonMashing.IsMashing}");
             var text = input.ReadToEnd().Trim();
+            string during = null;
             foreach (var line in (text.Length > 0 ? text : "a\na\nd\nd\na\nd").Split('\n'))
             {
                 if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
                 else { InputSystem.QueueKey(line.Trim()); PlayerLoopRunner.RunFrames(1); }
                 output.WriteLine($"{line.Trim()}: {value.CurrentValue:0.#}, mashing {controller.ButtonMashing.IsMashing}");
+                during ??= Gauge();
             }
+            output.WriteLine($"after the first key: {during}; at the end: {Gauge()}");
             return 0;
         }
     }
