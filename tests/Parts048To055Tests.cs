@@ -28,6 +28,7 @@ namespace TalviNex.Tests
             Assert.Contains("dived: body _WorldCenter (4.00, 2.50, 0.00, 0.00), _OffsetHeight -20; hat _OffsetHeight 1\n", text);
             Assert.Contains("screen 800x450: WaterDepth Camera layer mask 256 size 1.8 1600x900 (global 1600x900)", text);
             Assert.Contains("zone Lagoon: water surface colour RGBA(0.000, 0.500, 1.000, 1.000)", text);
+            Assert.Contains("mist (fog volume): _Height 0.8, _Density 0.3", text);
         }
 
         [Fact]

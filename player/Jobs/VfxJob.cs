@@ -1,6 +1,6 @@
 // Jobs 1 and 2 (048): the entity/environment effects' buffers on the main camera of the camera rig (a buffer camera and
 // render texture per enabled effect, sized from the screen within the settings' bounds, global shader values, the
-// previous-frame quad of a trailing effect), an entity's and a pond's material property blocks, a zone visual's water
+// previous-frame quad of a trailing effect), an entity's, a pond's and a mist's (fog volume) material property blocks, a zone visual's water
 // colour. Job 2 ('vfxbuffer'): the buffer viewer driven by its console commands (vfxbuffer-show/-alpha/-hide).
 using System.IO;
 using System.Linq;
@@ -108,6 +108,12 @@ namespace TalviNex.Player
             output.WriteLine("screen 800x450: " + BufferState());
             ZoneVisualSelector.SetCurrentVisual(Rows.Asset<ZoneVisual>("Lagoon", "<EEVFXOptions>k__BackingField", Rows.Make<ZoneVisual.EEVFXOptionsData>("<WaterSurfaceEffectColor>k__BackingField", new Color(0, 0.5f, 1, 1))));
             output.WriteLine($"zone Lagoon: water surface colour {Shader.GetGlobalColor("_EEVFX_WaterSurfaceEffectColor")}");
+            var mist = Quad("Mist", null, "EEVFX/BufferWriter");
+            var fog = mist.gameObject.AddComponent<FogVolumeBuffer>();
+            fog.Height = 0.8f;
+            fog.Density = 0.3f;
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine("mist (fog volume): " + Block(mist, "_Height", "_Density"));
 
             return 0;
         }
