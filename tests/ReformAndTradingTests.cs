@@ -44,6 +44,7 @@ namespace TalviNex.Tests
         {
             var text = Run("questjournal");
             Assert.Contains("given: chapters Chapter 1 (new) [1-1. Fresh bread]; Requests (empty) []", text);
+            Assert.Contains("saved top-priority quest: 'Fresh bread' (category 0)", text);
             Assert.Contains("read, flour bought: chapters Chapter 1 (unread) [1-1. Fresh bread]", text);
             Assert.Contains("detail: 'Fresh bread': 'The baker needs flour', rewards [Hidden, Hidden], goal 'Bake at the oven', steps [<color=#8C8C8C>1. Buy flour</color>, <color=#ff0000>2. Bake the bread</color>], scroll 1", text);
             Assert.Contains("finished (Successful): 'Fresh bread': 'The baker needs flour', rewards [Normal, Normal], goal '', steps [<color=#8C8C8C>1. Buy flour</color>, <color=#8C8C8C>2. Bake the bread</color>]", text);

@@ -137,6 +137,12 @@ namespace TalviNex.Player
             ShowChapters(("Chapter 1", "1", false, new[] { Bread }), ("Requests", "", true, new PixelCrushers.QuestMachine.Quest[0]));
             PlayerLoopRunner.RunFrames(1);
             lines.Add("given: chapters " + ChapterList());
+            // The journal's saver writes the active quest of the lowest category for the save browser's title.
+            var journalSaver = Object.FindObjectOfType<QuestJournal>().gameObject.AddComponent<CurrentTopPriorityQuestTitleSaver>();
+            Rows.Set(journalSaver, "_questJournal", Object.FindObjectOfType<QuestJournal>());
+            FriendshipJob.Run(journalSaver.Save());
+            TalviNex.Save.SaveFunction.Load("Player_Quest_Current_TopPriority_Title", out CurrentTopPriorityQuestData top);
+            lines.Add($"saved top-priority quest: '{top.Title}' (category {top.QuestCategory})");
             QuestMetaDataManager.GetData("Bread").ClearFlags(Bread);
             Step("Buy");
             ShowChapters(("Chapter 1", "1", false, new[] { Bread }));
