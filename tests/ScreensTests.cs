@@ -84,5 +84,13 @@ namespace TalviNex.Tests
             var text = Run("indicators", "sparkle\ngoto -2.5 0\nfade\nwait 1\ngoto 9 0\n", "rules");
             Assert.Equal("start (graph refreshed the groups): none\nsparkle: [sparkle]\ngoto -2.5 0: [interact]\nfade: [interact]\ngoto 9 0: none\n", text);
         }
+
+        [Fact]
+        public void PseudoEncyclopediaOpensOnAPageFromAGraphWithTheTaskTierStamps()
+        {
+            var text = Run("encyclopediabook", "", "pseudo");
+            // The Slime task: 3 caught, the next tier at 5, tier B reached.
+            Assert.Contains("opened by the graph: open True, selected , category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 3 | 5 | / | B |", text);
+        }
     }
 }

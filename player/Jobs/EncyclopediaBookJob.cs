@@ -1,6 +1,9 @@
 // Job 6 (113): browse the encyclopedia book. Opening it binds the pages of the first category, the creatures of locked
 // themes left out (the rainbow forest unlocks by a global variable);
 // the move input turns the pages and steps through the categories (the recipe tab only once a recipe was used).
+// `encyclopediabook pseudo`: a graph's Open (PseudoEncyclopediaUIController, as the game's GEF action) opens the book
+// on the Slime's page, whose task list shows the tier stamps (task name, score, tier) of its task; the pseudo book takes
+// no selection (it is shown, not browsed), so standard input gives `wait` and `dump`; the graph's owner closes it.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -66,8 +69,30 @@ namespace TalviNex.Player
 
         static void Move(MoveDirection direction) => Book.UnityEvent_OnMove(new AxisEventData(EventSystem.current) { moveDir = direction });
 
+        public static void Pseudo(TextReader input, TextWriter output)
+        {
+            Setup();
+            // The creature page's task list: three task views (the tier stamps) and their advantage lines.
+            var tasks = (EncyclopediaTaskUI)Player.Setup.Get(Resources.Load<GameObject>("EncyclopediaCreature").GetComponent<CreaturePageView>(), "_taskUI");
+            Rows.Set(tasks, "_taskViews", Enumerable.Range(0, 3).Select(i => UIJobs.Add<EncyclopediaTaskView>(Player.Setup.Obj("Task" + i, tasks.transform),
+                "_colors", new Color[5], "_innerColors", new Color[5])).Select(v => (EncyclopediaTaskView)Player.Setup.Fill(v, 1)).ToArray());
+            Rows.Set(tasks, "_taskAdvantageTexts", Enumerable.Range(0, 3).Select(i => Player.Setup.Add<TMPro.TextMeshProUGUI>(tasks.transform, "Advantage" + i)).ToArray());
+            Encyclopedia.UnlockOrCountUp("Slime");
+            EncyclopediaJob.SlimeTask.AddScore(3);
+            var pseudo = UIJobs.Add<PseudoEncyclopediaUIController>(new GameObject("PseudoEncyclopedia"), "_ui", Book);
+            var slime = (EncyclopediaInfo)Encyclopedia.ContentData.Contents.SelectMany(c => c.Pages).First(p => p.name == "Slime");
+            Graphs.Start(pseudo.gameObject, new object[0], new TalviNex.NodeCanvas.Generated.GEF_TalviNex_PseudoEncyclopediaUIController_Open_EncyclopediaInfo_bool_bool {
+                Arg_info = new global::NodeCanvas.Framework.BBParameter<EncyclopediaInfo> { value = slime },
+                Arg_playFlipAnimation = new global::NodeCanvas.Framework.BBParameter<bool>(), Arg_forceVisibleAllPages = new global::NodeCanvas.Framework.BBParameter<bool>() });
+            PlayerLoopRunner.RunSeconds(5);
+            output.WriteLine($"opened by the graph: open {Book.IsOpened}, selected {EventSystem.current.currentSelectedGameObject?.name}, {Shown()}");
+            Program.Play(input, output);
+            pseudo.Close();
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "pseudo") { Pseudo(input, output); return 0; }
             Setup();
             Encyclopedia.UnlockOrCountUp("Slime");
             Encyclopedia.UnlockOrCountUp("Bat");

@@ -168,7 +168,7 @@ namespace UnityEngine
                 && sf.Any(f => typeof(Object).IsAssignableFrom(f.FieldType)))
             {
                 var copy = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(v);
-                foreach (var f in sf) f.SetValue(copy, CloneValue(f.GetValue(copy), map, depth + 1));
+                foreach (var f in sf) if (typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(copy, CloneValue(f.GetValue(copy), map, depth + 1));
                 return copy;
             }
             if (type.IsValueType || depth > 12 || type.IsPointer || v is Type || v is Delegate) return v;
