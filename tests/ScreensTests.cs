@@ -92,5 +92,12 @@ namespace TalviNex.Tests
             // The Slime task: 3 caught, the next tier at 5, tier B reached.
             Assert.Contains("opened by the graph: open True, selected , category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 3 | 5 | / | B |", text);
         }
+
+        [Fact]
+        public void DeliveryViewerShowsTheOrdersTitleOfferingsAndReward()
+        {
+            var text = Run("delivery", "dump\n", "viewer");
+            Assert.Matches("^OpenDeliveryViewer\\(AppleOrder\\): open True\nApples for the pie\nApple(_Name)? x5\n100 NormalCoin\nCloseDeliveryViewer: open False\n$", text);
+        }
     }
 }

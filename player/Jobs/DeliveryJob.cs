@@ -1,11 +1,15 @@
 // Job 5 (041): fulfil a delivery request. The client Mira registers with the delivery manager by her key; an order kept
 // at the client gets a stash collection, the player's hand-ins leave the bag and build up in the stash, completion pays
 // the reward (money) and empties the stash; an instant order takes the items without keeping them.
+// `delivery viewer`: DeliveryManager.OpenDeliveryViewer(AppleOrder) opens the default UI's 'DeliveryViewer' (112
+// DeliveryViewerUI: the order's title, what it asks for and what it pays, its condition hidden as the viewer's data is
+// instant); then keys, `wait` or `dump` from standard input; CloseDeliveryViewer closes it.
 using System.Collections.Generic;
 using System.IO;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Exchange;
+using UnityEngine.Localization;
 using UnityEngine;
 
 namespace TalviNex.Player
@@ -69,8 +73,39 @@ namespace TalviNex.Player
             return lines;
         }
 
+        public static void Viewer(TextReader input, TextWriter output)
+        {
+            var data = Setup();
+            Rows.Set(data, "DeliveryName", Text("Delivery.AppleOrder", "Apples for the pie"));
+            var viewer = Setup_Prefab();
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "DeliveryViewer", "Prefab", viewer) });
+            root.SetActive(true);
+            PlayerLoopRunner.RunFrames(1);
+            DeliveryManager.OpenDeliveryViewer("AppleOrder");
+            output.WriteLine($"OpenDeliveryViewer(AppleOrder): open {UIManager.GetRootUI("DefaultUI").IsOpened("DeliveryViewer")}");
+            Program.Play(input, output);
+            DeliveryManager.CloseDeliveryViewer();
+            output.WriteLine($"CloseDeliveryViewer: open {UIManager.GetRootUI("DefaultUI").IsOpened("DeliveryViewer")}");
+        }
+
+        static LocalizedString Text(string key, string text)
+        {
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", key, text);
+            return new LocalizedString("UI", key);
+        }
+
+        static GameObject Setup_Prefab() => TalviNex.Player.Setup.Prefab("UI/DeliveryViewer", go =>
+        {
+            var viewer = TalviNex.Player.Setup.Fill(go.AddComponent<DeliveryViewerUI>(), 2);
+            Rows.Set(TalviNex.Player.Setup.Get(viewer, "_offeringView"), "_itemTemplate", Text("Delivery.Item", "{0} x{1}"));
+            Rows.Set(TalviNex.Player.Setup.Get(viewer, "_rewardView"), "_rewardTemplate", Text("Delivery.Reward", "{1} {0}"));
+        });
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "viewer") { Viewer(input, output); return 0; }
             foreach (var line in Run()) output.WriteLine(line);
             return 0;
         }
