@@ -36,6 +36,28 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void FieldIndicatorsFollowTargetingEffectsQuestsMiniGameAndThrows()
+        {
+            var output = new StringWriter();
+            var lines = "walk 5 0\nwalk 0 0\napply Stun\nwait 2.5\nlua Variable[\"BreadOrder\"]=true\ntime 9 30\nwalk 5 0\ndig\nstop\neffect on\nrefresh\ngrab Ball\nlook -1 0\nrelease\nwait 1.5\n";
+            Assert.Equal(0, Jobs.Run("indicators", new string[0], new StringReader(lines), output));
+            var text = output.ToString();
+            Assert.Contains("start: Ellie -, Ball -, Anna -, Rock -, Pot -; status icons 0", text);
+            Assert.Contains("walk 5 0: Ellie -, Ball -, Anna [talk],", text);
+            Assert.Contains("walk 0 0: Ellie -, Ball -, Anna -,", text);
+            Assert.Contains("apply Stun: Ellie [status], Ball -, Anna -, Rock -, Pot -; status icons 1", text);
+            Assert.Contains("wait 2.5: Ellie -, Ball -, Anna -, Rock -, Pot -; status icons 0", text);
+            Assert.Contains("time 9 30: Ellie -, Ball -, Anna [quest !],", text);
+            Assert.Contains("walk 5 0: Ellie -, Ball -, Anna [talk],", text);
+            Assert.Contains("dig: Ellie -, Ball -, Anna [talk], Rock [timing ring],", text);
+            Assert.Contains("stop: Ellie -, Ball -, Anna [talk], Rock -, Pot -", text);
+            Assert.Contains("effect on: Ellie -, Ball -, Anna [talk], Rock -, Pot [sparkle]", text);
+            Assert.Contains("refresh: Ellie -, Ball [grab],", text);
+            Assert.Contains("release: Ellie -, Ball -,", text);
+            Assert.Contains("wait 1.5: Ellie -, Ball [grab],", text);
+        }
+
+        [Fact]
         public void RootUIOpensSaveProgressAroundASaveAndPanelsMoveTheSelection()
         {
             var text = Run("screens");

@@ -23,6 +23,12 @@ namespace TalviNex.Player
         public static void Setup()
         {
             Boot.Start(null, null);
+            Conversations();
+        }
+
+        /// <summary>Bakery_Talk (its "In" entry leads to a quest-complete check, the bread order, a chat) and Greeting.</summary>
+        public static void Conversations()
+        {
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();
             var bakery = new Conversation(1, "Bakery_Talk");
             bakery.dialogueEntries.Add(Entry(0, "START", "", 1));

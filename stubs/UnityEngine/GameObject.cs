@@ -229,10 +229,12 @@ namespace UnityEngine
             if (activeInHierarchy) PropagateActive(false);
             foreach (var ch in m_Transform.m_Children.ToArray()) ch.m_GameObject.DestroyNow();
             foreach (var c in m_Components.ToArray()) if (!(c is Transform)) c.DestroyNow();
-            if (m_Transform.m_Parent != null) m_Transform.m_Parent.m_Children.Remove(m_Transform);
+            var parent = m_Transform.m_Parent;
+            if (parent != null) parent.m_Children.Remove(m_Transform);
             else m_Scene?.m_Roots.Remove(this);
             m_Transform.MarkDestroyed();
             MarkDestroyed();
+            if (parent != null && parent.m_GameObject.activeInHierarchy) Lifecycle.ChildrenChanged(parent);
         }
     }
 

@@ -50,6 +50,7 @@ namespace UnityEngine
                     if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, map, 0);
             }
             finally { PlayerLoopRunner.EndBuild(); }
+            Lifecycle.ChildrenChanged(parent);
             return (Object)map[original];
         }
 

@@ -296,8 +296,11 @@ namespace UnityEngine
         {
             if (PlayerLoopRunner.Suspended) return;
             foreach (var c in t.m_GameObject.m_Components.ToArray()) if (c is MonoBehaviour mb && mb.m_Awoken) Call(mb, "OnTransformParentChanged");
-            foreach (var p in new[] { oldParent, t.m_Parent })
-                if (p != null) foreach (var c in p.m_GameObject.m_Components.ToArray()) if (c is MonoBehaviour mb && mb.m_Awoken) Call(mb, "OnTransformChildrenChanged");
+            foreach (var p in new[] { oldParent, t.m_Parent }) ChildrenChanged(p);
+        }
+        internal static void ChildrenChanged(Transform p)
+        {
+            if (p != null && !PlayerLoopRunner.Suspended) foreach (var c in p.m_GameObject.m_Components.ToArray()) if (c is MonoBehaviour mb && mb.m_Awoken) Call(mb, "OnTransformChildrenChanged");
         }
     }
 }
