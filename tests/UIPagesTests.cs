@@ -81,11 +81,28 @@ namespace TalviNex.Tests
         public void EncyclopediaBookTurnsUnlockedPagesAndStepsThroughVisibleCategories()
         {
             var text = Run("encyclopediabook");
-            Assert.Contains("opened: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | <mspace=0.6em>-1-</mspace> | <mspace=0.6em>-2-</mspace>, tabs [Creature, Consumable]", text);
+            Assert.Contains("opened: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 0 | 1 | / | - | <mspace=0.6em>-1-</mspace> | <mspace=0.6em>-2-</mspace>, tabs [Creature, Consumable]", text);
             Assert.Contains("right (the rainbow forest's bat is locked): category 0 page 0: Slime_Name", text);
             Assert.Contains("rainbow forest unlocked, reopened, right: category 0 page 1: Bat_Name | BatDrop_Name | Bat_Height | Bat_Weight | <mspace=0.6em>-3-</mspace> | <mspace=0.6em>-4-</mspace>\n", text);
             Assert.Contains("down: category 1 page 0: SpeedPotion_Name\n", text);
             Assert.Contains("down (the recipe tab is hidden until a recipe is used): category 0 page 1: Bat_Name", text);
+        }
+
+        [Fact]
+        public void EncyclopediaBookTakesKeysAndStampsTheTaskTierAsItRanksUp()
+        {
+            var output = new StringWriter();
+            var lines = "right\nwait 5\nleft\ncatch 3\nclose\nopen Slime\ncatch 5\nclose\nopen Slime\nwait 4\ndown\nopen Nobody\n";
+            Assert.Equal(0, Jobs.Run("encyclopediabook", new string[0], new StringReader(lines), output));
+            var text = output.ToString().Replace("\r", "");
+            const string slime = "Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | ";
+            Assert.Contains("opened: category 0 page 0: " + slime + "0 | 1 | / | - |", text);
+            Assert.Contains("right: category 0 page 1: Bat_Name | BatDrop_Name | Bat_Height | Bat_Weight | <mspace", text);
+            Assert.Contains("left: category 0 page 0: Slime_Name", text);
+            Assert.Contains("close: closed\nopen Slime: category 0 page 0: " + slime + "3 | 5 | / | B |", text);
+            Assert.Contains("open Slime: category 0 page 0: " + slime + "8 | 8 | / | S |", text);
+            Assert.Contains("down: category 1 page 0: SpeedPotion_Name\n", text);
+            Assert.Contains("open Nobody: refused, no 'Nobody'", text);
         }
 
         [Fact]

@@ -1,6 +1,10 @@
 // Job 6 (113): browse the encyclopedia book. Opening it binds the pages of the first category, the creatures of locked
 // themes left out (the rainbow forest unlocks by a global variable);
 // the move input turns the pages and steps through the categories (the recipe tab only once a recipe was used).
+// With input lines, the book opens on the Slime (its task's tier stamp and gauge on the page, 113 EncyclopediaTaskUI and
+// EncyclopediaTaskView) and takes the player's keys: left/right/up/down reach the book through the selected tab's move
+// trigger; "catch <n>" scores the Slime task, "open <page>" opens the book at a page as a cutscene does
+// (PseudoEncyclopediaUIController), "close", "wait s", "dump" (the book's texts).
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -45,7 +49,7 @@ namespace TalviNex.Player
             var pool = new GameObjectPool<EncyclopediaPageType>();
             var entries = (System.Collections.IList)Player.Setup.Get(pool, "_prefabs");
             void Entry(EncyclopediaPageType type, GameObject prefab) => entries.Add(new GameObjectPool<EncyclopediaPageType>.Entry { Key = type, Prefab = prefab });
-            Entry(EncyclopediaPageType.Creature, PagePrefab<CreaturePageView>("Creature"));
+            Entry(EncyclopediaPageType.Creature, Player.Setup.Prefab("EncyclopediaCreature", go => TaskStamps(Player.Setup.Fill(go.AddComponent<CreaturePageView>(), 2))));
             Entry(EncyclopediaPageType.Recipe, PagePrefab<RecipePageView>("Recipe"));
             // The consumable page's use-count stamps (one sprite a count).
             Entry(EncyclopediaPageType.ConsumableRecipe, Player.Setup.Prefab("EncyclopediaConsumableRecipe", go =>
@@ -58,7 +62,71 @@ namespace TalviNex.Player
             var book = UIJobs.Add<EncyclopediaUI>(root, "_categories", categories, "_listView", list, "_categoryNavigationConfigure", navigation,
                 "_rainbowForestUnlockID", 1, "_starSeaCaveUnlockID", 1, "_featureUnlockGlobalVariableID", 1, "<ActionPlayer>k__BackingField", root.AddComponent<SequentialActionPlayer>());
             Player.Setup.Fill(book, 2);
+            // The selected tab passes the move input to the book.
+            foreach (var category in categories)
+            {
+                var move = new EventTrigger.Entry { eventID = EventTriggerType.Move };
+                move.callback.AddListener(e => book.UnityEvent_OnMove((AxisEventData)e));
+                category.gameObject.AddComponent<EventTrigger>().triggers.Add(move);
+            }
             return book;
+        }
+
+        /// <summary>The page's task panel: one task row (name, score, tier, gauge) in its content (hidden for a page without tasks) and the tier stamp.</summary>
+        static void TaskStamps(Component page)
+        {
+            var panel = (EncyclopediaTaskUI)Player.Setup.Get(page, "_taskUI");
+            var row = (EncyclopediaTaskView)Player.Setup.Fill(UIJobs.Child((GameObject)Player.Setup.Get(panel, "_contentObject"), "Task").AddComponent<EncyclopediaTaskView>(), 1);
+            var colors = Enumerable.Range(0, 5).Select(i => new Color(i / 4f, 1f, 0f)).ToArray();
+            Rows.Set(row, "_innerColors", colors);
+            Rows.Set(row, "_colors", colors);
+            Rows.Set(panel, "_taskViews", new[] { row });
+            Rows.Set(panel, "_taskAdvantageTexts", new TMPro.TextMeshProUGUI[0]);
+        }
+
+        /// <summary>The hub's viewers for a task's rank-up: the registration line and the large centre's rank-up viewer.</summary>
+        static void RankUpViewers()
+        {
+            var hub = Object.FindObjectOfType<NotificationCenter>();
+            var registration = Player.Setup.Get(hub, "_registrationNotificationPresenter");
+            var lines = (TweeningChildren)Player.Setup.Get(registration, "_tweeningChildren");
+            Rows.Set(lines, "_pivot", (RectTransform)lines.transform);
+            Rows.Set(registration, "_prefab", Player.Setup.Prefab("UI/RegistrationLine", go =>
+            {
+                Player.Setup.Fill(go.AddComponent<TweenableUIElement>(), 1);
+                Player.Setup.Fill(go.AddComponent<NotificationSingleLineUI>(), 1);
+            }).GetComponent<NotificationSingleLineUI>());
+            Rows.Set(Player.Setup.Get(hub, "_largeCenterNotificationPresenter"), "_encyclopediaTierUpNotificationViewerPrefab", Player.Setup.Prefab("UI/RankUpCenter", go =>
+            {
+                go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { new AnimationClip { name = "Enter", length = 1f } } };
+                Player.Setup.Fill(go.AddComponent<RankUpNotificationViewer>(), 1);
+            }).GetComponent<RankUpNotificationViewer>());
+        }
+
+        static void Keys(string text, TextWriter output)
+        {
+            Setup();
+            RankUpViewers();
+            GlobalVariable.Set(1, true);
+            Encyclopedia.UnlockOrCountUp("Slime");
+            Encyclopedia.UnlockOrCountUp("Bat");
+            PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
+            var pseudo = UIJobs.Add<PseudoEncyclopediaUIController>(new GameObject("Cutscene"), "_ui", Book);
+            ((IUIController)Book).Open(null);
+            PlayerLoopRunner.RunSeconds(5);
+            output.WriteLine($"opened: {Shown()}");
+            Jobs.Lines(new StringReader(text), output, null, line =>
+            {
+                var w = line.Split(' ');
+                if (w[0] == "catch") EncyclopediaJob.SlimeTask.AddScore(int.Parse(w[1]));
+                else if (w[0] == "open") pseudo.Open(Jobs.Known(Encyclopedia.GetEncyclopediaInfo(w[1]), w[1]));
+                else if (line == "close") pseudo.Close();
+                else if (w[0] == "wait") PlayerLoopRunner.RunSeconds(float.Parse(w[1]));
+                else if (line != "dump") UnityEngine.InputSystem.InputSystem.QueueKey(line);
+                PlayerLoopRunner.RunFrames(Program.FramesPerLine);
+                output.WriteLine($"{line}: {(Book.IsOpened ? Shown() : "closed")}");
+            });
+            ((IUIController)Book).Close();
         }
 
         static string Shown() => $"category {Book.CurrentCategoryIndex} page {Book.CurrentPageIndex}: " +
@@ -68,6 +136,8 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            var text = input.ReadToEnd();
+            if (text.Trim().Length > 0) { Keys(text, output); return 0; }
             Setup();
             Encyclopedia.UnlockOrCountUp("Slime");
             Encyclopedia.UnlockOrCountUp("Bat");

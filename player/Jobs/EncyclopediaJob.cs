@@ -36,15 +36,16 @@ namespace TalviNex.Player
 
         /// <summary>Green Forest: the creature Slime (unlock count in $0004, at most 3; one task scored in $0005, goals 1/3/5/8),
         /// the potion recipe HealPotion and the consumable SpeedPotion; Rainbow Forest: the creature Bat. The theme's creature
-        /// rewards at 60% and 100% keep their received state in $0006 and $0007; the first S rank's ID is $0008.</summary>
+        /// rewards at 60% and 100% keep their received state in $0006 and $0007; the first S rank's ID is $0008, the S rank tutorial played $0009.</summary>
         public static void Setup()
         {
             GlobalVariablesJob.Setup(GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0), GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0),
                 GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false), GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false),
-                GlobalVariablesJob.Variable(GlobalVariableData.Type.String, ""));
+                GlobalVariablesJob.Variable(GlobalVariableData.Type.String, ""), GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false));
             PlayerPrefs.DeleteAll();
             var statics = ScriptableObject.CreateInstance(Boot.Game.GetType("TalviNex.StaticVariableAsset"));
             Rows.Set(statics, "_savedFirstSRankVariableID", 8);
+            Rows.Set(statics, "_alreadyPlaySRankTutorialVariableID", 9);
             Resources.Unregister("StaticVariables");
             Resources.Register("StaticVariables", statics);
             Rows.Set(statics.GetType(), "_instance", null);
