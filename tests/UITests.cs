@@ -36,22 +36,23 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void FieldIndicatorsFollowTargetingEffectsQuestsMiniGameAndThrows()
+        public void FieldIndicatorsFollowTargetingQuillEffectsQuestsMiniGameAndThrows()
         {
             var output = new StringWriter();
-            var lines = "walk 5 0\nwalk 0 0\napply Stun\nwait 2.5\nlua Variable[\"BreadOrder\"]=true\ntime 9 30\nwalk 5 0\ndig\nstop\neffect on\nrefresh\ngrab Ball\nlook -1 0\nrelease\nwait 1.5\n";
+            var lines = "walk 5 0\nwalk 0 0\nwalk -5 0\nwalk 0 0\napply Stun\nwait 2.5\nlua Variable[\"BreadOrder\"]=true\ntime 9 30\nwalk 5 0\ndig\nstop\neffect on\nrefresh\ngrab Ball\nlook -1 0\nrelease\nwait 1.5\n";
             Assert.Equal(0, Jobs.Run("indicators", new string[0], new StringReader(lines), output));
             var text = output.ToString();
-            Assert.Contains("start: Ellie -, Ball -, Anna -, Rock -, Pot -; status icons 0", text);
+            Assert.Contains("start: Ellie -, Ball -, Anna -, Butterfly -, Rock -, Pot -; status icons 0", text);
             Assert.Contains("walk 5 0: Ellie -, Ball -, Anna [talk],", text);
             Assert.Contains("walk 0 0: Ellie -, Ball -, Anna -,", text);
-            Assert.Contains("apply Stun: Ellie [status], Ball -, Anna -, Rock -, Pot -; status icons 1", text);
-            Assert.Contains("wait 2.5: Ellie -, Ball -, Anna -, Rock -, Pot -; status icons 0", text);
+            Assert.Contains("walk -5 0: Ellie -, Ball -, Anna -, Butterfly [quill], Rock -", text);
+            Assert.Contains("apply Stun: Ellie [status], Ball -, Anna -, Butterfly -, Rock -, Pot -; status icons 1", text);
+            Assert.Contains("wait 2.5: Ellie -, Ball -, Anna -, Butterfly -, Rock -, Pot -; status icons 0", text);
             Assert.Contains("time 9 30: Ellie -, Ball -, Anna [quest !],", text);
             Assert.Contains("walk 5 0: Ellie -, Ball -, Anna [talk],", text);
-            Assert.Contains("dig: Ellie -, Ball -, Anna [talk], Rock [timing ring],", text);
-            Assert.Contains("stop: Ellie -, Ball -, Anna [talk], Rock -, Pot -", text);
-            Assert.Contains("effect on: Ellie -, Ball -, Anna [talk], Rock -, Pot [sparkle]", text);
+            Assert.Contains("dig: Ellie -, Ball -, Anna [talk], Butterfly -, Rock [timing ring],", text);
+            Assert.Contains("stop: Ellie -, Ball -, Anna [talk], Butterfly -, Rock -, Pot -", text);
+            Assert.Contains("effect on: Ellie -, Ball -, Anna [talk], Butterfly -, Rock -, Pot [sparkle]", text);
             Assert.Contains("refresh: Ellie -, Ball [grab],", text);
             Assert.Contains("release: Ellie -, Ball -,", text);
             Assert.Contains("wait 1.5: Ellie -, Ball [grab],", text);

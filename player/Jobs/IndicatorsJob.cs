@@ -3,7 +3,7 @@
 // With input lines, the field instead: the grabbing job's Ellie, crate and ball, with a group over Ellie (StatusEffect:
 // an icon a status effect, by time left), the ball (PlayerGrab: hidden while thrown), Anna (Interact: "[talk]" while
 // Ellie's talk search targets her, over ConversationBubble: "[quest !]" while a quest branch of Bakery_Talk may start,
-// checked as the clock turns), a rock (CircularTimingMiniGame: while its timing ring shows) and a pot (Effect: while an
+// checked as the clock turns), a butterfly (QuillInteract: while the talk search, which finds quill targets too, targets it), a rock (CircularTimingMiniGame: while its timing ring shows) and a pot (Effect: while an
 // effect plays in it). Lines: "walk x y", "grab <object>", "look x y", "release", "apply <effect>", "lua <code>",
 // "time h m", "dig", "judge", "stop", "effect on"/"effect off", "refresh" (RefreshAllIndicatorGroupsActionTask in a
 // graph), "wait s", "dump"; each prints what the groups show.
@@ -69,7 +69,7 @@ namespace TalviNex.Player
             area.isTrigger = true;
             var interactor = UIJobs.Add<Interactor>(talk, "_label", "Talk");
             var search = UIJobs.Add<InteractableSearchModule>(talk, "_useLayered2D", false, "_interactor", interactor,
-                "_searchLayers", (LayerMask)~0, "_interactionFilter", InteractionTypeFilter.Dialogue);
+                "_searchLayers", (LayerMask)~0, "_interactionFilter", InteractionTypeFilter.Dialogue | InteractionTypeFilter.Quil);
             UIJobs.Add<ContinuousInteractableSearcher>(talk, "_searchModules", new object[] { search });
 
             var icon = Player.Setup.Prefab("StatusEffectIcon", go => UIJobs.Add<StatusEffectIndicator>(go, "_usageCountText", go.AddComponent<TextMeshProUGUI>()));
@@ -84,6 +84,19 @@ namespace TalviNex.Player
             var body = UIJobs.Child(anna.gameObject, "Body").AddComponent<SpriteRenderer>();
             Over(anna.gameObject, ("[talk]", Rows.Make<InteractIndicationRule>("<Interactable>k__BackingField", anna)),
                 ("[quest !]", Rows.Make<ConversationBubbleIndicationRule>("_conversationTitle", "Bakery_Talk", "_targetBodySpriteRenderer", body)));
+
+            ClockJob.NewQuill();
+            var butterfly = new GameObject("Butterfly", typeof(BoxCollider2D));
+            butterfly.SetActive(false);
+            butterfly.transform.position = new Vector2(-6f, 0f);
+            butterfly.AddComponent<Creature.EntityKindIdentifier>().SetID("Butterfly");
+            var drawable = UIJobs.Add<Drawable>(butterfly, "_interactionType", InteractionType.Quil);
+            var undrawable = UIJobs.Add<Interactable>(UIJobs.Child(butterfly, "Undrawable"), "_interactionType", InteractionType.Quil);
+            undrawable.gameObject.SetActive(false);
+            var quill = (QuillIndicatorUIViewModel)Player.Setup.Fill(UIJobs.Child(butterfly, "QuillMarks").AddComponent<QuillIndicatorUIViewModel>(), 1);
+            butterfly.SetActive(true);
+            Over(butterfly, ("[quill]", Rows.Make<QuillInteractIndicationRule>("<Drawable>k__BackingField", drawable, "<Undrawable>k__BackingField", undrawable,
+                "<QuillIndicatorViewModel>k__BackingField", quill)));
 
             var rock = new GameObject("Rock");
             var data = rock.AddComponent<CircularTimingMiniGameData>();
