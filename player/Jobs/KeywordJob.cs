@@ -1,7 +1,10 @@
 // Job 7 (042): collect keywords and ask NPCs about them. A keyword given from dialogue through its popup is acquired once
 // the popup is confirmed (Lua Keyword[name].Acquired, acquisition date); the keyword list shows the acquired ones of a
 // category; a conversation line's Lua gives keywords (GiveKeyword, once each) and takes one back (RemoveKeyword); asking
-// a related NPC records the contact (others are not recorded); the metadata is saved and loaded back.
+// a related NPC records the contact (others are not recorded); the metadata is saved and loaded back. Then the dialogue
+// screen's keyword panel (KeywordController, a KeywordScrollView of KeywordCells a category), opened by Anna's line
+// with ShowKeyword(): the cursor and the category move, a picked keyword jumps to her conversation about it (her general
+// one where she has none), and cancelling goes to her conversation's end.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -71,6 +74,78 @@ namespace TalviNex.Player
             GlobalVariablesJob.Run(saver.Load());
             var loaded = keywords.GetKeywordMetadata(2);
             lines.Add($"loaded: OldMap contacts [{string.Join(", ", loaded.ContactActors)}], updated {loaded.Updated}, acquired on {new GameDateTime(loaded.AcquiredDate)}");
+            lines.AddRange(Panel());
+            return DialogueCommandsJob.Done(lines);
+        }
+
+        /// <summary>The dialogue screen's keyword panel (KeywordController over a scroll view of KeywordCells a category),
+        /// opened by a line of Anna's (actor 5) with ShowKeyword(); the panel's input moves the cursor and the category,
+        /// then picks a keyword (her conversation about it, else her general one) or cancels (her "End" line).</summary>
+        static List<string> Panel()
+        {
+            LocalizationSettings.RegisterString("UI", "Keyword.Keywords", "Keywords");
+            LocalizationSettings.RegisterString("UI", "Keyword.Contents", "Contents");
+            var manager = DialogueCommandsJob.Manager();
+            DialogueCommandsJob.Say("", "GiveKeyword('Moonstone')");
+            var cell = Player.Setup.Prefab("UI/KeywordCell", go => Player.Setup.Fill(go.AddComponent<KeywordCell>(), 1));
+            var screen = Player.Setup.Obj("Dialogue UI", manager.transform, typeof(Canvas));
+            screen.SetActive(false);
+            var border = Player.Setup.Obj("Border", screen.transform).GetComponent<RectTransform>();
+            border.sizeDelta = new Vector2(1920, 1080);
+            UIJobs.Add<TalviNex.ViewportBorder>(screen, "_borderTransform", border);
+            screen.AddComponent<StandardDialogueUI>();
+            var root = Player.Setup.Obj("Keywords", screen.transform);
+            var panel = Player.Setup.Obj("KeywordPanel", root.transform);
+            KeywordScrollView List(KeywordCategory category, string name)
+            {
+                var list = Player.Setup.Obj(category.ToString(), panel.transform, typeof(CanvasGroup));
+                list.SetActive(false);
+                return (KeywordScrollView)Player.Setup.Fill(UIJobs.Add<KeywordScrollView>(list, "cellPrefab", cell, "_keywordCategory", category,
+                    "_categoryName", new LocalizedString("UI", "Keyword." + name), "_nothingKeywordName", new LocalizedString("UI", "Keyword.Nothing")), 1);
+            }
+            var dots = new[] { Player.Setup.Add<UnityEngine.UI.Image>(root.transform, "Dot1"), Player.Setup.Add<UnityEngine.UI.Image>(root.transform, "Dot2") };
+            var controller = (KeywordController)Player.Setup.Fill(UIJobs.Add<KeywordController>(root, "_keywordCircularLists", new[] { List(KeywordCategory.Keyword, "Keywords"), List(KeywordCategory.Content, "Contents") },
+                "_keywordPanel", panel, "_dotIndicators", dots, "_selectedDotSprite", new Sprite { name = "Selected" }, "_deselectedDotSprite", new Sprite { name = "Deselected" },
+                "_focusAnimators", new AnimatorTriggerSetter[0], "_unfocusAnimators", new AnimatorTriggerSetter[0]), 1);
+            UIJobs.Add<DialogueController>(screen, "_keywordController", controller);
+            screen.SetActive(true);
+            PlayerLoopRunner.RunFrames(6);
+
+            // Anna's lines: the question (which opens the panel), her answers, and the end.
+            var database = ScriptableObject.CreateInstance<DialogueDatabase>();
+            database.actors.AddRange(new[] { new Actor(1, "Ellie", true), new Actor(5, "Anna") });
+            Conversation Talk(int id, string title, int keyword, params string[] texts)
+            {
+                var conversation = new Conversation(id, title, 5, 1);
+                if (keyword != 0) { Field.SetValue(conversation.fields, "Target", "5", FieldType.Number); Field.SetValue(conversation.fields, "Keyword", keyword.ToString(), FieldType.Number); }
+                var start = new DialogueEntry(id, 0, 5, 1, "") { isRoot = true, Title = "START" };
+                start.outgoingLinks.Add(new Link(id, 0, id, 1));
+                conversation.dialogueEntries.Add(start);
+                conversation.dialogueEntries.Add(new DialogueEntry(id, 1, 5, 1, texts[0], texts.Length > 1 ? "ShowKeyword()" : ""));
+                if (texts.Length > 1) conversation.dialogueEntries.Add(new DialogueEntry(id, 2, 5, 1, texts[1]) { Title = "End" });
+                return conversation;
+            }
+            database.conversations.AddRange(new[] { Talk(7001, "Anna_Ask", 0, "What do you want to know?", "See you."),
+                Talk(7002, "Anna_OldMap", 2, "The old map leads to the lake."), Talk(7003, "Anna_Keywords", -1, "I know nothing about that.") });
+            DialogueManager.AddDatabase(database);
+            var lines = new List<string>();
+            string Line() => DialogueManager.isConversationActive ? $"Anna says '{DialogueManager.currentConversationState.subtitle.formattedText.text}'" : "conversation over";
+            string Shown() => !controller.IsOpened ? "panel closed" : $"panel '{Program.ScreenTexts().FirstOrDefault(t => t == "Keywords" || t == "Contents")}' " +
+                $"[{string.Join(", ", controller.CurrentKeywordList.GetComponentsInChildren<KeywordCell>().Select(c => ((TMPro.TMP_Text)Player.Setup.Get(c, "_name")).text))}], " +
+                $"on {controller.CurrentKeywordList.Selected.Name}, dots {string.Join(" ", dots.Select(d => d.sprite.name))}, arrows {Player.Setup.Get(controller, "_leftArrowObject") is GameObject l && l.activeSelf}/{Player.Setup.Get(controller, "_rightArrowObject") is GameObject r && r.activeSelf}";
+            void Ask(string what, System.Action input)
+            {
+                DialogueManager.StartConversation("Anna_Ask");
+                PlayerLoopRunner.RunFrames(3);
+                lines.Add($"{Line()}: {Shown()}");
+                input();
+                PlayerLoopRunner.RunFrames(3);
+                lines.Add($"{what}: {Shown()}; {Line()}");
+                manager.StopConversation();
+            }
+            Ask("down, pick", () => { controller.MoveOneUnit(1); lines.Add($"down: {Shown()}"); controller.Select(); });
+            Ask("right twice, pick", () => { controller.MoveCategory(1); controller.MoveCategory(1); lines.Add($"right twice: {Shown()}"); controller.Select(); });
+            Ask("cancel", () => controller.Cancel());
             return lines;
         }
 

@@ -64,7 +64,8 @@ namespace PixelCrushers.DialogueSystem
                 return;
             }
             m_sequencer.FinishedSequenceHandler += OnSequenceFinished;
-            m_sequencer.PlaySequence(sequence, subtitle.speakerInfo.transform, subtitle.listenerInfo.transform);
+            // A line's state stays current until a later frame, so a continue right after GotoState moves past it.
+            m_sequencer.PlaySequence(sequence, subtitle.speakerInfo.transform, subtitle.listenerInfo.transform, false, false, true);
         }
 
         void OnSequenceFinished()

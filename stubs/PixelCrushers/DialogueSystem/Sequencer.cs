@@ -29,6 +29,7 @@ namespace PixelCrushers.DialogueSystem
         readonly List<QueuedCommand> m_timed = new List<QueuedCommand>();
         readonly Dictionary<SequencerCommand, string> m_active = new Dictionary<SequencerCommand, string>();
         float m_startTime;
+        int m_startFrame = -1;
         int m_generation;
 
         public Transform speaker { get; set; }
@@ -64,6 +65,7 @@ namespace PixelCrushers.DialogueSystem
             this.listener = listener;
             isPlaying = true;
             m_startTime = now;
+            m_startFrame = delayOneFrame ? Time.frameCount : -1;
             foreach (var q in Parse(sequence)) m_queued.Add(q);
             Run();
             CheckFinished();
@@ -87,7 +89,8 @@ namespace PixelCrushers.DialogueSystem
 
         void CheckFinished()
         {
-            if (!isPlaying || m_queued.Count > 0 || m_timed.Count > 0 || m_active.Count > 0) return;
+            // With delayOneFrame the sequence's end is seen no earlier than the next frame's Update (its commands still start at once).
+            if (!isPlaying || m_queued.Count > 0 || m_timed.Count > 0 || m_active.Count > 0 || Time.frameCount == m_startFrame) return;
             isPlaying = false;
             FinishedSequenceHandler?.Invoke();
         }
