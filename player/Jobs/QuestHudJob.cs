@@ -3,8 +3,9 @@
 // system message); switching tracking off is never checked. The HUD shows a block per tracked quest, with its category
 // (main quests before side ones under the category order), newest first; the sort key cycles the order (oldest first,
 // category order, category order reversed, newest first again) with a toast. The journal repaints its HUD after each
-// change. Input lines: "accept <quest>", "track <quest>", "untrack <quest>",
-// "finish <quest>", "sort".
+// change. A conversation line's Lua NotifyQuestHeaderMessage shows a quest's header (category and title) through the
+// notification hub. Input lines: "accept <quest>", "track <quest>", "untrack <quest>", "finish <quest>", "sort",
+// "header <quest>".
 using System.IO;
 using System.Linq;
 using PixelCrushers;
@@ -34,6 +35,7 @@ namespace TalviNex.Player
                 quest.name = id;
                 quest.id.value = id;
                 quest.group = new StringField(MainQuests.Contains(id) ? "Story" : "Errand");
+                quest.title = new StringField(id + " quest");
                 quest.SetRuntimeReferences();
                 QuestMachine.RegisterQuestAsset(quest);
             }
@@ -45,6 +47,8 @@ namespace TalviNex.Player
             categories.Add(Category("Main", "Story", 0));
             categories.Add(Category("Side", "Errand", 1));
             var converter = Rows.Asset<TalviNex.Quest.QuestGroupConverter>("QuestGroups", "_categories", categories);
+            // The notification hub's quest header shows a quest's category through the same converter.
+            Rows.Set(TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_questHeaderNotificationPresenter"), "_questGroupConverter", converter);
             var block = TalviNex.Player.Setup.Prefab("QuestBlock", go =>
             {
                 var label = UIJobs.Child(go, "Category");
@@ -72,6 +76,13 @@ namespace TalviNex.Player
             new GameObject("QuestMachine").AddComponent<QuestMachineConfiguration>().questHUD = Hud;
         }
 
+        /// <summary>The notification hub's quest header: shown or not, its category and title.</summary>
+        public static string Header()
+        {
+            var viewer = (QuestHeaderNotificationViewer)TalviNex.Player.Setup.Get(TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_questHeaderNotificationPresenter"), "_viewer");
+            return $"quest header shown {viewer.gameObject.activeSelf}: [{((TMPro.TMP_Text)TalviNex.Player.Setup.Get(viewer, "_categoryTextView")).text}] '{((TMPro.TMP_Text)TalviNex.Player.Setup.Get(viewer, "_titleTextView")).text}'";
+        }
+
         public static string Blocks() => string.Join(" ", _blocks.Cast<Transform>().Where(b => b.gameObject.activeSelf)
             .Select(b => b.GetComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>()).Select(b => $"{b.QuestInstance.id.value}({b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text})"));
 
@@ -89,9 +100,10 @@ namespace TalviNex.Player
                 MessageSystem.SendMessage(quest, QuestMachineMessages.QuestTrackToggleChangedMessage, w[1], quest.showInTrackHUD);
             }
             else if (w[0] == "finish") Jobs.Known(quest, w[1]).SetState(QuestState.Successful);
+            else if (w[0] == "header") DialogueCommandsJob.Say("", $"NotifyQuestHeaderMessage('{w[1]}')");
             else if (w[0] == "sort") _blocks.GetComponentInChildren<UI.HUD.ViewModels.QuestBlockUIViewModel>().OnSortPerformed(null);
             // The journal repaints its HUD after a change to its quests.
-            if (w[0] != "sort") Journal.RepaintUIs();
+            if (w[0] != "sort" && w[0] != "header") Journal.RepaintUIs();
             PlayerLoopRunner.RunFrames(1);
         }
 
@@ -100,11 +112,12 @@ namespace TalviNex.Player
             Setup();
             output.WriteLine("start: " + State());
             Jobs.Lines(input, output, new[] { "accept Bread", "accept Fish", "accept Moss", "accept Stars", "track Stars", "untrack Fish", "track Stars",
-                "finish Bread", "accept Tea", "track Fish", "sort", "sort", "sort", "sort" }, line =>
+                "finish Bread", "accept Tea", "track Fish", "sort", "sort", "sort", "sort", "header Stars" }, line =>
             {
                 Do(line);
-                output.WriteLine($"{line}: {State()}; HUD: {Blocks()}" + (line == "sort" ? $"; toast '{_toast.GetComponentInChildren<TMPro.TMP_Text>(true)?.text}'" : ""));
+                output.WriteLine($"{line}: {State()}; HUD: {Blocks()}" + (line == "sort" ? $"; toast '{_toast.GetComponentInChildren<TMPro.TMP_Text>(true)?.text}'" : "") + (line.StartsWith("header") ? "; " + Header() : ""));
             });
+            DialogueCommandsJob.Done(new System.Collections.Generic.List<string>());
             return 0;
         }
     }
