@@ -57,6 +57,8 @@ namespace TalviNex.Tests
             Assert.Contains("completed: bag twig 1, oil 0, stash twig 4, oil 2; page open False; events [exit True]", text);
             Assert.Contains("held submit short of the order: bag twig 4, oil 0, message 'Not enough to hand in', page open True", text);
             Assert.Contains("closed: stash none; events [exit False]", text);
+            Assert.Contains("OpenDeliveryUIWithQuest(Mira_Fence_0, Mira): still running; rows Twig 4 (bag 4, stash 0/4), Lamp oil 2 (bag 2, stash 0/2); dialogue panel alpha 0, quest Active", text);
+            Assert.Contains("handed in: bag twig 0, oil 0; page open False; quest Successful, delivery stat +1, dialogue panel alpha 1, conversation over", text);
         }
     
         [Fact]

@@ -2,7 +2,9 @@
 // opens the default UI's 'NewDelivery' page with the delivery bridge: a kept (stashed) order caps each row at what the
 // stash still lacks, a held submit moves the chosen items from the bag into the client's stash for that order, auto-fill
 // tops every row up, and the hand-in that completes the order closes the page reporting true; an instant order must be
-// covered in one go (else a system message and nothing taken) and keeps nothing.
+// covered in one go (else a system message and nothing taken) and keeps nothing. Then a delivery quest carrying the
+// order (041's potion-delivery data container) is completed from dialogue: a conversation line's
+// OpenDeliveryUIWithQuest opens the page, and the hand-in that covers it marks the quest successful and counts the stat.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -23,12 +25,16 @@ namespace TalviNex.Player
         /// <summary>The page of the repair job, a bag of 5 twigs and 2 oil, the client Mira and her order (4 twigs, 2 oil for 100 money).</summary>
         public static void Setup()
         {
+            // The order among the game's delivery data (Resources), which the delivery manager reads as the game boots.
+            Order = Rows.Asset<NormalDeliveryData>("FenceOrder", "<Key>k__BackingField", "FenceOrder");
+            Resources.Unregister("DeliveryData/FenceOrder");
+            Resources.Register("DeliveryData/FenceOrder", Order);
             RepairJob.Setup();
             InventorySystemManager.RegisterCurrency(Currency.Create(InventoryUtility.CURRENCY_NAME_MONEY));
             UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Fence", "Fence repair");
-            Order = Rows.Asset<NormalDeliveryData>("FenceOrder", "<Key>k__BackingField", "FenceOrder", "<DeliveryName>k__BackingField", new LocalizedString("UI", "Fence"),
-                "_offeringList", new ISlotItem[] { new SlotItemAmount { ItemDefinition = RepairJob.Twig, Amount = 4 }, new SlotItemAmount { ItemDefinition = RepairJob.Oil, Amount = 2 } },
-                "_rewardList", new IDeliveryReward[] { new RewardCurrencyAmount { CurrencyAmount = new CurrencyAmount(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_MONEY), 100) } });
+            Rows.Set(Order, "<DeliveryName>k__BackingField", new LocalizedString("UI", "Fence"));
+            Rows.Set(Order, "_offeringList", new ISlotItem[] { new SlotItemAmount { ItemDefinition = RepairJob.Twig, Amount = 4 }, new SlotItemAmount { ItemDefinition = RepairJob.Oil, Amount = 2 } });
+            Rows.Set(Order, "_rewardList", new IDeliveryReward[] { new RewardCurrencyAmount { CurrencyAmount = new CurrencyAmount(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_MONEY), 100) } });
             var mira = new GameObject("Mira");
             mira.SetActive(false);
             Rows.Set(mira.AddComponent<Inventory>(), "m_ItemCollections", new List<ItemCollection> { new ItemCollection { Name = "Default", Purpose = ItemCollectionPurpose.Main } });
@@ -79,7 +85,40 @@ namespace TalviNex.Player
             RepairJob.Press("escape");
             PlayerLoopRunner.RunSeconds(1);
             lines.Add($"closed: stash {Stash()}; events [{string.Join(", ", RepairJob.Events)}]");
+            lines.AddRange(QuestDelivery());
             return lines;
+        }
+
+        /// <summary>A delivery quest completed from dialogue: the player's quest carries Mira's order in the potion-delivery
+        /// quest's data container; a conversation line's OpenDeliveryUIWithQuest(quest, client) opens the page with it (the
+        /// dialogue panel hidden) and holds the line; the hand-in that covers it marks the quest successful, counts the
+        /// delivery stat, and the conversation goes on.</summary>
+        static List<string> QuestDelivery()
+        {
+            var manager = DialogueCommandsJob.Manager();
+            manager.dialogueUIComponent = UIJobs.Child(manager.gameObject, "Dialogue UI").AddComponent<PixelCrushers.DialogueSystem.StandardDialogueUI>();
+            var journal = new GameObject("Journal").AddComponent<PixelCrushers.QuestMachine.QuestJournal>();
+            journal.id = new PixelCrushers.StringField("Player");
+            var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            quest.id = new PixelCrushers.StringField("Mira_Fence_0");
+            quest.SetRuntimeReferences();
+            TalviNex.Core.Delivery.Potion.DeliveryQuestUtility.SetDeliveryData(quest, Order, "Daily");
+            quest = journal.AddQuest(quest);
+            quest.SetState(PixelCrushers.QuestMachine.QuestState.Active);
+            InventoryUtility.AddItem(InventoryUtility.PlayerInventory, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(InventorySystemManager.CreateItem(RepairJob.Oil), 2));
+            var stats = GameplayIngredients.Manager.Get<TalviNex.StatsAndAchievement.StatsAndAchievementManager>();
+            var count = stats.GetIntStat("STAT_CANDY_DELIVERY_COUNT");
+            var lines = new List<string>();
+            var said = DialogueCommandsJob.Say("OpenDeliveryUIWithQuest(Mira_Fence_0, Mira)", "", 0.5f);
+            RepairJob.Focus();
+            lines.Add($"OpenDeliveryUIWithQuest(Mira_Fence_0, Mira): {said}; rows {RowsText()}; dialogue panel alpha {manager.dialogueUIComponent.GetComponent<CanvasGroup>().alpha}, quest {quest.GetState()}");
+            RepairJob.Press("f");
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(2);
+            lines.Add($"handed in: bag {RepairJob.Bag()}; page open {RepairJob.Page.IsOpened}; quest {quest.GetState()}, delivery stat +{stats.GetIntStat("STAT_CANDY_DELIVERY_COUNT") - count}, " +
+                $"dialogue panel alpha {manager.dialogueUIComponent.GetComponent<CanvasGroup>().alpha}, conversation {(PixelCrushers.DialogueSystem.DialogueManager.isConversationActive ? "held" : "over")}");
+            Object.Destroy(journal.gameObject);
+            return DialogueCommandsJob.Done(lines);
         }
 
         public static string NotificationsLine()
