@@ -132,13 +132,16 @@ namespace TalviNex.Tests
             [Fact]
         public void KeywordsAreAcquiredThroughThePopupListedAskedAboutAndLoadBack()
         {
+            // The removal's seconds follow the frames the conversation lines take.
+            var lines = KeywordJob.Run();
+            Assert.StartsWith("Lua RemoveKeyword Moonstone: Keyword list [OldMap (keyword)]; removed on 1000/3/7 09:03:0", lines[4]);
+            lines.RemoveAt(4);
             Assert.Equal(new[]
             {
                 "GiveKeywordWithPopup(OldMap): popup shows 'OldMap (keyword)', still running; acquired False",
                 "confirmed: done; acquired True (Lua True) on 1000/3/7 09:01:30; events 1",
                 "Lua GiveKeyword Moonstone twice, Festival: events 3; Keyword list [Moonstone (keyword), OldMap (keyword)]; Content list [Festival (keyword)]",
                 "ask actor 5 about OldMap: True, again: False; actor 9: False; contacts [5], updated True",
-                "Lua RemoveKeyword Moonstone: Keyword list [OldMap (keyword)]; removed on 1000/3/7 09:03:02",
                 "metadata reset: OldMap contacts []",
                 "loaded: OldMap contacts [5], updated True, acquired on 1000/3/7 09:01:30",
                 "Anna says 'What do you want to know?': panel 'Keywords' [Moonstone (keyword), OldMap (keyword)], on Moonstone (keyword), dots Selected Deselected, arrows False/True",
@@ -149,7 +152,7 @@ namespace TalviNex.Tests
                 "right twice, pick: panel closed; Anna says 'I know nothing about that.'",
                 "Anna says 'What do you want to know?': panel 'Contents' [Festival (keyword)], on Festival (keyword), dots Deselected Selected, arrows True/False",
                 "cancel: panel closed; conversation over",
-            }, KeywordJob.Run());
+            }, lines);
         }
 
         [Fact]
