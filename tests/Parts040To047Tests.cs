@@ -119,12 +119,12 @@ namespace TalviNex.Tests
             {
                 "SetPosition(Mira, 2, 3): done; Mira in Village at (2, 3)",
                 "SetPosition(Mira, Well): done; Mira in Village at (3, 4)",
-                "SetPlayerPosition(5, 6): done; Player in Village at (5, 6)",
-                "SetPlayerPositionX(Well): done; Player in Village at (3, 6)",
+                "SetPlayerPosition(5, 6): done; Ellie in Village at (5, 6)",
+                "SetPlayerPositionX(Well): done; Ellie in Village at (3, 6)",
                 "LoadScene(Forest): done; scenes Village, Forest",
                 "UnloadScene(Forest): done; scenes Village",
                 "TeleportNPC(Mira, Forest, 8, 1): done; Mira in Forest at (8, 1); scenes Village, Forest",
-                "TeleportPlayerWithTag(Forest, ForestGate): done; Player in Forest at (10, -2); scenes Forest",
+                "TeleportPlayerWithTag(Forest, ForestGate): done; Ellie in Forest at (10, -2); scenes Forest",
                 "TeleportNPC(Nobody, Forest, 0, 0): done; scenes Forest",
             }, SequencerJobs.Scenes());
         }

@@ -166,7 +166,7 @@ namespace TalviNex.Tests
             Assert.Contains("hang: anchor at weight 2 (Heavy); Ellie at (0.00, 6.00, 0.00), hanging True", text);
             Assert.Contains("action key: anchor at weight 0 (0); landed at (0.00, 0.00, 0.00); rope end at 10.0, hanging False", text);
             Assert.Contains("diet potion, hang: anchor at weight 1 (Light); Ellie at (0.00, 8.00, 0.00), hanging True", text);
-            Assert.Contains("weight prop, Ellie hangs (diet potion on): WeightProp hears Ellie hang, weight Light; Ellie at (0.00, 5.00, 0.00), hang interactable shown False\nshe lets go: WeightProp hears Ellie let go; Ellie at (0.00, 0.00, 0.00)\na rock snapped to the prop: WeightProp hears Rock hang, weight Light; rock under PropHangPoint", text);
+            Assert.Contains("weight prop, Ellie hangs (diet potion on): WeightProp hears Ellie hang, weight Light; Ellie at (20.00, 5.00, 0.00), hang interactable shown False\nshe lets go: WeightProp hears Ellie let go; Ellie at (20.00, 0.00, 0.00)\na rock snapped to the prop: WeightProp hears Rock hang, weight Light; rock under PropHangPoint", text);
         }
     
         [Fact]

@@ -34,6 +34,11 @@ namespace TalviNex.Player
             var furniture = ItemCategory.Create("Furniture");
             var recipes = ItemCategory.Create("RecipeItems");
             Chair = Define("Chair", furniture);
+            // The chair is a piece of furniture: its item names its prop, which the boot loads (a plain one unless the job gave its own).
+            Chair.Attributes.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<string>("PropID", "Chair"));
+            if (UnityEngine.AddressableAssets.Addressables.LoadResourceLocationsAsync("Chair", typeof(TalviNex.GridBuildingSystem.PropData)).WaitForCompletion().Count == 0)
+                UnityEngine.AddressableAssets.Addressables.Register("Chair", Rows.Asset<TalviNex.GridBuildingSystem.PropData>("Chair", "ID", "Chair", "ThemeGuid", "forest", "Tiles", new object[0]),
+                    TalviNex.GridBuildingSystem.PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             ChairRecipe = Define("ChairRecipe", recipes);
             Wood = Define("Wood", ItemCategory.Create("Materials"));
             Recipe = Rows.Make<CollectiblesCraftingRecipeData>("Type", CollectiblesCraftingRecipeType.GridBuildingProp, "Output", Chair, "RecipeItem", ChairRecipe, "Key", "chair",

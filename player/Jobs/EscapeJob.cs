@@ -72,9 +72,11 @@ namespace TalviNex.Player
             GatesJob.Setup();
             UIJobs.InputMaps("Gameplay", "UI");
             // The climber (not climbing; its own update needs the body the wall-climb job builds).
-            var climber = new GameObject("Climber").AddComponent<NewWallClimber>();
-            climber.enabled = false;
-            climber.transform.SetParent(GatesJob.Player.transform);
+            var climberObject = new GameObject("Climber");
+            climberObject.SetActive(false);
+            climberObject.AddComponent<NewWallClimber>().enabled = false;
+            climberObject.transform.SetParent(GatesJob.Player.transform);
+            climberObject.SetActive(true);
             GlobalVariableMetadata Variable(GlobalVariableData data) => new GlobalVariableMetadata { Use = true, InitialValue = data };
             Rows.Set(GameplayIngredients.Manager.Get<GlobalVariableHandler>(), "_metadata", Rows.Asset<GlobalVariableMetadataBundle>("GlobalVariables", "_bundle",
                 new object[] { Variable(new GlobalVariableData { ValueType = GlobalVariableData.Type.Int, IntValue = 2 }) }));

@@ -17,7 +17,7 @@ namespace TalviNex.Player
             TalviNex.Player.Setup.Notifications();
             new GameObject("AwakePosition").transform.position = new Vector3(12, 4, 0);
             Object.DontDestroyOnLoad(GameObject.Find("AwakePosition"));
-            var house = BalloonJob.Add<TeleportAction>("ToWitchHouse", null, "_teleportInstigator", true, "_destinationScene", null, "_destinationPosition", new Vector3(10, 4, 0));
+            var house = UIJobs.Add<TeleportAction>(new GameObject("ToWitchHouse"), "_teleportInstigator", true, "_destinationScene", null, "_destinationPosition", new Vector3(10, 4, 0));
             Object.DontDestroyOnLoad(house.gameObject);
             Rows.Set(SleepJob.Processor, "_level0HouseTeleportActions", house);
             Rows.Set(SleepJob.Processor, "_forceSleepAnimation", new AnimationClip { name = "ForceSleep" });

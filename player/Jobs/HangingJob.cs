@@ -22,7 +22,7 @@ namespace TalviNex.Player
         {
             var t = new GameObject(name).transform;
             t.SetParent(parent, false);
-            t.position = new Vector3(0, y, 0);
+            t.localPosition = new Vector3(0, y, 0);
             return t;
         }
 

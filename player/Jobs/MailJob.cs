@@ -47,7 +47,7 @@ namespace TalviNex.Player
                 Rows.Asset<NPCFriendshipTable>("NPCFriendshipTable", "_pointsToNextLevel", new object[] { 10, 20, 30 }, "_characters", new[] { Character("Anna"), Character("Bob") }),
                 Rows.Asset<NPCInfoTable>("NPCInfoTable", "_records", new[] { Npc<NPCInfoTable.Field>("Anna"), Npc<NPCInfoTable.Field>("Bob") }),
                 Rows.Asset<FriendshipRewardMailItemTable>("FriendshipRewardMailItemTable", "_randomAttachedItemsTable",
-                    new[] { Rows.Make(rewards, "Actor", "Anna", "RandomAttachedItems", new[] { Item("Cookie", 2) }) }));
+                    new[] { Rows.Make(rewards, "Actor", "Anna", "RandomAttachedItems", new[] { Item("Cookie", 2) }), Rows.Make(rewards, "Actor", "Bob", "RandomAttachedItems", new[] { Item("Herb", 1) }) }));
             DialogueLua.SetVariable("Festival", false);
             DialogueLua.SetVariable("MailsSent", 0);
 

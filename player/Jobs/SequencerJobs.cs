@@ -185,7 +185,7 @@ namespace TalviNex.Player
         {
             Boot.Start("Village", scene =>
             {
-                new GameObject("Player", typeof(Rigidbody2D)) { tag = "Player" };
+                new GameObject("Ellie", typeof(Rigidbody2D)) { tag = "Player" };
                 new GameObject("Mira");
                 new GameObject("Well").transform.position = new Vector3(3, 4, 0);
             });

@@ -27,7 +27,8 @@ namespace TalviNex.Player
         {
             Events.Clear();
             TitleScene.Assets();
-            GlobalVariablesJob.Setup();
+            // $0004: the house's level (false: the first house).
+            GlobalVariablesJob.Setup(GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false));
             InventorySystemManager.Clear();
             _ = InventorySystemManager.Instance;
             foreach (var name in new[] { InventoryUtility.CURRENCY_NAME_MONEY, InventoryUtility.CURRENCY_NAME_WITCH_MONEY, InventoryUtility.CURRENCY_NAME_RITORING })
@@ -51,7 +52,7 @@ namespace TalviNex.Player
             Saver = go.AddComponent<SleepDataSaver>();
             go.AddComponent<LocationalAudioPlayer>();
             go.AddComponent<DreamAnimationPlayer>();
-            Processor = UIJobs.Add<SleepProcessor>(go, "ForceSleepGlobalVariable", 1, "_forceSleepFader", go.AddComponent<ForceSleepFader>(),
+            Processor = UIJobs.Add<SleepProcessor>(go, "ForceSleepGlobalVariable", 1, "HouseLevelGlobalVariable", 4, "_forceSleepFader", go.AddComponent<ForceSleepFader>(),
                 "_releaseAllGridBuildingResourcesAction", go.AddComponent<ReleaseAllAddressableLoadersAction>());
             Rows.Set(Saver, "_sleepProcessor", Processor);
             go.SetActive(true);
