@@ -81,6 +81,7 @@ namespace TalviNex.Player
             var asset = ScriptableObject.CreateInstance<InputActionAsset>();
             asset.AddActionMap("Playing");
             var map = asset.AddActionMap("UI.NewInventory");
+            asset.AddActionMap("UI");
             var page = TalviNex.Player.Setup.Prefab("UI/NewInventory", go => BuildPage(go, map));
             var root = new GameObject("DefaultUI");
             root.SetActive(false);

@@ -60,6 +60,9 @@ namespace TalviNex.Player
                 post.Title = post.Content = new LocalizedString("Post", post.ID);
             }
 
+            // The scene's event system and the game's input maps.
+            if (!UnityEngine.EventSystems.EventSystem.current) UnityEngine.EventSystems.EventSystem.current = new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            UIJobs.InputMaps("Playing", "UI");
             var page = Player.Setup.Prefab("UI/NoticeBoard", go => BuildPage(go, library));
             var root = new GameObject("DefaultUI");
             root.SetActive(false);

@@ -76,15 +76,17 @@ namespace TalviNex.Player
             for (var i = 0; i < Bread.nodeList.Count - 1; i++) Bread.nodeList[i].childIndexList = new List<int> { i + 1 };
             Bread.SetRuntimeReferences();
 
+            if (!UnityEngine.EventSystems.EventSystem.current) UnityEngine.EventSystems.EventSystem.current = new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             var journal = new GameObject("Journal", typeof(RectTransform));
             journal.SetActive(false);
             List(journal.transform, "Chapters", "UI/QuestChapter", chapter =>
             {
-                var item = (MainQuestListContainerItemUIViewModel)Player.Setup.Fill(chapter.AddComponent<MainQuestListContainerItemUIViewModel>(), 1);
+                var item = chapter.AddComponent<MainQuestListContainerItemUIViewModel>();
                 var container = (QuestItemContainerUIViewModel)Player.Setup.Fill(Player.Setup.Obj("Chapter", chapter.transform).AddComponent<QuestItemContainerUIViewModel>(), 2);
                 Rows.Set(item, "_questItemContainerViewModel", container);
                 List(chapter.transform, "Quests", "UI/QuestChapterQuest", quest => Player.Setup.Fill(quest.AddComponent<QuestSubListContainerItemUIViewModel>(), 2), out QuestSubListContainerUIViewModel quests);
                 Rows.Set(item, "_questSubListContainerViewModel", quests);
+                Player.Setup.Fill(item, 1);
             }, out Chapters);
             var detail = Player.Setup.Obj("Detail", journal.transform, typeof(PageUIView));
             List(detail.transform, "Steps", "UI/QuestStep", step => Player.Setup.Fill(step.AddComponent<QuestNodeListContainerItemUIViewModel>(), 2), out QuestNodeListContainerUIViewModel steps);
