@@ -26,6 +26,7 @@ namespace TalviNex.Tests
             Assert.Contains("digit 2 in the open wheel: in hand FishingRod, wheel closed, map Playing", text);
             Assert.Contains("digit 3 (net, unavailable): in hand FishingRod", text);
             Assert.Contains("digit 4 with the wheel closed: in hand Quill, wheel closed, map Playing, list visible False", text);
+            Assert.Contains("tab, left twice, enter: in hand FishingRod, wheel closed", text);
         }
     
         [Fact]

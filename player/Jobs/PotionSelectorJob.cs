@@ -1,5 +1,5 @@
-// Job 10 (136): quick-use a potion from the potion selector. The open input (PlayerInputController's
-// OpenPotionSelectorPerformed) opens the selector on the first theme usable here; its slots show the theme's potions
+// Job 10 (136): quick-use a potion from the potion selector. The open input (the player's "Open PotionSelector"
+// action, R here, heard by PlayerInputController while the quick slot is usable) opens the selector on the first theme usable here; its slots show the theme's potions
 // (the encyclopedia's locked ones as "???", counts with child variants, none in the bag or not allowed here disabled);
 // up/down switch between unlocked themes, left/right move the cursor; submit equips the potion in the quick slot,
 // closes the selector and takes it in hand and uses it; a refused submit keeps it open. Keys: left, right, up, down,
@@ -59,6 +59,11 @@ namespace TalviNex.Player
             foreach (var id in new[] { "SlimePotion", "HealPotion", "JumpPotion" }) Encyclopedia.Unlock(id);
             InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(BigJump, 2));
 
+            // The player's "Open PotionSelector" action (bound here to R), heard by the player's input controller.
+            var playing = GameInputManager.PlayerInput.actions.FindActionMap("Playing");
+            playing.Disable();
+            playing.AddAction("Open PotionSelector", InputActionType.Button, "<Keyboard>/r");
+            playing.Enable();
             var map = GameInputManager.PlayerInput.actions.AddActionMap("UI.PotionSelector");
             InputActionReference Action(string name, string key) => InputActionReference.Create(map.AddAction(name, InputActionType.Button, "<Keyboard>/" + key));
             var navigate = map.AddAction("Navigate", InputActionType.Value);
@@ -71,6 +76,7 @@ namespace TalviNex.Player
             Rows.Set(slots, "_inventory", InventoryUtility.PlayerInventory);
             Rows.Set(slots, "_selectedCategories", new[] { PotionsJob.Potion.Category });
             quickSlot.SetActive(true);
+            PlayerLoopRunner.Build(() => UIJobs.Add<TalviNex.Input.PlayerInputController>(LegacyHoldingJob.Ellie, "_quickSlotController", slots));
 
             var go = new GameObject("PotionSelector", typeof(RectTransform));
             go.SetActive(false);
@@ -91,8 +97,7 @@ namespace TalviNex.Player
             go.SetActive(true);
         }
 
-        public static void Open() => ((System.Action)typeof(TalviNex.Input.PlayerInputController).GetField("OpenPotionSelectorPerformed",
-            System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))?.Invoke();
+        public static void Open() => Press("r");
 
         public static void Press(string key)
         {

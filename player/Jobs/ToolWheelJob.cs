@@ -1,5 +1,6 @@
 // Job 20 (144): the tool wheel. Tab opens it (the "UI.ToolSelector" map), a digit picks a tool directly (equipping it
-// and closing an open wheel), an unavailable tool equips nothing, enter equips the slot the wheel has selected.
+// and closing an open wheel), an unavailable tool equips nothing, enter equips the slot the wheel has selected (the arrows move
+// the selection).
 using System.IO;
 using TalviNex.Input;
 using TalviNex.UI.ToolSelector.ViewModels;
@@ -28,6 +29,8 @@ namespace TalviNex.Player
             var wheelMap = asset.AddActionMap("UI.ToolSelector");
             wheelMap.AddAction("Change Tool Digit", InputActionType.Value, "<Keyboard>/1");
             var submit = wheelMap.AddAction("Submit", InputActionType.Button, "<Keyboard>/enter");
+            var navigate = wheelMap.AddAction("Navigate", InputActionType.Value);
+            navigate.AddCompositeBinding("2DVector").With("Up", "<Keyboard>/upArrow").With("Down", "<Keyboard>/downArrow").With("Left", "<Keyboard>/leftArrow").With("Right", "<Keyboard>/rightArrow");
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
 
@@ -49,7 +52,7 @@ namespace TalviNex.Player
                 slots.Add(UIJobs.Add<ToolSlotUIView>(slot, "_selectedView", UIJobs.Child(slot, "Selected")));
             }
             List = UIJobs.Add<ToolSlotListUIView>(listObject, "_slots", slots, "_canvasGroup", listObject.AddComponent<CanvasGroup>(),
-                "_submitActionReference", InputActionReference.Create(submit));
+                "_navigateActionReference", InputActionReference.Create(navigate), "_submitActionReference", InputActionReference.Create(submit));
             Wheel = UIJobs.Add<ToolSelectorUIViewModel>(hud, "_toolController", Tools, "_toolSlotListView", List);
             player.SetActive(true);
             hud.SetActive(true);
@@ -99,6 +102,11 @@ namespace TalviNex.Player
             Key("tab");
             Key("enter");
             output.WriteLine("tab, enter: " + State());
+            Key("tab");
+            Key("left");
+            Key("left");
+            Key("enter");
+            output.WriteLine("tab, left twice, enter: " + State());
             return 0;
         }
     }
