@@ -209,11 +209,13 @@ namespace TalviNex.Player
             // The pot (with its BrewingPot marker): its animator's result states send the events the flow waits for (the animator
             // controller's clips).
             var prop = new GameObject("PotProp");
-            Rows.Set(prop.AddComponent<GridBuildingSystem.PropObject>(), "PropId", PotID);
+            var propObject = prop.AddComponent<GridBuildingSystem.PropObject>();
+            Rows.Set(propObject, "PropId", PotID);
             var pot = UIJobs.Child(prop, "Pot");
             pot.SetActive(false);
             pot.AddComponent<BrewingPot>();
-            Pot = pot.AddComponent<BrewingFlowHandler>();
+            // The workbench names the prop it sits in (its parent).
+            Pot = UIJobs.Add<BrewingFlowHandler>(pot, "<PropObject>k__BackingField", propObject);
             TalviNex.Player.Setup.Fill(Pot, 2);
             var body = UIJobs.Child(pot, "Body");
             body.AddComponent<BrewingAnimationEventNotifier>();
