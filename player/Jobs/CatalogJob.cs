@@ -33,6 +33,11 @@ namespace TalviNex.Player
         public static void Setup()
         {
             GridBuildingJob.Setup();
+            // Each piece of furniture is an item of the same name.
+            var furniture = Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Furniture");
+            foreach (var asset in PropDatabase.AllGridBuildingAssets)
+                if (!Opsive.UltimateInventorySystem.Core.InventorySystemManager.GetItemDefinition(asset.ID))
+                    Opsive.UltimateInventorySystem.Core.InventorySystemManager.RegisterItemDefinition(Opsive.UltimateInventorySystem.Core.ItemDefinition.Create(asset.ID, furniture));
             UIJobs.InputMaps("Playing.GridBuilding", "UI.GridBuildingCatalog");
             // Themes: the furniture of the forest, the clock of the sea.
             foreach (var id in new[] { "Table", "Vase", "Rug", "Oak" }) { PropDatabase.TryGet<GridBuildingAsset>(id, out var a); Rows.Set(a, "ThemeGuid", "forest"); }
