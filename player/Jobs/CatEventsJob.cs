@@ -6,7 +6,6 @@
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Opsive.UltimateInventorySystem.Core;
 using TalviNex.Cat;
 using TalviNex.GridBuildingSystem;
@@ -27,6 +26,9 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
+            // The room's furniture under the props' label, which the boot loads.
+            foreach (var prop in new[] { Rows.Asset<PropData>("CatBed", "ID", "CatBed", "SubCategoryGUID", BedSubcategory), Rows.Asset<PropData>("Sofa", "ID", "Sofa", "SubCategoryGUID", "sofas") })
+                UnityEngine.AddressableAssets.Addressables.Register(prop.ID, prop, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             CatAdoptJob.Setup();
             Player.Setup.Notifications();
             var letterTimes = Rows.Asset<LetterTimeSet>("HomeLetterTimes", "_letterTimes", new object[] { new LetterTime("Day", 6, 0, 18, 0), new LetterTime("Night", 18, 0, 6, 0) });
@@ -44,8 +46,6 @@ namespace TalviNex.Player
             });
             Resources.Unregister("ItemObjectPrefabs/DropObject");
             Resources.Register("ItemObjectPrefabs/DropObject", prefab);
-            typeof(PropDatabase).GetMethod("Initialize", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(System.Collections.Generic.IEnumerable<GridBuildingAsset>) }, null)
-                .Invoke(null, new object[] { new GridBuildingAsset[] { Rows.Asset<PropData>("CatBed", "ID", "CatBed", "SubCategoryGUID", BedSubcategory), Rows.Asset<PropData>("Sofa", "ID", "Sofa", "SubCategoryGUID", "sofas") } });
             OneTimeScheduleSharedData.ResetData();
             TalviNex.Cat.Utility.CheckCanAdoptCat("Milo");
             TalviNex.Cat.Utility.AdoptCat();

@@ -116,6 +116,9 @@ namespace TalviNex.Player
         /// with the reform bridge; <paramref name="dye"/> dye in the bag.</summary>
         public static void SetupPage(int dye, bool broom = false)
         {
+            // The chairs' furniture under the props' label, which the boot loads.
+            foreach (var prop in new[] { Prop("Chair", new Vector2Int(2, 1)), Prop("RedChair", new Vector2Int(2, 1)), Prop("BlueChair", new Vector2Int(1, 1)) })
+                Addressables.Register(prop.ID, prop, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             var colours = new ColorVariationDictionary { ["Red"] = new ColorVariationData(Color.red, null), ["Blue"] = new ColorVariationData(Color.blue, null) };
             BroomstickTypeReformDataColumns Broom(uint key, uint source, int amount, params (uint id, BroomstickType type)[] variants) =>
                 Rows.Make<BroomstickTypeReformDataColumns>("_key", key, "_sourceItemKey", source, "_requiredIngredientAmount", amount,
@@ -129,8 +132,6 @@ namespace TalviNex.Player
                     "_subCategoryFields", new object[] { Rows.Make<GridBuildingSubCategoryInfo>("GUID", "chairs", "MainCategoryGUID", "furniture", "ThumbnailScale", 0.5f) },
                     "_themeRarityFields", new object[0], "_themeFields", new SerializableDictionary<string, GridBuildingThemeInfo>(),
                     "_newThemeFields", new object[] { Rows.Make<GridBuildingThemeInfo>("GUID", "forest", "LocalizedName", Text("Theme.Forest", "Forest")) }));
-            typeof(PropDatabase).GetMethod("Initialize", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IEnumerable<GridBuildingAsset>) }, null)
-                .Invoke(null, new object[] { new GridBuildingAsset[] { Prop("Chair", new Vector2Int(2, 1)), Prop("RedChair", new Vector2Int(2, 1)), Prop("BlueChair", new Vector2Int(1, 1)) } });
             foreach (var (definition, name) in new[] { (Chair, "Chair"), (RedChair, "Red chair"), (BlueChair, "Blue chair"), (Dye, "Dye") })
             {
                 LocalizationSettings.StringDatabase.AddEntry(Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, definition.name + "_Name", name);
