@@ -29,8 +29,22 @@ namespace TalviNex.Player
                     "_itemIconImage", UIJobs.Child(go, "Icon").AddComponent<Image>(), "_itemName", UIJobs.Child(go, "Name").AddComponent<TextMeshProUGUI>(),
                     "_resultEffectAnimator", effect);
             });
-            var inventoryPanel = TalviNex.Player.Setup.Prefab("InventoryPanel", go => TalviNex.Player.Setup.Fill(go.AddComponent<InventoryUIController>(), 1));
+            var inventoryPanel = TalviNex.Player.Setup.Prefab("InventoryPanel", go =>
+            {
+                var menu = (InventoryItemSlotMenu)TalviNex.Player.Setup.Get(TalviNex.Player.Setup.Get(TalviNex.Player.Setup.Fill(go.AddComponent<InventoryUIController>(), 5), "_inventoryUI"), "_inventoryItemSlotMenu");
+                // The slot grid: its layout and navigation on one object, four slots under it.
+                var grid = (GridLayoutGroup)TalviNex.Player.Setup.Get(menu, "_gridLayoutGroup");
+                Rows.Set(menu, "_layoutNavigationAutoConfigure", grid.gameObject.AddComponent<GridLayoutNavigationAutoConfigure>());
+                Rows.Set(menu, "_itemSlotsParentPivot", grid.transform);
+                for (var i = 0; i < 4; i++)
+                {
+                    var slot = TalviNex.Player.Setup.Obj("Slot" + i, grid.transform, typeof(SelectableUiElement), typeof(InventoryItemSlot));
+                    TalviNex.Player.Setup.Fill(slot.GetComponent<InventoryItemSlotView>(), 1);
+                }
+            });
             Bag = ItemsJob.Setup(4);
+            // The bag's owner is the player (the inventory page finds her by tag).
+            Bag.gameObject.tag = "Player";
             UIJobs.InputMaps("Gameplay", "UI");
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
