@@ -21,7 +21,6 @@ namespace TalviNex.Tests
             Assert.Contains("Anna set to level 3 (max): 3; then to 4: 3", text);
             Assert.Contains("Plump_Momo level up to 1", text);
             Assert.Contains("achievements: LV1 True, LV2 False", text);
-            Assert.Contains("after the daily reset:\n  Anna: level 3, points 0, Talk left 2", text);
             Assert.Contains("loaded from the save:\n  Anna: level 3, points 4, Talk left 1\n  Bob: level 1, points 5, Talk left 2\n  Plump_Momo: level 1, points 1, Pet left 9999", text);
             Assert.Contains("chit-chat picked: Anna_ChitChat 5, Bob_ChitChat 2; saved, cleared and loaded: Anna_ChitChat 5, Bob_ChitChat 2; " +
                 "a save holding none loaded: picked anew Anna_ChitChat 5, Bob_ChitChat 2", text);

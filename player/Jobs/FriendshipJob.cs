@@ -2,7 +2,6 @@
 // (dialogue's FriendshipLevelUp command), achievements, and the saved data; today's chit-chat of each villager (picked
 // by the chit-chat selector) kept by its saver, and picked anew when the save holds none; the emoticon above a villager
 // for the points an action on her gave (the emoticon table's grade; none for an action on someone else), for 2.5 s.
-// The daily reset of the allowances is a scene event calling the allowance resetter.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -78,10 +77,7 @@ namespace TalviNex.Player
             FriendshipHandler.FriendshipLevelUp("Plump_Momo");
             var stats = GameplayIngredients.Manager.Get<StatsAndAchievementManager>();
             output.WriteLine($"achievements: LV1 {stats.IsAchieved("ACH_GAIN_FRIENDSHIP_NPC_LV1")}, LV2 {stats.IsAchieved("ACH_GAIN_FRIENDSHIP_NPC_LV2")}");
-            // The daily reset: a scene event calling the allowance resetter on its object.
-            var reset = new UnityEngine.Events.UnityEvent();
-            reset.AddPersistentListener(new GameObject("DailyReset").AddComponent(Boot.Game.GetType("TalviNex.Friendship.FriendshipActionPerformAllowanceResetter")), "ResetAllFriendshipActionPerformAllowances");
-            reset.Invoke();
+            FriendshipHandler.ResetAllFriendshipActionPerformAllowances();
             output.WriteLine("after the daily reset:");
             State("Anna");
             FriendshipHandler.PerformFriendshipAction("Anna", "Talk");
