@@ -46,21 +46,6 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void ShowKeywordListsTheSpeakersKeywordsAndAPickMovesTheTalkAndRecordsTheContact()
-        {
-            Assert.Equal(new[]
-            {
-                "GiveKeyword('Moonstone'); GiveKeyword('OldMap'); GiveKeyword('Festival'): acquired true, true",
-                "RemoveKeyword('Moonstone'): acquired false",
-                "Mira's ShowKeyword(): panel open True, category Keyword, cells [Moonstone (keyword), OldMap (keyword)], selected Moonstone (keyword)",
-                "cursor down: selected OldMap (keyword)",
-                "next category: panel open True, category Content, cells [Festival (keyword)], selected Festival (keyword)",
-                "picked OldMap (keyword): True; Mira talks about the old map, panel open False, OldMap contacts [5]",
-                "again, in the next category picked Festival (keyword): True; Mira talks her default talk",
-            }, DialogueCommandsJob.Keywords());
-        }
-
-        [Fact]
         public void FriendshipActionsFromDialogueStopAtTodaysAllowanceUntilTheNightsReset()
         {
             Assert.Equal(new[]

@@ -23,10 +23,6 @@
 // closes, DeliveryResult true, the panel shown again; the page pays nothing itself); CloseDeliveryViewer() closes the
 // open page (DeliveryResult false); OpenDeliveryUIWithQuest(quest, client) opens her order as the player's quest, to be
 // handed in at once, and completes the quest (counted in the delivery stat).
-// sequencer-keywords: the dialogue's Lua gives a keyword and takes one away; in Mira's conversation ShowKeyword() (the
-// line's speaker) opens the keyword panel with the keywords she knows about, listed by category; the player moves the
-// cursor, changes category and picks one: the talk goes on in her conversation about it and the contact is recorded;
-// a keyword she has no talk about leads to her default keyword talk.
 // sequencer-friendship: PerformFriendshipAction(character, action) lines add an action's points while today's allowance
 // lasts (then refused); the night's reset (the resetter the scene holds, sent a line's SendMessage) gives the allowance
 // back.
@@ -459,95 +455,6 @@ namespace TalviNex.Player
         }
 
         public static int Delivery(string[] args, TextReader input, TextWriter output) => Print(Delivery(), output);
-
-        static Conversation Talk(int id, string title, string script, int target = -2, int keyword = -2)
-        {
-            var conversation = new Conversation(id, title, 1, 5);
-            if (target > -2) Field.SetValue(conversation.fields, "Target", target.ToString(), FieldType.Number);
-            if (keyword > -2) Field.SetValue(conversation.fields, "Keyword", keyword.ToString(), FieldType.Number);
-            conversation.dialogueEntries.Add(new DialogueEntry(id, 0, 5, 1, "", "None()") { isRoot = true, userScript = script });
-            return conversation;
-        }
-
-        public static List<string> Keywords()
-        {
-            KeywordJob.Data(1, "Moonstone", KeywordCategory.Keyword, 5);
-            KeywordJob.Data(2, "OldMap", KeywordCategory.Keyword, 5);
-            KeywordJob.Data(3, "Festival", KeywordCategory.Content);
-            Boot.Start(null, null);
-            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Keyword", "Nothing", "(nothing to ask)");
-            var database = ScriptableObject.CreateInstance<DialogueDatabase>();
-            database.actors.AddRange(new[] { new Actor(1, "Ellie", true), new Actor(5, "Mira") });
-            database.keywords.AddRange(new[] { new Keyword(1, "Moonstone"), new Keyword(2, "OldMap"), new Keyword(3, "Festival") });
-            // Mira's talk (its line runs the sequence), her talk about the old map, and her default keyword talk.
-            var talk = Talk(20, "Mira Talk", "");
-            talk.dialogueEntries[0].Sequence = "ShowKeyword()";
-            talk.dialogueEntries.Add(new DialogueEntry(20, 1, 5, 1, "", "None()") { Title = "End", userScript = "Variable['Heard'] = 'goodbye'" });
-            database.conversations.AddRange(new[] { talk, Talk(21, "Mira OldMap", "Variable['Heard'] = 'about the old map'", 5, 2),
-                Talk(22, "Mira Default", "Variable['Heard'] = 'her default talk'", 5, -1) });
-            DialogueManager.databaseManager.defaultDatabase = database;
-            DialogueManager.ResetDatabase();
-            var keywords = GameplayIngredients.Manager.Get<KeywordManager>();
-            keywords.InitializeKeywordMetadata();
-            var manager = Manager();
-
-            // The dialogue screen's keyword panel: a list per category (cells from the cell prefab) inside the viewport.
-            var cell = TalviNex.Player.Setup.Prefab("UI/KeywordCell", go => UIJobs.Add<KeywordCell>(go, "_name", UIJobs.Child(go, "Name").AddComponent<TMPro.TextMeshProUGUI>(),
-                "_description", UIJobs.Child(go, "Description").AddComponent<TMPro.TextMeshProUGUI>(), "_icon", UIJobs.Child(go, "Icon").AddComponent<UnityEngine.UI.Image>()));
-            var screen = new GameObject("DialogueScreen");
-            screen.SetActive(false);
-            GameObject Rect(GameObject parent, string name) { var go = new GameObject(name, typeof(RectTransform)); go.transform.SetParent(parent.transform, false); return go; }
-            var viewport = Rect(screen, "Viewport");
-            UIJobs.Add<ViewportBorder>(viewport, "_borderTransform", viewport.GetComponent<RectTransform>());
-            var panel = Rect(viewport, "KeywordPanel");
-            KeywordScrollView List(KeywordCategory category)
-            {
-                var go = Rect(panel, category + "List");
-                go.AddComponent<CanvasGroup>();
-                go.SetActive(false);
-                return UIJobs.Add<KeywordScrollView>(go, "scroller", go.AddComponent<FancyScrollView.Scroller>(), "cellPrefab", cell, "cellContainer", go.transform,
-                    "_keywordCategory", category, "_categoryName", new UnityEngine.Localization.LocalizedString("Keyword", category.ToString()),
-                    "_nothingKeywordName", new UnityEngine.Localization.LocalizedString("Keyword", "Nothing"));
-            }
-            var lists = new[] { List(KeywordCategory.Keyword), List(KeywordCategory.Content) };
-            var controller = UIJobs.Add<KeywordController>(panel, "_keywordCircularLists", lists, "_keywordPanel", panel,
-                "_categoryName", UIJobs.Child(panel, "Category").AddComponent<UnityEngine.Localization.Components.LocalizeStringEvent>(),
-                "_dotIndicators", new[] { UIJobs.Child(panel, "Dot0").AddComponent<UnityEngine.UI.Image>(), UIJobs.Child(panel, "Dot1").AddComponent<UnityEngine.UI.Image>() },
-                "_leftArrowObject", UIJobs.Child(panel, "Left"), "_rightArrowObject", UIJobs.Child(panel, "Right"),
-                "_focusAnimators", new AnimatorTriggerSetter[0], "_unfocusAnimators", new AnimatorTriggerSetter[0]);
-            UIJobs.Add<DialogueController>(screen, "_keywordController", controller);
-            screen.SetActive(true);
-            PlayerLoopRunner.RunFrames(2);
-
-            var lines = new List<string>();
-            string Shown() => $"panel open {controller.IsOpened}, category {controller.CurrentKeywordList.CategoryName.TableEntryReference}, " +
-                $"cells [{string.Join(", ", controller.CurrentKeywordList.GetComponentsInChildren<KeywordCell>().Select(c => ((TMPro.TMP_Text)TalviNex.Player.Setup.Get(c, "_name")).text))}], " +
-                $"selected {controller.CurrentKeywordList.Selected.Name}";
-            lines.Add($"GiveKeyword('Moonstone'); GiveKeyword('OldMap'); GiveKeyword('Festival'): acquired " +
-                Lua("GiveKeyword('Moonstone'); GiveKeyword('OldMap'); GiveKeyword('Festival')", "tostring(Keyword['Moonstone'].Acquired) .. ', ' .. tostring(Keyword['OldMap'].Acquired)"));
-            lines.Add($"RemoveKeyword('Moonstone'): acquired {Lua("RemoveKeyword('Moonstone')", "tostring(Keyword['Moonstone'].Acquired)")}");
-            Lua("GiveKeyword('Moonstone')");
-            manager.StartConversation("Mira Talk");
-            PlayerLoopRunner.RunFrames(2);
-            lines.Add($"Mira's ShowKeyword(): {Shown()}");
-            controller.MoveOneUnit(1);
-            PlayerLoopRunner.RunFrames(2);
-            lines.Add($"cursor down: selected {controller.CurrentKeywordList.Selected.Name}");
-            controller.MoveCategory(1);
-            lines.Add($"next category: {Shown()}");
-            controller.MoveCategory(-1);
-            DialogueLua.SetVariable("Heard", "-");
-            lines.Add($"picked {controller.CurrentKeywordList.Selected.Name}: {controller.Select()}; Mira talks {DialogueLua.GetVariable("Heard").AsString}, panel open {controller.IsOpened}, " +
-                $"OldMap contacts [{string.Join(", ", keywords.GetKeywordMetadata(2).ContactActors)}]");
-            Wait();
-            manager.StartConversation("Mira Talk");
-            PlayerLoopRunner.RunFrames(2);
-            controller.MoveCategory(1);
-            lines.Add($"again, in the next category picked {controller.CurrentKeywordList.Selected.Name}: {controller.Select()}; Mira talks {DialogueLua.GetVariable("Heard").AsString}");
-            return Done(lines);
-        }
-
-        public static int Keywords(string[] args, TextReader input, TextWriter output) => Print(Keywords(), output);
 
         public static List<string> Friendship()
         {

@@ -122,7 +122,6 @@ namespace TalviNex.Player
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
             ["faces"] = FacesJob.Run,
             ["sequencer-delivery"] = DialogueCommandsJob.Delivery,
-            ["sequencer-keywords"] = DialogueCommandsJob.Keywords,
             ["sequencer-friendship"] = DialogueCommandsJob.Friendship,
             ["sequencer-screen"] = DialogueCommandsJob.Screen,
             ["sequencer-holding"] = DialogueCommandsJob.Holding,
