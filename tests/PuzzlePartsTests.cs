@@ -22,6 +22,8 @@ namespace TalviNex.Tests
             Assert.Contains("key s, 1 s: Ellie slips; Ellie at 9.1,-5.0", text);
             Assert.Contains("off the ice: Ellie stops; Ellie at 9.1,-5.0, ball at 0.0,-1.0; paused False, release allowed True, input on True", text);
             Assert.Contains("Ellie throws it right, 4 s: ball slips, ball stops; Ellie at 0.0,0.0, ball at 9.3,0.0;", text);
+            Assert.Contains("she takes the crate and slides down the ice: Ellie slips;", text);
+            Assert.Contains("she falls asleep (fade-out): Ellie stops; Ellie at 0.0,-2.6, ball at 9.3,0.0; paused False, release allowed True, input on True; carrying False, slide mover gone; grabbed Crate, released Crate", text);
         }
     
 

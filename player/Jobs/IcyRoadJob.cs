@@ -1,7 +1,8 @@
 // Job 12 (016), the icy road: Ellie walks onto the ice holding a direction key and slides on (the cave's puzzle pause
 // holds her hands' release and the player's input) until the spot one step ahead meets a wall; then the next key
 // sends her sliding again, and leaving the ice ends the slide. A ball on the ice, thrown by her, lands and slides the
-// way it flew until it touches a wall. Input: keys for the second slide (default "w"), e.g. `printf 's\n'`.
+// way it flew until it touches a wall. Falling asleep (the sleep's fade-out) ends a slide and makes her let go of what
+// she carries. Input: keys for the second slide (default "w"), e.g. `printf 's\n'`.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -67,6 +68,8 @@ namespace TalviNex.Player
                 $"paused {PauseController.IsGameTimePaused}, release allowed {GrabbingJob.Ellie.AllowRelease}, input on {GameInputManager.PlayerInput.currentActionMap.enabled}";
         }
 
+        static System.Collections.IEnumerator Asleep(System.Collections.IEnumerator fadeOut, System.Action done) { yield return fadeOut; done(); }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -96,6 +99,19 @@ namespace TalviNex.Player
             GrabbingJob.Do("release");
             PlayerLoopRunner.RunSeconds(4);
             output.WriteLine($"Ellie throws it right, 4 s: {State()}; {string.Join(", ", GrabbingJob.Events)}");
+            GrabbingJob.Events.Clear();
+            GrabbingJob.Do("grab Crate");
+            Ellie.transform.position = Vector3.zero;
+            InputSystem.PressKey("<Keyboard>/s");
+            PlayerLoopRunner.RunFrames(2);
+            Ice(Ellie.GetComponent<Rigidbody2D>(), true);
+            InputSystem.ReleaseKey("<Keyboard>/s");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            output.WriteLine($"she takes the crate and slides down the ice: {State()}; carrying {GrabbingJob.Ellie.IsGrabbing}");
+            var asleep = false;
+            GlobalCoroutineRunner.StartCoroutine(Asleep(TalviNex.SleepCoroutineEvent.Coroutine_OnBeginFadeOut.Invoke(), () => asleep = true));
+            PlayerLoopRunner.RunUntil(() => asleep, 100);
+            output.WriteLine($"she falls asleep (fade-out): {State()}; carrying {GrabbingJob.Ellie.IsGrabbing}, slide mover {(Ellie.GetComponent<PlayerIcyRoadMover>() ? "kept" : "gone")}; {string.Join(", ", GrabbingJob.Events)}");
             return 0;
         }
     }
