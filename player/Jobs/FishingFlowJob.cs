@@ -1,6 +1,7 @@
 // Job 19 (143): the fishing flow. The witch casts at the pond (input moves to "UI.Fishing"), the fish chosen by the
 // zone bites after a while; hooking it starts the button-mashing game, whose success plays the catch effect, records
-// the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails.
+// the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails. Falling asleep while fishing
+// (the sleep's fade-out) cancels the fishing (the input map is left to the sleep).
 using System.IO;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Terrain;
@@ -116,6 +117,8 @@ namespace TalviNex.Player
 
         static string Bag_() => string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(Bag.MainItemCollection.GetAllItemStacks(), s => s.Amount > 0), s => $"{s.Item.name} x{s.Amount}"));
 
+        static System.Collections.IEnumerator Asleep(System.Collections.IEnumerator fadeOut, System.Action done) { yield return fadeOut; done(); }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -131,6 +134,11 @@ namespace TalviNex.Player
             output.WriteLine($"mashing: {Mash("a d a d a d")}; map {Map()}; bag [{Bag_()}]; result {string.Join(" | ", Program.ScreenTexts())}");
             FishingRecordDataHandler.TryGetFishRecordData(FishingJob.Carp, out var carp);
             output.WriteLine($"carp caught {carp?.TotalCatchCount ?? 0} time(s)");
+            output.WriteLine(Cast(1));
+            var asleep = false;
+            GlobalCoroutineRunner.StartCoroutine(Asleep(SleepCoroutineEvent.Coroutine_OnBeginFadeOut.Invoke(), () => asleep = true));
+            PlayerLoopRunner.RunUntil(() => asleep, 300);
+            output.WriteLine($"she falls asleep (fade-out) while fishing: fishing {Flow.IsFishing}, map {Map()}");
             return 0;
         }
     }
