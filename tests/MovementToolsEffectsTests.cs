@@ -28,5 +28,12 @@ namespace TalviNex.Tests
             Assert.Contains("walk 0 0.005: Ellie at (3.00, 0.01, 0.00), lantern order 1, flipped False, forest level at (100.00, 0.00, 0.00); \n", text);
             Assert.Contains("reenable: Ellie at (3.00, 0.01, 0.00), empty hands, forest level at (100.00, 0.00, 0.00)", text);
         }
+
+        [Fact]
+        public void VisualCheckerPreviewsTheZoneAtItsHourAtOnce()
+        {
+            var text = Run("zonelighting");
+            Assert.Contains("21:00 light (0.40, 0.43, 0.60) intensity 0.50\nvisual checker at 09:00, no frame run: clock 09:00:00, light (1.00, 0.90, 0.80) intensity 0.90", text);
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Job 29 (157): the player enters a zone; the global light follows its weather's letter-time presets through the day.
+// Job 29 (157): the player enters a zone; the global light follows its weather's letter-time presets through the day;
+// the scene's VisualChecker previews the zone at 09:00 at once (clock and light).
 using System.IO;
 using TalviNex.Time;
 using TalviNex.VisualControl;
@@ -22,6 +23,8 @@ namespace TalviNex.Player
             var zone = Rows.Asset<ZoneVisual>("ForestVisual", "_letterTimeVisualProfileDictionary", new StringLetterTimeVisualProfileDictionary { ["Normal"] = presets });
             Resources.Register("GroupVisuals/Forest", Rows.Asset<GroupVisual>("Forest", "_zoneVisual", zone,
                 "_sceneReferences", new object[] { Rows.Make<SceneReference>("_scenePath", "Assets/Scenes/Forest.unity") }));
+            foreach (var profile in new[] { "Previous", "Next", "Current" })
+                Resources.Register("RuntimeVisualApplier_Profile_" + profile, ScriptableObject.CreateInstance<UnityEngine.Rendering.VolumeProfile>());
             Boot.Start("Forest", _ =>
             {
                 var go = new GameObject("GlobalLight");
@@ -43,6 +46,10 @@ namespace TalviNex.Player
                 var c = Light.color;
                 output.WriteLine($"{h:00}:{m:00} light ({c.r:0.00}, {c.g:0.00}, {c.b:0.00}) intensity {Light.intensity:0.00}");
             }
+            var checker = Light.gameObject.AddComponent<VisualChecker>();
+            (checker.Hour, checker.ZoneVisualToCheck, checker.Applier, checker.Activate) = (9, ZoneVisualSelector.CurrentZoneVisual, Light.GetComponent<RuntimeVisualPresetApplier>(), true);
+            checker.UpdateVisual();
+            output.WriteLine($"visual checker at 09:00, no frame run: clock {TimeManager.CurrentTime.TimeOfDay}, light ({Light.color.r:0.00}, {Light.color.g:0.00}, {Light.color.b:0.00}) intensity {Light.intensity:0.00}");
             return 0;
         }
     }
