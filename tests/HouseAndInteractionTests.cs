@@ -252,6 +252,7 @@ namespace TalviNex.Tests
             Assert.Equal("tracked: Bread Fish Moss; untracked: Stars", Line(lines, "track Stars").Split(": ", 2)[1].Split("; HUD")[0].Trim());
             Assert.Equal("tracked: Bread Moss Stars; untracked: Fish", Line(lines, "track Stars", 1).Split(": ", 2)[1].Split("; HUD")[0].Trim());
             Assert.Equal("tracked: Moss Stars Tea; untracked: Fish", Line(lines, "track Fish").Split(": ", 2)[1].Split("; HUD")[0].Trim());
+            Assert.Equal("Moss's block: Bring moss from the cave. | Needs: Glow Moss x3. Pays: 50 coins.", Line(lines, "Moss's block").Trim());
         }
     
         [Fact]

@@ -4,7 +4,8 @@
 // system message); switching tracking off is never checked. The HUD shows a block per tracked quest, with its category
 // (main quests before side ones under the category order), newest first; the sort key cycles the order (oldest first,
 // category order, category order reversed, newest first again) with a toast. The journal repaints its HUD after each
-// change. Input lines: "accept <quest>", "track <quest>", "untrack <quest>",
+// change. The moss errand's block shows its HUD body text from the quest table (086 LocalizedBodyTextQuestContent) and
+// its order's offerings and reward (086 DeliveryDataTextQuestContent). Input lines: "accept <quest>", "track <quest>", "untrack <quest>",
 // "finish <quest>", "sort".
 using System.IO;
 using System.Linq;
@@ -35,6 +36,7 @@ namespace TalviNex.Player
                 quest.name = id;
                 quest.id.value = id;
                 quest.group = new StringField(MainQuests.Contains(id) ? "Story" : "Errand");
+                if (id == "Moss") MossContents(quest);
                 quest.SetRuntimeReferences();
                 QuestMachine.RegisterQuestAsset(quest);
             }
@@ -60,9 +62,10 @@ namespace TalviNex.Player
             Journal = ellie.AddComponent<QuestJournal>();
             Journal.id.value = "Player";
             // The quest HUD is a template of the HUD root; the quest machine's injector hands it to the configuration.
+            var body = TalviNex.Player.Setup.Prefab("QuestBody", go => UIJobs.Child(go, "Text").AddComponent<UnityUITextTemplate>());
             var hud = TalviNex.Player.Setup.Prefab("QuestHUD", go => TalviNex.Player.Setup.Fill(UIJobs.Add<QuestHUDController>(go, "_maxTrackingSize", 3, "_questBlockPoolCount", 0,
                 "_cannotAcceptQuestMessage", new LocalizedString("Quest", "CannotAccept"), "_cannotToggleQuestMessage", new LocalizedString("Quest", "CannotToggle"),
-                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"), "_questGroupConverter", converter, "_questBlockTemplate", block, "_contentContainer", UIJobs.Child(go, "Blocks").AddComponent<RectTransform>(),
+                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"), "_questGroupConverter", converter, "_questBlockTemplate", block, "_questBodyTemplate", body, "_contentContainer", UIJobs.Child(go, "Blocks").AddComponent<RectTransform>(),
                 "_dateAscendingSortMessage", new LocalizedString("Quest", "SortNew"), "_dateDescendingSortMessage", new LocalizedString("Quest", "SortOld"),
                 "_categoryPriorityAscendingSortMessage", new LocalizedString("Quest", "SortUp"), "_categoryPriorityDescendingSortMessage", new LocalizedString("Quest", "SortDown")), 2));
             var root = new GameObject("HUD");
@@ -74,6 +77,30 @@ namespace TalviNex.Player
             _toast = (ToastMessageUIView)TalviNex.Player.Setup.Get(Hud, "_toastMessageView");
             new GameObject("QuestMachine").AddComponent<QuestMachineConfigurationQuestHUDInjector>();
         }
+
+        /// <summary>The moss errand's HUD text: a body line from the quest table and its order's list (3 glowing moss for 50 coins).</summary>
+        static void MossContents(PixelCrushers.QuestMachine.Quest quest)
+        {
+            foreach (var (key, text) in new[] { ("MossHud_Body", "Bring moss from the cave."), ("MossHud_Offering", "{0} x{1}"), ("MossHud_Reward", "{1} {0}"), ("MossHud_Order", "Needs: {0}. Pays: {1}.") })
+                UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Quest", key, text);
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Common", "NormalCoin", "coins");
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry("Item", "HudGlowMoss_Name", "Glow Moss");
+            var order = Rows.Asset<NormalDeliveryData>("MossOrder", "Key", "MossOrder");
+            var moss = Opsive.UltimateInventorySystem.Core.ItemDefinition.Create("HudGlowMoss", Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Herb"));
+            Opsive.UltimateInventorySystem.Core.InventorySystemManager.RegisterItemDefinition(moss);
+            Rows.Set(order, "_offeringList", new ISlotItem[] { new SlotItemAmount { ItemDefinition = moss, Amount = 3 } });
+            Rows.Set(order, "_rewardList", new IDeliveryReward[] { Rows.Make<RewardCurrencyAmount>("CurrencyAmount", new Opsive.UltimateInventorySystem.Exchange.CurrencyAmount(Opsive.UltimateInventorySystem.Exchange.Currency.Create("Money"), 50)) });
+            var body = ScriptableObject.CreateInstance<TalviNex.LocalizedBodyTextQuestContent>();
+            Rows.Set(body, "_bodyText", new LocalizedString("Quest", "MossHud_Body"));
+            var list = ScriptableObject.CreateInstance<DeliveryDataTextQuestContent>();
+            foreach (var (field, key) in new[] { ("_offeringListTemplate", "Offering"), ("_rewardListTemplate", "Reward"), ("_resultTextTemplate", "Order") }) Rows.Set(list, field, new LocalizedString("Quest", "MossHud_" + key));
+            Rows.Set(list, "_deliveryData", order);
+            quest.GetStateInfo(QuestState.Active).GetContentList(QuestContentCategory.HUD).AddRange(new QuestContent[] { body, list });
+        }
+
+        /// <summary>The texts of a quest's HUD block.</summary>
+        public static string BlockText(string id) => string.Join(" | ", _blocks.Cast<Transform>().Where(b => b.gameObject.activeSelf && b.GetComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>().QuestInstance.id.value == id)
+            .SelectMany(b => b.GetComponentsInChildren<UnityUITextTemplate>()).Select(t => t.text));
 
         public static string Blocks() => string.Join(" ", _blocks.Cast<Transform>().Where(b => b.gameObject.activeSelf)
             .Select(b => b.GetComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>()).Select(b => $"{b.QuestInstance.id.value}({b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text})"));
@@ -108,6 +135,7 @@ namespace TalviNex.Player
                 Do(line);
                 output.WriteLine($"{line}: {State()}; HUD: {Blocks()}" + (line == "sort" ? $"; toast '{_toast.GetComponentInChildren<TMPro.TMP_Text>(true)?.text}'" : ""));
             });
+            output.WriteLine($"Moss's block: {BlockText("Moss")}");
             return 0;
         }
     }
