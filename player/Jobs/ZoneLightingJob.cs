@@ -24,7 +24,10 @@ namespace TalviNex.Player
             Resources.Register("GroupVisuals/Forest", Rows.Asset<GroupVisual>("Forest", "_zoneVisual", zone,
                 "_sceneReferences", new object[] { Rows.Make<SceneReference>("_scenePath", "Assets/Scenes/Forest.unity") }));
             foreach (var profile in new[] { "Previous", "Next", "Current" })
+            {
+                Resources.Unregister("RuntimeVisualApplier_Profile_" + profile);
                 Resources.Register("RuntimeVisualApplier_Profile_" + profile, ScriptableObject.CreateInstance<UnityEngine.Rendering.VolumeProfile>());
+            }
             Boot.Start("Forest", _ =>
             {
                 var go = new GameObject("GlobalLight");
