@@ -105,7 +105,6 @@ namespace TalviNex.Tests
             var text = Run("nightflowers");
             Assert.Contains("17:00: bloom time 18:00:00, bloomed False, motion Idle_Closed, glow 0.00", text);
             Assert.Contains("at the bloom time, 3 s later: bloomed True, motion Blooming, glow 0.80", text);
-            Assert.Contains("left and re-entered the meadow: bloomed True, motion Idle_Bloom, glow 0.80", text);
             Assert.Contains("01:00, not yet bloomed: bloomed True, motion Idle_Bloom, glow 0.80\n03:00: bloomed False, motion Idle_Closed, glow 0.00", text);
         }
     

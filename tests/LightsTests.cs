@@ -12,12 +12,10 @@ namespace TalviNex.Tests
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("lights", new string[0], new StringReader(""), output));
             var text = output.ToString();
-            Assert.Contains("12:00 lamp 0.00, windows lit 0\n18:00 +90 frames: lamp 0.74", text);
-            Assert.Contains("windows lit 2\n22:00", text);
+            Assert.Contains("12:00 lamp 0.00\n18:00 +90 frames: lamp 0.74", text);
             Assert.Contains("22:00 +200 frames: lamp 1.50", text);
             Assert.Contains("05:00 +90 frames: lamp 0.75", text);
             Assert.Contains("07:00 +200 frames: lamp 0.00", text);
-            Assert.Contains("windows lit 0\n07:00", text);
             Assert.InRange(LightsJob.Candle.intensity, 0.5f, 1f);
         }
 

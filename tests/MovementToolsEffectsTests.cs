@@ -15,21 +15,6 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void SceneHelpersSortCanvasesPlaceTheLevelAndFollowEllie()
-        {
-            var text = Run("scenehelpers");
-            Assert.Contains("HUD canvas: layer UI, order 15, override True; Popup canvas: layer Default, order 0, override False", text);
-            Assert.Contains("forest level loaded at (100.00, 0.00, 0.00)", text);
-            Assert.Contains("look 0 0: light at (-0.50, 0.25, 0.00), turned 90; empty hands", text);
-            Assert.Contains("look 0 1: light at (0.00, 0.75, 0.00), turned 0; lantern order -1, flipped True", text);
-            Assert.Contains("look 1 0.5: light at (0.50, 0.50, 0.00), turned 297; lantern order -1, flipped False", text);
-            Assert.Contains("look 0 -1: light at (0.00, -0.25, 0.00), turned 180; lantern order 1, flipped False", text);
-            Assert.Contains("walk 3 0: Ellie at (3.00, 0.00, 0.00), lantern order 1, flipped False, forest level at (100.00, 0.00, 0.00); Ellie started walking, Ellie stopped", text);
-            Assert.Contains("walk 0 0.005: Ellie at (3.00, 0.01, 0.00), lantern order 1, flipped False, forest level at (100.00, 0.00, 0.00); \n", text);
-            Assert.Contains("reenable: Ellie at (3.00, 0.01, 0.00), empty hands, forest level at (100.00, 0.00, 0.00)", text);
-        }
-
-        [Fact]
         public void VisualCheckerPreviewsTheZoneAtItsHourAtOnce()
         {
             var text = Run("zonelighting");

@@ -257,7 +257,6 @@ namespace TalviNex.Player
             ["trade"] = TradeJob.Run,
             ["manufactureui"] = ManufactureUIJob.Run,
             ["minimappage"] = MiniMapPageJob.Run,
-            ["scenehelpers"] = SceneHelpersJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -1,6 +1,5 @@
 // Job 3 (049, with 157's ProgressiveSwitcher): a street lamp switched by the time of day (on from 18:00, off at 05:00;
-// fading at the switch times, at once otherwise), the house windows' lights (157 LightController) switched on and off
-// as the lamp starts to, and a candle flickering at random.
+// fading at the switch times, at once otherwise) and a candle flickering at random.
 using System.IO;
 using TalviNex.Time;
 using TalviNex.VisualControl;
@@ -12,7 +11,6 @@ namespace TalviNex.Player
     public static class LightsJob
     {
         public static Light2D Lamp, Candle;
-        public static GameObject Windows;
 
         public static void Setup(int hour)
         {
@@ -24,12 +22,7 @@ namespace TalviNex.Player
             Lamp = new GameObject("Bulb").AddComponent<Light2D>();
             Lamp.intensity = 1.5f;
             Lamp.transform.SetParent(lamp.transform);
-            var switcher = lamp.AddComponent<ProgressiveSwitcher>();
-            Rows.Set(switcher, "_light2Ds", new object[] { Lamp });
-            Windows = new GameObject("Windows");
-            var windows = UIJobs.Add<LightController>(Windows, "_lights", new[] { UIJobs.Child(Windows, "Kitchen").AddComponent<Light2D>(), null, UIJobs.Child(Windows, "Attic").AddComponent<Light2D>() });
-            switcher.OnTurnOnStart.AddPersistentListener(windows, "TurnOn");
-            switcher.OnTurnOffStart.AddPersistentListener(windows, "TurnOff");
+            Rows.Set(lamp.AddComponent<ProgressiveSwitcher>(), "_light2Ds", new object[] { Lamp });
             lamp.AddComponent<ProgressiveSwitcherTogglerByTime>();
             lamp.SetActive(true);
             var candle = new GameObject("Candle");
@@ -44,16 +37,14 @@ namespace TalviNex.Player
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup(12);
-            output.WriteLine($"12:00 lamp {Lamp.intensity:F2}, windows lit {WindowsLit()}");
+            output.WriteLine($"12:00 lamp {Lamp.intensity:F2}");
             foreach (var (hour, frames) in new[] { (18, 90), (22, 200), (5, 90), (7, 200) })
             {
                 TimeManager.SetCurrentHourAndMinute(hour, 0);
                 PlayerLoopRunner.RunFrames(frames);
-                output.WriteLine($"{hour:00}:00 +{frames} frames: lamp {Lamp.intensity:F2}, candle {Candle.intensity:F2} r {Candle.pointLightInnerRadius:F2}-{Candle.pointLightOuterRadius:F2}, windows lit {WindowsLit()}");
+                output.WriteLine($"{hour:00}:00 +{frames} frames: lamp {Lamp.intensity:F2}, candle {Candle.intensity:F2} r {Candle.pointLightInnerRadius:F2}-{Candle.pointLightOuterRadius:F2}");
             }
             return 0;
         }
-
-        static int WindowsLit() => Windows.GetComponentsInChildren<Light2D>().Length;
     }
 }
