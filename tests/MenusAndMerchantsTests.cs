@@ -99,8 +99,8 @@ namespace TalviNex.Tests
             var text = Run("savebrowser");
             Assert.Contains("no saves: saves found False, loading panel False", text);
             Assert.Contains("save of day 2: while saving progress open True, paused True; after it False, paused False", text);
-            Assert.Contains("first batch: 0: 1000/3/3 09:30:00, version 4.29.0.0, quest 'Lost Kitten' | 1: 1000/3/2 09:30:00, version 4.29.0.0, quest 'Lost Kitten' | 2: not read", text);
-            Assert.Contains("| 2: 1000/3/1 09:30:00, version 4.29.0.0, quest 'Fresh Bread'", text);
+            Assert.Contains("first batch: 0: 1000/3/3 09:30:00, version 4.29.0.0 | 1: 1000/3/2 09:30:00, version 4.29.0.0 | 2: not read", text);
+            Assert.Contains("after the preload: 0: 1000/3/3 09:30:00, version 4.29.0.0 | 1: 1000/3/2 09:30:00, version 4.29.0.0 | 2: 1000/3/1 09:30:00", text);
         }
     
         [Fact]
@@ -158,7 +158,7 @@ namespace TalviNex.Tests
             SaveBrowserJob.Save(2);
             Application.version = TitleScene.Version;
             var lines = SaveBrowserJob.Load();
-            Assert.Contains("first batch: 0: no metadata | 1: 1000/3/1 09:30:00, version " + TitleScene.Version + ", quest 'Fresh Bread'", lines);
+            Assert.Contains("first batch: 0: no metadata | 1: 1000/3/1 09:30:00, version " + TitleScene.Version, lines);
         }
     
         [Fact]

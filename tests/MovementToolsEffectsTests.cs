@@ -20,5 +20,17 @@ namespace TalviNex.Tests
             var text = Run("zonelighting");
             Assert.Contains("21:00 light (0.40, 0.43, 0.60) intensity 0.50\nvisual checker at 09:00, no frame run: clock 09:00:00, light (1.00, 0.90, 0.80) intensity 0.90", text);
         }
+
+        [Fact]
+        public void CreatureSpawnerTurnsGoldenByThePagesTierAndThePoolReusesUntilTheLevelIsLeft()
+        {
+            var text = Run("creaturespawn");
+            int Golden(string round) => int.Parse(System.Text.RegularExpressions.Regex.Match(text, round + @": (\d+) of 20 golden").Groups[1].Value);
+            Assert.Equal(0, Golden("page locked"));
+            Assert.InRange(Golden("page unlocked, tier 0"), 2, 11);
+            Assert.InRange(Golden("task scored, tier 3"), 14, 20);
+            Assert.Contains("two sparkles, the first returned: first active False, second active True\nnext sparkle reuses the first: True, at (5.00, 5.00, 0.00), active True", text);
+            Assert.Contains("left the level: pooled sparkles destroyed True, a new one made True", text);
+        }
     }
 }

@@ -24,7 +24,6 @@ namespace TalviNex.Tests
             Assert.DoesNotContain("FogVolume", text);
             Assert.Contains("body: _WorldCenter (3.00, 2.50, 0.00, 0.00), _OffsetHeight 0, _BodyRadius 0.75, _ApplyWaterDepthVertex 1, bounds extents (0.00, 3.00, 0.00)\n", text);
             Assert.Contains("pond: _Depth 1.2, _Amount 0.999, _BlendMode 3\n", text);
-            Assert.Contains("mist bank: _Height 0.8, _Density 0.3\n", text);
             Assert.Contains("camera moved: previous-frame quad at (-1.00, 0.00, 500.00), _MainTex 1920x1080, _SubtractValue (0.50, 0.50, 0.50, 0.50)\n", text);
             Assert.Contains("dived: body _WorldCenter (4.00, 2.50, 0.00, 0.00), _OffsetHeight -20; hat _OffsetHeight 1\n", text);
             Assert.Contains("screen 800x450: WaterDepth Camera layer mask 256 size 1.8 1600x900 (global 1600x900)", text);

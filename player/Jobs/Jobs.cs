@@ -257,6 +257,7 @@ namespace TalviNex.Player
             ["trade"] = TradeJob.Run,
             ["manufactureui"] = ManufactureUIJob.Run,
             ["minimappage"] = MiniMapPageJob.Run,
+            ["creaturespawn"] = CreatureSpawnJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

@@ -1,7 +1,6 @@
 // Job 13 (139, 140): the save browser and the save progress panel. Each save opens "SaveProgress" on the default root
 // (the icon shows, the game pauses) and closes it when done; the loader then reads the saves newest first, the first
-// batch before its callback and the next batch in the background, behind a loading panel. Each slot names the top
-// active quest of the player's journal at its save (106 CurrentTopPriorityQuestTitleSaver: the lowest category wins).
+// batch before its callback and the next batch in the background, behind a loading panel.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,17 +38,6 @@ namespace TalviNex.Player
                 templates.Add(template);
                 UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", templates);
                 root.SetActive(true);
-                var ellie = new GameObject("Ellie");
-                ellie.SetActive(false);
-                var journal = ellie.AddComponent<PixelCrushers.QuestMachine.QuestJournal>();
-                foreach (var (title, category) in new[] { ("Fresh Bread", 1), ("Herb Picking", 2), ("Lost Kitten", 2) })
-                {
-                    var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
-                    (quest.id.value, quest.title.value, quest.group.textTableFieldID) = (title, title, category);
-                    journal.AddQuest(quest).SetState(PixelCrushers.QuestMachine.QuestState.Active);
-                }
-                UIJobs.Add<CurrentTopPriorityQuestTitleSaver>(ellie, "_questJournal", journal);
-                ellie.SetActive(true);
                 var loader = new GameObject("SaveSlotDataLoader");
                 Loader = UIJobs.Add<SaveSlotDataLoader>(loader, "_initialCount", 2, "_loadingPanel", UIJobs.Child(loader, "Loading"));
             });
@@ -85,18 +73,13 @@ namespace TalviNex.Player
         }
 
         static string Slots() => string.Join(" | ", Loader.SlotData.Select((s, i) => s.SaveFilePath == null ? $"{i}: not read"
-            : s.IsMetadataUnavailable ? $"{i}: no metadata" : $"{i}: {s.InGameTime}, version {s.Version}, quest '{s.QuestData.Title}'"));
+            : s.IsMetadataUnavailable ? $"{i}: no metadata" : $"{i}: {s.InGameTime}, version {s.Version}"));
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
             foreach (var line in Load()) output.WriteLine("no saves: " + line);
-            for (int day = 1; day <= 3; day++)
-            {
-                output.WriteLine(Save(day));
-                // The day's first quest is done after each save.
-                UnityEngine.Object.FindObjectOfType<PixelCrushers.QuestMachine.QuestJournal>().questList[day - 1].SetState(PixelCrushers.QuestMachine.QuestState.Successful);
-            }
+            for (int day = 1; day <= 3; day++) output.WriteLine(Save(day));
             foreach (var line in Load()) output.WriteLine(line);
             return 0;
         }

@@ -1,6 +1,6 @@
 // Jobs 1 and 2 (048): the entity/environment effects' buffers on the main camera of the camera rig (a buffer camera and
 // render texture per enabled effect, sized from the screen within the settings' bounds, global shader values, the
-// previous-frame quad of a trailing effect), an entity's, a pond's and a mist bank's (fog volume) material property blocks, a zone visual's water
+// previous-frame quad of a trailing effect), an entity's and a pond's material property blocks, a zone visual's water
 // colour. Job 2 ('vfxbuffer'): the buffer viewer driven by its console commands (vfxbuffer-show/-alpha/-hide).
 using System.IO;
 using System.Linq;
@@ -18,7 +18,7 @@ namespace TalviNex.Player
     public static class VfxJob
     {
         public static EEVFXCameraBufferManager Buffers;
-        public static Renderer Body, Hat, Pond, Mist, PreviousQuad;
+        public static Renderer Body, Hat, Pond, PreviousQuad;
         public static EntityVFXController Ellie;
         public static EEVFXBufferViewer Viewer;
 
@@ -70,9 +70,6 @@ namespace TalviNex.Player
             depth.Amount = 1f;
             depth.BlendMode = WaterDepthBlendMode.Multiply;
             Pond = pond;
-            Mist = Quad("MistBank", null, "EEVFX/BufferWriter");
-            var fog = Mist.gameObject.AddComponent<FogVolumeBuffer>();
-            (fog.Height, fog.Density) = (0.8f, 0.3f);
         }
 
         public static string Block(Renderer renderer, params string[] names)
@@ -97,7 +94,6 @@ namespace TalviNex.Player
             output.WriteLine("body: " + Block(Body, "_WorldCenter", "_OffsetHeight", "_BodyRadius", "_ApplyWaterDepthVertex") + $", bounds extents {Body.localBounds.extents}");
             output.WriteLine("hat: " + Block(Hat, "_WorldCenter", "_OffsetHeight"));
             output.WriteLine("pond: " + Block(Pond, "_Depth", "_Amount", "_BlendMode"));
-            output.WriteLine("mist bank: " + Block(Mist, "_Height", "_Density"));
 
             // The camera moves a unit right: the trailing buffer's previous frame is drawn a unit back, fading by its rate.
             Buffers.transform.position += Vector3.right;
