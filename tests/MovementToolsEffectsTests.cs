@@ -32,5 +32,14 @@ namespace TalviNex.Tests
             Assert.Contains("two sparkles, the first returned: first active False, second active True\nnext sparkle reuses the first: True, at (5.00, 5.00, 0.00), active True", text);
             Assert.Contains("left the level: pooled sparkles destroyed True, a new one made True", text);
         }
+
+        [Fact]
+        public void MachineAnimationEventsReachTheirMachines()
+        {
+            var text = Run("machinesignals");
+            Assert.Contains("juicer (working speed 3), animator speed: 1 at clip time 0.0 s; 3 at clip time 0.5 s; 1 at clip time 1.6 s; juiced 1 dough", text);
+            Assert.Contains("flush early in the step: trigger False", text);
+            Assert.Contains("flush later in the step: trigger True", text);
+        }
     }
 }
