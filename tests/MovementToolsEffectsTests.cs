@@ -34,12 +34,15 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void MachineAnimationEventsReachTheirMachines()
+        public void MachineAnimationEventsReachTheirMachinesAndTheRoasterTimerShowsOnItsUI()
         {
             var text = Run("machinesignals");
             Assert.Contains("juicer (working speed 3), animator speed: 1 at clip time 0.0 s; 3 at clip time 0.5 s; 1 at clip time 1.6 s; juiced 1 dough", text);
             Assert.Contains("flush early in the step: trigger False", text);
             Assert.Contains("flush later in the step: trigger True", text);
+            Assert.Contains("roasting, 1 s of 2: shown True, gauge 0.50, icon BeansIcon, quantity 'X3', complete False", text);
+            Assert.Contains("roasted (timer ended 1): shown True, gauge 1.00, icon CoffeeIcon, quantity 'X3', complete True", text);
+            Assert.Contains("taken out: running False, shown False", text);
         }
     }
 }

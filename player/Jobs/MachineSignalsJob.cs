@@ -2,8 +2,17 @@
 // events (through JuicerAnimationSignalForwarder) speed the clip up to the juicer's working speed (3) while it pulls
 // and back to 1 after; the kneader's working clip fires its gas flush (KneaderAnimationSignalForwarder), which sets the
 // kneader's trigger only past the first tenth of a step. Prints the animator speed as the juice plays and the trigger.
+// A roaster's timer (RoasterTimer, 2 s for 3 coffee from beans) shows on its timer UI (ManufactureTimerUIViewModel):
+// the gauge fills with the beans' icon, at the end the coffee's icon and the complete text, and taking it out hides it.
 using System.IO;
 using Opsive.Shared.Events;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.AttributeSystem;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.Manufacture.Module;
+using TalviNex.UI.Manufacture.ViewModels;
+using TMPro;
+using UnityEngine.UI;
 using Opsive.UltimateInventorySystem.Crafting;
 using TalviNex.Manufacture;
 using TalviNex.Manufacture.Module.Progression;
@@ -53,6 +62,40 @@ namespace TalviNex.Player
             output.WriteLine($"kneader {kneader.State}, progress {kneader.Progress:0.00}, flush early in the step: trigger {kneading.GetBool("FlushGas")}");
             PlayerLoopRunner.RunSeconds(0.35f);
             output.WriteLine($"kneader progress {kneader.Progress:0.00}, flush later in the step: trigger {kneading.GetBool("FlushGas")}");
+
+            // The roaster prop: its timer and, above it, the timer UI.
+            ItemDefinition Item(string name)
+            {
+                var item = ItemDefinition.Create(name, ItemCategory.Create("Roasting"));
+                var icon = Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero);
+                icon.name = name + "Icon";
+                item.Attributes.SetAttribute(new Attribute<Sprite>(InventoryPredefinedRule.ITEM_ICON_NAME_ATTRIBUTE_NAME, icon));
+                return item;
+            }
+            var roaster = new GameObject("Roaster");
+            roaster.SetActive(false);
+            roaster.AddComponent<ObjectParent>();
+            var timer = UIJobs.Child(roaster, "Timer").AddComponent<RoasterTimer>();
+            var ui = UIJobs.Child(roaster, "TimerUI");
+            var view = UIJobs.Add<ManufactureTimerUIViewModel>(ui, "_timerGaugeView", UIJobs.Child(ui, "Gauge").AddComponent<Image>(), "_craftIconView", UIJobs.Child(ui, "Icon").AddComponent<Image>(),
+                "_quantityTextView", UIJobs.Child(ui, "Quantity").AddComponent<TextMeshProUGUI>(), "_timerCanvas", ui.AddComponent<Canvas>(), "_completeTextView", UIJobs.Child(ui, "Complete"));
+            ui.GetComponent<Canvas>().enabled = false;
+            roaster.SetActive(true);
+            string Shown()
+            {
+                Component Part(string name) => ui.transform.Find(name).GetComponent(name == "Quantity" ? typeof(TextMeshProUGUI) : typeof(Image));
+                var icon = ((Image)Part("Icon")).sprite;
+                return $"shown {ui.GetComponent<Canvas>().enabled}, gauge {((Image)Part("Gauge")).fillAmount:0.00}, icon {(icon ? icon.name : "none")}, quantity '{((TextMeshProUGUI)Part("Quantity")).text}', complete {ui.transform.Find("Complete").gameObject.activeSelf}";
+            }
+            var ended = 0;
+            timer.OnTimerEnd += () => ended++;
+            timer.StartTimer(Item("Beans"), Item("Coffee"), 3, UnityEngine.Time.time, UnityEngine.Time.time + 2f);
+            PlayerLoopRunner.RunSeconds(1f);
+            output.WriteLine($"roasting, 1 s of 2: {Shown()}");
+            PlayerLoopRunner.RunSeconds(1.2f);
+            output.WriteLine($"roasted (timer ended {ended}): {Shown()}");
+            timer.FinishTimer();
+            output.WriteLine($"taken out: running {timer.IsRunning}, {Shown()}");
             return 0;
         }
     }
