@@ -240,6 +240,8 @@ namespace TalviNex.Tests
         [Fact]
         public void AScanRescansTheListedLevelsGraphsOnceAPathfinderIsActiveAndRefusesBadLists()
         {
+            var text = Run("astarscan");
+            Assert.Contains("obstacles started: bounds (4.00, 2.00, 2.50) size (2.00, 1.00, 5.00), walkable False; bounds (1.50, 1.00, 2.50) size (3.00, 2.00, 5.00), walkable False, outline of 4\nafter a scan: 2 updates again", text);
             Assert.Equal(new[] {
                 "no pathfinder yet: scanned []",
                 "pathfinder made, two frames later: scanned [Forest, Village]",
@@ -248,7 +250,7 @@ namespace TalviNex.Tests
                 "empty list: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Astar 그래프를 재스캔할 게임레벨 이름을 하나 이상 입력하십시오. (AstarGraphScanAction)]",
                 "no list: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Astar 그래프를 재스캔할 게임레벨 이름 리스트를 생성하십시오. (AstarGraphScanAction)]",
                 "no pathfinder at all: scanned [], logged [Error: [Astar 스캔 액션] 에러 : Active 된 AstarPath가 없습니다. (AstarGraphScanAction)]" },
-                Run("astarscan").Split('\n').Where(l => l.Contains(": scanned")).ToArray());
+                text.Split('\n').Where(l => l.Contains(": scanned")).ToArray());
         }
 
         [Fact]

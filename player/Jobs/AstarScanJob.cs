@@ -1,6 +1,8 @@
 // Job 5, A* rescan (051): a scan action names the game levels whose A* graphs it rescans (each graph is named after
 // its level). Called before any pathfinder is active it waits two frames and tries again; a list with a level that has
-// no graph, an empty list and no list at all are refused with the game's own log lines.
+// no graph, an empty list and no list at all are refused with the game's own log lines. A rock (box collider) and a pond
+// (polygon collider) with the 071 Layered2DGraphUpdateObstacle mark their ground unwalkable at start and after each scan
+// (the update's bounds raised by the obstacle's height; the pond's by its outline).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -65,6 +67,20 @@ namespace TalviNex.Player
             output.WriteLine("Lake (no graph), Village: " + Call(Scan("Lake", "Village")));
             output.WriteLine("empty list: " + Call(Scan()));
             output.WriteLine("no list: " + Call(Scan(null)));
+            var pathfinder = AstarPath.active;
+            var rock = new GameObject("Rock", typeof(BoxCollider2D));
+            rock.transform.position = new Vector3(4, 2, 0);
+            rock.GetComponent<BoxCollider2D>().size = new Vector2(2, 1);
+            rock.AddComponent<Layered2DGraphUpdateObstacle>();
+            var pond = new GameObject("Pond", typeof(PolygonCollider2D));
+            pond.GetComponent<PolygonCollider2D>().SetPath(0, new[] { new Vector2(0, 0), new Vector2(3, 0), new Vector2(3, 2), new Vector2(0, 2) });
+            pond.AddComponent<Layered2DGraphUpdateObstacle>();
+            PlayerLoopRunner.RunFrames(1);
+            string Updates() => string.Join("; ", pathfinder.graphUpdates.Select(u => $"bounds {u.bounds.center} size {u.bounds.size}, walkable {u.setWalkability}" + (u.shape != null ? $", outline of {u.shape.points.Length}" : "")));
+            output.WriteLine("obstacles started: " + Updates());
+            pathfinder.graphUpdates.Clear();
+            pathfinder.Scan();
+            output.WriteLine($"after a scan: {pathfinder.graphUpdates.Count} updates again");
             Object.Destroy(AstarPath.active.gameObject);
             PlayerLoopRunner.RunFrames(1);
             output.WriteLine("no pathfinder at all: " + Call(forestAndVillage, 2));

@@ -1,6 +1,6 @@
 // Stand-in for AstarPath (A* Pathfinding Project, global namespace): the active pathfinder; keeps its graphs and tag
-// names, applies nothing on graph updates, tells who listens which graphs a scan went over, and hands path results back
-// once per frame.
+// names, keeps the graph updates it is handed (applying nothing), tells who listens which graphs a scan went over, and
+// hands path results back once per frame.
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
@@ -47,7 +47,8 @@ public class AstarPath : MonoBehaviour
         foreach (var m in FindObjectsOfType<GraphModifier>()) m.OnPostScan();
     }
     public void UpdateGraphs(Bounds bounds) { }
-    public void UpdateGraphs(GraphUpdateObject ob) { }
+    public readonly List<GraphUpdateObject> graphUpdates = new List<GraphUpdateObject>();
+    public void UpdateGraphs(GraphUpdateObject ob) => graphUpdates.Add(ob);
     public void FlushGraphUpdates() { }
     public static void StartPath(Path path, bool pushToFront = false) { }
 }
