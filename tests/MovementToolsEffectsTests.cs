@@ -44,5 +44,13 @@ namespace TalviNex.Tests
             Assert.Contains("roasted (timer ended 1): shown True, gauge 1.00, icon CoffeeIcon, quantity 'X3', complete True", text);
             Assert.Contains("taken out: running False, shown False", text);
         }
+
+        [Fact]
+        public void APropsInteractionCyclesItsStatesWithItsAnimatorAndStateEvents()
+        {
+            var text = Run("propstates");
+            Assert.Contains("placed: state State1, animator State 0, glow False\nuse: state State2, animator State 2, glow True\nuse: state State3, animator State 3, glow True\nuse: state State1, animator State 1, glow False", text);
+            Assert.Contains("reset: state State1, animator State 1, glow False\nset 3: state State3, animator State 3, glow True\nset 4: state State3", text);
+        }
     }
 }

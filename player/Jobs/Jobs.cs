@@ -257,6 +257,7 @@ namespace TalviNex.Player
             ["trade"] = TradeJob.Run,
             ["manufactureui"] = ManufactureUIJob.Run,
             ["minimappage"] = MiniMapPageJob.Run,
+            ["propstates"] = PropStatesJob.Run,
             ["machinesignals"] = MachineSignalsJob.Run,
             ["creaturespawn"] = CreatureSpawnJob.Run,
         };
