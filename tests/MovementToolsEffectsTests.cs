@@ -52,5 +52,13 @@ namespace TalviNex.Tests
             Assert.Contains("placed: state State1, animator State 0, glow False\nuse: state State2, animator State 2, glow True\nuse: state State3, animator State 3, glow True\nuse: state State1, animator State 1, glow False", text);
             Assert.Contains("reset: state State1, animator State 1, glow False\nset 3: state State3, animator State 3, glow True\nset 4: state State3", text);
         }
+
+        [Fact]
+        public void TheRoomWidensWithItsExpansionLevelAndItsBorderFollows()
+        {
+            var text = Run("roomexpand");
+            Assert.Contains("level 0: bounds (x:0, y:0, width:4, height:6), right-up corner (2.00, 3.00, 0.00), left-down corner (0.00, 1.00, 0.00)", text);
+            Assert.Contains("level 1: bounds (x:0, y:0, width:6, height:6), right-up corner (3.00, 3.00, 0.00)", text);
+        }
     }
 }
