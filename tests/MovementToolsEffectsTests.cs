@@ -60,5 +60,14 @@ namespace TalviNex.Tests
             Assert.Contains("level 0: bounds (x:0, y:0, width:4, height:6), right-up corner (2.00, 3.00, 0.00), left-down corner (0.00, 1.00, 0.00)", text);
             Assert.Contains("level 1: bounds (x:0, y:0, width:6, height:6), right-up corner (3.00, 3.00, 0.00)", text);
         }
+
+        [Fact]
+        public void StepsSoundTwiceACycleAndTheWallSlideDustTakesTheTerrainsColour()
+        {
+            var text = Run("footsteps");
+            Assert.Contains("x 1: steps [Ellie_Step_Grass at x 1, Ellie_Step_Grass at x 1], dust colour RGBA(0.000, 1.000, 0.000, 1.000)", text);
+            Assert.Contains("stone step set, x 3: steps [Ellie_Step_Stone at x 3, Ellie_Step_Stone at x 3], dust colour RGBA(1.000, 1.000, 1.000, 1.000)", text);
+            Assert.Contains("empty step name, x 10: steps [Ellie_Step_Grass at x 10, Ellie_Step_Grass at x 10], dust colour RGBA(1.000, 1.000, 1.000, 1.000)", text);
+        }
     }
 }

@@ -257,6 +257,7 @@ namespace TalviNex.Player
             ["trade"] = TradeJob.Run,
             ["manufactureui"] = ManufactureUIJob.Run,
             ["minimappage"] = MiniMapPageJob.Run,
+            ["footsteps"] = FootstepsJob.Run,
             ["roomexpand"] = RoomExpandJob.Run,
             ["propstates"] = PropStatesJob.Run,
             ["machinesignals"] = MachineSignalsJob.Run,
