@@ -270,6 +270,11 @@ namespace TalviNex.Player
             ["trade"] = TradeJob.Run,
             ["manufactureui"] = ManufactureUIJob.Run,
             ["minimappage"] = MiniMapPageJob.Run,
+            ["footsteps"] = FootstepsJob.Run,
+            ["roomexpand"] = RoomExpandJob.Run,
+            ["propstates"] = PropStatesJob.Run,
+            ["machinesignals"] = MachineSignalsJob.Run,
+            ["creaturespawn"] = CreatureSpawnJob.Run,
         };
 
         public static IEnumerable<string> Names => All.Keys.OrderBy(k => k);

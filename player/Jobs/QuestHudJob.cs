@@ -5,8 +5,9 @@
 // (main quests before side ones under the category order), newest first; the sort key cycles the order (oldest first,
 // category order, category order reversed, newest first again) with a toast. The journal repaints its HUD after each
 // change. A conversation line's Lua NotifyQuestHeaderMessage shows a quest's header (category and title) through the
-// notification hub. Input lines: "accept <quest>", "track <quest>", "untrack <quest>", "finish <quest>", "sort",
-// "header <quest>".
+// notification hub. The moss errand's block shows its HUD body text from the quest table (086
+// LocalizedBodyTextQuestContent) and its order's offerings and reward (086 DeliveryDataTextQuestContent). Input lines:
+// "accept <quest>", "track <quest>", "untrack <quest>", "finish <quest>", "sort", "header <quest>".
 using System.IO;
 using System.Linq;
 using PixelCrushers;
@@ -37,6 +38,7 @@ namespace TalviNex.Player
                 quest.id.value = id;
                 quest.group = new StringField(MainQuests.Contains(id) ? "Story" : "Errand");
                 quest.title = new StringField(id + " quest");
+                if (id == "Moss") MossContents(quest);
                 quest.SetRuntimeReferences();
                 QuestMachine.RegisterQuestAsset(quest);
             }
@@ -64,9 +66,10 @@ namespace TalviNex.Player
             Journal = ellie.AddComponent<QuestJournal>();
             Journal.id.value = "Player";
             // The quest HUD is a template of the HUD root; the quest machine's injector hands it to the configuration.
+            var body = TalviNex.Player.Setup.Prefab("QuestBody", go => UIJobs.Child(go, "Text").AddComponent<UnityUITextTemplate>());
             var hud = TalviNex.Player.Setup.Prefab("QuestHUD", go => TalviNex.Player.Setup.Fill(UIJobs.Add<QuestHUDController>(go, "_maxTrackingSize", 3, "_questBlockPoolCount", 0,
                 "_cannotAcceptQuestMessage", new LocalizedString("Quest", "CannotAccept"), "_cannotToggleQuestMessage", new LocalizedString("Quest", "CannotToggle"),
-                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"), "_questGroupConverter", converter, "_questBlockTemplate", block, "_contentContainer", UIJobs.Child(go, "Blocks").AddComponent<RectTransform>(),
+                "_questRegisteredMessage", new LocalizedString("Quest", "Registered"), "_questGroupConverter", converter, "_questBlockTemplate", block, "_questBodyTemplate", body, "_contentContainer", UIJobs.Child(go, "Blocks").AddComponent<RectTransform>(),
                 "_dateAscendingSortMessage", new LocalizedString("Quest", "SortNew"), "_dateDescendingSortMessage", new LocalizedString("Quest", "SortOld"),
                 "_categoryPriorityAscendingSortMessage", new LocalizedString("Quest", "SortUp"), "_categoryPriorityDescendingSortMessage", new LocalizedString("Quest", "SortDown")), 2));
             var root = new GameObject("HUD");
@@ -85,6 +88,30 @@ namespace TalviNex.Player
             var viewer = (QuestHeaderNotificationViewer)TalviNex.Player.Setup.Get(TalviNex.Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), "_questHeaderNotificationPresenter"), "_viewer");
             return $"quest header shown {viewer.gameObject.activeSelf}: [{((TMPro.TMP_Text)TalviNex.Player.Setup.Get(viewer, "_categoryTextView")).text}] '{((TMPro.TMP_Text)TalviNex.Player.Setup.Get(viewer, "_titleTextView")).text}'";
         }
+
+        /// <summary>The moss errand's HUD text: a body line from the quest table and its order's list (3 glowing moss for 50 coins).</summary>
+        static void MossContents(PixelCrushers.QuestMachine.Quest quest)
+        {
+            foreach (var (key, text) in new[] { ("MossHud_Body", "Bring moss from the cave."), ("MossHud_Offering", "{0} x{1}"), ("MossHud_Reward", "{1} {0}"), ("MossHud_Order", "Needs: {0}. Pays: {1}.") })
+                UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Quest", key, text);
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Common", "NormalCoin", "coins");
+            UnityEngine.Localization.Settings.LocalizationSettings.StringDatabase.AddEntry("Item", "HudGlowMoss_Name", "Glow Moss");
+            var order = Rows.Asset<NormalDeliveryData>("MossOrder", "Key", "MossOrder");
+            var moss = Opsive.UltimateInventorySystem.Core.ItemDefinition.Create("HudGlowMoss", Opsive.UltimateInventorySystem.Core.ItemCategory.Create("Herb"));
+            Opsive.UltimateInventorySystem.Core.InventorySystemManager.RegisterItemDefinition(moss);
+            Rows.Set(order, "_offeringList", new ISlotItem[] { new SlotItemAmount { ItemDefinition = moss, Amount = 3 } });
+            Rows.Set(order, "_rewardList", new IDeliveryReward[] { Rows.Make<RewardCurrencyAmount>("CurrencyAmount", new Opsive.UltimateInventorySystem.Exchange.CurrencyAmount(Opsive.UltimateInventorySystem.Exchange.Currency.Create("Money"), 50)) });
+            var body = ScriptableObject.CreateInstance<TalviNex.LocalizedBodyTextQuestContent>();
+            Rows.Set(body, "_bodyText", new LocalizedString("Quest", "MossHud_Body"));
+            var list = ScriptableObject.CreateInstance<DeliveryDataTextQuestContent>();
+            foreach (var (field, key) in new[] { ("_offeringListTemplate", "Offering"), ("_rewardListTemplate", "Reward"), ("_resultTextTemplate", "Order") }) Rows.Set(list, field, new LocalizedString("Quest", "MossHud_" + key));
+            Rows.Set(list, "_deliveryData", order);
+            quest.GetStateInfo(QuestState.Active).GetContentList(QuestContentCategory.HUD).AddRange(new QuestContent[] { body, list });
+        }
+
+        /// <summary>The texts of a quest's HUD block.</summary>
+        public static string BlockText(string id) => string.Join(" | ", _blocks.Cast<Transform>().Where(b => b.gameObject.activeSelf && b.GetComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>().QuestInstance.id.value == id)
+            .SelectMany(b => b.GetComponentsInChildren<UnityUITextTemplate>()).Select(t => t.text));
 
         public static string Blocks() => string.Join(" ", _blocks.Cast<Transform>().Where(b => b.gameObject.activeSelf)
             .Select(b => b.GetComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>()).Select(b => $"{b.QuestInstance.id.value}({b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text})"));
@@ -120,6 +147,7 @@ namespace TalviNex.Player
                 Do(line);
                 output.WriteLine($"{line}: {State()}; HUD: {Blocks()}" + (line == "sort" ? $"; toast '{_toast.GetComponentInChildren<TMPro.TMP_Text>(true)?.text}'" : "") + (line.StartsWith("header") ? "; " + Header() : ""));
             });
+            output.WriteLine($"Moss's block: {BlockText("Moss")}");
             DialogueCommandsJob.Done(new System.Collections.Generic.List<string>());
             return 0;
         }
