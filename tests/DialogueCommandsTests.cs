@@ -72,6 +72,24 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void CutsceneLinesShowThePanelsCutsceneByNameTheAdoptedCatsAndHideThem()
+        {
+            const string none = "CutscenePanel hidden []; CustomCutscene Panel hidden []";
+            Assert.Equal(new[]
+            {
+                "at first: " + none,
+                "ShowCutscene(Opening): done; CutscenePanel shown [Opening]; CustomCutscene Panel hidden []",
+                "HideCutscene(): done; " + none,
+                "ShowAdoptCatCutscene() (adopted Milo): done; CutscenePanel shown [Adopt_Milo]; CustomCutscene Panel hidden []",
+                "HideCutscene(): done; " + none,
+                "ShowCustomCutscene(Fireworks): done; CutscenePanel hidden []; CustomCutscene Panel shown [Fireworks]",
+                "HideCustomCutscene(Fireworks): done; " + none,
+                "ShowCustomCutscene(Lanterns): done; CutscenePanel hidden []; CustomCutscene Panel shown [Lanterns]",
+                "HideCustomCutscene(Lanterns): done; " + none,
+            }, DialogueCommandsJob.Cutscenes());
+        }
+
+        [Fact]
         public void HoldAndReleaseLinesMakeEllieCarryACopyAndLetItGo()
         {
             Assert.Equal(new[]

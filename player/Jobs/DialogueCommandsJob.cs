@@ -29,6 +29,9 @@
 // sequencer-screen: presentation lines: ShakeCamera(camera, force, seconds) shakes a virtual camera's noise and settles
 // it, TransitionOut/TransitionIn(name, seconds) cover and uncover the screen, ShowZoneEnterText(zone) puts the zone's
 // name up, ShowStaticPopup(address) holds the line until the player closes the popup.
+// sequencer-cutscenes: with Milo adopted, ShowCutscene(name) shows that cutscene of the hidden cutscene panel (the panel
+// shown), HideCutscene() hides it and the panel, ShowAdoptCatCutscene() shows the adopted cat's (Adopt_Milo); the custom
+// cutscene panel shows one of its cutscenes by name (ShowCustomCutscene) and hides it with the panel (HideCustomCutscene).
 // sequencer-holding: HoldObject(grabber, resource) lines make Ellie carry a copy of the lantern, ReleaseObject(grabber)
 // lets it go (the copy destroyed); PrepareStore() (obsolete) only ends.
 // sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
@@ -523,6 +526,38 @@ namespace TalviNex.Player
         }
 
         public static int Screen(string[] args, TextReader input, TextWriter output) => Print(Screen(), output);
+
+        public static List<string> Cutscenes()
+        {
+            // Milo adopted as the dialogue's adoption does it.
+            CatAdoptJob.Setup();
+            Cat.Utility.CheckCanAdoptCat("Milo");
+            Cat.Utility.AdoptCat();
+            // The dialogue screen's two cutscene panels, hidden, each holding its cutscenes (blank pictures).
+            var panels = new[] { Panel<CutscenePanel>("CutscenePanel", "Opening", "Adopt_Coco", "Adopt_Milo"), Panel<CustomCutscenePanel>("CustomCutscene Panel", "Fireworks", "Lanterns") };
+            string Shown() => string.Join("; ", panels.Select(p => $"{p.name} {(p.activeSelf ? "shown" : "hidden")} [{string.Join(", ", p.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name))}]"));
+            var lines = new List<string> { "at first: " + Shown() };
+            foreach (var sequence in new[] { "ShowCutscene(Opening)", "HideCutscene()", $"ShowAdoptCatCutscene() (adopted {Cat.CatDataManager.AdoptedCatID})", "HideCutscene()",
+                "ShowCustomCutscene(Fireworks)", "HideCustomCutscene(Fireworks)", "ShowCustomCutscene(Lanterns)", "HideCustomCutscene(Lanterns)" })
+                lines.Add($"{sequence}: {Say(sequence.Split(' ')[0])}; {Shown()}");
+            return Done(lines);
+        }
+
+        static GameObject Panel<T>(string name, params string[] cutscenes) where T : Component
+        {
+            var panel = new GameObject(name, typeof(RectTransform));
+            panel.SetActive(false);
+            UIJobs.Add<T>(panel, "_cutscenes", cutscenes.Select(cutscene =>
+            {
+                var go = UIJobs.Child(panel, cutscene);
+                go.AddComponent<UnityEngine.UI.Image>();
+                go.SetActive(false);
+                return go;
+            }).ToArray());
+            return panel;
+        }
+
+        public static int Cutscenes(string[] args, TextReader input, TextWriter output) => Print(Cutscenes(), output);
 
         public static List<string> Holding()
         {

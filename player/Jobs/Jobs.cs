@@ -124,6 +124,7 @@ namespace TalviNex.Player
             ["sequencer-delivery"] = DialogueCommandsJob.Delivery,
             ["sequencer-friendship"] = DialogueCommandsJob.Friendship,
             ["sequencer-screen"] = DialogueCommandsJob.Screen,
+            ["sequencer-cutscenes"] = DialogueCommandsJob.Cutscenes,
             ["sequencer-holding"] = DialogueCommandsJob.Holding,
             ["sequencer-crafting"] = DialogueCommandsJob.Crafting,
             ["sequencer-loadui"] = DialogueCommandsJob.LoadUI,
