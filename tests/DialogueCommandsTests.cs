@@ -46,6 +46,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void DeliveryViewerLinesShowTheOrderOnThePreviewAndViewerPagesAndClose()
+        {
+            const string shown = "; on screen 'Apples for the pie | Apple x5 | 100 Coins'", closed = "CloseDeliveryViewer(): done; open ''; on screen ''";
+            Assert.Equal(new[]
+            {
+                "OpenDeliveryViewer(AppleOrder): done; open 'DeliveryPreview'" + shown, closed,
+                "OpenDeliveryViewerWithQuest(Q_AppleOrder, Mira): done; open 'DeliveryViewer'" + shown, closed,
+            }, DialogueCommandsJob.Viewer());
+        }
+
+        [Fact]
         public void FriendshipActionsFromDialogueStopAtTodaysAllowanceUntilTheNightsReset()
         {
             Assert.Equal(new[]

@@ -26,6 +26,9 @@ namespace TalviNex
         {
             // A second Open while open is ignored, so the views are not set up again.
             if (IsOpened) return;
+            // The preview page (the dialogue's OpenDeliveryViewer) is handed the delivery data's key only.
+            if (data is DeliveryPreviewUIData preview && DeliveryManager.TryGetDeliveryData(preview.DeliveryDataID, out var previewData))
+                data = new DeliveryUIData(null, previewData, previewData.OfferingList, null, null, true);
             if (data is not DeliveryUIData deliveryUIData) return;
 
             gameObject.SetActive(true);

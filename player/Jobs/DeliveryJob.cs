@@ -75,19 +75,26 @@ namespace TalviNex.Player
 
         public static void Viewer(TextReader input, TextWriter output)
         {
-            var data = Setup();
-            Rows.Set(data, "DeliveryName", Text("Delivery.AppleOrder", "Apples for the pie"));
-            var viewer = Setup_Prefab();
-            var root = new GameObject("DefaultUI");
-            root.SetActive(false);
-            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "DeliveryViewer", "Prefab", viewer) });
-            root.SetActive(true);
-            PlayerLoopRunner.RunFrames(1);
+            Viewers("DeliveryViewer");
             DeliveryManager.OpenDeliveryViewer("AppleOrder");
             output.WriteLine($"OpenDeliveryViewer(AppleOrder): open {UIManager.GetRootUI("DefaultUI").IsOpened("DeliveryViewer")}");
             Program.Play(input, output);
             DeliveryManager.CloseDeliveryViewer();
             output.WriteLine($"CloseDeliveryViewer: open {UIManager.GetRootUI("DefaultUI").IsOpened("DeliveryViewer")}");
+        }
+
+        /// <summary>The order (titled) and client of <see cref="Setup"/>, and the default UI holding the delivery viewer under each page id.</summary>
+        public static DeliveryData Viewers(params string[] pages)
+        {
+            var data = Setup();
+            Rows.Set(data, "DeliveryName", Text("Delivery.AppleOrder", "Apples for the pie"));
+            var viewer = Setup_Prefab();
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", System.Array.ConvertAll(pages, page => Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", page, "Prefab", viewer)));
+            root.SetActive(true);
+            PlayerLoopRunner.RunFrames(1);
+            return data;
         }
 
         static LocalizedString Text(string key, string text)

@@ -23,6 +23,9 @@
 // closes, DeliveryResult true, the panel shown again; the page pays nothing itself); CloseDeliveryViewer() closes the
 // open page (DeliveryResult false); OpenDeliveryUIWithQuest(quest, client) opens her order as the player's quest, to be
 // handed in at once, and completes the quest (counted in the delivery stat).
+// sequencer-viewer: OpenDeliveryViewer(order) opens the default UI's delivery preview page (the delivery viewer) on the
+// order (its title, what it asks for, what it pays), OpenDeliveryViewerWithQuest(quest, client) the viewer page on the
+// quest's order, CloseDeliveryViewer() closes the open page; none holds the line.
 // sequencer-friendship: PerformFriendshipAction(character, action) lines add an action's points while today's allowance
 // lasts (then refused); the night's reset (the resetter the scene holds, sent a line's SendMessage) gives the allowance
 // back.
@@ -458,6 +461,30 @@ namespace TalviNex.Player
         }
 
         public static int Delivery(string[] args, TextReader input, TextWriter output) => Print(Delivery(), output);
+
+        public static List<string> Viewer()
+        {
+            // The default UI holds the delivery viewer as its viewer page and as its preview page.
+            var order = DeliveryJob.Viewers("DeliveryViewer", "DeliveryPreview");
+            foreach (var (table, key, text) in new[] { (TalviNex.Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, "Apple_Name", "Apple"), ("Common", "NormalCoin", "Coins") })
+                UnityEngine.Localization.Settings.LocalizationSettings.RegisterString(table, key, text);
+            var journal = new GameObject("Journal").AddComponent<PixelCrushers.QuestMachine.QuestJournal>();
+            journal.id = new PixelCrushers.StringField("Player");
+            var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            quest.id = new PixelCrushers.StringField("Q_AppleOrder");
+            quest.isProcedurallyGenerated = true;
+            quest.SetDeliveryData(order, "Daily");
+            journal.AddQuest(quest).SetState(PixelCrushers.QuestMachine.QuestState.Active);
+            var lines = new List<string>();
+            foreach (var sequence in new[] { "OpenDeliveryViewer(AppleOrder)", "CloseDeliveryViewer()", "OpenDeliveryViewerWithQuest(Q_AppleOrder, Mira)", "CloseDeliveryViewer()" })
+            {
+                var state = Say(sequence);
+                lines.Add($"{sequence}: {state}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}'; on screen '{string.Join(" | ", Program.ScreenTexts())}'");
+            }
+            return Done(lines);
+        }
+
+        public static int Viewer(string[] args, TextReader input, TextWriter output) => Print(Viewer(), output);
 
         public static List<string> Friendship()
         {

@@ -122,6 +122,7 @@ namespace TalviNex.Player
             ["sequencer-moves"] = DialogueCommandsJob.Moves,
             ["faces"] = FacesJob.Run,
             ["sequencer-delivery"] = DialogueCommandsJob.Delivery,
+            ["sequencer-viewer"] = DialogueCommandsJob.Viewer,
             ["sequencer-friendship"] = DialogueCommandsJob.Friendship,
             ["sequencer-screen"] = DialogueCommandsJob.Screen,
             ["sequencer-cutscenes"] = DialogueCommandsJob.Cutscenes,
