@@ -29,9 +29,9 @@ namespace TalviNex.Tests
         public void PositionTransistorMovesAtOnceAndResumesTheEnvironmentAfterASecond()
         {
             var text = Job("positiontransistor");
-            Assert.Contains("to marker Well, no fade:\n  started: Cat at (3.00, 4.00, 0.00), game time paused True\n  after 0.5 s: Cat at (3.00, 4.00, 0.00), game time paused True\n  callback: Cat at (3.00, 4.00, 0.00), game time paused False\n", text);
-            Assert.Contains("  started: Cat at (7.00, 8.00, 0.00), game time paused True", text);
-            Assert.Contains("  started: Cat at (0.00, 0.00, 0.00), game time paused True", text);
+            Assert.Contains("to marker Well, no fade:\n  started: Mira at (3.00, 4.00, 0.00), game time paused True\n  after 0.5 s: Mira at (3.00, 4.00, 0.00), game time paused True\n  callback: Mira at (3.00, 4.00, 0.00), game time paused False\n", text);
+            Assert.Contains("  started: Mira at (7.00, 8.00, 0.00), game time paused True", text);
+            Assert.Contains("  started: Mira at (0.00, 0.00, 0.00), game time paused True", text);
         }
 
         [Fact]

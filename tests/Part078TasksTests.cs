@@ -78,10 +78,10 @@ namespace TalviNex.Tests
         public void TeleportTasksWaitForTheMoveAndFailOnAPlaceTheCatalogLacks()
         {
             var text = Run("teleporttasks");
-            Assert.Contains("to marker Well: after 0.2 s waiting at (3.00, 4.00, 0.00); after 2.2 s done, Cat in Village at (3.00, 4.00, 0.00)", text);
+            Assert.Contains("to marker Well: after 0.2 s waiting at (3.00, 4.00, 0.00); after 2.2 s done, Mira in Village at (3.00, 4.00, 0.00)", text);
             Assert.Contains("to catalog's Bridge_1: after 0.2 s waiting at (6.00, -1.00, 0.00); after 2.2 s done", text);
             Assert.Contains("to catalog's Nowhere: after 0.2 s done at (6.00, -1.00, 0.00)", text);
-            Assert.Contains("Cat in Forest at (10.00, -2.00, 5.00)", text);
+            Assert.Contains("Mira in Forest at (10.00, -2.00, 5.00)", text);
         }
     
 
@@ -160,11 +160,11 @@ namespace TalviNex.Tests
         public void ATeleportNotWaitingEndsAtOnceAndTheMoveStillHappens()
         {
             TeleportTasksJob.Setup();
-            var owner = Graphs.Start(TeleportTasksJob.Cat, new object[0], new TeleportToPosition { DestinationName = "Well", WaitForFinish = false });
+            var owner = Graphs.Start(TeleportTasksJob.Mira, new object[0], new TeleportToPosition { DestinationName = "Well", WaitForFinish = false });
             UnityEngine.PlayerLoopRunner.RunFrames(2);
             Assert.False(owner.isRunning);
             UnityEngine.PlayerLoopRunner.RunSeconds(2);
-            Assert.Equal(new UnityEngine.Vector3(3, 4, 0), TeleportTasksJob.Cat.transform.position);
+            Assert.Equal(new UnityEngine.Vector3(3, 4, 0), TeleportTasksJob.Mira.transform.position);
         }
 
         [Fact]

@@ -56,10 +56,10 @@ namespace TalviNex.Tests
             var lines = TeleportJob.Run(TeleportJob.Setup());
             Assert.Equal(new[]
             {
-                "to Well: Cat in Village at (3.00, 4.00, 0.00) (returned (3.00, 4.00, 0.00))",
-                "to Forest's ForestGate: Cat in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 5.00))",
-                "to (1, 1) in Village: Cat in Village at (1.00, 1.00, 0.00) (returned (1.00, 1.00, 0.00))",
-                "to Nowhere: Cat in Village at (1.00, 1.00, 0.00) (returned none)",
+                "to Well: Mira in Village at (3.00, 4.00, 0.00) (returned (3.00, 4.00, 0.00))",
+                "to Forest's ForestGate: Mira in Forest/Environment at (10.00, -2.00, 0.00) (returned (10.00, -2.00, 5.00))",
+                "to (1, 1) in Village: Mira in Village at (1.00, 1.00, 0.00) (returned (1.00, 1.00, 0.00))",
+                "to Nowhere: Mira in Village at (1.00, 1.00, 0.00) (returned none)",
                 "Ellie to Forest's ForestGate: Ellie in Forest at (10.00, -2.00, 5.00)",
             }, lines);
         }

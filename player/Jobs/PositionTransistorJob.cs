@@ -10,10 +10,10 @@ namespace TalviNex.Player
 {
     public static class PositionTransistorJob
     {
-        public static List<string> Move(GameObject cat, PositionTransistorData data)
+        public static List<string> Move(GameObject mira, PositionTransistorData data)
         {
             var lines = new List<string>();
-            string Where() => $"{cat.name} at {cat.transform.position}, game time paused {PauseController.IsGameTimePaused}";
+            string Where() => $"{mira.name} at {mira.transform.position}, game time paused {PauseController.IsGameTimePaused}";
             data.OnAfterTransition = () => lines.Add("  callback: " + Where());
             Manager.Get<PositionTransistor>().StartTransition(data, out var coroutine);
             lines.Add("  started: " + Where());
@@ -26,13 +26,13 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            var cat = TeleportJob.Setup();
+            var mira = TeleportJob.Setup();
             output.WriteLine("to marker Well, no fade:");
-            foreach (var l in Move(cat, new PositionTransistorData(cat, "Well", false))) output.WriteLine(l);
+            foreach (var l in Move(mira, new PositionTransistorData(mira, "Well", false))) output.WriteLine(l);
             output.WriteLine("to point (7, 8, 0), with fade:");
-            foreach (var l in Move(cat, new PositionTransistorData(cat, new Vector3(7, 8, 0)))) output.WriteLine(l);
+            foreach (var l in Move(mira, new PositionTransistorData(mira, new Vector3(7, 8, 0)))) output.WriteLine(l);
             output.WriteLine("to empty name (uses the point (0, 0, 0)):");
-            foreach (var l in Move(cat, new PositionTransistorData(cat, "", false))) output.WriteLine(l);
+            foreach (var l in Move(mira, new PositionTransistorData(mira, "", false))) output.WriteLine(l);
             return 0;
         }
     }

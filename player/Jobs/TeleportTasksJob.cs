@@ -1,6 +1,6 @@
-// J5 with the 078 teleport tasks: a graph on the village cat moves it to a marker (TeleportToPosition, waiting for the
-// transition), to a place of the scene's teleport catalog, fails on a name the catalog lacks (the cat stays), and moves
-// it into the forest scene to its gate (Teleport with a scene name goes through the level transition).
+// J5 with the 078 teleport tasks: a graph on the villager Mira moves her to a marker (TeleportToPosition, waiting for
+// the transition), to a place of the scene's teleport catalog, fails on a name the catalog lacks (she stays), and moves
+// her into the forest scene to its gate (Teleport with a scene name goes through the level transition).
 using System.IO;
 using TalviNex.Core.SceneTransistor;
 using TalviNex.NodeCanvas;
@@ -11,12 +11,12 @@ namespace TalviNex.Player
 {
     public static class TeleportTasksJob
     {
-        public static GameObject Cat;
+        public static GameObject Mira;
         public static SceneTeleportLocationCatalog Catalog;
 
         public static void Setup()
         {
-            Cat = TeleportJob.Setup();
+            Mira = TeleportJob.Setup();
             Catalog = ScriptableObject.CreateInstance<SceneTeleportLocationCatalog>();
             Catalog.name = "Village_Teleports";
             Rows.Set(Catalog, "_keys", new[] { "Bridge", "Bridge" });
@@ -24,14 +24,14 @@ namespace TalviNex.Player
             ((ISerializationCallbackReceiver)Catalog).OnAfterDeserialize();
         }
 
-        /// <summary>The cat's graph runs <paramref name="task"/>; after <paramref name="seconds"/>, where the cat is.</summary>
+        /// <summary>Mira's graph runs <paramref name="task"/>; after <paramref name="seconds"/>, where she is.</summary>
         public static string Step(global::NodeCanvas.Framework.ActionTask task, float seconds)
         {
-            var owner = Start(Cat, new object[0], Fsm(task));
+            var owner = Start(Mira, new object[0], Fsm(task));
             PlayerLoopRunner.RunSeconds(0.2f);
-            var early = $"{(owner.isRunning ? "waiting" : "done")} at {Cat.transform.position}";
+            var early = $"{(owner.isRunning ? "waiting" : "done")} at {Mira.transform.position}";
             PlayerLoopRunner.RunSeconds(seconds);
-            return $"after 0.2 s {early}; after {seconds + 0.2f:0.#} s {(owner.isRunning ? "waiting" : "done")}, {Cat.name} in {Cat.scene.name} at {Cat.transform.position}";
+            return $"after 0.2 s {early}; after {seconds + 0.2f:0.#} s {(owner.isRunning ? "waiting" : "done")}, {Mira.name} in {Mira.scene.name} at {Mira.transform.position}";
         }
 
         public static int Run(string[] args, TextReader input, TextWriter output)
