@@ -46,6 +46,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void DeliveryViewerLinesShowTheOrderOnThePreviewAndViewerPagesAndClose()
+        {
+            const string shown = "; on screen 'Apples for the pie | Apple x5 | 100 Coins'", closed = "CloseDeliveryViewer(): done; open ''; on screen ''";
+            Assert.Equal(new[]
+            {
+                "OpenDeliveryViewer(AppleOrder): done; open 'DeliveryPreview'" + shown, closed,
+                "OpenDeliveryViewerWithQuest(Q_AppleOrder, Mira): done; open 'DeliveryViewer'" + shown, closed,
+            }, DialogueCommandsJob.Viewer());
+        }
+
+        [Fact]
         public void FriendshipActionsFromDialogueStopAtTodaysAllowanceUntilTheNightsReset()
         {
             Assert.Equal(new[]
@@ -69,6 +80,24 @@ namespace TalviNex.Tests
                 "ShowZoneEnterText(Forest): done; on screen 'Whispering Forest'",
                 "ShowStaticPopup(Popups/Notice): popup shown True; closed: done",
             }, DialogueCommandsJob.Screen());
+        }
+
+        [Fact]
+        public void CutsceneLinesShowThePanelsCutsceneByNameTheAdoptedCatsAndHideThem()
+        {
+            const string none = "CutscenePanel hidden []; CustomCutscene Panel hidden []";
+            Assert.Equal(new[]
+            {
+                "at first: " + none,
+                "ShowCutscene(Opening): done; CutscenePanel shown [Opening]; CustomCutscene Panel hidden []",
+                "HideCutscene(): done; " + none,
+                "ShowAdoptCatCutscene() (adopted Milo): done; CutscenePanel shown [Adopt_Milo]; CustomCutscene Panel hidden []",
+                "HideCutscene(): done; " + none,
+                "ShowCustomCutscene(Fireworks): done; CutscenePanel hidden []; CustomCutscene Panel shown [Fireworks]",
+                "HideCustomCutscene(Fireworks): done; " + none,
+                "ShowCustomCutscene(Lanterns): done; CutscenePanel hidden []; CustomCutscene Panel shown [Lanterns]",
+                "HideCustomCutscene(Lanterns): done; " + none,
+            }, DialogueCommandsJob.Cutscenes());
         }
 
         [Fact]

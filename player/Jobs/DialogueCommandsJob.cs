@@ -23,12 +23,18 @@
 // closes, DeliveryResult true, the panel shown again; the page pays nothing itself); CloseDeliveryViewer() closes the
 // open page (DeliveryResult false); OpenDeliveryUIWithQuest(quest, client) opens her order as the player's quest, to be
 // handed in at once, and completes the quest (counted in the delivery stat).
+// sequencer-viewer: OpenDeliveryViewer(order) opens the default UI's delivery preview page (the delivery viewer) on the
+// order (its title, what it asks for, what it pays), OpenDeliveryViewerWithQuest(quest, client) the viewer page on the
+// quest's order, CloseDeliveryViewer() closes the open page; none holds the line.
 // sequencer-friendship: PerformFriendshipAction(character, action) lines add an action's points while today's allowance
 // lasts (then refused); the night's reset (the resetter the scene holds, sent a line's SendMessage) gives the allowance
 // back.
 // sequencer-screen: presentation lines: ShakeCamera(camera, force, seconds) shakes a virtual camera's noise and settles
 // it, TransitionOut/TransitionIn(name, seconds) cover and uncover the screen, ShowZoneEnterText(zone) puts the zone's
 // name up, ShowStaticPopup(address) holds the line until the player closes the popup.
+// sequencer-cutscenes: with Milo adopted, ShowCutscene(name) shows that cutscene of the hidden cutscene panel (the panel
+// shown), HideCutscene() hides it and the panel, ShowAdoptCatCutscene() shows the adopted cat's (Adopt_Milo); the custom
+// cutscene panel shows one of its cutscenes by name (ShowCustomCutscene) and hides it with the panel (HideCustomCutscene).
 // sequencer-holding: HoldObject(grabber, resource) lines make Ellie carry a copy of the lantern, ReleaseObject(grabber)
 // lets it go (the copy destroyed); PrepareStore() (obsolete) only ends.
 // sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
@@ -456,6 +462,30 @@ namespace TalviNex.Player
 
         public static int Delivery(string[] args, TextReader input, TextWriter output) => Print(Delivery(), output);
 
+        public static List<string> Viewer()
+        {
+            // The default UI holds the delivery viewer as its viewer page and as its preview page.
+            var order = DeliveryJob.Viewers("DeliveryViewer", "DeliveryPreview");
+            foreach (var (table, key, text) in new[] { (TalviNex.Core.ContentDatabase.Localization.StringTableResources.TABLE_ITEM, "Apple_Name", "Apple"), ("Common", "NormalCoin", "Coins") })
+                UnityEngine.Localization.Settings.LocalizationSettings.RegisterString(table, key, text);
+            var journal = new GameObject("Journal").AddComponent<PixelCrushers.QuestMachine.QuestJournal>();
+            journal.id = new PixelCrushers.StringField("Player");
+            var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
+            quest.id = new PixelCrushers.StringField("Q_AppleOrder");
+            quest.isProcedurallyGenerated = true;
+            quest.SetDeliveryData(order, "Daily");
+            journal.AddQuest(quest).SetState(PixelCrushers.QuestMachine.QuestState.Active);
+            var lines = new List<string>();
+            foreach (var sequence in new[] { "OpenDeliveryViewer(AppleOrder)", "CloseDeliveryViewer()", "OpenDeliveryViewerWithQuest(Q_AppleOrder, Mira)", "CloseDeliveryViewer()" })
+            {
+                var state = Say(sequence);
+                lines.Add($"{sequence}: {state}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}'; on screen '{string.Join(" | ", Program.ScreenTexts())}'");
+            }
+            return Done(lines);
+        }
+
+        public static int Viewer(string[] args, TextReader input, TextWriter output) => Print(Viewer(), output);
+
         public static List<string> Friendship()
         {
             FriendshipJob.Setup();
@@ -523,6 +553,38 @@ namespace TalviNex.Player
         }
 
         public static int Screen(string[] args, TextReader input, TextWriter output) => Print(Screen(), output);
+
+        public static List<string> Cutscenes()
+        {
+            // Milo adopted as the dialogue's adoption does it.
+            CatAdoptJob.Setup();
+            Cat.Utility.CheckCanAdoptCat("Milo");
+            Cat.Utility.AdoptCat();
+            // The dialogue screen's two cutscene panels, hidden, each holding its cutscenes (blank pictures).
+            var panels = new[] { Panel<CutscenePanel>("CutscenePanel", "Opening", "Adopt_Coco", "Adopt_Milo"), Panel<CustomCutscenePanel>("CustomCutscene Panel", "Fireworks", "Lanterns") };
+            string Shown() => string.Join("; ", panels.Select(p => $"{p.name} {(p.activeSelf ? "shown" : "hidden")} [{string.Join(", ", p.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name))}]"));
+            var lines = new List<string> { "at first: " + Shown() };
+            foreach (var sequence in new[] { "ShowCutscene(Opening)", "HideCutscene()", $"ShowAdoptCatCutscene() (adopted {Cat.CatDataManager.AdoptedCatID})", "HideCutscene()",
+                "ShowCustomCutscene(Fireworks)", "HideCustomCutscene(Fireworks)", "ShowCustomCutscene(Lanterns)", "HideCustomCutscene(Lanterns)" })
+                lines.Add($"{sequence}: {Say(sequence.Split(' ')[0])}; {Shown()}");
+            return Done(lines);
+        }
+
+        static GameObject Panel<T>(string name, params string[] cutscenes) where T : Component
+        {
+            var panel = new GameObject(name, typeof(RectTransform));
+            panel.SetActive(false);
+            UIJobs.Add<T>(panel, "_cutscenes", cutscenes.Select(cutscene =>
+            {
+                var go = UIJobs.Child(panel, cutscene);
+                go.AddComponent<UnityEngine.UI.Image>();
+                go.SetActive(false);
+                return go;
+            }).ToArray());
+            return panel;
+        }
+
+        public static int Cutscenes(string[] args, TextReader input, TextWriter output) => Print(Cutscenes(), output);
 
         public static List<string> Holding()
         {
