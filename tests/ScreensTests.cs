@@ -32,6 +32,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void RandomCataloguesDrawSeededStockFromTheirTablesAndTheMerchantSaverLoadsItBack()
+        {
+            var text = Run("randomstock", "", "kinds", "2");
+            var drawn = "Brooms [StockOakBroomRed x1, StockStarBroom x1]; Recipes [StockLampRecipe x1, StockStoolRecipe x1]; " +
+                "Furniture [StockBench x1, StockStool x1]; Themes [StockStool x2, StockThroneGold x2]";
+            Assert.Contains("created: Weekly [Gem x2, Herb x4, Shell x3]; " + drawn, text);
+            Assert.Contains("saved, destroyed: Weekly none; Brooms none; Recipes none; Furniture none; Themes none", text);
+            Assert.Contains("loaded: Weekly [Gem x2, Herb x4, Shell x3]; " + drawn, text);
+        }
+
+        [Fact]
         public void NotificationPresentersShowRewardZoneQuestHeaderAndTutorialAsTheGameSendsThem()
         {
             var text = Run("notifications", "dump\nwait 3\ndump\nwait 3\ndump\n", "presenters");

@@ -12,7 +12,7 @@ namespace TalviNex
         public CatalogItem(Opsive.UltimateInventorySystem.Core.ItemDefinition itemDefinition,
         int itemAmount,
         Opsive.UltimateInventorySystem.Exchange.CurrencyAmount currencyAmount = default,
-        bool canReplenish = false)
+        bool canReplenish = true)
         {
             CanReplenish = canReplenish;
             ItemAmount = new Opsive.UltimateInventorySystem.Core.DataStructures.ItemAmount(itemDefinition, itemAmount);
