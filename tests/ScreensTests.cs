@@ -32,6 +32,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void StoreSellsThroughTheNewInventoryPageWhenItsOptionIsOn()
+        {
+            var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\nenter\nwait 1\ndump\nenter\nwait 1\ndump\nescape\nwait 1\n", "newsales");
+            Assert.Contains("OpenStore(sales, Anna): done", text);
+            Assert.Contains("I'll give <sprite name=WitchMoney>45 for 3.\n> Yes\nNo\n", text);
+            Assert.Matches("Thanks! More to sell\\?\n(.*\n)*> 7\n", text);
+            Assert.Contains("purse 1545 WitchMoney, Shell x7; store open False, dialogue paused False; page open False", text);
+        }
+
+        [Fact]
         public void RandomCataloguesDrawSeededStockFromTheirTablesAndTheMerchantSaverLoadsItBack()
         {
             var text = Run("randomstock", "", "kinds", "2");

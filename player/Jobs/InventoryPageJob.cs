@@ -114,7 +114,7 @@ namespace TalviNex.Player
             return Rows.Make(typeof(InventoryPageUIViewModel.LayoutInfo), "<ID>k__BackingField", id, "<ViewModel>k__BackingField", UIJobs.Add<InventoryPageLayoutUIViewModel>(go, fields.ToArray()));
         }
 
-        static void BuildPage(GameObject page, InputActionMap map)
+        public static void BuildPage(GameObject page, InputActionMap map)
         {
             InputActionReference Key(string name, string key) => InputActionReference.Create(map.AddAction(name, InputActionType.Button, "<Keyboard>/" + key));
             var move = map.AddAction("Move", InputActionType.Value);

@@ -5,13 +5,20 @@
 // player's keys from standard input (or `dump`) then work the panel: enter on a slot asks how many (left/right on the
 // quantity picker, enter confirms, esc cancels), then Yes/No (left/right, enter); the transaction runs on Yes, and esc
 // on a slot closes the store. At the end of input the job prints the stock, the purse and whether the store is open.
+// With `newsales`: the store's new-inventory option is on, so OpenStore(sales, Anna) opens the inventory page (as the
+// inventory page job builds it) through the store's sales bridge: the bag's items with their sale price, her phrases in
+// the store's dialogue box; enter on an item asks how many and then Yes/No as above, and esc closes the page and the
+// store. At the end of input the job prints the same, and whether the page is open.
 using System.IO;
 using System.Linq;
 using PixelCrushers.DialogueSystem;
 using TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem;
+using TalviNex.UI.NewInventory.Contents;
+using TalviNex.UI.NewInventory.Shared;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using static TalviNex.MerchantDialoguePack;
 
@@ -51,6 +58,21 @@ namespace TalviNex.Player
             return button;
         }
 
+        /// <summary>The quantity picker (left/right, enter confirms, esc cancels) and the Yes/No menu a sale or purchase asks through.</summary>
+        static void Ask(QuantitySelectResponse quantity, UserConfirmMenu confirm)
+        {
+            var picker = Button(quantity.transform, "Quantity", null, quantity, "SetAsConfirm", "SetAsCancel");
+            ((SelectableUiElementWithMove)picker).MoveEvent.AddPersistentListener(quantity, "SetQuantityAlongAxisMove");
+            Rows.Set(quantity, "_firstSelection", picker);
+            var yes = Button(confirm.transform, "Yes", "Yes", confirm, "SelectYes", "SelectNo");
+            var no = Button(confirm.transform, "No", "No", confirm, "SelectNo", "SelectNo");
+            yes.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnRight = no };
+            no.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = yes };
+            Rows.Set(confirm, "_firstSelection", yes);
+            quantity.gameObject.SetActive(false);
+            confirm.gameObject.SetActive(false);
+        }
+
         /// <summary>Puts the view's pieces under the part of the view that shows or hides them.</summary>
         static void Under(Component view, string parent, params string[] children)
         {
@@ -85,18 +107,7 @@ namespace TalviNex.Player
                 Under(info, "_otherInfosView", "_staminaRecoveryView", "_durabilityRecoveryView");
                 Under(info, "_staminaRecoveryView", "_staminaRecoveryIcon", "_staminaRecoveryAmountTextView");
                 Under(info, "_durabilityRecoveryView", "_durabilityRecoveryAmountTextView");
-                var quantity = (QuantitySelectResponse)Player.Setup.Get(panel, "_quantitySelector");
-                var picker = Button(quantity.transform, "Quantity", null, quantity, "SetAsConfirm", "SetAsCancel");
-                ((SelectableUiElementWithMove)picker).MoveEvent.AddPersistentListener(quantity, "SetQuantityAlongAxisMove");
-                Rows.Set(quantity, "_firstSelection", picker);
-                var confirm = (UserConfirmMenu)Player.Setup.Get(panel, panel == purchase ? "_userConfirmMenu" : "_confirmMenu");
-                var yes = Button(confirm.transform, "Yes", "Yes", confirm, "SelectYes", "SelectNo");
-                var no = Button(confirm.transform, "No", "No", confirm, "SelectNo", "SelectNo");
-                yes.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnRight = no };
-                no.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = yes };
-                Rows.Set(confirm, "_firstSelection", yes);
-                quantity.gameObject.SetActive(false);
-                confirm.gameObject.SetActive(false);
+                Ask((QuantitySelectResponse)Player.Setup.Get(panel, "_quantitySelector"), (UserConfirmMenu)Player.Setup.Get(panel, panel == purchase ? "_userConfirmMenu" : "_confirmMenu"));
                 ((UnityEngine.Events.UnityEventBase)Player.Setup.Get(panel, "_cancelEvent")).AddPersistentListener(controller, "Close");
                 panel.gameObject.SetActive(false);
             }
@@ -133,6 +144,37 @@ namespace TalviNex.Player
 
         public static void Setup() => StoreActionsJob.Setup(Build);
 
+        /// <summary>The store with its new-inventory option on: the inventory page job's page on the same default UI, its
+        /// bridges joined by the store's sales bridge (the store's dialogue box, quantity picker and Yes/No menu).</summary>
+        public static void SetupNewSales()
+        {
+            StoreActionsJob.Setup(go => { Build(go); Rows.Set(go.GetComponent<StoreUIController>(), "_useNewInventoryUI", true); });
+            var asset = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>();
+            asset.AddActionMap("Playing");
+            var map = asset.AddActionMap("UI.NewInventory");
+            asset.AddActionMap("UI");
+            var page = Player.Setup.Prefab("UI/NewInventory", go =>
+            {
+                InventoryPageJob.BuildPage(go, map);
+                var prompt = new InventoryPageInputPromptOptions { PromptText_TapSubmit = new LocalizedString("UI", "Prompt.Tap"), PromptText_Cancel = new LocalizedString("UI", "Prompt.Close") };
+                var bridge = Player.Setup.Fill(UIJobs.Add<StoreSalesInventoryUISystemBridge>(go.transform.Find("Bridges").gameObject,
+                    "_inventoryInputPromptOptions", prompt, "_dialogueInputPromptOptions", new InventoryPageInputPromptOptions()), 2);
+                var box = (StoreDialogueViewMock)Player.Setup.Get(bridge, "_storeDialogueMockView");
+                ((Component)Player.Setup.Get(box, "_textAnimator")).gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                Rows.Set(box, "_userInputs", new UnityEngine.InputSystem.InputActionReference[0]);
+                Ask((QuantitySelectResponse)Player.Setup.Get(bridge, "_quantitySelectorView"), (UserConfirmMenu)Player.Setup.Get(bridge, "_confirmMenuView"));
+            });
+            Object.DestroyImmediate(GameObject.Find("DefaultUI"));
+            var root = new GameObject("DefaultUI");
+            root.SetActive(false);
+            var template = Rows.Nested(typeof(RootUI), "UITemplate");
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(template, "Id", "Store", "Prefab", Resources.Load<GameObject>("StoreUI")), Rows.Make(template, "Id", "NewInventory", "Prefab", page) });
+            root.SetActive(true);
+            GameInputManager.PlayerInput.actions = asset;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            PlayerLoopRunner.RunFrames(1);
+        }
+
         public static string Open(string menu) => SequencerJobs.Play($"OpenStore({menu}, Anna)");
 
         public static StoreUIController Controller => UIManager.GetRootUI("DefaultUI").GetUIController<StoreUIController>();
@@ -141,6 +183,14 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "newsales")
+            {
+                SetupNewSales();
+                output.WriteLine($"OpenStore(sales, Anna): {Open("sales")}");
+                Program.Play(input, output);
+                output.WriteLine($"{State()}; page open {InventoryPageJob.Page.IsOpened}");
+                return 0;
+            }
             Setup();
             output.WriteLine($"OpenStore({(args.Length > 0 ? args[0] : "purchase")}, Anna): {Open(args.Length > 0 ? args[0] : "purchase")}");
             Program.Play(input, output);
