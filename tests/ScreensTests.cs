@@ -49,7 +49,7 @@ namespace TalviNex.Tests
                 "Furniture [StockBench x1, StockStool x1]; Themes [StockStool x2, StockThroneGold x2]";
             Assert.Contains("created: Weekly [Gem x2, Herb x4, Shell x3]; " + drawn, text);
             Assert.Contains("saved, destroyed: Weekly none; Brooms none; Recipes none; Furniture none; Themes none", text);
-            Assert.Contains("loaded: Weekly [Gem x2, Herb x4, Shell x3]; " + drawn, text);
+            Assert.Contains("loaded (priority -99): Weekly [Gem x2, Herb x4, Shell x3]; " + drawn + "; sells Brooms True, Recipes True, Furniture True, Themes True", text);
         }
 
         [Fact]

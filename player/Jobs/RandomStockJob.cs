@@ -5,8 +5,9 @@
 // With `kinds [seed]`: on the catalogue-actions job's store, Anna also holds the four randomly drawn catalogues (brooms
 // by theme grade, furniture recipes of her themes, furniture of her sellable sub categories (the obsolete kind), and
 // furniture by theme rarity with one colour per theme); the dynamic-catalogue action creates them (Random seeded,
-// default 1) and the job prints each collection's stock; her inventory saver then saves her stock, her catalogues are
-// destroyed, and the saver loads the saved stock back. (The props' addressables are cleared before and after.)
+// default 1) and the job prints each collection's stock; her inventory saver then saves her stock (each catalogue its
+// session), her catalogues are destroyed, and the saver loads the saved stock back (first, by its priority), then each
+// catalogue's session. (The props' addressables are cleared before and after.)
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
@@ -150,11 +151,15 @@ namespace TalviNex.Player
                 UnityEngine.Random.InitState(args.Length > 1 ? int.Parse(args[1]) : 1);
                 GameplayIngredients.Callable.Call(CatalogActionsJob.Create);
                 output.WriteLine("created: " + KindsStock());
+                // Her stock through the inventory saver, each catalogue's session through its own saver; the inventory loads first (priority -99).
+                var sessions = Kinds.Select(k => (Save.AbstractMonoSavable)k.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == "SessionSaver")).ToArray();
                 Saver.Save();
+                foreach (var session in sessions) GlobalVariablesJob.Run(session.Save());
                 GameplayIngredients.Callable.Call(CatalogActionsJob.Destroy);
                 output.WriteLine("saved, destroyed: " + KindsStock());
                 Saver.Load();
-                output.WriteLine("loaded: " + KindsStock());
+                foreach (var session in sessions) GlobalVariablesJob.Run(session.Load());
+                output.WriteLine($"loaded (priority {Saver.Priority}): {KindsStock()}; sells {string.Join(", ", Kinds.Select(k => $"{k.name} {((DynamicCatalogDefinition)k).CanSell}"))}");
                 Addressables.Clear();
                 return 0;
             }
