@@ -32,6 +32,27 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void StoreSellsThroughTheNewInventoryPageWhenItsOptionIsOn()
+        {
+            var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\nenter\nwait 1\ndump\nenter\nwait 1\ndump\nescape\nwait 1\n", "newsales");
+            Assert.Contains("OpenStore(sales, Anna): done", text);
+            Assert.Contains("I'll give <sprite name=WitchMoney>45 for 3.\n> Yes\nNo\n", text);
+            Assert.Matches("Thanks! More to sell\\?\n(.*\n)*> 7\n", text);
+            Assert.Contains("purse 1545 WitchMoney, Shell x7; store open False, dialogue paused False; page open False", text);
+        }
+
+        [Fact]
+        public void RandomCataloguesDrawSeededStockFromTheirTablesAndTheMerchantSaverLoadsItBack()
+        {
+            var text = Run("randomstock", "", "kinds", "2");
+            var drawn = "Brooms [StockOakBroomRed x1, StockStarBroom x1]; Recipes [StockLampRecipe x1, StockStoolRecipe x1]; " +
+                "Furniture [StockBench x1, StockStool x1]; Themes [StockStool x2, StockThroneGold x2]";
+            Assert.Contains("created: Weekly [Gem x2, Herb x4, Shell x3]; " + drawn, text);
+            Assert.Contains("saved, destroyed: Weekly none; Brooms none; Recipes none; Furniture none; Themes none", text);
+            Assert.Contains("loaded (priority -99): Weekly [Gem x2, Herb x4, Shell x3]; " + drawn + "; sells Brooms True, Recipes True, Furniture True, Themes True", text);
+        }
+
+        [Fact]
         public void NotificationPresentersShowRewardZoneQuestHeaderAndTutorialAsTheGameSendsThem()
         {
             var text = Run("notifications", "dump\nwait 3\ndump\nwait 3\ndump\n", "presenters");
