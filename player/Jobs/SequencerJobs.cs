@@ -185,8 +185,8 @@ namespace TalviNex.Player
         {
             Boot.Start("Village", scene =>
             {
-                new GameObject("Ellie", typeof(Rigidbody2D)) { tag = "Player" };
-                new GameObject("Mira");
+                TalviNex.Player.Setup.Player("Ellie", typeof(Rigidbody2D));
+                DialogueCommandsJob.Character("Mira");
                 new GameObject("Well").transform.position = new Vector3(3, 4, 0);
             });
             UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Forest", scene =>
