@@ -59,8 +59,9 @@ namespace TalviNex.Player
 
         static Tilemap Tilemap(GameObject grid, string name) => UIJobs.Child(grid, name).AddComponent<Tilemap>();
 
-        // more: further props of the room's catalogue, made once the addressables are cleared.
-        public static void Setup(System.Func<GridBuildingAsset> more = null)
+        // more: further props of the room's catalogue, made once the addressables are cleared; scene: what the job's scene
+        // holds besides the room, built after the boot (the room then takes its player and its DefaultUI root).
+        public static void Setup(System.Func<GridBuildingAsset> more = null, System.Action scene = null)
         {
             Boot.Start(null, null);
             Addressables.Clear();
@@ -81,6 +82,7 @@ namespace TalviNex.Player
                 "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture"), Rows.Make<GridBuildingMainCategoryInfo>("GUID", Crafters) },
                 "_subCategoryFields", assets.Select(a => (object)Rows.Make<GridBuildingSubCategoryInfo>("GUID", a.SubCategoryGUID, "MainCategoryGUID", a.ID == "Oven" ? Crafters : "furniture")).ToArray(),
                 "_themeFields", new SerializableDictionary<string, GridBuildingThemeInfo>()));
+            scene?.Invoke();
 
             var asset_ = ScriptableObject.CreateInstance<InputActionAsset>();
             var playing = asset_.AddActionMap("Playing");
@@ -115,7 +117,7 @@ namespace TalviNex.Player
             Space = room.AddComponent<GridSpace>();
             var cursorObject = UIJobs.Child(room, "GridCursor");
             Cursor = cursorObject.AddComponent<GridCursor>();
-            var player = new GameObject("Player") { tag = "Player" };
+            var player = GameObject.FindWithTag("Player") ?? new GameObject("Player") { tag = "Player" };
             var owner = Owner = player.AddComponent<PropDataInventoryOwner>();
             Rows.Set(owner, "_saveKey", "Player_PropDataInventory");
             Inventory = new PropDataInventory();
@@ -161,10 +163,13 @@ namespace TalviNex.Player
             Saver = UIJobs.Add<GridSpaceSaver>(room, "_gridSpace", Space);
             room.AddComponent<Core.UniqueIDReference>();
             Rows.Set(room.GetComponent<Core.UniqueIDReference>(), "_id", "House_Room");
-            var root = new GameObject("DefaultUI");
-            root.SetActive(false);
-            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
-            root.SetActive(true);
+            if (!UIManager.GetRootUI("DefaultUI", false))
+            {
+                var root = new GameObject("DefaultUI");
+                root.SetActive(false);
+                UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new object[0]);
+                root.SetActive(true);
+            }
             // The desk with its animator and lamp, and the interaction guide on it that starts build mode (hidden while in it).
             var desk = new GameObject("Desk", typeof(Animator));
             desk.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();

@@ -1,4 +1,5 @@
-// Job 31 (073): workbench machines. A kneader and an incubator take the recipe chosen through their recipe event (other
+// Job 31 (073): workbench machines, props of the house placed by its grid space (057), each with the stats of its
+// prop's workbench table row. A kneader and an incubator take the recipe chosen through their recipe event (other
 // machines' requests ignored) and craft from the player's inventory; the kneader runs real time scaled by its working speed,
 // the incubator repeats on game time (collected batch by batch, saved and loaded); the results go to the player.
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using Opsive.UltimateInventorySystem.Core.DataStructures;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Crafting;
 using TalviNex.Core.ContentDatabase;
+using TalviNex.Core.ContentDatabase.Workbench;
 using TalviNex.Interaction;
 using TalviNex.Manufacture;
 using TalviNex.Manufacture.Module;
@@ -42,8 +44,20 @@ namespace TalviNex.Player
         public static void Setup(params object[] pages)
         {
             // No creature bonus and no recipe time offset: the tables the incubator reads, with no rules.
+            // The workbench table: each machine prop's stats row.
             CollectiblesJob.Setup(Rows.Asset<CreatureAdditionalOutputTableAsset>("CreatureAdditionalOutputTableAsset", "_creatureAdditionalOutputRules", new object[0]),
-                Rows.Asset<IncubatorEstimateTimeOffsetTableAsset>("IncubatorEstimateTimeOffsetTableAsset", "_incubatorEstimateTimeOffsetRules", new object[0]));
+                Rows.Asset<IncubatorEstimateTimeOffsetTableAsset>("IncubatorEstimateTimeOffsetTableAsset", "_incubatorEstimateTimeOffsetRules", new object[0]),
+                Rows.Asset<WorkbenchTableAsset>("WorkbenchTableAsset", "_keys", new object[] { "KneaderProp", "IncubatorProp", "JuicerProp" }, "_values", new object[] {
+                    Rows.Make<WorkbenchTableAsset.Column>("Key", "KneaderProp", "StatsKey", "Kneader_Lv1"), Rows.Make<WorkbenchTableAsset.Column>("Key", "IncubatorProp", "StatsKey", "Incubator_Lv1"),
+                    Rows.Make<WorkbenchTableAsset.Column>("Key", "JuicerProp", "StatsKey", "Juicer_Lv1") }),
+                Rows.Asset<WorkbenchStatsTableAsset>("WorkbenchStatsTableAsset", "_values", new object[] {
+                    Rows.Make<WorkbenchStatsTableAsset.Column>("Key", "Kneader_Lv1", "Metadata", Rows.Make<WorkbenchStatsMetadata>("DisplayLevel", 1),
+                        "Data", Rows.Make<KneaderWorkbenchStatsData>("MaxCraftingQuantity", 3, "WorkingSpeed", 2f, "StepPerSecond", 1f, "TotalSteps", 4)),
+                    Rows.Make<WorkbenchStatsTableAsset.Column>("Key", "Incubator_Lv1", "Metadata", Rows.Make<WorkbenchStatsMetadata>("DisplayLevel", 1),
+                        "Data", Rows.Make<IncubatorWorkbenchStatsData>("EstimateTime", new GameTime(0, 30), "TotalRepeatCount", 3, "RequiredMaterialCount", 2, "OutputAmount", 1)),
+                    Rows.Make<WorkbenchStatsTableAsset.Column>("Key", "Juicer_Lv1", "Metadata", Rows.Make<WorkbenchStatsMetadata>("DisplayLevel", 1),
+                        "Data", Rows.Make<JuicerWorkbenchStatsData>()) }),
+                Rows.Asset<WorkbenchAcceleratorTableAsset>("WorkbenchAcceleratorTableAsset", "_values", new object[0]));
             var food = ItemCategory.Create("Food");
             Flour = Define("Flour", food); Dough = Define("Dough", food); Egg = Define("Egg", food); Chick = Define("Chick", food);
             var root = new GameObject("DefaultUI");
@@ -87,13 +101,19 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            Setup();
+            // The machines are props of the house, placed by its grid space; each takes its stats from its prop's row.
+            GridBuildingJob.Setup(() =>
+            {
+                WorkbenchStatsJob.Placeable<KneaderMachine>("KneaderProp");
+                WorkbenchStatsJob.Placeable<IncubatorMachine>("IncubatorProp", "<EstimateTime>k__BackingField", new GameTime(0, 30));
+                WorkbenchStatsJob.Placeable<JuicerMachine>("JuicerProp");
+                return null;
+            }, () => Setup());
             var inventory = InventoryUtility.PlayerInventory;
             inventory.AddItem(Flour, 5);
             inventory.AddItem(Egg, 3);
 
-            var kneader = Machine<KneaderMachine>("Kneader", new GameObject().AddComponent<RealTimeProgressionModule>(),
-                "<MaxCraftingQuantity>k__BackingField", 3, "<WorkingSpeed>k__BackingField", 2f, "<StepPerSecond>k__BackingField", 1f, "<TotalSteps>k__BackingField", 4);
+            var kneader = WorkbenchStatsJob.Place<KneaderMachine>("KneaderProp", 0);
             var dough = Recipe("Dough", Flour, 2, Dough, 1);
             output.WriteLine($"kneader: {State(kneader)}, {Count(Flour)}");
             EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", "Elsewhere", dough, 1);
@@ -111,9 +131,7 @@ namespace TalviNex.Player
             output.WriteLine($"taken out: {State(kneader)}, {Count(Dough)}");
 
 
-            var incubator = Machine<IncubatorMachine>("Incubator", new GameObject().AddComponent<GameTimeProgressionModule>(),
-                "<EstimateTime>k__BackingField", new GameTime(0, 25), "<TotalRepeatCount>k__BackingField", 3, "<RequiredMaterialCount>k__BackingField", 2,
-                "<OutputAmount>k__BackingField", 1);
+            var incubator = WorkbenchStatsJob.Place<IncubatorMachine>("IncubatorProp", 1);
             var hatch = Recipe("Hatch", Egg, 1, Chick, 1);
             output.WriteLine($"incubator: one repeat {incubator.AdjustedEstimateTime.TotalMinutes} min, total {incubator.TotalEstimateTimeInMilliseconds / 60000} min");
             EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Incubating", incubator.InstanceID, hatch, 1);
@@ -133,7 +151,7 @@ namespace TalviNex.Player
             output.WriteLine($"collected when finished: {State(incubator)}, {Count(Chick)}");
 
             // The juicer crafts at once and plays its cutscene (the player hidden, gameplay paused) before handing over.
-            var juicer = Machine<JuicerMachine>("Juicer", new GameObject().AddComponent<RealTimeProgressionModule>());
+            var juicer = WorkbenchStatsJob.Place<JuicerMachine>("JuicerProp", 2);
             inventory.AddItem(Flour, 1);
             EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Juicing", juicer.InstanceID, Recipe("Paste", Flour, 1, Dough, 1), 1);
             PlayerLoopRunner.RunFrames(2);

@@ -30,20 +30,21 @@ namespace TalviNex.Player
                 Rows.Asset<WorkbenchAcceleratorTableAsset>("WorkbenchAcceleratorTableAsset", "_values", new object[0]));
         }
 
-        // The prop's prefab (a 1x1 ground tile), the machine a child of it with its PropObject reference set; registered
-        // with the room's props.
+        // The prop's prefab (a 1x1 ground tile), the machine a child of it with its PropObject reference set (an incubator
+        // progresses on game time, the others on real time); registered with the room's props.
         public static T Placeable<T>(string propId, params object[] fields) where T : ManufactureMachine
         {
             T machine = null;
             var prop = GridBuildingJob.Prop(propId, GridRegion.Ground, PropData.Attribute.None, GridBuildingJob.Tile(propId, PropRotation.Front, Vector2Int.one, prefab =>
-                machine = ManufactureJob.Machine<T>(UIJobs.Child(prefab, typeof(T).Name), new GameObject().AddComponent<RealTimeProgressionModule>(),
+                machine = ManufactureJob.Machine<T>(UIJobs.Child(prefab, typeof(T).Name),
+                    (ManufactureProgressionModule)new GameObject().AddComponent(typeof(T) == typeof(IncubatorMachine) ? typeof(GameTimeProgressionModule) : typeof(RealTimeProgressionModule)),
                     new List<object>(fields) { "<PropObject>k__BackingField", prefab.GetComponent<PropObject>() }.ToArray())));
             UnityEngine.AddressableAssets.Addressables.Register(prop.name, prop, PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
             return machine;
         }
 
         // Placed by the room's grid space at the next free ground cell; the machine is the placed prop's.
-        static T Place<T>(string propId, int x) where T : ManufactureMachine =>
+        public static T Place<T>(string propId, int x) where T : ManufactureMachine =>
             ((PropTile)GridBuildingJob.Space.Place(propId, new Vector2Int(x, 0), PropRotation.Front)).PropObject.GetComponentInChildren<T>();
 
         static string Stats(ManufactureMachine m) => m switch
