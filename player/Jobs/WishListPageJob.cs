@@ -25,6 +25,7 @@ namespace TalviNex.Player
         {
             var herb = ItemDefinition.Create("Nettle", ItemCategory.Create("Ingredient"));
             var mushroom = ItemDefinition.Create("Moss", herb.Category);
+            herb.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<LevelTheme.LevelThemeType>("LevelTheme", LevelTheme.LevelThemeType.RainbowForest));
             mushroom.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<LevelTheme.LevelThemeType>("LevelTheme", LevelTheme.LevelThemeType.GreenForest));
             BrewingRecipe Recipe(string name, params ItemDefinition[] ingredients) => Rows.Asset<BrewingRecipe>(name, "OutputItem", ItemDefinition.Create(name.Replace("Recipe", ""), herb.Category),
                 "BrewingSteps", new object[] { Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", Rows.Asset<IngredientSelectPhaseData>("SelectIngredients"),
