@@ -82,8 +82,9 @@ namespace TalviNex.Player
                 journal.staticQuestData.Add(new PixelCrushers.QuestMachine.QuestListContainer.StaticQuestSaveData { bytes = PixelCrushers.QuestMachine.QuestStateSerializer.Serialize(quest) });
             }
             dialogue.SetData("Player", 0, SaveSystem.Serialize(journal));
-            // The dialogue variables of that build: the witch net not bought from Diane yet.
-            dialogue.SetData("DialogueData", -1, dialogue.GetData("DialogueData").Replace("[\"Alert\"]=\"\", ", "[\"Alert\"]=\"\", [\"Store_Diane.Purchasable_WitchNet\"]=false, "));
+            // The dialogue variables of that build: the witch net not bought from Diane yet, the workbenches' upgrade states at 0.
+            dialogue.SetData("DialogueData", -1, dialogue.GetData("DialogueData").Replace("[\"Alert\"]=\"\", ", "[\"Alert\"]=\"\", [\"Store_Diane.Purchasable_WitchNet\"]=false, " +
+                "[\"System.ManufactureUpgradeState_Extractor\"]=0, [\"System.ManufactureUpgradeState_Roaster\"]=0, [\"System.ManufactureUpgradeState_WtichPot\"]=0, "));
 
             var broom = ItemDefinition.Create("Broomstick_Standard", ItemCategory.Create("Broomstick"), 5001);
             InventorySystemManager.RegisterItemDefinition(broom);
