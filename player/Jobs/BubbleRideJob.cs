@@ -62,7 +62,7 @@ namespace TalviNex.Player
 
         public static void Build()
         {
-            var ellie = new GameObject("Ellie", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ObjectParent), typeof(GateUser)) { tag = "Player" };
+            var ellie = Setup.Player("Ellie", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ObjectParent), typeof(GateUser));
             BalloonJob.Add<TalviNex.Grabbing.ObjectGrabber>("Hands", ellie.transform);
             var bubble = Bubble();
             var west = Circle<BubbleCircle>("CircleWest", new Vector3(0, 0, 0), bubble, new Vector3(5, 3, 0));
@@ -83,6 +83,8 @@ namespace TalviNex.Player
             BalloonJob.Fresh();
             SceneManager.RegisterSceneBuilder("StarSeaCaveShrineTop", s => new GameObject("StarSeaCaveBubbles_StarSeaCaveShrineTop_Exit").transform.position = new Vector3(3, 3, 0));
             Boot.Start(Scene, s => Build());
+            // The gates' usage record the game keeps across scenes.
+            Object.DontDestroyOnLoad(new GameObject("GateUsage", typeof(GateUsageDataHandler)));
             PlayerLoopRunner.RunFrames(2);
         }
 
