@@ -85,7 +85,7 @@ namespace TalviNex.Player
             var wheat = Item("Wheat", LevelThemeType.GreenForest);
             var egg = Item("Egg", LevelThemeType.RainbowForest);
             var salt = Item("Salt");
-            var sugar = Item("Sugar");
+            var sugar = Item("Sugar", LevelThemeType.WitchJellyLake);
             var flour = Item("Flour");
             Recipe(flour, LevelThemeType.GreenForest, (wheat, 3), (salt, 1));
             Recipe(salt, LevelThemeType.StarSeaCave, (Item("SeaWater"), 2));
