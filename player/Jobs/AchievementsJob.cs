@@ -38,7 +38,7 @@ namespace TalviNex.Player
             foreach (var id in Ids) PlayerPrefs.DeleteKey("Achievement_" + id);
             var path = SaveJob.SaveSession();
 
-            // The loaded gameplay scene holds the player with her money.
+            // The loaded gameplay scene holds the player with her money, and the friendship data.
             SceneManager.RegisterSceneBuilder("Gameplay", scene =>
             {
                 var ellie = new GameObject("Ellie") { tag = "Player" };
@@ -59,6 +59,10 @@ namespace TalviNex.Player
                 ellie.SetActive(true);
                 currencies.AddCurrency(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_MONEY), gold);
                 currencies.AddCurrency(InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), moons);
+                // The villagers' and cats' friendship data, as the scene holds them.
+                var friendship = new GameObject("FriendshipData", typeof(TalviNex.Friendship.FriendshipDataContainerSaver));
+                Rows.Set(new GameObject("NPCFriendship").AddComponent<TalviNex.Friendship.NPCFriendshipDataInjector>(), "_dataContainerGameObject", friendship);
+                Rows.Set(new GameObject("CatFriendship").AddComponent<TalviNex.Friendship.CatFriendshipDataInjector>(), "_dataContainerGameObject", friendship);
             });
             IEnumerator Loaded(SavedDataSource source)
             {
