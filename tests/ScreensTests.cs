@@ -69,6 +69,15 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void BrewingPageRepairKeyOpensThePotRepairWhichReopensThePageOnClose()
+        {
+            var text = Run("brewingpage", "r\nrightArrow\nrightArrow\nhold enter 1.2\nwait 2\nescape\nwait 2\n", "repair");
+            Assert.Contains("r: repair page open True, brewing page open False, input paused True\nr: rows Whetstone 0/3; preview Basement pot | 400 / 1000 | + 0", text);
+            Assert.Contains("hold enter 1.2: rows Whetstone 0/1; preview Basement pot | 460 / 1000", text);
+            Assert.EndsWith("pot durability 460, whetstones 1, brewing page open True, repair page open False\npage closed: input paused False\n", text);
+        }
+
+        [Fact]
         public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
         {
             var text = Run("npcquestpage", "enter\nwait 1\n", "keys");

@@ -54,8 +54,8 @@ namespace TalviNex.Player
 
         /// <summary>The heal potion's recipe (herb and mushroom, then fire level 2 held for a second), the player with a bag of
         /// ingredients, the recipe's encyclopedia page with its three brewing tasks, the pot's stats, the pot itself and the
-        /// brewing flow page (and the recipe page <paramref name="brewingPage"/>, when given) under the default UI.</summary>
-        public static void Setup(int herbs = 4, int mushrooms = 4, bool learnt = true, GameObject brewingPage = null)
+        /// brewing flow page (and the recipe page <paramref name="brewingPage"/> and repair page <paramref name="repairPage"/>, when given) under the default UI.</summary>
+        public static void Setup(int herbs = 4, int mushrooms = 4, bool learnt = true, GameObject brewingPage = null, GameObject repairPage = null)
         {
             Random.InitState(3);
             InventorySystemManager.Clear();
@@ -129,7 +129,7 @@ namespace TalviNex.Player
                 Rows.Set(go.AddComponent<BrewingIngredientFX>(), "_animator", animator);
                 Rows.Set(go.GetComponent<BrewingIngredientFX>(), "_renderer", go.AddComponent<SpriteRenderer>());
             }).GetComponent<BrewingIngredientFX>();
-            Boot.Start("Basement", _ => Build(flowPage, brewingPage));
+            Boot.Start("Basement", _ => Build(flowPage, brewingPage, repairPage));
             UIJobs.InputMaps("Gameplay", "UI", "UI.NewBrewing");
             var brewing = GameInputManager.PlayerInput.actions.FindActionMap("UI.NewBrewing");
             brewing.AddAction("FireControl", binding: "<Keyboard>/space");
@@ -185,13 +185,14 @@ namespace TalviNex.Player
             Rows.Set(go.GetComponent<T>(), "_firstSelection", TalviNex.Player.Setup.Get(go.GetComponent<T>(), "_button"));
         }
 
-        static void Build(GameObject flowPage, GameObject brewingPage)
+        static void Build(GameObject flowPage, GameObject brewingPage, GameObject repairPage)
         {
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
             var template = Rows.Nested(typeof(RootUI), "UITemplate");
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(template, "Id", "BrewingFlowPage", "Prefab", flowPage) }
-                .Concat(brewingPage ? new[] { Rows.Make(template, "Id", "BrewingPage", "Prefab", brewingPage) } : new object[0]).ToArray());
+                .Concat(brewingPage ? new[] { Rows.Make(template, "Id", "BrewingPage", "Prefab", brewingPage) } : new object[0])
+                .Concat(repairPage ? new[] { Rows.Make(template, "Id", "NewDelivery", "Prefab", repairPage) } : new object[0]).ToArray());
             root.SetActive(true);
 
             new GameObject("Main Camera", typeof(Camera), typeof(CinemachineBrain));

@@ -5,14 +5,20 @@
 // closes the page and hands the recipe to the pot (IBrewingEvent), which brews it (the brewing job's pot).
 // `brewingpage tutorial`: the tutorial's Lua AddImportantRecipe names the glow potion, so the page the pot opens lists
 // that recipe alone (RemoveAllImportantRecipes afterwards); then keys, `wait` or `dump` from standard input.
+// `brewingpage repair` (124): the pot worn to 400 of 1000; on the open page the repair key (r) runs the page's OpenManagementUI,
+// which opens the default UI's NewDelivery page with the pot's repair data through BrewingPotManagementUISystemBridge
+// (whetstones, 30 each); keys from standard input (`hold enter 1.2` submits); closing it reopens the brewing page.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
+using Opsive.UltimateInventorySystem.Core.DataStructures;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
+using TalviNex.GridBuildingSystem;
 using TalviNex.LevelTheme;
+using TalviNex.NewBrewing.PotData;
 using TalviNex.UI.Brewing.ViewModels;
 using TalviNex.UI.BrewingInformation.Views;
 using TalviNex.UI.BrewingPage.ViewModels;
@@ -23,6 +29,8 @@ using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Components.Context;
 using TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem;
 using TalviNex.UI.Manufacture;
+using TalviNex.UI.NewDelivery.Shared;
+using UnityEngine.AddressableAssets;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -41,13 +49,16 @@ namespace TalviNex.Player
         /// <summary>The brewing job's pot, bag and heal potion recipe (learnt, its tasks at tier 1), a glow potion recipe of
         /// the rainbow forest not learnt yet, the regions' unlock variables ($0004-$0006: only the green forest open) and
         /// the brewing page under the default UI.</summary>
-        public static void Setup()
+        public static void Setup(bool repair = false)
         {
             BrewingStartJob.Popup();
+            InputActionMap repairInput = null;
+            var repairPage = repair ? Player.Setup.Prefab("UI/NewDelivery", go => RepairJob.BuildPage(go, repairInput = ScriptableObject.CreateInstance<InputActionAsset>().AddActionMap("UI.NewDelivery"))) : null;
+            if (repair) RepairData();
             LocalizationSettings.RegisterString("UI", "Brewing.Locked", "Learn this recipe first");
             LocalizationSettings.RegisterString("UI", "Brewing.Short", "Not enough ingredients");
             LocalizationSettings.RegisterString("UI", "Brewing.Full", "Not enough room in the bag");
-            BrewingJob.Setup(brewingPage: Player.Setup.Prefab("UI/BrewingPage", Page));
+            BrewingJob.Setup(brewingPage: Player.Setup.Prefab("UI/BrewingPage", Page), repairPage: repairPage);
             InventorySystemManager.RegisterItemDefinition(ItemDefinition.Create(BrewingJob.PotID, ItemCategory.Create("Workbench")));
             LocalizationSettings.RegisterString("Item", "HealPotion_Name", "Heal Potion");
             LocalizationSettings.RegisterString("Item", "Herb_Name", "Herb");
@@ -59,6 +70,8 @@ namespace TalviNex.Player
             var db = ContentDatabaseAsset.Instance;
             Rows.Set(db, "Tables", db.Tables.Append(Rows.Asset<BrewingRecipeDataTableAsset>("BrewingRecipeDataTableAsset", "_brewingRecipeRecords",
                 new SerializableDictionary<string, BrewingRecipe> { { BrewingJob.Recipe.ID, BrewingJob.Recipe }, { GlowRecipe.ID, GlowRecipe } })).ToArray());
+            if (repair) Rows.Set(db, "Tables", db.Tables.Append(Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset", "_mainCategoryFields", new object[0],
+                "_subCategoryFields", new object[] { Rows.Make<GridBuildingSubCategoryInfo>("GUID", "pots", "MainCategoryGUID", "workbenches", "ThumbnailScale", 0.5f) })).ToArray());
 
             // The glow recipe's encyclopedia page, and the (empty) consumable recipes category the quest tab lists.
             var content = Encyclopedia.ContentData;
@@ -81,7 +94,38 @@ namespace TalviNex.Player
             var manufacture = GameInputManager.PlayerInput.actions.AddActionMap("UI.Manufacture");
             manufacture.AddAction("Category", InputActionType.Value).AddCompositeBinding("2DVector").With("Left", "<Keyboard>/q").With("Right", "<Keyboard>/e");
             manufacture.AddAction("Count", InputActionType.Value).AddCompositeBinding("2DVector").With("Left", "<Keyboard>/leftArrow").With("Right", "<Keyboard>/rightArrow");
+            manufacture.AddAction("Repair", InputActionType.Button, "<Keyboard>/r");
+            if (repair)
+            {
+                // The repair page's map joins the player's actions; the pot's item (its prop), the whetstones in the bag.
+                var actions = GameInputManager.PlayerInput.actions;
+                ((List<InputActionMap>)Player.Setup.Get(actions, "m_ActionMaps")).Add(repairInput);
+                Rows.Set(repairInput, "m_Asset", actions);
+                InventorySystemManager.GetItemDefinition(BrewingJob.PotID).SetAttribute(new Attribute<string>("PropID", BrewingJob.PotID));
+                InventorySystemManager.RegisterItemDefinition(Whetstone);
+                InventoryUtility.AddItem(InventoryUtility.PlayerInventory, new ItemInfo(InventorySystemManager.CreateItem(Whetstone), 3));
+                BrewingPotDataHandler.SetCurrentDurability(BrewingJob.PotID, 20);
+            }
             PlayerLoopRunner.RunFrames(2);
+        }
+
+        public static ItemDefinition Whetstone;
+
+        /// <summary>The pot's repair data (whetstones, worth 30 each) and its prop (thumbnail, the pots' sub-category), loaded at boot.</summary>
+        static void RepairData()
+        {
+            Whetstone = ItemDefinition.Create("Whetstone", ItemCategory.Create("Materials"));
+            LocalizationSettings.RegisterString("Item", "Whetstone_Name", "Whetstone");
+            LocalizationSettings.RegisterString("Item", BrewingJob.PotID + "_Name", "Basement pot");
+            LocalizationSettings.RegisterString("UI", "PotRepair.Title", "Pot repair");
+            var data = Rows.Asset<ManagementData>(BrewingJob.PotID, "<Key>k__BackingField", BrewingJob.PotID, "<ManagementTitle>k__BackingField", new LocalizedString("UI", "PotRepair.Title"),
+                "<OfferingList>k__BackingField", new ISlotItem[] { new SlotItemWeight { ItemDefinition = Whetstone, Weight = 30 } });
+            Resources.Unregister("ManagementData/" + BrewingJob.PotID);
+            Resources.Register("ManagementData/" + BrewingJob.PotID, data);
+            Addressables.Clear();
+            Addressables.Register("Pot_Thumb", Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 32, 32), Vector2.zero));
+            Addressables.Register(BrewingJob.PotID, Rows.Asset<PropData>(BrewingJob.PotID, "ID", BrewingJob.PotID, "SubCategoryGUID", "pots", "ThemeGuid", "basement", "Tiles", new object[0],
+                "ThumbnailData", Rows.Make(typeof(ThumbnailData), "AtlasSpriteAddress", "Pot_Thumb", "PixelUV", new Rect(0, 0, 32, 32))), PropDatabase.PROP_ADDRESSABLE_LABEL_NAME);
         }
 
         /// <summary>A one-off recipe (a consumable encyclopedia page) of the star sea cave, a region still locked, learnt
@@ -161,6 +205,7 @@ namespace TalviNex.Player
             var containerModel = content.AddComponent<BrewingRecipeListContainerUIViewModel>();
             Rows.Set(containerModel, "OnItemSelected", new UnityEngine.Events.UnityEvent());
             Input(list, "Category", listModel, nameof(listModel.CategoryChangeInputPerformed));
+            Input(list, "Repair", model, nameof(model.OpenManagementUI), PassiveInputType.PressButton);
             UIJobs.Add<TextMeshProUGUI>(Player.Setup.Obj("Empty", list.transform), "m_text", "No recipes here");
 
             // The information page: the output, the ingredient slots, the counter and the two brewing buttons.
@@ -190,6 +235,7 @@ namespace TalviNex.Player
             auto.onClick.AddPersistentListener(infoModel, nameof(infoModel.TryShowBrewingPopup), true);
             ((Button)Player.Setup.Get(infoModel, "_manualCraftButtonView")).onClick.AddPersistentListener(infoModel, nameof(infoModel.TryShowBrewingPopup), false);
             Input(info, "Count", infoModel, nameof(infoModel.ChangeCraftCount));
+            Input(info, "Repair", model, nameof(model.OpenManagementUI), PassiveInputType.PressButton);
 
             Rows.Set(listModel, "_greenForestThemeUnlocked", 4);
             Rows.Set(listModel, "_rainbowForestThemeUnlocked", 5);
@@ -205,12 +251,13 @@ namespace TalviNex.Player
             Rows.Set(model, "_brewingPotInformationUIViewModel", potModel);
         }
 
-        /// <summary>The page's input context: the action's left/right goes to the view model's handler (as the prefab wires it).</summary>
-        static void Input(GameObject page, string action, Component target, string method)
+        /// <summary>The page's input context: the action's left/right (or press) goes to the view model's handler (as the prefab wires it).</summary>
+        static void Input(GameObject page, string action, Component target, string method, PassiveInputType type = PassiveInputType.NavigateDoubleAxis)
         {
-            var processor = PassiveInputProcessor.Create(InputActionReference.Create(new InputAction(action)), PassiveInputType.NavigateDoubleAxis);
+            var processor = PassiveInputProcessor.Create(InputActionReference.Create(new InputAction(action)), type);
             ((UnityEngine.Events.UnityEvent<PassiveInputProcessor>)Player.Setup.Get(processor, "_onProcessed")).AddPersistentListener(target, method);
-            UIJobs.Add<PassiveInputContextUIView>(page, "_inputProcessors", new List<PassiveInputProcessor> { processor });
+            if (page.TryGetComponent(out PassiveInputContextUIView context)) ((List<PassiveInputProcessor>)Player.Setup.Get(context, "_inputProcessors")).Add(processor);
+            else UIJobs.Add<PassiveInputContextUIView>(page, "_inputProcessors", new List<PassiveInputProcessor> { processor });
         }
 
         /// <summary>The page's input context goes live (as when its list or counter takes the focus).</summary>
@@ -278,8 +325,41 @@ namespace TalviNex.Player
             return popup ? popup.transform.Find("Warning").gameObject.activeSelf : null;
         }
 
+        /// <summary>The pot worn to 400 of 1000; its recipe page opens, then keys from standard input (`hold KEY SECONDS` holds one);
+        /// at the end the page is closed.</summary>
+        static int Repair(TextReader input, TextWriter output)
+        {
+            Setup(repair: true);
+            BrewingPotDataHandler.SetCurrentDurability(BrewingJob.PotID, 400);
+            BrewingJob.Pot.OpenBrewingRecipeSelectUI();
+            PlayerLoopRunner.RunFrames(10);
+            Focus(List);
+            output.WriteLine($"pot durability {BrewingPotDataHandler.GetCurrentDurability(BrewingJob.PotID)}, opened: {ListShown()}");
+            Program.Play(input, output, line =>
+            {
+                var words = line.Split(' ');
+                if (words[0] == "hold") RepairJob.Press(words[1], float.Parse(words[2]));
+                else if (words[0] == "r" && !RepairJob.Page.IsOpened)
+                {
+                    RepairJob.Press("r");
+                    RepairJob.Focus();
+                    output.WriteLine($"r: repair page open {RepairJob.Page.IsOpened}, brewing page open {Root.GetComponentInChildren<BrewingPageUIView>(true).IsOpened}, input paused {PauseController.IsInputPaused}");
+                }
+                else return false;
+                output.WriteLine($"{line}: rows {RepairJob.Offers()}; preview {RepairJob.Preview()}");
+                return true;
+            });
+            output.WriteLine($"pot durability {BrewingPotDataHandler.GetCurrentDurability(BrewingJob.PotID)}, whetstones {InventoryUtility.GetItemCount(InventoryUtility.PlayerInventory, Whetstone)}, " +
+                $"brewing page open {Root.GetComponentInChildren<BrewingPageUIView>(true).IsOpened}, repair page open {RepairJob.Page.IsOpened}");
+            Root.Close();
+            PlayerLoopRunner.RunFrames(10);
+            output.WriteLine($"page closed: input paused {PauseController.IsInputPaused}");
+            return 0;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "repair") return Repair(input, output);
             Setup();
             if (args.Length > 0 && args[0] == "tutorial")
             {

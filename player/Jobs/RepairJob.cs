@@ -115,8 +115,9 @@ namespace TalviNex.Player
             Player.Setup.Fill(view, 5);
             Rows.Set(listView, "_itemPrefab", Player.Setup.Prefab("UI/NewDeliveryListItem", cell =>
             {
-                Player.Setup.Fill(cell.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
-                Player.Setup.Fill(cell.AddComponent<NewDeliveryListItemUIViewModel>(), 3);
+                var item = Player.Setup.Fill(cell.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
+                Player.Setup.Fill(UIJobs.Add<NewDeliveryListItemUIViewModel>(cell, "<_view>k__BackingField", item), 3);
+                foreach (var counter in cell.GetComponentsInChildren<TalviNex.UI.Core.UVMP.Components.AdjustCounterUIView>(true)) Player.Setup.Fill(counter, 1);
             }).GetComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>());
             var manager = UIJobs.Child(page, "Bridges").AddComponent<NewDeliveryUIBridgeManager>();
             var bridge = (ManagementUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Repair").AddComponent<ManagementUISystemBridge>(), 2);
@@ -125,12 +126,23 @@ namespace TalviNex.Player
             Rows.Set(bridge, "_clearOffersPromptString", Text("Repair.Clear", "Clear"));
             Rows.Set(bridge, "_submitPromptString", Text("Repair.Submit", "Repair"));
             Rows.Set(bridge, "_closePromptString", Text("Repair.Close", "Close"));
+            // A brewing pot's repair (the brewing page's OpenManagementUI) goes through the pot bridge.
+            var pot = (ManagementUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Pot").AddComponent<BrewingPotManagementUISystemBridge>(), 2);
+            foreach (var field in new[] { "_failureString", "_autoFillOffersPromptString", "_clearOffersPromptString", "_submitPromptString", "_closePromptString" })
+                Rows.Set(pot, field, Player.Setup.Get(bridge, field));
             // The same page hands orders in through the delivery bridge (DeliveryClient.OpenDeliveryUI).
             var delivery = (DeliveryUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Delivery").AddComponent<DeliveryUISystemBridge>(), 2);
             foreach (var (field, key, text) in new[] { ("_uiNameString", "Delivery.Title", "Delivery"), ("_failureString", "Delivery.Failure", "Not enough to hand in"),
                 ("_autoFillOffersPromptString", "Delivery.AutoFill", "Fill"), ("_submitPromptString", "Delivery.Submit", "Hand in"), ("_closePromptString", "Repair.Close", "Close") })
                 Rows.Set(delivery, field, Text(key, text));
             Rows.Set(model, "_bridgeManager", manager);
+            // The form's own row (as the list's rows): its view on the row itself.
+            var form = page.GetComponentInChildren<NewDeliveryInputFormUIViewModel>(true);
+            var dedicated = UIJobs.Child(form.gameObject, "DedicatedItem");
+            var row = Player.Setup.Fill(dedicated.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
+            Object.DestroyImmediate(((Component)Player.Setup.Get(form, "_dedicatedItemViewModel")).gameObject);
+            Rows.Set(form, "_dedicatedItemViewModel", Player.Setup.Fill(UIJobs.Add<NewDeliveryListItemUIViewModel>(dedicated, "<_view>k__BackingField", row), 3));
+            foreach (var counter in page.GetComponentsInChildren<TalviNex.UI.Core.UVMP.Components.AdjustCounterUIView>(true)) Player.Setup.Fill(counter, 1);
         }
 
         static void Build(GameObject page)
