@@ -142,6 +142,8 @@ namespace TalviNex.Player
             var row = Player.Setup.Fill(dedicated.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
             Object.DestroyImmediate(((Component)Player.Setup.Get(form, "_dedicatedItemViewModel")).gameObject);
             Rows.Set(form, "_dedicatedItemViewModel", Player.Setup.Fill(UIJobs.Add<NewDeliveryListItemUIViewModel>(dedicated, "<_view>k__BackingField", row), 3));
+            var picker = (Component)Player.Setup.Get(page.GetComponentInChildren<NewDeliveryItemPickerUIViewModel>(true), "<_view>k__BackingField");
+            Rows.Set(picker, "_listContainerItemTemplate", Player.Setup.Prefab("UI/NewDeliveryItemPickerItem", s => Player.Setup.Fill(s.AddComponent<NewDeliveryItemPickerItemUIViewModel>(), 2)));
             foreach (var counter in page.GetComponentsInChildren<TalviNex.UI.Core.UVMP.Components.AdjustCounterUIView>(true)) Player.Setup.Fill(counter, 1);
         }
 
