@@ -78,6 +78,15 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void QuestHudBlockSubmittedWithEnterAsksForTheConsolidatedQuestPage()
+        {
+            var text = Run("questhud", "downArrow\ndump\nenter\nwait 1\n", "submit");
+            Assert.Contains("quest view: HUD Moss(Side) Fish(Main), selected Moss\n", text);
+            Assert.Contains("Side\n> Main\n", text);
+            Assert.EndsWith("HUD open False; consolidated page 'Quest'; opening [DefaultUI/ConsolidateUI]; journal open False\n", text);
+        }
+
+        [Fact]
         public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
         {
             var text = Run("npcquestpage", "enter\nwait 1\n", "keys");

@@ -7,6 +7,9 @@
 // change. A conversation line's Lua NotifyQuestHeaderMessage shows a quest's header (category and title) through the
 // notification hub. Input lines: "accept <quest>", "track <quest>", "untrack <quest>", "finish <quest>", "sort",
 // "header <quest>".
+// `questhud submit`: the quest view opens the HUD on its newest block; the player's keys (down, enter) submit a block,
+// which turns the default UI's journal (QuestPageUIViewModel) to the quest's category page (Main here; the journal holds
+// no Main page in this code, so it stays shut), closes the HUD and asks for the consolidated screen on its "Quest" page.
 using System.IO;
 using System.Linq;
 using PixelCrushers;
@@ -56,6 +59,7 @@ namespace TalviNex.Player
                 label.AddComponent<TMPro.TextMeshProUGUI>();
                 label.SetActive(false);
                 var model = go.AddComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>();
+                Rows.Set(model, "_selectableUiElementView", go.AddComponent<SelectableUiElement>());
                 Rows.Set(model, "_questGroupConverter", converter);
                 Rows.Set(model, "_questCategoryTemplate", label);
                 TalviNex.Player.Setup.Fill(model, 2);
@@ -77,6 +81,34 @@ namespace TalviNex.Player
             _blocks = (RectTransform)TalviNex.Player.Setup.Get(Hud, "_contentContainer");
             _toast = (ToastMessageUIView)TalviNex.Player.Setup.Get(Hud, "_toastMessageView");
             new GameObject("QuestMachine").AddComponent<QuestMachineConfigurationQuestHUDInjector>();
+            // The journal (the consolidated screen's quest page) on the default UI, which a submitted block turns to.
+            var journal = TalviNex.Player.Setup.Prefab("UI/QuestPage", go => UIJobs.Add<UI.Quest.ViewModels.QuestPageUIViewModel>(go, "<_view>k__BackingField", go.AddComponent<UI.Quest.Views.QuestPageUIView>()));
+            var defaultUI = new GameObject("DefaultUI");
+            defaultUI.SetActive(false);
+            UIJobs.Add<RootUI>(defaultUI, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "QuestPage", "Prefab", journal) });
+            defaultUI.SetActive(true);
+        }
+
+        /// <summary>`questhud submit`: Fish and Moss accepted; the quest view opens the HUD (its newest block selected), then keys
+        /// from standard input (down, enter submits the selected block).</summary>
+        static int Submit(TextReader input, TextWriter output)
+        {
+            Setup();
+            Do("accept Fish");
+            Do("accept Moss");
+            Journal.RepaintUIs();
+            var opened = new System.Collections.Generic.List<string>();
+            System.Action<string> record = causer => opened.Add(causer);
+            UIJobs.InputMaps("Playing", "UI.QuestView");
+            UIInputControlForwardingObserver.OnDelayOpenInput += record;
+            UIManager.GetRootUI("HUD").Open("QuestHUD");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            output.WriteLine($"quest view: HUD {Blocks()}, selected {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.GetComponent<UI.HUD.ViewModels.QuestBlockUIViewModel>()?.QuestInstance.id.value}");
+            Program.Play(input, output);
+            UIInputControlForwardingObserver.OnDelayOpenInput -= record;
+            output.WriteLine($"HUD open {Hud.IsOpened}; consolidated page '{ConsolidateUIManager.CurrentUI}'; opening [{string.Join(", ", opened)}]; " +
+                $"journal open {UIManager.GetRootUI("DefaultUI").GetUIController<UI.Quest.Views.QuestPageUIView>().IsOpened}");
+            return 0;
         }
 
         /// <summary>The notification hub's quest header: shown or not, its category and title.</summary>
@@ -112,6 +144,7 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "submit") return Submit(input, output);
             Setup();
             output.WriteLine("start: " + State());
             Jobs.Lines(input, output, new[] { "accept Bread", "accept Fish", "accept Moss", "accept Stars", "track Stars", "untrack Fish", "track Stars",
