@@ -87,6 +87,14 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void SavedGameLoadRunsTheSRankTutorialCheckerWhichShowsTheRankUpNotice()
+        {
+            var text = Run("encyclopedia", "dump\n", "srank");
+            Assert.Contains("first S rank 'Slime', S rank tutorial played False\nloaded: Slime's tier-up animation True, latest page Slime\n", text);
+            Assert.Matches("latest page Slime\n(Slime_Name|Slime)\n", text);
+        }
+
+        [Fact]
         public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
         {
             var text = Run("npcquestpage", "enter\nwait 1\n", "keys");

@@ -39,7 +39,7 @@ namespace TalviNex
                 var name = Encyclopedia.GetLocalizedNotificationName(creatureInfo);
                 var tier = StaticVariable.RankUpNotificationSuperscript.GetLocalizedString(creatureInfo.Container.GetTierCharacter(creatureInfo.Container.CurrentTier));
             
-                NotificationCenter.Notify<INotificationArgument>(NotificationPath.TutorialMessage, Priority.High, new RankUpMessageFormat(creatureInfo.NotificationIcon, name, tier));
+                NotificationCenter.Notify<INotificationArgument>(NotificationPath.LargeCenterMessage, Priority.High, new RankUpMessageFormat(creatureInfo.NotificationIcon, name, tier));
 
                 // Makes the stamp animate the next time that page is set up, which in turn can
                 // start the tutorial.

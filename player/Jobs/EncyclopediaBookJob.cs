@@ -85,7 +85,7 @@ namespace TalviNex.Player
         }
 
         /// <summary>The hub's viewers for a task's rank-up: the registration line and the large centre's rank-up viewer.</summary>
-        static void RankUpViewers()
+        internal static void RankUpViewers()
         {
             var hub = Object.FindObjectOfType<NotificationCenter>();
             var registration = Player.Setup.Get(hub, "_registrationNotificationPresenter");

@@ -2,6 +2,9 @@
 // (rank-ups, the first S rank, the S-rank achievement), the Green Forest theme's creature rewards are reached and
 // claimed through their Lua commands, recipes are unlocked from Lua (a consumable with its use count), and the pages'
 // state is saved and loaded back.
+// `encyclopedia srank` (113): the Slime page reaches the first S rank and the session is saved, then loaded through
+// SavedGameLoader; the tutorial level's SRankTutorialPlayChecker (the S rank tutorial not played yet) sends the rank-up
+// notice to the large centre, marks the page's tier-up animation and makes it the latest page; then keys or `dump`.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -107,8 +110,29 @@ namespace TalviNex.Player
             return lines;
         }
 
+        /// <summary>`encyclopedia srank`: the Slime page reaches the S rank (the first one) and the session is saved; the saved game
+        /// is loaded back through SavedGameLoader, whose tutorial level holds the SRankTutorialPlayChecker; then keys from standard input.</summary>
+        static int SRank(TextReader input, TextWriter output)
+        {
+            TitleScene.Assets();
+            Setup();
+            NotificationsJob.Presenters(Object.FindObjectOfType<NotificationCenter>());
+            EncyclopediaBookJob.RankUpViewers();
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Tutorial", _ => new GameObject("SRankTutorial").AddComponent<SRankTutorialPlayChecker>());
+            Encyclopedia.UnlockOrCountUp("Slime");
+            SlimeTask.AddScore(8);
+            PlayerLoopRunner.RunSeconds(8);
+            output.WriteLine($"Slime task +8: {Page("Slime")}; first S rank '{StaticVariable.FirstSRankID}', S rank tutorial played {StaticVariable.AlreadyPlaySRankTutorial}");
+            SaveJob.Load(SaveJob.SaveSession());
+            PlayerLoopRunner.RunFrames(10);
+            output.WriteLine($"loaded: Slime's tier-up animation {Encyclopedia.GetData("Slime").PlayTierUpAnimation}, latest page {Encyclopedia.LastUpdatedInfo?.name}");
+            Program.Play(input, output);
+            return 0;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "srank") return SRank(input, output);
             foreach (var line in Run()) output.WriteLine(line);
             return 0;
         }

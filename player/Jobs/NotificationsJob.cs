@@ -95,7 +95,7 @@ namespace TalviNex.Player
         }).GetComponent<T>();
 
         /// <summary>The acquire, large centre, quest header and tutorial presenters with their viewers, as the hub prefab holds them.</summary>
-        static void Presenters(NotificationCenter hub)
+        internal static void Presenters(NotificationCenter hub)
         {
             var acquire = (Component)Player.Setup.Get(hub, "_acquireNotificationPresenter");
             var children = Player.Setup.Add<TweeningChildren>(acquire.transform, "Active");
