@@ -84,7 +84,7 @@ namespace TalviNex.Tests
             Assert.Contains("opened: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 0 | 1 | / | - | <mspace=0.6em>-1-</mspace> | <mspace=0.6em>-2-</mspace>, tabs [Creature, Consumable]", text);
             Assert.Contains("right (the rainbow forest's bat is locked): category 0 page 0: Slime_Name", text);
             Assert.Contains("rainbow forest unlocked, reopened, right: category 0 page 1: Bat_Name | BatDrop_Name | Bat_Height | Bat_Weight | <mspace=0.6em>-3-</mspace> | <mspace=0.6em>-4-</mspace>\n", text);
-            Assert.Contains("down: category 1 page 0: SpeedPotion_Name\n", text);
+            Assert.Contains("down: category 1 page 0: SpeedPotion_Name | Berry_Name | x 2\n", text);
             Assert.Contains("down (the recipe tab is hidden until a recipe is used): category 0 page 1: Bat_Name", text);
         }
 
@@ -101,7 +101,7 @@ namespace TalviNex.Tests
             Assert.Contains("left: category 0 page 0: Slime_Name", text);
             Assert.Contains("close: closed\nopen Slime: category 0 page 0: " + slime + "3 | 5 | / | B |", text);
             Assert.Contains("open Slime: category 0 page 0: " + slime + "8 | 8 | / | S |", text);
-            Assert.Contains("down: category 1 page 0: SpeedPotion_Name\n", text);
+            Assert.Contains("down: category 1 page 0: SpeedPotion_Name | Berry_Name | x 2\n", text);
             Assert.Contains("open Nobody: refused, no 'Nobody'", text);
         }
 

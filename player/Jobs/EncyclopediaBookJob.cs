@@ -1,12 +1,17 @@
 // Job 6 (113): browse the encyclopedia book. Opening it binds the pages of the first category, the creatures of locked
 // themes left out (the rainbow forest unlocks by a global variable);
-// the move input turns the pages and steps through the categories (the recipe tab only once a recipe was used).
+// the move input turns the pages and steps through the categories (the recipe tab only once a recipe was used); a recipe
+// page's EncyclopediaRecipeView lists the raw ingredients of its brewing recipe's juices, powders and jellies (the speed
+// potion's berry juice: two berries).
 // With input lines, the book opens on the Slime (its task's tier stamp and gauge on the page, 113 EncyclopediaTaskUI and
 // EncyclopediaTaskView) and takes the player's keys: left/right/up/down reach the book through the selected tab's move
 // trigger; "catch <n>" scores the Slime task, "open <page>" opens the book at a page as a cutscene does
 // (PseudoEncyclopediaUIController), "close", "wait s", "dump" (the book's texts).
 using System.IO;
 using System.Linq;
+using TalviNex.Core.ContentDatabase.Brewing.Data;
+using TalviNex.Core.ContentDatabase.Brewing.Data.BrewingPhase;
+using TalviNex.Core.ContentDatabase.Brewing.Data.GoalData;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -29,6 +34,18 @@ namespace TalviNex.Player
                 page.PotionRecipe = ScriptableObject.CreateInstance<Opsive.UltimateInventorySystem.Crafting.CraftingRecipe>();
                 page.PotionRecipe.name = page.name;
             }
+            // The speed potion brews from berry juice, which the juicer makes from two berries (its recipe page lists the juice).
+            var juice = Opsive.UltimateInventorySystem.Core.ItemDefinition.Create("Berry_Water", drops);
+            Opsive.UltimateInventorySystem.Core.InventorySystemManager.RegisterItemDefinition(juice);
+            ManufactureJob.Recipe("Berry_Water", Opsive.UltimateInventorySystem.Core.ItemDefinition.Create("Berry", drops), 2, juice, 1);
+            var select = Rows.Asset<IngredientSelectPhaseData>("SelectIngredients",
+                "_interrupterOccurProbability", new SerializableDictionary<BrewingDifficulty, float>());
+            var speed = Rows.Asset<BrewingRecipe>("SpeedPotionRecipe", "BrewingSteps", new object[] {
+                Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", select, "GoalData",
+                    Rows.Make<IngredientSelectPhaseGoalData>("Ingredients", new[] { juice })) });
+            var db = TalviNex.Core.ContentDatabase.ContentDatabaseAsset.Instance;
+            Rows.Set(db, "Tables", db.Tables.Append(Rows.Asset<TalviNex.Core.ContentDatabase.BrewingRecipeDataTableAsset>("BrewingRecipeDataTableAsset", "_brewingRecipeRecords",
+                new SerializableDictionary<string, BrewingRecipe> { { "SpeedPotion", speed } })).ToArray());
             UIJobs.InputMaps("Gameplay", "UI.Encyclopedia");
             var root = Player.Setup.Obj("Encyclopedia", null);
             root.SetActive(false);
@@ -45,7 +62,7 @@ namespace TalviNex.Player
                 .Select(t => UIJobs.Add<EncyclopediaCategoryView>(Player.Setup.Obj(t.ToString(), tabs.transform), "_categoryType", t)).ToList();
             var navigation = tabs.AddComponent<HorizontalNavigationAutoConfigure>();
             Player.Setup.Fill(navigation, 1);
-            GameObject PagePrefab<T>(string name) where T : Component => Player.Setup.Prefab("Encyclopedia" + name, go => Player.Setup.Fill(go.AddComponent<T>(), 2));
+            GameObject PagePrefab<T>(string name) where T : Component => Player.Setup.Prefab("Encyclopedia" + name, go => RecipeRows(Player.Setup.Fill(go.AddComponent<T>(), 2)));
             var pool = new GameObjectPool<EncyclopediaPageType>();
             var entries = (System.Collections.IList)Player.Setup.Get(pool, "_prefabs");
             void Entry(EncyclopediaPageType type, GameObject prefab) => entries.Add(new GameObjectPool<EncyclopediaPageType>.Entry { Key = type, Prefab = prefab });
@@ -53,7 +70,7 @@ namespace TalviNex.Player
             Entry(EncyclopediaPageType.Recipe, PagePrefab<RecipePageView>("Recipe"));
             // The consumable page's use-count stamps (one sprite a count).
             Entry(EncyclopediaPageType.ConsumableRecipe, Player.Setup.Prefab("EncyclopediaConsumableRecipe", go =>
-                Player.Setup.Fill(UIJobs.Add<ConsumableRecipePageView>(go, "_useCountNumberResources", Enumerable.Range(1, 5).Select(i => Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero)).ToArray()), 2)));
+                RecipeRows(Player.Setup.Fill(UIJobs.Add<ConsumableRecipePageView>(go, "_useCountNumberResources", Enumerable.Range(1, 5).Select(i => Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero)).ToArray()), 2))));
             var pages = Player.Setup.Obj("Pages", root.transform);
             var list = UIJobs.Add<EncyclopediaListView>(pages, "_pageViewPool", pool, "_listViewElementParent", pages.transform);
             Player.Setup.Fill(list, 1);
@@ -70,6 +87,20 @@ namespace TalviNex.Player
                 category.gameObject.AddComponent<EventTrigger>().triggers.Add(move);
             }
             return book;
+        }
+
+        /// <summary>A recipe page's raw ingredient lists (juicer, roaster, kneader): one ingredient and one output row each.</summary>
+        static Component RecipeRows(Component page)
+        {
+            var recipe = (Component)Player.Setup.Get(page, "_recipeView");
+            foreach (var list in new[] { "_juicerIngredients", "_roasterIngredients", "_kneaderIngredients" }.Select(f => (Component)Player.Setup.Get(recipe, f)))
+            {
+                var outputs = Player.Setup.Obj("Outputs", list.transform);
+                Rows.Set(list, "_ingredientViews", new[] { Player.Setup.Add<ItemAmountView>(list.transform, "Ingredient") });
+                Rows.Set(list, "_outputViews", new[] { Player.Setup.Add<ItemAmountView>(outputs.transform, "Output") });
+                Rows.Set(list, "_outputContainerView", outputs);
+            }
+            return page;
         }
 
         /// <summary>The page's task panel: one task row (name, score, tier, gauge) in its content (hidden for a page without tasks) and the tier stamp.</summary>
