@@ -90,6 +90,32 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void BrewingPageRepairKeyOpensThePotRepairWhichReopensThePageOnClose()
+        {
+            var text = Run("brewingpage", "r\nrightArrow\nrightArrow\nhold enter 1.2\nwait 2\nescape\nwait 2\n", "repair");
+            Assert.Contains("r: repair page open True, brewing page open False, input paused True\nr: rows Whetstone 0/3; preview Basement pot | 400 / 1000 | + 0", text);
+            Assert.Contains("hold enter 1.2: rows Whetstone 0/1; preview Basement pot | 460 / 1000", text);
+            Assert.EndsWith("pot durability 460, whetstones 1, brewing page open True, repair page open False\npage closed: input paused False\n", text);
+        }
+
+        [Fact]
+        public void QuestHudBlockSubmittedWithEnterAsksForTheConsolidatedQuestPage()
+        {
+            var text = Run("questhud", "downArrow\ndump\nenter\nwait 1\n", "submit");
+            Assert.Contains("quest view: HUD Moss(Side) Fish(Main), selected Moss\n", text);
+            Assert.Contains("Side\n> Main\n", text);
+            Assert.EndsWith("HUD open False; consolidated page 'Quest'; opening [DefaultUI/ConsolidateUI]; journal open False\n", text);
+        }
+
+        [Fact]
+        public void SavedGameLoadRunsTheSRankTutorialCheckerWhichShowsTheRankUpNotice()
+        {
+            var text = Run("encyclopedia", "dump\n", "srank");
+            Assert.Contains("first S rank 'Slime', S rank tutorial played False\nloaded: Slime's tier-up animation True, latest page Slime\n", text);
+            Assert.Matches("latest page Slime\n(Slime_Name|Slime)\n", text);
+        }
+
+        [Fact]
         public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
         {
             var text = Run("npcquestpage", "enter\nwait 1\n", "keys");
