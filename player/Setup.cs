@@ -79,18 +79,41 @@ namespace TalviNex.Player
             return player;
         }
 
+        static Type ViewOf(Type viewModel)
+        {
+            for (var t = viewModel; t != null; t = t.BaseType)
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TalviNex.UI.Core.UVMP.UIViewModel<>)) return t.GetGenericArguments()[0];
+            return null;
+        }
+
+        static Type ItemModelOf(Type viewModel)
+        {
+            for (var t = viewModel; t != null; t = t.BaseType)
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TalviNex.UI.Core.UVMP.Components.ListContainerUIViewModel<,>)) return t.GetGenericArguments()[1];
+            return null;
+        }
+
         /// <summary>Fills each empty serialized reference to a UI component or object with a child made for it (the view
         /// pieces a prefab would hold); prefabs and templates are left to the caller.</summary>
         public static Component Fill(Component c, int depth)
         {
             // A category bar's prefab holds its layout group on the same object (the view finds it there when it enables).
             if (c is TalviNex.UI.Core.UVMP.Components.CategoryUIView && !c.GetComponent<UnityEngine.UI.LayoutGroup>()) c.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+            // The components the class requires (added with it, unwired) are filled as the prefab holds them.
+            var required = c.GetType().GetCustomAttributes<RequireComponent>(true).SelectMany(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                .Where(r => r != null && (r.Namespace ?? "").StartsWith("TalviNex")).ToArray();
+            foreach (var r in required) if (c.GetComponent(r) is Component rc && rc != c) Fill(rc, depth - 1);
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
                 {
                     if (f.IsStatic || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                     var ft = f.FieldType == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : f.FieldType;
                     if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
+                    // A view the class requires on its object, or a view model's view already on its object or under it
+                    // (UIViewModel's own lookup), is that one.
+                    var own = required.Any(ft.IsAssignableFrom) ? c.GetComponent(ft)
+                        : f.Name == "<_view>k__BackingField" ? c.GetComponentInChildren(ft, true) : null;
+                    if (own) { f.SetValue(c, own); continue; }
                     // A layout group the view names sits on the view's own object.
                     if (ft == typeof(UnityEngine.UI.LayoutGroup)) { f.SetValue(c, c.GetComponent<UnityEngine.UI.LayoutGroup>() ?? c.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>()); continue; }
                     if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || f.Name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0) continue;
@@ -100,6 +123,17 @@ namespace TalviNex.Player
                     var child = new GameObject(f.Name.TrimStart('_'), typeof(RectTransform));
                     child.SetActive(false);
                     child.transform.SetParent(c.transform, false);
+                    // A view model's prefab holds its view on its own object, before it.
+                    var viewType = ViewOf(ft);
+                    if (viewType != null && !viewType.IsAbstract) Fill(child.AddComponent(viewType), depth - 1);
+                    // A list container's view holds its item template: an object with the container's item view model.
+                    if (child.GetComponent<TalviNex.UI.Core.UVMP.Components.ListContainerUIView>() is var container && container
+                        && ItemModelOf(ft) is Type itemModel && !itemModel.IsAbstract)
+                    {
+                        var template = new GameObject(itemModel.Name, typeof(RectTransform));
+                        PlayerLoopRunner.Build(() => { Fill(template.AddComponent(itemModel), depth - 1); PlayerLoopRunner.MakeAsset(template); });
+                        typeof(TalviNex.UI.Core.UVMP.Components.ListContainerUIView).GetField("_listContainerItemTemplate", Fields).SetValue(container, template);
+                    }
                     var added = child.GetComponent(ft) ?? child.AddComponent(ft);
                     if ((ft.Namespace ?? "").StartsWith("TalviNex")) Fill(added, depth - 1);
                     child.SetActive(true);

@@ -82,11 +82,15 @@ namespace TalviNex.Player
             Rows.Set(Page, "_navigateMoveInput", InputActionReference.Create(map.AddAction("Navigate", InputActionType.Value, "<Keyboard>/leftArrow")));
             Rows.Set(Page, "_navigateCategoryMoveInput", InputActionReference.Create(map.AddAction("Category", InputActionType.Value, "<Keyboard>/q")));
             Rows.Set(Page, "_autoFillOffersInput", InputActionReference.Create(map.AddAction("AutoFill", InputActionType.Button, "<Keyboard>/f")));
-            Player.Setup.Fill(Page, 5);
             var model = page.AddComponent<NewDeliveryPageUIViewModel>();
             Rows.Set(model, "_view", Page);
             Rows.Set(model, "_panelLayoutGroup", UIJobs.Child(page, "Panel").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
             Player.Setup.Fill(model, 5);
+            // The ingredient list: one view (the page's and the list model's), its cells made from the row prefab.
+            var listView = Player.Setup.Get(page.GetComponentInChildren<NewDeliveryListUIViewModel>(true), "<_view>k__BackingField");
+            Rows.Set(Page, "_deliveryItemListView", listView);
+            Player.Setup.Fill(Page, 5);
+            Rows.Set(listView, "_itemPrefab", RepairJob.RowPrefab());
             var manager = UIJobs.Child(page, "Bridges").AddComponent<NewDeliveryUIBridgeManager>();
             Bridge = (CollectiblesIngredientDeliveryUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Collectibles").AddComponent<CollectiblesIngredientDeliveryUISystemBridge>(), 2);
             // As the page's prefab wires it: the result popup's close hands the crafted item's name back to the bridge.

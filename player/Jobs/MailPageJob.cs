@@ -86,6 +86,10 @@ namespace TalviNex.Player
             {
                 Player.Setup.Fill(cell.AddComponent<FancyScrollItemUIView>(), 3);
                 Player.Setup.Fill(cell.AddComponent<MailListItemUIViewModel>(), 3);
+                // The type icon's sprites, read and unread, one pair a mail type (blank art).
+                foreach (var icon in cell.GetComponentsInChildren<MailTypeIconUIView>(true))
+                    icon.Icons = System.Enum.GetValues(typeof(TalviNex.MailSystem.MailAsset.MailType)).Cast<object>().Select(_ => new MailTypeIconUIView.IconSprite
+                        { Unread = Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero), Read = Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero) }).ToArray();
             }).GetComponent<FancyScrollItemUIView>());
             var detailsModel = UIJobs.Add<MailDetailsPageUIViewModel>(details.gameObject, "_view", details, "_mailListViewModel", listModel);
             var attachments = UIJobs.Child(details.gameObject, "Attachments").AddComponent<AttachmentsView>();

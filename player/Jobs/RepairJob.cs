@@ -113,11 +113,7 @@ namespace TalviNex.Player
             var listView = (TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollUIView)Player.Setup.Get(list, "<_view>k__BackingField");
             Rows.Set(view, "_deliveryItemListView", listView);
             Player.Setup.Fill(view, 5);
-            Rows.Set(listView, "_itemPrefab", Player.Setup.Prefab("UI/NewDeliveryListItem", cell =>
-            {
-                Player.Setup.Fill(cell.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
-                Player.Setup.Fill(cell.AddComponent<NewDeliveryListItemUIViewModel>(), 3);
-            }).GetComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>());
+            Rows.Set(listView, "_itemPrefab", RowPrefab());
             var manager = UIJobs.Child(page, "Bridges").AddComponent<NewDeliveryUIBridgeManager>();
             var bridge = (ManagementUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Repair").AddComponent<ManagementUISystemBridge>(), 2);
             Rows.Set(bridge, "_failureString", Text("Repair.Failure", "Offer something to repair with"));
@@ -132,6 +128,13 @@ namespace TalviNex.Player
                 Rows.Set(delivery, field, Text(key, text));
             Rows.Set(model, "_bridgeManager", manager);
         }
+
+        /// <summary>The offer list's row prefab: the cell view, then its view model on the same object.</summary>
+        internal static TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView RowPrefab() => Player.Setup.Prefab("UI/NewDeliveryListItem", cell =>
+        {
+            Player.Setup.Fill(cell.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
+            Player.Setup.Fill(cell.AddComponent<NewDeliveryListItemUIViewModel>(), 3);
+        }).GetComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>();
 
         static void Build(GameObject page)
         {
