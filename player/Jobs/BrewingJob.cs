@@ -109,6 +109,9 @@ namespace TalviNex.Player
                 TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIView>(), 2);
                 var model = TalviNex.Player.Setup.Fill(go.AddComponent<BrewingFlowPageUIViewModel>(), 3);
                 Rows.Set(model, "_allowItemCategory", Herb.Category);
+                // The ingredient picker's grid makes its cells from the inventory slot prefab.
+                var grid = TalviNex.Player.Setup.Get(TalviNex.Player.Setup.Get(TalviNex.Player.Setup.Get(model, "_inventoryViewModel"), "_itemSlotsViewModel"), "<_view>k__BackingField");
+                Rows.Set(grid, "_itemPrefab", ItemGridJob.Cell().GetComponent<UI.Core.UVMP.Components.FancyScrollView.FancyGridItemUIView>());
                 var recipeView = (Component)TalviNex.Player.Setup.Get(model, "_recipeView");
                 var steps = (UnityEngine.UI.ScrollRect)TalviNex.Player.Setup.Get(recipeView, "_phaseViewScrollRect");
                 steps.content = TalviNex.Player.Setup.Obj("Content", steps.transform).GetComponent<RectTransform>();

@@ -84,10 +84,13 @@ namespace TalviNex.Player
             Rows.Set(Page, "_autoFillOffersInput", InputActionReference.Create(map.AddAction("AutoFill", InputActionType.Button, "<Keyboard>/f")));
             var model = page.AddComponent<NewDeliveryPageUIViewModel>();
             Rows.Set(model, "_view", Page);
+            RepairJob.ContextOnPage(page, Page, model);
             Rows.Set(model, "_panelLayoutGroup", UIJobs.Child(page, "Panel").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
             Player.Setup.Fill(model, 5);
             // The ingredient list: one view (the page's and the list model's), its cells made from the row prefab.
-            var listView = Player.Setup.Get(page.GetComponentInChildren<NewDeliveryListUIViewModel>(true), "<_view>k__BackingField");
+            var list = page.GetComponentInChildren<NewDeliveryListUIViewModel>(true);
+            list.gameObject.AddComponent<TalviNex.UI.Core.UVMP.Components.Context.ContextableUIView>();
+            var listView = Player.Setup.Get(list, "<_view>k__BackingField");
             Rows.Set(Page, "_deliveryItemListView", listView);
             Player.Setup.Fill(Page, 5);
             Rows.Set(listView, "_itemPrefab", RepairJob.RowPrefab());
@@ -120,8 +123,6 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(30);
             output.WriteLine("rows: " + string.Join(", ", Bridge.CreateOfferListQuery().Select(r => $"{r.Text} {r.InventoryAmount}/{r.TotalAmount}")));
             output.WriteLine("page: " + string.Join(" | ", Page.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t))));
-            // The page's input context is live while its ingredient list has the focus.
-            ((TalviNex.UI.Core.UVMP.Components.Context.PassiveInputContextUIView)Player.Setup.Get(Page, "_passiveInputContextView")).Activate();
             InputSystem.PressKey("enter");
             PlayerLoopRunner.RunSeconds(1.2f);
             InputSystem.ReleaseKey("enter");
@@ -135,7 +136,6 @@ namespace TalviNex.Player
             Events.Clear();
             Page.Open(data);
             PlayerLoopRunner.RunFrames(30);
-            ((TalviNex.UI.Core.UVMP.Components.Context.PassiveInputContextUIView)Player.Setup.Get(Page, "_passiveInputContextView")).Activate();
             InputSystem.PressKey("enter");
             PlayerLoopRunner.RunSeconds(1.2f);
             InputSystem.ReleaseKey("enter");

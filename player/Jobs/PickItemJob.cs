@@ -24,10 +24,13 @@ namespace TalviNex.Player
         public static void Setup()
         {
             ReformItemJob.Tables();
-            var reformPage = TalviNex.Player.Setup.Prefab("UI/NewDelivery", go => RepairJob.BuildPage(go, ScriptableObject.CreateInstance<InputActionAsset>().AddActionMap("UI.NewDelivery")));
+            var pageMap = ScriptableObject.CreateInstance<InputActionAsset>().AddActionMap("UI.NewDelivery");
+            var reformPage = TalviNex.Player.Setup.Prefab("UI/NewDelivery", go => RepairJob.BuildPage(go, pageMap));
             InventoryPageJob.Setup(4, ("NewDelivery", reformPage));
             ReformItemJob.Items();
-            GameInputManager.PlayerInput.actions.AddActionMap("UI.NewDelivery");
+            // The player's actions hold the page's map (its input context binds them by name when the page takes the focus).
+            var map = GameInputManager.PlayerInput.actions.AddActionMap("UI.NewDelivery");
+            foreach (var action in pageMap.actions) map.AddAction(action.name, action.type);
             foreach (var (d, n) in new[] { (InventoryPageJob.Pebble, 7), (ReformItemJob.Chair, 1) }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, n));
             Handed = "nothing";
             ReformPage.OnOpenEvent += data =>

@@ -106,10 +106,13 @@ namespace TalviNex.Player
             Rows.Set(view, "_autoFillOffersInput", Action("AutoFill", InputActionType.Button, "f"));
             var model = page.AddComponent<NewDeliveryPageUIViewModel>();
             Rows.Set(model, "_view", view);
+            ContextOnPage(page, view, model);
             Rows.Set(model, "_panelLayoutGroup", UIJobs.Child(page, "Panel").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
             Player.Setup.Fill(model, 5);
             // The offer list: one view (the page's and the list model's), its cells made from the row prefab.
             var list = page.GetComponentInChildren<NewDeliveryListUIViewModel>(true);
+            list.gameObject.AddComponent<ContextableUIView>();
+            page.GetComponentInChildren<NewDeliveryItemPickerUIViewModel>(true).gameObject.AddComponent<ContextableUIView>();
             var listView = (TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollUIView)Player.Setup.Get(list, "<_view>k__BackingField");
             Rows.Set(view, "_deliveryItemListView", listView);
             Player.Setup.Fill(view, 5);
@@ -127,6 +130,15 @@ namespace TalviNex.Player
                 ("_autoFillOffersPromptString", "Delivery.AutoFill", "Fill"), ("_submitPromptString", "Delivery.Submit", "Hand in"), ("_closePromptString", "Repair.Close", "Close") })
                 Rows.Set(delivery, field, Text(key, text));
             Rows.Set(model, "_bridgeManager", manager);
+        }
+
+        /// <summary>The page's input context on the page's object, the view's and the view model's, so the lists under it that
+        /// take the focus (each a contextable) activate it.</summary>
+        internal static void ContextOnPage(GameObject page, NewDeliveryPageUIView view, NewDeliveryPageUIViewModel model)
+        {
+            var context = page.AddComponent<PassiveInputContextUIView>();
+            Rows.Set(view, "_passiveInputContextView", context);
+            Rows.Set(model, "_passiveInputContextView", context);
         }
 
         /// <summary>The offer list's row prefab: the cell view, then its view model on the same object.</summary>
@@ -184,8 +196,6 @@ namespace TalviNex.Player
         public static void Focus()
         {
             PlayerLoopRunner.RunFrames(30);
-            // The page's input context goes live when its list takes the focus.
-            ((PassiveInputContextUIView)Player.Setup.Get(Page, "_passiveInputContextView")).Activate();
         }
 
         public static void Press(string key, float seconds = 0.1f)
