@@ -52,6 +52,7 @@ namespace TalviNex.Tests
         {
             var text = Run("deliverypage");
             Assert.Contains("right x5 on twigs (cap 4, then wraps): rows Twig 0 (bag 5, stash 0/4)", text);
+            Assert.Contains("down, right (the oil row): rows Twig 0 (bag 5, stash 0/4), Lamp oil 1 (bag 2, stash 0/2)", text);
             Assert.Contains("3 twigs handed in: bag twig 2, oil 2, stash twig 3, oil 0; rows Twig 0 (bag 2, stash 3/4)", text);
             Assert.Contains("auto-fill: rows Twig 1 (bag 2, stash 3/4), Lamp oil 2 (bag 2, stash 0/2)", text);
             Assert.Contains("completed: bag twig 1, oil 0, stash twig 4, oil 2; page open False; events [exit True]", text);

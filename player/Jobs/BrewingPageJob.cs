@@ -106,7 +106,6 @@ namespace TalviNex.Player
         /// <summary>The recipe list's tab <paramref name="steps"/> to the right of the first (the category key, pressed).</summary>
         public static string Tab(int steps)
         {
-            Focus(List);
             for (int i = 0; i < steps; i++) Press("e");
             return ListShown();
         }
@@ -116,7 +115,6 @@ namespace TalviNex.Player
         {
             Submit(List.GetComponentsInChildren<SelectableUiElement>()[index].gameObject);
             PlayerLoopRunner.RunFrames(10);
-            Focus(Info);
             for (int i = 0; i < presses; i++) Press("rightArrow");
             return InfoShown();
         }
@@ -153,6 +151,7 @@ namespace TalviNex.Player
             var slot = Player.Setup.Prefab("UI/BrewingRecipeSlot", s =>
             {
                 var selectable = s.AddComponent<SelectableUiElement>();
+                s.AddComponent<ContextableUIView>();
                 var item = UIJobs.Add<BrewingRecipeListContainerItemUIViewModel>(s, "_unlockRecipeMessage", new LocalizedString("UI", "Brewing.Locked"), "_selectableUiElementView", selectable,
                     "_recipeView", Player.Setup.Fill(Player.Setup.Obj("Recipe", s.transform).AddComponent<RecipeSlotView>(), 1), "_recipeRankImageView", Player.Setup.Add<Image>(s.transform, "Rank"));
                 selectable.SubmitEvent.AddPersistentListener(item, nameof(item.Submit));
@@ -189,6 +188,8 @@ namespace TalviNex.Player
             var auto = (Button)Player.Setup.Get(infoModel, "_autoCraftButtonView");
             auto.onClick.AddPersistentListener(infoModel, nameof(infoModel.TryShowBrewingPopup), true);
             ((Button)Player.Setup.Get(infoModel, "_manualCraftButtonView")).onClick.AddPersistentListener(infoModel, nameof(infoModel.TryShowBrewingPopup), false);
+            // The focus on either button (or on a recipe slot) activates its page's input context.
+            foreach (var button in new[] { "_autoCraftButtonView", "_manualCraftButtonView" }) ((Button)Player.Setup.Get(infoModel, button)).gameObject.AddComponent<ContextableUIView>();
             Input(info, "Count", infoModel, nameof(infoModel.ChangeCraftCount));
 
             Rows.Set(listModel, "_greenForestThemeUnlocked", 4);
@@ -212,9 +213,6 @@ namespace TalviNex.Player
             ((UnityEngine.Events.UnityEvent<PassiveInputProcessor>)Player.Setup.Get(processor, "_onProcessed")).AddPersistentListener(target, method);
             UIJobs.Add<PassiveInputContextUIView>(page, "_inputProcessors", new List<PassiveInputProcessor> { processor });
         }
-
-        /// <summary>The page's input context goes live (as when its list or counter takes the focus).</summary>
-        static void Focus(Component page) => page.GetComponent<PassiveInputContextUIView>().Activate();
 
         static GameObject Selected => EventSystem.current.currentSelectedGameObject;
 
@@ -302,7 +300,6 @@ namespace TalviNex.Player
             BrewingJob.Pot.OpenBrewingRecipeSelectUI();
             PlayerLoopRunner.RunFrames(10);
             output.WriteLine("reopened (rainbow forest open too): " + ListShown());
-            Focus(List);
             Press("e");
             output.WriteLine("e: " + ListShown());
             Press("q");
@@ -312,7 +309,6 @@ namespace TalviNex.Player
             Submit(slots.First().gameObject);
             PlayerLoopRunner.RunFrames(10);
             output.WriteLine($"submit the heal potion: list open {List.IsOpened}, information: {InfoShown()}");
-            Focus(Info);
             for (int i = 0; i < 5; i++) Press("rightArrow");
             output.WriteLine("right x5: " + InfoShown());
             var auto = (Button)Player.Setup.Get(Info.GetComponent<BrewingInformationPageUIViewModel>(), "_autoCraftButtonView");
