@@ -26,6 +26,7 @@ namespace TalviNex.Player
             var herb = ItemDefinition.Create("Nettle", ItemCategory.Create("Ingredient"));
             var mushroom = ItemDefinition.Create("Moss", herb.Category);
             mushroom.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<LevelTheme.LevelThemeType>("LevelTheme", LevelTheme.LevelThemeType.GreenForest));
+            herb.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<LevelTheme.LevelThemeType>("LevelTheme", LevelTheme.LevelThemeType.RainbowForest));
             BrewingRecipe Recipe(string name, params ItemDefinition[] ingredients) => Rows.Asset<BrewingRecipe>(name, "OutputItem", ItemDefinition.Create(name.Replace("Recipe", ""), herb.Category),
                 "BrewingSteps", new object[] { Rows.Make<BrewingRecipe.BrewingStep>("BrewingPhase", Rows.Asset<IngredientSelectPhaseData>("SelectIngredients"),
                     "GoalData", Rows.Make<IngredientSelectPhaseGoalData>("Ingredients", ingredients)) });
