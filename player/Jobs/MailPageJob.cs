@@ -81,6 +81,9 @@ namespace TalviNex.Player
             Player.Setup.Fill(listModel, 3);
             var listView = (FancyScrollUIView)Player.Setup.Get(listModel, "<_view>k__BackingField");
             Rows.Set(list, "<_mailListView>k__BackingField", listView);
+            // The list page's input context on its object; the focused list under it activates it.
+            Rows.Set(list, "_passiveInputContextView", list.gameObject.AddComponent<PassiveInputContextUIView>());
+            listView.gameObject.AddComponent<ContextableUIView>();
             Player.Setup.Fill(list, 2);
             Rows.Set(listView, "_itemPrefab", Player.Setup.Prefab("UI/MailListItem", cell =>
             {
@@ -116,7 +119,6 @@ namespace TalviNex.Player
         {
             MailJob.Box.GetComponent<MailBox>().OpenMailBoxUI();
             PlayerLoopRunner.RunFrames(10);
-            ((PassiveInputContextUIView)Player.Setup.Get(Page.GetComponentInChildren<MailListPageUIView>(true), "_passiveInputContextView")).Activate();
         }
 
         public static string RowsText() => string.Join(", ", ((System.Collections.IEnumerable)Player.Setup.Get(List, "_modelList")).Cast<object>()
