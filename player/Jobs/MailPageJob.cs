@@ -81,11 +81,18 @@ namespace TalviNex.Player
             Player.Setup.Fill(listModel, 3);
             var listView = (FancyScrollUIView)Player.Setup.Get(listModel, "<_view>k__BackingField");
             Rows.Set(list, "<_mailListView>k__BackingField", listView);
+            // The list page's input context on its object; the focused list under it activates it.
+            Rows.Set(list, "_passiveInputContextView", list.gameObject.AddComponent<PassiveInputContextUIView>());
+            listView.gameObject.AddComponent<ContextableUIView>();
             Player.Setup.Fill(list, 2);
             Rows.Set(listView, "_itemPrefab", Player.Setup.Prefab("UI/MailListItem", cell =>
             {
                 Player.Setup.Fill(cell.AddComponent<FancyScrollItemUIView>(), 3);
                 Player.Setup.Fill(cell.AddComponent<MailListItemUIViewModel>(), 3);
+                // The type icon's sprites, read and unread, one pair a mail type (blank art).
+                foreach (var icon in cell.GetComponentsInChildren<MailTypeIconUIView>(true))
+                    icon.Icons = System.Enum.GetValues(typeof(TalviNex.MailSystem.MailAsset.MailType)).Cast<object>().Select(_ => new MailTypeIconUIView.IconSprite
+                        { Unread = Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero), Read = Sprite.Create(null, new Rect(0, 0, 16, 16), Vector2.zero) }).ToArray();
             }).GetComponent<FancyScrollItemUIView>());
             var detailsModel = UIJobs.Add<MailDetailsPageUIViewModel>(details.gameObject, "_view", details, "_mailListViewModel", listModel);
             var attachments = UIJobs.Child(details.gameObject, "Attachments").AddComponent<AttachmentsView>();
@@ -112,7 +119,6 @@ namespace TalviNex.Player
         {
             MailJob.Box.GetComponent<MailBox>().OpenMailBoxUI();
             PlayerLoopRunner.RunFrames(10);
-            ((PassiveInputContextUIView)Player.Setup.Get(Page.GetComponentInChildren<MailListPageUIView>(true), "_passiveInputContextView")).Activate();
         }
 
         public static string RowsText() => string.Join(", ", ((System.Collections.IEnumerable)Player.Setup.Get(List, "_modelList")).Cast<object>()

@@ -106,19 +106,17 @@ namespace TalviNex.Player
             Rows.Set(view, "_autoFillOffersInput", Action("AutoFill", InputActionType.Button, "f"));
             var model = page.AddComponent<NewDeliveryPageUIViewModel>();
             Rows.Set(model, "_view", view);
+            ContextOnPage(page, view, model);
             Rows.Set(model, "_panelLayoutGroup", UIJobs.Child(page, "Panel").AddComponent<UnityEngine.UI.VerticalLayoutGroup>());
             Player.Setup.Fill(model, 5);
             // The offer list: one view (the page's and the list model's), its cells made from the row prefab.
             var list = page.GetComponentInChildren<NewDeliveryListUIViewModel>(true);
+            list.gameObject.AddComponent<ContextableUIView>();
+            page.GetComponentInChildren<NewDeliveryItemPickerUIViewModel>(true).gameObject.AddComponent<ContextableUIView>();
             var listView = (TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollUIView)Player.Setup.Get(list, "<_view>k__BackingField");
             Rows.Set(view, "_deliveryItemListView", listView);
             Player.Setup.Fill(view, 5);
-            Rows.Set(listView, "_itemPrefab", Player.Setup.Prefab("UI/NewDeliveryListItem", cell =>
-            {
-                var item = Player.Setup.Fill(cell.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
-                Player.Setup.Fill(UIJobs.Add<NewDeliveryListItemUIViewModel>(cell, "<_view>k__BackingField", item), 3);
-                foreach (var counter in cell.GetComponentsInChildren<TalviNex.UI.Core.UVMP.Components.AdjustCounterUIView>(true)) Player.Setup.Fill(counter, 1);
-            }).GetComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>());
+            Rows.Set(listView, "_itemPrefab", RowPrefab());
             var manager = UIJobs.Child(page, "Bridges").AddComponent<NewDeliveryUIBridgeManager>();
             var bridge = (ManagementUISystemBridge)Player.Setup.Fill(UIJobs.Child(manager.gameObject, "Repair").AddComponent<ManagementUISystemBridge>(), 2);
             Rows.Set(bridge, "_failureString", Text("Repair.Failure", "Offer something to repair with"));
@@ -136,16 +134,23 @@ namespace TalviNex.Player
                 ("_autoFillOffersPromptString", "Delivery.AutoFill", "Fill"), ("_submitPromptString", "Delivery.Submit", "Hand in"), ("_closePromptString", "Repair.Close", "Close") })
                 Rows.Set(delivery, field, Text(key, text));
             Rows.Set(model, "_bridgeManager", manager);
-            // The form's own row (as the list's rows): its view on the row itself.
-            var form = page.GetComponentInChildren<NewDeliveryInputFormUIViewModel>(true);
-            var dedicated = UIJobs.Child(form.gameObject, "DedicatedItem");
-            var row = Player.Setup.Fill(dedicated.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
-            Object.DestroyImmediate(((Component)Player.Setup.Get(form, "_dedicatedItemViewModel")).gameObject);
-            Rows.Set(form, "_dedicatedItemViewModel", Player.Setup.Fill(UIJobs.Add<NewDeliveryListItemUIViewModel>(dedicated, "<_view>k__BackingField", row), 3));
-            var picker = (Component)Player.Setup.Get(page.GetComponentInChildren<NewDeliveryItemPickerUIViewModel>(true), "<_view>k__BackingField");
-            Rows.Set(picker, "_listContainerItemTemplate", Player.Setup.Prefab("UI/NewDeliveryItemPickerItem", s => Player.Setup.Fill(s.AddComponent<NewDeliveryItemPickerItemUIViewModel>(), 2)));
-            foreach (var counter in page.GetComponentsInChildren<TalviNex.UI.Core.UVMP.Components.AdjustCounterUIView>(true)) Player.Setup.Fill(counter, 1);
         }
+
+        /// <summary>The page's input context on the page's object, the view's and the view model's, so the lists under it that
+        /// take the focus (each a contextable) activate it.</summary>
+        internal static void ContextOnPage(GameObject page, NewDeliveryPageUIView view, NewDeliveryPageUIViewModel model)
+        {
+            var context = page.AddComponent<PassiveInputContextUIView>();
+            Rows.Set(view, "_passiveInputContextView", context);
+            Rows.Set(model, "_passiveInputContextView", context);
+        }
+
+        /// <summary>The offer list's row prefab: the cell view, then its view model on the same object.</summary>
+        internal static TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView RowPrefab() => Player.Setup.Prefab("UI/NewDeliveryListItem", cell =>
+        {
+            Player.Setup.Fill(cell.AddComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>(), 3);
+            Player.Setup.Fill(cell.AddComponent<NewDeliveryListItemUIViewModel>(), 3);
+        }).GetComponent<TalviNex.UI.Core.UVMP.Components.FancyScrollView.FancyScrollItemUIView>();
 
         static void Build(GameObject page)
         {
@@ -195,8 +200,6 @@ namespace TalviNex.Player
         public static void Focus()
         {
             PlayerLoopRunner.RunFrames(30);
-            // The page's input context goes live when its list takes the focus.
-            ((PassiveInputContextUIView)Player.Setup.Get(Page, "_passiveInputContextView")).Activate();
         }
 
         public static void Press(string key, float seconds = 0.1f)
