@@ -1,5 +1,16 @@
 // Job 31 (158): after a slip from high up, the falling-animation task times the landing and finish clips to the climber's landing duration.
+// Then the cliff itself: a climbing area (its tilemap of ground, entrance and wall tiles, each wall row one height higher) and
+// its entrance's trigger; Ellie walks onto the entrance holding the key read from input (default "w") and starts climbing
+// (her foot shape switches to the climbing one, z takes the tile's height); a slip message drops her from there, the
+// climber picks the fall's height level, slides her down and lands her on the entrance; the bubble ride's StartClimb puts
+// her on the wall higher up, from where a slip is a high fall.
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using TalviNex.Core.CustomMessageHandler;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.Tilemaps;
 using NodeCanvas.Framework;
 using TalviNex.Core.WallClimbing;
 using TalviNex.Core.WallClimbing.NodeCanvas;
@@ -42,7 +53,103 @@ namespace TalviNex.Player
             }
             output.WriteLine($"done +{UnityEngine.Time.time - start:0.00} s: {task.status}, speed {animator.speed}");
             output.WriteLine($"without a finish clip: {Task(null).Execute(animator, null)}");
+            var key = input.ReadToEnd().Trim().Split('\n')[0].Trim();
+            foreach (var line in Climb(key.Length > 0 ? key : "w")) output.WriteLine(line);
             return 0;
+        }
+    
+        static T Add<T>(GameObject go, params object[] fields) where T : Component
+        {
+            var c = go.AddComponent<T>();
+            for (int i = 0; i < fields.Length; i += 2) Rows.Set(c, (string)fields[i], fields[i + 1]);
+            return c;
+        }
+
+        /// <summary>The cliff scene: the climbing area's tilemap (cells 0.5 units; ground rows y -4..-3, entrance rows -2..-1, wall
+        /// rows 0..15 with height row / 2 + 1) and its entrance region; Ellie with her input, mover, foot and climbing shapes.</summary>
+        public static NewWallClimber Cliff(out ClimbingArea area, out ClimbingAreaEntrance entrance)
+        {
+            Boot.Start("Cliff", _ => { });
+            var actions = ScriptableObject.CreateInstance<InputActionAsset>();
+            actions.AddActionMap("Playing").AddAction("Movement", InputActionType.Value).AddCompositeBinding("2DVector")
+                .With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s").With("Left", "<Keyboard>/a").With("Right", "<Keyboard>/d");
+            GameInputManager.PlayerInput.actions = actions;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
+            var cliff = new GameObject("Cliff");
+            cliff.SetActive(false);
+            var map = new GameObject("AreaTilemap", typeof(Tilemap), typeof(TilemapRenderer));
+            map.transform.SetParent(cliff.transform, false);
+            var tilemap = map.GetComponent<Tilemap>();
+            Tile Tile(string name) { var t = ScriptableObject.CreateInstance<Tile>(); t.name = name; return t; }
+            Tile ground = Tile("Rock_Ground"), door = Tile("Rock_Entrance"), wall = Tile("Rock_Wall");
+            for (int x = -4; x < 4; x++)
+                for (int y = -4; y < 16; y++)
+                {
+                    var cell = new Vector3Int(x, y, 0);
+                    tilemap.SetTile(cell, y < -2 ? ground : y < 0 ? door : wall);
+                    if (y >= 0) tilemap.SetTransformMatrix(cell, Matrix4x4.Translate(new Vector3(0, 0, y / 2 + 1)));
+                }
+            var outline = cliff.AddComponent<PolygonCollider2D>();
+            outline.SetPath(0, new[] { new Vector2(-2, 0), new Vector2(2, 0), new Vector2(2, 8), new Vector2(-2, 8) });
+            area = Add<ClimbingArea>(cliff, "_rigidbody", cliff.AddComponent<Rigidbody2D>(), "_grid", cliff.AddComponent<Grid>(), "_areaTilemap", tilemap,
+                "_areaTilemapRenderer", map.GetComponent<TilemapRenderer>(), "_areaCollider", outline);
+            var door0 = new GameObject("Entrance (Z:0)", typeof(Rigidbody2D), typeof(PolygonCollider2D));
+            door0.transform.SetParent(cliff.transform, false);
+            door0.GetComponent<PolygonCollider2D>().SetPath(0, new[] { new Vector2(-2, -1), new Vector2(2, -1), new Vector2(2, 0), new Vector2(-2, 0) });
+            entrance = door0.AddComponent<ClimbingAreaEntrance>();
+            entrance.Area = area;
+            Rows.Set(area, "_entrances", new[] { entrance });
+            cliff.SetActive(true);
+
+            var ellie = new GameObject("Ellie");
+            ellie.SetActive(false);
+            ellie.transform.position = new Vector3(0, -1.6f, 0);
+            var body = ellie.AddComponent<CapsuleCollider2D>();
+            body.size = new Vector2(0.5f, 0.3f);
+            var reference = ellie.AddComponent<CapsuleCollider2D>();
+            reference.size = new Vector2(0.5f, 0.9f);
+            reference.offset = new Vector2(0, 0.3f);
+            reference.enabled = false;
+            var input = ellie.AddComponent<TalviNex.Input.PlayerInputController>();
+            var mover = ellie.AddComponent<FixedUpdateMover>();
+            var climber = Add<NewWallClimber>(ellie, "_inputController", input, "_rigidbody", ellie.AddComponent<Rigidbody2D>(), "_bodyCollider", body,
+                "_climbingReferenceCollider", reference, "_statusEffectHandler", ellie.AddComponent<StatusEffectHandler>());
+            ellie.SetActive(true);
+            mover.SetValues(3f);
+            mover.EnableMovement();
+            PlayerLoopRunner.RunFrames(2);
+            return climber;
+        }
+
+        public static List<string> Climb(string key)
+        {
+            var climber = Cliff(out var area, out var entrance);
+            var lines = new List<string>();
+            var falls = new List<string>();
+            climber.OnSlip += level => falls.Add($"slips ({level})");
+            climber.OnLand += () => falls.Add("lands");
+            var ellie = climber.transform;
+            var body = climber.GetComponent<CapsuleCollider2D>();
+            string State() { var s = $"{climber.State}, at {ellie.position.x:0.00},{ellie.position.y:0.00} z {ellie.position.z}, foot {body.size.y:0.0} high"; if (falls.Count > 0) s += "; " + string.Join(", ", falls); falls.Clear(); return s; }
+            entrance.SendMessage("OnTriggerEnter2D", body);
+            InputSystem.PressKey("<Keyboard>/" + key);
+            PlayerLoopRunner.RunSeconds(1f);
+            InputSystem.ReleaseKey("<Keyboard>/" + key);
+            lines.Add($"onto the entrance holding {key}, 1 s: {State()}");
+            float Slip() => ExecuteEvents.Execute<ISlipMessageHandler>(climber.gameObject, null, (h, _) => h.Slip()) ? 0 : -1;
+            Slip();
+            PlayerLoopRunner.RunSeconds(0.2f);
+            lines.Add($"a slip: {State()}");
+            PlayerLoopRunner.RunSeconds(2f);
+            lines.Add($"2 s later: {State()}");
+            ellie.position = new Vector3(0.5f, 6.1f, 0);
+            climber.StartClimb(area);
+            PlayerLoopRunner.RunSeconds(0.2f);
+            lines.Add($"the bubble sets her on the wall high up: {State()}");
+            Slip();
+            PlayerLoopRunner.RunSeconds(3f);
+            lines.Add($"3 s after a slip: {State()}");
+            return lines;
         }
     }
 }
