@@ -23,6 +23,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void BroomEffectsFollowTheFlightOnceUnblockedAndTheHudGaugeShowsTheWear()
+        {
+            var lines = InputControllersJob.RunBroom();
+            Assert.Equal("equipped: effects move on, boost on, breakdown on; HUD shown True, gauge 1.00 green, can't-mount icon False", lines[0]);
+            Assert.EndsWith("can't-mount icon True", lines[1]);
+            Assert.StartsWith("effects unblocked (the broom's animation event): effects move on, boost off, breakdown off", lines[2]);
+            Assert.StartsWith("boost (shift) 3 frames: effects move off, boost on, breakdown off", lines[3]);
+            Assert.Equal("boost 1 s: effects move off, boost off, breakdown on; HUD shown True, gauge 0.00 red, can't-mount icon True", lines[4]);
+        }
+
+        [Fact]
         public void EncyclopediaInputSkipsThePlayingAnimationBeforeTogglingAndOpensTheRemotePageOnlyWhileBound()
         {
             Assert.Equal(new[]

@@ -1,7 +1,8 @@
 // Job 19 (063, 065): the per-screen input controllers that the inputrouting job does not run. The vehicle input controller
 // mounts the equipped broomstick with the ride key only while the HUD's submit prompt shows, reports the start of the
 // movement input once, and gets off with the get-off key only when the broom is slow enough; none of it while input is
-// paused. The encyclopedia input controller, bound while the book is open, toggles the recipe output with t unless the
+// paused; the broom's effects follow the flight (move, boost) once its animation unblocks them, and the vehicle HUD shows
+// the equipped broom's durability gauge (its colour by quarter) and the can't-mount icon while riding. The encyclopedia input controller, bound while the book is open, toggles the recipe output with t unless the
 // press only skips the book's playing animation, and opens the remote page with r where the category has one. An NPC's
 // interaction marker (065) is taken by a villager's schedule action for its 30 game minutes, and the interacting-for-NPC
 // condition reads it. (The manufacture input controller's start and cancel keys run in the manufactureui job.)
@@ -41,6 +42,19 @@ namespace TalviNex.Player
             var player = bag.gameObject;
             player.AddComponent<PlayerInputController>();
             player.AddComponent<Animator>();
+            // The HUD's broom panel (hidden until a broom is equipped): icons, the durability gauge and its four colours.
+            var hud = new GameObject("VehicleHUD");
+            hud.SetActive(false);
+            var panel = UIJobs.Child(hud, "Panel");
+            var gaugeObject = UIJobs.Child(panel, "Gauge");
+            gaugeObject.AddComponent<RectTransform>();
+            var gauge = gaugeObject.AddComponent<UnityEngine.UI.Image>();
+            gauge.rectTransform.sizeDelta = new Vector2(300, 20);
+            UIJobs.Add<VehicleHUD>(hud, "_hudObject", panel, "_vehicleActiveIcon", UIJobs.Child(panel, "Icon").AddComponent<UnityEngine.UI.Image>(),
+                "_vehicleDeactiveIcon", UIJobs.Child(panel, "IconOff").AddComponent<UnityEngine.UI.Image>(), "_vehicleCategoryIcon", UIJobs.Child(panel, "Category").AddComponent<UnityEngine.UI.Image>(),
+                "_durabilityGauge", gauge, "_partitionPrefab", TalviNex.Player.Setup.Prefab("UI/GaugePartition", go => go.AddComponent<RectTransform>()),
+                "_gaugeColorsByDurabilityAmount", new[] { Color.red, new Color(1, 0.5f, 0), Color.yellow, Color.green });
+            hud.SetActive(true);
             InventoryUtility.AddItem(bag, new ItemInfo(InventorySystemManager.Factory.CreateItem(EquipJob.Broom, new AttributeBase[] { new Attribute<float>("Durability", 10f) }), 1));
             MapRepairJob.Equipment.TryEquip(bag.MainItemCollection.GetAllItemStacks().First(s => s.Item != null && s.Item.ItemDefinition == EquipJob.Broom).ItemInfo);
             Driver = player.GetComponent<VehicleDriver>();
@@ -57,6 +71,19 @@ namespace TalviNex.Player
             start.AddListener(() => MovementStarts++);
             UIJobs.Add<VehicleInputController>(new GameObject("VehicleInput"), "_driver", Driver, "_onMovementStart", start);
             PlayerLoopRunner.RunFrames(1);
+        }
+
+        static string Fx(ParticleSystem fx) => fx.emission.enabled ? "on" : "off";
+
+        /// <summary>The broom's effects (move, boost, breakdown emission) and the HUD's gauge and mount icon.</summary>
+        public static string Broom()
+        {
+            var effector = Driver.VehicleController.GetComponent<BroomstickVisual>().Effector;
+            var hud = Object.FindObjectOfType<VehicleHUD>();
+            var gauge = hud.transform.Find("Panel/Gauge").GetComponent<UnityEngine.UI.Image>();
+            return $"effects move {Fx(effector.MoveEffector)}, boost {Fx(effector.BoostEffector)}, breakdown {Fx(effector.BreakDownEffector)}; " +
+                $"HUD shown {hud.transform.Find("Panel").gameObject.activeSelf}, gauge {gauge.fillAmount:0.00} {(gauge.color == Color.green ? "green" : gauge.color == Color.yellow ? "yellow" : gauge.color == Color.red ? "red" : "orange")}, " +
+                $"can't-mount icon {hud.transform.Find("Panel/IconOff").GetComponent<UnityEngine.UI.Image>().enabled}";
         }
 
         public static string Vehicle() => $"mounted {Driver.IsMounted}, map {GameInputManager.PlayerInput.currentActionMap.name}, " +
@@ -90,6 +117,31 @@ namespace TalviNex.Player
             Step("let go, 2 s");
             RepairJob.Press("g");
             Step("get-off key");
+            return lines;
+        }
+
+        /// <summary>The broom's effects and HUD through a flight: equipped, mounted (effects blocked until the broom's animation
+        /// event unblocks them), flying, boosting until it breaks, letting go.</summary>
+        public static List<string> RunBroom()
+        {
+            VehicleSetup();
+            var lines = new List<string> { $"equipped: {Broom()}" };
+            RepairJob.Press("b");
+            InputSystem.PressKey("d");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            lines.Add($"ride, hold d 0.5 s: {Broom()}");
+            Driver.VehicleController.GetComponent<BroomstickVisual>().Effector.UnblockEffectors();
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"effects unblocked (the broom's animation event): {Broom()}");
+            InputSystem.PressKey("leftShift");
+            PlayerLoopRunner.RunFrames(3);
+            lines.Add($"boost (shift) 3 frames: {Broom()}");
+            PlayerLoopRunner.RunSeconds(1f);
+            lines.Add($"boost 1 s: {Broom()}");
+            InputSystem.ReleaseKey("leftShift");
+            InputSystem.ReleaseKey("d");
+            PlayerLoopRunner.RunSeconds(1f);
+            lines.Add($"let go 1 s: {Broom()}");
             return lines;
         }
 
@@ -194,6 +246,7 @@ namespace TalviNex.Player
         {
             foreach (var line in RunMarker()) output.WriteLine(line);
             foreach (var line in RunVehicle()) output.WriteLine(line);
+            foreach (var line in RunBroom()) output.WriteLine(line);
             foreach (var line in RunEncyclopedia()) output.WriteLine(line);
             return 0;
         }
