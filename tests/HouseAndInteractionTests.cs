@@ -225,6 +225,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void HerAnimationSetsWhereSheLooksAndTheCratesAnimatorFollowsTheGrab()
+        {
+            var lines = GrabbingJob.Animated();
+            Assert.StartsWith("her animation faces down: looking 0.0,-1.0; crate's animator grab False", lines[0]);
+            Assert.StartsWith("faces right, takes the crate: looking 1.0,0.0; crate's animator grab True, release False, direction 1.0,0.0; carrying Crate", lines[1]);
+            Assert.Equal("faces left carrying it: looking -1.0,0.0; crate's animator grab True, release False, direction -1.0,0.0", lines[2]);
+            Assert.StartsWith("she lets go: looking -1.0,0.0; crate's animator grab True, release True", lines[3]);
+        }
+
+        [Fact]
         public void AThrownBallStopsFlushAgainstTheWallInItsPath()
         {
             // The wall is 1 wide and the ball 0.5: it stops with its side on the wall's face.

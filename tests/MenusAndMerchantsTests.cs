@@ -171,6 +171,7 @@ namespace TalviNex.Tests
             Assert.Contains("bite: True\nhooked: map Mashing", text);
             Assert.Contains("mashing: success; map UI; bag [Carp x1]; result Carp [★]", text);
             Assert.Contains("carp caught 1 time(s)", text);
+            Assert.Contains("with a gamepad, bite: True, rumble 0.3 0.6\nescape: fishing False", text);
             Assert.Contains("she falls asleep (fade-out) while fishing: fishing False", text);
         }
     

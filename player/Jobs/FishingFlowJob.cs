@@ -1,7 +1,8 @@
 // Job 19 (143): the fishing flow. The witch casts at the pond (input moves to "UI.Fishing"), the fish chosen by the
 // zone bites after a while; hooking it starts the button-mashing game, whose success plays the catch effect, records
 // the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails. Falling asleep while fishing
-// (the sleep's fade-out) cancels the fishing (the input map is left to the sleep).
+// (the sleep's fade-out) cancels the fishing (the input map is left to the sleep). The hook is the fishing input's submit
+// key (space), escape cancels; with a gamepad the bite makes it rumble.
 using System.IO;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Terrain;
@@ -41,7 +42,9 @@ namespace TalviNex.Player
             var asset = ScriptableObject.CreateInstance<InputActionAsset>();
             asset.AddActionMap("Playing");
             asset.AddActionMap("UI");
-            asset.AddActionMap("UI.Fishing");
+            var fishing = asset.AddActionMap("UI.Fishing");
+            fishing.AddAction("Submit", InputActionType.Button, "<Keyboard>/space");
+            fishing.AddAction("Cancel", InputActionType.Button, "<Keyboard>/escape");
             var mashing = asset.AddActionMap("Mashing");
             var left = mashing.AddAction("Left", InputActionType.Button, "<Keyboard>/a");
             var right = mashing.AddAction("Right", InputActionType.Button, "<Keyboard>/d");
@@ -83,6 +86,7 @@ namespace TalviNex.Player
             Flow.FishingStartEvent += () => ui.SetActive(true);
             Flow.FishingEndEvent += () => ui.SetActive(false);
             ui.SetActive(false);
+            UIJobs.Add<FishingFlowInputController>(UIJobs.Child(witch, "FishingInput"), "_fishingFlow", flow, "_fishingFlowController", Flow, "_lowFrequency", 0.3f, "_highFrequency", 0.6f);
             witch.SetActive(true);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -125,16 +129,26 @@ namespace TalviNex.Player
             Setup();
             output.WriteLine(Cast(9));
             output.WriteLine(Cast(1));
-            Flow.TryCatch();
+            RepairJob.Press("space");
             PlayerLoopRunner.RunSeconds(2);
             output.WriteLine($"hooked before the bite: map {Map()}, fishing {Flow.IsFishing}, bag [{Bag_()}]");
             output.WriteLine(Cast(1));
             output.WriteLine($"bite: {WaitForBite()}");
-            Flow.TryCatch();
+            RepairJob.Press("space");
             output.WriteLine($"hooked: map {Map()}");
             output.WriteLine($"mashing: {Mash("a d a d a d")}; map {Map()}; bag [{Bag_()}]; result {string.Join(" | ", Program.ScreenTexts())}");
             FishingRecordDataHandler.TryGetFishRecordData(FishingJob.Carp, out var carp);
             output.WriteLine($"carp caught {carp?.TotalCatchCount ?? 0} time(s)");
+            var pad = InputSystem.AddDevice<Gamepad>();
+            pad.MakeCurrent();
+            output.WriteLine(Cast(1));
+            var bitten = false;
+            Object.FindObjectOfType<FishingFlow>().OnStartFishBiteEvent += () => bitten = true;
+            output.WriteLine($"with a gamepad, bite: {PlayerLoopRunner.RunUntil(() => bitten, 600)}, rumble {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
+            RepairJob.Press("escape");
+            PlayerLoopRunner.RunSeconds(2);
+            output.WriteLine($"escape: fishing {Flow.IsFishing}, map {Map()}, rumble {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
+            InputSystem.RemoveDevice(pad);
             output.WriteLine(Cast(1));
             var asleep = false;
             GlobalCoroutineRunner.StartCoroutine(Asleep(SleepCoroutineEvent.Coroutine_OnBeginFadeOut.Invoke(), () => asleep = true));

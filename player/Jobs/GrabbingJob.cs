@@ -1,7 +1,9 @@
 // Job 11 (056): grab, carry, put down and throw objects. Ellie interacts with a crate (put down where she looks, clear
 // of her body) and a ball (thrown: it flies through fixed steps and stops at a wall put in its path); the release indicator
 // shows while she carries something. Input lines: "grab <object>" (the interaction), "look <x> <y>", "release",
-// "wait <seconds>", "wall <x>" (moves the wall), "indicator off"/"indicator on".
+// "wait <seconds>", "wall <x>" (moves the wall), "indicator off"/"indicator on". First, with the animators as the prefabs
+// hold them, where her animation faces becomes where she looks, and the crate's animator gets the grab and release
+// triggers and the carried direction.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -104,8 +106,40 @@ namespace TalviNex.Player
             else PlayerLoopRunner.RunFrames(1);
         }
 
+        /// <summary>The animators as the prefabs hold them: Ellie's (its Look X/Y floats, which her syncker reads into where she
+        /// looks) and the crate's (grab and release triggers, the carried direction's floats).</summary>
+        public static List<string> Animated()
+        {
+            Setup();
+            var lines = new List<string>();
+            var look = Ellie.gameObject.AddComponent<Animator>();
+            UIJobs.Add<TalviNex.Grabbing.Visuals.ObjectGrabberAnimationSyncker>(Ellie.gameObject, "Param_DirectionX", "Look X", "Param_DirectionY", "Look Y",
+                "ParamHash_DirectionX", Animator.StringToHash("Look X"), "ParamHash_DirectionY", Animator.StringToHash("Look Y"));
+            var crate = Things["Crate"].gameObject.AddComponent<Animator>();
+            var fields = new List<object>();
+            foreach (var (param, name) in new[] { ("DirectionX", "Dir X"), ("DirectionY", "Dir Y"), ("OnGrab", "Grab"), ("OnRelease", "Release") })
+                fields.AddRange(new object[] { "Param_" + param, name, "ParamHash_" + param, Animator.StringToHash(name) });
+            UIJobs.Add<TalviNex.Grabbing.Visuals.GrabbableObjectAnimator>(crate.gameObject, fields.ToArray());
+            string Crate() => $"looking {Ellie.LookingDirection.x:0.0},{Ellie.LookingDirection.y:0.0}; crate's animator grab {crate.GetBool("Grab")}, release {crate.GetBool("Release")}, direction {crate.GetFloat("Dir X"):0.0},{crate.GetFloat("Dir Y"):0.0}";
+            look.SetFloat("Look X", 0f);
+            look.SetFloat("Look Y", -2f);
+            PlayerLoopRunner.RunFrames(1);
+            lines.Add($"her animation faces down: {Crate()}");
+            look.SetFloat("Look X", 1f);
+            look.SetFloat("Look Y", 0f);
+            Do("grab Crate");
+            lines.Add($"faces right, takes the crate: {Crate()}; {State()}");
+            look.SetFloat("Look X", -1f);
+            PlayerLoopRunner.RunFrames(2);
+            lines.Add($"faces left carrying it: {Crate()}");
+            Do("release");
+            lines.Add($"she lets go: {Crate()}; {State()}");
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            foreach (var line in Animated()) output.WriteLine(line);
             Setup();
             output.WriteLine("start: " + State());
             var text = input.ReadToEnd().Trim();
