@@ -265,6 +265,29 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void QuillIndicatorsFollowTheSketchAndTheCooldownAndTheFirstSketchSendsTheMessage()
+        {
+            var lines = QuillJob.RunIndicators();
+            Assert.Equal("targeted: guide touch, can interact True, prompt on, progress bar hidden, messages 0", lines[1]);
+            Assert.Equal("drawing 1 s: guide hidden, can interact True, prompt off, progress bar 0.51, messages 0", lines[2]);
+            Assert.Equal("after the sketch: guide hidden, can interact False, prompt off, progress bar hidden, messages 1", lines[4]);
+            Assert.Equal("targeted again: guide clock 04:55, can interact False, prompt on, progress bar hidden, messages 1", lines[5]);
+            Assert.Contains("04<color=#00000000>:</color>55", lines[6]);
+        }
+
+        [Fact]
+        public void TheQuillDrawsACatOnlyOnceCatDrawingIsOnAndUnlocksIt()
+        {
+            Assert.Equal(new[]
+            {
+                "cat drawing locked: can interact False, undrawable mark False, Milo unlocked False",
+                "cat drawing unlocked: can interact True, undrawable mark False, Milo unlocked False",
+                "sketched: Milo drawn in 2.0 s",
+                "after the sketch: can interact False, undrawable mark False, Milo unlocked True",
+            }, QuillJob.RunCat());
+        }
+
+        [Fact]
         public void AUniqueCreatureCanBeSketchedAgainAtOnce()
         {
             QuillJob.Setup();
