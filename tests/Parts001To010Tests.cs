@@ -51,6 +51,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TheBedOffersSleepUntilEightAndAYesSleepsThereWithFatigueFullByTheBed()
+        {
+            var early = SleepJob.Bed(new TalviNex.Time.GameDateTime(1000, 3, 9, 6, 30, 0), false);
+            Assert.Equal("06:30, the bed: Sleep until 08:00?", early[0]);
+            Assert.StartsWith("no, 3 s: clock 1000/3/9 06:3", early[1]);
+            var late = SleepJob.Bed(new TalviNex.Time.GameDateTime(1000, 3, 9, 23, 30, 0), true);
+            Assert.Equal(new[] { "23:30, the bed: Sleep until 08:00 tomorrow?", "wake-up event: clock 1000/3/10 08:00:00, fatigue 100/100" }, System.Linq.Enumerable.Take(late, 2));
+            Assert.EndsWith("fatigue 100/100, player at (4.00, 2.00, 0.00)", late[2]);
+        }
+
+        [Fact]
         public void ZoneMusicFollowsTheLetterTimeUntilLuaHoldsItAndPrioritySoundsCutInOnlyOverLowerOnes()
         {
             var text = Run("audio");

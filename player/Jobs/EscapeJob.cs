@@ -32,7 +32,7 @@ namespace TalviNex.Player
         }
 
         /// <summary>The escape popup's prefab (texts, yes/no buttons, the locked-yes mark) and its strings.</summary>
-        static void Popup()
+        public static void Popup()
         {
             foreach (var (key, text) in new[] { ("Escape.Remain", "Uses left: {0}"), ("Escape.Cooldown", "Wait: {0} s"), ("Escape.Use", "Escape to the last gate?"),
                 ("Stuck.Title", "Stuck?"), ("Stuck.Ask", "Move to a safe place?"), ("Stuck.Yes", "Yes"), ("Stuck.No", "Not yet"),

@@ -1,10 +1,15 @@
 // Job J7 (007): sleep, dream and wake up. A bed's graph calls SleepProcessor.Sleep: pauses and UI are reset, the screen
 // fades out, the clock moves on by the data's time, the sleep is logged and the ForceSleep variable written, the game is
 // saved while asleep (the sleep flag set, then cleared), and after the fade-in "OnSleeping" and "OnAwake" go out. A save
-// made while asleep wakes the player when it is loaded; forced sleep moves the clock to 2 a.m.
+// made while asleep wakes the player when it is loaded; forced sleep moves the clock to 2 a.m. Last the bed's popup
+// (SleepHelper): at 06:30 it offers sleep until 08:00 today, refused; at 23:30 until 08:00 tomorrow, accepted: the bed's
+// fade sleeps her to 08:00 with fatigue full, and the wake-up event puts her by the bed.
 using System.Collections.Generic;
 using System.IO;
 using GameplayIngredients;
+using UnityEngine.EventSystems;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Settings;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using Opsive.UltimateInventorySystem.Exchange;
@@ -64,6 +69,46 @@ namespace TalviNex.Player
             PlayerLoopRunner.Frame();
         }
 
+        /// <summary>The bed (003 SleepHelper): its popup names the wake-up time (today's or tomorrow's); yes runs the bed's fade,
+        /// whose fade-out (as the bed's prefab wires it) sleeps: the clock to the wake-up time, fatigue full, and after the wake-up
+        /// event the player by the bed.</summary>
+        public static List<string> Bed(GameDateTime now, bool yes)
+        {
+            Setup();
+            EscapeJob.Popup();
+            LocalizationSettings.RegisterString("UI", "Bed.Today", "Sleep until {0}?");
+            LocalizationSettings.RegisterString("UI", "Bed.Tomorrow", "Sleep until {0} tomorrow?");
+            var player = PlayerCharacterFinder.GameObject;
+            var fatigue = player.AddComponent<Fatigue>();
+            fatigue.CurrentValue = 10f;
+            var light = new GameObject("GlobalLight");
+            light.SetActive(false);
+            light.AddComponent<UnityEngine.Rendering.Volume>();
+            UIJobs.Add<TalviNex.VisualControl.RuntimeVisualPresetApplier>(light, "_light2D", light.AddComponent<UnityEngine.Rendering.Universal.Light2D>());
+            light.SetActive(true);
+            new GameObject("BedSide").transform.position = new Vector3(4, 2, 0);
+            var bed = new GameObject("Bed");
+            bed.SetActive(false);
+            var fade = UIJobs.Add<FadeInOutHelper>(bed, "_startDelay", 0.1f, "_endDelay", 0.1f, "_waitTime", 0.2f);
+            var helper = UIJobs.Add<SleepHelper>(bed, "_awakenPositionTag", "BedSide", "_wakeUpHour", 8, "_popupTodayText", new LocalizedString("UI", "Bed.Today"),
+                "_popupTomorrowText", new LocalizedString("UI", "Bed.Tomorrow"), "_fadeInOutHelper", fade);
+            ((UnityEngine.Events.UnityEvent)TalviNex.Player.Setup.Get(fade, "_onFadeOut")).AddListener(() => helper.Sleep("WakeUp"));
+            bed.SetActive(true);
+            var lines = new List<string>();
+            System.Action woke = () => lines.Add($"wake-up event: clock {TimeManager.CurrentTime}, fatigue {fatigue.CurrentValue}/{fatigue.MaxValue}");
+            EventTriggerManager.AddListener("WakeUp", woke);
+            TimeManager.SetCurrentTime(now);
+            helper.SleepPopup();
+            PlayerLoopRunner.RunSeconds(1.5f);
+            lines.Add($"{now.Hour:00}:{now.Minute:00}, the bed: {string.Join(" | ", Program.ScreenTexts())}");
+            EventSystem.current.SetSelectedGameObject(Object.FindObjectOfType<TwoButtonPopup>().transform.Find(yes ? "Left" : "Right").gameObject);
+            ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunSeconds(3f);
+            lines.Add($"{(yes ? "yes" : "no")}, 3 s: clock {TimeManager.CurrentTime}, fatigue {fatigue.CurrentValue}/{fatigue.MaxValue}, player at {player.transform.position}");
+            EventTriggerManager.RemoveListener("WakeUp", woke);
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -90,6 +135,8 @@ namespace TalviNex.Player
             var late = TimeManager.CurrentTime;
             SleepUtility.SetTimeToForceSleepTime();
             output.WriteLine($"forced sleep time from 23:00: {late}; from there again: {TimeManager.CurrentTime}");
+            foreach (var line in Bed(new GameDateTime(1000, 3, 9, 6, 30, 0), false)) output.WriteLine(line);
+            foreach (var line in Bed(new GameDateTime(1000, 3, 9, 23, 30, 0), true)) output.WriteLine(line);
             return 0;
         }
     }
