@@ -43,6 +43,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void HerWalkClipPlaysTheFootstepAndTheSlideDustTakesTheTerrainsColour()
+        {
+            Assert.Equal(new[]
+            {
+                "walking at x 1: step at 0.25 s [Ellie_Step_Grass], slide dust green",
+                "walking at x 3: step at 0.25 s [Ellie_Step_Grass], slide dust grey",
+                "walking at x 6: step at 0.25 s [Ellie_Step_Grass], slide dust grey",
+            }, TerrainJob.RunSteps());
+        }
+
+        [Fact]
         public void FootstepsFollowTheTerrainUnderfootAndLocalZones()
         {
             var text = Run("terrain");

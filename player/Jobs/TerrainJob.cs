@@ -1,6 +1,7 @@
 // Job J16 (103): terrain detection and terrain features. The terrain settings (Resources) name grass and stone, each with
 // its footstep sounds; a baked tilemap (TerrainMetadata) holds the tiles; the player's feature handler switches features
-// as she walks, a local zone adds its own grass sound, and a scanner looks for stone around a point.
+// as she walks, a local zone adds its own grass sound, and a scanner looks for stone around a point. Then her sprite's
+// walk clip plays her footstep sound, and the wall-slide dust takes the colour of the terrain under her.
 using System.IO;
 using System.Linq;
 using TalviNex.ContentFeatures.TerrainEffect;
@@ -54,6 +55,39 @@ namespace TalviNex.Player
             return scanner;
         }
 
+        /// <summary>Ellie's sprite (its walk clip's event plays her footstep sound) and the wall-slide dust, tinted by the terrain
+        /// under her (grass green, stone grey; off the map it keeps the last tint).</summary>
+        public static System.Collections.Generic.List<string> RunSteps()
+        {
+            Setup();
+            var lines = new System.Collections.Generic.List<string>();
+            var sprite = UIJobs.Child(Ellie.gameObject, "Sprite");
+            var walk = new AnimationClip { name = "Walk", length = 0.5f };
+            walk.AddEvent(new AnimationEvent { time = 0.25f, functionName = "PlayFootstepSound" });
+            var animator = sprite.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { clips = new[] { walk } };
+            sprite.AddComponent<CharacterFootstepSoundPlayer>();
+            var dust = UIJobs.Child(Ellie.gameObject, "SlideDust");
+            dust.SetActive(false);
+            var particles = dust.AddComponent<ParticleSystem>();
+            object Pair(TerrainTile tile, Color color) => Rows.Make(Rows.Nested(typeof(SampleWallSlidingParticleTerrainColoring), "Pair"), "TerrainTileAsset", tile, "Color", new ParticleSystem.MinMaxGradient(color));
+            UIJobs.Add<SampleWallSlidingParticleTerrainColoring>(dust, "_originTransform", Ellie.transform, "_particleSystem", particles,
+                "_pairs", new[] { Pair(Grass, Color.green), Pair(Stone, Color.grey) });
+            dust.SetActive(true);
+            foreach (var x in new[] { 1f, 3f, 6f })
+            {
+                Ellie.transform.position = new Vector3(x, 0.2f, 0);
+                foreach (var old in Object.FindObjectsOfType<AudioObject>()) Object.DestroyImmediate(old.gameObject);
+                animator.Play("Walk", 0, 0f);
+                var start = UnityEngine.Time.time;
+                PlayerLoopRunner.RunUntil(() => Object.FindObjectsOfType<AudioObject>().Length > 0, 60);
+                var step = $"step at {UnityEngine.Time.time - start:0.00} s [{string.Join(", ", Object.FindObjectsOfType<AudioObject>().Select(a => a.audioID))}]";
+                var tint = particles.main.startColor.color;
+                lines.Add($"walking at x {x}: {step}, slide dust {(tint == Color.green ? "green" : tint == Color.grey ? "grey" : "white")}");
+            }
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -73,6 +107,7 @@ namespace TalviNex.Player
                 output.WriteLine($"scan for stone at x 1.6 (adjusting {adjust}): {Scanner(adjust).Scan(new Vector3(1.6f, 0.2f))}");
             Map.gameObject.SetActive(false);
             output.WriteLine("map unloaded: " + Walk(1, 1.5f));
+            foreach (var line in RunSteps()) output.WriteLine(line);
             return 0;
         }
     }
