@@ -1,7 +1,7 @@
 // Job 31 (158): after a slip from high up, the falling-animation task times the landing and finish clips to the climber's landing duration.
 // Then the cliff itself: a climbing area (its tilemap of ground, entrance and wall tiles, each wall row one height higher) and
-// its entrance's trigger; Ellie walks onto the entrance holding the key read from input (default "w") and starts climbing
-// (her foot shape switches to the climbing one, z takes the tile's height); a slip message drops her from there, the
+// its entrance's trigger; Ellie walks onto the entrance holding the key read from input (default "w"), starts climbing
+// (her foot shape switches to the climbing one, z takes the tile's height) and climbs on while the key is held; a slip message drops her from there, the
 // climber picks the fall's height level, slides her down and lands her on the entrance; the bubble ride's StartClimb puts
 // her on the wall higher up, from where a slip is a high fall.
 using System.Collections.Generic;

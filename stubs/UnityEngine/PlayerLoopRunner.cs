@@ -108,8 +108,8 @@ namespace UnityEngine
                 Time.fixedTime += Time.fixedDeltaTime; Time.fixedUnscaledTime += Time.fixedDeltaTime;
                 Time.inFixedTimeStep = true; Time.deltaTime = Time.fixedDeltaTime;
                 Each(s_Behaviours.ToArray(), mb => mb.m_Started, "FixedUpdate");
-                StepCoroutines(Phase.Fixed);
                 Rigidbody2D.Step(Time.fixedDeltaTime);
+                StepCoroutines(Phase.Fixed);
                 Time.inFixedTimeStep = false; Time.deltaTime = frameDelta;
             }
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Rigidbody2D (Unity Physics2D module), with RigidbodyType2D, RigidbodyConstraints2D, ForceMode2D,
-// RigidbodyInterpolation2D, CollisionDetectionMode2D and RigidbodySleepMode2D: no simulation; MovePosition/MoveRotation
-// place the transform, forces change the kept velocity, and each physics step applies the linear drag to it.
+// RigidbodyInterpolation2D, CollisionDetectionMode2D and RigidbodySleepMode2D: no simulation; MovePosition places the body at
+// the next physics step (the last call before it wins), MoveRotation turns the transform, forces change the kept velocity,
+// and each physics step applies the linear drag to it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,6 +22,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             s_Bodies.RemoveAll(b => !IsAlive(b));
+            foreach (var b in s_Bodies)
+                if (b.m_Target is Vector2 target && b.gameObject != null) { b.m_Target = null; b.position = target; }
             foreach (var b in s_Bodies)
                 if (b.gameObject != null && b.bodyType == RigidbodyType2D.Dynamic && b.simulated && b.drag > 0f && b.gameObject.activeInHierarchy) b.velocity /= 1f + dt * b.drag;
         }
@@ -54,7 +57,8 @@ namespace UnityEngine
         public bool IsSleeping() => false;
         public void WakeUp() { }
         public void Sleep() { }
-        public void MovePosition(Vector2 position) => this.position = position;
+        Vector2? m_Target;
+        public void MovePosition(Vector2 position) => m_Target = position;
         public void MoveRotation(float angle) => rotation = angle;
         public void MoveRotation(Quaternion rotation) => transform.rotation = rotation;
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
