@@ -2,8 +2,9 @@
 // Then the cliff itself: a climbing area (its tilemap of ground, entrance and wall tiles, each wall row one height higher) and
 // its entrance's trigger; Ellie walks onto the entrance holding the key read from input (default "w"), starts climbing
 // (her foot shape switches to the climbing one, z takes the tile's height) and climbs on while the key is held; a slip message drops her from there, the
-// climber picks the fall's height level, slides her down and lands her on the entrance; the bubble ride's StartClimb puts
-// her on the wall higher up, from where a slip is a high fall.
+// climber picks the fall's height level, slides her down and lands her on the entrance; holding s brings her down onto
+// the entrance (no landing); the bubble ride's StartClimb puts her on the wall higher up, from where a slip is a longer
+// fall; a wall that vanishes under her drops her at once.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -136,6 +137,14 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1f);
             InputSystem.ReleaseKey("<Keyboard>/" + key);
             lines.Add($"onto the entrance holding {key}, 1 s: {State()}");
+            InputSystem.PressKey("<Keyboard>/s");
+            PlayerLoopRunner.RunSeconds(1f);
+            InputSystem.ReleaseKey("<Keyboard>/s");
+            lines.Add($"holding s 1 s: {State()}");
+            InputSystem.PressKey("<Keyboard>/" + key);
+            PlayerLoopRunner.RunSeconds(0.6f);
+            InputSystem.ReleaseKey("<Keyboard>/" + key);
+            lines.Add($"{key} again, 0.6 s: {State()}");
             float Slip() => ExecuteEvents.Execute<ISlipMessageHandler>(climber.gameObject, null, (h, _) => h.Slip()) ? 0 : -1;
             Slip();
             PlayerLoopRunner.RunSeconds(0.2f);
@@ -149,6 +158,12 @@ namespace TalviNex.Player
             Slip();
             PlayerLoopRunner.RunSeconds(3f);
             lines.Add($"3 s after a slip: {State()}");
+            ellie.position = new Vector3(-0.5f, 3.1f, 0);
+            climber.StartClimb(area);
+            PlayerLoopRunner.RunSeconds(0.2f);
+            area.gameObject.SetActive(false);
+            PlayerLoopRunner.RunSeconds(3f);
+            lines.Add($"set on the wall again, the wall vanishes, 3 s: {State()}");
             return lines;
         }
     }
