@@ -2,8 +2,9 @@
 // SaveMigration, which runs every version script newer than the save in order (here 4.23.0.0's crafting-desk state, set
 // to 2 once Diane's first talk has run) and writes the migrated dialogue data back. A save of the oldest build that can
 // still be migrated, holding what such a save held (Ellie's inventories with her broom in the vehicle driver's, her quest
-// journal, the dialogue variables), goes through all the version scripts: the broom moves into the equipment (4.17) and
-// the tools she never had come in a migration mail (4.20.13).
+// journal with every quest the scripts look up, the dialogue variables and the conversations the scripts reset), goes
+// through all the version scripts with no error: the broom moves into the equipment (4.17) and the tools she never had
+// come in a migration mail (4.20.13).
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -46,6 +47,21 @@ namespace TalviNex.Player
 
         static readonly string[] OldQuests = { "카일라 이사 완료" };
 
+        // The quests the version scripts look up (each "id|node id|..."), as they name them, not started yet.
+        static readonly string[] UnstartedQuests = {
+            "달의 눈물 조제|001_쪽지 해독하기", "A존 분수 수리|02_폭죽물약 조제", "이상한 꿈|002_꿈 기억 물약 조제", "청소, 마을 찾기|02_마녀의 집 청소",
+            "거대 가시덩굴 제거|00_태양빛 물약 조제|02_달의 기름 조제", "카일라 집의 가시덩굴 조사", "마녀의 집 수리 1", "용을 저주하는 자", "모두의 무대", "무대 밑 배우",
+            "가시 없는 장미", "마녀와 빗자루", "사연 없는 물건은 없다", "용이 기억하는 자", "저주받은 약속", "네가 없는 천 년의 삶", "아르덴 가방 찾기", "용의 목사정",
+            "용의 이빨", "침묵의 수호자", "진실의 무게", "가족의 역사", "후원자 초상화 퀘스트", "도서관의 불청객", "가로등 수리", "뜨개질 선물", "재료 선별", "용기의 물약",
+            "등 좀 긁어줘!", "최고의 안주", "또 한 번 책갈피를 꽂고", "행운의 편지", "부르지 않은 주민", "달바라기 로즈마리", "팬지색 마음", "푸른 장미 바다", "마스터 도넛",
+            "하이라이언 특별 의뢰", "작은 다리 만들기", "황금사과 전설", "사이프러스가 있는 집", "고생 끝에 좋은 물감이 와요", "마을 복구 A", "돌아올 사람은 누구 1",
+            "돌아올 사람은 누구 2", "돌아올 사람은 누구 3", "낚시 배우기|002_프레디에게 물고기 전달", "고양이와 놀아주는 방법|004_러브럼과 수리된 가구 구경하기",
+            "가구 제작하기|004_소파 제작"
+        };
+
+        // The conversations the version scripts reset, each with its start entry not run yet.
+        static readonly int[] OldConversations = { 1531, 36, 1515, 17, 121, 1523, 196, 8, 1507 };
+
         const string mailKey = "94702b4e-9f36-4c1e-a3a5-4772873ef5fc_MailBoxData";
 
         public const string VehicleKey = "VehicleDriver_Opsive.UltimateInventorySystem.SaveSystem.InventorySaver_Ellie_Vehicles",
@@ -64,13 +80,16 @@ namespace TalviNex.Player
         public static void OldSession(SavedGameData dialogue)
         {
             // Ellie's quest journal (the "Player" record) with the quests the newer scripts look at, none of them done yet.
-            var quests = OldQuests.Select(id =>
+            var quests = OldQuests.Concat(UnstartedQuests).Select(entry =>
             {
+                var ids = entry.Split('|');
                 var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
-                quest.name = id;
-                quest.id.value = id;
+                quest.name = ids[0];
+                quest.id.value = ids[0];
+                foreach (var node in ids.Skip(1))
+                    quest.nodeList.Add(new PixelCrushers.QuestMachine.QuestNode(new StringField(node), new StringField(node), PixelCrushers.QuestMachine.QuestNodeType.Condition));
                 quest.SetRuntimeReferences();
-                quest.SetState(PixelCrushers.QuestMachine.QuestState.Active);
+                if (OldQuests.Contains(entry)) quest.SetState(PixelCrushers.QuestMachine.QuestState.Active);
                 return quest;
             }).ToList();
             Resources.Unregister("QuestDatabases");
@@ -84,7 +103,8 @@ namespace TalviNex.Player
             dialogue.SetData("Player", 0, SaveSystem.Serialize(journal));
             // The dialogue variables of that build: the witch net not bought from Diane yet, the workbenches' upgrade states at 0.
             dialogue.SetData("DialogueData", -1, dialogue.GetData("DialogueData").Replace("[\"Alert\"]=\"\", ", "[\"Alert\"]=\"\", [\"Store_Diane.Purchasable_WitchNet\"]=false, " +
-                "[\"System.ManufactureUpgradeState_Extractor\"]=0, [\"System.ManufactureUpgradeState_Roaster\"]=0, [\"System.ManufactureUpgradeState_WtichPot\"]=0, "));
+                "[\"System.ManufactureUpgradeState_Extractor\"]=0, [\"System.ManufactureUpgradeState_Roaster\"]=0, [\"System.ManufactureUpgradeState_WtichPot\"]=0, ") +
+                string.Concat(OldConversations.Select(id => $"; Conversation[{id}].SimX=\"0;u\"")));
 
             var broom = ItemDefinition.Create("Broomstick_Standard", ItemCategory.Create("Broomstick"), 5001);
             InventorySystemManager.RegisterItemDefinition(broom);
