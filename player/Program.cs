@@ -36,7 +36,12 @@ namespace TalviNex.Player
                 line = line.Trim();
                 if (line.Length == 0) { }
                 else if (line == "dump") Dump(output);
-                else if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
+                else if (line.StartsWith("wait "))
+                {
+                    float seconds = 0;
+                    try { seconds = float.Parse(line.Substring(5)); } catch (FormatException e) { output.WriteLine($"{line}: refused, {e.Message}"); }
+                    PlayerLoopRunner.RunSeconds(seconds);
+                }
                 else if (command != null && command(line)) { }
                 else
                 {

@@ -41,6 +41,9 @@ namespace TalviNex.Tests
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("noticeboard", new[] { "x" }, new StringReader(""), output));
             Assert.Equal("refused: The input string 'x' was not in a correct format.", output.ToString().Trim());
+            var played = new StringWriter();
+            Program.Play(new StringReader("wait x\nwait 0.1"), played);
+            Assert.Equal("wait x: refused, The input string 'x' was not in a correct format.", played.ToString().Trim());
         }
 
         [Fact]
