@@ -287,7 +287,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void TheQuillDrawsACatOnlyOnceCatDrawingIsOnAndUnlocksIt()
+        public void TheQuillDrawsACatOnlyOnceCatDrawingIsOnAndUnlocksItAndACreatureHeldToOneDrawingOnlyAgainAfterAReset()
         {
             Assert.Equal(new[]
             {
@@ -296,6 +296,16 @@ namespace TalviNex.Tests
                 "sketched: Milo drawn in 2.0 s",
                 "after the sketch: can interact False, undrawable mark False, Milo unlocked True",
             }, QuillJob.RunCat());
+            Assert.Equal(new[]
+            {
+                "one-time creature: can interact True, undrawable mark False, drawn 0/2",
+                "sketched: Butterfly drawn in 2.0 s",
+                "after the sketch: can interact False, undrawable mark True, drawn 1/2",
+                "reset: can interact True, undrawable mark False, drawn 1/2",
+                "sketched again: Butterfly drawn in 2.0 s",
+                "at the maximum: can interact False, undrawable mark False, drawn 2/2",
+                "reset at the maximum: can interact False, undrawable mark False, drawn 2/2",
+            }, QuillJob.RunOneTime());
         }
 
         [Fact]

@@ -5,6 +5,7 @@
 // prefab pieces: the touch guide, or the cooldown's blinking clock; the interaction prompt (off while drawing); the quill's
 // progress bar; the restriction to creatures not yet unlocked; the message on a creature's first sketch. Last a cat: the
 // quill draws it only once the cat drawing's global switch is on, and the sketch unlocks the cat, which then can't be drawn.
+// Last a creature held to one drawing: refused with its undrawable mark once drawn, drawable after a reset until its maximum.
 using System.IO;
 using TalviNex.Cat;
 using TalviNex.Creature;
@@ -179,6 +180,35 @@ namespace TalviNex.Player
             return lines;
         }
 
+        /// <summary>A creature held to one drawing (RestrictDrawingOneTime, up to its encyclopedia maximum): once drawn it
+        /// refuses with its undrawable mark until reset; at the maximum it refuses with the mark hidden.</summary>
+        public static System.Collections.Generic.List<string> RunOneTime()
+        {
+            Setup();
+            TimeManager.SetCurrentTime(new GameDateTime(1000, 3, 7, 9, 0, 0));
+            var lines = new System.Collections.Generic.List<string>();
+            var creature = Butterfly.gameObject;
+            Rows.Set(creature.GetComponent<EntityKindIdentifier>(), "_rarityType", EntityRarityType.Unique);
+            var info = Encyclopedia.GetEncyclopediaInfo("Butterfly");
+            Rows.Set(info, "_maxUnlockCount", 2);
+            Rows.Set(info, "_unlockCountVariableId", 203);
+            info.UnlockCount = 0;
+            var mark = Part(creature, "Undrawable", false);
+            var restriction = UIJobs.Add<RestrictDrawingOneTime>(creature, "_restrictIfReachedMaxDrawingCount", true, "_undrawable", mark);
+            var interactor = Quill.GetComponent<Interactor>();
+            string State() => $"can interact {Butterfly.IsCanInteract(interactor)}, undrawable mark {mark.activeSelf}, drawn {info.UnlockCount}/{info.MaxUnlockCount}";
+            lines.Add($"one-time creature: {State()}");
+            lines.Add("sketched: " + Sketch().Split(':')[0]);
+            lines.Add($"after the sketch: {State()}");
+            restriction.Reset();
+            lines.Add($"reset: {State()}");
+            lines.Add("sketched again: " + Sketch().Split(':')[0]);
+            lines.Add($"at the maximum: {State()}");
+            restriction.Reset();
+            lines.Add($"reset at the maximum: {State()}");
+            return lines;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
@@ -190,6 +220,7 @@ namespace TalviNex.Player
             output.WriteLine("14:30 " + Sketch());
             foreach (var line in RunIndicators()) output.WriteLine(line);
             foreach (var line in RunCat()) output.WriteLine(line);
+            foreach (var line in RunOneTime()) output.WriteLine(line);
             return 0;
         }
     }
