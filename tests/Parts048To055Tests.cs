@@ -127,7 +127,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void DoorChainCarriesEllieIntoTheLevelWhoseEventsBlockAndUnblockInputAndContinueLoadsTheLastSave()
+        public void DoorChainCarriesEllieIntoTheLevelWhoseEventsBlockAndUnblockInputAndContinueLoadsTheLastSaveAndANewGameStartsOnTheTrain()
         {
             var lines = Run("levelactions").Split('\n');
             Assert.Contains("through the door: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused True, enabled actions [Pause]", lines);
@@ -135,6 +135,9 @@ namespace TalviNex.Tests
             Assert.Contains("force resume: scenes WitchHouse+WitchHouse_Attic, Ellie at (2.00, 3.00, 0.00), input paused False, enabled actions [Pause]", lines);
             Assert.Contains("back out: scenes Village, Ellie at (-4.00, 0.00, 0.00), input paused False, enabled actions [Action,Pause]", lines);
             Assert.Contains("continue from the last save (made at 10:00, left at 20:00): clock at hour 10", lines);
+            Assert.StartsWith("new game: scenes Gameplay+Storyline+Tutorial+Train0+Train0_Background+Cinematic_Train, Ellie (Train0) at (-64.51, -118.20, 0.00), clock 1000/1/1 08:",
+                lines.Single(l => l.StartsWith("new game:")));
+            Assert.EndsWith("input paused False", lines.Single(l => l.StartsWith("new game:")).Trim());
         }
 
         [Fact]

@@ -2,7 +2,8 @@
 // WitchHouse level at its Entrance, then loads the attic scene additively and pauses input. The house's level event
 // blocks every action but "Pause" when Ellie has entered and unblocks them when she leaves; a force-resume lifts the
 // pause; a teleport by position takes her back out; a prop is made or found in the house for a cinematic; and the last
-// save is loaded back (continue).
+// save is loaded back (continue). Last a new game (LoadGameAction's StartNewGame): the gameplay scene with its Ellie, the
+// story scenes, the train level with Ellie placed at its start, the train cinematic, and the clock at the new game's date.
 using System.IO;
 using System.Linq;
 using GameplayIngredients;
@@ -16,7 +17,7 @@ namespace TalviNex.Player
     public static class LevelActionsJob
     {
         public static GameObject Ellie;
-        public static Callable Door, Leave, Resume, Broom, Continue;
+        public static Callable Door, Leave, Resume, Broom, Continue, NewGame;
 
         static T Wired<T>(params object[] fields) where T : MonoBehaviour => EffectActionsJob.Wired<T>(fields);
 
@@ -56,6 +57,11 @@ namespace TalviNex.Player
             Broom = Wired<MakeOrFindGameObjectToTeleportAction>("PrefabToFindOrSpawn", broom, "SceneToTeleport", "WitchHouse", "PositionMode",
                 MakeOrFindGameObjectTeleporter.PositionModeType.PositionName, "PositionName", "Entrance", "_onTeleportEnded", new Callable[0]);
             Continue = Wired<LoadGameAction>("Type", LoadGameAction.ActionType.LoadLastSave);
+            NewGame = Wired<LoadGameAction>("Type", LoadGameAction.ActionType.StartNewGame);
+            // The new game's first level (the train) and the scenes it opens, in their plainest form.
+            foreach (var name in new[] { "Storyline", "Tutorial", "Train0", "Train0_Background", "Cinematic_Train" }) SceneManager.RegisterScene(name);
+            Resources.Unregister("GameLevels");
+            Resources.Register("GameLevels", Rows.Asset<GameLevel>("Train0", "_startupScenes", new[] { "Train0", "Train0_Background" }));
             // The chain lives on while the levels change under it (its coroutines run on its objects).
             foreach (var call in Object.FindObjectsOfType<Callable>()) Object.DontDestroyOnLoad(call.gameObject);
         }
@@ -89,6 +95,11 @@ namespace TalviNex.Player
             Callable.Call(Continue);
             PlayerLoopRunner.RunSeconds(5);
             output.WriteLine($"continue from the last save (made at 10:00, left at 20:00): clock at hour {TimeManager.CurrentTime.Hour}");
+            Callable.Call(NewGame);
+            PlayerLoopRunner.RunSeconds(10);
+            var ellie = GameObject.Find("Ellie");
+            output.WriteLine($"new game: scenes {string.Join("+", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).Where(n => n != "DontDestroyOnLoad" && n != "Untitled"))}, " +
+                $"Ellie ({ellie.scene.name}) at {ellie.transform.position}, clock {TimeManager.CurrentTime}, input paused {PauseController.IsInputPaused}");
             return 0;
         }
     }
