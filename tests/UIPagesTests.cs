@@ -57,6 +57,14 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void NpcQuestPageMarksTheAcceptedPotionDeliveriesOnTheThemeButton()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("npcquestpage", new[] { "diane" }, new StringReader(""), output));
+            Assert.Contains("page: Green Forest; progress marks: MarkInProgress none; selected selectionButtonView", output.ToString());
+        }
+
+        [Fact]
         public void CatalogListsThePropsOfTheFilteredThemesAndHandsThemToTheRoom()
         {
             var text = Run("catalog");

@@ -4,14 +4,19 @@
 // back the player's input map. `npcquestpage keys`: Anna's conversation "Anna/Cake" is running when the page opens; the
 // player's keys (or `wait`, `dump`) then work the page: submitting her quest's row jumps the conversation to the quest's
 // entry (#12); then the dialogue's Lua MarKDeliveryQuestDataAsInitialized(Anna) marks her requests set up.
+// `npcquestpage diane`: Diane's generated potion deliveries (041), one accepted, her green forest quota 2; her page shows
+// the theme button with one progress mark per quota slot, the accepted one's marked in progress; then the player's keys.
 using System.IO;
 using System.Linq;
+using PixelCrushers;
 using PixelCrushers.DialogueSystem;
 using PixelCrushers.QuestMachine;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.IndividualNPCQuest.ViewModels;
 using TalviNex.UI.IndividualNPCQuest.Views;
+using TalviNex.Core.Delivery.Potion;
 using TMPro;
+using UnityEngine.AddressableAssets;
 using UnityEngine;
 
 namespace TalviNex.Player
@@ -27,13 +32,35 @@ namespace TalviNex.Player
             Player.Setup.Fill(row, 2);
             Rows.Set(row, "_inProgressText", new UnityEngine.Localization.LocalizedString("UI", "Quest.InProgress"));
             Rows.Set(row, "_successText", new UnityEngine.Localization.LocalizedString("UI", "Quest.Success"));
-            if (delivery) Player.Setup.Fill(go.AddComponent<DeliveryQuestUIContainerController>(), 3);
+            if (delivery) Rows.Set(Player.Setup.Get(Player.Setup.Fill(go.AddComponent<DeliveryQuestUIContainerController>(), 3), "_questProgressIndicatorUIViewModel"), "_questProgressIndicatorPrefab", mark);
             return go;
         }
+
+        // The progress mark's prefab: its image showing one sprite per state.
+        static GameObject mark;
+        static GameObject Mark() => Player.Setup.Prefab("UI/QuestProgressIndicator", go =>
+        {
+            var type = Rows.Nested(typeof(ProgressIndicator), "ProgressSprite");
+            var sprites = System.Array.CreateInstance(type, 3);
+            foreach (ProgressIndicator.Progress p in System.Enum.GetValues(typeof(ProgressIndicator.Progress)))
+                sprites.SetValue(Rows.Make(type, "ProgressState", p, "Sprite", Named(Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero), "Mark" + p)), (int)p);
+            UIJobs.Add<ProgressIndicator>(go, "_progressImageView", go.AddComponent<UnityEngine.UI.Image>(), "_progressSprites", sprites);
+        });
+
+        static Sprite Named(Sprite s, string name) { s.name = name; return s; }
+
+        public static string Marks() => string.Join(" ", Page.GetComponentsInChildren<ProgressIndicator>().Select(m => m.GetComponent<UnityEngine.UI.Image>().sprite?.name ?? "none"));
 
         public static void Setup()
         {
             NpcQuestsJob.Setup();
+            Build();
+        }
+
+        /// <summary>The page's prefab under the DefaultUI root, with the dialogue screen it waits on.</summary>
+        public static void Build()
+        {
+            mark = Mark();
             UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.InProgress", "In progress");
             UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.Success", "Done");
             UIJobs.InputMaps("Gameplay", "UI.IndividualNPCQuest");
@@ -60,7 +87,7 @@ namespace TalviNex.Player
                 var deliveryView = deliveryPage.AddComponent<PageUIView>();
                 var buttons = Enumerable.Range(0, 3).Select(i => Row(list, "Theme" + i, true)).ToArray();
                 foreach (var b in buttons) b.SetActive(false);
-                Player.Setup.Fill(UIJobs.Add<IndividualDeliveryQuestPageUIViewModel>(deliveryPage, "<_view>k__BackingField", deliveryView, "_individualNpcQuestPageUIView", view,
+                Player.Setup.Fill(UIJobs.Add<IndividualDeliveryQuestPageUIViewModel>(deliveryPage, "<_view>k__BackingField", deliveryView, "_individualNpcQuestPageUIView", view, "_greenForestQuestAcceptableQuantityID", 2,
                     "_questListContainerUIViewModel", quests, "_themeDeliveryQuestButtons", buttons.Select(b => b.GetComponent<QuestListContainerItemUIViewModel>()).ToArray()), 2);
                 Player.Setup.Fill(view, 2);
                 UIJobs.Add<IndividualNPCQuestPageUIViewModel>(go, "<_view>k__BackingField", view, "_questListContainerUIViewModel", quests, "_deliveryQuestPageUIView", deliveryView);
@@ -102,8 +129,41 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1);
         }
 
+        public static int Diane(TextReader input, TextWriter output)
+        {
+            var (giver, generator) = PotionQuestsJob.Setup();
+            // The quest groups' text table and the deliveries' names.
+            var groups = Addressables.LoadResourceLocationsAsync("base", typeof(TextTable)).WaitForCompletion().Count > 0 ? Addressables.LoadAssetAsync<TextTable>("base").WaitForCompletion() : null;
+            if (groups == null) Addressables.Register("base", groups = ScriptableObject.CreateInstance<TextTable>());
+            groups.fields[9] = new TextTable.TextTableField("Delivery_Potion");
+            groups.fields[9].SetTextForLanguage(0, "Potion Deliveries");
+            Rows.Set(typeof(QuestDataUtility), "_questGroupTextTable", null);
+            Rows.Set(Resources.Load<PotionDeliveryData>("PotionDeliveryData/GreenPotions"), "<DeliveryName>k__BackingField", new UnityEngine.Localization.LocalizedString("Quest", "GreenPotions"));
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Quest", "GreenPotions", "Green Potions");
+            UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("Common", "Common_Theme_GreenForest", "Green Forest");
+            // The encyclopedia's green forest theme, whose icon the theme button shows.
+            Resources.Unregister("Encyclopedia Content Data");
+            Resources.Register("Encyclopedia Content Data", Rows.Asset<TalviNex.EncyclopediaContentData>("Encyclopedia Content Data", "_contents", new object[0],
+                "_levelThemes", new object[] { Rows.Asset<TalviNex.LevelTheme.LevelThemeAsset>("GreenForest", "_themeType", TalviNex.LevelTheme.LevelThemeType.GreenForest, "_rewards", new object[0]) }));
+            TalviNex.Encyclopedia.Reset();
+            Rows.Tables(Rows.Asset<TalviNex.QuestInfoTable>("QuestInfoTable", "_questInfos", new TalviNex.QuestInfoTable.QuestInfo[0]));
+            Build();
+            GlobalVariable.Set(2, 2);
+            generator.GenerateAll();
+            var accepted = giver.GiveQuestToQuester(giver.questList[0], "Player");
+            output.WriteLine($"Diane's quests {giver.questList.Count}, accepted {accepted.id.value}; played: {SequencerJobs.Play("OpenIndividualQuestUI(Diane)")}");
+            PlayerLoopRunner.RunSeconds(1);
+            output.WriteLine($"page: {Shown()}; progress marks: {Marks()}; selected {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name}");
+            Program.Play(input, output);
+            output.WriteLine($"page: {Shown()}; progress marks: {Marks()}");
+            if (Page != null && Page.IsOpened) UIManager.GetRootUI("DefaultUI").Close();
+            PlayerLoopRunner.RunSeconds(1);
+            return 0;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "diane") return Diane(input, output);
             Setup();
             NpcQuestsJob.Do("give");
             if (args.Length > 0 && args[0] == "keys") { Keys(input, output); return 0; }

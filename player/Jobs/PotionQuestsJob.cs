@@ -44,6 +44,7 @@ namespace TalviNex.Player
             new GameObject("Journal").AddComponent<QuestJournal>().id = new StringField("Player");
             var template = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
             template.isProcedurallyGenerated = true;
+            template.group.value = "<color=#40a040>Potion Deliveries</color>";
             var choice = new UniformChoice();
             Rows.Set(choice, "_themes", LevelThemeType.GreenForest);
             Rows.Set(choice, "_difficulties", PotionDeliveryDifficulty.Easy);
