@@ -76,6 +76,14 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void CatalogShowsTheSelectedSlotsNameAndHidesItOverAnEmptySlot()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("catalog", new[] { "keys" }, new StringReader("right\nname\ndown\nname\nleft\nname\n"), output));
+            Assert.Contains("selected slot 1, name shown 'Vase_Name' over slot 1\nselected slot 5, no name shown\nselected slot 4, name shown 'Oak_Name' over slot 4", output.ToString().Replace("\r", ""));
+        }
+
+        [Fact]
         public void InputSettingsRebindsAKeyAndSavesItOnClose()
         {
             var text = Run("inputsettings");

@@ -1,7 +1,8 @@
 // Job 9 (116, 117): the decorating catalogue over the grid-build room. Opening it with the player's prop inventory and
 // the room connects the catalogue bridge: the props of the themes present (all themes while no filter is checked) in the
 // chosen main and sub category, sorted by category and padded with blank slots to whole rows; submitting a prop hands
-// it to the grid cursor, submitting a floor material lays it.
+// it to the grid cursor, submitting a floor material lays it. `catalog keys`: the player's keys move over the open page's
+// slots; the name indicator shows the selected prop's name over its slot and hides over an empty one.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -22,6 +23,7 @@ namespace TalviNex.Player
         public static GridBuildingCatalogUI Catalog;
         public static PropGridView Grid;
         public static PropSlotPresenter Slots;
+        public static NameIndicator Indicator;
 
         static TabController Tabs(GameObject parent, string name, System.Type tabView)
         {
@@ -70,6 +72,9 @@ namespace TalviNex.Player
             Grid = gridObject.AddComponent<PropGridView>();
             Rows.Set(Grid, "_slotPrefab", Player.Setup.Prefab("PropSlot", go => Player.Setup.Fill(go.AddComponent<PropSlotCell>(), 2)).GetComponent<PropSlotCell>());
             Player.Setup.Fill(Grid, 2);
+            // The grid's viewport: a page of 4 x 3 cells.
+            ((RectTransform)gridObject.transform).sizeDelta = new Vector2(400, 300);
+            Rows.Set(Grid.GetComponent<FancyScrollView.Scroller>(), "viewport", gridObject.transform);
             var slotBridges = Player.Setup.Obj("SlotBridges", root.transform).AddComponent<PropSlotBridgeManager>();
             var slotBridge = UIJobs.Add<GridBuildingCatalogPropSlotSystemBridge>(Player.Setup.Obj("Catalog", slotBridges.transform), "_uiController", Catalog,
                 "_mainCategoryTabController", main, "_subCategoryTabController", sub, "_gridView", Grid);
@@ -86,11 +91,16 @@ namespace TalviNex.Player
             Rows.Set(Catalog, "_propSlotPresenter", Slots);
             Rows.Set(Catalog, "_bridgeManager", pageBridges);
             Player.Setup.Fill(Catalog, 1);
+            // The name over the selected slot, following the page's selection; the canvas's viewport border keeps it inside.
+            var tracker = Player.Setup.Add<EventSystemSelectedObjectTracker>(root.transform, "Tracker");
+            var indicator = Player.Setup.Obj("NameIndicator", root.transform);
+            Indicator = UIJobs.Add<NameIndicator>(indicator, "_selectedObjectTracker", tracker, "_nameTextComponent", Player.Setup.Add<TMPro.TextMeshProUGUI>(indicator.transform, "Name"));
+            root.AddComponent<ViewportBorder>();
             root.SetActive(true);
             PlayerLoopRunner.RunFrames(2);
         }
 
-        // The grid's data, row by row (the stand-in scroll view has no viewport to lay cells out in).
+        // The grid's data, row by row.
         public static string Shown()
         {
             object rows = null;
@@ -100,12 +110,26 @@ namespace TalviNex.Player
                 s == null || s.GridBuildingAsset == null ? "-" : $"{s.GridBuildingAsset.ID} {s.AmountOfUses}/{s.TotalAmount}{(s.IsDisabled ? " (disabled)" : "")}")))) + "]";
         }
 
+        static bool Print(TextWriter output, string line) { output.WriteLine(line); return true; }
+
+        static string Named() => Indicator.isActiveAndEnabled ? $"name shown '{Indicator.GetComponentInChildren<TMPro.TextMeshProUGUI>().text}' over slot {Indicator.GetComponentInParent<PropSlotCell>()?.Index}" : "no name shown";
+
+        /// <summary>`catalog keys`: the player's keys (or `dump`, `wait`, `name`: the selection and the name shown) move over the open catalogue's slots.</summary>
+        static int Keys(TextReader input, TextWriter output)
+        {
+            output.WriteLine($"selected {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name}; {Named()}");
+            Program.Play(input, output, line => line == "name" && Print(output, $"selected slot {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.GetComponent<PropSlotCell>()?.Index}, {Named()}"));
+            ((IUIController)Catalog).Close();
+            return 0;
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
             ((IUIController)Catalog).Open(new UIData(GridBuildingJob.Inventory, GridBuildingJob.Space));
             PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"opened: {Catalog.IsOpened}, map {GameInputManager.PlayerInput.currentActionMap?.name}; {Shown()}");
+            if (args.Length > 0 && args[0] == "keys") return Keys(input, output);
             var filter = Catalog.GetComponentInChildren<PropFilterPresenter>();
             filter.ToggleFilterContent(1);
             PlayerLoopRunner.RunFrames(2);
