@@ -57,6 +57,14 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void NpcQuestPageMarksTheAcceptedPotionDeliveriesOnTheThemeButton()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("npcquestpage", new[] { "diane" }, new StringReader(""), output));
+            Assert.Contains("page: Green Forest; progress marks: MarkInProgress none; selected selectionButtonView", output.ToString());
+        }
+
+        [Fact]
         public void CatalogListsThePropsOfTheFilteredThemesAndHandsThemToTheRoom()
         {
             var text = Run("catalog");
@@ -65,6 +73,14 @@ namespace TalviNex.Tests
             Assert.Contains("submit Oak: slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 1/1, -, -, - / -, -, -, -]; cursor 0,0 Normal, holding nothing; placed: none; floor Oak", text);
             Assert.Contains("submit Table: open True; cursor 0,0 Holding, holding Table Front", text);
             Assert.Contains("closed: False, map Playing.GridBuilding", text);
+        }
+
+        [Fact]
+        public void CatalogShowsTheSelectedSlotsNameAndHidesItOverAnEmptySlot()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("catalog", new[] { "keys" }, new StringReader("right\nname\ndown\nname\nleft\nname\n"), output));
+            Assert.Contains("selected slot 1, name shown 'Vase_Name' over slot 1\nselected slot 5, no name shown\nselected slot 4, name shown 'Oak_Name' over slot 4", output.ToString().Replace("\r", ""));
         }
 
         [Fact]
