@@ -171,7 +171,10 @@ namespace TalviNex.Tests
             Assert.Contains("bite: True\nhooked: map Mashing", text);
             Assert.Contains("mashing: success; map UI; bag [Carp x1]; result Carp [★]", text);
             Assert.Contains("carp caught 1 time(s)", text);
-            Assert.Contains("with a gamepad, bite: True, rumble 0.3 0.6\nescape: fishing False", text);
+            var lines = text.Split('\n').ToList();
+            var pad = lines.FindIndex(l => l.StartsWith("with a gamepad"));
+            Assert.Equal("with a gamepad, bite: True, rumble 0.3 0.6", lines[pad]);
+            Assert.StartsWith("escape: fishing False", lines[pad + 1]);
             Assert.Contains("she falls asleep (fade-out) while fishing: fishing False", text);
         }
     
