@@ -142,9 +142,9 @@ namespace TalviNex.Player
             var pad = InputSystem.AddDevice<Gamepad>();
             pad.MakeCurrent();
             output.WriteLine(Cast(1));
-            var bitten = false;
-            Object.FindObjectOfType<FishingFlow>().OnStartFishBiteEvent += () => bitten = true;
-            output.WriteLine($"with a gamepad, bite: {PlayerLoopRunner.RunUntil(() => bitten, 600)}, rumble {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
+            string rumble = null;
+            Object.FindObjectOfType<FishingFlow>().OnStartFishBiteEvent += () => rumble = $"{pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}";
+            output.WriteLine($"with a gamepad, bite: {PlayerLoopRunner.RunUntil(() => rumble != null, 600)}, rumble {rumble}");
             RepairJob.Press("escape");
             PlayerLoopRunner.RunSeconds(2);
             output.WriteLine($"escape: fishing {Flow.IsFishing}, map {Map()}, rumble {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
