@@ -61,5 +61,6 @@ namespace UnityEngine.InputSystem
         public void ResetHaptics() => SetMotorSpeeds(0f, 0f);
 
         public override void MakeCurrent() => current = this;
+        internal static void ClearCurrent() => s_Current = null;
     }
 }

@@ -57,6 +57,9 @@ namespace UnityEngine.InputSystem
         public static void RemoveDevice(InputDevice device)
         {
             if (!s_Devices.Remove(device)) return;
+            // As the engine does, a removed gamepad is no longer the current one.
+            if (device is Gamepad && Gamepad.current == device) s_Devices.OfType<Gamepad>().LastOrDefault()?.MakeCurrent();
+            if (Gamepad.current == device) Gamepad.ClearCurrent();
             onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
         }
 
