@@ -16,25 +16,18 @@ namespace TalviNex.Player
     {
         public static StatusEffectHandler Handler;
 
-        static T Define<T>(string name, params object[] fields) where T : StatusEffectDefinition
-        {
-            var definition = Rows.Asset<T>(name, fields);
-            Resources.Register("StatusEffects/" + name, definition);
-            return definition;
-        }
-
         public static void Setup()
         {
             StatusEffectsJob.Setup();
             Handler = StatusEffectsJob.Player.GetComponentInChildren<StatusEffectHandler>();
             var illuminant = Player.Setup.Prefab("Illuminant", go => { go.AddComponent<Light2D>().intensity = 0.8f; go.AddComponent<Illuminant>(); });
-            Define<IncreaseFatigueRecoverStatusEffectDefinition>("RecoverBoost", "DefaultIncreaseRecoverPercent", 200f);
-            Define<RecoverMaxFatigueStatusEffectDefinition>("MaxFatigueFood");
-            Define<LuminousStatusEffectDefinition>("Luminous", "_illuminantPrefab", illuminant.GetComponent<Illuminant>(), "DefaultRadius", 3f, "DefaultColor", Color.yellow);
-            Define<IncreaseSpecialNormalCollectDropProbabilityStatusEffectDefinition>("DropRate", "DefaultDropProbability", 12f);
-            Define<ForceSleepShieldStatusEffectDefinition>("SleepShield", "_defaultDuration", 600f);
-            Define<RitoringAlarmStatusEffectDefinition>("RitoringAlarm");
-            Define<RitoringBonusRewardStatusEffectDefinition>("RitoringBonus", "RitoringBonusRewardQuantity", 3);
+            StatusEffectsJob.Define<IncreaseFatigueRecoverStatusEffectDefinition>("RecoverBoost", "DefaultIncreaseRecoverPercent", 200f);
+            StatusEffectsJob.Define<RecoverMaxFatigueStatusEffectDefinition>("MaxFatigueFood");
+            StatusEffectsJob.Define<LuminousStatusEffectDefinition>("Luminous", "_illuminantPrefab", illuminant.GetComponent<Illuminant>(), "DefaultRadius", 3f, "DefaultColor", Color.yellow);
+            StatusEffectsJob.Define<IncreaseSpecialNormalCollectDropProbabilityStatusEffectDefinition>("DropRate", "DefaultDropProbability", 12f);
+            StatusEffectsJob.Define<ForceSleepShieldStatusEffectDefinition>("SleepShield", "_defaultDuration", 600f);
+            StatusEffectsJob.Define<RitoringAlarmStatusEffectDefinition>("RitoringAlarm");
+            StatusEffectsJob.Define<RitoringBonusRewardStatusEffectDefinition>("RitoringBonus", "RitoringBonusRewardQuantity", 3);
         }
 
         static Fatigue Fatigue => Handler.GetComponent<Fatigue>();

@@ -14,7 +14,7 @@ namespace TalviNex.Player
         public static GameObject Player;
         public static ItemDefinition Cookie;
 
-        static T Define<T>(string name, params object[] fields) where T : StatusEffectDefinition
+        internal static T Define<T>(string name, params object[] fields) where T : StatusEffectDefinition
         {
             var definition = Rows.Asset<T>(name, fields);
             Resources.Register("StatusEffects/" + name, definition);
