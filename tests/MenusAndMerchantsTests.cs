@@ -174,7 +174,9 @@ namespace TalviNex.Tests
             var lines = text.Split('\n').ToList();
             var pad = lines.FindIndex(l => l.StartsWith("with a gamepad"));
             Assert.Equal("with a gamepad, bite: True, rumble 0.3 0.6", lines[pad]);
-            Assert.StartsWith("escape: fishing False", lines[pad + 1]);
+            Assert.Equal("escape: fishing False, map UI, rumble 0 0", lines[pad + 1]);
+            Assert.Contains("bite: True, rumble 0.3 0.6\nhooked: rumble 0 0", text);
+            Assert.Contains("rumble at the catch 0.8 0.8, after 0 0", text);
             Assert.Contains("she falls asleep (fade-out) while fishing: fishing False", text);
         }
     

@@ -2,7 +2,8 @@
 // zone bites after a while; hooking it starts the button-mashing game, whose success plays the catch effect, records
 // the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails. Falling asleep while fishing
 // (the sleep's fade-out) cancels the fishing (the input map is left to the sleep). The hook is the fishing input's submit
-// key (space), escape cancels; with a gamepad the bite makes it rumble.
+// key (space), escape cancels; with a gamepad the bite makes it rumble until the hook, a cancel or a fail, and the catch
+// rumbles strongly for half a second.
 using System.IO;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Terrain;
@@ -86,7 +87,13 @@ namespace TalviNex.Player
             Flow.FishingStartEvent += () => ui.SetActive(true);
             Flow.FishingEndEvent += () => ui.SetActive(false);
             ui.SetActive(false);
-            UIJobs.Add<FishingFlowInputController>(UIJobs.Child(witch, "FishingInput"), "_fishingFlow", flow, "_fishingFlowController", Flow, "_lowFrequency", 0.3f, "_highFrequency", 0.6f);
+            var input = UIJobs.Add<FishingFlowInputController>(UIJobs.Child(witch, "FishingInput"), "_fishingFlow", flow, "_fishingFlowController", Flow, "_lowFrequency", 0.3f, "_highFrequency", 0.6f);
+            // The prefab's events on the rumble: the bite's pulse stops on a cancel, a fail or the hook (the reel-in
+            // starts); the catch rumbles strongly for half a second.
+            Flow.FishingCancelEvent += input.StopRumble;
+            Flow.FishingFailEvent += input.StopRumble;
+            controller.MashingStartEvent += input.StopRumble;
+            Flow.FishingSuccessEvent += () => input.StartStrongRumbleWithDuration(0.5f);
             witch.SetActive(true);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -148,6 +155,13 @@ namespace TalviNex.Player
             RepairJob.Press("escape");
             PlayerLoopRunner.RunSeconds(2);
             output.WriteLine($"escape: fishing {Flow.IsFishing}, map {Map()}, rumble {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
+            output.WriteLine(Cast(1));
+            output.WriteLine($"bite: {WaitForBite()}, rumble {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
+            RepairJob.Press("space");
+            output.WriteLine($"hooked: rumble {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
+            string caught = null;
+            Flow.FishingSuccessEvent += () => caught = $"{pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}";
+            output.WriteLine($"mashing: {Mash("a d a d a d")}; rumble at the catch {caught}, after {pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}");
             InputSystem.RemoveDevice(pad);
             output.WriteLine(Cast(1));
             var asleep = false;
