@@ -69,11 +69,12 @@ namespace TalviNex.Tests
         {
             var text = Job("questread");
             Assert.Contains("quest information: Bread -> BreadInfo\n", text);
-            Assert.Contains("given: events [Bread active, step active], new True, unread nodes True", text);
+            Assert.Contains("given: events [Bread active, step active], new True, unread nodes True; logged [Bread Active (Main)]", text);
             Assert.Contains("read: events [], new False, unread nodes False", text);
             Assert.Contains("Bake done: events [], new False, unread nodes True", text);
             Assert.Contains("saved, read, loaded: events [], new False, unread nodes True", text);
-            Assert.Contains("finished: events [Bread successful], new False", text);
+            Assert.Contains("finished: events [Bread successful], new False, unread nodes True; logged [Bread Successful (Main)]", text);
+            Assert.Contains("Buy done: events [step active], new True, unread nodes True\n", text);
         }
 
         [Fact]

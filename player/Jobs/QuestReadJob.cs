@@ -1,6 +1,7 @@
 // J11 (085, 087): the quest information lookup by quest ID (assets without a quest or repeating a key left out); a quest's read state and its state messages: a listener raises its events on the quest becoming
 // active or successful and on a step node (not the Success node) becoming active; the quest's metadata is new until
-// read, a node turned true is unread until the quest is read, and the flags are saved as System_QuestMetaData.
+// read, a node turned true is unread until the quest is read, and the flags are saved as System_QuestMetaData. The scene's
+// quest logger (041 QuestStateLogger) on the listener's quest events logs the quest's state and its group's type.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -55,12 +56,26 @@ namespace TalviNex.Player
         {
             Setup();
             var asset = QuestMachine.GetQuestAsset("Bread");
+            // The quest's group from the quest groups' text table; the scene's quest logger beside the listener, both
+            // quest events calling its WriteLog(Quest).
+            var groups = ScriptableObject.CreateInstance<TextTable>();
+            asset.group = new StringField { textTable = groups, textTableFieldID = groups.AddField("Group_Main") };
+            groups.SetFieldTextForLanguage("Group_Main", "Default", "Main Story");
+            var listener = Object.FindObjectOfType<QuestStateMessageListener>();
+            var logger = listener.gameObject.AddComponent<QuestStateLogger>();
+            foreach (var e in new[] { "_onQuestStateActive", "_onQuestStateSuccess" })
+                ((UnityEngine.Events.UnityEvent<PixelCrushers.QuestMachine.Quest>)Player.Setup.Get(listener, e)).AddListener(logger.WriteLog);
+            var logs = new List<string>();
+            System.Action<ILogSchema> written = log => { if (log is Log_Quest q) logs.Add($"{q.QuestID} {q.Status} ({q.QuestType})"); };
+            LogManager.OnLogWritten += written;
             output.WriteLine("quest information: " + string.Join(", ", System.Linq.Enumerable.Select(QuestInformations.QuestInformationDict, kv => $"{kv.Key} -> {kv.Value.name}")));
             string State(string step)
             {
                 var data = QuestMetaDataManager.GetData("Bread");
-                var line = $"{step}: events [{string.Join(", ", Events)}], new {data.IsNewUpdated}, unread nodes {data.HasUnreadNodes(asset)}";
+                var line = $"{step}: events [{string.Join(", ", Events)}], new {data.IsNewUpdated}, unread nodes {data.HasUnreadNodes(asset)}" +
+                    (logs.Count > 0 ? $"; logged [{string.Join(", ", logs)}]" : "");
                 Events.Clear();
+                logs.Clear();
                 return line;
             }
             QuestMachine.GiveQuest("Bread");
@@ -78,6 +93,7 @@ namespace TalviNex.Player
             output.WriteLine(State("saved, read, loaded"));
             QuestMachine.SetQuestNodeState("Bread", "Success", QuestNodeState.Active);
             output.WriteLine(State("finished"));
+            LogManager.OnLogWritten -= written;
             return 0;
         }
     }
