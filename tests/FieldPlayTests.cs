@@ -126,7 +126,8 @@ namespace TalviNex.Tests
             var text = Run("wallclimb");
             Assert.Contains("onto the entrance holding w, 1 s: Climbing, at 0.00,1.34 z 2, foot 0.9 high\nholding s 1 s: Waiting, at 0.00,-1.54 z 0, foot 0.3 high\n", text);
             Assert.Contains("a slip: Slipping, at 0.00,-0.03 z 1, foot 0.9 high; slips (Low)\n2 s later: Waiting, at 0.00,-0.15 z 0, foot 0.3 high; lands", text);
-            Assert.Contains("the bubble sets her on the wall high up: Climbing, at 0.50,6.10 z 7, foot 0.9 high", text);
+            Assert.Contains("the bubble sets her on the wall high up: Climbing, at 0.50,6.10 z 7, foot 0.9 high\n" +
+                "with sticky hands (StickyHands), 1 s after a slip: Climbing, at 0.50,6.10 z 7, foot 0.9 high\n3 s after a slip", text);
             Assert.Contains("3 s after a slip: Waiting, at 0.50,-0.27 z 0, foot 0.3 high; slips (Medium), lands", text);
             Assert.Contains("the wall vanishes, 3 s: Waiting, at -0.50,-0.27 z 0, foot 0.3 high; slips (Low), lands", text);
         }

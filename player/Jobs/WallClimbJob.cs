@@ -3,8 +3,8 @@
 // its entrance's trigger; Ellie walks onto the entrance holding the key read from input (default "w"), starts climbing
 // (her foot shape switches to the climbing one, z takes the tile's height) and climbs on while the key is held; a slip message drops her from there, the
 // climber picks the fall's height level, slides her down and lands her on the entrance; holding s brings her down onto
-// the entrance (no landing); the bubble ride's StartClimb puts her on the wall higher up, from where a slip is a longer
-// fall; a wall that vanishes under her drops her at once.
+// the entrance (no landing); the bubble ride's StartClimb puts her on the wall higher up, where a slip leaves her
+// climbing while the sticky-hands effect is on her and, once it is released, is a longer fall; a wall that vanishes under her drops her at once.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -113,8 +113,13 @@ namespace TalviNex.Player
             reference.enabled = false;
             var input = ellie.AddComponent<TalviNex.Input.PlayerInputController>();
             var mover = ellie.AddComponent<FixedUpdateMover>();
+            ellie.AddComponent<TalviNex.ObjectParent>();
+            // The sticky-hands effect: a definition found by name, of the game's kind that carries nothing but its presence.
+            Resources.Unregister("StatusEffects/StickyHands");
+            var sticky = StatusEffectsJob.Define<ForceSleepShieldStatusEffectDefinition>("StickyHands");
+            Rows.Set(typeof(StatusEffectDefinition), "_definitions", null);
             var climber = Add<NewWallClimber>(ellie, "_inputController", input, "_rigidbody", ellie.AddComponent<Rigidbody2D>(), "_bodyCollider", body,
-                "_climbingReferenceCollider", reference, "_statusEffectHandler", ellie.AddComponent<StatusEffectHandler>());
+                "_climbingReferenceCollider", reference, "_statusEffectHandler", ellie.AddComponent<StatusEffectHandler>(), "_stickyHandsEffectDefinition", sticky);
             ellie.SetActive(true);
             mover.SetValues(3f);
             mover.EnableMovement();
@@ -155,6 +160,11 @@ namespace TalviNex.Player
             climber.StartClimb(area);
             PlayerLoopRunner.RunSeconds(0.2f);
             lines.Add($"the bubble sets her on the wall high up: {State()}");
+            StatusEffectUtility.Apply(climber.gameObject, "StickyHands", StatusEffect.GiverType.Potion, null, null, null);
+            Slip();
+            PlayerLoopRunner.RunSeconds(1f);
+            lines.Add($"with sticky hands ({string.Join(", ", climber.GetComponent<StatusEffectHandler>().StatusEffects.Select(e => e.DefinitionName))}), 1 s after a slip: {State()}");
+            StatusEffectUtility.Release(climber.gameObject, "StickyHands");
             Slip();
             PlayerLoopRunner.RunSeconds(3f);
             lines.Add($"3 s after a slip: {State()}");
