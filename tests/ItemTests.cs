@@ -107,6 +107,13 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void LayeredRuleTilesOnBothFloorsKeepTheirDataWithoutTileFlags()
+        {
+            Assert.Equal(new[] { "ground (0, 0, 0): Floor, sprite Floor_0, collider Grid, flags None", "ground (0, 0, 1): Floor, sprite Floor_0, collider Grid, flags None",
+                "ground (1, 0, 0): Path, sprite Path_0, collider None, flags LockTransform" }, LayersJob.Ground());
+        }
+
+        [Fact]
         public void ThePoolingModuleFiltersEveryDefinitionThroughItsRulesInOrder()
         {
             var text = Run("pooling");

@@ -1,9 +1,14 @@
 // Job 29 (071 part): building floors of the 2.5D world. A house with one inner floor and two outer floors (walls,
 // roof): the player walking through the door trigger sees the inside, through the roof-stair trigger the outside.
+// Then the house's ground tilemap: the layered rule tile (floor sprite, grid collider) set on the ground floor (z 0) and
+// the upper floor (z 1), the package's rule tile on the path; each cell's sprite, collider type and tile flags as the
+// tilemap holds them from the tiles' data (the layered tile clears the flags the package's rule tile sets).
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TalviNex.Layered2DSystem;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 
 namespace TalviNex.Player
 {
@@ -40,7 +45,26 @@ namespace TalviNex.Player
             output.WriteLine($"through the door: {Shown()}");
             roof.SendMessage("OnTriggerEnter2D", player);
             output.WriteLine($"up the roof stairs: {Shown()}");
+            foreach (var line in Ground()) output.WriteLine(line);
             return 0;
+        }
+
+        public static List<string> Ground()
+        {
+            var ground = UIJobs.Child(new GameObject("Grid", typeof(Grid)), "Ground").AddComponent<Tilemap>();
+            T Tile<T>(string name, Tile.ColliderType collider) where T : RuleTile
+            {
+                var tile = ScriptableObject.CreateInstance<T>();
+                tile.name = name;
+                tile.m_DefaultSprite = Sprite.Create(new Texture2D(16, 16), new Rect(0, 0, 16, 16), Vector2.zero);
+                tile.m_DefaultSprite.name = name + "_0";
+                tile.m_DefaultColliderType = collider;
+                return tile;
+            }
+            var floor = Tile<Layered2DRuleTile>("Floor", UnityEngine.Tilemaps.Tile.ColliderType.Grid);
+            var cells = new[] { new Vector3Int(0, 0, 0), new Vector3Int(0, 0, 1), new Vector3Int(1, 0, 0) };
+            ground.SetTiles(cells, new TileBase[] { floor, floor, Tile<RuleTile>("Path", UnityEngine.Tilemaps.Tile.ColliderType.None) });
+            return cells.Select(c => $"ground {c}: {ground.GetTile(c).name}, sprite {ground.GetSprite(c).name}, collider {ground.GetColliderType(c)}, flags {ground.GetTileFlags(c)}").ToList();
         }
     }
 }
