@@ -184,9 +184,9 @@ namespace TalviNex.Tests
         public void TheRecipePagesListTheOpenRegionsRecipesAndTheChosenCountIsBrewedByThePot()
         {
             var text = Run("brewingpage");
-            Assert.Contains("opened (green forest open): tabs [All, Quest, Forest] on 'All recipes': [Heal Potion]", text);
-            Assert.Contains("reopened (rainbow forest open too): tabs [All, Quest, Forest, Rainbow] on 'All recipes': [Heal Potion, ?]", text);
-            Assert.Contains("e: tabs [All, Quest, Forest, Rainbow] on 'Requests': [], empty message", text);
+            Assert.Contains("opened (green forest open, a request learnt): tabs [All, Quest, Forest] on 'All recipes': [Heal Potion, Candy Potion]", text);
+            Assert.Contains("reopened (rainbow forest open too): tabs [All, Quest, Forest, Rainbow] on 'All recipes': [Heal Potion, ?, Candy Potion]", text);
+            Assert.Contains("e: tabs [All, Quest, Forest, Rainbow] on 'Requests': [Candy Potion]", text);
             Assert.Contains("submit '?': list open True, information open False", text);
             Assert.Contains("submit the heal potion: list open False, information: 'Heal Potion' x1, ingredients [4 / 1, 4 / 1], auto allowed", text);
             Assert.Contains("right x5: 'Heal Potion' x5, ingredients [4 / 5 short, 4 / 5 short]", text);

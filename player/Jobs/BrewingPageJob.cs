@@ -1,5 +1,6 @@
 // Job J21 (107), the recipe pages: the pot opens the brewing page, whose recipe list shows the categories of the
-// unlocked regions and the recipes of the selected one (a recipe not learnt yet as "?"); submitting a learnt recipe
+// unlocked regions and the recipes of the selected one (a recipe not learnt yet as "?"; the Requests tab lists the one-off
+// request recipe learnt with 2 uses, of a region still locked, which "All" lists too); submitting a learnt recipe
 // opens its information page (ingredients held against those needed for the count, auto brewing from task tier 1),
 // the count steps with left/right, and the auto button shows the confirm popup (or the shortage notice), whose Brew
 // closes the page and hands the recipe to the pot (IBrewingEvent), which brews it (the brewing job's pot).
@@ -370,9 +371,10 @@ namespace TalviNex.Player
                 PixelCrushers.DialogueSystem.Lua.Run("RemoveAllImportantRecipes()");
                 return 0;
             }
+            AddOneOffRecipe(uses: 2);
             BrewingJob.Pot.OpenBrewingRecipeSelectUI();
             PlayerLoopRunner.RunFrames(10);
-            output.WriteLine("opened (green forest open): " + ListShown());
+            output.WriteLine("opened (green forest open, a request learnt): " + ListShown());
             Root.Close();
             PlayerLoopRunner.RunFrames(10);
             GlobalVariable.Set(5, true);
@@ -383,7 +385,7 @@ namespace TalviNex.Player
             output.WriteLine("e: " + ListShown());
             Press("q");
             var slots = List.GetComponentsInChildren<SelectableUiElement>();
-            Submit(slots.Last().gameObject);
+            Submit(slots[1].gameObject);
             output.WriteLine($"submit '?': list open {List.IsOpened}, information open {Info.IsOpened}");
             Submit(slots.First().gameObject);
             PlayerLoopRunner.RunFrames(10);
