@@ -102,7 +102,6 @@ namespace TalviNex.Player
             InputSystem.QueueKey("q");
             PlayerLoopRunner.RunFrames(10);
             output.WriteLine($"rebind UI/Submit to q: draft {InputSettingsSetter.HasUnsavedChanges}, waiting for a key {InputSettingsSetter.HasPendingRebind}, UI/Submit on {Binding("UI/Submit")}");
-            Page.GetComponentInChildren<PassiveInputContextUIView>().Activate();
             InputSystem.QueueKey("escape");
             PlayerLoopRunner.RunSeconds(2);
             var popup = Object.FindObjectOfType<TwoButtonPopup>();

@@ -53,6 +53,8 @@ namespace TalviNex.Player
         {
             var view = go.AddComponent<MiniMapPageUIView>();
             var mask = TalviNex.Player.Setup.Obj("Mask", go.transform);
+            // The map area is the page's focus, inside the page's input context: selecting it activates the context.
+            mask.AddComponent<ContextableUIView>();
             var image = TalviNex.Player.Setup.Obj("Map", mask.transform, typeof(Image)).GetComponent<Image>();
             var model = UIJobs.Add<MiniMapPageUIViewModel>(go, "<_view>k__BackingField", view, "_mapImageView", image, "_maskingArea", mask.transform,
                 "_markerArea", TalviNex.Player.Setup.Obj("Markers", image.transform).transform,
@@ -73,10 +75,10 @@ namespace TalviNex.Player
         {
             UIManager.GetRootUI("DefaultUI").Open("MiniMap", new MiniMapUIData { SceneName = scene, CurrentTilemap = MiniMapJob.Tiles, PlayerTransform = MiniMapJob.Witch,
                 Markables = MarkableObjectRegister.Markables.ToList() });
-            // The opener hands the input to the map's action map, and the page's stick goes live.
+            // The opener hands the input to the map's action map and focuses the map, and the page's stick goes live.
             GameInputManager.SwitchCurrentActionMapWithBinding("UI.MiniMap", true);
+            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Page.GetComponentInChildren<ContextableUIView>().gameObject);
             PlayerLoopRunner.RunFrames(2);
-            Page.GetComponent<PassiveInputContextUIView>().Activate();
         }
 
         static void Close()
