@@ -122,6 +122,19 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void EncyclopediaDebugDrawerRanksUpAndUnlocksOnlyWithTheCheatsOn()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("encyclopediabook", new string[0], new StringReader("f2\ncheats\nf2\nclick Rank up\nclick Creature\nclick Unlock\n"), output));
+            var text = output.ToString().Replace("\r", "");
+            Assert.Contains("f2: drawer hidden, Slime: UnlockCompletely, count 1, tier -\n", text);
+            Assert.Contains("click Rank up: drawer shown, Slime: UnlockCompletely, count 1, tier C\nclick Rank up: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 1 | 3 | / | C |", text);
+            Assert.Contains("click Creature: drawer shown, HealPotion: Lock,", text);
+            Assert.Contains("click Unlock: drawer shown, HealPotion: Unlock,", text);
+            Assert.False(Cheat.CheatController.Enable);
+        }
+
+        [Fact]
         public void StorageTooltipOffersNoQuantityForOneItemAndTabsStayWhileTheMenuHasTheFocus()
         {
             StorageBoxJob.Setup();

@@ -6,7 +6,10 @@
 // With input lines, the book opens on the Slime (its task's tier stamp and gauge on the page, 113 EncyclopediaTaskUI and
 // EncyclopediaTaskView) and takes the player's keys: left/right/up/down reach the book through the selected tab's move
 // trigger; "catch <n>" scores the Slime task, "open <page>" opens the book at a page as a cutscene does
-// (PseudoEncyclopediaUIController), "close", "wait s", "dump" (the book's texts).
+// (PseudoEncyclopediaUIController), "close", "wait s", "dump" (the book's texts). The developer build's encyclopedia
+// drawer (013 EncyclopediaDebugDrawer) lies beside it: "cheats" turns the developer cheats on, "f2" shows the drawer,
+// "click <button>" clicks its IMGUI button of that text (the tab name, "<", ">", "Rank up", "Unlock"); after these the
+// job prints the drawer's focused page as the encyclopedia holds it, and the book's refreshed page.
 using System.IO;
 using System.Linq;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
@@ -143,6 +146,7 @@ namespace TalviNex.Player
             Encyclopedia.UnlockOrCountUp("Bat");
             PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
             var pseudo = UIJobs.Add<PseudoEncyclopediaUIController>(new GameObject("Cutscene"), "_ui", Book);
+            var drawer = new GameObject("EncyclopediaDebug").AddComponent<EncyclopediaDebugDrawer>();
             ((IUIController)Book).Open(null);
             PlayerLoopRunner.RunSeconds(5);
             output.WriteLine($"opened: {Shown()}");
@@ -153,11 +157,17 @@ namespace TalviNex.Player
                 else if (w[0] == "open") pseudo.Open(Jobs.Known(Encyclopedia.GetEncyclopediaInfo(w[1]), w[1]));
                 else if (line == "close") pseudo.Close();
                 else if (w[0] == "wait") PlayerLoopRunner.RunSeconds(float.Parse(w[1]));
+                else if (line == "cheats") Cheat.CheatController.Enable = true;
+                else if (line == "f2") QuickSaveJob.Press(KeyCode.F2);
+                else if (w[0] == "click") GUI.QueueClick(line.Substring(6));
                 else if (line != "dump") UnityEngine.InputSystem.InputSystem.QueueKey(line);
                 PlayerLoopRunner.RunFrames(Program.FramesPerLine);
+                if (line == "f2" || w[0] == "click") output.WriteLine($"{line}: drawer {((bool)Player.Setup.Get(drawer, "_show") ? "shown" : "hidden")}, " +
+                    $"{EncyclopediaJob.Page(((System.Collections.Generic.List<string[]>)Player.Setup.Get(drawer, "_cachedEncyclopediaIDs"))[(int)Player.Setup.Get(drawer, "_tabIndex")][(int)Player.Setup.Get(drawer, "_pageIndex")])}");
                 output.WriteLine($"{line}: {(Book.IsOpened ? Shown() : "closed")}");
             });
             ((IUIController)Book).Close();
+            Cheat.CheatController.Enable = false;
         }
 
         static string Shown() => $"category {Book.CurrentCategoryIndex} page {Book.CurrentPageIndex}: " +

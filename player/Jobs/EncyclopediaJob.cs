@@ -72,7 +72,7 @@ namespace TalviNex.Player
                 Lua.RegisterFunction(f.key, null, f.value);
         }
 
-        static string Page(string id)
+        internal static string Page(string id)
         {
             var data = Encyclopedia.GetData(id);
             var page = $"{id}: {data.UnlockLevel}, count {data.Info.UnlockCount}, tier {Encyclopedia.GetTaskData(id).GetTierCharacter(Encyclopedia.GetTaskTier(id))}";

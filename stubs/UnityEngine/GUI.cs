@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (Unity engine): GUI, GUILayout (+ scopes), GUILayoutOption, GUIStyle, GUIStyleState, GUISkin, GUIContent. Nothing is drawn; controls report no clicks. One family, one file.
+// Stand-in for Unity's immediate-mode GUI (Unity engine): GUI, GUILayout (+ scopes), GUILayoutOption, GUIStyle, GUIStyleState, GUISkin, GUIContent. Nothing is drawn; a button reports the click the player gives it by its text (QueueClick, taken by the next OnGUI pass). One family, one file.
 using System;
 
 namespace UnityEngine
@@ -12,11 +12,16 @@ namespace UnityEngine
         public static Color contentColor { get; set; } = Color.white;
         public static int depth { get; set; }
         public static bool changed { get; set; }
+        // The player's click on a button, named by its text: the player loop calls OnGUI once for it (the mouse-up event),
+        // and the first button of that text drawn in that pass reports it.
+        internal static string s_Click;
+        public static void QueueClick(string text) => s_Click = text;
+        internal static bool Clicked(string text) { if (s_Click == null || s_Click != text) return false; s_Click = null; return true; }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { }
         public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) => false;
+        public static bool Button(Rect position, string text) => Clicked(text);
         public static string TextField(Rect position, string text) => text;
     }
 
@@ -29,8 +34,8 @@ namespace UnityEngine
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
+        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Clicked(text);
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(text);
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
         public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => text;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop (Unity engine): runs frames (Time, Start/Update/LateUpdate/FixedUpdate, coroutines, Invoke, deferred Destroy, scene loads, camera render events). Also holds the internal Lifecycle message dispatcher.
+// Stand-in for the Unity player loop (Unity engine): runs frames (Time, Start/Update/LateUpdate/FixedUpdate, OnGUI for a click, coroutines, Invoke, deferred Destroy, scene loads, camera render events). Also holds the internal Lifecycle message dispatcher.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -128,6 +128,8 @@ namespace UnityEngine
             // Rendering: each enabled camera's begin/end events (nothing is drawn).
             foreach (var camera in Camera.allCameras)
                 try { Rendering.RenderPipelineManager.RaiseBeginCamera(camera); Rendering.RenderPipelineManager.RaiseEndCamera(camera); } catch (Exception e) { Report(e); }
+            // IMGUI: OnGUI runs for the player's click only (nothing is drawn, so there are no layout or repaint passes).
+            if (GUI.s_Click != null) { Each(s_Behaviours.ToArray(), mb => mb.m_Started, "OnGUI"); GUI.s_Click = null; }
             StepCoroutines(Phase.EndOfFrame);
             FlushDestroy();
         }
@@ -202,6 +204,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Application.ResetQuit();
             Input.Reset();
+            GUI.s_Click = null;
             UnitySynchronizationContext.s_Main.Clear();
         }
     }
