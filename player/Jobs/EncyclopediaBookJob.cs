@@ -9,7 +9,8 @@
 // (PseudoEncyclopediaUIController), "close", "wait s", "dump" (the book's texts). The developer build's encyclopedia
 // drawer (013 EncyclopediaDebugDrawer) lies beside it: "cheats" turns the developer cheats on, "f2" shows the drawer,
 // "click <button>" clicks its IMGUI button of that text (the tab name, "<", ">", "Rank up", "Unlock"); after these the
-// job prints the drawer's focused page as the encyclopedia holds it, and the book's refreshed page.
+// job prints the drawer's focused page as the encyclopedia holds it, and the book's refreshed page. The tab button steps
+// Creature, Potion, Candy, Consumable; this encyclopedia holds no candy page, which the drawer's Candy tab can't show.
 using System.IO;
 using System.Linq;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
