@@ -25,5 +25,19 @@ namespace TalviNex.Tests
             Assert.Contains("| Witch money (WitchMoneyIcon), quantity 1 (weighted 1)\nup: selected 2, scroll 0;", text);
             Assert.Contains("up: selected 1, scroll 0.5;", text);
         }
+
+        [Fact]
+        public void HeldCategoryKeyMovesAtOnceThenAfterTheDelayThenAtTheRepeatRate()
+        {
+            var lines = Run("catalog", "hold e\nwait 0.6\nlet e\nq\n", "keys").Split('\n');
+            var moves = System.Array.FindAll(lines, l => l.Contains(" s: main category "));
+            double At(int i) => double.Parse(moves[i].Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+            Assert.EndsWith("Right -> tab 1; slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 0/1, -, -, - / -, -, -, -]", moves[0]);
+            Assert.Contains("Right -> tab 2; slots [-, -, -, -", moves[1]);
+            Assert.InRange(At(1) - At(0), 0.5, 0.55);
+            Assert.InRange(At(2) - At(1), 0.1, 0.13);
+            Assert.EndsWith("Left -> tab 1; slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 0/1, -, -, - / -, -, -, -]", moves[^1]);
+            Assert.All(moves[1..^1], m => Assert.Contains("Right -> tab 2", m));
+        }
     }
 }

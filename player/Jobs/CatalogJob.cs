@@ -2,7 +2,10 @@
 // the room connects the catalogue bridge: the props of the themes present (all themes while no filter is checked) in the
 // chosen main and sub category, sorted by category and padded with blank slots to whole rows; submitting a prop hands
 // it to the grid cursor, submitting a floor material lays it. `catalog keys`: the player's keys move over the open page's
-// slots; the name indicator shows the selected prop's name over its slot and hides over an empty one.
+// slots; the name indicator shows the selected prop's name over its slot and hides over an empty one. The catalogue's
+// held-key handler (110 ContinuousMoveInputHandler, on the catalogue's main-category action: q/e) raises the category
+// controller's MoveMainCategory at once, again after 0.5 s and then every 0.1 s while held ("hold e", "let e"); the job
+// prints each move with its time, the main tab it selected and the slots shown.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -24,6 +27,7 @@ namespace TalviNex.Player
         public static PropGridView Grid;
         public static PropSlotPresenter Slots;
         public static NameIndicator Indicator;
+        public static ContinuousMoveInputHandler Mover;
 
         static TabController Tabs(GameObject parent, string name, System.Type tabView)
         {
@@ -96,6 +100,13 @@ namespace TalviNex.Player
             var indicator = Player.Setup.Obj("NameIndicator", root.transform);
             Indicator = UIJobs.Add<NameIndicator>(indicator, "_selectedObjectTracker", tracker, "_nameTextComponent", Player.Setup.Add<TMPro.TextMeshProUGUI>(indicator.transform, "Name"));
             root.AddComponent<ViewportBorder>();
+            // The main-category action of the catalogue's map, its held-key handler calling the category controller.
+            var mainMove = UnityEngine.InputSystem.InputActionSetupExtensions.AddAction(GameInputManager.PlayerInput.actions.FindActionMap("UI.GridBuildingCatalog"), "MainCategory", UnityEngine.InputSystem.InputActionType.Value);
+            UnityEngine.InputSystem.InputActionSetupExtensions.AddCompositeBinding(mainMove, "1DAxis").With("Negative", "<Keyboard>/q").With("Positive", "<Keyboard>/e");
+            var onMove = new UnityEngine.Events.UnityEvent<UnityEngine.EventSystems.MoveDirection>();
+            onMove.AddPersistentListener(categories, "MoveMainCategory");
+            Mover = UIJobs.Add<ContinuousMoveInputHandler>(Player.Setup.Obj("MainCategoryMove", root.transform), "_actionReference", UnityEngine.InputSystem.InputActionReference.Create(mainMove),
+                "_inputType", System.Enum.Parse(Rows.Nested(typeof(ContinuousMoveInputHandler), "InputType"), "Horizontal"), "_useDefaultInputModuleSettings", false, "_onMove", onMove);
             root.SetActive(true);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -110,6 +121,8 @@ namespace TalviNex.Player
                 s == null || s.GridBuildingAsset == null ? "-" : $"{s.GridBuildingAsset.ID} {s.AmountOfUses}/{s.TotalAmount}{(s.IsDisabled ? " (disabled)" : "")}")))) + "]";
         }
 
+        static bool Press(string key, bool down) { if (down) UnityEngine.InputSystem.InputSystem.PressKey(key); else UnityEngine.InputSystem.InputSystem.ReleaseKey(key); return true; }
+
         static bool Print(TextWriter output, string line) { output.WriteLine(line); return true; }
 
         static string Named() => Indicator.isActiveAndEnabled ? $"name shown '{Indicator.GetComponentInChildren<TMPro.TextMeshProUGUI>().text}' over slot {Indicator.GetComponentInParent<PropSlotCell>()?.Index}" : "no name shown";
@@ -118,7 +131,10 @@ namespace TalviNex.Player
         static int Keys(TextReader input, TextWriter output)
         {
             output.WriteLine($"selected {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name}; {Named()}");
-            Program.Play(input, output, line => line == "name" && Print(output, $"selected slot {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.GetComponent<PropSlotCell>()?.Index}, {Named()}"));
+            var main = (TabController)Player.Setup.Get(Player.Setup.Get(Catalog, "_categoryController"), "_mainCategoryController");
+            Mover.OnMove += direction => output.WriteLine($"{UnityEngine.Time.unscaledTime:0.00} s: main category {direction} -> tab {main.SelectedIndex}; {Shown()}");
+            Program.Play(input, output, line => line == "name" ? Print(output, $"selected slot {UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.GetComponent<PropSlotCell>()?.Index}, {Named()}")
+                : line.StartsWith("hold ") ? Press(line.Substring(5), true) : line.StartsWith("let ") && Press(line.Substring(4), false));
             ((IUIController)Catalog).Close();
             return 0;
         }
