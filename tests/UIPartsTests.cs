@@ -39,5 +39,11 @@ namespace TalviNex.Tests
             Assert.EndsWith("Left -> tab 1; slots [Table 0/1, Vase 0/1, Rug 0/1, Clock 0/1 / Oak 0/1, -, -, - / -, -, -, -]", moves[^1]);
             Assert.All(moves[1..^1], m => Assert.Contains("Right -> tab 2", m));
         }
+
+        [Fact]
+        public void NestedCanvasesTakeTheRootCanvasOrderPlusTheirOwnOnAwakeOrFindTheRootOnEnable()
+        {
+            Assert.Contains("sorting orders: popup canvas 100, its dimmer 99 (override True), the popup's window 101 (override True)\n", Run("popup", ""));
+        }
     }
 }

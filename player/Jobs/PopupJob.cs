@@ -1,6 +1,8 @@
 // Job 2 (134 with 135's one-button popup): a modal popup shown by PopupFactory under the popup canvas takes the
 // selection and the "UI" map, hides the rest behind its background, and on submit plays its hide animation, runs the
-// callback and gives selection and map back.
+// callback and gives selection and map back. The popup canvas (sorting order 100) is marked as the root canvas; its
+// dimmer's nested canvas orders itself behind it on Awake (110 CanvasOrderInheritor, -1), and the popup's window canvas
+// finds the root above it when enabled (+1; a prefab cannot name the scene's canvas): the job prints the three orders.
 using System.IO;
 using TMPro;
 using UnityEngine;
@@ -19,10 +21,20 @@ namespace TalviNex.Player
 
         public static void Setup()
         {
-            TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
+            TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go =>
+            {
+                go.AddComponent<ViewportBorder>();
+                var canvas = go.AddComponent<Canvas>();
+                canvas.sortingOrder = 100;
+                UIJobs.Add<TalviNex.UI.RootCanvasMarker>(go, "<Canvas>k__BackingField", canvas);
+                var dimmer = TalviNex.Player.Setup.Obj("Dimmer", go.transform, typeof(Canvas));
+                UIJobs.Add<TalviNex.UI.CanvasOrderInheritor>(dimmer, "_rootCanvas", canvas, "_canvas", dimmer.GetComponent<Canvas>(), "_additionalOrder", -1);
+            });
             TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/OneButtonPopup", go =>
             {
                 UIJobs.Child(go, "Background");
+                var window = TalviNex.Player.Setup.Obj("Window", go.transform, typeof(Canvas));
+                UIJobs.Add<TalviNex.UI.CanvasOrderInheritor>(window, "_setOrderOnAwake", false, "_canvas", window.GetComponent<Canvas>(), "_additionalOrder", 1);
                 var ok = UIJobs.Child(go, "OK").AddComponent<SelectableUiElement>();
                 var animator = go.AddComponent<Animator>();
                 animator.runtimeAnimatorController = new RuntimeAnimatorController();
@@ -55,6 +67,10 @@ namespace TalviNex.Player
                 new LocalizedString("UI", "SaveFailed.Title"));
             PlayerLoopRunner.RunSeconds(1.5f);
             output.WriteLine($"shown: {State()}, background {popup.transform.Find("Background").gameObject.activeSelf}, texts {string.Join(" | ", Program.ScreenTexts())}");
+            var root = popup.GetComponentInParent<TalviNex.UI.RootCanvasMarker>().Canvas;
+            Canvas Order(string name) => System.Array.Find(root.GetComponentsInChildren<Canvas>(true), c => c.name == name);
+            output.WriteLine($"sorting orders: popup canvas {root.sortingOrder}, its dimmer {Order("Dimmer").sortingOrder} (override {Order("Dimmer").overrideSorting}), " +
+                $"the popup's window {Order("Window").sortingOrder} (override {Order("Window").overrideSorting})");
             ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
             PlayerLoopRunner.RunSeconds(1.5f);
             output.WriteLine($"submitted: callback {confirmed}, popup gone {popup == null}, {State()}");
