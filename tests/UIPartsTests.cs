@@ -45,5 +45,11 @@ namespace TalviNex.Tests
         {
             Assert.Contains("sorting orders: popup canvas 100, its dimmer 99 (override True), the popup's window 101 (override True)\n", Run("popup", ""));
         }
+
+        [Fact]
+        public void ItemNameMarqueeCentresAFittingNameAndSlidesALongerOneBetweenItsPauses()
+        {
+            Assert.Contains("name marquee: Plum x 4; Down -> 4 (Honey, stamina 6): slid 0 4.5 10 0 (at 1, 2.25, 3.5, 5 s)\n", Run("itemgrid", ""));
+        }
     }
 }

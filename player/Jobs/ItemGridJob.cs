@@ -1,7 +1,10 @@
 // Job 22 (146-149): the inventory grid. A FancyGridUIView of 3 columns and 2 visible rows, its cells made from a slot
 // prefab, shows a bag's stacks through InventoryGridUIViewModel (slots past the stacks are locked, the slot count padded
 // to whole rows); the cursor moves by the EventSystem's move events and stops or wraps at the edges; the item-detail view
-// shows the selected item's name, stamina and repair values; a fish's size is ranked from its z-score.
+// shows the selected item's name, stamina and repair values; a fish's size is ranked from its z-score. The detail's name
+// sits in a name box 80 wide under its marquee (110 TextScroller): the job prints the name's offset, centred when it
+// fits, and over the seconds after a longer name is shown (2 s still, sliding by what overflows at 16 px/s, 2 s still,
+// again from the start).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -57,7 +60,10 @@ namespace TalviNex.Player
             var grid = View.gameObject;
             Grid = grid.AddComponent<InventoryGridUIViewModel>();
             var info = UIJobs.Child(page, "ItemInfo");
-            Info = (ItemInfoUIView)Player.Setup.Fill(info.AddComponent<ItemInfoUIView>(), 2);
+            var box = Player.Setup.Obj("NameBox", info.transform);
+            ((RectTransform)box.transform).sizeDelta = new Vector2(80, 40);
+            var name = Player.Setup.Add<TextMeshProUGUI>(box.transform, "nameTextView");
+            Info = (ItemInfoUIView)Player.Setup.Fill(UIJobs.Add<ItemInfoUIView>(info, "_nameTextView", name, "_nameTextScroller", UIJobs.Add<TextScroller>(box, "_text", name, "_restriction", box.transform)), 2);
             page.SetActive(true);
             PlayerLoopRunner.RunFrames(1);
             // The page shows the detail of the item under the cursor.
@@ -137,6 +143,10 @@ namespace TalviNex.Player
             output.WriteLine(Move(MoveDirection.Left));
             foreach (var step in new[] { MoveDirection.Right, MoveDirection.Right, MoveDirection.Right, MoveDirection.Down, MoveDirection.Left, MoveDirection.Down, MoveDirection.Up })
                 output.WriteLine(Move(step));
+            var name = (RectTransform)Info.GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == "nameTextView").transform;
+            var marquee = $"name marquee: {Text(Info, "nameTextView")} x {name.anchoredPosition.x:0.#}; {Move(MoveDirection.Down)}: slid";
+            foreach (var seconds in new[] { 1f, 1.25f, 1.25f, 1.5f }) { PlayerLoopRunner.RunSeconds(seconds); marquee += $" {-name.anchoredPosition.x:0.#}"; }
+            output.WriteLine(marquee + " (at 1, 2.25, 3.5, 5 s)");
             Grid.SetItemStacks(Bag.MainItemCollection.GetAllItemStacks().Take(2));
             PlayerLoopRunner.RunFrames(1);
             output.WriteLine($"2 stacks: {Grid.GetDisplayItemCount()} slots, cursor {View.SelectedIndex}, cells {Cells()}");
