@@ -51,5 +51,11 @@ namespace TalviNex.Tests
         {
             Assert.Contains("name marquee: Plum x 4; Down -> 4 (Honey, stamina 6): slid 0 4.5 10 0 (at 1, 2.25, 3.5, 5 s)\n", Run("itemgrid", ""));
         }
+
+        [Fact]
+        public void NameTagPastTheViewEdgesIsKeptInsideTheFollowCameraViewWithItsMargin()
+        {
+            Assert.Contains("name tag set at (12, 4.8) over the player, view 22.22 x 10 around it: kept at 8.61, 4\n", Run("camera", ""));
+        }
     }
 }

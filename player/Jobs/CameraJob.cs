@@ -1,7 +1,8 @@
 // Job J9 (010): the camera rig. CameraManager comes from its Resources prefab, keeps the UI camera's viewport equal to the
 // main camera's and reports each resolution change; when the player enters a level the follow camera cuts to the player
 // (look-ahead zeroed, then eased back); a virtual-camera sequence plays its step cameras in turn with begin, end and
-// cancel events.
+// cancel events. In the level a name tag (4 x 1) set over the player at (12, 4.8), beyond the view's right and top
+// edges, is kept inside the follow camera's view with its 0.5 margin (110 UIPositionAdjuster): the job prints where.
 using System.Collections.Generic;
 using System.IO;
 using Cinemachine;
@@ -95,6 +96,16 @@ namespace TalviNex.Player
             output.WriteLine($"player entered Forest: follow camera at {rig.PlayerFollowCamera.transform.position}, look-ahead time {Transposer.m_LookaheadTime}");
             PlayerLoopRunner.RunSeconds(1.5f);
             output.WriteLine($"a second later: look-ahead time {Transposer.m_LookaheadTime}, smoothing {Transposer.m_LookaheadSmoothing}");
+            var tag = TalviNex.Player.Setup.Obj("NameTag", null);
+            tag.SetActive(false);
+            tag.transform.SetParent(Player.transform, false);
+            ((RectTransform)tag.transform).sizeDelta = new Vector2(4, 1);
+            tag.transform.localPosition = new Vector3(12, 4.8f, 0);
+            UIJobs.Add<UIPositionAdjuster>(tag, "_offset", new Vector2(0.5f, 0.5f));
+            tag.SetActive(true);
+            PlayerLoopRunner.RunFrames(3);
+            var view = rig.MainCamera.GetSize();
+            output.WriteLine($"name tag set at (12, 4.8) over the player, view {view.width:0.##} x {view.height:0.##} around it: kept at {tag.transform.localPosition.x:0.##}, {tag.transform.localPosition.y:0.##}");
 
             Sequence.PlaySequence();
             PlayerLoopRunner.RunFrames(10);
