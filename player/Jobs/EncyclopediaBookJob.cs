@@ -11,13 +11,28 @@
 // "click <button>" clicks its IMGUI button of that text (the tab name, "<", ">", "Rank up", "Unlock"); after these the
 // job prints the drawer's focused page as the encyclopedia holds it, and the book's refreshed page. The tab button steps
 // Creature, Potion, Candy, Consumable; this encyclopedia holds no candy page, which the drawer's Candy tab can't show.
+// `encyclopediabook remote`: the book as a page of the default UI with its encyclopedia input controller (the
+// inputcontrollers job's setup), a second Green Forest creature (Mushroom) and the Rainbow Forest theme (the bat's). Keys from
+// standard input: r opens the remote page (the bound "UI.Encyclopedia/Open RemotePage"), whose list view model lists the
+// current page's category in its theme (113 RemotePageUIModel) into 113 RemotePageListItemUIViewModel cells (name, rank or
+// "undiscovered", "new"); up/down move through it, left/right step the theme, f puts the selected unlocked entry's recipe on
+// the wish list or takes it off (151 RemotePagePotionRecipeRegistry, through the cell's input context), esc closes it; the
+// arrows turn the book's pages and categories while it is closed; "wait s", "dump". Each line prints the book's category and
+// page, the remote page's list (">" the selected cell) and the wish list.
 using System.IO;
 using System.Linq;
 using TalviNex.Core.ContentDatabase.Brewing.Data;
 using TalviNex.Core.ContentDatabase.Brewing.Data.BrewingPhase;
 using TalviNex.Core.ContentDatabase.Brewing.Data.GoalData;
+using System.Collections.Generic;
+using TalviNex.UI.Core.UVMP.Components.Context;
+using TalviNex.UI.Core.UVMP.Components.FancyScrollView;
+using TalviNex.UI.Encyclopedia.ViewModels;
+using TalviNex.UI.Encyclopedia.Views;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 
 namespace TalviNex.Player
 {
@@ -87,9 +102,46 @@ namespace TalviNex.Player
             foreach (var category in categories)
             {
                 var move = new EventTrigger.Entry { eventID = EventTriggerType.Move };
-                move.callback.AddListener(e => book.UnityEvent_OnMove((AxisEventData)e));
+                move.callback.AddPersistentListener(book, nameof(book.UnityEvent_OnMove));
                 category.gameObject.AddComponent<EventTrigger>().triggers.Add(move);
             }
+            return book;
+        }
+
+        /// <summary>The remote page the book's prefab holds: its map's cancel (esc), move (arrows) and wish-list (f) keys, and its
+        /// list of the entries; a cell shows the entry's name, icon, rank and unread marker, and holds the potion recipe's
+        /// wish-list registry, which the f key reaches through the cell's input context while the cell is selected.</summary>
+        public static EncyclopediaUI RemotePage(EncyclopediaUI book, InputActionMap map)
+        {
+            var page = (RemotePage_PageUIView)Player.Setup.Get(book, "_remotePageView");
+            var move = map.AddAction("Move", InputActionType.Value);
+            move.AddCompositeBinding("2DVector").With("Up", "<Keyboard>/upArrow").With("Down", "<Keyboard>/downArrow")
+                .With("Left", "<Keyboard>/leftArrow").With("Right", "<Keyboard>/rightArrow");
+            Rows.Set(page, "_moveActionReference", InputActionReference.Create(move));
+            Rows.Set(page, "_cancelActionReference", InputActionReference.Create(map.AddAction("Cancel", InputActionType.Button, "<Keyboard>/escape")));
+            var register = InputActionReference.Create(map.AddAction("Register WishList", InputActionType.Button, "<Keyboard>/f"));
+            // The list sits in the page's input context, which its selection activates (the cancel and move keys).
+            var list = Player.Setup.Obj("List", ((Component)Player.Setup.Get(page, "_passiveInputView")).transform, typeof(ContextableUIView));
+            var listView = list.AddComponent<FancyScrollUIView>();
+            Rows.Set(listView, "_itemPrefab", Player.Setup.Prefab("UI/RemotePageListItem", go =>
+            {
+                ((RectTransform)go.transform).sizeDelta = new Vector2(200, 20);
+                var cell = (FancyScrollItemUIView)Player.Setup.Fill(go.AddComponent<FancyScrollItemUIView>(), 3);
+                Player.Setup.Fill(UIJobs.Add<RemotePageListItemUIViewModel>(go, "<_view>k__BackingField", cell), 3);
+                var registry = go.AddComponent<RemotePagePotionRecipeRegistry>();
+                var processor = PassiveInputProcessor.Create(register, PassiveInputType.PressButton);
+                ((UnityEvent<PassiveInputProcessor>)Player.Setup.Get(processor, "_onProcessed")).AddPersistentListener(registry, nameof(registry.RegisterRecipe));
+                var context = UIJobs.Add<PassiveInputContextUIView>(go, "_inputProcessors", new List<PassiveInputProcessor> { processor });
+                ((UnityEvent<FancyScrollItemUIView>)Player.Setup.Get(cell, "_onSelect")).AddPersistentListener(context, nameof(context.Activate));
+                ((UnityEvent<FancyScrollItemUIView>)Player.Setup.Get(cell, "_onDeselect")).AddPersistentListener(context, nameof(context.Deactivate));
+            }).GetComponent<FancyScrollItemUIView>());
+            Player.Setup.Fill(listView, 3);
+            // Room for a few cells: the list is its own viewport and holds them.
+            ((RectTransform)list.transform).sizeDelta = new Vector2(200, 100);
+            Rows.Set(listView, "cellContainer", list.transform);
+            Rows.Set(list.GetComponent<FancyScrollView.Scroller>() ?? list.AddComponent<FancyScrollView.Scroller>(), "viewport", list.transform);
+            UIJobs.Add<RemotePageListUIViewModel>(list, "<_view>k__BackingField", listView, "_pageView", page, "_encyclopediaListView", Player.Setup.Get(book, "_listView"));
+            Rows.Set(page, "_firstSelectionView", list);
             return book;
         }
 
@@ -171,6 +223,46 @@ namespace TalviNex.Player
             Cheat.CheatController.Enable = false;
         }
 
+        /// <summary>`encyclopediabook remote`: the book as a page of the default UI with its input controller (the inputcontrollers
+        /// job's setup) and the rainbow forest's theme; keys from standard input reach the book and its remote page.</summary>
+        static int Remote(TextReader input, TextWriter output)
+        {
+            InputControllersJob.EncyclopediaSetup();
+            Book = InputControllersJob.Book;
+            // A second Green Forest creature, and the rainbow forest's theme (the bat's).
+            var content = Encyclopedia.ContentData;
+            content.Contents[0].Pages = content.Contents[0].Pages.Append(EncyclopediaJob.Page<CreatureInfo>("Mushroom", LevelTheme.LevelThemeType.GreenForest, 0, 0, "ID", "Mushroom")).ToArray();
+            Rows.Set(content, "_levelThemes", content.LevelThemes.Append(Rows.Asset<LevelTheme.LevelThemeAsset>("RainbowForest",
+                "_themeType", LevelTheme.LevelThemeType.RainbowForest, "_rewards", new LevelTheme.LevelThemeReward[0])).ToArray());
+            Encyclopedia.Reset();
+            GlobalVariable.Set(1, true);
+            Encyclopedia.UnlockOrCountUp("Slime");
+            PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
+            var wishes = GameplayIngredients.Manager.Get<WishListRegisterManager>();
+            var page = Book.GetComponentInChildren<RemotePage_PageUIView>(true);
+            var list = page.GetComponentInChildren<RemotePageListUIViewModel>(true);
+            string Remote() => !page.IsOpened ? "remote page closed" : $"remote page {list.Model.LevelThemeModel.ThemeType} {list.Model.CategoryType}: " +
+                string.Join(", ", list.GetComponentsInChildren<RemotePageListItemUIViewModel>().Where(c => c.Index < list.ItemCount).OrderBy(c => c.Index).Select(c =>
+                    (c.Index == list.SelectedIndex ? "> " : "") + $"{((TMPro.TMP_Text)Player.Setup.Get(c, "_nameView")).text}" +
+                    (((GameObject)Player.Setup.Get(c, "_undiscoveredCoverView")).activeSelf ? " (undiscovered)" : $" rank {c.Rank}") +
+                    (((Component)Player.Setup.Get(c, "_unreadIndicatorView")).gameObject.activeSelf ? " new" : "")));
+            string State() => $"book {(Book.IsOpened ? $"category {Book.CurrentCategoryIndex} page {Book.CurrentPageIndex}" : "closed")}; {Remote()}; " +
+                $"wish list [{string.Join(", ", wishes.WishListDataList.Select(w => w.RecipeKey))}]";
+            UIManager.GetRootUI("DefaultUI").Open("Encyclopedia");
+            GameInputManager.SwitchCurrentActionMapWithBinding("UI.Encyclopedia");
+            PlayerLoopRunner.RunSeconds(5);
+            output.WriteLine($"opened: {State()}");
+            Jobs.Lines(input, output, null, line =>
+            {
+                if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
+                else if (line != "dump") UnityEngine.InputSystem.InputSystem.QueueKey(line);
+                PlayerLoopRunner.RunFrames(Program.FramesPerLine);
+                output.WriteLine($"{line}: {State()}");
+            });
+            UIManager.GetRootUI("DefaultUI").Close();
+            return 0;
+        }
+
         static string Shown() => $"category {Book.CurrentCategoryIndex} page {Book.CurrentPageIndex}: " +
             string.Join(" | ", Book.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text));
 
@@ -178,6 +270,7 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
+            if (args.Length > 0 && args[0] == "remote") return Remote(input, output);
             var text = input.ReadToEnd();
             if (text.Trim().Length > 0) { Keys(text, output); return 0; }
             Setup();

@@ -20,7 +20,7 @@ namespace TalviNex.Player
     {
         public static EncyclopediaTask SlimeTask;
 
-        static T Page<T>(string name, LevelThemeType theme, int unlockCountVariable, int maxUnlockCount, params object[] fields) where T : EncyclopediaInfo
+        internal static T Page<T>(string name, LevelThemeType theme, int unlockCountVariable, int maxUnlockCount, params object[] fields) where T : EncyclopediaInfo
         {
             var page = Rows.Asset<T>(name, fields);
             Rows.Set(page, "_levelThemeType", theme);

@@ -149,8 +149,8 @@ namespace TalviNex.Player
         public static int Toggles;
         static readonly System.Action CountToggle = () => Toggles++;
 
-        // The encyclopedia book job's book as a page of the default UI (opened by id), its input map with the toggle (t)
-        // and remote page (r) keys, and the encyclopedia input controller bound while the book is open (the scene's
+        // The encyclopedia book job's book as a page of the default UI (opened by id) with its remote page, its input map with
+        // the toggle (t) and remote page (r) keys, and the encyclopedia input controller bound while the book is open (the scene's
         // listeners on the book's open and close events).
         public static void EncyclopediaSetup()
         {
@@ -161,10 +161,10 @@ namespace TalviNex.Player
             var map = asset.AddActionMap("UI.Encyclopedia");
             map.AddAction("ToggleRecipeOutput", InputActionType.Button, "<Keyboard>/t");
             map.AddAction("Open RemotePage", InputActionType.Button, "<Keyboard>/r");
-            asset.AddActionMap("UI.EncyclopediaRemotePage");
+            var remote = asset.AddActionMap("UI.EncyclopediaRemotePage");
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
-            var page = TalviNex.Player.Setup.Prefab("UI/EncyclopediaBook", go => EncyclopediaBookJob.Build(go));
+            var page = TalviNex.Player.Setup.Prefab("UI/EncyclopediaBook", go => EncyclopediaBookJob.RemotePage(EncyclopediaBookJob.Build(go), remote));
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "Encyclopedia", "Prefab", page) });
