@@ -25,7 +25,6 @@ namespace TalviNex.UI.Encyclopedia.ViewModels
         protected override void BindViews()
         {
             base.BindViews();
-            if (!_pageView) return;
 
             _pageView.OnOpenEvent += PageView_OnOpen;
             _pageView.BindEvents(PageView_OnChangeTheme);
@@ -34,7 +33,6 @@ namespace TalviNex.UI.Encyclopedia.ViewModels
         protected override void UnbindViews()
         {
             base.UnbindViews();
-            if (!_pageView) return;
 
             _pageView.OnOpenEvent -= PageView_OnOpen;
             _pageView.UnbindEvents(PageView_OnChangeTheme);
@@ -43,14 +41,8 @@ namespace TalviNex.UI.Encyclopedia.ViewModels
         void PageView_OnOpen(IUIData data)
         {
             // The book's current page gives the category (its DataType value), the theme and the page.
-            var items = _encyclopediaListView.Items;
-            int selected = _encyclopediaListView.SelectedIndex;
-            if (items == null || selected < 0 || selected >= items.Count ||
-                items[selected] is not EncyclopediaInfo info ||
-                !TalviNex.Encyclopedia.TryGetData(info.DataIdentifier, out var entry, false))
-                return;
-
-            IEncyclopediaContentModelSchema page = entry;
+            var info = (EncyclopediaInfo)_encyclopediaListView.Items[_encyclopediaListView.SelectedIndex];
+            IEncyclopediaContentModelSchema page = TalviNex.Encyclopedia.GetData(info.DataIdentifier);
             int themeIndex = -1;
             var themes = TalviNex.Encyclopedia.ContentData.LevelThemes;
             for (int i = 0; i < themes.Count; i++)
@@ -61,8 +53,6 @@ namespace TalviNex.UI.Encyclopedia.ViewModels
 
         void PageView_OnChangeTheme(PageUIView sender, int direction)
         {
-            if (Model == null) return;
-
             // A theme past either end falls back to the first theme (RemotePageUIModel).
             SetModel(new RemotePageUIModel(Model.CategoryIndex, Model.ThemeIndex + direction, 0));
         }
