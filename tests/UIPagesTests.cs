@@ -138,13 +138,14 @@ namespace TalviNex.Tests
         public void EncyclopediaRemotePageListsTheThemeOfTheCategoryAndPutsAnUnlockedRecipeOnTheWishList()
         {
             var output = new StringWriter();
-            var lines = "r\nwait 1\ndown\nf\nright\nesc\nwait 1\ndown\nr\nwait 1\nf\nf\nesc\nwait 1\n";
+            var lines = "r\nwait 1\ndown\nf\nright\nesc\nwait 1\nr\nwait 1\nesc\nwait 1\ndown\nr\nwait 1\nf\nf\nesc\nwait 1\n";
             Assert.Equal(0, Jobs.Run("encyclopediabook", new[] { "remote" }, new StringReader(lines), output));
             var text = output.ToString().Replace("\r", "");
             Assert.Contains("\nr: book category 0 page 0; remote page GreenForest Creature: > Slime_Name rank 0, Mushroom_Name (undiscovered); wish list []\n", text);
             Assert.Contains("\nf: book category 0 page 0; remote page GreenForest Creature: Slime_Name rank 0, > Mushroom_Name (undiscovered); wish list []\n", text);
             Assert.Contains("\nright: book category 0 page 0; remote page RainbowForest Creature: > Bat_Name (undiscovered); wish list []\n", text);
-            Assert.Contains("\nesc: book category 0 page 0; remote page closed;", text);
+            Assert.Contains("\nesc: book category 0 page 0; remote page closed; wish list []\nwait 1: book category 0 page 0; remote page closed; wish list []\n" +
+                "r: book category 0 page 0; remote page GreenForest Creature: > Slime_Name rank 0,", text);
             Assert.Contains("\nr: book category 1 page 0; remote page GreenForest Consumable: > SpeedPotion_Name rank 0; wish list []\n" +
                 "wait 1: book category 1 page 0; remote page GreenForest Consumable: > SpeedPotion_Name rank 0; wish list []\n" +
                 "f: book category 1 page 0; remote page GreenForest Consumable: > SpeedPotion_Name rank 0; wish list [SpeedPotion]\n" +

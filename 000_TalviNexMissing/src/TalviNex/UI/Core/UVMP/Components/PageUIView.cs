@@ -5,8 +5,9 @@ namespace TalviNex.UI.Core.UVMP.Components
 {
     /// <summary>
     /// A page of the UI. Open activates it and plays its show transition, Close plays its hide
-    /// transition and deactivates it; each step calls its hook for subclasses and raises its event
-    /// for the page's view model.
+    /// transition (the page's object stays active: its owner decides that, as 113 EncyclopediaUI does
+    /// for the remote page); each step calls its hook for subclasses and raises its event for the
+    /// page's view model.
     /// </summary>
     public class PageUIView : UIView, IUIController
     {
@@ -164,7 +165,6 @@ namespace TalviNex.UI.Core.UVMP.Components
             yield return HideRoutine(useTransition);
             OnCloseCompleted();
             OnCloseCompletedEvent?.Invoke(this);
-            gameObject.SetActive(false);
         }
     }
 }
