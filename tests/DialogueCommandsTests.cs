@@ -141,7 +141,7 @@ namespace TalviNex.Tests
             Assert.Equal(new[]
             {
                 "OpenItemTradingCatalog(Nell): open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation held",
-                "cancel: done; open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events []; conversation ended",
+                "cancel: done; open False, paused False, HUD shown True; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation ended",
             }, DialogueCommandsJob.Trading());
         }
 

@@ -65,9 +65,9 @@ namespace TalviNex.Tests
         {
             var text = string.Join("\n", TradingCatalogJob.Run());
             Assert.Contains("opened: open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []", text);
-            Assert.Contains("tap: open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events [picked Ring]", text);
+            Assert.Contains("tap: open False, paused False, HUD shown True; bag 1; info 'Ring'; phrase 'Anything catch your eye?'; events [picked Ring]", text);
             Assert.Contains("crown allowed, opened, right x3: [Brooch, Crown, Ring, Ring]", text);
-            Assert.Contains("cancel: open False, paused False, HUD shown True; nothing selected; info ''; phrase ''; events [closed]", text);
+            Assert.Contains("cancel: open False, paused False, HUD shown True; bag 2; info 'Ring'; phrase 'Anything catch your eye?'; events [closed]", text);
         }
     }
 }

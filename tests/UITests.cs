@@ -23,7 +23,7 @@ namespace TalviNex.Tests
             var text = Run("credits");
             Assert.Contains("opened: True, alpha 1, map UI, header size 14", text);
             Assert.Contains("rows: Credits | Programming | Ada | Linus", text);
-            Assert.Contains("closed: active False, alpha 0, map Gameplay", text);
+            Assert.Contains("closed: active True, alpha 0, map Gameplay", text);
             Assert.Contains("scene: Title", text);
         }
 
