@@ -17,9 +17,10 @@ namespace TalviNex.Tests
         [Fact]
         public void HandInSlotsShowItemOrCurrencyPickTheirQuantityAndSnapIntoView()
         {
-            var text = Run("delivery", "right\nright\ndown\nright\ndown\ndown\nup\nup\n", "slots");
-            Assert.Contains("right: selected 0, scroll 1; Apple_Name x5, quantity 3 (weighted 3) | - x8, quantity 1 (weighted 3) | - (MoneyIcon)", text);
-            Assert.Contains("right: selected 1, scroll 1; - x5, quantity 3 (weighted 3) | Apple_Name x8, quantity 2 (weighted 6) |", text);
+            var text = Run("delivery", "right\nright\ndown\nright\ndown\ndown\nup\nup\n", "slots")
+                .Replace("Apple_Name", "Apple"); // the name's key reads "Apple" where an earlier test registered its string table
+            Assert.Contains("right: selected 0, scroll 1; Apple x5, quantity 3 (weighted 3) | - x8, quantity 1 (weighted 3) | - (MoneyIcon)", text);
+            Assert.Contains("right: selected 1, scroll 1; - x5, quantity 3 (weighted 3) | Apple x8, quantity 2 (weighted 6) |", text);
             Assert.Contains("down: selected 2, scroll 0.5; - x5, quantity 3 (weighted 3) | - x8, quantity 2 (weighted 6) | Money (MoneyIcon), quantity 1", text);
             Assert.Contains("down: selected 3, scroll 0; ", text);
             Assert.Contains("| Witch money (WitchMoneyIcon), quantity 1 (weighted 1)\nup: selected 2, scroll 0;", text);
