@@ -18,6 +18,8 @@ namespace TalviNex.Player
         {
             var definition = Rows.Asset<T>(name, fields);
             Resources.Register("StatusEffects/" + name, definition);
+            // The game's lookup caches the definitions it has loaded: a new one is found only after the cache is dropped.
+            Rows.Set(typeof(StatusEffectDefinition), "_definitions", null);
             return definition;
         }
 
@@ -25,7 +27,6 @@ namespace TalviNex.Player
         {
             Boot.Start(null, null);
             foreach (var old in Resources.LoadAll<StatusEffectDefinition>("StatusEffects")) Object.DestroyImmediate(old);
-            Rows.Set(typeof(StatusEffectDefinition), "_definitions", null);
             Define<ReduceFatigueUsageStatusEffectDefinition>("ReduceFatigueUsage", "DefaultReduceUsagePercent", 50f, "_defaultDuration", 60f);
             Define<StaminaStatusEffectDefinition>("StaminaFood", "DefaultAdditionalMaxValue", 20f, "DefaultConsumeValue", 3f,
                 "DefaultConsumeOperation", StaminaStatusEffectDefinition.Operation.Subtract);

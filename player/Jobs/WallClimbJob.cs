@@ -117,7 +117,6 @@ namespace TalviNex.Player
             // The sticky-hands effect: a definition found by name, of the game's kind that carries nothing but its presence.
             Resources.Unregister("StatusEffects/StickyHands");
             var sticky = StatusEffectsJob.Define<ForceSleepShieldStatusEffectDefinition>("StickyHands");
-            Rows.Set(typeof(StatusEffectDefinition), "_definitions", null);
             var climber = Add<NewWallClimber>(ellie, "_inputController", input, "_rigidbody", ellie.AddComponent<Rigidbody2D>(), "_bodyCollider", body,
                 "_climbingReferenceCollider", reference, "_statusEffectHandler", ellie.AddComponent<StatusEffectHandler>(), "_stickyHandsEffectDefinition", sticky);
             ellie.SetActive(true);
