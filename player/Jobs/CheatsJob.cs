@@ -62,8 +62,7 @@ namespace TalviNex.Player
         public static void CommandScene()
         {
             Resources.Unregister("StatusEffects/Swift");
-            Resources.Register("StatusEffects/Swift", Rows.Asset<MoveSpeedControlStatusEffectDefinition>("Swift", "DefaultMultipliedMoveSpeed", 0.5f));
-            Rows.Set(typeof(StatusEffectDefinition), "_definitions", null);
+            StatusEffectsJob.Define<MoveSpeedControlStatusEffectDefinition>("Swift", "DefaultMultipliedMoveSpeed", 0.5f);
             var ellie = Bag.gameObject;
             ellie.AddComponent<ObjectParent>();
             var speed = ellie.AddComponent<MultipliedFloatGroup>();
