@@ -97,10 +97,10 @@ namespace TalviNex.Tests
         public void EncyclopediaBookTurnsUnlockedPagesAndStepsThroughVisibleCategories()
         {
             var text = Run("encyclopediabook");
-            Assert.Contains("opened: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 0 | 1 | / | - | <mspace=0.6em>-1-</mspace> | <mspace=0.6em>-2-</mspace>, tabs [Creature, Consumable]", text);
+            Assert.Contains("opened: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 0 | 1 | / | - | <mspace=0.6em>-1-</mspace> | <mspace=0.6em>-2-</mspace>, tabs [Creature, Consumable, Candy]", text);
             Assert.Contains("right (the rainbow forest's bat is locked): category 0 page 0: Slime_Name", text);
             Assert.Contains("rainbow forest unlocked, reopened, right: category 0 page 1: Bat_Name | BatDrop_Name | Bat_Height | Bat_Weight | <mspace=0.6em>-3-</mspace> | <mspace=0.6em>-4-</mspace>\n", text);
-            Assert.Contains("down: category 1 page 0: SpeedPotion_Name | Berry_Name | x 2\n", text);
+            Assert.Contains("down: category 1 page 0: SpeedPotion_Name | Berry_Name | x 2\ndown: category 2 page 0: RainbowCandy_Name", text);
             Assert.Contains("down (the recipe tab is hidden until a recipe is used): category 0 page 1: Bat_Name", text);
         }
 
@@ -108,7 +108,7 @@ namespace TalviNex.Tests
         public void EncyclopediaBookTakesKeysAndStampsTheTaskTierAsItRanksUp()
         {
             var output = new StringWriter();
-            var lines = "right\nwait 5\nleft\ncatch 3\nclose\nopen Slime\ncatch 5\nclose\nopen Slime\nwait 4\ndown\nopen Nobody\n";
+            var lines = "right\nwait 5\nleft\ncatch 3\nclose\nopen Slime\ncatch 5\nclose\nopen Slime\nwait 4\ndown\nclose\nopen SpeedPotion\nclose\nopen Slime\nopen Nobody\n";
             Assert.Equal(0, Jobs.Run("encyclopediabook", new string[0], new StringReader(lines), output));
             var text = output.ToString().Replace("\r", "");
             const string slime = "Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | ";
@@ -118,6 +118,7 @@ namespace TalviNex.Tests
             Assert.Contains("close: closed\nopen Slime: category 0 page 0: " + slime + "3 | 5 | / | B |", text);
             Assert.Contains("open Slime: category 0 page 0: " + slime + "8 | 8 | / | S |", text);
             Assert.Contains("down: category 1 page 0: SpeedPotion_Name | Berry_Name | x 2\n", text);
+            Assert.Contains("close: closed\nopen SpeedPotion: category 1 page 0: SpeedPotion_Name | Berry_Name | x 2\nclose: closed\nopen Slime: category 0 page 0: " + slime + "8 | 8 | / | S |", text);
             Assert.Contains("open Nobody: refused, no 'Nobody'", text);
         }
 
@@ -125,23 +126,28 @@ namespace TalviNex.Tests
         public void EncyclopediaDebugDrawerRanksUpAndUnlocksOnlyWithTheCheatsOn()
         {
             var output = new StringWriter();
-            Assert.Equal(0, Jobs.Run("encyclopediabook", new string[0], new StringReader("f2\ncheats\nf2\nclick Rank up\nclick Creature\nclick Unlock\n"), output));
+            Assert.Equal(0, Jobs.Run("encyclopediabook", new string[0], new StringReader("f2\ncheats\nf2\nclick Rank up\nclick Creature\nclick Unlock\nclick Potion\nclick Candy\nclick +\nclick Consumable\n"), output));
             var text = output.ToString().Replace("\r", "");
             Assert.Contains("f2: drawer hidden, Slime: UnlockCompletely, count 1, tier -\n", text);
             Assert.Contains("click Rank up: drawer shown, Slime: UnlockCompletely, count 1, tier C\nclick Rank up: category 0 page 0: Slime_Name | SlimeDrop_Name | Slime_Height | Slime_Weight | null | 1 | 3 | / | C |", text);
             Assert.Contains("click Creature: drawer shown, HealPotion: Lock,", text);
             Assert.Contains("click Unlock: drawer shown, HealPotion: Unlock,", text);
+            Assert.Contains("click Potion: drawer shown, RainbowCandy: Lock, count 0, tier -\n", text);
+            Assert.Contains("click Candy: drawer shown, SpeedPotion: Unlock, count 0, tier -, uses 3\n", text);
+            Assert.Contains("click +: drawer shown, SpeedPotion: Unlock, count 0, tier -, uses 4\n", text);
+            Assert.Contains("click Consumable: drawer shown, Slime: UnlockCompletely, count 1, tier C\n", text);
             Assert.False(Cheat.CheatController.Enable);
         }
 
         [Fact]
-        public void EncyclopediaRemotePageListsTheThemeOfTheCategoryAndPutsAnUnlockedRecipeOnTheWishList()
+        public void EncyclopediaRemotePageListsTheThemeOfTheCategoryAndPutsAnUnlockedRecipeButNoCreatureOnTheWishList()
         {
             var output = new StringWriter();
-            var lines = "r\nwait 1\ndown\nf\nright\nesc\nwait 1\nr\nwait 1\nesc\nwait 1\ndown\nr\nwait 1\nf\nf\nesc\nwait 1\n";
+            var lines = "r\nwait 1\nf\ndown\nf\nright\nesc\nwait 1\nr\nwait 1\nesc\nwait 1\ndown\nr\nwait 1\nf\nf\nesc\nwait 1\n";
             Assert.Equal(0, Jobs.Run("encyclopediabook", new[] { "remote" }, new StringReader(lines), output));
             var text = output.ToString().Replace("\r", "");
             Assert.Contains("\nr: book category 0 page 0; remote page GreenForest Creature: > Slime_Name rank 0, Mushroom_Name (undiscovered); wish list []\n", text);
+            Assert.Contains("\nf: book category 0 page 0; remote page GreenForest Creature: > Slime_Name rank 0, Mushroom_Name (undiscovered); wish list []\n", text);
             Assert.Contains("\nf: book category 0 page 0; remote page GreenForest Creature: Slime_Name rank 0, > Mushroom_Name (undiscovered); wish list []\n", text);
             Assert.Contains("\nright: book category 0 page 0; remote page RainbowForest Creature: > Bat_Name (undiscovered); wish list []\n", text);
             Assert.Contains("\nesc: book category 0 page 0; remote page closed; wish list []\nwait 1: book category 0 page 0; remote page closed; wish list []\n" +

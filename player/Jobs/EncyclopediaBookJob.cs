@@ -1,6 +1,7 @@
 // Job 6 (113): browse the encyclopedia book. Opening it binds the pages of the first category, the creatures of locked
 // themes left out (the rainbow forest unlocks by a global variable);
-// the move input turns the pages and steps through the categories (the recipe tab only once a recipe was used); a recipe
+// the move input turns the pages and steps through the tabs Creature, Consumable, Candy and Potion (the recipe tab, last,
+// only once a recipe was used; the content holds its categories in the same order); a recipe
 // page's EncyclopediaRecipeView lists the raw ingredients of its brewing recipe's juices, powders and jellies (the speed
 // potion's berry juice: two berries).
 // With input lines, the book opens on the Slime (its task's tier stamp and gauge on the page, 113 EncyclopediaTaskUI and
@@ -8,15 +9,16 @@
 // trigger; "catch <n>" scores the Slime task, "open <page>" opens the book at a page as a cutscene does
 // (PseudoEncyclopediaUIController), "close", "wait s", "dump" (the book's texts). The developer build's encyclopedia
 // drawer (013 EncyclopediaDebugDrawer) lies beside it: "cheats" turns the developer cheats on, "f2" shows the drawer,
-// "click <button>" clicks its IMGUI button of that text (the tab name, "<", ">", "Rank up", "Unlock"); after these the
-// job prints the drawer's focused page as the encyclopedia holds it, and the book's refreshed page. The tab button steps
-// Creature, Potion, Candy, Consumable; this encyclopedia holds no candy page, which the drawer's Candy tab can't show.
+// "click <button>" clicks its IMGUI button of that text (the tab name, "<", ">", "Rank up", "Unlock", and "+", "-" for a
+// consumable's use count); after these the job prints the drawer's focused page as the encyclopedia holds it, and the
+// book's refreshed page. The tab button steps Creature, Potion, Candy (the rainbow forest's candy), Consumable.
 // `encyclopediabook remote`: the book as a page of the default UI with its encyclopedia input controller (the
 // inputcontrollers job's setup), a second Green Forest creature (Mushroom) and the Rainbow Forest theme (the bat's). Keys from
 // standard input: r opens the remote page (the bound "UI.Encyclopedia/Open RemotePage"), whose list view model lists the
 // current page's category in its theme (113 RemotePageUIModel) into 113 RemotePageListItemUIViewModel cells (name, rank or
 // "undiscovered", "new"); up/down move through it, left/right step the theme, f puts the selected unlocked entry's recipe on
-// the wish list or takes it off (151 RemotePagePotionRecipeRegistry, through the cell's input context), esc closes it; the
+// the wish list or takes it off (151 RemotePagePotionRecipeRegistry, through the cell's input context; not in the creature
+// category, which the book lets on no wish list), esc closes it; the
 // arrows turn the book's pages and categories while it is closed; "wait s", "dump". Each line prints the book's category and
 // page, the remote page's list (">" the selected cell) and the wish list.
 using System.IO;
@@ -77,7 +79,9 @@ namespace TalviNex.Player
         public static EncyclopediaUI Build(GameObject root)
         {
             var tabs = Player.Setup.Obj("Tabs", root.transform);
-            var categories = new[] { Encyclopedia.DataType.Creature, Encyclopedia.DataType.Consumable, Encyclopedia.DataType.Potion }
+            // The tabs in the content's order (the page and the remote page take a category's index there), the recipe tab,
+            // hidden until a recipe is used, last (MoveCategory wraps over the shown tabs).
+            var categories = new[] { Encyclopedia.DataType.Creature, Encyclopedia.DataType.Consumable, Encyclopedia.DataType.Candy, Encyclopedia.DataType.Potion }
                 .Select(t => UIJobs.Add<EncyclopediaCategoryView>(Player.Setup.Obj(t.ToString(), tabs.transform), "_categoryType", t)).ToList();
             var navigation = tabs.AddComponent<HorizontalNavigationAutoConfigure>();
             Player.Setup.Fill(navigation, 1);
@@ -195,9 +199,10 @@ namespace TalviNex.Player
             Setup();
             RankUpViewers();
             GlobalVariable.Set(1, true);
-            Encyclopedia.UnlockOrCountUp("Slime");
-            Encyclopedia.UnlockOrCountUp("Bat");
+            // The recipe first: the page unlocked last (the Slime) is the one the book opens on.
             PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
+            Encyclopedia.UnlockOrCountUp("Bat");
+            Encyclopedia.UnlockOrCountUp("Slime");
             var pseudo = UIJobs.Add<PseudoEncyclopediaUIController>(new GameObject("Cutscene"), "_ui", Book);
             var drawer = new GameObject("EncyclopediaDebug").AddComponent<EncyclopediaDebugDrawer>();
             ((IUIController)Book).Open(null);
@@ -236,11 +241,15 @@ namespace TalviNex.Player
                 "_themeType", LevelTheme.LevelThemeType.RainbowForest, "_rewards", new LevelTheme.LevelThemeReward[0])).ToArray());
             Encyclopedia.Reset();
             GlobalVariable.Set(1, true);
-            Encyclopedia.UnlockOrCountUp("Slime");
             PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
+            Encyclopedia.UnlockOrCountUp("Slime");
             var wishes = GameplayIngredients.Manager.Get<WishListRegisterManager>();
             var page = Book.GetComponentInChildren<RemotePage_PageUIView>(true);
             var list = page.GetComponentInChildren<RemotePageListUIViewModel>(true);
+            // The cells' wish-list key is live where the book shows its wish-list prompt (113 EncyclopediaUI.CanRegisterCategory:
+            // not for the creatures): the page's opening enables its map, and the key goes off again in a category without it.
+            var prompt = ((Component)Player.Setup.Get(Book, "_registerWishListPromptView")).gameObject;
+            page.OnOpenEvent += _ => { if (!prompt.activeSelf) GameInputManager.PlayerInput.actions["Register WishList"].Disable(); };
             string Remote() => !page.IsOpened ? "remote page closed" : $"remote page {list.Model.LevelThemeModel.ThemeType} {list.Model.CategoryType}: " +
                 string.Join(", ", list.GetComponentsInChildren<RemotePageListItemUIViewModel>().Where(c => c.Index < list.ItemCount).OrderBy(c => c.Index).Select(c =>
                     (c.Index == list.SelectedIndex ? "> " : "") + $"{((TMPro.TMP_Text)Player.Setup.Get(c, "_nameView")).text}" +
@@ -274,9 +283,10 @@ namespace TalviNex.Player
             var text = input.ReadToEnd();
             if (text.Trim().Length > 0) { Keys(text, output); return 0; }
             Setup();
-            Encyclopedia.UnlockOrCountUp("Slime");
-            Encyclopedia.UnlockOrCountUp("Bat");
+            // The recipe first: the page unlocked last (the Slime) is the one the book opens on.
             PixelCrushers.DialogueSystem.Lua.Run("UnlockRecipeWithUseCount(\"SpeedPotion\", 3)");
+            Encyclopedia.UnlockOrCountUp("Bat");
+            Encyclopedia.UnlockOrCountUp("Slime");
             ((IUIController)Book).Open(null);
             // The newly unlocked pages' animations play out first (a move while they play only skips them).
             PlayerLoopRunner.RunSeconds(5);
@@ -290,6 +300,9 @@ namespace TalviNex.Player
             Move(MoveDirection.Right);
             PlayerLoopRunner.RunSeconds(5);
             output.WriteLine($"rainbow forest unlocked, reopened, right: {Shown()}");
+            Move(MoveDirection.Down);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"down: {Shown()}");
             Move(MoveDirection.Down);
             PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"down: {Shown()}");

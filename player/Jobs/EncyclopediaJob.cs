@@ -38,7 +38,8 @@ namespace TalviNex.Player
                 "ReceivedStateVariable", receivedVariable, "NameString", new UnityEngine.Localization.LocalizedString());
 
         /// <summary>Green Forest: the creature Slime (unlock count in $0004, at most 3; one task scored in $0005, goals 1/3/5/8),
-        /// the potion recipe HealPotion and the consumable SpeedPotion; Rainbow Forest: the creature Bat. The theme's creature
+        /// the potion recipe HealPotion and the consumable SpeedPotion; Rainbow Forest: the creature Bat and the candy RainbowCandy.
+        /// The categories stand in the book's tab order: Creature, Consumable, Candy, and Potion (the tab hidden until a recipe is used) last. The theme's creature
         /// rewards at 60% and 100% keep their received state in $0006 and $0007; the first S rank's ID is $0008, the S rank tutorial played $0009.</summary>
         public static void Setup()
         {
@@ -58,12 +59,14 @@ namespace TalviNex.Player
             var bat = Page<CreatureInfo>("Bat", LevelThemeType.RainbowForest, 0, 0, "ID", "Bat");
             var heal = Page<RecipeInfo>("HealPotion", LevelThemeType.GreenForest, 0, 0);
             var speed = Page<ConsumableRecipeInfo>("SpeedPotion", LevelThemeType.GreenForest, 0, 0);
+            var candy = Page<RecipeInfo>("RainbowCandy", LevelThemeType.RainbowForest, 0, 0);
             SlimeTask = Rows.Asset<EncyclopediaTask>("CatchSlimes", "_parent", slime, "_variableID", 5, "_goalScoresForEachTiers", new[] { 1, 3, 5, 8 });
             slime.Container.Tasks.Add(SlimeTask);
             var greenForest = Rows.Asset<LevelThemeAsset>("GreenForest", "_themeType", LevelThemeType.GreenForest,
                 "_rewards", new object[] { Reward("GF_Creature_60", 60f, 6), Reward("GF_Creature_100", 100f, 7) });
             var content = Rows.Asset<EncyclopediaContentData>("Encyclopedia Content Data", "_contents", new[] {
-                Category(Encyclopedia.DataType.Creature, slime, bat), Category(Encyclopedia.DataType.Potion, heal), Category(Encyclopedia.DataType.Consumable, speed) },
+                Category(Encyclopedia.DataType.Creature, slime, bat), Category(Encyclopedia.DataType.Consumable, speed), Category(Encyclopedia.DataType.Candy, candy),
+                Category(Encyclopedia.DataType.Potion, heal) },
                 "_levelThemes", new object[] { greenForest });
             Resources.Unregister("Encyclopedia Content Data");
             Resources.Register("Encyclopedia Content Data", content);
