@@ -11,14 +11,15 @@ namespace TalviNex.Tests
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         [Fact]
-        public void ConversationLinesSetAnnasFaceAndEllie_sFaceWithHerHatAndAnUnknownActorIsRefused()
+        public void ConversationLinesSetAnnasFaceAndEllie_sFaceWithHerHatAndAnUnknownFaceOrActorIsRefused()
         {
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("faces", new string[0], new StringReader(""), output));
             var text = output.ToString();
             Assert.Contains("[SetFace(Anna, Smile)]: Anna's face Smile; Ellie's face none, hat none", text);
             Assert.Contains("Ellie: \"I can't eat pie...\" [SetPlayerFace(Sad, Straw)]: Anna's face Smile; Ellie's face Sad, hat Straw", text);
-            Assert.Contains("SetFace(Nobody, Smile): Anna's face Calm; Ellie's face Sad, hat Straw; errors: Nobody(이)라는 Actor가 없습니다!", text);
+            Assert.Contains("[SetFace(Anna, Angry)]: Anna's face Smile; Ellie's face Sad, hat Straw; warnings: Subtitle Panel 1: no face named 'Angry'", text);
+            Assert.Contains("SetFace(Nobody, Smile): Anna's face Smile; Ellie's face Sad, hat Straw; errors: Nobody(이)라는 Actor가 없습니다!", text);
         }
 
         [Fact]

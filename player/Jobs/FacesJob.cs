@@ -1,8 +1,9 @@
 // Job (040): portrait faces set from a conversation. Anna talks with Ellie in the standard dialogue UI: panel 0 is the
 // player's (a PlayerFaceController with face and hat images), panel 1 the others' (a FaceController). Anna's first line
-// runs SetFace(Anna, Smile), Ellie's reply SetPlayerFace(Sad, Straw), Anna's last line SetFace(Anna, Calm). The player
-// picks Ellie's reply and continues after each line; each line prints the speaker, the line and its sequence and the
-// panels' face and hat sprites. After the talk a sequence runs SetFace(Nobody, Smile): no actor has that name (and no
+// runs SetFace(Anna, Smile), Ellie's reply SetPlayerFace(Sad, Straw), Anna's last line SetFace(Anna, Angry), a face Anna
+// has none of (the portrait stays, the face controller warns). The player picks Ellie's reply and continues after each
+// line; each line prints the speaker, the line and its sequence, the panels' face and hat sprites and the warnings
+// logged. After the talk a sequence runs SetFace(Nobody, Smile): no actor has that name (and no
 // speaker stands in for it), so the command logs its error, printed.
 using System.Collections.Generic;
 using System.IO;
@@ -40,7 +41,7 @@ namespace TalviNex.Player
             talk.dialogueEntries.Add(new DialogueEntry(71, 0, 71, 72, "") { Title = "START" });
             talk.dialogueEntries.Add(new DialogueEntry(71, 1, 72, 71, "I baked a pie for you!", "SetFace(Anna, Smile)"));
             talk.dialogueEntries.Add(new DialogueEntry(71, 2, 71, 72, "I can't eat pie...", "SetPlayerFace(Sad, Straw)"));
-            talk.dialogueEntries.Add(new DialogueEntry(71, 3, 72, 71, "Oh. More for me, then.", "SetFace(Anna, Calm)"));
+            talk.dialogueEntries.Add(new DialogueEntry(71, 3, 72, 71, "Oh. More for me, then.", "SetFace(Anna, Angry)"));
             for (int i = 0; i < 3; i++)
                 talk.dialogueEntries[i].outgoingLinks.Add(new Link { originConversationID = 71, originDialogueID = i, destinationConversationID = 71, destinationDialogueID = i + 1 });
             database.conversations.Add(talk);
@@ -76,7 +77,8 @@ namespace TalviNex.Player
         {
             Setup();
             var errors = new List<string>();
-            void OnLog(string message, string stack, LogType type) { if (type == LogType.Error) errors.Add(message); }
+            var warnings = new List<string>();
+            void OnLog(string message, string stack, LogType type) { if (type == LogType.Error) errors.Add(message); else if (type == LogType.Warning) warnings.Add(message); }
             Application.logMessageReceived += OnLog;
             try
             {
@@ -88,7 +90,9 @@ namespace TalviNex.Player
                     // Ellie's reply is the player's pick.
                     if (ui.currentResponses != null) { ui.SelectResponse(0); continue; }
                     var line = DialogueManager.currentConversationState?.subtitle;
-                    output.WriteLine($"{line?.speakerInfo?.Name}: \"{line?.formattedText.text}\" [{line?.sequence}]: {State()}");
+                    output.WriteLine($"{line?.speakerInfo?.Name}: \"{line?.formattedText.text}\" [{line?.sequence}]: {State()}" +
+                        (warnings.Count > 0 ? $"; warnings: {string.Join(", ", warnings)}" : ""));
+                    warnings.Clear();
                     DialogueManager.instance.OnConversationContinue(null);
                 }
                 errors.Clear();
