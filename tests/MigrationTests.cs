@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using TalviNex.Player;
 using Xunit;
 
@@ -14,7 +15,17 @@ namespace TalviNex.Tests
         [Fact]
         public void AnOlderSaveIsBroughtToTheNewestOnLoad()
         {
-            Assert.Contains(DeskTwo, MigrationJob.SaveAndLoad(MigrationJob.OldVersion, "d"));
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("migrate", new[] { "4.20.0.0" }, new StringReader(""), output));
+            var lines = output.ToString().Split('\n').Select(l => l.TrimEnd()).ToArray();
+            Assert.Contains(DeskTwo, lines.Single(l => l.StartsWith("save of 4.20.0.0, Diane's first talk run: version 4.20.0.0, ")));
+            Assert.Contains(DeskZero, lines.Single(l => l.StartsWith("save of 4.20.0.0, Diane's first talk not run: version 4.20.0.0, ")));
+            Assert.EndsWith("; vehicle driver [0 x0], equipment [7 x1]; migration mail: WitchNet x1 WitchPickaxe x1 WitchTrowel x1",
+                lines.Single(l => l.StartsWith("save of 2.5.0.0 riding a broom: version 2.5.0.0, ")));
+            Assert.Equal(new[] { "4.20.10.0", "4.20.13.0", "4.21.1.0", "4.23.0.0", "4.25.0.0", "4.26.0.0", "4.28.0.0", "4.29.0.0" },
+                lines.SkipWhile(l => !l.StartsWith("save of 4.20.0.0, Diane's first talk run")).Skip(1).TakeWhile(l => l.StartsWith("migration to ")).Select(l => l.Split(' ', ':')[2]));
+            Assert.Contains("migration to 4.17.0.0: Player_Inventory", lines);
+            Assert.Equal(2, lines.Count(l => l == "migration to 4.23.0.0: Player_Dialogue"));
         }
 
         [Fact]

@@ -23,12 +23,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void ASavedSessionLoadsBackWhatWasSaved()
+        public void ASavedSessionOfAnOlderBuildLoadsBackWhatWasSavedThroughEveryMigrationStep()
         {
-            var (loaded, _) = SaveJob.SaveAndLoad(TitleScene.Version);
-            var saved = SaveJob.SavedTime;
-            Assert.Equal((saved.Year, saved.Month, saved.Day, saved.Hour, saved.Minute), (loaded.Year, loaded.Month, loaded.Day, loaded.Hour, loaded.Minute));
-            Assert.Equal("$0001 True, $0002 42, $0003 Rain", SaveJob.Variables());
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("save", new[] { "4.10.0.0" }, new StringReader(""), output));
+            var lines = output.ToString().Split('\n').Select(l => l.TrimEnd()).Where(l => l.Length > 0).ToArray();
+            Assert.StartsWith("saved 1000/3/7 21:00:00 as version 4.10.0.0; loaded back 1000/3/7 21:00:", lines[0]);
+            Assert.Equal("migration to 4.12.0.0", lines[1].Split(':')[0]);
+            Assert.Contains("migration to 4.17.0.0: Player_Inventory", lines);
+            Assert.Equal(new[] { "migration to 4.23.0.0: Player_Dialogue", "migration to 4.25.0.0: nothing changed", "migration to 4.26.0.0: nothing changed",
+                "migration to 4.28.0.0: nothing changed", "migration to 4.29.0.0: nothing changed", "variables after load: $0001 True, $0002 42, $0003 Rain" }, lines.TakeLast(6));
         }
 
         [Fact]

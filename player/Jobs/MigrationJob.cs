@@ -1,10 +1,11 @@
 // Job J3 (092, 075): a save of an older build is brought to the newest on load. SavedGameLoader hands the save to
 // SaveMigration, which runs every version script newer than the save in order (here 4.23.0.0's crafting-desk state, set
-// to 2 once Diane's first talk has run) and writes the migrated dialogue data back. A save of the oldest build that can
-// still be migrated, holding what such a save held (Ellie's inventories with her broom in the vehicle driver's, her quest
-// journal with every quest the scripts look up, the dialogue variables and the conversations the scripts reset), goes
-// through all the version scripts with no error: the broom moves into the equipment (4.17) and the tools she never had
-// come in a migration mail (4.20.13).
+// to 2 once Diane's first talk has run) and writes the migrated dialogue data back; the job prints the save's keys each
+// step changed. Each save holds what every save of the game holds (Ellie's inventories with her broom in the vehicle
+// driver's, her quest journal with every quest the scripts look up, the dialogue variables and the conversations the
+// scripts reset), so a save of any build from the oldest that can still be migrated goes through all the version scripts
+// with no error: the broom moves into the equipment (4.17) and the tools she never had come in a migration mail (4.20.13).
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;
@@ -19,30 +20,45 @@ namespace TalviNex.Player
 {
     public static class MigrationJob
     {
-        public const string OldVersion = "4.22.0.0";
+        public const string OldVersion = "4.22.0.0", NotFinished = "the load did not finish";
 
         /// <summary>Saves as <paramref name="version"/> a session whose dialogue data holds Diane's first talk with entry 1 in
         /// <paramref name="firstTalkStatus"/> ("d" run, "u" not) and the desk state 0, loads it back and returns the
-        /// version and the dialogue text the loaded session holds.</summary>
-        public static string SaveAndLoad(string version, string firstTalkStatus, System.Action<SavedGameData> oldData = null)
+        /// version and the dialogue text the loaded session holds; each migration step that runs adds to <paramref name="steps"/>
+        /// what it changed.</summary>
+        public static string SaveAndLoad(string version, string firstTalkStatus, System.Action<SavedGameData> oldData = null, List<string> steps = null)
         {
             TitleScene.Assets();
             // The tables the newer version scripts read (4.25.0.0 friendship, 4.29.0.0 tutorials) come with the boot.
             Boot.Start(null, null);
             Object.FindObjectOfType<GlobalVariableHandler>().gameObject.AddComponent<GlobalVariableSaver>();
-            var dialogue = new SavedGameData();
-            dialogue.SetData("DialogueData", -1,
-                $"Variable={{[\"System.ManufactureState_Desk\"]=0, [\"Alert\"]=\"\", }}; Conversation[114].SimX=\"0;d;1;{firstTalkStatus}\"");
-            oldData?.Invoke(dialogue);
-            ES3.Save("Player_Dialogue", SaveSystem.Serialize(dialogue), ES3SettingsCache.Default);
+            Records(firstTalkStatus, oldData);
             Application.version = version;
             var path = SaveJob.SaveSession();
             Application.version = TitleScene.Version;
             ES3.DeleteKey("Player_Dialogue", ES3SettingsCache.Default);
 
-            SaveJob.Load(path);
+            if (!SaveJob.Load(path, steps)) return NotFinished;
             var loaded = SaveSystem.Deserialize<SavedGameData>(ES3.Load("Player_Dialogue", string.Empty, ES3SettingsCache.Default));
             return $"version {ES3.Load("System_SavedGameVersion", "none", ES3SettingsCache.Default)}, {loaded?.GetData("DialogueData") ?? "no dialogue"}";
+        }
+
+        /// <summary>Puts into the session the player's dialogue data: Diane's first talk with entry 1 in
+        /// <paramref name="firstTalkStatus"/>, the desk state 0, and what <paramref name="oldData"/> adds to it.</summary>
+        public static void Records(string firstTalkStatus, System.Action<SavedGameData> oldData)
+        {
+            var dialogue = new SavedGameData();
+            dialogue.SetData("DialogueData", -1,
+                $"Variable={{[\"System.ManufactureState_Desk\"]=0, [\"Alert\"]=\"\", }}; Conversation[114].SimX=\"0;d;1;{firstTalkStatus}\"");
+            oldData?.Invoke(dialogue);
+            ES3.Save("Player_Dialogue", SaveSystem.Serialize(dialogue), ES3SettingsCache.Default);
+        }
+
+        /// <summary>Drops from the session what <see cref="OldSession"/> put into it and what its migration added.</summary>
+        public static void Forget()
+        {
+            Resources.Unregister("QuestDatabases");
+            foreach (var key in new[] { "Player_Dialogue", "Player_Inventory", mailKey }) ES3.DeleteKey(key, ES3SettingsCache.Default);
         }
 
         static readonly string[] OldQuests = { "카일라 이사 완료" };
@@ -128,23 +144,31 @@ namespace TalviNex.Player
             return $"vehicle driver [{Items(VehicleKey)}], equipment [{Items(EquipmentKey)}]; migration mail: {attached}";
         }
 
-        public static string OldSaveAndLoad(string version)
+        public static string OldSaveAndLoad(string version, string firstTalkStatus = "d", List<string> steps = null)
         {
-            var loaded = $"{SaveAndLoad(version, "d", OldSession)}; {Inventories()}";
-            Resources.Unregister("QuestDatabases");
-            ES3.DeleteKey("Player_Inventory", ES3SettingsCache.Default);
-            ES3.DeleteKey(mailKey, ES3SettingsCache.Default);
+            var loaded = SaveAndLoad(version, firstTalkStatus, OldSession, steps);
+            if (loaded != NotFinished) loaded += $"; {Inventories()}";
+            Forget();
             return loaded;
         }
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             var version = args.Length > 0 ? args[0] : OldVersion;
-            output.WriteLine($"save of {version}, Diane's first talk run: {SaveAndLoad(version, "d")}");
-            output.WriteLine($"save of {version}, Diane's first talk not run: {SaveAndLoad(version, "u")}");
             var oldest = args.Length > 1 ? args[1] : SaveMigration.MinimumVersion;
-            output.WriteLine($"save of {oldest} riding a broom: {OldSaveAndLoad(oldest)}");
-            return 0;
+            var finished = true;
+            void Print(string save, string firstTalkStatus, string what)
+            {
+                var steps = new List<string>();
+                var loaded = OldSaveAndLoad(save, firstTalkStatus, steps);
+                finished &= loaded != NotFinished;
+                output.WriteLine($"save of {save}{what}: {loaded}");
+                foreach (var step in steps) output.WriteLine($"migration to {step}");
+            }
+            Print(version, "d", ", Diane's first talk run");
+            Print(version, "u", ", Diane's first talk not run");
+            Print(oldest, "d", " riding a broom");
+            return finished ? 0 : 1;
         }
     }
 }
