@@ -61,8 +61,10 @@ namespace TalviNex.Tests
         {
             BrewingJob.Setup();
             var events = PotEvents();
-            // Four wrong picks (the slime, which is never used up) take the 100 points.
-            Assert.True(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 2\nwait 2\npick 2\nwait 2\npick 2\nwait 2\npick 2\nwait 8\nenter\nwait 3\n"), TextWriter.Null));
+            // Four wrong picks (the slime, which is never used up) take the 100 points; a mistaken pick is refused on the way.
+            var output = new StringWriter();
+            Assert.True(BrewingJob.Brew(1, false, new StringReader("wait 3\npick 2\nwait 2\npick x\npick 2\nwait 2\npick 2\nwait 2\npick 2\nwait 8\nenter\nwait 3\n"), output));
+            Assert.Contains("pick x: refused", output.ToString());
             Assert.Equal(new[] { "failure" }, events);
             Assert.Equal(0, Count(BrewingJob.HealPotion));
             Assert.Equal(1, Count(BrewingJob.Slime));

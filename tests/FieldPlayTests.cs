@@ -7,10 +7,10 @@ namespace TalviNex.Tests
 {
     public class FieldPlayTests
     {
-        static string Run(string job)
+        static string Run(string job, string input = "")
         {
             var output = new StringWriter();
-            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(input), output));
             return output.ToString().Replace("\r", "");
         }
 
@@ -55,6 +55,23 @@ namespace TalviNex.Tests
                 var c = ZoneLightingJob.Light.color;
                 Assert.InRange(c.r - r, -0.02f, 0.02f);
                 Assert.InRange(c.g - g, -0.02f, 0.02f);
+            }
+        }
+
+        [Fact]
+        public void ALetterTimeOverTwelveHoursBlendsByTheTimeSinceItsStart()
+        {
+            // Day 06:00-20:00 (intensity 1) into night 20:00-06:00 (intensity 0): noon is 6 of the day's 14 hours, 01:00 5 of the night's 10.
+            var letters = Rows.Asset<TalviNex.Time.LetterTimeSet>("LetterTimeSet", "_letterTimes", new object[] {
+                new TalviNex.Time.LetterTime("Day", 6, 0, 20, 0), new TalviNex.Time.LetterTime("Night", 20, 0, 6, 0) });
+            var presets = Rows.Asset<TalviNex.VisualControl.LetterTimeDefinedVisualPresets>("LongDay", "_letterTimeSet", letters, "_visualPresets", new object[] {
+                new TalviNex.VisualControl.VisualPreset(new TalviNex.VisualControl.LightData(UnityEngine.Color.white, 1f)),
+                new TalviNex.VisualControl.VisualPreset(new TalviNex.VisualControl.LightData(UnityEngine.Color.black, 0f)) });
+            foreach (var (hour, intensity) in new[] { (12, 1f - 6f / 14f), (1, 0.5f) })
+            {
+                var result = new TalviNex.VisualControl.VisualPreset();
+                presets.GetVisualPresetByCurrentLetterTimeAndPreviousLetterTimeOfGameTime(ref result, new TalviNex.Time.GameTime(hour, 0));
+                Assert.Equal(intensity, result.LightData.LightIntensity, 3);
             }
         }
     
@@ -123,7 +140,8 @@ namespace TalviNex.Tests
         [Fact]
         public void ClimberStartsFromTheEntranceAndASlipLandsHerByTheFallsHeight()
         {
-            var text = Run("wallclimb");
+            var text = Run("wallclimb", "foo\nw");
+            Assert.Contains("foo: refused, No input control '<Keyboard>/foo'", text);
             Assert.Contains("onto the entrance holding w, 1 s: Climbing, at 0.00,1.34 z 2, foot 0.9 high\nholding s 1 s: Waiting, at 0.00,-1.54 z 0, foot 0.3 high\n", text);
             Assert.Contains("a slip: Slipping, at 0.00,-0.03 z 1, foot 0.9 high; slips (Low)\n2 s later: Waiting, at 0.00,-0.15 z 0, foot 0.3 high; lands", text);
             Assert.Contains("the bubble sets her on the wall high up: Climbing, at 0.50,6.10 z 7, foot 0.9 high\n" +

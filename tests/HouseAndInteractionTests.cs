@@ -35,9 +35,14 @@ namespace TalviNex.Tests
         [Fact]
         public void AMistakenLineIsRefusedAndTheJobGoesOnAndAMistakenSeedEndsTheJobWithARefusal()
         {
-            var lines = RunJob("questhud", "track Ghost\naccept Bread");
+            var lines = RunJob("questhud", "hello\ntrack Ghost\naccept Bread");
+            Assert.Contains("hello: refused, no 'hello'", lines);
             Assert.Contains("track Ghost: refused, no 'Ghost'", lines);
             Assert.StartsWith("tracked: Bread;", Line(lines, "accept Bread").Split(": ", 2)[1]);
+            lines = RunJob("grabbing", "grab Nope\nlook x 0\ngrab Crate");
+            Assert.StartsWith("grab Nope: refused", Line(lines, "grab Nope"));
+            Assert.StartsWith("look x 0: refused", Line(lines, "look x 0"));
+            Assert.StartsWith("grab Crate: carrying Crate", Line(lines, "grab Crate"));
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("noticeboard", new[] { "x" }, new StringReader(""), output));
             Assert.Equal("refused: The input string 'x' was not in a correct format.", output.ToString().Trim());

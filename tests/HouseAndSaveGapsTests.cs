@@ -13,10 +13,10 @@ namespace TalviNex.Tests
         public HouseAndSaveGapsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
-        static string[] RunJob(string job)
+        static string[] RunJob(string job, string input = "")
         {
             var output = new StringWriter();
-            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(""), output));
+            Assert.Equal(0, Jobs.Run(job, new string[0], new StringReader(input), output));
             return output.ToString().Split('\n');
         }
 
@@ -60,12 +60,12 @@ namespace TalviNex.Tests
             Assert.Equal(new[] { "save VeryHigh", "save High", "save Low", "load VeryHigh", "load High", "load Low" }, runs);
         }
 
-        static string Line(System.Collections.Generic.List<string> lines, string start, int nth = 0) => lines.Where(l => l.StartsWith(start + ":")).ElementAt(nth);
+        static string Line(IEnumerable<string> lines, string start, int nth = 0) => lines.Where(l => l.StartsWith(start + ":")).ElementAt(nth);
 
         [Fact]
         public void EllieGraphShowsTheIndicatorWhileTheReleaseKeyIsHeldAndTheCrateSnapsOntoThePedestal()
         {
-            var lines = GrabTasksJob.Run(GrabTasksJob.Example);
+            var lines = RunJob("grabtasks");
             Assert.EndsWith("guides PutDown", Line(lines, "guide"));
             Assert.Contains("indicator shown", Line(lines, "press space"));
             Assert.Contains("indicator hidden", Line(lines, "press escape"));
@@ -78,7 +78,8 @@ namespace TalviNex.Tests
         [Fact]
         public void ASnapperTakesOnlyWhatItsConditionNames()
         {
-            var lines = GrabTasksJob.Run(new[] { "grab Ball", "wait 0.3", "look 1 0", "release", "wait 1.5" });
+            var lines = RunJob("grabtasks", "grab Ball\nwait 0.3\npress foo\nlook 1 0\nrelease\nwait 1.5");
+            Assert.StartsWith("press foo: refused", Line(lines, "press foo"));
             Assert.EndsWith("carrying Ball, allow release True, indicator hidden, crate at 1.00,0.00, guides PutDown Throw; release refused", Line(lines, "release"));
             Assert.DoesNotContain(lines, l => l.Contains("will snap"));
         }
@@ -86,11 +87,16 @@ namespace TalviNex.Tests
         [Fact]
         public void TheHudsQuickSlotShowsTheSelectedItemItsCountFromTwoAndATurnThatCannotChangeIt()
         {
-            var lines = QuickSlotHudJob.Run(QuickSlotHudJob.Example);
+            var lines = RunJob("quickslothud");
             Assert.Equal("start: slot icon shown, name 'Heal Potion', count 5", lines[0]);
             Assert.Equal("next: slot icon shown, name 'Speed Potion', count hidden; changed", lines[1]);
             Assert.Equal("remove JumpPotion 2: slot icon shown, name 'Heal Potion', count 5", lines[5]);
             Assert.Equal("next: slot icon shown, name 'Heal Potion', count 5; could not change", lines[6]);
+            // A removal takes from both heal potion stacks (3 + 2); a mistaken line is refused and the next still runs.
+            lines = RunJob("quickslothud", "remove HealPotion 4\nremove JumpPotion z\nnext");
+            Assert.Equal("remove HealPotion 4: slot icon shown, name 'Heal Potion', count hidden", Line(lines, "remove HealPotion 4"));
+            Assert.StartsWith("remove JumpPotion z: refused", Line(lines, "remove JumpPotion z"));
+            Assert.Equal("next: slot icon shown, name 'Speed Potion', count hidden; changed", Line(lines, "next"));
         }
 
         [Fact]

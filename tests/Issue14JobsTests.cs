@@ -52,6 +52,8 @@ namespace TalviNex.Tests
             Assert.Contains("> use: use JumpPotion x2;", text);
             Assert.Contains("> remove JumpPotion 2: slots updated, current SpeedPotion x1;", text);
             Assert.DoesNotContain("Apple", text.Substring(text.IndexOf("start:")));
+            // A removal takes from every stack of the potion (3 + 2).
+            Assert.Contains("> remove HealPotion 5: slots updated, current HealPotion x3; slots updated, current SpeedPotion x1; current SpeedPotion x1", Job("quickslots", "remove HealPotion 5"));
         }
 
         [Fact]

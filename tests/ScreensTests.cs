@@ -29,6 +29,10 @@ namespace TalviNex.Tests
             Assert.Matches("> (Shell_Name|Sea\\s*Shell)\n> 9\n", text);
             Assert.Contains("Thanks! More to sell?", text);
             Assert.Contains("purse 1515 WitchMoney, Shell x9; store open False", text);
+            // A purse of 20 (the last argument) can't pay for three herbs at 10.
+            text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\nenter\nwait 1\nenter\nwait 1\ndump\nescape\n", "20");
+            Assert.Contains("\n20\nYou can't afford that.\n", text);
+            Assert.Contains("stock Herb x5, Gem x1; purse 20 WitchMoney, Shell x10; store open False", text);
         }
 
         [Fact]
@@ -92,7 +96,8 @@ namespace TalviNex.Tests
         [Fact]
         public void BrewingPageRepairKeyOpensThePotRepairWhichReopensThePageOnClose()
         {
-            var text = Run("brewingpage", "r\nrightArrow\nrightArrow\nhold enter 1.2\nwait 2\nescape\nwait 2\n", "repair");
+            var text = Run("brewingpage", "r\nrightArrow\nrightArrow\nhold enter x\nhold enter 1.2\nwait 2\nescape\nwait 2\n", "repair");
+            Assert.Contains("hold enter x: refused, The input string 'x' was not in a correct format.", text);
             Assert.Contains("r: repair page open True, brewing page open False, input paused True\nr: rows Whetstone 0/3; preview Basement pot | 400 / 1000 | + 0", text);
             Assert.Contains("hold enter 1.2: rows Whetstone 0/1; preview Basement pot | 460 / 1000", text);
             Assert.EndsWith("pot durability 460, whetstones 1, brewing page open True, repair page open False\npage closed: input paused False\n", text);

@@ -280,12 +280,15 @@ namespace TalviNex.Player
             string line;
             while (Running.GetValue(Pot) != null && (line = input.ReadLine()?.Trim()) != null)
             {
-                if (line == "dump") Program.Dump(output);
-                else if (line.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(line.Substring(5)));
-                else if (line.StartsWith("pick ")) { PickerCursor(int.Parse(line.Substring(5))); InputSystem.QueueKey("enter"); }
-                else if (line.StartsWith("hold ")) InputSystem.PressKey(line.Substring(5));
-                else if (line.StartsWith("release ")) InputSystem.ReleaseKey(line.Substring(8));
-                else if (line.Length > 0) InputSystem.QueueKey(line);
+                if (line.Length > 0) Jobs.Lines(new StringReader(line), output, null, hand =>
+                {
+                    if (hand == "dump") Program.Dump(output);
+                    else if (hand.StartsWith("wait ")) PlayerLoopRunner.RunSeconds(float.Parse(hand.Substring(5)));
+                    else if (hand.StartsWith("pick ")) { PickerCursor(int.Parse(hand.Substring(5))); InputSystem.QueueKey("enter"); }
+                    else if (hand.StartsWith("hold ")) InputSystem.PressKey(hand.Substring(5));
+                    else if (hand.StartsWith("release ")) InputSystem.ReleaseKey(hand.Substring(8));
+                    else InputSystem.QueueKey(hand);
+                });
                 PlayerLoopRunner.RunFrames(Program.FramesPerLine);
             }
             return Running.GetValue(Pot) == null;

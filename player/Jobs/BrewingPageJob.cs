@@ -335,17 +335,21 @@ namespace TalviNex.Player
             output.WriteLine($"pot durability {BrewingPotDataHandler.GetCurrentDurability(BrewingJob.PotID)}, opened: {ListShown()}");
             Program.Play(input, output, line =>
             {
-                var words = line.Split(' ');
-                if (words[0] == "hold") RepairJob.Press(words[1], float.Parse(words[2]));
-                else if (words[0] == "r" && !RepairJob.Page.IsOpened)
+                var handled = true;
+                Jobs.Lines(new StringReader(line), output, null, _ =>
                 {
-                    RepairJob.Press("r");
-                    RepairJob.Focus();
-                    output.WriteLine($"r: repair page open {RepairJob.Page.IsOpened}, brewing page open {Root.GetComponentInChildren<BrewingPageUIView>(true).IsOpened}, input paused {PauseController.IsInputPaused}");
-                }
-                else return false;
-                output.WriteLine($"{line}: rows {RepairJob.Offers()}; preview {RepairJob.Preview()}");
-                return true;
+                    var words = line.Split(' ');
+                    if (words[0] == "hold") RepairJob.Press(words[1], float.Parse(words[2]));
+                    else if (words[0] == "r" && !RepairJob.Page.IsOpened)
+                    {
+                        RepairJob.Press("r");
+                        RepairJob.Focus();
+                        output.WriteLine($"r: repair page open {RepairJob.Page.IsOpened}, brewing page open {Root.GetComponentInChildren<BrewingPageUIView>(true).IsOpened}, input paused {PauseController.IsInputPaused}");
+                    }
+                    else { handled = false; return; }
+                    output.WriteLine($"{line}: rows {RepairJob.Offers()}; preview {RepairJob.Preview()}");
+                });
+                return handled;
             });
             output.WriteLine($"pot durability {BrewingPotDataHandler.GetCurrentDurability(BrewingJob.PotID)}, whetstones {InventoryUtility.GetItemCount(InventoryUtility.PlayerInventory, Whetstone)}, " +
                 $"brewing page open {Root.GetComponentInChildren<BrewingPageUIView>(true).IsOpened}, repair page open {RepairJob.Page.IsOpened}");

@@ -124,26 +124,19 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(2);
         }
 
-        public static List<string> Run(IEnumerable<string> lines)
-        {
-            Setup();
-            var output = new List<string> { "start: " + State() };
-            foreach (var line in lines)
-            {
-                GrabbingJob.Events.Clear();
-                Do(line);
-                output.Add($"{line}: {State()}" + (GrabbingJob.Events.Count > 0 ? "; " + string.Join(", ", GrabbingJob.Events) : ""));
-            }
-            return output;
-        }
-
-        public static readonly string[] Example = { "grab Crate", "wait 0.3", "guide", "press space", "press escape", "release escape", "release space", "forbid", "press space",
+        static readonly string[] Example = { "grab Crate", "wait 0.3", "guide", "press space", "press escape", "release escape", "release space", "forbid", "press space",
             "release space", "allow", "press space", "release space", "wait 0.5", "grab Ball", "guide", "look -1 0", "wait 0.3", "press space", "release space", "wait 1.5" };
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            var text = input.ReadToEnd().Trim();
-            foreach (var line in Run(text.Length > 0 ? text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0) : Example)) output.WriteLine(line);
+            Setup();
+            output.WriteLine("start: " + State());
+            Jobs.Lines(input, output, Example, line =>
+            {
+                GrabbingJob.Events.Clear();
+                Do(line);
+                output.WriteLine($"{line}: {State()}" + (GrabbingJob.Events.Count > 0 ? "; " + string.Join(", ", GrabbingJob.Events) : ""));
+            });
             return 0;
         }
     }

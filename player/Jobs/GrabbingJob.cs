@@ -142,14 +142,12 @@ namespace TalviNex.Player
             foreach (var line in Animated()) output.WriteLine(line);
             Setup();
             output.WriteLine("start: " + State());
-            var text = input.ReadToEnd().Trim();
-            var lines = text.Length > 0 ? text.Split('\n') : new[] { "grab Crate", "look -1 0", "release", "grab Ball", "indicator off", "wait 0.1", "indicator on", "look 1 0", "release", "wall 2.5", "wait 1.5" };
-            foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+            Jobs.Lines(input, output, new[] { "grab Crate", "look -1 0", "release", "grab Ball", "indicator off", "wait 0.1", "indicator on", "look 1 0", "release", "wall 2.5", "wait 1.5" }, line =>
             {
                 Events.Clear();
                 Do(line);
                 output.WriteLine($"{line}: {State()}" + (Events.Count > 0 ? "; " + string.Join(", ", Events) : ""));
-            }
+            });
             return 0;
         }
     }

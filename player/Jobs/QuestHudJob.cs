@@ -164,6 +164,7 @@ namespace TalviNex.Player
             else if (w[0] == "finish") Jobs.Known(quest, w[1]).SetState(QuestState.Successful);
             else if (w[0] == "header") DialogueCommandsJob.Say("", $"NotifyQuestHeaderMessage('{w[1]}')");
             else if (w[0] == "sort") _blocks.GetComponentInChildren<UI.HUD.ViewModels.QuestBlockUIViewModel>().OnSortPerformed(null);
+            else throw new System.ArgumentException($"no '{w[0]}'");
             // The journal repaints its HUD after a change to its quests.
             if (w[0] != "sort" && w[0] != "header") Journal.RepaintUIs();
             PlayerLoopRunner.RunFrames(1);

@@ -45,12 +45,12 @@ namespace TalviNex.Player
             $"slot {(_icon.gameObject.activeSelf ? "icon shown" : "no icon")}, name {(_name.gameObject.activeSelf ? $"'{_name.text}'" : "hidden")}, count {(_count.gameObject.activeSelf ? _count.text : "hidden")}" +
             (_events.Count > 0 ? "; " + string.Join(", ", _events) : "");
 
-        public static List<string> Run(IEnumerable<string> lines)
+        public static int Run(string[] args, TextReader input, TextWriter output)
         {
             Setup();
             _events.Clear();
-            var output = new List<string> { "start: " + State() };
-            foreach (var line in lines)
+            output.WriteLine("start: " + State());
+            Jobs.Lines(input, output, new[] { "next", "next", "previous", "remove SpeedPotion 1", "remove JumpPotion 2", "next" }, line =>
             {
                 _events.Clear();
                 var word = line.Split(' ');
@@ -59,20 +59,11 @@ namespace TalviNex.Player
                     case "next": QuickSlotsJob.Slots.MoveNextSlot(); break;
                     case "previous": QuickSlotsJob.Slots.MovePreviousSlot(); break;
                     case "use": QuickSlotsJob.Slots.UseQuickSlot(); break;
-                    case "remove": QuickSlotsJob.Bag.RemoveItem(ItemsJob.Info(InventorySystemManager.GetItemDefinition(word[1]), int.Parse(word[2]))); break;
+                    case "remove": InventoryUtility.RemoveItem(QuickSlotsJob.Bag, ItemsJob.Info(Jobs.Known(InventorySystemManager.GetItemDefinition(word[1]), word[1]), int.Parse(word[2]))); break;
                 }
                 PlayerLoopRunner.RunFrames(2);
-                output.Add($"{line}: {State()}");
-            }
-            return output;
-        }
-
-        public static readonly string[] Example = { "next", "next", "previous", "remove SpeedPotion 1", "remove JumpPotion 2", "next" };
-
-        public static int Run(string[] args, TextReader input, TextWriter output)
-        {
-            var text = input.ReadToEnd().Trim();
-            foreach (var line in Run(text.Length > 0 ? text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0) : Example)) output.WriteLine(line);
+                output.WriteLine($"{line}: {State()}");
+            });
             return 0;
         }
     }

@@ -68,7 +68,7 @@ namespace TalviNex.Player
                     case "previous": Slots.MovePreviousSlot(); break;
                     case "use": Slots.UseQuickSlot(); break;
                     case "equip": Events.Add("equipped " + Slots.EquipDesignatedItem(Def())); break;
-                    case "remove": Bag.RemoveItem(ItemsJob.Info(Def(), int.Parse(word[2]))); break;
+                    case "remove": InventoryUtility.RemoveItem(Bag, ItemsJob.Info(Def(), int.Parse(word[2]))); break;
                 }
                 output.WriteLine($"> {line}: {string.Join("; ", Events)}; current {Name(Slots.CurrentSlotItem)}");
                 Events.Clear();

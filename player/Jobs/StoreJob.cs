@@ -8,7 +8,8 @@
 // With `newsales`: the store's new-inventory option is on, so OpenStore(sales, Anna) opens the inventory page (as the
 // inventory page job builds it) through the store's sales bridge: the bag's items with their sale price, her phrases in
 // the store's dialogue box; enter on an item asks how many and then Yes/No as above, and esc closes the page and the
-// store. At the end of input the job prints the same, and whether the page is open.
+// store. At the end of input the job prints the same, and whether the page is open. A number as the last argument is the
+// witch's purse (`store 20`, `store sales 20`; else 1500).
 using System.IO;
 using System.Linq;
 using PixelCrushers.DialogueSystem;
@@ -181,17 +182,27 @@ namespace TalviNex.Player
 
         public static string State() => $"stock {MerchantJob.Stock()}; purse {MerchantJob.Purse()}; store open {Controller.IsOpened}, dialogue paused {DialogueManager.isPaused}";
 
+        /// <summary>The witch's purse, when the job's last argument is a number (else the 1500 her setup gives her).</summary>
+        static void Purse(ref string[] args)
+        {
+            if (args.Length == 0 || !int.TryParse(args[^1], out var money)) return;
+            MerchantJob.Witch.GetComponent<Opsive.UltimateInventorySystem.Exchange.CurrencyOwner>().CurrencyAmount.SetCurrency(MerchantJob.WitchMoney, money);
+            args = args[..^1];
+        }
+
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
             if (args.Length > 0 && args[0] == "newsales")
             {
                 SetupNewSales();
+                Purse(ref args);
                 output.WriteLine($"OpenStore(sales, Anna): {Open("sales")}");
                 Program.Play(input, output);
                 output.WriteLine($"{State()}; page open {InventoryPageJob.Page.IsOpened}");
                 return 0;
             }
             Setup();
+            Purse(ref args);
             output.WriteLine($"OpenStore({(args.Length > 0 ? args[0] : "purchase")}, Anna): {Open(args.Length > 0 ? args[0] : "purchase")}");
             Program.Play(input, output);
             output.WriteLine(State());

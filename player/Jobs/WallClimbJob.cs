@@ -1,6 +1,6 @@
 // Job 31 (158): after a slip from high up, the falling-animation task times the landing and finish clips to the climber's landing duration.
 // Then the cliff itself: a climbing area (its tilemap of ground, entrance and wall tiles, each wall row one height higher) and
-// its entrance's trigger; Ellie walks onto the entrance holding the key read from input (default "w"), starts climbing
+// its entrance's trigger; Ellie walks onto the entrance holding the key each input line names (default "w"; each line climbs anew), starts climbing
 // (her foot shape switches to the climbing one, z takes the tile's height) and climbs on while the key is held; a slip message drops her from there, the
 // climber picks the fall's height level, slides her down and lands her on the entrance; holding s brings her down onto
 // the entrance (no landing); the bubble ride's StartClimb puts her on the wall higher up, where a slip leaves her
@@ -54,8 +54,7 @@ namespace TalviNex.Player
             }
             output.WriteLine($"done +{UnityEngine.Time.time - start:0.00} s: {task.status}, speed {animator.speed}");
             output.WriteLine($"without a finish clip: {Task(null).Execute(animator, null)}");
-            var key = input.ReadToEnd().Trim().Split('\n')[0].Trim();
-            foreach (var line in Climb(key.Length > 0 ? key : "w")) output.WriteLine(line);
+            Jobs.Lines(input, output, new[] { "w" }, key => { foreach (var line in Climb(key)) output.WriteLine(line); });
             return 0;
         }
     

@@ -64,12 +64,13 @@ namespace TalviNex.Time
         public void AddSeconds(long seconds) => _totalMilliSeconds += seconds * MillisecondsPerSecond;
 
         /// <summary>
-        /// The shorter way around the clock between two times of day (23:00 and 01:00 are two hours apart).
+        /// The time since <paramref name="other"/>, counted forward around the clock (01:00 is two hours after 23:00,
+        /// 12:00 six hours after 06:00 and 20:00 fourteen).
         /// </summary>
         public GameTime GetAbsoluteDifference(GameTime other)
         {
-            var d = Math.Abs(_totalMilliSeconds - other._totalMilliSeconds) % MillisecondsPerDay;
-            return new GameTime(Math.Min(d, MillisecondsPerDay - d));
+            var d = (_totalMilliSeconds - other._totalMilliSeconds) % MillisecondsPerDay;
+            return new GameTime(d < 0 ? d + MillisecondsPerDay : d);
         }
 
         public int CompareTo(GameTime other) => _totalMilliSeconds.CompareTo(other._totalMilliSeconds);
