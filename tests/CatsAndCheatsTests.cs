@@ -149,36 +149,40 @@ namespace TalviNex.Tests
         {
             var text = Run("cheats");
             Assert.Contains("gold, item.give, item.remove, setToolAvailable, setToolAvailableAll, set_time", text);
-            Assert.Contains("console open: game time paused True, player input False", text);
+            Assert.Contains("console open: game time paused False, player input False", text);
             Assert.Contains("> item.give Apple 3: ok; apples 0", text);
             Assert.Contains("> FixCamera: No command found with the name 'FixCamera'", text);
-            Assert.Contains("console closed: game time paused False, player input True; apples 3, money 500, witch money 20, recipes force-unlocked True, dialogue skippable True", text);
+            Assert.Contains("console closed: game time paused False, time scale 1, player input True; apples 3, money 500, witch money 20, recipes force-unlocked True, dialogue skippable True", text);
             Assert.Contains("> item.remove Apple 2: ok; apples 1", text);
         }
 
         [Fact]
-        public void TheSystemCheatsOfEachFileRunFromTheConsoleAndAWrongArgumentIsRefused()
+        public void TheSystemCheatsOfEachFileRunFromTheConsoleAndAWrongOrMissingArgumentIsRefused()
         {
             var input = "set_time 21 30\nset_time x\nfix-cam\nForceHUDShow\nSetHUDVisibility off\nSetHUDVisibility on\nSetPlayerZPosition 2\n" +
-                "ApplyOthersStatusEffect Swift\nTeleportPlayer Nowhere\nUnlockMiniMap Moonfield\nSetGodMode true\nSetGodMode maybe\nUnlockPresent Anna Apple\n" +
-                "Unlock Moonmoth false\nSetMaximumFrameRate 500\nResetFrameRate\nSetLocale ko\nSetLocale en\nRegisterFishByName Nobody\nAddFriendshipPoint Anna 5\n" +
-                "EnableCheat\nGiveProp Harp 2\nterrain-show\n";
+                "ApplyOthersStatusEffect Swift\nApplyPotionStatusEffect Apple\nApplyPotionStatusEffect SwiftPotion\nTeleportPlayer Nowhere\nUnlockMiniMap\nUnlockMiniMap Forest\n" +
+                "SetGodMode true\nSetGodMode maybe\nUnlockPresent Anna Apple\nUnlockPresentAll Anna\n" +
+                "Unlock Bat false\nSetMaximumFrameRate 500\nResetFrameRate\nSetLocale ko\nSetLocale en\nRegisterFishByName Carp\nAddFriendshipPoint Anna 5\n" +
+                "EnableCheat\nGiveProp Harp 2\nterrain-show\nTeleport Meadow 3 4\nPauseGameTimeToggle\nset_time_scale 2\n";
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("cheats", new string[0], new StringReader(input), output));
             var text = output.ToString();
             foreach (var line in new[] {
                 "terrain-hide, terrain-show, unfix-cam",
-                "21:30:00, game time paused True", "> set_time x: Cannot parse 'x' as Int32",
+                "21:30:00, game time paused False", "> set_time x: Cannot parse 'x' as Int32",
                 "> fix-cam: ok; log: [SystemCommands] fix-cam : 카메라 고정 됨; follow camera on nothing",
-                "> ForceHUDShow: ok; game time paused True, HUD shown True", "> SetHUDVisibility off: ok; HUD shown False, version label shown False",
+                "> ForceHUDShow: ok; game time paused False, HUD shown True", "> SetHUDVisibility off: ok; HUD shown False, version label shown False",
                 "> SetPlayerZPosition 2: ok; player at (0.00, 0.00, 2.00)", "> ApplyOthersStatusEffect Swift: ok; effects [Swift(Other)], move speed x1.5",
-                "> TeleportPlayer Nowhere: ok; log: 'Nowhere'는 없는 게임 레벨입니다.", "> UnlockMiniMap Moonfield: ok; log: [지도] 'Moonfield' 씬의 지도 데이터가 없습니다.",
+                "> ApplyPotionStatusEffect Apple: ok; log: Apple은 존재하지 않는 물약입니다.; effects [Swift(Other)]", "> ApplyPotionStatusEffect SwiftPotion: ok; effects [Swift(Potion)], move speed x1.5",
+                "> TeleportPlayer Nowhere: ok; log: 'Nowhere'는 없는 게임 레벨입니다.", "> UnlockMiniMap: No command found with the name 'UnlockMiniMap' taking 0 argument(s)\n",
+                "> UnlockMiniMap Forest: ok; map Forest unlocked True, updated True",
                 "> SetGodMode true: ok; fatigue invincible True, stamina invincible True", "> SetGodMode maybe: Cannot parse 'maybe' as Boolean",
-                "> UnlockPresent Anna Apple: ok; Anna known to like Apple: True", "> Unlock Moonmoth false: ok; log: '[도감] Moonmoth'는(은) 알 수 없는 ID 값 입니다.",
+                "> UnlockPresent Anna Apple: ok; Anna's presents known [Apple]", "> UnlockPresentAll Anna: ok; Anna's presents known [Apple, Cake, Rock]", "> Unlock Bat false: ok;", "; pages unlocked [Bat]",
                 "> SetMaximumFrameRate 500: ok; log: [PerformanceCommands] 최대 프레임 설정 됨 : 240; frame rate cap 240", "> SetLocale ko: ok; log: [현지화] 게임 언어가 'ko'으로 설정되었습니다.; locale ko",
-                "> RegisterFishByName Nobody: ok; log: [FishingCommands] Nobody은 존재하지 않습니다.", "> AddFriendshipPoint Anna 5: ok; Anna level 0, points 5, announced [Anna Cheat +5]",
+                "> RegisterFishByName Carp: ok; log: [Fishing] Carp [★] /", "; fish registered [Carp]", "> AddFriendshipPoint Anna 5: ok; Anna level 0, points 5, announced [Anna Cheat +5]",
                 "> EnableCheat: ok; move speed x6", "> GiveProp Harp 2: ok; log: [PropDataInventory] 'Harp'는 없는 id 입니다.",
-                "> terrain-show: ok; terrain preview renderers 1, tiles alpha 0.3" })
+                "> terrain-show: ok; terrain preview renderers 1, tiles alpha 0.3", "> Teleport Meadow 3 4: ok; player at (3.00, 4.00, 0.00) in Meadow, game time paused False",
+                "21:30:00, game time paused True", "console closed: game time paused True, time scale 2," })
                 Assert.Contains(line, text);
         }
 

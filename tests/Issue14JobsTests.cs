@@ -58,7 +58,7 @@ namespace TalviNex.Tests
         public void ConsoleSwapsEventSystemsPausesAndRunsReservedActionsAfterRestoringOnClose()
         {
             var text = Job("console");
-            Assert.Contains("open: game EventSystem enabled False, console EventSystem active True enabled True, paused True/True, player input False, cursor visible True", text);
+            Assert.Contains("open: game EventSystem enabled False, console EventSystem active True enabled True, paused True/False, player input False, cursor visible True", text);
             Assert.Contains("reserved while open, ran so far: 0", text);
             Assert.Contains("closed again: game EventSystem enabled True, console EventSystem active False enabled False, paused False/False, player input True, cursor visible False", text);
             Assert.Contains("ran on close: first (input True, paused False); second, reserved by the first", text);

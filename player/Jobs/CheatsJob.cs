@@ -1,26 +1,31 @@
-// J19 (013, 084): the cheat console: the developer opens the Quantum Console replacement (the game pauses, the player's
-// input is off), types commands by name — items given (queued until the console closes) and removed, money through
-// the dialogue's Lua functions, the forced recipe unlock, the dialogue skip flag — and closes it; a command is found by
-// its command name only (FixCamera is fix-cam). The scene also holds what the system cheats act on: the player's
-// status effects, fatigue and stamina, prop inventory and move speed (with the V-key speed cheat), the follow camera,
-// the version label, a baked terrain map, Anna's friendship (the actions the handler announces are printed) and the
-// project's languages. Lines typed on standard input (else the item and money lines above) run one after another, each
-// printing the console's answer (a wrong argument is refused), and for the system cheats the game's log lines and what
-// the command's family changed.
+// J19 (013, 084): the cheat console: the developer opens the Quantum Console replacement (Unity time stops, the
+// player's input is off, game time is left to PauseGameTimeToggle), types commands by name — items given (queued until
+// the console closes) and removed, money through the dialogue's Lua functions, the forced recipe unlock, the dialogue
+// skip flag — and closes it (the time scale set meanwhile then applies); a command is found by its command name only
+// (FixCamera is fix-cam). The scene also holds what the system cheats act on: the player's status effects, fatigue and
+// stamina, prop inventory and move speed (with the V-key speed cheat), the follow camera, the version label, a baked
+// terrain map, Anna's friendship (the actions the handler announces are printed), the project's languages, a level to
+// teleport to (Meadow), the presents, fish, an encyclopedia page (Bat), a minimap (Forest) and a potion (SwiftPotion).
+// Lines typed on standard input (else the item and money lines above) run one after another, each printing the
+// console's answer (a wrong or missing argument is refused, and the job goes on), and for the system cheats the game's
+// log lines and what the command's family changed.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cinemachine;
 using TalviNex.Cheat.Command;
+using TalviNex.Core.ContentDatabase;
 using TalviNex.Friendship;
 using TalviNex.GridBuildingSystem;
 using TalviNex.Terrain;
 using TalviNex.Time;
 using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using QFSW.QC;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 
 namespace TalviNex.Player
 {
@@ -78,8 +83,29 @@ namespace TalviNex.Player
             Rows.Set(CameraManager.Instance, "_playerFollowCamera", Follow);
             Version = new GameObject("GameVersionUI");
             Map = new GameObject("Terrain", typeof(Grid), typeof(UnityEngine.Tilemaps.Tilemap), typeof(TerrainMetadata)).GetComponent<TerrainMetadata>();
-            Rows.Tables(FriendshipJob.Tables());
+            // The presents, the fish and the minimap of the Forest, as the presents and fishing jobs make them.
+            PresentsJob.Items();
+            Rows.Tables(FriendshipJob.Tables().Concat(new ContentTableBase[] { PresentsJob.Table(), FishingJob.Table(),
+                Rows.Asset<MiniMapDataTableAsset>("MiniMapDataTableAsset", "_miniMapSpriteDictionary", new SerializableDictionary<string, MiniMapData> { ["Forest"] = new MiniMapData() }) }).ToArray());
             FriendshipJob.Scene();
+            // A page of the encyclopedia, as the encyclopedia job makes it, and the themes' unlock flags ($0701-$0703) it sets (with the ints a load reads).
+            if (GameplayIngredients.Manager.TryGet(out GlobalVariableHandler old)) Object.DestroyImmediate(old.gameObject);
+            Player.Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
+                Boot.Variables(Enumerable.Range(1, 703).Select(id => id > 700 ? GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false) : GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0, id >= 203)).ToArray())));
+            GlobalVariable.Reset();
+            Resources.Unregister("Encyclopedia Content Data");
+            Resources.Register("Encyclopedia Content Data", Rows.Asset<EncyclopediaContentData>("Encyclopedia Content Data", "_contents", new[] { Rows.Make<EncyclopediaContentData.Category>(
+                "DataType", Encyclopedia.DataType.Creature, "Pages", new Object[] { EncyclopediaJob.Page<CreatureInfo>("Bat", LevelTheme.LevelThemeType.RainbowForest, 0, 0, "ID", "Bat") }) }, "_levelThemes", new object[0]));
+            Encyclopedia.Reset();
+            // A potion that gives the Swift effect.
+            var potion = ItemDefinition.Create("SwiftPotion", ItemsJob.Apple.Category);
+            potion.Attributes.SetAttribute(new Attribute<PotionEffectSet>("DrinkEffectSet", Rows.Asset<PotionEffectSet>("Swifty", "_potionEffects",
+                new object[] { Rows.Asset<StatusEffectGiveEffect>("GiveSwift", "_definition", Resources.Load<StatusEffectDefinition>("StatusEffects/Swift")) })));
+            InventorySystemManager.RegisterItemDefinition(potion);
+            // The level a teleport goes to (her broomstick hears that she arrived); the scene's objects stay, as the game's persistent scene does.
+            SceneManager.RegisterSceneBuilder("Meadow", _ => new GameObject("Environment"));
+            Player.Setup.Obj("Broomstick", ellie.transform, typeof(BroomstickEffector));
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Object.DontDestroyOnLoad(root);
             // The project's languages.
             foreach (var code in new[] { "en", "ko" })
                 if (UnityEngine.Localization.Settings.LocalizationSettings.AvailableLocales.GetLocale(code) == null)
@@ -101,14 +127,14 @@ namespace TalviNex.Player
             (new[] { "ApplyOthersStatusEffect", "ApplyPotionStatusEffect", "ApplyFoodStatusEffect", "ReleaseStatusEffect", "ReleaseStatusEffectAll" }, a =>
                 $"effects [{string.Join(", ", Body.GetComponent<StatusEffectHandler>().StatusEffects.Select(e => $"{e.DefinitionName}({e.TypeOfGiver})"))}], move speed x{Bag.GetComponent<MultipliedFloatGroup>().Multiplier}"),
             (new[] { "EnableCheat", "DisableCheat" }, a => $"move speed x{Bag.GetComponent<MultipliedFloatGroup>().Multiplier}"),
-            (new[] { "Teleport", "TeleportPlayer" }, a => $"player at {Bag.transform.position}"),
+            (new[] { "Teleport", "TeleportPlayer" }, a => { PlayerLoopRunner.RunFrames(10); return $"player at {Bag.transform.position} in {Bag.gameObject.scene.name}, game time paused {PauseController.IsGameTimePaused}"; }),
             (new[] { "UnlockMiniMap", "SetGameLevelUpdated" }, a => $"map {a[0]} unlocked {Core.MiniMap.MiniMapDataHandler.IsUnlocked(a[0])}, updated {Core.MiniMap.MiniMapDataHandler.IsUpdated(a[0])}"),
             (new[] { "SetGodMode" }, a => $"fatigue invincible {Body.GetComponent<Fatigue>().IsInvincible}, stamina invincible {Body.GetComponent<MainStamina>().IsInvincible}"),
-            (new[] { "UnlockPresent", "UnlockPresentAll" }, a => $"{a[0]} known to like {a.ElementAtOrDefault(1)}: {PresentSystem.IsPresentUnlocked(a[0], a.ElementAtOrDefault(1))}"),
-            (new[] { "Unlock", "UnlockAll", "Complete", "CompleteAll" }, a => ""),
+            (new[] { "UnlockPresent", "UnlockPresentAll" }, a => $"{a[0]}'s presents known [{string.Join(", ", a.Skip(1).Concat(new[] { PresentsJob.Apple, PresentsJob.Cake, PresentsJob.Rose, PresentsJob.Rock }.Select(d => d.name)).Distinct().Where(i => PresentSystem.IsPresentUnlocked(a[0], i)))}]"),
+            (new[] { "Unlock", "UnlockAll", "Complete", "CompleteAll" }, a => $"pages unlocked [{string.Join(", ", Encyclopedia.GetEnumerable().Where(p => Encyclopedia.IsUnlocked(p.id)).Select(p => p.id))}]"),
             (new[] { "SetMaximumFrameRate", "ResetFrameRate" }, a => $"frame rate cap {Application.targetFrameRate}"),
             (new[] { "SetLocale" }, a => $"locale {UnityEngine.Localization.Settings.LocalizationSettings.SelectedLocale?.Identifier.Code}"),
-            (new[] { "RegisterRandomFish", "RegisterFishByName", "RegisterFishForGoal" }, a => ""),
+            (new[] { "RegisterRandomFish", "RegisterFishByName", "RegisterFishForGoal" }, a => $"fish registered [{string.Join(", ", FishingRecordDataHandler.GetAllFishRecordData().Where(f => f.recordData != null).Select(f => f.fishData.Item.name))}]"),
             (new[] { "AddFriendshipPoint", "FriendshipLevelUp" }, a => string.Concat(FriendshipHandler.GetAllCharacterData().Where(c => c.Item1 == a[0]).Select(c => $"{c.Item1} level {c.Item2.Level}, points {c.Item2.Point}, ")) + $"announced [{string.Join(", ", Announced)}]"),
             (new[] { "GiveProp", "GivePropAll" }, a => $"props [{string.Join(", ", Body.GetComponent<PropDataInventoryOwner>().Inventory.ItemCollection.Select(i => $"{i.GridBuildingAsset.ID} {i.TotalAmount}"))}]"),
             (new[] { "terrain-show", "terrain-hide" }, a => $"terrain preview renderers {Map.GetComponents<UnityEngine.Tilemaps.TilemapRenderer>().Length}, tiles alpha {Map.BakedTilemap.color.a}"),
@@ -126,6 +152,7 @@ namespace TalviNex.Player
             var words = line.Split(' ');
             var state = Families.FirstOrDefault(f => f.Commands.Contains(words[0])).State;
             if (state == null) return $"{answer}; apples {Bag.GetItemCount(ItemsJob.Apple)}";
+            if (answer != "ok") return answer;
             var changed = state(words.Skip(1).ToArray());
             return answer + (logs.Count > 0 ? $"; log: {string.Join(" | ", logs)}" : "") + (changed.Length > 0 ? "; " + changed : "");
         }
@@ -140,12 +167,10 @@ namespace TalviNex.Player
             output.WriteLine("commands: " + string.Join(", ", commands));
             Console.Activate();
             output.WriteLine($"console open: game time paused {PauseController.IsGameTimePaused}, player input {GameInputManager.PlayerInput.inputIsActive}");
-            var lines = input.ReadToEnd().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
-            if (lines.Length == 0) lines = new[] { "item.give Apple 3", "item.give Unicorn", "gold 500", "gold 20 w", "unlock-craft true", "debug-skip.on", "FixCamera" };
-            foreach (var line in lines)
-                output.WriteLine($"> {line}: {Line(line)}");
+            Jobs.Lines(input, output, new[] { "item.give Apple 3", "item.give Unicorn", "gold 500", "gold 20 w", "unlock-craft true", "debug-skip.on", "FixCamera" },
+                line => output.WriteLine($"> {line}: {Line(line)}"));
             Console.Deactivate();
-            output.WriteLine($"console closed: game time paused {PauseController.IsGameTimePaused}, player input {GameInputManager.PlayerInput.inputIsActive}; apples {Bag.GetItemCount(ItemsJob.Apple)}, " +
+            output.WriteLine($"console closed: game time paused {PauseController.IsGameTimePaused}, time scale {UnityEngine.Time.timeScale}, player input {GameInputManager.PlayerInput.inputIsActive}; apples {Bag.GetItemCount(ItemsJob.Apple)}, " +
                 $"money {InventoryUtility.GetMoney()}, witch money {InventoryUtility.GetWitchMoney()}, recipes force-unlocked {RecipeManager.ForceUnlock}, " +
                 $"dialogue skippable {Bag.GetComponentInChildren<DialogueInputController>().DebugConversationSkippable}");
             Console.Activate();

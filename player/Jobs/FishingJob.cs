@@ -30,15 +30,22 @@ namespace TalviNex.Player
             Rows.Asset<FishDataAsset>(name, "Type", type, "Grade", grade, "AppearanceTime", time, "Item", Define(name, c), "_variantItem", Define("Golden" + name, c),
                 "_sizeRange", new Vector2(10, 30), "_normalGoalScore", goal, "_variantGoalScore", 1, "_normalRewardItem", Define(name + "Trophy", c), "_variantRewardItem", Define(name + "Crown", c));
 
-        public static void Setup()
+        /// <summary>The fish data: Carp, Eel and an old boot, each with its item, variant and rewards.</summary>
+        public static FishDataTable Table()
         {
-            Boot.Start(null, null);
-            Random.InitState(7);
             var c = ItemCategory.Create("Fishing");
             Carp = Fish("Carp", c, FishType.Fish, FishGrade.One, FishAppearanceTime.All, 2);
             Eel = Fish("Eel", c, FishType.Fish, FishGrade.Three, FishAppearanceTime.Night, 1);
             Boot_ = Fish("OldBoot", c, FishType.Item, FishGrade.None, FishAppearanceTime.Day, 0);
-            Rows.Database(Rows.Asset<FishDataTable>("FishDataTable", "_fishDataList", new object[] { Carp, Eel, Boot_ }));
+            return Rows.Asset<FishDataTable>("FishDataTable", "_fishDataList", new object[] { Carp, Eel, Boot_ });
+        }
+
+        public static void Setup()
+        {
+            Boot.Start(null, null);
+            Random.InitState(7);
+            Rows.Database(Table());
+            var c = Carp.Item.Category;
             Resources.Unregister("LetterTimeSet");
             Resources.Register("LetterTimeSet", Rows.Asset<LetterTimeSet>("LetterTimeSet", "_letterTimes", new object[] {
                 new LetterTime("Dawn", 4, 0, 6, 0), new LetterTime("Day", 6, 0, 18, 0), new LetterTime("Evening", 18, 0, 21, 0), new LetterTime("Night", 21, 0, 4, 0) }));

@@ -27,15 +27,21 @@ namespace TalviNex.Player
         public static void Setup()
         {
             Items();
+            Rows.Database(Table());
+        }
+
+        /// <summary>The present table over the items: food liked by all, Rock hated; Anna's own entries.</summary>
+        public static NPCPresentTableAsset Table()
+        {
             var food = Apple.Category;
             var flowers = Rose.Category;
-            Rows.Database(Rows.Asset<NPCPresentTableAsset>("NPCPresentTableAsset",
+            return Rows.Asset<NPCPresentTableAsset>("NPCPresentTableAsset",
                 "_generalItemFilter", new ItemFilter(),
                 "_generalCategoryInfos", new object[] { Category(food, PresentRank.Like) },
                 "_generalDefinitionInfos", new object[] { Item(Rock, PresentRank.Hate) },
                 "_characterPresentInfosList", new object[] { Rows.Make<CharacterPresentInfos>("CharacterId", "Anna",
                     "CategoryInfos", new object[] { Category(food, PresentRank.Love), Category(flowers, PresentRank.Like) },
-                    "PresentInfos", new object[] { Item(Cake, PresentRank.Dislike), Item(Rock, PresentRank.Neutral) }) }));
+                    "PresentInfos", new object[] { Item(Cake, PresentRank.Dislike), Item(Rock, PresentRank.Neutral) }) });
         }
 
         public static string Describe(PresentData data) =>

@@ -57,7 +57,8 @@ namespace TalviNex
         // The trading catalogue blocks under it while its merchant's phrase types out on WaitForSeconds.
         BLOCKING = UI,
         SaveProgress = Freeze,
-        DebugConsole = Freeze,
+        // The console's PauseGameTimeToggle, typed only there, pauses and resumes game time itself.
+        DebugConsole = Input | UnityTime,
         Loading = Freeze,
         LoadingGameplay = Freeze,
         System = Freeze,
