@@ -69,6 +69,7 @@ namespace TalviNex.Player
             Resources.Unregister("StatusEffects/Swift");
             StatusEffectsJob.Define<MoveSpeedControlStatusEffectDefinition>("Swift", "DefaultMultipliedMoveSpeed", 0.5f);
             var ellie = Bag.gameObject;
+            ellie.name = "Ellie";
             ellie.AddComponent<ObjectParent>();
             var speed = ellie.AddComponent<MultipliedFloatGroup>();
             Body = UIJobs.Child(ellie, "Body");
@@ -102,7 +103,8 @@ namespace TalviNex.Player
             potion.Attributes.SetAttribute(new Attribute<PotionEffectSet>("DrinkEffectSet", Rows.Asset<PotionEffectSet>("Swifty", "_potionEffects",
                 new object[] { Rows.Asset<StatusEffectGiveEffect>("GiveSwift", "_definition", Resources.Load<StatusEffectDefinition>("StatusEffects/Swift")) })));
             InventorySystemManager.RegisterItemDefinition(potion);
-            // The level a teleport goes to (her broomstick hears that she arrived); the scene's objects stay, as the game's persistent scene does.
+            // The level a teleport goes to (she stays at its root, as Ellie, and her broomstick hears that she arrived);
+            // the scene's objects stay, as the game's persistent scene does.
             SceneManager.RegisterSceneBuilder("Meadow", _ => new GameObject("Environment"));
             Player.Setup.Obj("Broomstick", ellie.transform, typeof(BroomstickEffector));
             foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Object.DontDestroyOnLoad(root);
