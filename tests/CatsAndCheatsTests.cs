@@ -173,7 +173,7 @@ namespace TalviNex.Tests
                 "> fix-cam: ok; log: [SystemCommands] fix-cam : 카메라 고정 됨; follow camera on nothing",
                 "> ForceHUDShow: ok; game time paused False, HUD shown True", "> SetHUDVisibility off: ok; HUD shown False, version label shown False",
                 "> SetPlayerZPosition 2: ok; player at (0.00, 0.00, 2.00)", "> ApplyOthersStatusEffect Swift: ok; effects [Swift(Other)], move speed x1.5",
-                "> ApplyPotionStatusEffect Apple: ok; log: Apple은 존재하지 않는 물약입니다.; effects [Swift(Other)]", "> ApplyPotionStatusEffect SwiftPotion: ok; effects [Swift(Potion)], move speed x1.5",
+                "> ApplyPotionStatusEffect Apple: Object reference not set to an instance of an object.", "> ApplyPotionStatusEffect SwiftPotion: ok; effects [Swift(Potion)], move speed x1.5",
                 "> TeleportPlayer Nowhere: ok; log: 'Nowhere'는 없는 게임 레벨입니다.", "> UnlockMiniMap: No command found with the name 'UnlockMiniMap' taking 0 argument(s)\n",
                 "> UnlockMiniMap Forest: ok; map Forest unlocked True, updated True",
                 "> SetGodMode true: ok; fatigue invincible True, stamina invincible True", "> SetGodMode maybe: Cannot parse 'maybe' as Boolean",

@@ -22,19 +22,20 @@ namespace TalviNex
 			Opsive.UltimateInventorySystem.Core.ItemDefinition potionItem =
 				Opsive.UltimateInventorySystem.Core.InventorySystemManager
 					.GetItemDefinition(potionItemName);
-			// Uses the first status-give effect in the potion's drink effect set.
-			var statusEffectGiveEffect = !potionItem ? null :
-				potionItem.GetAttribute<Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<PotionEffectSet>>(
-						"DrinkEffectSet", true)?.GetValue()?.PotionEffects
-					.FirstOrDefault(effect =>
-						effect is StatusEffectGiveEffect) as StatusEffectGiveEffect;
-			// An unknown item name, or an item that is no potion giving a status effect, logs a warning and stops.
-			if (statusEffectGiveEffect == null)
+			// An unknown item name logs a warning and stops.
+			if (!potionItem)
 			{
 				UnityEngine.Debug.LogWarning($"{potionItemName}은 존재하지 않는 물약입니다.");
 				return;
 			}
 
+			// Uses the first status-give effect in the potion's drink effect set; a potion without
+			// one makes statusEffectGiveEffect null and the next line throws.
+			var statusEffectGiveEffect =
+				potionItem.GetAttribute<Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<PotionEffectSet>>(
+						"DrinkEffectSet", true).GetValue().PotionEffects
+					.FirstOrDefault(effect =>
+						effect is StatusEffectGiveEffect) as StatusEffectGiveEffect;
 			var statusEffectName = statusEffectGiveEffect.Definition.Name;
 			// The potion is passed as the source, so the effect is tied to that item.
 			StatusEffectUtility.Apply(gameObject, statusEffectName,
