@@ -37,7 +37,7 @@ namespace TalviNex.Tests
         public void MachineAnimationEventsReachTheirMachinesAndTheRoasterTimerShowsOnItsUI()
         {
             var text = Run("machinesignals");
-            Assert.Contains("juicer (working speed 3), animator speed: 1 at clip time 0.0 s; 3 at clip time 0.5 s; 1 at clip time 1.6 s; juiced 1 dough", text);
+            Assert.Contains("juicer (working speed 3), animator speed: 1 at clip time 0.0 s; 3 at clip time 0.5 s; 1 at clip time 1.6 s; juiced 1 dough, logged Dough x1 from Flour x1 by JuicerProp", text);
             Assert.Contains("flush early in the step: trigger False", text);
             Assert.Contains("flush later in the step: trigger True", text);
             Assert.Contains("roasting, 1 s of 2: shown True, gauge 0.50, icon BeansIcon, quantity 'X3', complete False", text);

@@ -1,4 +1,5 @@
-// Job (073): the workbench machines' animation signals. The juicer's animated child plays its 2 s working clip, whose
+// Job (073): the workbench machines' animation signals. The juicer and the kneader are props of the house, placed by its
+// grid space (the juicer's craft is logged under its prop's ID). The juicer's animated child plays its 2 s working clip, whose
 // events (through JuicerAnimationSignalForwarder) speed the clip up to the juicer's working speed (3) while it pulls
 // and back to 1 after; the kneader's working clip fires its gas flush (KneaderAnimationSignalForwarder), which sets the
 // kneader's trigger only past the first tenth of a step. Prints the animator speed as the juice plays and the trigger.
@@ -15,7 +16,6 @@ using TMPro;
 using UnityEngine.UI;
 using Opsive.UltimateInventorySystem.Crafting;
 using TalviNex.Manufacture;
-using TalviNex.Manufacture.Module.Progression;
 using UnityEngine;
 
 namespace TalviNex.Player
@@ -35,12 +35,20 @@ namespace TalviNex.Player
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
-            ManufactureJob.Setup();
+            // Placed as the manufacture job places its machines.
+            GridBuildingJob.Setup(() =>
+            {
+                WorkbenchStatsJob.Placeable<JuicerMachine>("JuicerProp");
+                WorkbenchStatsJob.Placeable<KneaderMachine>("KneaderProp", "AnimatorParameter_flushGasTrigger", Animator.StringToHash("FlushGas"));
+                return null;
+            }, () => ManufactureJob.Setup());
             var inventory = InventoryUtility.PlayerInventory;
             inventory.AddItem(ManufactureJob.Flour, 6);
 
-            var juicer = ManufactureJob.Machine<JuicerMachine>("Juicer", new GameObject().AddComponent<RealTimeProgressionModule>());
+            var juicer = WorkbenchStatsJob.Place<JuicerMachine>("JuicerProp", 0);
             juicer.WorkingSpeed = 3f;
+            var logged = "nothing";
+            LogManager.OnLogWritten += log => { if (log is Log_CraftIngredient c) logged = $"{c.ItemID} x{c.ItemCount} from {c.CostID} x{c.CostCount} by {c.ToolID}"; };
             var juicing = Animated<JuicerAnimationSignalForwarder>(juicer, 2f, (0.5f, "AnimationEvent_StartPulling"), (1.5f, "AnimationEvent_FinishPulling"));
             EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Juicing", juicer.InstanceID, ManufactureJob.Recipe("Paste", ManufactureJob.Flour, 1, ManufactureJob.Dough, 1), 1);
             var speeds = "";
@@ -51,11 +59,10 @@ namespace TalviNex.Player
                 if (juicing.speed != last) speeds += $" {juicing.speed} at clip time {juicing.GetCurrentAnimatorStateInfo(0).normalizedTime * 2f:0.0} s;";
                 last = juicing.speed;
             }
-            output.WriteLine($"juicer (working speed 3), animator speed:{speeds} juiced {inventory.GetItemAmount(ManufactureJob.Dough)} dough");
+            output.WriteLine($"juicer (working speed 3), animator speed:{speeds} juiced {inventory.GetItemAmount(ManufactureJob.Dough)} dough, logged {logged}");
 
-            var kneader = ManufactureJob.Machine<KneaderMachine>("Kneader", new GameObject().AddComponent<RealTimeProgressionModule>(),
-                "<MaxCraftingQuantity>k__BackingField", 3, "<WorkingSpeed>k__BackingField", 1f, "<StepPerSecond>k__BackingField", 1f, "<TotalSteps>k__BackingField", 4,
-                "AnimatorParameter_flushGasTrigger", Animator.StringToHash("FlushGas"));
+            var kneader = WorkbenchStatsJob.Place<KneaderMachine>("KneaderProp", 1);
+            kneader.WorkingSpeed = 1f;
             var kneading = Animated<KneaderAnimationSignalForwarder>(kneader, 0.5f, (0.05f, "AnimationEvent_FlushGasTrigger"), (0.4f, "AnimationEvent_FlushGasTrigger"));
             EventHandler.ExecuteEvent<string, CraftingRecipe, int>("Kneading", kneader.InstanceID, ManufactureJob.Recipe("Knead", ManufactureJob.Flour, 2, ManufactureJob.Dough, 1), 1);
             PlayerLoopRunner.RunFrames(5);
