@@ -113,7 +113,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void CraftingLuaReadsUnlocksAndRecipesAndTheCatalogueHoldsTheLineUntilLeft()
+        public void CraftingLuaReadsUnlocksAndRecipesAndTheCatalogueHoldsTheLineUntilLeftOrTheChairIsCrafted()
         {
             Assert.Equal(new[]
             {
@@ -121,6 +121,9 @@ namespace TalviNex.Tests
                 "chair recipe registered, crafting opened: crafting open true, true, true; recipes 1, 0, 0",
                 "OpenCollectiblesCraftingUI(): open 'GridCatalogUI', Chair + 11 blank, dialogue panel alpha 0, conversation held True",
                 "left the catalogue: done; open '', dialogue panel alpha 1",
+                "again, the chair picked: open 'NewDelivery'; wood 5, money 80, chairs 0",
+                "held submit: wood 2, money 30, chairs 1; result popup shown",
+                "popup confirmed: done; sent [Craft_Chair], open '', dialogue panel alpha 1",
                 "ForceUIClose() with 'GridCatalogUI' open: done; open '', exits []",
             }, DialogueCommandsJob.Crafting());
         }

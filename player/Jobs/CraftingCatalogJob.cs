@@ -45,8 +45,11 @@ namespace TalviNex.Player
             var delivery = Player.Setup.Prefab("UI/NewDelivery", go =>
             {
                 RepairJob.BuildPage(go, input.AddActionMap("UI.NewDelivery"));
-                Player.Setup.Fill(UIJobs.Child(go.transform.Find("Bridges").gameObject, "Collectibles").AddComponent<CollectiblesIngredientDeliveryUISystemBridge>(), 2);
+                var bridge = (CollectiblesIngredientDeliveryUISystemBridge)Player.Setup.Fill(UIJobs.Child(go.transform.Find("Bridges").gameObject, "Collectibles").AddComponent<CollectiblesIngredientDeliveryUISystemBridge>(), 2);
+                // As the page's prefab wires it: the result popup's close hands the crafted item's name back to the bridge.
+                ((UnityEngine.Events.UnityEvent<string>)Player.Setup.Get(bridge, "_onCraftingSucceeded")).AddPersistentListener(bridge, nameof(bridge.PopupCloseCallback));
             });
+            CraftingUIJob.Popup();
             CollectiblesJob.Setup(Rows.Asset<GridBuildingInfoTableAsset>("GridBuildingInfoTableAsset",
                 "_mainCategoryFields", new object[] { Rows.Make<GridBuildingMainCategoryInfo>("GUID", "furniture", "Editor_DisplayName", "Furniture") },
                 "_subCategoryFields", new object[] { Rows.Make<GridBuildingSubCategoryInfo>("GUID", "chairs", "MainCategoryGUID", "furniture", "ThumbnailScale", 0.5f),

@@ -39,8 +39,9 @@
 // lets it go (the copy destroyed); PrepareStore() (obsolete) only ends.
 // sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
 // share one switch here) and how many recipes of each kind are registered; OpenCollectiblesCraftingUI() opens the
-// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it; ForceUIClose()
-// shuts a page left open.
+// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it; opened again with
+// the chair's wood and money, the player picks the chair and crafts it on the ingredient page: its result popup's close
+// sends Craft_Chair and ends the line; ForceUIClose() shuts a page left open.
 // sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line
 // until the player closes the list, when the panel comes back.
 // sequencer-trading: OpenItemTradingCatalog(merchant) opens Nell's trading catalogue with the game paused and holds the
@@ -627,6 +628,26 @@ namespace TalviNex.Player
             UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
                 new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
             lines.Add($"left the catalogue: {Wait()}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
+            // With the chair's wood and money the player crafts it: the line sends Craft_Chair and ends.
+            var inventory = InventoryUtility.PlayerInventory;
+            InventoryUtility.AddItem(inventory, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(CollectiblesJob.Wood), 5));
+            InventoryUtility.PlayerCurrencyOwner.AddCurrency(Opsive.UltimateInventorySystem.Core.InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), 80);
+            var sent = new List<string>();
+            GameplayIngredients.Messager.RegisterMessage("Craft_Chair", _ => sent.Add("Craft_Chair"));
+            string Spent() => $"wood {InventoryUtility.GetItemCount(inventory, CollectiblesJob.Wood)}, money {InventoryUtility.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY)}, chairs {InventoryUtility.GetItemCount(inventory, CollectiblesJob.Chair)}";
+            Begin("OpenCollectiblesCraftingUI()");
+            PlayerLoopRunner.RunFrames(10);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunFrames(10);
+            lines.Add($"again, the chair picked: open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}'; {Spent()}");
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(2);
+            var popup = Object.FindObjectOfType<ItemPopup>();
+            lines.Add($"held submit: {Spent()}; result popup {(popup ? "shown" : "none")}");
+            if (popup) UnityEngine.EventSystems.ExecuteEvents.Execute(popup.transform.Find("OK").gameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            lines.Add($"popup confirmed: {Wait()}; sent [{string.Join(", ", sent)}], open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
             // A page left open when a story line forces every page shut (and any broomstick ride ended).
             player.AddComponent<VehicleDriver>();
             CraftingCatalogJob.Open();
