@@ -139,11 +139,15 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void OpenItemTradingCatalogPausesAndHoldsTheLineUntilCancelled()
+        public void OpenItemTradingCatalogPausesAndHoldsTheLineThroughATradeUntilCancelled()
         {
             Assert.Equal(new[]
             {
                 "OpenItemTradingCatalog(Nell): open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation held",
+                "brooch picked: open True; offer ×0 (0 / 5); bag Pebble x7, Bread x3, -, -, -, -",
+                "all the pebbles offered: offer ×1 (7 / 5)",
+                "held submit: bag Brooch x1, Bread x3, -, -, -, -; offer ×0 (2 / 5); popup shown",
+                "trade left, back to the catalogue: open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation held",
                 "cancel: done; open False, paused False, HUD shown True; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation ended",
             }, DialogueCommandsJob.Trading());
         }

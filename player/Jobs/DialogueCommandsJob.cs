@@ -45,7 +45,9 @@
 // sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line
 // until the player closes the list, when the panel comes back.
 // sequencer-trading: OpenItemTradingCatalog(merchant) opens Nell's trading catalogue with the game paused and holds the
-// line; the player's cancel ends it and gives the pause back.
+// line; the brooch picked opens its trade, where the player's pebbles (a point each, 5 a brooch) are traded for a brooch
+// (the rest of the score kept); leaving the trade brings the catalogue back, and the player's cancel ends the line and
+// gives the pause back.
 // bubble (042): the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
 // a line, and once it is shown the bubble sizer picks the small bubble for up to two lines, the medium one for more,
 // hides the text for the rest of the frame and fits the frame to the bubble.
@@ -684,10 +686,31 @@ namespace TalviNex.Player
             TradingCatalogJob.Setup();
             var manager = Manager();
             string State() => $"{TradingCatalogJob.State()}; conversation {(manager.isConversationActive ? "held" : "ended")}";
+            foreach (var (d, n) in new[] { (InventoryPageJob.Pebble, 7), (InventoryPageJob.Bread, 3) }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, n));
             Begin("OpenItemTradingCatalog(Nell)");
             PlayerLoopRunner.RunSeconds(1);
             InventoryPageJob.Open(null, false);
             var lines = new List<string> { "OpenItemTradingCatalog(Nell): " + State() };
+            // The brooch picked: the trade page opens on it; all the pebbles offered (a pebble a point, 5 a brooch).
+            InventoryPageJob.Press("enter");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            InventoryPageJob.Open(null, false);
+            lines.Add($"brooch picked: open {InventoryPageJob.Page.IsOpened}; {TradeJob.Offer()}; bag {InventoryPageJob.Bag()}");
+            InventoryPageJob.Press("enter");
+            InventoryPageJob.Press("downArrow");
+            InventoryPageJob.Press("enter");
+            lines.Add($"all the pebbles offered: {TradeJob.Offer()}");
+            InventoryPageJob.Press("enter", 2.5f);
+            PlayerLoopRunner.RunSeconds(1);
+            var popup = Object.FindObjectOfType<ItemPopup>();
+            lines.Add($"held submit: bag {InventoryPageJob.Bag()}; {TradeJob.Offer()}; popup {(popup ? "shown" : "none")}");
+            if (popup) UnityEngine.EventSystems.ExecuteEvents.Execute(popup.transform.Find("OK").gameObject, new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current),
+                UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunSeconds(1.5f);
+            InventoryPageJob.Press("escape");
+            PlayerLoopRunner.RunSeconds(1);
+            InventoryPageJob.Open(null, false);
+            lines.Add("trade left, back to the catalogue: " + State());
             InventoryPageJob.Press("escape");
             lines.Add($"cancel: {Wait()}; {State()}");
             return Done(lines);

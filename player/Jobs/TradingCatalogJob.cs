@@ -1,5 +1,5 @@
 // Job 18 (142): pick from a trading catalogue. Nell trades items for items; her trading table offers a brooch, a ring
-// and a crown (the crown only once the dialogue's Lua allows it). ItemTradingMerchantObject.OpenTradingCatalog opens the
+// and a crown (the crown only once the dialogue's Lua allows it), each for materials, priced by the intrinsic value table. ItemTradingMerchantObject.OpenTradingCatalog opens the
 // inventory page with the catalogue options: the bridge lays the offers into the bag grid (one slot an offer, the
 // player's own items not shown), shows the selected offer's details and Nell's catalogue phrase, hides the HUD and
 // pauses the game; a tap closes the page and hands the chosen offer to the caller, cancel closes it with the close
@@ -46,15 +46,27 @@ namespace TalviNex.Player
         /// bag grid); Nell with her trading table, her dialogue actor and her phrases.</summary>
         public static void Setup()
         {
+            var valuable = ItemCategory.Create("Valuable");
             var treasures = ItemCategory.Create("Treasures");
+            treasures.AddParent(valuable);
             Brooch = Offer("Brooch", treasures);
             Ring = Offer("Ring", treasures);
             Crown = Offer("Crown", treasures);
-            TradeOfferInfo Info(ItemDefinition item, string lua = null) => Rows.Make<TradeOfferInfo>("<OfferingItem>k__BackingField", item, "<LuaCondition>k__BackingField", lua);
+            // Each offer takes materials at one point an item; the treasures' prices are their intrinsic values divided by 8.
+            var rules = new[] { Rows.Make<Rule>("<ScoreFormula>k__BackingField", ItemTradingScoreFormula.Type.OneItemOnePoint, "<ItemCategories>k__BackingField", new ItemCategory[0],
+                "<ItemDefinitions>k__BackingField", new ItemDefinition[0]) };
+            TradeOfferInfo Info(ItemDefinition item, string lua = null) => Rows.Make<TradeOfferInfo>("<OfferingItem>k__BackingField", item, "<LuaCondition>k__BackingField", lua, "<Rules>k__BackingField", rules);
+            IntrinsicValueDataRecord Value(string id, int value) => Rows.Make<IntrinsicValueDataRecord>("ID", id, "Value", value);
+            CraftingUIJob.Popup();
             Rows.Database(Rows.Asset<MerchantItemTradingTableAsset>("MerchantItemTradingTableAsset", "_records", new object[] {
-                Rows.Make<Record>("<ID>k__BackingField", "Nell", "<Offers>k__BackingField", new List<TradeOfferInfo> { Info(Brooch), Info(Crown, "Variable[\"CrownTrade\"] == true"), Info(Ring) }) }));
+                Rows.Make<Record>("<ID>k__BackingField", "Nell", "<Offers>k__BackingField", new List<TradeOfferInfo> { Info(Brooch), Info(Crown, "Variable[\"CrownTrade\"] == true"), Info(Ring) }) }),
+                Rows.Asset<IntrinsicValueDataTable>("IntrinsicValueDataTable", "<ValuableItemCategory>k__BackingField", valuable,
+                    "_records", new object[] { Value("Pebble", 16), Value("Brooch", 40), Value("Ring", 24), Value("Crown", 80) }));
             InventoryPageJob.Setup();
+            InventoryPageJob.Pebble.Category.AddParent(valuable);
+            Rows.Set(rules[0], "<ItemCategories>k__BackingField", new[] { InventoryPageJob.Pebble.Category });
             InventorySystemManager.RegisterItemCategory(treasures);
+            foreach (var d in new[] { InventoryPageJob.Pebble, Brooch, Ring, Crown }) d.SetAttribute(new Opsive.UltimateInventorySystem.Core.AttributeSystem.Attribute<string>("IntrinsicValueKey", d.name));
             foreach (var d in new[] { Brooch, Ring, Crown }) InventorySystemManager.RegisterItemDefinition(d);
             DialogueLua.SetVariable("CrownTrade", false);
 
