@@ -58,14 +58,14 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void TheMapClosesTheInventoryAndIsKeptARepairKitMendsOnlyAnEquippedWornBroomstick()
+        public void TheMapShowsItsPopupOverTheInventoryPageAndIsKeptARepairKitMendsOnlyAnEquippedWornBroomstick()
         {
             var text = Run("maprepair");
-            Assert.Contains("map used: inventory open False, map popup shown, maps 1\nmap cancelled on Close: popup gone\n", text);
+            Assert.Contains("map used: inventory open True, map popup shown, maps 1\nmap cancelled on Close: popup gone\n", text);
             Assert.Contains("kit with nothing equipped: no broomstick, kits 3, told 'There is no broomstick to repair.', effects on the player 0\n", text);
             Assert.Contains("broomstick equipped: its vehicle under the player True, hidden True\n", text);
             Assert.Contains("kit on a new broomstick: broomstick 10/10, kits 3, told 'The broomstick needs no repair.', effects on the player 0\n", text);
-            Assert.Contains("kit on a broomstick worn to 5, from the open inventory: broomstick 8/10, kits 2, told 'none', effects on the player 1; inventory open False\n", text);
+            Assert.Contains("kit on a broomstick worn to 5, from the open inventory: broomstick 8/10, kits 2, told 'none', effects on the player 1; inventory open True\n", text);
             Assert.Contains("another kit: broomstick 10/10, kits 1, told 'none', effects on the player 2\n", text);
         }
 

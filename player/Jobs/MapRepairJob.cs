@@ -1,5 +1,5 @@
-// Job 26 (067 part): the map and repair item actions, used on the player. The map closes the open inventory window and
-// shows the map popup, and is kept. A repair kit mends the broomstick the player has equipped (its vehicle made under the
+// Job 26 (067 part): the map and repair item actions, used on the player with the game's inventory page open. The map
+// shows the map popup over the page (its action cancels only the legacy inventory window) and is kept. A repair kit mends the broomstick the player has equipped (its vehicle made under the
 // player, hidden until mounted) by the kit's repair durability, up to the broom's maximum, plays the kit's effect on
 // the player and is used up one at a time; with no broomstick, or one that is not worn, the player is told why and the
 // kit is kept.
@@ -46,7 +46,8 @@ namespace TalviNex.Player
             var riding = asset.AddActionMap("Playing.Broomstick");
             riding.AddAction("Brake", InputActionType.Button, "<Keyboard>/leftCtrl");
             riding.AddAction("Boost", InputActionType.Button, "<Keyboard>/leftShift");
-            asset.AddActionMap("UI.Inventory");
+            // The game's inventory page (the legacy window stays in the default UI, where the item actions look it up).
+            var page = TalviNex.Player.Setup.Prefab("UI/NewInventory", go => InventoryPageJob.BuildPage(go, asset.AddActionMap("UI.NewInventory")));
             asset.AddActionMap("UI");
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
@@ -76,12 +77,13 @@ namespace TalviNex.Player
 
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
-            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "Inventory", "Prefab", window) });
+            var template = Rows.Nested(typeof(RootUI), "UITemplate");
+            UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(template, "Id", "Inventory", "Prefab", window), Rows.Make(template, "Id", "NewInventory", "Prefab", page) });
             root.SetActive(true);
             PlayerLoopRunner.RunFrames(2);
         }
 
-        public static InventoryUIController Window => UIManager.GetRootUI("DefaultUI").GetUIController<InventoryUIController>();
+        static bool InventoryOpen => UIManager.GetRootUI("DefaultUI").IsOpened("NewInventory");
 
         static ItemInfo InBag(ItemDefinition d) =>
             InventoryUtility.PlayerInventory.MainItemCollection.GetAllItemStacks().First(s => s.Item != null && s.Item.ItemDefinition == d).ItemInfo;
@@ -109,13 +111,13 @@ namespace TalviNex.Player
             var bag = InventoryUtility.PlayerInventory;
             bag.AddItem(Map, 1);
             bag.AddItem(Kit, 3);
-            UIManager.GetRootUI("DefaultUI").Open("Inventory");
+            UIManager.GetRootUI("DefaultUI").Open("NewInventory");
             PlayerLoopRunner.RunFrames(2);
-            output.WriteLine($"inventory open {Window.IsOpened}");
+            output.WriteLine($"inventory open {InventoryOpen}");
             new UseAction().InvokeAction(InBag(Map), User);
             PlayerLoopRunner.RunSeconds(1.5f);
             var popup = Object.FindObjectOfType<StaticPopup>();
-            output.WriteLine($"map used: inventory open {Window.IsOpened}, map popup {(popup ? "shown" : "none")}, maps {InventoryUtility.GetItemCount(null, Map)}");
+            output.WriteLine($"map used: inventory open {InventoryOpen}, map popup {(popup ? "shown" : "none")}, maps {InventoryUtility.GetItemCount(null, Map)}");
 
             var selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
             UnityEngine.EventSystems.ExecuteEvents.Execute(selected, new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
@@ -129,9 +131,9 @@ namespace TalviNex.Player
             output.WriteLine($"broomstick equipped: its vehicle under the player {vehicle?.transform.parent == bag.transform}, hidden {vehicle?.gameObject.activeSelf == false}");
             output.WriteLine("kit on a new broomstick: " + Repair());
             InventoryUtility.GetBroomstickEquipmentInfo().Item.GetAttribute<Attribute<float>>("Durability").SetOverrideValue(5f);
-            UIManager.GetRootUI("DefaultUI").Open("Inventory");
+            UIManager.GetRootUI("DefaultUI").Open("NewInventory");
             PlayerLoopRunner.RunFrames(2);
-            output.WriteLine("kit on a broomstick worn to 5, from the open inventory: " + Repair() + $"; inventory open {Window.IsOpened}");
+            output.WriteLine("kit on a broomstick worn to 5, from the open inventory: " + Repair() + $"; inventory open {InventoryOpen}");
             output.WriteLine("another kit: " + Repair());
             return 0;
         }
