@@ -635,7 +635,8 @@ namespace TalviNex.Player
             InventoryUtility.AddItem(inventory, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(CollectiblesJob.Wood), 5));
             InventoryUtility.PlayerCurrencyOwner.AddCurrency(Opsive.UltimateInventorySystem.Core.InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), 80);
             var sent = new List<string>();
-            GameplayIngredients.Messager.RegisterMessage("Craft_Chair", _ => sent.Add("Craft_Chair"));
+            GameplayIngredients.Messager.Message listener = _ => sent.Add("Craft_Chair");
+            GameplayIngredients.Messager.RegisterMessage("Craft_Chair", listener);
             string Spent() => $"wood {InventoryUtility.GetItemCount(inventory, CollectiblesJob.Wood)}, money {InventoryUtility.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY)}, chairs {InventoryUtility.GetItemCount(inventory, CollectiblesJob.Chair)}";
             Begin("OpenCollectiblesCraftingUI()");
             PlayerLoopRunner.RunFrames(10);
@@ -650,6 +651,7 @@ namespace TalviNex.Player
             if (popup) UnityEngine.EventSystems.ExecuteEvents.Execute(popup.transform.Find("OK").gameObject,
                 new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
             lines.Add($"popup confirmed: {Wait()}; sent [{string.Join(", ", sent)}], open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
+            GameplayIngredients.Messager.RemoveMessage("Craft_Chair", listener);
             // A page left open when a story line forces every page shut (and any broomstick ride ended).
             player.AddComponent<VehicleDriver>();
             CraftingCatalogJob.Open();
