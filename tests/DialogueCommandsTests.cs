@@ -113,7 +113,7 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void CraftingLuaReadsUnlocksAndRecipesAndTheCatalogueHoldsTheLineUntilLeft()
+        public void CraftingLuaReadsUnlocksAndRecipesAndTheCatalogueHoldsTheLineUntilLeftOrTheChairIsCrafted()
         {
             Assert.Equal(new[]
             {
@@ -121,6 +121,9 @@ namespace TalviNex.Tests
                 "chair recipe registered, crafting opened: crafting open true, true, true; recipes 1, 0, 0",
                 "OpenCollectiblesCraftingUI(): open 'GridCatalogUI', Chair + 11 blank, dialogue panel alpha 0, conversation held True",
                 "left the catalogue: done; open '', dialogue panel alpha 1",
+                "again, the chair picked: open 'NewDelivery'; wood 5, money 80, chairs 0",
+                "held submit: wood 2, money 30, chairs 1; result popup shown",
+                "popup confirmed: done; sent [Craft_Chair], open '', dialogue panel alpha 1",
                 "ForceUIClose() with 'GridCatalogUI' open: done; open '', exits []",
             }, DialogueCommandsJob.Crafting());
         }
@@ -136,11 +139,15 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void OpenItemTradingCatalogPausesAndHoldsTheLineUntilCancelled()
+        public void OpenItemTradingCatalogPausesAndHoldsTheLineThroughATradeUntilCancelled()
         {
             Assert.Equal(new[]
             {
                 "OpenItemTradingCatalog(Nell): open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation held",
+                "brooch picked: open True; offer ×0 (0 / 5); bag Pebble x7, Bread x3, -, -, -, -",
+                "all the pebbles offered: offer ×1 (7 / 5)",
+                "held submit: bag Brooch x1, Bread x3, -, -, -, -; offer ×0 (2 / 5); popup shown",
+                "trade left, back to the catalogue: open True, paused True, HUD shown False; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation held",
                 "cancel: done; open False, paused False, HUD shown True; bag 0; info 'Brooch'; phrase 'Anything catch your eye?'; events []; conversation ended",
             }, DialogueCommandsJob.Trading());
         }

@@ -39,12 +39,15 @@
 // lets it go (the copy destroyed); PrepareStore() (obsolete) only ends.
 // sequencer-crafting: the dialogue's Lua reads whether furniture, broomstick and skin crafting are open (the three
 // share one switch here) and how many recipes of each kind are registered; OpenCollectiblesCraftingUI() opens the
-// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it; ForceUIClose()
-// shuts a page left open.
+// furniture catalogue with the dialogue panel hidden and holds the line until the player leaves it; opened again with
+// the chair's wood and money, the player picks the chair and crafts it on the ingredient page: its result popup's close
+// sends Craft_Chair and ends the line; ForceUIClose() shuts a page left open.
 // sequencer-loadui: after a save, OpenLoadUI() opens the save list with the dialogue panel hidden and holds the line
 // until the player closes the list, when the panel comes back.
 // sequencer-trading: OpenItemTradingCatalog(merchant) opens Nell's trading catalogue with the game paused and holds the
-// line; the player's cancel ends it and gives the pause back.
+// line; the brooch picked opens its trade, where the player's pebbles (a point each, 5 a brooch) are traded for a brooch
+// (the rest of the score kept); leaving the trade brings the catalogue back, and the player's cancel ends the line and
+// gives the pause back.
 // bubble (042): the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
 // a line, and once it is shown the bubble sizer picks the small bubble for up to two lines, the medium one for more,
 // hides the text for the rest of the frame and fits the frame to the bubble.
@@ -627,6 +630,28 @@ namespace TalviNex.Player
             UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
                 new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
             lines.Add($"left the catalogue: {Wait()}; open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
+            // With the chair's wood and money the player crafts it: the line sends Craft_Chair and ends.
+            var inventory = InventoryUtility.PlayerInventory;
+            InventoryUtility.AddItem(inventory, new Opsive.UltimateInventorySystem.Core.DataStructures.ItemInfo(Opsive.UltimateInventorySystem.Core.InventorySystemManager.CreateItem(CollectiblesJob.Wood), 5));
+            InventoryUtility.PlayerCurrencyOwner.AddCurrency(Opsive.UltimateInventorySystem.Core.InventorySystemManager.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY), 80);
+            var sent = new List<string>();
+            GameplayIngredients.Messager.Message listener = _ => sent.Add("Craft_Chair");
+            GameplayIngredients.Messager.RegisterMessage("Craft_Chair", listener);
+            string Spent() => $"wood {InventoryUtility.GetItemCount(inventory, CollectiblesJob.Wood)}, money {InventoryUtility.GetCurrency(InventoryUtility.CURRENCY_NAME_WITCH_MONEY)}, chairs {InventoryUtility.GetItemCount(inventory, CollectiblesJob.Chair)}";
+            Begin("OpenCollectiblesCraftingUI()");
+            PlayerLoopRunner.RunFrames(10);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunFrames(10);
+            lines.Add($"again, the chair picked: open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}'; {Spent()}");
+            RepairJob.Press("enter", 1.2f);
+            PlayerLoopRunner.RunSeconds(2);
+            var popup = Object.FindObjectOfType<ItemPopup>();
+            lines.Add($"held submit: {Spent()}; result popup {(popup ? "shown" : "none")}");
+            if (popup) UnityEngine.EventSystems.ExecuteEvents.Execute(popup.transform.Find("OK").gameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            lines.Add($"popup confirmed: {Wait()}; sent [{string.Join(", ", sent)}], open '{UIManager.GetRootUI("DefaultUI").GetOpenedUI()}', dialogue panel alpha {panel.alpha}");
+            GameplayIngredients.Messager.RemoveMessage("Craft_Chair", listener);
             // A page left open when a story line forces every page shut (and any broomstick ride ended).
             player.AddComponent<VehicleDriver>();
             CraftingCatalogJob.Open();
@@ -663,10 +688,31 @@ namespace TalviNex.Player
             TradingCatalogJob.Setup();
             var manager = Manager();
             string State() => $"{TradingCatalogJob.State()}; conversation {(manager.isConversationActive ? "held" : "ended")}";
+            foreach (var (d, n) in new[] { (InventoryPageJob.Pebble, 7), (InventoryPageJob.Bread, 3) }) InventoryUtility.AddItem(InventoryUtility.PlayerInventory, ItemsJob.Info(d, n));
             Begin("OpenItemTradingCatalog(Nell)");
             PlayerLoopRunner.RunSeconds(1);
             InventoryPageJob.Open(null, false);
             var lines = new List<string> { "OpenItemTradingCatalog(Nell): " + State() };
+            // The brooch picked: the trade page opens on it; all the pebbles offered (a pebble a point, 5 a brooch).
+            InventoryPageJob.Press("enter");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            InventoryPageJob.Open(null, false);
+            lines.Add($"brooch picked: open {InventoryPageJob.Page.IsOpened}; {TradeJob.Offer()}; bag {InventoryPageJob.Bag()}");
+            InventoryPageJob.Press("enter");
+            InventoryPageJob.Press("downArrow");
+            InventoryPageJob.Press("enter");
+            lines.Add($"all the pebbles offered: {TradeJob.Offer()}");
+            InventoryPageJob.Press("enter", 2.5f);
+            PlayerLoopRunner.RunSeconds(1);
+            var popup = Object.FindObjectOfType<ItemPopup>();
+            lines.Add($"held submit: bag {InventoryPageJob.Bag()}; {TradeJob.Offer()}; popup {(popup ? "shown" : "none")}");
+            if (popup) UnityEngine.EventSystems.ExecuteEvents.Execute(popup.transform.Find("OK").gameObject, new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current),
+                UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            PlayerLoopRunner.RunSeconds(1.5f);
+            InventoryPageJob.Press("escape");
+            PlayerLoopRunner.RunSeconds(1);
+            InventoryPageJob.Open(null, false);
+            lines.Add("trade left, back to the catalogue: " + State());
             InventoryPageJob.Press("escape");
             lines.Add($"cancel: {Wait()}; {State()}");
             return Done(lines);
