@@ -215,6 +215,7 @@ namespace TalviNex.Player
             var quiter = Add<ApplicationQuiter>(canvas);
             var expiredPopup = Add<OneButtonPopupHelper>(canvas, "ExpiredSavePopup");
             Rows.Set(expiredPopup, "_contentsText", Text("ExpiredSave"));
+            Rows.Set(saveFileLoadUI, "_saveFileExpiredPopup", expiredPopup);
             var errorKeyGuide = Add<KeyGuideGroup>(canvas, "ErrorPopupKeyGuide");
 
             T Action<T>(string key, params object[] fields) where T : ITitleMenuAction, new()

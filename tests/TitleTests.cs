@@ -154,6 +154,9 @@ namespace TalviNex.Tests
             Assert.Contains($"> {TitleJobs.OldVersion}", Screen());
             Press("enter", 10);
             Assert.False(Loaded("Gameplay"));
+            Assert.Contains("This save was made by an older version and can no longer be loaded.", Screen());
+            Press("enter", 3);
+            Assert.DoesNotContain("This save was made by an older version and can no longer be loaded.", Screen());
             Assert.Contains($"> {TitleJobs.OldVersion}", Screen());
         }
 

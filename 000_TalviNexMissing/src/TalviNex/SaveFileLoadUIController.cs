@@ -6,13 +6,14 @@ namespace TalviNex
 {
     /// <summary>
     /// The save list: reads the saves' metadata (SaveSlotDataLoader), builds the slots
-    /// (SaveFileSlotPanel) and closes on cancel.
+    /// (SaveFileSlotPanel) and closes on cancel; its slots show the expired save popup through it.
     /// </summary>
     public class SaveFileLoadUIController : MonoBehaviour
     {
         [SerializeField] private SaveSlotDataLoader _saveSlotDataLoader;
         [SerializeField] private SaveFileSlotPanel _saveFileSlotPanel;
         [SerializeField] private GameObject _visual;
+        [SerializeField] private OneButtonPopupHelper _saveFileExpiredPopup;
         [SerializeField] private UnityEvent _onOpen = new UnityEvent();
         [SerializeField] private UnityEvent _onClose = new UnityEvent();
 
@@ -22,6 +23,7 @@ namespace TalviNex
         public bool IsOpened => _isOpened;
 
         public UnityEvent OnClose => _onClose;
+        public OneButtonPopupHelper SaveFileExpiredPopup => _saveFileExpiredPopup;
 
         /// <summary>
         /// Opens the list at once, with no opening effect.

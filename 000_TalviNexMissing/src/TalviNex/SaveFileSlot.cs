@@ -60,7 +60,8 @@ namespace TalviNex
         }
 
         /// <summary>
-        /// A save whose metadata could not be read, or that is expired (as Continue checks it), is not loaded.
+        /// A save whose metadata could not be read, or that is expired (as Continue checks it), is not loaded;
+        /// an expired one shows the save list's expired save popup, as Continue does.
         /// </summary>
         public void LoadSaveFile()
         {
@@ -72,6 +73,8 @@ namespace TalviNex
             if (new Save.Metadata.SaveMetadata { Version = _data.Version }.IsExpiredVersion())
             {
                 Debug.LogWarning($"[SaveFileSlot] {_data.SaveFilePath} can't be loaded: version {_data.Version} is expired.");
+                var list = GetComponentInParent<SaveFileLoadUIController>();
+                if (list && list.SaveFileExpiredPopup) list.SaveFileExpiredPopup.Show();
                 return;
             }
 
