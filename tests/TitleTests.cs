@@ -255,24 +255,31 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void InputSettingsOpenTheKeyPageWhereARebindIsSavedForTheNextStart()
+        public void InputSettingsOpenTheKeyPageWhereARebindIsDiscardedOrSavedForTheNextStartAndTheMenuComesBack()
         {
             FirstRun();
             ToMenu();
             Press("down");
             Press("down");
-            Press("enter", 2);
-            Assert.Equal(new[] { "Input Settings", "> Common keys", "Submit", "Cancel" }, Screen().Skip(1));
-            Press("enter");
-            Press("down");
-            Press("enter");
-            Press("backspace");
-            Assert.Equal(new[] { "Input Settings", "Common keys *", "> Submit", "> Cancel *" }, Screen().Skip(1));
-            Press("esc", 2);
-            Assert.Contains("Save the key settings?", Screen());
-            Press("enter", 3);
-            Assert.Contains("New Game", Screen());
-            Assert.DoesNotContain("Cancel *", Screen());
+            var menu = new[] { "New Game", "Settings", "> Input Settings", "Credits", "Quit" };
+            // First discarded (the popup's cancel goes to its right button), then saved.
+            foreach (var save in new[] { false, true })
+            {
+                Press("enter", 2);
+                Assert.Equal(new[] { "Input Settings", "> Common keys", "Submit", "Cancel" }, Screen().Skip(1));
+                Press("enter");
+                Press("down");
+                Press("enter");
+                Press("backspace");
+                Assert.Equal(new[] { "Input Settings", "Common keys *", "> Submit", "> Cancel *" }, Screen().Skip(1));
+                Press("esc", 2);
+                Assert.Contains("Save the key settings?", Screen());
+                if (!save) Press("esc");
+                Press("enter", 3);
+                Assert.Equal(menu, Screen().SkipWhile(t => t != "New Game"));
+            }
+            Press("up");
+            Assert.Contains("> Settings", Screen());
             ToMenu(firstRun: false);
             Assert.Equal("<Keyboard>/backspace", GameInputManager.PlayerInput.actions.FindAction("UI/Cancel").bindings[0].effectivePath);
             InputSettingsSetter.SetInputPreset(0);

@@ -17,6 +17,20 @@ namespace TalviNex.Player
 {
     public static class InputSettingsJob
     {
+        /// <summary>The key settings page: its hide lasts while a popup over it is open, and its object is deactivated once it
+        /// has closed (the base page leaves that to the page's owner). The save popup closes the page in its button's callback,
+        /// as its own hide starts, and gives back the selection it found (a row of the page) when that hide ends; the page's
+        /// close, which hands the selection back to what opened it, ends after that.</summary>
+        public class KeySettingsPage : PageUIView
+        {
+            protected override System.Collections.IEnumerator OnHideTransition()
+            {
+                yield return new WaitWhile(() => FindObjectsOfType<PopupBase>().Any(popup => popup.IsOpened));
+            }
+
+            protected override void Awake() => OnCloseCompletedEvent += _ => gameObject.SetActive(false);
+        }
+
         public static PageUIView Page;
         public static KeyBindingGroupListUIViewModel Groups;
         public static KeyBindingListUIViewModel Keys;
@@ -67,7 +81,7 @@ namespace TalviNex.Player
         {
             var root = Player.Setup.Obj("InputSettings", parent);
             root.SetActive(false);
-            Page = root.AddComponent<PageUIView>();
+            Page = root.AddComponent<KeySettingsPage>();
             Player.Setup.Add<TMPro.TextMeshProUGUI>(root.transform, "Title").text = "Input Settings";
             var context = Player.Setup.Add<PassiveInputContextUIView>(root.transform, "Context");
             var keyboard = Player.Setup.Obj("Keyboard", context.transform);
