@@ -1,9 +1,9 @@
 // Job 19 (143): the fishing flow. The witch casts at the pond (input moves to "UI.Fishing"), the fish chosen by the
 // zone bites after a while; hooking it starts the button-mashing game, whose success plays the catch effect, records
 // the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails. Falling asleep while fishing
-// (the sleep's fade-out) cancels the fishing (the input map is left to the sleep). The hook is the fishing input's submit
-// key (space), escape cancels; with a gamepad the bite makes it rumble until the hook, a cancel or a fail, and the catch
-// rumbles strongly for half a second.
+// (the sleep's fade-out) cancels the fishing (the input map is left to the sleep): the fish bites no more and the hook
+// key does nothing. The hook is the fishing input's submit key (space), escape cancels; with a gamepad the bite makes
+// it rumble until the hook, a cancel or a fail, and the catch rumbles strongly for half a second.
 using System.IO;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Terrain;
@@ -18,6 +18,7 @@ namespace TalviNex.Player
         public static FishingFlowController Flow;
         public static Transform Target;
         public static Inventory Bag;
+        static FishingFlow Waiting;
 
         public static void Setup()
         {
@@ -75,7 +76,8 @@ namespace TalviNex.Player
 
             var ui = UIJobs.Child(witch, "FishingUI");
             var positions = System.Array.CreateInstance(Rows.Nested(typeof(FishingUIPositionSetter), "FishingUIPositionData"), 0);
-            var flow = UIJobs.Add<FishingFlow>(UIJobs.Child(witch, "Flow"), "_waitRange", new Vector2(1, 2), "_touchCountRange", new Vector2Int(1, 1), "_hookWindow", 1f);
+            // The wait at the water lives under the fishing UI, so hiding the UI stops it.
+            var flow = Waiting = UIJobs.Add<FishingFlow>(UIJobs.Child(ui, "Flow"), "_waitRange", new Vector2(1, 2), "_touchCountRange", new Vector2Int(1, 1), "_hookWindow", 1f);
             var effect = (FishingResultEffect)TalviNex.Player.Setup.Fill(UIJobs.Child(witch, "Effect").AddComponent<FishingResultEffect>(), 1);
             Rows.Set(effect, "_fishResultPopupBase", resultPopup.GetComponent<FishingResultPopup>());
             var mashingGame = UIJobs.Add<FishingButtonMashingController>(UIJobs.Child(witch, "Mashing"), "_buttonMashingController", controller, "_mashingActionMap", "Mashing");
@@ -105,16 +107,18 @@ namespace TalviNex.Player
         {
             Target.position = new Vector3(x, 0.25f, 0);
             var result = "";
-            System.Action failed = () => result = "nothing to fish here";
+            System.Action failed = () => result = "nothing to fish here", started = () => result = "started";
             Flow.OnTryFishingFail += failed;
+            Flow.OnTryFishingSuccess += started;
             Flow.TryFishing();
             var during = Map();
-            PlayerLoopRunner.RunUntil(() => result.Length > 0 || Flow.IsFishing, 300);
+            PlayerLoopRunner.RunUntil(() => result.Length > 0, 300);
             Flow.OnTryFishingFail -= failed;
-            return $"cast at x {x}: map {during} while casting; " + (result.Length > 0 ? result + $", map {Map()}" : $"fishing {Flow.IsFishing}");
+            Flow.OnTryFishingSuccess -= started;
+            return $"cast at x {x}: map {during} while casting; " + (result != "started" ? result + $", map {Map()}" : $"fishing {Flow.IsFishing}");
         }
 
-        public static bool WaitForBite() => PlayerLoopRunner.RunUntil(() => Object.FindObjectOfType<FishingFlow>().CanHook, 600);
+        public static bool WaitForBite() => PlayerLoopRunner.RunUntil(() => Waiting.CanHook, 600);
 
         public static string Mash(string keys)
         {
@@ -151,7 +155,7 @@ namespace TalviNex.Player
             string Motors() => $"{pad.lowFrequencyMotorSpeed} {pad.highFrequencyMotorSpeed}";
             output.WriteLine(Cast(1));
             string rumble = null;
-            Object.FindObjectOfType<FishingFlow>().OnStartFishBiteEvent += () => rumble = Motors();
+            Waiting.OnStartFishBiteEvent += () => rumble = Motors();
             output.WriteLine($"with a gamepad, bite: {PlayerLoopRunner.RunUntil(() => rumble != null, 600)}, rumble {rumble}");
             RepairJob.Press("escape");
             PlayerLoopRunner.RunSeconds(2);
@@ -169,6 +173,9 @@ namespace TalviNex.Player
             GlobalCoroutineRunner.StartCoroutine(Asleep(SleepCoroutineEvent.Coroutine_OnBeginFadeOut.Invoke(), () => asleep = true));
             PlayerLoopRunner.RunUntil(() => asleep, 300);
             output.WriteLine($"she falls asleep (fade-out) while fishing: fishing {Flow.IsFishing}, map {Map()}");
+            output.WriteLine($"asleep: bite {WaitForBite()}");
+            RepairJob.Press("space");
+            output.WriteLine($"asleep, space: map {Map()}, fishing {Flow.IsFishing}");
             return 0;
         }
     }
