@@ -98,9 +98,10 @@ namespace TalviNex.Tests
         public void AForcedSleepStopsTimeForTheDummyThenWakesEllieAtTheWitchHouse()
         {
             var text = Run("forcesleep");
-            Assert.Contains("falling asleep: time scale 0, dummy shown, Ellie at (-3.00, 1.00, 0.00)\n", text);
+            Assert.Contains("up at 2 a.m.: UI open [Note], HUD shown True, notifications on screen ['Bag is full' 1]\n", text);
+            Assert.Contains("falling asleep: time scale 0, dummy shown, Ellie at (-3.00, 1.00, 0.00); UI open [], HUD shown False, notifications on screen []\n", text);
             Assert.Contains("time scale 1, dummy none, Ellie at (12.00, 4.00, 0.00), ForceSleep True;", text);
-            Assert.EndsWith("OnSleeping, OnAwake\n", text);
+            Assert.EndsWith("OnSleeping, OnAwake\n4 s later: notifications ever shown [Bag is full]\n", text);
         }
 
         [Fact]

@@ -18,10 +18,18 @@ namespace TalviNex.Player
     {
         public static readonly List<string> Shown = new List<string>();
 
-        /// <summary>The hub prefab as Resources holds it: system and setting lines one on screen at a time, 0.2 s fades, 1 s hold.</summary>
         public static void Setup(System.Action<NotificationCenter> more = null)
         {
             Shown.Clear();
+            Hub(more);
+            Object.FindObjectsOfType<NotificationCenter>().ToList().ForEach(o => Object.DestroyImmediate(o.gameObject));
+            Boot.Start("Village", _ => { });
+            Resources.Unregister("Notification");
+        }
+
+        /// <summary>The hub prefab as Resources holds it: system and setting lines one on screen at a time, 0.2 s fades, 1 s hold.</summary>
+        public static void Hub(System.Action<NotificationCenter> more = null)
+        {
             var line = Player.Setup.Prefab("UI/NotificationLine", go =>
             {
                 var ui = Player.Setup.Fill(go.AddComponent<NotificationSingleLineUI>(), 1);
@@ -37,9 +45,6 @@ namespace TalviNex.Player
                 }
                 more?.Invoke((NotificationCenter)hub);
             });
-            Object.FindObjectsOfType<NotificationCenter>().ToList().ForEach(o => Object.DestroyImmediate(o.gameObject));
-            Boot.Start("Village", _ => { });
-            Resources.Unregister("Notification");
         }
 
         static Transform Pivot(string presenter) => (Transform)Player.Setup.Get(Player.Setup.Get(Object.FindObjectOfType<NotificationCenter>(), presenter), "_activePivot");

@@ -30,9 +30,17 @@ namespace TalviNex.Player
                 Setup.Fill(go.AddComponent<TalviNex.UI.Note.Views.NotePageUIView>(), 1);
                 go.AddComponent<TalviNex.UI.Note.ViewModels.NotePageUIViewModel>();
             });
+            // The save's progress panel, which a session save opens on the main UI.
+            var saving = Setup.Prefab("UI/SaveProgress", go =>
+            {
+                var ui = Add<SaveProgressUI>(go, "_canvasGroup", go.AddComponent<CanvasGroup>(), "_iconAnimator", go.AddComponent<Animator>(),
+                    "_text", Child(go, "Text").AddComponent<TMPro.TextMeshProUGUI>());
+                Add<SaveProgressUIController>(go, "_saveProgressUI", ui);
+            });
             var root = new GameObject("DefaultUI");
             root.SetActive(false);
-            Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "Note", "Prefab", note) });
+            Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "Note", "Prefab", note),
+                Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", "SaveProgress", "Prefab", saving) });
             root.SetActive(true);
         }
 
