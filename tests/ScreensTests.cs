@@ -116,11 +116,11 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
+        public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntryAndCancelClosesThePage()
         {
-            var text = Run("npcquestpage", "enter\nwait 1\n", "keys");
+            var text = Run("npcquestpage", "enter\nwait 1\nesc\nwait 1\n", "keys");
             Assert.Contains("conversation at #0 'Ellie! Got a minute?'; played: done\npage: A Cake for Anna In progress;", text);
-            Assert.Contains("conversation at #12 'Did you bake the cake?'", text);
+            Assert.Contains("page: closed; conversation at #12 'Did you bake the cake?', dialogue paused False", text);
             Assert.Contains("Lua MarKDeliveryQuestDataAsInitialized(Anna): initialized True", text);
             Assert.False(PixelCrushers.DialogueSystem.DialogueManager.isPaused);
         }

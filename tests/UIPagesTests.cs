@@ -57,11 +57,12 @@ namespace TalviNex.Tests
         }
     
         [Fact]
-        public void NpcQuestPageMarksTheAcceptedPotionDeliveriesOnTheThemeButton()
+        public void NpcQuestPageMarksTheAcceptedPotionDeliveriesOnTheThemeButtonWhichOpensThem()
         {
             var output = new StringWriter();
-            Assert.Equal(0, Jobs.Run("npcquestpage", new[] { "diane" }, new StringReader(""), output));
+            Assert.Equal(0, Jobs.Run("npcquestpage", new[] { "diane" }, new StringReader("enter\nwait 1\n"), output));
             Assert.Contains("page: Green Forest; progress marks: MarkInProgress none; selected selectionButtonView", output.ToString());
+            Assert.Contains("page: Green Forest | In progress Green Potions; progress marks: MarkInProgress none", output.ToString());
         }
 
         [Fact]

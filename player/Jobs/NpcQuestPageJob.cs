@@ -3,20 +3,23 @@
 // button per theme; the dialogue waits, paused, while the page is open, and closing it resumes the dialogue and hands
 // back the player's input map. `npcquestpage keys`: Anna's conversation "Anna/Cake" is running when the page opens; the
 // player's keys (or `wait`, `dump`) then work the page: submitting her quest's row jumps the conversation to the quest's
-// entry (#12); then the dialogue's Lua MarKDeliveryQuestDataAsInitialized(Anna) marks her requests set up.
+// entry (#12), esc (the page's cancel) closes the page and the dialogue goes on; then the dialogue's Lua
+// MarKDeliveryQuestDataAsInitialized(Anna) marks her requests set up.
 // `npcquestpage diane`: Diane's generated potion deliveries (041), one accepted, her green forest quota 2; her page shows
-// the theme button with one progress mark per quota slot, the accepted one's marked in progress; then the player's keys.
+// the theme button with one progress mark per quota slot, the accepted one's marked in progress; then the player's keys:
+// enter on the theme button opens the theme's requests below it (again closes them).
 using System.IO;
 using System.Linq;
 using PixelCrushers;
 using PixelCrushers.DialogueSystem;
 using PixelCrushers.QuestMachine;
 using TalviNex.UI.Core.UVMP.Components;
+using TalviNex.UI.Core.UVMP.Components.Context;
 using TalviNex.UI.IndividualNPCQuest.ViewModels;
 using TalviNex.UI.IndividualNPCQuest.Views;
 using TalviNex.Core.Delivery.Potion;
 using TMPro;
-using UnityEngine.AddressableAssets;
+using UnityEngine.InputSystem;
 using UnityEngine;
 
 namespace TalviNex.Player
@@ -25,15 +28,28 @@ namespace TalviNex.Player
     {
         public static IndividualNPCQuestPageUIView Page => Object.FindObjectOfType<IndividualNPCQuestPageUIView>();
 
-        static GameObject Row(GameObject parent, string name, bool delivery)
+        static T Row<T>(GameObject parent, string name) where T : Component
         {
-            var go = Player.Setup.Obj(name, parent.transform);
-            var row = go.AddComponent<QuestListContainerItemUIViewModel>();
+            var row = Player.Setup.Obj(name, parent.transform).AddComponent<T>();
             Player.Setup.Fill(row, 2);
             Rows.Set(row, "_inProgressText", new UnityEngine.Localization.LocalizedString("UI", "Quest.InProgress"));
             Rows.Set(row, "_successText", new UnityEngine.Localization.LocalizedString("UI", "Quest.Success"));
-            if (delivery) Rows.Set(Player.Setup.Get(Player.Setup.Fill(go.AddComponent<DeliveryQuestUIContainerController>(), 3), "_questProgressIndicatorUIViewModel"), "_questProgressIndicatorPrefab", mark);
-            return go;
+            return row;
+        }
+
+        /// <summary>A theme's button: clicking it submits the row, which the delivery page hooks to open or close the theme's
+        /// requests, a sibling list (hidden until then) making its rows from <paramref name="request"/>.</summary>
+        static GameObject ThemeButton(GameObject parent, string name, GameObject request)
+        {
+            var row = Row<QuestListContainerItemUIViewModel>(parent, name);
+            ((UnityEngine.UI.Button)Player.Setup.Get(row, "_selectionButtonView")).onClick.AddPersistentListener(row, nameof(row.OnSubmitted));
+            var controller = row.gameObject.AddComponent<DeliveryQuestUIContainerController>();
+            var requests = Player.Setup.Obj(name + "Requests", parent.transform);
+            requests.SetActive(false);
+            Rows.Set(controller, "_containerUIViewModel", UIJobs.Add<DeliveryQuestListContainerUIViewModel>(requests,
+                "<_view>k__BackingField", UIJobs.Add<ListContainerUIView>(requests, "_listContainerItemTemplate", request), "_containerController", controller));
+            Rows.Set(Player.Setup.Get(Player.Setup.Fill(controller, 3), "_questProgressIndicatorUIViewModel"), "_questProgressIndicatorPrefab", mark);
+            return row.gameObject;
         }
 
         // The progress mark's prefab: its image showing one sprite per state.
@@ -64,6 +80,7 @@ namespace TalviNex.Player
             UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.InProgress", "In progress");
             UnityEngine.Localization.Settings.LocalizationSettings.RegisterString("UI", "Quest.Success", "Done");
             UIJobs.InputMaps("Gameplay", "UI.IndividualNPCQuest");
+            var cancel = GameInputManager.PlayerInput.actions.FindActionMap("UI.IndividualNPCQuest").AddAction("Cancel", InputActionType.Button, "<Keyboard>/escape");
             // The dialogue screen's typewriter, which the page waits on before taking the input.
             var dialogue = new GameObject("Dialogue Manager");
             dialogue.SetActive(false);
@@ -77,19 +94,27 @@ namespace TalviNex.Player
                 var list = Player.Setup.Obj("Quests", go.transform);
                 var templates = Player.Setup.Obj("Templates", go.transform);
                 templates.SetActive(false);
-                var template = Row(templates, "QuestRow", false);
-                var row = template.GetComponent<QuestListContainerItemUIViewModel>();
+                var row = Row<QuestListContainerItemUIViewModel>(templates, "QuestRow");
+                var template = row.gameObject;
                 ((UnityEngine.UI.Button)Player.Setup.Get(row, "_selectionButtonView")).onClick.AddPersistentListener(row, nameof(row.ItemButton_Click));
                 var listView = UIJobs.Add<ListContainerUIView>(list, "_listContainerItemTemplate", template);
                 var quests = UIJobs.Add<QuestListContainerUIViewModel>(list, "<_view>k__BackingField", listView, "_individualNpcQuestPageUIView", view);
                 Player.Setup.Fill(quests, 2);
                 var deliveryPage = Player.Setup.Obj("Deliveries", go.transform);
                 var deliveryView = deliveryPage.AddComponent<PageUIView>();
-                var buttons = Enumerable.Range(0, 3).Select(i => Row(list, "Theme" + i, true)).ToArray();
+                var request = Row<DeliveryQuestListContainerItemUIViewModel>(templates, "RequestRow").gameObject;
+                var buttons = Enumerable.Range(0, 3).Select(i => ThemeButton(list, "Theme" + i, request)).ToArray();
                 foreach (var b in buttons) b.SetActive(false);
                 Player.Setup.Fill(UIJobs.Add<IndividualDeliveryQuestPageUIViewModel>(deliveryPage, "<_view>k__BackingField", deliveryView, "_individualNpcQuestPageUIView", view, "_greenForestQuestAcceptableQuantityID", 2,
                     "_questListContainerUIViewModel", quests, "_themeDeliveryQuestButtons", buttons.Select(b => b.GetComponent<QuestListContainerItemUIViewModel>()).ToArray()), 2);
+                // The page's input context: its cancel closes the page (as the prefab wires it).
+                var close = PassiveInputProcessor.Create(InputActionReference.Create(cancel), PassiveInputType.PressButton);
+                ((UnityEngine.Events.UnityEvent<PassiveInputProcessor>)Player.Setup.Get(close, "_onProcessed")).AddPersistentListener(view, nameof(view.Close), true);
+                Rows.Set(view, "_passiveInputContextUIView", UIJobs.Add<PassiveInputContextUIView>(go, "_inputProcessors", new System.Collections.Generic.List<PassiveInputProcessor> { close }));
                 Player.Setup.Fill(view, 2);
+                // The requests' rows preview on the page's preview.
+                foreach (var requests in go.GetComponentsInChildren<DeliveryQuestListContainerUIViewModel>(true))
+                    Rows.Set(requests, "_questPreviewUIViewModel", Player.Setup.Get(view, "_previewUIViewModel"));
                 UIJobs.Add<IndividualNPCQuestPageUIViewModel>(go, "<_view>k__BackingField", view, "_questListContainerUIViewModel", quests, "_deliveryQuestPageUIView", deliveryView);
             });
             var root = new GameObject("DefaultUI");
@@ -102,7 +127,7 @@ namespace TalviNex.Player
         }
 
         public static string Shown() => Page == null || !Page.IsOpened ? "closed" :
-            string.Join(" | ", Page.GetComponentsInChildren<QuestListContainerItemUIViewModel>().Where(r => r.isActiveAndEnabled)
+            string.Join(" | ", Page.GetComponentsInChildren<ListContainerItemUIViewModel<QuestListItemUIModel>>().Where(r => r.isActiveAndEnabled)
                 .Select(r => string.Join(" ", r.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text))));
 
         static string Line() => DialogueManager.currentConversationState?.subtitle?.dialogueEntry is DialogueEntry e ? $"#{e.id} '{e.DialogueText}'" : "none";
@@ -133,8 +158,7 @@ namespace TalviNex.Player
         {
             var (giver, generator) = PotionQuestsJob.Setup();
             // The quest groups' text table and the deliveries' names.
-            var groups = Addressables.LoadResourceLocationsAsync("base", typeof(TextTable)).WaitForCompletion().Count > 0 ? Addressables.LoadAssetAsync<TextTable>("base").WaitForCompletion() : null;
-            if (groups == null) Addressables.Register("base", groups = ScriptableObject.CreateInstance<TextTable>());
+            var groups = NpcQuestsJob.Groups();
             groups.fields[9] = new TextTable.TextTableField("Delivery_Potion");
             groups.fields[9].SetTextForLanguage(0, "Potion Deliveries");
             Rows.Set(typeof(QuestDataUtility), "_questGroupTextTable", null);

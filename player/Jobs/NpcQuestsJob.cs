@@ -25,12 +25,11 @@ namespace TalviNex.Player
         public static void Setup()
         {
             QuestTablesJob.Setup();
-            var groups = ScriptableObject.CreateInstance<TextTable>();
+            var groups = Groups();
             groups.fields[1] = new TextTable.TextTableField("People_Anna");
             groups.fields[1].SetTextForLanguage(0, "Anna's Requests");
             groups.fields[2] = new TextTable.TextTableField("Main_Story");
             groups.fields[2].SetTextForLanguage(0, "The Story");
-            Addressables.Register("base", groups);
             Rows.Set(typeof(QuestDataUtility), "_questGroupTextTable", null);
 
             var quest = ScriptableObject.CreateInstance<PixelCrushers.QuestMachine.Quest>();
@@ -62,6 +61,15 @@ namespace TalviNex.Player
             ellie.AddComponent<QuestJournal>();
             _ = Manager.Get<IndividualNpcQuestManager>();
             foreach (var f in LuaUtility.FindAllLuaFunction(false).Where(f => f.key == "HaveIndividualQuest")) Lua.RegisterFunction(f.key, null, f.value);
+        }
+
+        /// <summary>The quest groups' text table ("base"), registered once a process: the first one registered is the one loaded.</summary>
+        public static TextTable Groups()
+        {
+            if (Addressables.LoadResourceLocationsAsync("base", typeof(TextTable)).WaitForCompletion().Count > 0) return Addressables.LoadAssetAsync<TextTable>("base").WaitForCompletion();
+            var groups = ScriptableObject.CreateInstance<TextTable>();
+            Addressables.Register("base", groups);
+            return groups;
         }
 
         public static IndividualNpcQuestManager Manager_ => Manager.Get<IndividualNpcQuestManager>();
