@@ -74,11 +74,13 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void MapPopupShowsNormalObstacleAndQuestMarkersInTheirGroups()
+        public void MapPopupShowsNormalObstacleAndQuestMarkersInTheirGroupsPansOnTheArrowsAndClosesOnCancel()
         {
-            var text = Run("minimap", "dump\n", "markers");
+            var text = Run("minimap", "dump\nright\nright\nup\n", "markers");
             Assert.Contains("markers [Obstacle BoulderIcon at (-6.4, 9.6); Normal WellIcon at (0, 0); Gate LockedGate at (-16, -9.6); Quest LostCatIcon at (22.4, -3.2); Player WitchIcon at (16, 6.4)]", text);
-            Assert.EndsWith("\nWhispering Forest\n", text);
+            Assert.Contains("\nWhispering Forest\nafter the keys: Whispering Forest, map ForestMap at (-49, 9.1), ", text);
+            Assert.EndsWith("; paused True, HUD shown False, map updated True\n", text);
+            Assert.EndsWith("after the keys: closed, paused False, HUD shown True, map updated False\n", Run("minimap", "esc\nwait 2\n", "markers"));
         }
 
         [Fact]

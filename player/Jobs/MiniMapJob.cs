@@ -3,15 +3,18 @@
 // markers at their tile positions grouped by category, the map moved so the player is at the centre; it pauses the
 // game and hides the HUD; the gate toggle swaps gate icons for their destinations; closing resumes, shows the HUD
 // and clears the scene's "updated" mark. `minimap markers`: the forest also holds a well, a boulder and a quest spot,
-// whose normal, obstacle and quest marker views come up in their groups; then keys, `wait` or `dump` from standard input.
+// whose normal, obstacle and quest marker views come up in their groups; then keys, `wait` or `dump` from standard input
+// (each arrow tap moves the map half a unit the other way, esc closes the popup), and the state after them.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TalviNex.Core.ContentDatabase;
 using TalviNex.Core.MiniMap;
+using TalviNex.UI.Core.UVMP.Components.Context;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.InputSystem;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
@@ -64,6 +67,13 @@ namespace TalviNex.Player
                 [MarkerCategory.Gate] = MarkerPrefab<GateMarkerView>("Gate", "_lockedGateIcon", Locked, "_unlockedGateIcon", Icon("OpenGate", 10, 10)),
             };
             TalviNex.Player.Setup.Prefab("PopupCanvas/PopupCanvas", go => go.AddComponent<ViewportBorder>());
+            // The popup's map (UI.MiniMap): the arrows move the map.
+            var input = ScriptableObject.CreateInstance<InputActionAsset>();
+            input.AddActionMap("Gameplay");
+            input.AddActionMap("UI");
+            var move = input.AddActionMap("UI.MiniMap").AddAction("Move", InputActionType.Value);
+            move.AddCompositeBinding("2DVector").With("Left", "<Keyboard>/leftArrow").With("Right", "<Keyboard>/rightArrow")
+                .With("Up", "<Keyboard>/upArrow").With("Down", "<Keyboard>/downArrow");
             TalviNex.Player.Setup.Prefab("DefaultPopupPrefabs/MiniMapPopup", go =>
             {
                 var animator = go.AddComponent<Animator>();
@@ -71,10 +81,18 @@ namespace TalviNex.Player
                 animator.updateMode = AnimatorUpdateMode.UnscaledTime;
                 var mask = TalviNex.Player.Setup.Obj("Mask", go.transform);
                 var image = TalviNex.Player.Setup.Obj("Map", mask.transform, typeof(Image)).GetComponent<Image>();
-                UIJobs.Add<MiniMapPopup>(go, "_id", "MiniMapPopup", "_windowAnimator", animator, "_onCloseStarted", new UnityEvent(), "_onCompletelyClosed", new UnityEvent(),
-                    "_sceneNameView", UIJobs.Child(go, "ZoneName").AddComponent<TextMeshProUGUI>(), "_mapImageView", image,
+                // The map area is the popup's first selection, inside its input context (selecting it activates the context):
+                // cancel (esc) on it closes the popup, the context's stick moves the map, as the prefab wires them.
+                var focus = mask.AddComponent<SelectableUiElement>();
+                mask.AddComponent<ContextableUIView>();
+                var popup = UIJobs.Add<MiniMapPopup>(go, "_id", "MiniMapPopup", "_windowAnimator", animator, "_onCloseStarted", new UnityEvent(), "_onCompletelyClosed", new UnityEvent(),
+                    "_firstSelection", focus, "_sceneNameView", UIJobs.Child(go, "ZoneName").AddComponent<TextMeshProUGUI>(), "_mapImageView", image,
                     "_maskingArea", mask.transform, "_markerArea", TalviNex.Player.Setup.Obj("Markers", image.transform).transform,
                     "_markerCategorySortingOrder", new object[] { MarkerCategory.Gate, MarkerCategory.Player }, "_markerViewPrefabDictionary", prefabs);
+                focus.CancelEvent.AddPersistentListener(popup, nameof(popup.Close));
+                var stick = PassiveInputProcessor.Create(InputActionReference.Create(move), PassiveInputType.UpdateDoubleAxis);
+                ((UnityEvent<PassiveInputProcessor>)TalviNex.Player.Setup.Get(stick, "_onProcessed")).AddPersistentListener(popup, nameof(popup.GetInputDirection));
+                UIJobs.Add<PassiveInputContextUIView>(go, "_inputProcessors", new List<PassiveInputProcessor> { stick });
             });
             Boot.Start("Forest", _ =>
             {
@@ -89,7 +107,8 @@ namespace TalviNex.Player
                 gate.position = new Vector3(-5, -3, 0);
                 Marker("GateMarker", gate, MarkerCategory.Gate, Destination).Unlocked = false;
             });
-            UIJobs.InputMaps("Gameplay", "UI", "UI.MiniMap");
+            GameInputManager.PlayerInput.actions = input;
+            GameInputManager.SwitchCurrentActionMapWithBinding("Gameplay", false);
             MiniMapDataHandler.SetGameLevelUpdated("Forest");
         }
 
@@ -150,6 +169,7 @@ namespace TalviNex.Player
                 Open();
                 output.WriteLine("opened: " + State());
                 Program.Play(input, output);
+                output.WriteLine("after the keys: " + State());
                 return 0;
             }
             output.WriteLine("before: " + State());

@@ -53,7 +53,9 @@ namespace TalviNex
         Freeze = All | UnityTime,
         PauseMenu = Freeze,
         Full = Freeze,
-        FullScreen = Freeze,
+        // The area map popup pauses under FullScreen while its map pans on Time.deltaTime, so FullScreen leaves Unity
+        // time running.
+        FullScreen = All,
         // The trading catalogue blocks under it while its merchant's phrase types out on WaitForSeconds.
         BLOCKING = UI,
         SaveProgress = Freeze,
