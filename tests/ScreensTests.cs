@@ -78,11 +78,13 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void MapPopupShowsNormalObstacleAndQuestMarkersInTheirGroups()
+        public void MapPopupShowsNormalObstacleAndQuestMarkersInTheirGroupsPansOnTheArrowsAndClosesOnCancel()
         {
-            var text = Run("minimap", "dump\n", "markers");
+            var text = Run("minimap", "dump\nright\nright\nup\n", "markers");
             Assert.Contains("markers [Obstacle BoulderIcon at (-6.4, 9.6); Normal WellIcon at (0, 0); Gate LockedGate at (-16, -9.6); Quest LostCatIcon at (22.4, -3.2); Player WitchIcon at (16, 6.4)]", text);
-            Assert.EndsWith("\nWhispering Forest\n", text);
+            Assert.Contains("\nWhispering Forest\nafter the keys: Whispering Forest, map ForestMap at (-49, 9.1), ", text);
+            Assert.EndsWith("; paused True, HUD shown False, map updated True\n", text);
+            Assert.EndsWith("after the keys: closed, paused False, HUD shown True, map updated False\n", Run("minimap", "esc\nwait 2\n", "markers"));
         }
 
         [Fact]
@@ -121,11 +123,11 @@ namespace TalviNex.Tests
         }
 
         [Fact]
-        public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntry()
+        public void NpcQuestPageRowJumpsTheRunningConversationToTheQuestsEntryAndCancelClosesThePage()
         {
-            var text = Run("npcquestpage", "enter\nwait 1\n", "keys");
+            var text = Run("npcquestpage", "enter\nwait 1\nesc\nwait 1\n", "keys");
             Assert.Contains("conversation at #0 'Ellie! Got a minute?'; played: done\npage: A Cake for Anna In progress;", text);
-            Assert.Contains("conversation at #12 'Did you bake the cake?'", text);
+            Assert.Contains("page: closed; conversation at #12 'Did you bake the cake?', dialogue paused False", text);
             Assert.Contains("Lua MarKDeliveryQuestDataAsInitialized(Anna): initialized True", text);
             Assert.False(PixelCrushers.DialogueSystem.DialogueManager.isPaused);
         }
