@@ -33,6 +33,10 @@ namespace TalviNex.Tests
             text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\nenter\nwait 1\nenter\nwait 1\ndump\nescape\n", "20");
             Assert.Contains("\n20\nYou can't afford that.\n", text);
             Assert.Contains("stock Herb x5, Gem x1; purse 20 WitchMoney, Shell x10; store open False", text);
+            // A bag of one slot (after the purse), which her shells fill, takes no herb.
+            text = Run("store", "wait 1\nenter\nwait 1\nenter\nwait 1\nenter\nwait 1\ndump\nescape\n", "1500", "1");
+            Assert.Contains("\nYour bag is full.\n", text);
+            Assert.Contains("stock Herb x5, Gem x1; purse 1500 WitchMoney, Shell x10; store open False", text);
         }
 
         [Fact]

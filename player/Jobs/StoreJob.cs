@@ -9,7 +9,8 @@
 // inventory page job builds it) through the store's sales bridge: the bag's items with their sale price, her phrases in
 // the store's dialogue box; enter on an item asks how many and then Yes/No as above, and esc closes the page and the
 // store. At the end of input the job prints the same, and whether the page is open. A number as the last argument is the
-// witch's purse (`store 20`, `store sales 20`; else 1500).
+// witch's purse (`store 20`, `store sales 20`; else 1500); two numbers are her purse and her bag's slots (`store 1500 1`:
+// her shells fill it; else 4).
 using System.IO;
 using System.Linq;
 using PixelCrushers.DialogueSystem;
@@ -182,9 +183,15 @@ namespace TalviNex.Player
 
         public static string State() => $"stock {MerchantJob.Stock()}; purse {MerchantJob.Purse()}; store open {Controller.IsOpened}, dialogue paused {DialogueManager.isPaused}";
 
-        /// <summary>The witch's purse, when the job's last argument is a number (else the 1500 her setup gives her).</summary>
+        /// <summary>The witch's purse, when the job's last argument is a number (else the 1500 her setup gives her); before it,
+        /// a second number after it is her bag's slots (else 4).</summary>
         static void Purse(ref string[] args)
         {
+            if (args.Length > 1 && int.TryParse(args[^2], out _) && int.TryParse(args[^1], out var slots))
+            {
+                ((Opsive.UltimateInventorySystem.Core.InventoryCollections.FixedSizeItemCollection)MerchantJob.Witch.GetComponent<Opsive.UltimateInventorySystem.Core.InventoryCollections.Inventory>().MainItemCollection).SetNumberOfStacks(slots);
+                args = args[..^1];
+            }
             if (args.Length == 0 || !int.TryParse(args[^1], out var money)) return;
             MerchantJob.Witch.GetComponent<Opsive.UltimateInventorySystem.Exchange.CurrencyOwner>().CurrencyAmount.SetCurrency(MerchantJob.WitchMoney, money);
             args = args[..^1];
