@@ -162,7 +162,7 @@ namespace TalviNex.Tests
             var input = "set_time 21 30\nset_time x\nfix-cam\nForceHUDShow\nSetHUDVisibility off\nSetHUDVisibility on\nSetPlayerZPosition 2\n" +
                 "ApplyOthersStatusEffect Swift\nApplyPotionStatusEffect Apple\nApplyPotionStatusEffect SwiftPotion\nTeleportPlayer Nowhere\nUnlockMiniMap\nUnlockMiniMap Forest\n" +
                 "SetGodMode true\nSetGodMode maybe\nUnlockPresent Anna Apple\nUnlockPresentAll Anna\n" +
-                "Unlock Bat false\nSetMaximumFrameRate 500\nResetFrameRate\nSetLocale ko\nSetLocale en\nRegisterFishByName Carp\nAddFriendshipPoint Anna 5\n" +
+                "Unlock Bat false\nSetMaximumFrameRate 500\nResetFrameRate\nSetLocale ko\nSetLocale en\nRegisterFishByName Carp\nRegisterRandomFish\nAddFriendshipPoint Anna 5\n" +
                 "EnableCheat\nGiveProp Harp 2\nterrain-show\nTeleport Meadow 3 4\nPauseGameTimeToggle\nset_time_scale 2\n";
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("cheats", new string[0], new StringReader(input), output));
@@ -179,7 +179,7 @@ namespace TalviNex.Tests
                 "> SetGodMode true: ok; fatigue invincible True, stamina invincible True", "> SetGodMode maybe: Cannot parse 'maybe' as Boolean",
                 "> UnlockPresent Anna Apple: ok; Anna's presents known [Apple]", "> UnlockPresentAll Anna: ok; Anna's presents known [Apple, Cake, Rock]", "> Unlock Bat false: ok;", "; pages unlocked [Bat]",
                 "> SetMaximumFrameRate 500: ok; log: [PerformanceCommands] 최대 프레임 설정 됨 : 240; frame rate cap 240", "> SetLocale ko: ok; log: [현지화] 게임 언어가 'ko'으로 설정되었습니다.; locale ko",
-                "> RegisterFishByName Carp: ok; log: [Fishing] Carp [★] /", "; fish registered [Carp]", "> AddFriendshipPoint Anna 5: ok; Anna level 0, points 5, announced [Anna Cheat +5]",
+                "> RegisterFishByName Carp: ok; log: [Fishing] Carp [★] /", "; fish registered [Carp]", "> RegisterRandomFish: ok; log: [Fishing] ", "> AddFriendshipPoint Anna 5: ok; Anna level 0, points 5, announced [Anna Cheat +5]",
                 "> EnableCheat: ok; move speed x6", "> GiveProp Harp 2: ok; log: [PropDataInventory] 'Harp'는 없는 id 입니다.",
                 "> terrain-show: ok; terrain preview renderers 1, tiles alpha 0.3", "> Teleport Meadow 3 4: ok; player at (3.00, 4.00, 0.00) in Meadow, game time paused False",
                 "21:30:00, game time paused True", "console closed: game time paused True, time scale 2," })

@@ -89,10 +89,12 @@ namespace TalviNex.Player
             Rows.Tables(FriendshipJob.Tables().Concat(new ContentTableBase[] { PresentsJob.Table(), FishingJob.Table(),
                 Rows.Asset<MiniMapDataTableAsset>("MiniMapDataTableAsset", "_miniMapSpriteDictionary", new SerializableDictionary<string, MiniMapData> { ["Forest"] = new MiniMapData() }) }).ToArray());
             FriendshipJob.Scene();
-            // A page of the encyclopedia, as the encyclopedia job makes it, and the themes' unlock flags ($0701-$0703) it sets (with the ints a load reads).
+            // The Carp and the Eel swim in the Green Forest, the theme a game starts in (unlocked below), so a random fish is theirs.
+            FishingJob.Carp._themeType = FishingJob.Eel._themeType = LevelTheme.LevelThemeType.GreenForest;
+            // A page of the encyclopedia, as the encyclopedia job makes it, and the themes' unlock flags ($0701-$0703, the Green Forest's set) it sets (with the ints a load reads).
             if (GameplayIngredients.Manager.TryGet(out GlobalVariableHandler old)) Object.DestroyImmediate(old.gameObject);
             Player.Setup.Prefab("GlobalVariableManager", go => Rows.Set(go.AddComponent<GlobalVariableHandler>(), "_metadata",
-                Boot.Variables(Enumerable.Range(1, 703).Select(id => id > 700 ? GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, false) : GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0, id >= 203)).ToArray())));
+                Boot.Variables(Enumerable.Range(1, 703).Select(id => id > 700 ? GlobalVariablesJob.Variable(GlobalVariableData.Type.Boolean, id == 701) : GlobalVariablesJob.Variable(GlobalVariableData.Type.Int, 0, id >= 203)).ToArray())));
             GlobalVariable.Reset();
             Resources.Unregister("Encyclopedia Content Data");
             Resources.Register("Encyclopedia Content Data", Rows.Asset<EncyclopediaContentData>("Encyclopedia Content Data", "_contents", new[] { Rows.Make<EncyclopediaContentData.Category>(
