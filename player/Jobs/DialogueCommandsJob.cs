@@ -706,8 +706,7 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1);
             var popup = Object.FindObjectOfType<ItemPopup>();
             lines.Add($"held submit: bag {InventoryPageJob.Bag()}; {TradeJob.Offer()}; popup {(popup ? "shown" : "none")}");
-            if (popup) UnityEngine.EventSystems.ExecuteEvents.Execute(popup.transform.Find("OK").gameObject, new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current),
-                UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            if (popup) StorageBoxJob.Submit(popup.transform.Find("OK").gameObject);
             PlayerLoopRunner.RunSeconds(1.5f);
             InventoryPageJob.Press("escape");
             PlayerLoopRunner.RunSeconds(1);

@@ -98,8 +98,7 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1);
             var popup = Object.FindObjectOfType<ItemPopup>();
             lines.Add($"held submit: bag {InventoryPageJob.Bag()}; {Offer()}; popup {(popup ? string.Join(" | ", popup.GetComponentsInChildren<TMP_Text>().Select(t => t.text).Where(t => t.Length > 0)) : "none")}");
-            UnityEngine.EventSystems.ExecuteEvents.Execute(popup.transform.Find("OK").gameObject, new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current),
-                UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+            StorageBoxJob.Submit(popup.transform.Find("OK").gameObject);
             PlayerLoopRunner.RunSeconds(1.5f);
             lines.Add($"popup closed: {InventoryPageJob.Selected()}");
             InventoryPageJob.Press("enter", 2.5f);
