@@ -187,6 +187,20 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ToolCheatsChangeWhichOfEllieToolsAreAvailableAndAnIndexPastTheListChangesNothing()
+        {
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("cheats", new string[0], new StringReader("setToolAvailable 0 false\nsetToolAvailable 9 true\nsetToolAvailable x true\nsetToolAvailableAll\n"), output));
+            var text = output.ToString();
+            foreach (var line in new[] {
+                "> setToolAvailable 0 false: ok; tools available [FishingRod, Quill, CatToy], in hand FishingRod",
+                "> setToolAvailable 9 true: ok; tools available [FishingRod, Quill, CatToy], in hand FishingRod",
+                "> setToolAvailable x true: Cannot parse 'x' as Int32",
+                "> setToolAvailableAll: ok; tools available [Hand, FishingRod, Quill, CatToy], in hand FishingRod", "console closed:" })
+                Assert.Contains(line, text);
+        }
+
+        [Fact]
         public void StorylineJumpsToThePrologueOrToTheVillageWithThePrologueCleared()
         {
             var text = Run("storyline");

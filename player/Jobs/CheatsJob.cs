@@ -5,7 +5,8 @@
 // (FixCamera is fix-cam). The scene also holds what the system cheats act on: the player's status effects, fatigue and
 // stamina, prop inventory and move speed (with the V-key speed cheat), the follow camera, the version label, a baked
 // terrain map, Anna's friendship (the actions the handler announces are printed), the project's languages, a level to
-// teleport to (Meadow), the presents, fish, an encyclopedia page (Bat), a minimap (Forest) and a potion (SwiftPotion).
+// teleport to (Meadow), the presents, fish, an encyclopedia page (Bat), a minimap (Forest), a potion (SwiftPotion)
+// and her tools (hand, fishing rod, quill, cat toy).
 // Lines typed on standard input (else the item and money lines above) run one after another, each printing the
 // console's answer (a wrong or missing argument is refused, and the job goes on), and for the system cheats the game's
 // log lines and what the command's family changed.
@@ -114,6 +115,8 @@ namespace TalviNex.Player
             foreach (var code in new[] { "en", "ko" })
                 if (UnityEngine.Localization.Settings.LocalizationSettings.AvailableLocales.GetLocale(code) == null)
                     UnityEngine.Localization.Settings.LocalizationSettings.AvailableLocales.AddLocale(UnityEngine.Localization.Locale.CreateLocale(code));
+            // Her tools, as the tools job gives them.
+            ToolsJob.Give(ellie);
         }
 
         // The friendship actions the handler announces (a villager's emoticon, a cat's voice listen to them).
@@ -142,6 +145,8 @@ namespace TalviNex.Player
             (new[] { "AddFriendshipPoint", "FriendshipLevelUp" }, a => string.Concat(FriendshipHandler.GetAllCharacterData().Where(c => c.Item1 == a[0]).Select(c => $"{c.Item1} level {c.Item2.Level}, points {c.Item2.Point}, ")) + $"announced [{string.Join(", ", Announced)}]"),
             (new[] { "GiveProp", "GivePropAll" }, a => $"props [{string.Join(", ", Body.GetComponent<PropDataInventoryOwner>().Inventory.ItemCollection.Select(i => $"{i.GridBuildingAsset.ID} {i.TotalAmount}"))}]"),
             (new[] { "terrain-show", "terrain-hide" }, a => $"terrain preview renderers {Map.GetComponents<UnityEngine.Tilemaps.TilemapRenderer>().Length}, tiles alpha {Map.BakedTilemap.color.a}"),
+            (new[] { "setToolAvailable", "setToolAvailableAll" }, a => { var tools = Bag.GetComponent<ToolController>();
+                return $"tools available [{string.Join(", ", tools.Tools.Where(t => t.IsAvailable).Select(t => t.ToolType))}], in hand {tools.CurrentToolType}"; }),
         };
 
         /// <summary>Types <paramref name="line"/>: the console's answer, then for a system cheat the game's log lines meanwhile

@@ -23,23 +23,31 @@ namespace TalviNex.Player
 
         static Sprite Frame(string name) { var s = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero); s.name = name; return s; }
 
-        public static void Setup()
+        /// <summary>The player's tool controller with the game's tools (hand, fishing rod, quill, cat toy) under
+        /// <paramref name="player"/>, each recording its events in <see cref="Events"/>.</summary>
+        public static ToolController Give(GameObject player)
         {
-            ItemsJob.Setup(4);
-            Events.Clear();
-            var ellie = new GameObject("Ellie") { tag = "Player" };
-            Tools = ellie.AddComponent<ToolController>();
+            var controller = player.AddComponent<ToolController>();
             var tools = new List<Tool>();
             foreach (var type in new[] { Tool.Type.Hand, Tool.Type.FishingRod, Tool.Type.Quill, Tool.Type.CatToy })
             {
                 var tool = new GameObject(type.ToString()).AddComponent<Tool>();
-                tool.transform.SetParent(ellie.transform);
+                tool.transform.SetParent(player.transform);
                 Rows.Set(tool, "_toolType", type);
                 foreach (var e in new[] { "_onButtonPress", "_onUseStart", "_onUseEnd", "_onJustBeforeChange" })
                     ((UnityEvent)Player.Setup.Get(tool, e)).AddListener(() => Events.Add($"{type}{e.Substring(3)}"));
                 tools.Add(tool);
             }
-            Rows.Set(Tools, "_tools", tools);
+            Rows.Set(controller, "_tools", tools);
+            return controller;
+        }
+
+        public static void Setup()
+        {
+            ItemsJob.Setup(4);
+            Events.Clear();
+            var ellie = new GameObject("Ellie") { tag = "Player" };
+            Tools = Give(ellie);
 
             var skins = ItemCategory.Create("Skin");
             InventorySystemManager.RegisterItemCategory(skins);
