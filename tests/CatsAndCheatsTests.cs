@@ -187,6 +187,22 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TeleportPlayerTakesEllieToTheGameLevelsEnvironmentAndClosesTheConsoleAndAnUnknownLevelIsWarned()
+        {
+            var input = "TeleportPlayer Meadow\nTeleport Meadow 3 4\nTeleportPlayer Meadow\nTeleportPlayer Nowhere\nTeleportPlayer\nitem.give Apple 1\n";
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("cheats", new string[0], new StringReader(input), output));
+            var text = output.ToString();
+            foreach (var line in new[] {
+                "> TeleportPlayer Meadow: ok; player at (7.00, -2.00, 0.00) in Meadow, game time paused False, scenes [Untitled, Meadow], console open False",
+                "> Teleport Meadow 3 4: ok; player at (3.00, 4.00, 0.00) in Meadow, game time paused False, scenes [Meadow], console open True",
+                "> TeleportPlayer Meadow: ok; player at (7.00, -2.00, 0.00) in Meadow, game time paused False, scenes [Meadow], console open False",
+                "> TeleportPlayer Nowhere: ok; log: 'Nowhere'는 없는 게임 레벨입니다.", "> TeleportPlayer: No command found with the name 'TeleportPlayer' taking 0 argument(s)",
+                "> item.give Apple 1: ok; apples 0", "console closed: game time paused False, time scale 1, player input True; apples 1," })
+                Assert.Contains(line, text);
+        }
+
+        [Fact]
         public void StorylineJumpsToThePrologueOrToTheVillageWithThePrologueCleared()
         {
             var text = Run("storyline");

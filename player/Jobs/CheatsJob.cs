@@ -4,8 +4,8 @@
 // skip flag — and closes it (the time scale set meanwhile then applies); a command is found by its command name only
 // (FixCamera is fix-cam). The scene also holds what the system cheats act on: the player's status effects, fatigue and
 // stamina, prop inventory and move speed (with the V-key speed cheat), the follow camera, the version label, a baked
-// terrain map, Anna's friendship (the actions the handler announces are printed), the project's languages, a level to
-// teleport to (Meadow), the presents, fish, an encyclopedia page (Bat), a minimap (Forest) and a potion (SwiftPotion).
+// terrain map, Anna's friendship (the actions the handler announces are printed), the project's languages, a game level
+// to teleport to (Meadow), the presents, fish, an encyclopedia page (Bat), a minimap (Forest) and a potion (SwiftPotion).
 // Lines typed on standard input (else the item and money lines above) run one after another, each printing the
 // console's answer (a wrong or missing argument is refused, and the job goes on), and for the system cheats the game's
 // log lines and what the command's family changed.
@@ -105,9 +105,13 @@ namespace TalviNex.Player
             potion.Attributes.SetAttribute(new Attribute<PotionEffectSet>("DrinkEffectSet", Rows.Asset<PotionEffectSet>("Swifty", "_potionEffects",
                 new object[] { Rows.Asset<StatusEffectGiveEffect>("GiveSwift", "_definition", Resources.Load<StatusEffectDefinition>("StatusEffects/Swift")) })));
             InventorySystemManager.RegisterItemDefinition(potion);
-            // The level a teleport goes to (she stays at its root, as Ellie, and her broomstick hears that she arrived);
-            // the scene's objects stay, as the game's persistent scene does.
-            SceneManager.RegisterSceneBuilder("Meadow", _ => new GameObject("Environment"));
+            // The level a teleport goes to, a game level of one scene whose "Environment" is where TeleportPlayer sets her
+            // (she stays at its root, as Ellie, and her broomstick hears that she arrived); the scene's objects stay, as the
+            // game's persistent scene does.
+            SceneManager.RegisterSceneBuilder("Meadow", _ => new GameObject("Environment").transform.position = new Vector3(7, -2, 0));
+            foreach (var level in Resources.LoadAll<GameLevel>("GameLevels")) Resources.Unregister("GameLevels/" + level.name);
+            Resources.Register("GameLevels/Meadow", Rows.Asset<GameLevel>("Meadow", "_startupScenes", new object[] { "Meadow" }));
+            Rows.Set(typeof(GameLevelGetter), "_levels", null);
             Player.Setup.Obj("Broomstick", ellie.transform, typeof(BroomstickEffector));
             foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Object.DontDestroyOnLoad(root);
             // The project's languages.
@@ -131,7 +135,8 @@ namespace TalviNex.Player
             (new[] { "ApplyOthersStatusEffect", "ApplyPotionStatusEffect", "ApplyFoodStatusEffect", "ReleaseStatusEffect", "ReleaseStatusEffectAll" }, a =>
                 $"effects [{string.Join(", ", Body.GetComponent<StatusEffectHandler>().StatusEffects.Select(e => $"{e.DefinitionName}({e.TypeOfGiver})"))}], move speed x{Bag.GetComponent<MultipliedFloatGroup>().Multiplier}"),
             (new[] { "EnableCheat", "DisableCheat" }, a => $"move speed x{Bag.GetComponent<MultipliedFloatGroup>().Multiplier}"),
-            (new[] { "Teleport", "TeleportPlayer" }, a => { PlayerLoopRunner.RunFrames(10); return $"player at {Bag.transform.position} in {Bag.gameObject.scene.name}, game time paused {PauseController.IsGameTimePaused}"; }),
+            (new[] { "Teleport", "TeleportPlayer" }, a => { PlayerLoopRunner.RunFrames(10); PlayerLoopRunner.RunUntil(() => !ScreenTransition.IsTransitioning); return $"player at {Bag.transform.position} in {Bag.gameObject.scene.name}, game time paused {PauseController.IsGameTimePaused}, " +
+                $"scenes [{string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name))}], console open {Console.IsActive}"; }),
             (new[] { "UnlockMiniMap", "SetGameLevelUpdated" }, a => $"map {a[0]} unlocked {Core.MiniMap.MiniMapDataHandler.IsUnlocked(a[0])}, updated {Core.MiniMap.MiniMapDataHandler.IsUpdated(a[0])}"),
             (new[] { "SetGodMode" }, a => $"fatigue invincible {Body.GetComponent<Fatigue>().IsInvincible}, stamina invincible {Body.GetComponent<MainStamina>().IsInvincible}"),
             (new[] { "UnlockPresent", "UnlockPresentAll" }, a => $"{a[0]}'s presents known [{string.Join(", ", a.Skip(1).Concat(new[] { PresentsJob.Apple, PresentsJob.Cake, PresentsJob.Rose, PresentsJob.Rock }.Select(d => d.name)).Distinct().Where(i => PresentSystem.IsPresentUnlocked(a[0], i)))}]"),
@@ -172,7 +177,7 @@ namespace TalviNex.Player
             Console.Activate();
             output.WriteLine($"console open: game time paused {PauseController.IsGameTimePaused}, player input {GameInputManager.PlayerInput.inputIsActive}");
             Jobs.Lines(input, output, new[] { "item.give Apple 3", "item.give Unicorn", "gold 500", "gold 20 w", "unlock-craft true", "debug-skip.on", "FixCamera" },
-                line => output.WriteLine($"> {line}: {Line(line)}"));
+                line => { Console.Activate(); output.WriteLine($"> {line}: {Line(line)}"); }); // opened again after a command closed it
             Console.Deactivate();
             output.WriteLine($"console closed: game time paused {PauseController.IsGameTimePaused}, time scale {UnityEngine.Time.timeScale}, player input {GameInputManager.PlayerInput.inputIsActive}; apples {Bag.GetItemCount(ItemsJob.Apple)}, " +
                 $"money {InventoryUtility.GetMoney()}, witch money {InventoryUtility.GetWitchMoney()}, recipes force-unlocked {RecipeManager.ForceUnlock}, " +
