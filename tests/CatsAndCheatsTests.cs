@@ -187,6 +187,23 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AConversationStartsFourFramesAfterTheConsoleClosesAndAnUnknownOneDoesNot()
+        {
+            var input = "Dialogue.StartConversation.Silent Anna_Greeting\nDialogue.StartConversation 1 1\nDialogue.StartConversation 999\n" +
+                "Dialogue.StartConversation.Silent Nobody\nDialogue.StartConversation x\nitem.give Apple 1\n";
+            var output = new StringWriter();
+            Assert.Equal(0, Jobs.Run("cheats", new string[0], new StringReader(input), output));
+            var text = output.ToString();
+            foreach (var line in new[] {
+                "> Dialogue.StartConversation.Silent Anna_Greeting: ok; conversation active, title Anna_Greeting, line 'Good morning, Ellie!'",
+                "> Dialogue.StartConversation 1 1: ok; conversation active, title Anna_Greeting, line 'The lake is frozen today.'",
+                "> Dialogue.StartConversation 999: ok; no conversation active",
+                "> Dialogue.StartConversation.Silent Nobody: ok; log: Dialogue System: Conversation 'Nobody' not found in database or has no valid entry.; no conversation active",
+                "> Dialogue.StartConversation x: Cannot parse 'x' as Int32", "console closed: game time paused False, time scale 1, player input True; apples 1," })
+                Assert.Contains(line, text);
+        }
+
+        [Fact]
         public void StorylineJumpsToThePrologueOrToTheVillageWithThePrologueCleared()
         {
             var text = Run("storyline");

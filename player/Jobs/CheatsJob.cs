@@ -5,7 +5,8 @@
 // (FixCamera is fix-cam). The scene also holds what the system cheats act on: the player's status effects, fatigue and
 // stamina, prop inventory and move speed (with the V-key speed cheat), the follow camera, the version label, a baked
 // terrain map, Anna's friendship (the actions the handler announces are printed), the project's languages, a level to
-// teleport to (Meadow), the presents, fish, an encyclopedia page (Bat), a minimap (Forest) and a potion (SwiftPotion).
+// teleport to (Meadow), the presents, fish, an encyclopedia page (Bat), a minimap (Forest), a potion (SwiftPotion) and the
+// dialogue manager with a conversation of two lines (1, Anna_Greeting).
 // Lines typed on standard input (else the item and money lines above) run one after another, each printing the
 // console's answer (a wrong or missing argument is refused, and the job goes on), and for the system cheats the game's
 // log lines and what the command's family changed.
@@ -22,6 +23,7 @@ using TalviNex.Time;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
+using PixelCrushers.DialogueSystem;
 using QFSW.QC;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -45,8 +47,17 @@ namespace TalviNex.Player
             Bag.gameObject.tag = "Player";
             new GameObject("Dialogue").transform.SetParent(Bag.transform);
             Bag.transform.GetChild(0).gameObject.AddComponent<DialogueInputController>();
-            // The dialogue manager's Lua functions (043), the money ones among them.
-            new GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
+            // The dialogue manager, as the dialogue jobs make it: the Dialogue System's controller and the Lua functions (043), the
+            // money ones among them, over a database with a conversation of the scene's own (set first: a reset clears Lua's functions).
+            var database = ScriptableObject.CreateInstance<DialogueDatabase>();
+            var greeting = new Conversation(1, "Anna_Greeting");
+            greeting.dialogueEntries.Add(new DialogueEntry(1, 0, 0, 0, "Good morning, Ellie!") { isRoot = true });
+            greeting.dialogueEntries.Add(new DialogueEntry(1, 1, 0, 0, "The lake is frozen today."));
+            greeting.dialogueEntries[0].outgoingLinks.Add(new Link(1, 0, 1, 1));
+            database.conversations.Add(greeting);
+            DialogueManager.databaseManager.defaultDatabase = database;
+            DialogueManager.ResetDatabase();
+            DialogueCommandsJob.Manager();
             Console = QuantumConsole.Instance;
             RecipeManager.ForceUnlock = false;
         }
@@ -142,7 +153,22 @@ namespace TalviNex.Player
             (new[] { "AddFriendshipPoint", "FriendshipLevelUp" }, a => string.Concat(FriendshipHandler.GetAllCharacterData().Where(c => c.Item1 == a[0]).Select(c => $"{c.Item1} level {c.Item2.Level}, points {c.Item2.Point}, ")) + $"announced [{string.Join(", ", Announced)}]"),
             (new[] { "GiveProp", "GivePropAll" }, a => $"props [{string.Join(", ", Body.GetComponent<PropDataInventoryOwner>().Inventory.ItemCollection.Select(i => $"{i.GridBuildingAsset.ID} {i.TotalAmount}"))}]"),
             (new[] { "terrain-show", "terrain-hide" }, a => $"terrain preview renderers {Map.GetComponents<UnityEngine.Tilemaps.TilemapRenderer>().Length}, tiles alpha {Map.BakedTilemap.color.a}"),
+            (new[] { "Dialogue.StartConversation", "Dialogue.StartConversation.Silent" }, a => ConversationShown()),
         };
+
+        /// <summary>The four frames the conversation commands wait, with the warnings meanwhile (the Dialogue System's), then the conversation
+        /// shown; the developer then ends it and opens the console again (the command closed it) for the next line.</summary>
+        static string ConversationShown()
+        {
+            var logs = new List<string>();
+            void OnLog(string message, string stack, LogType type) { if (type != LogType.Log) logs.Add(message); }
+            Application.logMessageReceived += OnLog;
+            try { PlayerLoopRunner.RunFrames(4); } finally { Application.logMessageReceived -= OnLog; }
+            var shown = DialogueManager.isConversationActive ? $"conversation active, title {DialogueManager.lastConversationStarted}, line '{DialogueManager.currentConversationState?.subtitle.formattedText.text}'" : "no conversation active";
+            DialogueManager.instance.StopConversation();
+            Console.Activate();
+            return (logs.Count > 0 ? $"log: {string.Join(" | ", logs)}; " : "") + shown;
+        }
 
         /// <summary>Types <paramref name="line"/>: the console's answer, then for a system cheat the game's log lines meanwhile
         /// and what its family changed; for the others the apples in the bag.</summary>
