@@ -170,13 +170,15 @@ namespace TalviNex.Tests
             Assert.Contains("hooked before the bite: map Playing, fishing False, bag []", text);
             Assert.Contains("bite: True\nhooked: map Mashing", text);
             Assert.Contains("mashing: success; map UI; bag [Carp x1]; result Carp [★]", text);
+            Assert.Contains("fishing True, loop effect looping\nOK on the result: fishing ended 1 time(s), fishing False, map Playing, loop effect reset", text);
             Assert.Contains("carp caught 1 time(s)", text);
             var lines = text.Split('\n').ToList();
             var pad = lines.FindIndex(l => l.StartsWith("with a gamepad"));
             Assert.Equal("with a gamepad, bite: True, rumble 0.3 0.6", lines[pad]);
-            Assert.Equal("escape: fishing False, map UI, rumble 0 0", lines[pad + 1]);
+            // The catch ended, so the next cast started from the player's map and a cancel hands that back.
+            Assert.Equal("escape: fishing False, map Playing, rumble 0 0", lines[pad + 1]);
             Assert.Contains("bite: True, rumble 0.3 0.6\nhooked: rumble 0 0", text);
-            Assert.Contains("rumble at the catch 0.8 0.8, after 0 0", text);
+            Assert.Contains("rumble at the catch 0.8 0.8, after 0 0\nOK on the result: fishing ended 1 time(s), fishing False", text);
             Assert.Contains("she falls asleep (fade-out) while fishing: fishing False", text);
             Assert.Contains("asleep: bite False\nasleep, space: map UI.Fishing, fishing False", text);
         }

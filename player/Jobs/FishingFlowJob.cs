@@ -3,7 +3,8 @@
 // the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails. Falling asleep while fishing
 // (the sleep's fade-out) cancels the fishing (the input map is left to the sleep): the fish bites no more and the hook
 // key does nothing. The hook is the fishing input's submit key (space), escape cancels; with a gamepad the bite makes
-// it rumble until the hook, a cancel or a fail, and the catch rumbles strongly for half a second.
+// it rumble until the hook, a cancel or a fail, and the catch rumbles strongly for half a second. The catch's result
+// popup stays until the player's OK; closing it ends the fishing (the UI hides, the effect stops looping).
 using System.IO;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;
 using TalviNex.Terrain;
@@ -19,6 +20,7 @@ namespace TalviNex.Player
         public static Transform Target;
         public static Inventory Bag;
         static FishingFlow Waiting;
+        static FishingResultEffect Effect;
 
         public static void Setup()
         {
@@ -30,7 +32,9 @@ namespace TalviNex.Player
             var resultPopup = TalviNex.Player.Setup.Prefab("FishingResultPopup", go =>
             {
                 var ok = UIJobs.Child(go, "OK").AddComponent<SelectableUiElement>();
-                UIJobs.Add<FishingResultPopup>(go, "_id", "FishingResultPopup", "_onCloseStarted", new UnityEngine.Events.UnityEvent(),
+                var animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController();
+                UIJobs.Add<FishingResultPopup>(go, "_id", "FishingResultPopup", "_windowAnimator", animator, "_onCloseStarted", new UnityEngine.Events.UnityEvent(),
                     "_onCompletelyClosed", new UnityEngine.Events.UnityEvent(), "_fishText", UIJobs.Child(go, "Fish").AddComponent<TMPro.TextMeshProUGUI>(),
                     "_button", ok, "_firstSelection", ok);
             });
@@ -53,7 +57,7 @@ namespace TalviNex.Player
             GameInputManager.PlayerInput.actions = asset;
             GameInputManager.SwitchCurrentActionMapWithBinding("Playing", false);
 
-            var witch = new GameObject("Witch");
+            var witch = new GameObject("Witch") { tag = "Player" };
             witch.SetActive(false);
             var bag = new FixedSizeItemCollection { Name = "Bag", Purpose = ItemCollectionPurpose.Main };
             bag.SetNumberOfStacks(8);
@@ -78,7 +82,7 @@ namespace TalviNex.Player
             var positions = System.Array.CreateInstance(Rows.Nested(typeof(FishingUIPositionSetter), "FishingUIPositionData"), 0);
             // The wait at the water lives under the fishing UI, so hiding the UI stops it.
             var flow = Waiting = UIJobs.Add<FishingFlow>(UIJobs.Child(ui, "Flow"), "_waitRange", new Vector2(1, 2), "_touchCountRange", new Vector2Int(1, 1), "_hookWindow", 1f);
-            var effect = (FishingResultEffect)TalviNex.Player.Setup.Fill(UIJobs.Child(witch, "Effect").AddComponent<FishingResultEffect>(), 1);
+            var effect = Effect = (FishingResultEffect)TalviNex.Player.Setup.Fill(UIJobs.Child(witch, "Effect").AddComponent<FishingResultEffect>(), 1);
             Rows.Set(effect, "_fishResultPopupBase", resultPopup.GetComponent<FishingResultPopup>());
             var mashingGame = UIJobs.Add<FishingButtonMashingController>(UIJobs.Child(witch, "Mashing"), "_buttonMashingController", controller, "_mashingActionMap", "Mashing");
             Flow = UIJobs.Add<FishingFlowController>(witch, "_fisher", fisher, "_fishingUIPositionSetter", UIJobs.Add<FishingUIPositionSetter>(ui, "_fishingUIPositionData", positions),
@@ -131,6 +135,20 @@ namespace TalviNex.Player
             return line.Trim();
         }
 
+        static string Loop() => ((Animator)TalviNex.Player.Setup.Get(Effect, "_loopEffect")).GetCurrentAnimatorStateInfo(0).IsName("Idle") ? "reset" : "looping";
+
+        /// <summary>Presses the result popup's OK (its selection) and prints the fishing's end.</summary>
+        static string Ok()
+        {
+            var ends = 0;
+            System.Action ended = () => ends++;
+            Flow.OnFishingEnd += ended;
+            StorageBoxJob.Submit(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+            PlayerLoopRunner.RunSeconds(2); // the popup plays its hide before it is closed
+            Flow.OnFishingEnd -= ended;
+            return $"OK on the result: fishing ended {ends} time(s), fishing {Flow.IsFishing}, map {Map()}, loop effect {Loop()}";
+        }
+
         static string Bag_() => string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(Bag.MainItemCollection.GetAllItemStacks(), s => s.Amount > 0), s => $"{s.Item.name} x{s.Amount}"));
 
         static System.Collections.IEnumerator Asleep(System.Collections.IEnumerator fadeOut, System.Action done) { yield return fadeOut; done(); }
@@ -147,7 +165,8 @@ namespace TalviNex.Player
             output.WriteLine($"bite: {WaitForBite()}");
             RepairJob.Press("space");
             output.WriteLine($"hooked: map {Map()}");
-            output.WriteLine($"mashing: {Mash("a d a d a d")}; map {Map()}; bag [{Bag_()}]; result {string.Join(" | ", Program.ScreenTexts())}");
+            output.WriteLine($"mashing: {Mash("a d a d a d")}; map {Map()}; bag [{Bag_()}]; result {string.Join(" | ", Program.ScreenTexts())}; fishing {Flow.IsFishing}, loop effect {Loop()}");
+            output.WriteLine(Ok());
             FishingRecordDataHandler.TryGetFishRecordData(FishingJob.Carp, out var carp);
             output.WriteLine($"carp caught {carp?.TotalCatchCount ?? 0} time(s)");
             var pad = InputSystem.AddDevice<Gamepad>();
@@ -167,6 +186,7 @@ namespace TalviNex.Player
             string caught = null;
             Flow.FishingSuccessEvent += () => caught = Motors();
             output.WriteLine($"mashing: {Mash("a d a d a d")}; rumble at the catch {caught}, after {Motors()}");
+            output.WriteLine(Ok());
             InputSystem.RemoveDevice(pad);
             output.WriteLine(Cast(1));
             var asleep = false;

@@ -5,7 +5,7 @@ namespace TalviNex
 {
     /// <summary>
     /// The fishing result popup (FishingResultEffect's result popup prefab): shows the caught fish; submit or cancel
-    /// closes it.
+    /// closes it, and once it is closed the catch's fishing ends (the player's FishingFlowController raises its end).
     /// </summary>
     public class FishingResultPopup : AnimatedPopup
     {
@@ -18,6 +18,7 @@ namespace TalviNex
             _fishText.text = (args[0] as Fish)?.ToString();
             _button.SubmitEvent.AddListener(() => CloseWithCallback(null));
             _button.CancelEvent.AddListener(() => CloseWithCallback(null));
+            AddCompletelyCloseCallback(() => PlayerCharacterFinder.GetComponentOfPC<FishingFlowController>()?.InvokeFishingEndEvent());
         }
     }
 }
