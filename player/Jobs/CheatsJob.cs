@@ -48,15 +48,17 @@ namespace TalviNex.Player
             new GameObject("Dialogue").transform.SetParent(Bag.transform);
             Bag.transform.GetChild(0).gameObject.AddComponent<DialogueInputController>();
             // The dialogue manager, as the dialogue jobs make it: the Dialogue System's controller and the Lua functions (043), the
-            // money ones among them, over a database with a conversation of the scene's own (set first: a reset clears Lua's functions).
+            // money ones among them, over a database with a conversation of the scene's own (loaded first: a reset clears Lua's
+            // functions), and no default database that an earlier scene left (a later scene's reset would bring this one back).
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();
             var greeting = new Conversation(1, "Anna_Greeting");
             greeting.dialogueEntries.Add(new DialogueEntry(1, 0, 0, 0, "Good morning, Ellie!") { isRoot = true });
             greeting.dialogueEntries.Add(new DialogueEntry(1, 1, 0, 0, "The lake is frozen today."));
             greeting.dialogueEntries[0].outgoingLinks.Add(new Link(1, 0, 1, 1));
             database.conversations.Add(greeting);
-            DialogueManager.databaseManager.defaultDatabase = database;
+            DialogueManager.databaseManager.defaultDatabase = null;
             DialogueManager.ResetDatabase();
+            DialogueManager.AddDatabase(database);
             DialogueCommandsJob.Manager();
             Console = QuantumConsole.Instance;
             RecipeManager.ForceUnlock = false;
