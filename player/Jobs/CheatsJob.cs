@@ -171,24 +171,28 @@ namespace TalviNex.Player
         /// shown; the developer then ends it (the next line opens the console again).</summary>
         static string ConversationShown()
         {
-            var logs = new List<string>();
-            void OnLog(string message, string stack, LogType type) { if (type != LogType.Log) logs.Add(message); }
-            Application.logMessageReceived += OnLog;
-            try { PlayerLoopRunner.RunFrames(4); } finally { Application.logMessageReceived -= OnLog; }
+            var logs = Logs(() => PlayerLoopRunner.RunFrames(4), warningsOnly: true);
             var shown = DialogueManager.isConversationActive ? $"conversation active, title {DialogueManager.lastConversationStarted}, line '{DialogueManager.currentConversationState?.subtitle.formattedText.text}'" : "no conversation active";
             DialogueManager.instance.StopConversation();
             return (logs.Count > 0 ? $"log: {string.Join(" | ", logs)}; " : "") + shown;
+        }
+
+        /// <summary>The game's log lines (only its warnings and errors when <paramref name="warningsOnly"/>) while <paramref name="run"/> runs.</summary>
+        static List<string> Logs(System.Action run, bool warningsOnly)
+        {
+            var logs = new List<string>();
+            void OnLog(string message, string stack, LogType type) { if (!warningsOnly || type != LogType.Log) logs.Add(message); }
+            Application.logMessageReceived += OnLog;
+            try { run(); } finally { Application.logMessageReceived -= OnLog; }
+            return logs;
         }
 
         /// <summary>Types <paramref name="line"/>: the console's answer, then for a system cheat the game's log lines meanwhile
         /// and what its family changed; for the others the apples in the bag.</summary>
         public static string Line(string line)
         {
-            var logs = new List<string>();
-            void OnLog(string message, string stack, LogType type) => logs.Add(message);
-            Application.logMessageReceived += OnLog;
-            string answer;
-            try { answer = Type(line); } finally { Application.logMessageReceived -= OnLog; }
+            string answer = null;
+            var logs = Logs(() => answer = Type(line), warningsOnly: false);
             var words = line.Split(' ');
             var state = Families.FirstOrDefault(f => f.Commands.Contains(words[0])).State;
             if (state == null) return $"{answer}; apples {Bag.GetItemCount(ItemsJob.Apple)}";
