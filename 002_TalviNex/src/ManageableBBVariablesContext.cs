@@ -77,9 +77,14 @@ namespace TalviNex
         {
             // Clamps to [0, MaxValue]: with current 8, max 10 and value 5 the result is 10, and
             // with value -20 it is 0.
+            float previousValue = CurrentValue;
             _currentValue.value = Mathf.Clamp(CurrentValue + value, 0f, MaxValue);
             // The change event fires on every call, even when clamping leaves the value unchanged.
             OnCurrentValueChanged?.Invoke(this);
+            if (previousValue < MaxValue && CurrentValue >= MaxValue)
+            {
+                OnRecoveryCompleted?.Invoke();
+            }
         }
     }
 }
