@@ -24,6 +24,15 @@ namespace TalviNex
 
         private Coroutine _fadeCoroutine;
         
+        private void OnDisable()
+        {
+            // Deactivating the object stops its coroutines, so the handle would never clear itself.
+            if (!gameObject.activeInHierarchy)
+            {
+                _fadeCoroutine = null;
+            }
+        }
+        
         public void Fade()
         {
             // Ignores calls while a fade is already running, so repeated triggers never start
@@ -63,8 +72,7 @@ namespace TalviNex
             
             _onEndFade.Invoke();
             
-            // Cleared only at the very end; if the object is disabled mid-fade, this stays set and
-            // later Fade calls do nothing.
+            // Cleared at the very end, or in OnDisable if the object is deactivated mid-fade.
             _fadeCoroutine = null;
         }
     }
