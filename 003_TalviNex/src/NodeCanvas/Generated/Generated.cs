@@ -104,10 +104,9 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (Exception ex)
 			{
-				// This node has no agent type, yet the message reads this.agent.name; with no
-				// agent bound that read itself throws inside the catch, so the log line and
-				// EndAction(false) are not reached.
-				Debug.LogError($"[GEF : IsAnyUIOpened(out $string)] {this.agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				// This node has no agent type, so the message reads this.agent.name only when an
+				// agent is bound; the log line and EndAction(false) are always reached.
+				Debug.LogError($"[GEF : IsAnyUIOpened(out $string)] {(this.agent != null ? this.agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}
@@ -149,9 +148,9 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (Exception ex)
 			{
-				// Same as the other static nodes: the log reads this.agent.name even though no
-				// agent type is declared, so the message depends on the graph having an agent.
-				Debug.LogError($"[GEF : IsUIOpened($string, out $string)] {this.agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				// Same as the other static nodes: the log reads this.agent.name only when an
+				// agent is bound, since no agent type is declared.
+				Debug.LogError($"[GEF : IsUIOpened($string, out $string)] {(this.agent != null ? this.agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}
@@ -174,9 +173,9 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (Exception ex)
 			{
-				// The static call needs no agent, but this log line reads this.agent.name and so
-				// depends on one being bound.
-				Debug.LogError($"[GEF : PotionSelector_FinishTutorial()] {this.agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				// The static call needs no agent, so this log line reads this.agent.name only
+				// when one is bound.
+				Debug.LogError($"[GEF : PotionSelector_FinishTutorial()] {(this.agent != null ? this.agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}
@@ -209,7 +208,7 @@ namespace TalviNex.NodeCanvas.Generated
 			{
 				// The log reads this.agent.name although the called method is static and no agent
 				// type is declared.
-				Debug.LogError($"[GEF : PotionSelector_StartTutorial($ItemDefinition)] {this.agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				Debug.LogError($"[GEF : PotionSelector_StartTutorial($ItemDefinition)] {(this.agent != null ? this.agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}
