@@ -21,7 +21,7 @@ namespace TalviNex.NodeCanvas
 			// Items that do not fit are dropped instead of lost, and the player gets an icon
 			// notification.
 			InventoryUtility.AddItemWithFailsafe(
-                null,
+                agent,
                 new ItemInfo(ItemDefinition.value, Amount.value),
                 new AddItemFailsafeDropItem(),
                 notification: InventoryUtility.NotificationType.Default
