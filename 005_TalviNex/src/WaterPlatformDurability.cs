@@ -34,6 +34,7 @@ namespace TalviNex
         private Vector2 _previousPosition;
         private bool _checkDistance;
         private bool _canCheckCollider = true;
+        private bool _isDestroying;
         
         private Camera MainCamera => CameraManager.Instance.MainCamera;
 
@@ -181,6 +182,8 @@ namespace TalviNex
         // 내구도가 0 이하일 때 오브젝트 파괴
         private IEnumerator DestroyObject()
         {
+            if (_isDestroying) yield break;
+            _isDestroying = true;
             _interactable.Collider.enabled = false;
             _animator.Play("Tear_4");
             
