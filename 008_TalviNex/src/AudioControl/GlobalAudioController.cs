@@ -204,9 +204,10 @@ namespace TalviNex.AudioControl
                 return;
             }
 
-            // With false, _currentAmbienceSoundID keeps the stopped ID, so a later request for
-            // that same ID is ignored by the coroutine.
+            // With false, _currentAmbienceSoundID is cleared, so a later request for that same
+            // ID plays it again.
             AudioController.StopCategory("AmbienceSound", duration);
+            _currentAmbienceSoundID = string.Empty;
         }
 
 
