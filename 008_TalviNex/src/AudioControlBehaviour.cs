@@ -120,9 +120,9 @@ namespace TalviNex
             {
                 if (_currentAudioObject != null && info.effectivePlayState is PlayState.Playing)
                 {
-                    // Advances by scaled delta so the count matches the real-time threshold
+                    // Advances by unscaled delta so the count matches the real-time threshold
                     // computed in OnBehaviourPlay.
-                    _playingTime += info.deltaTime * Mathf.Max(0.0001f, Speed);
+                    _playingTime += info.deltaTime;
                     if (_playingTime >= _startFadeOutTime)
                     {
                         _isStartFadeOut = true;
