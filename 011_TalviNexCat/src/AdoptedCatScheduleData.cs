@@ -87,7 +87,7 @@ namespace TalviNex.Cat
                         // When every weight is zero each entry gets 1/Length; with four entries
                         // that is 0.25 each.
                         return 1f / timeScheduleDatas.Length;
-                    }).SelectItemWithUnityRandom().SceneName;
+                    }).SelectItemWithUnityRandom()?.SceneName;
 
                 return (currentLetterTime, selectedSceneName);
             });
