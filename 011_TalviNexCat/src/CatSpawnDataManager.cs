@@ -239,7 +239,11 @@ namespace TalviNex.Cat
             if (bowlItemOfInput != null)
             {
                 string catID = FindCatByPresentItem(bowlItemOfInput, out PresentRank presentRank);
-                if (string.IsNullOrEmpty(catID)) return;
+                if (string.IsNullOrEmpty(catID))
+                {
+                    catSpawnData.SpawnedCatBowlData?.Clear();
+                    return;
+                }
 
                 // Runs before the spawned check, so the eating action happens even when that cat
                 // is already placed elsewhere.
@@ -362,6 +366,7 @@ namespace TalviNex.Cat
             if (catData != null && catData.ActiveCatDataAsset != null)
             {
                 catData.HideCatDataAsset = Utility.GetRandomCatDataAsset();
+                SetSpawned(catData.HideCatDataAsset.ID, true);
             }
             else
             {
