@@ -80,6 +80,9 @@ namespace TalviNex.Cat
                 }
             }
 
+            _usedOneTimeSchedule = false;
+            _currentOneTimeCatSchedule = null;
+            _adoptedCatSpawner._catFirstSchedule = _defaultSchedule;
             yield break;
         }
         
