@@ -151,12 +151,16 @@ namespace TalviNex.Cat
         {
             SaveFunction.Save(IS_SPAWNED_DATA_SAVE_KEY, _catSpawnDataManager.IsSpawnDataChanged);
 
-            // No garden cat writes nothing, so an older garden key in the save stays and is
-            // restored on the next load.
+            // No garden cat deletes the key, so an older garden entry in the save is not restored
+            // on the next load.
             if (_catSpawnDataManager.SpawnDataAtGarden != null)
             {
                 string id = _catSpawnDataManager.SpawnDataAtGarden.ID;
                 SaveFunction.Save(GARDEN_SPAWNED_DATA_SAVE_KEY, id);
+            }
+            else
+            {
+                SaveFunction.DeleteSaveData(GARDEN_SPAWNED_DATA_SAVE_KEY);
             }
 
             SaveData(Utility.VillageZone.A, VILLAGE_A_DATA_SAVE_KEY, VILLAGE_A_BOWL_SAVE_KEY);
@@ -172,12 +176,16 @@ namespace TalviNex.Cat
             SaveSpawnedCatSaveData(villageDataSaveKey, villageData.BowlItem, villageData.SpawnCatData);
 
             var emptySavedBowlData = new SpawnedCatBowlSaveData();
-            // A null bowl skips the write, so the previous bowl entry for this zone is left in the
-            // save and reloaded later.
+            // A null bowl deletes the key, so no previous bowl entry for this zone is kept and the
+            // zone loads with no bowl data, as saved.
             if (villageData.SpawnedCatBowlData != null)
             {
                 var spawnedCatBowlSaveData = emptySavedBowlData.Create(villageData.SpawnedCatBowlData);
                 SaveFunction.Save(bowlDataSaveKey, spawnedCatBowlSaveData);
+            }
+            else
+            {
+                SaveFunction.DeleteSaveData(bowlDataSaveKey);
             }
         }
 
