@@ -87,9 +87,13 @@ public class DataForLerpPosition
             hour--;
         }
         
-        // Crossing midnight makes this negative, e.g. 00:10 from 23:50 gives -1420 minutes, which
-        // the sign flip below turns into a large positive distance rather than 20 minutes.
+        // Crossing midnight makes this negative, e.g. 00:10 from 23:50 gives -1420 minutes, so a
+        // full day is added back to give the 20 minutes that passed.
         var movedMinute = (hour - LastHour) * 60 + (minute - LastMinute);
+        if (movedMinute < 0)
+        {
+            movedMinute += 24 * 60;
+        }
         
         MovedDistance = unitPerMinute * movedMinute;
         
