@@ -147,17 +147,23 @@ namespace TalviNex
 			}
 			
 			var taskData = Encyclopedia.GetTaskData(focusedEncyclopediaId);
+			if (taskData == null)
+			{
+				EventHandler.ExecuteEvent("Encyclopedia_DebugRefresh");
+				return;
+			}
 			var tasks = taskData.Tasks;
 			
 			foreach (var task in tasks)
 			{
-				task.AddScore(task.GoalScore - task.Score);
+				var addedScore = task.GoalScore - task.Score;
+				task.AddScore(addedScore);
 
 				if (Encyclopedia.GetEncyclopediaInfo(focusedEncyclopediaId) is RecipeInfo recipeInfo &&
 				    tasks.IndexOf(task) == INDEXOF_ACCUMULATED_POTION_BREWING_SCORE_TASK)
 				{
 					BrewingHistoryDataHandler.ApplyBrewingResult(recipeInfo.PotionRecipe.name,
-					                                             task.GoalScore - task.Score, 1);
+					                                             addedScore, 1);
 				}
 			}
 			
