@@ -347,7 +347,7 @@ namespace TalviNex
 
             for (var i = 0; i < count; i++)
             {
-                path[i + 1] = transform.TransformPoint((Vector3)bezier[i].Position);
+                path[i + 1] = _routeSplineContainer.transform.TransformPoint((Vector3)bezier[i].Position);
             }
             
             return path;
