@@ -72,6 +72,8 @@ namespace TalviNex
                 {
                     _spawnAnimationLight2Ds[i].intensity = _originIntensities[i];
                 }
+
+                _interactor.SetActive(true);
             }
         }
 
