@@ -100,6 +100,12 @@ namespace TalviNex.Puzzles.StarSeaCave
             // not send their off signals.
             _currentCount = 0;
             _hasSignalOn = false;
+
+            if (_isFinalized)
+            {
+                this.MoveToFinalPositionImmediately();
+                return;
+            }
             
             if (!this.TryGetPathInfo(END_TO_START_PATH_INDEX, out var pathInfo))
             {
