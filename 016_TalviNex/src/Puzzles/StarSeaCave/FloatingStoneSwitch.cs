@@ -241,20 +241,21 @@ namespace TalviNex.Puzzles.StarSeaCave
         }
 
         /// <summary>
-        /// Only HasManaFlame is restored. The snapper and animator are forced into the flame-on
-        /// state whatever the flag holds, and activation is not restored.
+        /// Only HasManaFlame is restored. The snapper and animator follow the restored flag, and
+        /// activation is not restored.
         /// </summary>
         internal void ApplyFromSaveData(FloatingStoneSwitchSaver.SaveData saveData)
         {
             _hasManaFlame = saveData.HasManaFlame;
 
             if (_hasNoImage == false)
-                _grabbableObjectSnapper.gameObject.SetActive(false);
+                _grabbableObjectSnapper.gameObject.SetActive(_hasManaFlame == false);
             
             if (_hasNoImage == false)
             {
-                _animator.SetBool(_hasManaFlameHash, true);
-                _animator.Play("On_Idle");
+                _animator.SetBool(_hasManaFlameHash, _hasManaFlame);
+                if (_hasManaFlame)
+                    _animator.Play("On_Idle");
             }
         }
         
