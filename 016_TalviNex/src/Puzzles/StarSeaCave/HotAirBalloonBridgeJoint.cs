@@ -28,7 +28,7 @@ namespace TalviNex.Puzzles.StarSeaCave
         /// </summary>
         public void TurnOnImmediately()
         {
-            _animator.Play("Activate");
+            _animator.Play("On", -1, 1f);
         }
     }
 }
