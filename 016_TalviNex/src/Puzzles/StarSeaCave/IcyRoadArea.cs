@@ -103,8 +103,11 @@ namespace TalviNex.Puzzles.StarSeaCave
 
                     // A static Rigidbody2D is added so a sensor without a body still receives
                     // trigger callbacks. It is only added when the TriggerChecker was missing.
-                    var rigidbody = sensor.AddComponent<Rigidbody2D>();
-                    rigidbody.bodyType = RigidbodyType2D.Static;
+                    if (!sensor.TryGetComponent(out Rigidbody2D rigidbody))
+                    {
+                        rigidbody = sensor.AddComponent<Rigidbody2D>();
+                        rigidbody.bodyType = RigidbodyType2D.Static;
+                    }
                 }
             }
         }
