@@ -128,6 +128,19 @@ namespace TalviNex.Puzzles.StarSeaCave
                 StopCoroutine(_platformTransitionCoroutine);
                 _platformTransitionCoroutine = null;
             }
+
+            _isPressed = false;
+            if (_hasPlayer)
+            {
+                _hasPlayer = false;
+                StarSeaCavePuzzlePauseManager.Resume(this);
+            }
+
+            foreach (var enteredCollider in _enteredColliders)
+            {
+                enteredCollider.enabled = true;
+            }
+            _enteredColliders.Clear();
             
             // Kill both tweens before restoring positions, or a running DOMoveY would pull them
             // away again on the next update.
@@ -408,6 +421,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             
             foreach (var enteredCollider in _enteredColliders)
             {
+                enteredCollider.enabled = true;
                 _alreadyEnteredObjects.Remove(enteredCollider.gameObject);
             }
             _enteredColliders.Clear();
