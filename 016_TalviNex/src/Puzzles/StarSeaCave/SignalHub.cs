@@ -71,9 +71,9 @@ namespace TalviNex.Puzzles.StarSeaCave
 
         public void ReceiveSignal(ISignalTransmittable transmitter, bool signalState, SignalType signalType)
         {
-            // Any incoming signal cancels a pending forward. An off that arrives mid-animation
-            // therefore sends nothing downstream.
-            if (_transmitSignalCoroutine != null)
+            // An off that drops the count below _requiredCount cancels a pending forward. An off
+            // like that arriving mid-animation therefore sends nothing downstream.
+            if (_transmitSignalCoroutine != null && !signalState && _currentCount - 1 < _requiredCount)
                 StopCoroutine(_transmitSignalCoroutine);
             
             // With _requiredCount 2, the first "on" gives 1 and only tints the hub. The second
