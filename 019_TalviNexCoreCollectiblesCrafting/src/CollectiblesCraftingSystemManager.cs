@@ -332,7 +332,7 @@ namespace TalviNex.Core.CollectiblesCraftingSystem // Assembly Definition: Talvi
 
         public static bool IsIngredientsSufficient(CollectiblesCraftingRecipeData recipeData)
         {
-            foreach (var ingredient in recipeData.Ingredients)
+            foreach (var ingredient in recipeData.Ingredients ?? Enumerable.Empty<ItemDefinitionAmount>())
             {
                 // Required amounts are compared against the total held per definition.
                 if (ingredient.Amount > InventoryUtility.GetItemCount(_playerInventory, ingredient.ItemDefinition)) return false;
@@ -350,8 +350,8 @@ namespace TalviNex.Core.CollectiblesCraftingSystem // Assembly Definition: Talvi
         public static bool IsInventoryFull(CollectiblesCraftingRecipeData recipeData)
         {
             // Ingredients are treated as removed before the output is added, so freed slots count
-            // toward space. Ingredients must be non-null here.
-            var requiredItemInfo = recipeData.Ingredients.Select(x => new ItemInfo(x.ItemDefinition, x.Amount)).ToArray();
+            // toward space. A null ingredient list counts as no ingredients.
+            var requiredItemInfo = recipeData.Ingredients?.Select(x => new ItemInfo(x.ItemDefinition, x.Amount)).ToArray() ?? Array.Empty<ItemInfo>();
             var outputItemInfo = new ItemInfo(recipeData.Output, 1);
             // The cast assumes the main collection is a FixedSizeItemCollection and throws
             // otherwise.
