@@ -67,6 +67,7 @@ namespace TalviNex
         private void Awake()
         {
             _animator = GetComponent<Animator>();
+            _lastPosition = transform.position;
         }
 
         private void LateUpdate()
