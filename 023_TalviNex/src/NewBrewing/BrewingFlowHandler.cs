@@ -363,6 +363,8 @@ namespace TalviNex.NewBrewing
                 bool Brew()
                 {
                     bool brewed = Brewer.Brew(recipe, quantity);
+                    if (!brewed)
+                        return false;
 
                     // The bonus roll happens once per potion, so a quantity of 3 can grant between
                     // 0 and 3 bonus potions.
