@@ -151,6 +151,12 @@ namespace TalviNex.ObjectFollow
             {
                 var follower = _followers[i];
 
+                // 파괴된 follower는 대열에서 제거
+                if (follower is Object destroyedObj && destroyedObj == null)
+                {
+                    _followers.RemoveAt(i); i--; continue;
+                }
+
                 // The first follower uses its own front gap twice; later ones add the previous
                 // follower's back gap to their own front gap.
                 var backDistance = i > 0 ? _followers[i - 1].BackDistance : _followers[i].FrontDistance;
