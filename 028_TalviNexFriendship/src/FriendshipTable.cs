@@ -107,6 +107,11 @@ namespace TalviNex.Friendship
         public int GetMaxPerformAllowance(string characterID, string friendshipActionNameOrID)
         {
             var action = GetFriendshipAction(friendshipActionNameOrID);
+            if (action == null)
+            {
+                Debug.LogWarning($"[Friendship] '{characterID}.{FriendshipActionIDToName(friendshipActionNameOrID)}'는 없는 FriendshipAction입니다.");
+                return 0;
+            }
             return action.MaxPerformAllowance;
         }
 
