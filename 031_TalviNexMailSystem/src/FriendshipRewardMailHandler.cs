@@ -43,7 +43,8 @@ namespace TalviNex.MailSystem
 
     private void OnDisable()
     {
-      Instance = null;
+      if (Instance == this)
+        Instance = null;
     }
 
     /// <summary>
