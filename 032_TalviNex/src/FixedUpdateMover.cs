@@ -251,6 +251,7 @@ namespace TalviNex
         public void SetPreventMoveScanLayers(LayerMask layerMask)
         {
             PreventMoveScanLayers = layerMask;
+            UpdatePreventMoveScanFilter();
         }
 
         public void SetPreventMoveTagEnabled(string tagName, bool enabled)
@@ -275,6 +276,7 @@ namespace TalviNex
         public void ResetPreventMoveScanLayers()
         {
             PreventMoveScanLayers = _initialPreventMoveScanLayers;
+            UpdatePreventMoveScanFilter();
         }
 
         public void ResetPreventMovementTags()
@@ -286,6 +288,7 @@ namespace TalviNex
         public void ClearPreventMoveScanLayers()
         {
             PreventMoveScanLayers = 0;
+            UpdatePreventMoveScanFilter();
         }
 
         public void ClearPreventMoveTags()
@@ -294,7 +297,7 @@ namespace TalviNex
         }
 
         /// <summary>
-        /// Built once in Awake, so later changes to the scan layers do not reach this filter.
+        /// Built in Awake and rebuilt whenever the scan layers are set, reset or cleared.
         /// </summary>
         private void UpdatePreventMoveScanFilter()
         {
