@@ -51,14 +51,14 @@ namespace TalviNex.Core.ContentDatabase.Brewing.Data
 
         /// <summary>
         /// Collects the ingredients of every ingredient-select step. It is null when BrewingSteps
-        /// is null. A step whose goal is not IngredientSelectPhaseGoalData yields null, which
-        /// SelectMany does not accept.
+        /// is null. A step whose goal is not IngredientSelectPhaseGoalData, or has no ingredient
+        /// list, contributes no ingredients.
         /// </summary>
         public IEnumerable<ItemDefinition> Ingredients =>
             BrewingSteps?
                 .Where(step => step.BrewingPhase is IngredientSelectPhaseData)
                 .Select(step => step.GoalData as IngredientSelectPhaseGoalData)
-                .SelectMany(phase => phase?.Ingredients);
+                .SelectMany(phase => phase?.Ingredients ?? Enumerable.Empty<ItemDefinition>());
 
         /// <summary>
         /// Reads the "LevelTheme" attribute of the output item and falls back to the default value
