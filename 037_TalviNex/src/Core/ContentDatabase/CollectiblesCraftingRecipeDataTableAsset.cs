@@ -147,6 +147,9 @@ namespace TalviNex.Core.ContentDatabase
             // extra values get no lookup entry.
             for (int i = 0; i < _keys.Count && i < _values.Count; i++)
             {
+                if (_values[i] == null)
+                    continue;
+
                 // For duplicate keys the first value wins, and later rows with the same key are
                 // skipped entirely, including their output and recipe-item entries.
                 if (!_lookupTable.ContainsKey(_keys[i]))
