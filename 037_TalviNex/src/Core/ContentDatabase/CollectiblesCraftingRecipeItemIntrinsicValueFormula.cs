@@ -70,6 +70,12 @@ namespace TalviNex.Core.ContentDatabase
         {
             value = 0;
             
+            if (recipeData.Output == null)
+            {
+                Debug.LogError($"{LOG_PREFIX} 제작 레시피의 결과물 아이템이 비어 있습니다.");
+                return false;
+            }
+            
             if (!recipeData.Output.TryGetAttributeValue("PropID", out string propID, true))
             {
                 Debug.LogError($"{LOG_PREFIX} {recipeData.Output.name} 아이템으로 부터 " +
