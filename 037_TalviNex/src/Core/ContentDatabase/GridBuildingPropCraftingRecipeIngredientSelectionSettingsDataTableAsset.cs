@@ -5,7 +5,7 @@ namespace TalviNex.Core.ContentDatabase
 {
     /// <summary>
     /// Ingredient selection settings, keyed by theme GUID and by subcategory GUID. Keys are derived
-    /// from values on save and read back on load to build the dictionaries.
+    /// from values on save and again on load to build the dictionaries.
     /// </summary>
     public class GridBuildingPropCraftingRecipeIngredientSelectionSettingsDataTableAsset : ContentTableBase, ISerializationCallbackReceiver
     {
@@ -47,6 +47,7 @@ namespace TalviNex.Core.ContentDatabase
 
         public void OnAfterDeserialize()
         {
+            UpdateKeysByValueKeys();
             UpdateLookupTablesByKeysAndValues();
         }
 
