@@ -69,7 +69,7 @@ namespace TalviNex.Core.ContentDatabase
             /// 아이템 풀에 속한 아이템 목록을 가져옵니다.
             /// RandomItemPool은 풀 데이터에 대한 식별자 역할을 담당합니다.
             /// </summary>
-            public IEnumerable<ItemDefinition> ItemDefinitions => _randomItemPoolingRuleSet?.RequestPooledResult();
+            public IEnumerable<ItemDefinition> ItemDefinitions => _randomItemPoolingRuleSet?.RequestPooledResult() ?? Enumerable.Empty<ItemDefinition>();
         }
 
         [field: SerializeField]
