@@ -29,12 +29,12 @@ namespace TalviNex.GridBuildingSystem
         public Texture2D GetMapTexture()
         {
             // No sprite or no secondary textures falls back to black.
-            if (!TextureSprite || TextureSprite.GetSecondaryTextures(SECONDARY_TEXTURES) == 0)
+            var count = TextureSprite ? TextureSprite.GetSecondaryTextures(SECONDARY_TEXTURES) : 0;
+            if (count == 0)
                 return Texture2D.blackTexture;
 
-            // Searches the whole buffer by name, so slots left over from earlier calls can also
-            // match.
-            var mapTexture = SECONDARY_TEXTURES.FirstOrDefault(texture => texture.name == "_MapTex").texture;
+            // Searches only the slots filled by this call, by name.
+            var mapTexture = SECONDARY_TEXTURES.Take(count).FirstOrDefault(texture => texture.name == "_MapTex").texture;
             return mapTexture ? mapTexture : Texture2D.blackTexture;
         }
     }
