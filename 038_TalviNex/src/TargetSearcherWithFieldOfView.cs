@@ -56,10 +56,13 @@ namespace TalviNex
         
         private void OnDisable()
         {
-            // Stops only when the search also starts automatically, so a search started by hand
-            // keeps running through a disable unless stopped.
+            // Stops only when the search also starts automatically. A search started by hand is
+            // halted by the engine when the object is deactivated, so only its handle is cleared
+            // then.
             if(_isStartSearchingOnEnable)
                 StopSearching();
+            else if (!gameObject.activeInHierarchy)
+                _searchingCoroutine = null;
         }
 
         public void StartSearching()
