@@ -103,7 +103,7 @@ namespace TalviNex.Tests
                 "FadeOut(0.5): done; screen covered 0",
                 "after 0.6 s: screen covered 1",
                 "FadeIn(): done; after 0.6 s: screen covered 0",
-                "PlayFx(Sparkle): still running; effect Sparkle True",
+                "PlayFx(Sparkle): done; effect Sparkle True",
                 "StopFx(): done; effect Empty True",
             }, SequencerJobs.Presentation());
         }

@@ -12,8 +12,9 @@ namespace TalviNex
             // Plays the named state on the PlayerFx Animator.
             var animationName = GetParameterAs<string>(0, "");
             Component playerfx = (Component)GetSubject("PlayerFx");
-            // Stop is never called here, so the command stays running.
+            // The command finishes right after starting the animation.
             playerfx.GetComponent<Animator>().Play(animationName);
+            Stop();
         }
     }
 }
