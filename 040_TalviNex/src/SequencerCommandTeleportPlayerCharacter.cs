@@ -38,7 +38,7 @@ namespace TalviNex
                 useTransitionEffect = GetParameterAsBool(2, true);
             }
 
-            // When the level code is unknown, Stop is never called, so the command stays running.
+            // When the level code is unknown, the command stops without moving the player.
             if (GameLevelGetter.IsExists(gameLevelCode))
             {
                 var gameLevel = GameLevelGetter.Get(gameLevelCode);
@@ -84,6 +84,10 @@ namespace TalviNex
                 {
                     HUDVisibilityController.Show(HUDType.All);
                 }
+                Stop();
+            }
+            else
+            {
                 Stop();
             }
         }
