@@ -136,8 +136,8 @@ namespace TalviNex.Core.Delivery.Potion
         {
             var quest = QuestMachine.GetQuestInstance(questID);
 
-            // An unknown quest ID returns null here, and the call is then made on that null value.
-            if (!quest.IsPotionDeliveryQuest())
+            // An unknown quest ID returns null here, and that case returns without registering.
+            if (quest == null || !quest.IsPotionDeliveryQuest())
             {
                 return;
             }
