@@ -18,9 +18,9 @@ namespace TalviNex.Core.Delivery.Potion
 
         PotionDeliveryData IChoiceLogic.Choose(IReadOnlyList<PotionDeliveryData> dataPool)
         {
-            // HasFlag needs every selected theme and difficulty flag to be set on the entry; the
+            // HasFlag needs the entry's theme and difficulty to be among the selected flags; the
             // matching entries are then picked with equal weight.
-            return dataPool.Where(x => x.LevelThemeType.HasFlag(_themes) && x.Difficulty.HasFlag(_difficulties))
+            return dataPool.Where(x => _themes.HasFlag(x.LevelThemeType) && _difficulties.HasFlag(x.Difficulty))
                 .ToWeightedSelector(x => 1)
                 .SelectItemWithUnityRandom();
         }
