@@ -96,6 +96,7 @@ namespace TalviNex {
                 result = _nothingKeywordData;
             }
 
+            Context.SelectedIndex = Mathf.Clamp(Context.SelectedIndex, 0, result.Count - 1);
             UpdateContents(result);
             scroller.SetTotalCount(result.Count);
         }
