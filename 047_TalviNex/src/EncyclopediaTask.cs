@@ -25,8 +25,7 @@ namespace TalviNex
             
             if (_parent is EncyclopediaInfo info)
             {
-                // Begin and End bracket every score change for theme progression. The early return
-                // further down skips End.
+                // Begin and End bracket every score change for theme progression.
                 Encyclopedia.BeginCheckThemeProgression(info);
                 // Locked entries still get the Begin/End calls, but gain no score.
                 if (Encyclopedia.IsUnlocked(info.DataIdentifier))
@@ -141,14 +140,11 @@ namespace TalviNex
                                 }
                             }
 
-                            // Consumable and Unknown get no achievement. This return also skips
-                            // the message, latest-page update, log and EndCheckThemeProgression.
-                            if (dataType == Encyclopedia.DataType.Consumable || dataType == Encyclopedia.DataType.Unknown)
+                            // Consumable and Unknown get no achievement.
+                            if (dataType != Encyclopedia.DataType.Consumable && dataType != Encyclopedia.DataType.Unknown)
                             {
-                                return;
+                                UnlockSRankUserAchievement();
                             }
-
-                            UnlockSRankUserAchievement();
                         }
                         isUpdated = true;
                     }
