@@ -218,7 +218,7 @@ namespace TalviNex.EntityEnvironmentVFX
 				instances[i].mesh = mesh;
 				// Each collider's mesh is brought into the particle system's local space before
 				// being combined.
-				instances[i].transform = collider.transform.localToWorldMatrix * worldToLocalMatrix;
+				instances[i].transform = worldToLocalMatrix * collider.transform.localToWorldMatrix;
 			}
 
 			_particleMesh.CombineMeshes(instances);
