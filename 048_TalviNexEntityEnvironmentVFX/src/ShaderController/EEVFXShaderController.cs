@@ -119,6 +119,8 @@ namespace TalviNex.EntityEnvironmentVFX.ShaderController
 				assignedRenderer = target.Renderer;
 				target.SetOverrider(overrider);
 
+				_isDirty = true;
+
 				return true;
 			}
 
