@@ -272,6 +272,7 @@ namespace TalviNex.EntityEnvironmentVFX.ShaderController.Entity
             _parent = GetComponentInParent<EntityVFXController>();
             if (!_parent)
             {
+                _renderer = null;
                 return;
             }
 
@@ -423,7 +424,7 @@ namespace TalviNex.EntityEnvironmentVFX.ShaderController.Entity
             }
             // This must be computed before ValidatePropertyChanged overwrites the cache. Otherwise
             // it would always read false.
-            _lightingGameTimeGradientTexChanged = _lightingGameTimeGradientTex != newTexture;
+            _lightingGameTimeGradientTexChanged = _lightingGameTimeGradientTex != newTexture || _isDirty;
             ValidatePropertyChanged(ref _lightingGameTimeGradientTex, newTexture);
 
             if (Flag_ApplyLightingFragment)
