@@ -102,9 +102,11 @@ namespace TalviNex
         {
             if (_attractionSpotActivated) return;
 
-            if (_lastSpot != null) _lastSpot.Deactivate(); // 최근 지점 비활성화
-
+            FishingAttractionSpot previousSpot = _lastSpot;
             FishingAttractionSpot spot = GetRandomAttractionSpot();
+
+            if (previousSpot != null && previousSpot != spot) previousSpot.Deactivate(); // 최근 지점 비활성화
+
             spot.Activate();
 
             _attractionSpotActivated = true;
