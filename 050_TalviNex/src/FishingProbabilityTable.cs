@@ -50,6 +50,8 @@ namespace TalviNex
             
             _shadowSizes.Add(FishShadowSize.Big);
             _shadowSizeProbabilities.Add(1.0f / 3.0f);
+
+            ((ISerializationCallbackReceiver)this).OnAfterDeserialize();
         }
         
         /// <summary>
