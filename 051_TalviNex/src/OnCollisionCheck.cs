@@ -71,6 +71,9 @@ namespace TalviNex
             // the same pass.
             _cachedColliders.RemoveWhere(col =>
             {
+                if (col == null)
+                    return true;
+
                 if (!_retainColliders.Contains(col))
                 {
                     Callable.Call(_onExit, col.gameObject);
@@ -89,7 +92,8 @@ namespace TalviNex
         {
             foreach (var col in _cachedColliders)
             {
-                Callable.Call(_onExit, col.gameObject);
+                if (col != null)
+                    Callable.Call(_onExit, col.gameObject);
             }
         }
 
