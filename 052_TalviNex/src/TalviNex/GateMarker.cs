@@ -42,7 +42,7 @@ public class GateMarker : MarkerBase
     {
         // Fills the reference only when it is unassigned, so a gate assigned by hand in the
         // inspector is kept.
-        if(_gate is null)
+        if(_gate == null)
         {
             _gate = GetComponent<MonoGate>();
         }
