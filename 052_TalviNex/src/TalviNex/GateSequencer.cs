@@ -101,10 +101,9 @@ public class GateSequencer : MonoBehaviour
         // 이벤트 처리로 문제가 발생 시, 이 시점에서 처리
         if (IsRunning)
         {
-            // Stopping the coroutine skips FinalizeSequence, so the pause, RunningSequencer and
-            // the hidden player stay as they are here.
-            StopCoroutine(_sequencingCoroutine);
-            _sequencingCoroutine = null;
+            // CancelSequence stops the coroutine and runs FinalizeSequence, so the pause,
+            // RunningSequencer and the hidden player are released here.
+            CancelSequence();
         }
     }
     /// <summary>
