@@ -21,7 +21,7 @@ public class GateUsageDataSaver : AbstractMonoSavable
 
     void Awake()
     {
-        if (_dataHandler is null)
+        if (_dataHandler == null)
         {
             _dataHandler = GetComponent<GateUsageDataHandler>();
         }
