@@ -5,7 +5,7 @@ namespace TalviNex.Grabbing.Data.GrabbingObjectConditions
 {
     [CreateAssetMenu(
         menuName = GrabbingSettings.ASSET_MENU_PATH + GrabbingObjectCondition.ASSET_MENU_ROOT + ASSET_NAME,
-        fileName = GrabbingObjectCondition.ASSET_MENU_ROOT + ASSET_NAME
+        fileName = ASSET_NAME
     )]
     public class NameCompareCondition : GrabbingObjectCondition
     {
