@@ -59,8 +59,10 @@ namespace TalviNex.Grabbing.NodeCanvas
 
             if (_snapper)
             {
-                // Listeners are added on every enable but removed only on destroy, so the enable
-                // and destroy pairing must stay matched to avoid duplicate forwarding.
+                // Listeners are removed before being added on every enable, so re-enabling does not
+                // register them twice; they are removed for good on destroy.
+                _snapper.Event_OnSnapPredicated.RemoveListener(Forward_OnSnapPredicated);
+                _snapper.Event_OnSnap.RemoveListener(Forward_OnSnap);
                 _snapper.Event_OnSnapPredicated.AddListener(Forward_OnSnapPredicated);
                 _snapper.Event_OnSnap.AddListener(Forward_OnSnap);
             }
