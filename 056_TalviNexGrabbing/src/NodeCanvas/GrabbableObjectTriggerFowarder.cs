@@ -78,6 +78,18 @@ namespace TalviNex.Grabbing.NodeCanvas
             }
         }
 
+        private void OnDisable()
+        {
+            if (_trigger)
+            {
+                _trigger.Event_OnObjectEnter.RemoveListener(Forward_OnObjectEnter);
+                _trigger.Event_OnObjectExit.RemoveListener(Forward_OnObjectExit);
+
+                _trigger.Event_OnObjectLand.RemoveListener(Forward_OnObjectLand);
+                _trigger.Event_OnObjectRise.RemoveListener(Forward_OnObjectRise);
+            }
+        }
+
         public void OnDestroy()
         {
             // Unsubscribes from the trigger before clearing local events; the trigger may outlive
