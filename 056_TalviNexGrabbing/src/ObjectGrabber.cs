@@ -465,6 +465,8 @@ namespace TalviNex.Grabbing
             // The release happens even when the spot is blocked. isConflicted only reports that
             // the computed position failed the checks, and the object is placed there anyway.
             isConflicted = !PredicateCanRelease(LookingDirection, out var releasePosition, out var snapper, ignoreTriggers, preventThrow: true);
+            if (!IsGrabbing)
+                releasePosition = GrabbingObject.transform.position;
             GrabbingObject.OnBeforeRelease(this);
             Release_UnpackGrabContainer(releasePosition);
             BroadcastReleaseEvent(GrabbingObject, snapper, ignoreTriggers);
