@@ -109,7 +109,7 @@ namespace TalviNex.GridBuildingSystem
                 Debug.LogWarning($"[PropDataInventory] '{id}'는 없는 id 입니다.");
                 return;
             }
-            if (TryGetItem(id, out var item))
+            if (_itemDictionary.TryGetValue(id, out var item))
             {
                 item.AddAmount(amount);
             }
