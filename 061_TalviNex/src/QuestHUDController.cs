@@ -208,7 +208,7 @@ namespace TalviNex
 
             if (questJournal != null)
             {
-                MessageSystem.RemoveListener(questJournal);
+                MessageSystem.RemoveListener(this);
             }
 
             EventHandler.UnregisterEvent("QuestHUDClose", Close);
