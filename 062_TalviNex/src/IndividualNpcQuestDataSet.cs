@@ -110,7 +110,7 @@ namespace TalviNex
                                     questData.IsNewQuest = false;
                                 }
 
-                                var conversationData = _conversationDataList.Find(x => x.QuestID == questID);
+                                var conversationData = _conversationDataList != null ? _conversationDataList.Find(x => x.QuestID == questID) : default(ConversationData);
                                 if (!conversationData.Equals(default(ConversationData)))
                                 {
                                     questData.ConversationTitle = conversationData.ConversationTitle;
