@@ -203,20 +203,17 @@ namespace TalviNex
                 _questGroupTextTable = Addressables.LoadAssetAsync<TextTable>("base").WaitForCompletion();
             }
 
-            if (matches.Count > 0)
-            {
-                foreach (Match match in matches) groupText = groupText.Replace(match.Value, "");
+            foreach (Match match in matches) groupText = groupText.Replace(match.Value, "");
 
-                foreach (var field in _questGroupTextTable.fields)
+            foreach (var field in _questGroupTextTable.fields)
+            {
+                foreach (var localizedString in field.Value.texts)
                 {
-                    foreach (var localizedString in field.Value.texts)
+                    // First field whose any localization contains the group text wins, so a
+                    // short group text can match a longer entry.
+                    if (localizedString.Value.Contains(groupText))
                     {
-                        // First field whose any localization contains the group text wins, so a
-                        // short group text can match a longer entry.
-                        if (localizedString.Value.Contains(groupText))
-                        {
-                            return field.Value.fieldName;
-                        }
+                        return field.Value.fieldName;
                     }
                 }
             }
