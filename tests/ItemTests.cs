@@ -26,7 +26,7 @@ namespace TalviNex.Tests
             Assert.Contains("added 12 Apple: 12; Apple 12\n", text);
             Assert.Contains("Gem fits: 0; added 0; Gem 0\n", text);
             Assert.Contains("story item of 4 Gem when full: Gem 0, pickup kept True\n", text);
-            Assert.Contains("removed 5 Apple: Apple 7; story item of 4 Gem: Gem 3, pickup kept True\n", text);
+            Assert.Contains("removed 5 Apple: Apple 7; story item of 4 Gem: Gem 0, pickup kept True\n", text);
             Assert.Contains("money 4500, witch money 30, ritoring 0\n", text);
             Assert.Contains("2 Apple picked up: Apple 9, toast 'Apple x 2', 'Add_Apple' heard 1\n", text);
         }

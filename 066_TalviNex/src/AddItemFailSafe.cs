@@ -65,7 +65,7 @@ namespace TalviNex
         private UnityEvent  _onGetItemSucceed;
         private Action _onBeforeDestroy;
 
-        public bool CancelAddItemIfFailed => false;
+        public bool CancelAddItemIfFailed => true;
         
         public AddItemFailsafeStoryItem(GameObject gameObject, UnityEvent onGetItemSucceed, Action onBeforeDestroy = null)
         {
