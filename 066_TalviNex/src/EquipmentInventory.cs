@@ -67,8 +67,16 @@ namespace TalviNex
             
             if (m_ItemCollections.Count != 1)
             {
-                // Setting Capacity to 1 throws if Count exceeds 1, and it does not add an element
-                // when the list is empty.
+                // Extra collections are dropped, and an empty list gets a placeholder that is
+                // replaced below.
+                if (m_ItemCollections.Count > 1)
+                {
+                    m_ItemCollections.RemoveRange(1, m_ItemCollections.Count - 1);
+                }
+                else
+                {
+                    m_ItemCollections.Add(null);
+                }
                 m_ItemCollections.Capacity = 1;
             }
             
