@@ -664,18 +664,21 @@ namespace TalviNex
                     if (CanAddItem(null, itemInfo, receiver) < itemInfo.Amount)
                         return false;
 
+            // Items that did not all fit together stay with the giver, and false is returned.
+            var isAllGiven = true;
             foreach (var itemInfo in receiverItemInfoList)
                 if (itemInfo.Item is not null)
                 {
                     // Passes the amount only, without the giver's stack, so that stack is not used
                     // as a target in the receiver.
-                    AddItem(null, new ItemInfo(itemInfo.ItemAmount), receiver, notification);
+                    var added = AddItem(null, new ItemInfo(itemInfo.ItemAmount), receiver, notification);
 
                     // 혹시 모르니 Stack 정보도 넘김
-                    RemoveItem(null, itemInfo, giver);
+                    RemoveItem(null, new ItemInfo(itemInfo, added), giver);
+                    isAllGiven &= added == itemInfo.Amount;
                 }
 
-            return true;
+            return isAllGiven;
         }
 
         public static bool HasEmptyStack(ItemCollection itemCollection)
