@@ -146,11 +146,13 @@ namespace TalviNex
                if (_isInitialized && !force)
                     return;
                _isInitialized = true;
-               // Collections are built only while no level has been set yet; if a level was
-               // assigned before Start, no extra pages are created here.
-               if (UnlockLevel < 0)
+               // The start level applies only while no level has been set yet. Pages are also built
+               // for a level set before Start while only the first page exists; a loaded save has
+               // restored its own pages.
+               if (UnlockLevel < 0 || _inventory.GetItemCollectionCount() == 1)
                {
-                    UnlockLevel = _startUnlockLevel;
+                    if (UnlockLevel < 0)
+                         UnlockLevel = _startUnlockLevel;
                     CreateItemCollections();
                }
                // Returning true means the item is refused. Order matters: a missing "Storable"
