@@ -156,7 +156,7 @@ namespace TalviNex.Layered2DSystem
             }
 
             // 계단에서 나감
-            if (_isInside && !isAtStairsTrigger)
+            if (_isInside && (!isAtStairsTrigger || currentCollider != _lastStairsCollider))
             {
                 if (_lastStairsCollider)
                 {
