@@ -57,7 +57,7 @@ namespace TalviNex.Layered2DSystem
 
             // An object at the high z crosses the bottom edge when stepping down; any other z
             // tests the top edge.
-            bool isOverlap = col.transform.position.z == _high ? GeometryUtility.DoSegmentsIntersect(p1, p2, bottomLeft, bottomRight)
+            bool isOverlap = sender.transform.position.z == _high ? GeometryUtility.DoSegmentsIntersect(p1, p2, bottomLeft, bottomRight)
                                                                : GeometryUtility.DoSegmentsIntersect(p1, p2, topLeft, topRight);
             if (isOverlap)
             {
