@@ -196,6 +196,9 @@ namespace TalviNex.SaveMigrations
 
         private bool IsFinished(GameTimeProgressionModule_SaveData saveData)
         {
+            if (saveData.ForceFinished)
+                return true;
+
             GameTime elapsedTime = GetElapsedTime(saveData);
             // Finished when elapsed time is not less than the estimate; since elapsed time is
             // capped at the estimate, this holds exactly when it reaches it.
