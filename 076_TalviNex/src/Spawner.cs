@@ -136,8 +136,8 @@ namespace TalviNex
         }
 
         /// <summary>
-        /// The first spawn uses the first-spawn group when one is assigned. If that attempt places
-        /// nothing, TrySpawn switches to the default group.
+        /// The first spawn uses the first-spawn group when one is assigned. After that attempt,
+        /// TrySpawn switches to the default group.
         /// </summary>
         public void SetFirstSpawn()
         {
@@ -182,6 +182,10 @@ namespace TalviNex
                     & isSpotSelected)
                 {
                     Spawn(spot, updateCurrentCount);
+                    if (_isFirstSpawn)
+                    {
+                        SetDefaultSpawn();
+                    }
                 }
                 else
                 {
@@ -490,19 +494,22 @@ namespace TalviNex
         }
 
         /// <summary>
-        /// The counter is decremented for every disappearance, including additional objects. Spots
-        /// are released only for a non-negative index.
+        /// While counter data exists, the counter is decremented for every disappearance, including
+        /// additional objects. Spots are released only for a non-negative index.
         /// </summary>
         private void OnSpawnedObjectDisappeared(NewSpawnedObject spawnedObject, GameDateTime disappearedTime)
         {
-            _spawnedObjectDataManager.GetDisappearedTime(spawnedObject, disappearedTime);
+            _spawnedObjectDataManager?.GetDisappearedTime(spawnedObject, disappearedTime);
 
             if (spawnedObject.SpotIndex >= 0)
             {
                 _spawnableSpotSelector.ReleaseSpotAtIndex(spawnedObject.SpotIndex);
             }
 
-            _variableDataForSpawner.CurrentNumberOfSpawnObjects--;
+            if (_variableDataForSpawner != null)
+            {
+                _variableDataForSpawner.CurrentNumberOfSpawnObjects--;
+            }
         }
 
         /// <summary>
