@@ -77,7 +77,7 @@ namespace TalviNex.NodeCanvas
             }
             else
             {
-                return owner.GetCurrentState(false).tag.Contains(tag);
+                return owner.GetCurrentState(false).tag?.Contains(tag) == true;
             }
             
         }
