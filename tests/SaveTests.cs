@@ -15,11 +15,11 @@ namespace TalviNex.Tests
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         [Fact]
-        public void ABlackboardKeepsItsDollarVariablesAndListsThroughASaveButNotItsStrings()
+        public void ABlackboardKeepsItsDollarVariablesListsAndStringsThroughASave()
         {
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("blackboardsave", new string[0], new StringReader(""), output));
-            Assert.Contains("the save loaded (the level built anew): $Visits 3, $Buckets [True, False], $Name Old well, Mood 7", output.ToString());
+            Assert.Contains("the save loaded (the level built anew): $Visits 3, $Buckets [True, False], $Name Dry well, Mood 7", output.ToString());
         }
 
         [Fact]

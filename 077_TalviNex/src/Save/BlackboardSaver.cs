@@ -43,9 +43,9 @@ namespace TalviNex.Save
             foreach (var variable in variables)
             {
                 string currentKey = _savekey + variable.name;
-                // Strings are also IEnumerable, so a string value takes this branch, and no list
-                // helper matches it, so it is not saved.
-                if (variable.value is IEnumerable)
+                // Strings are also IEnumerable, so they are excluded here and saved as single
+                // values.
+                if (variable.value is IEnumerable && !(variable.value is string))
                 {
                     // Each helper acts only when the variable's type is exactly List of its
                     // element type, so at most one of these writes; other element types are
@@ -79,7 +79,7 @@ namespace TalviNex.Save
                 // Missing keys are skipped, leaving the graph's current value in place.
                 if (SaveFunction.KeyExists(currentKey))
                 {
-                    if (variable.value is IEnumerable)
+                    if (variable.value is IEnumerable && !(variable.value is string))
                     {
                         LoadVariableList<int>(variable, currentKey);
                         LoadVariableList<bool>(variable, currentKey);
