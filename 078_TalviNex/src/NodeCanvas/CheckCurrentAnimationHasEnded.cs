@@ -20,7 +20,8 @@ namespace TalviNex.NodeCanvas {
             _animatorStateInfo = agent.GetCurrentAnimatorStateInfo(LayerIndex.value);
             // The modulo keeps only the current loop's progress, so looping clips count as ended
             // near the end of every loop, e.g. 2.97 gives 0.97.
-            if (_animatorStateInfo.normalizedTime % 1f >= 1f - FloatingPoint) {
+            if ((!_animatorStateInfo.loop && _animatorStateInfo.normalizedTime >= 1f) ||
+                _animatorStateInfo.normalizedTime % 1f >= 1f - FloatingPoint) {
                 return true;
             }
             else {
