@@ -20,7 +20,7 @@ namespace TalviNex.NodeCanvas
             {
                 // A null parameter or an empty list gives the plain task name instead of the list
                 // of types.
-                if (CheckType == null || CheckType.value.Count == 0)
+                if (CheckType == null || CheckType.value == null || CheckType.value.Count == 0)
                     return "CheckCurrentToolType";
 
                 string info = "사용 중인 도구가 다음 타입 중의 하나인지 검사합니다.";
@@ -40,7 +40,7 @@ namespace TalviNex.NodeCanvas
         /// </summary>
         protected override string OnInit()
         {
-            if (CheckType == null || CheckType.value.Count == 0)
+            if (CheckType == null || CheckType.value == null || CheckType.value.Count == 0)
                 return "검사할 도구 타입이 명시되지 않았습니다!";
 
             if (CheckType.value.Distinct().Count() != CheckType.value.Count)
