@@ -116,7 +116,7 @@ namespace TalviNex.NodeCanvas
         /// </summary>
         private void UpdateOverTime()
         {
-            var progress = _time / Duration.value;
+            var progress = Duration.value > 0f ? _time / Duration.value : 1f;
             if (progress >= 1f)
             {
                 CurrentAngle.value = _angleB * Mathf.Rad2Deg;
