@@ -78,6 +78,7 @@ namespace TalviNex.NodeCanvas
             // Without an input direction, the flee direction points away from PlayerTransform. If
             // the agent sits on that point, the direction is zero.
             _defaultFleeDirection = _useInputDirection == true ? StartFleeDirection.value.normalized : (agent.position - PlayerTransform.value).normalized;
+            _fleeDirection = _defaultFleeDirection;
 
             // A clear base direction ends the task at once, and no fanning takes place.
             RaycastHit2D? raycastHit = DrawRaycastHit(_defaultFleeDirection);
@@ -122,13 +123,16 @@ namespace TalviNex.NodeCanvas
             if (_startLeft == true)
             {
                 CheckRayHit(_checkDegree);
+                if (isRunning == false) return;
                 CheckRayHit(-_checkDegree);
             }
             else
             {
                 CheckRayHit(-_checkDegree);
+                if (isRunning == false) return;
                 CheckRayHit(_checkDegree);
             }
+            if (isRunning == false) return;
 
             // Each update tests plus and minus the current angle. For example, with Degree 15 and
             // MaxDegree 90, angles 0 to 105 get tested, so the last step passes MaxDegree once.
@@ -175,8 +179,7 @@ namespace TalviNex.NodeCanvas
                 HaveHitPoint.SetValue(false);
 
                 Debug.DrawRay(agent.position, dir, Color.blue, 1f);
-                // A clear side direction ends the action here. The second CheckRayHit of the same
-                // update still runs, though, and may overwrite SaveValue.
+                // A clear side direction ends the action here, and the update stops checking.
                 EndAction();
                 return;
             }
