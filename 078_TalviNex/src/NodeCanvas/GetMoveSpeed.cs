@@ -32,6 +32,11 @@ namespace TalviNex.NodeCanvas
             _count = 0;
             return null;
         }
+        protected override void OnExecute()
+        {
+            _lastFramePosition = agent.position;
+            _count = 0;
+        }
         protected override void OnUpdate()
         {
             if (_count < FrameCount.value)
