@@ -27,7 +27,7 @@ namespace TalviNex.NodeCanvas
             if(hitPoint)
             {
                 Vector3 curReflectDir = Vector3.Reflect(Direction.value, hitPoint.normal);
-                ReflectDirection.SetValue(curReflectDir);
+                ReflectDirection.SetValue((Vector2)curReflectDir);
                 HasHitPoint.SetValue(true);
                 Debug.DrawRay(hitPoint.point, Distance.value * curReflectDir, new Color(0f, 1f, 1));
             }
