@@ -29,10 +29,11 @@ namespace TalviNex.NodeCanvas {
                 return;
             }
 
-            // Starting at twice the average gives the same distance when speed falls linearly to
-            // zero. Example: an average of 5 starts at 10, and with a percent of 0.5 over 2
-            // seconds the rate is 10 / 1 = 10.
-            float initialSpeed = averageSpeed * 2;
+            // Holding the starting speed until the percent of the time and then falling linearly to
+            // zero at the end covers the distance when starting at 2 / (1 + percent) times the
+            // average. Example: an average of 5 with a percent of 0.5 over 2 seconds starts at
+            // 10 / 1.5, and the rate is that speed over the last 1 second.
+            float initialSpeed = averageSpeed * 2 / (1 + DecelerationPercent.value);
             float decelerationRate = initialSpeed / (Time.value * (1 - DecelerationPercent.value));
 
             Speed.SetValue(initialSpeed);
