@@ -17,6 +17,7 @@ namespace TalviNex.NodeCanvas
         public global::NodeCanvas.Framework.BBParameter<float> Time;
         private FixedUpdateMover _fixedUpdateMover;
         private float _currentTime;
+        private float _currentSpeed;
         protected override string info
         {
             get
@@ -35,25 +36,26 @@ namespace TalviNex.NodeCanvas
         protected override void OnExecute()
         {
             _currentTime = 0f;
+            _currentSpeed = Speed.value;
         }
 
         protected override void OnUpdate()
         {
             if (_fixedUpdateMover == null)
             {
-                MoveCommand moveCommand = new MoveCommand(agent, Direction.value, Speed.value);
+                MoveCommand moveCommand = new MoveCommand(agent, Direction.value, _currentSpeed);
                 moveCommand.Execute();
             }
             else
             {
-                _fixedUpdateMover.SetValues(Direction.value, Speed.value);
+                _fixedUpdateMover.SetValues(Direction.value, _currentSpeed);
             }
 
             if (_currentTime >= Time.value * DecelerateTimePercent.value)
             {
-                // Writes back into the Speed parameter, so a blackboard-bound speed stays lowered
-                // after the task ends. Nothing stops it going negative.
-                Speed.value -= Deceleration.value * UnityEngine.Time.deltaTime;
+                // Lowers a per-run copy of the speed, leaving the Speed parameter untouched,
+                // and keeps it from going below zero.
+                _currentSpeed = Mathf.Max(0f, _currentSpeed - Deceleration.value * UnityEngine.Time.deltaTime);
             }
 
             if (_currentTime >= Time.value)
