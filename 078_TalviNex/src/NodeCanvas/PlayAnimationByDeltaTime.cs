@@ -25,6 +25,7 @@ namespace TalviNex.NodeCanvas
 	
 		bool _playing;
 		float _time;
+		Coroutine _routine;
 
 		private bool _useLayerName => UseLayerName.value;
 
@@ -41,7 +42,11 @@ namespace TalviNex.NodeCanvas
 			_playing = true;
 			_time = 0;
 
-			StartCoroutine(PlayAnimationByTime());
+			if (_routine != null)
+			{
+				StopCoroutine(_routine);
+			}
+			_routine = StartCoroutine(PlayAnimationByTime());
 
 			// When not waiting, the action ends at once while the coroutine keeps driving the
 			// parameter.
