@@ -119,7 +119,7 @@ namespace TalviNex.NodeCanvas
                     float animationSpeed = animator.speed;
 
                     // Any animator still inside its scaled clip length keeps the action running.
-                    if (elapsedTime < animatorStateInfo.length / animationSpeed)
+                    if (animationSpeed != 0f && elapsedTime < animatorStateInfo.length / animationSpeed)
                     {
                         return false;
                     }
