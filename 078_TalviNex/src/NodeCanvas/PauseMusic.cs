@@ -11,7 +11,7 @@ namespace TalviNex.NodeCanvas
     public class PauseMusic : ActionTask
     {
         [ShowIf("UseCustomFadeoutTime", 1)]
-        public BBParameter<float> FadeOutTime = ClockStone.SingletonMonoBehaviour<AudioController>.Instance.musicCrossFadeTime;
+        public BBParameter<float> FadeOutTime = new BBParameter<float>();
         public bool UseCustomFadeoutTime = false;
         
         protected override string info

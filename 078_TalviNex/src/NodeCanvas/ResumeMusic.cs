@@ -10,7 +10,7 @@ namespace TalviNex.NodeCanvas
     public class ResumeMusic : ActionTask
     {
         [ShowIf("UseCustomFadeoutTime", 1)]
-        public BBParameter<float> FadeOutTime = ClockStone.SingletonMonoBehaviour<AudioController>.Instance.musicCrossFadeTime;
+        public BBParameter<float> FadeOutTime = new BBParameter<float>();
         public bool UseCustomFadeoutTime = false;
         
         protected override string info
