@@ -92,6 +92,10 @@ namespace TalviNex.NodeCanvas
             if (_scheduleCoroutine != null)
             {
                 StopCoroutine(_scheduleCoroutine);
+                if (!_scheduledDurationHasElapsed && SearchingInteractionMarker(out var interactionMarker))
+                {
+                    interactionMarker.FinishInteraction();
+                }
                 TimeManager.OnTimeChanged -= CheckScheduledDurationHasElapsed;
                 _scheduleCoroutine = null;
             }
