@@ -16,7 +16,7 @@ namespace TalviNex.NodeCanvas
         {
             // Rounds the minute down to a multiple of ten, e.g. 37 becomes 30; this runs once at
             // init, so later blackboard changes are not rounded.
-            MinuteToChange = (MinuteToChange.value / 10) * 10;
+            MinuteToChange.value = (MinuteToChange.value / 10) * 10;
             return null;
         }
 
