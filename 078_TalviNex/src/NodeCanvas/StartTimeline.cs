@@ -21,6 +21,10 @@ namespace TalviNex.NodeCanvas {
         protected override void OnExecute() {
             // Play is called before subscribing, so a director that stops during Play is not seen
             // and the action keeps waiting.
+            if (Director.isNoneOrNull) {
+                EndAction(false);
+                return;
+            }
             Director.value.Play();
             if (WaitUntilFinish.value) {
                 Director.value.stopped += OnStopped;
@@ -33,7 +37,7 @@ namespace TalviNex.NodeCanvas {
         protected override void OnStop() {
             // Unsubscribes only when it subscribed, so the flag must not change while the action
             // is running.
-            if (WaitUntilFinish.value) {
+            if (WaitUntilFinish.value && !Director.isNoneOrNull) {
                 Director.value.stopped -= OnStopped;
             }
         }
