@@ -109,7 +109,7 @@ namespace TalviNex
             else
             {
                 //  만약 애니메이션 클립이 없거나, 지정한 시간이 실제 클립의 재생 시간보다 길어지면
-                if (CurrentIndex + 1 >= _path.Count)
+                if (CurrentIndex + 1 >= _path.Count || !_animator.HasState(0, _currentAnimationHash))
                 {
                     EndAction();
                 }
