@@ -63,7 +63,8 @@ namespace TalviNex
                 }
             }
             
-            // Rebuilds the cache after loading; entries cached earlier are never removed here.
+            // Rebuilds the cache after loading; entries cached earlier are removed first.
+            RecipeManager.Instance._cachedUnlockRecipes.Clear();
             CacheUnlockRecipes();
 
             Debug.Log("[불러오기_레시피_성공] 레시피 잠금 해제 여부를 성공적으로 로드하였습니다.");
