@@ -220,8 +220,10 @@ namespace TalviNex
 				if (ParsedVariable is bool b)
 					return b.ToString().ToLowerInvariant();
 
-				// Any other value is written with string.Format and no quotes are added back, so a
-				// string value loses the quotes it was read with.
+				if (ParsedVariable is string str)
+					return $"\"{str}\"";
+
+				// Any other value is written with string.Format.
 				return
 					string.Format(
 						"{0}",
@@ -1149,7 +1151,7 @@ namespace TalviNex
 
 		protected void SetQuestNodeState(string questID, string nodeID, QuestNodeState questNodeState)
 		{
-			GetQuestNode(questID, nodeID).SetStateRaw(questNodeState);
+			GetQuestNode(questID, nodeID)?.SetStateRaw(questNodeState);
 		}
 
 		protected void SetQuestState(string questID, QuestState questNodeState)
@@ -1493,7 +1495,7 @@ namespace TalviNex
 
 		/// <summary>
 		/// The new value is written exactly as VariableParser formats it, so a string is written
-		/// without quotes.
+		/// with quotes.
 		/// </summary>
 		protected void SetDialogueVariable(string id, object value)
 		{
