@@ -20,7 +20,7 @@ namespace TalviNex
         /// Static actions survive a play session when domain reload is off, so subscribers are
         /// dropped here at startup.
         /// </summary>
-        [RuntimeInitializeOnLoadMethod]
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
         static void Initialize()
         {
             OnBeforeSaveSession = null;
