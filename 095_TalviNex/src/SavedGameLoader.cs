@@ -78,8 +78,8 @@ namespace TalviNex
             yield return SavedDataLoaderFromDataSource.LoadSavedData(savedDataSource);
 
             // 로딩이 시작됩니다.
-            yield return OnBeforeLoadingStart?.Invoke(savedDataSource);
-            yield return OnLoadingStart?.Invoke(savedDataSource);
+            yield return InvokeAllHandlers(OnBeforeLoadingStart, savedDataSource);
+            yield return InvokeAllHandlers(OnLoadingStart, savedDataSource);
 
             // VeryHigh priority operations run before Gameplay loads, High before Storyline and
             // Tutorial, and Low after them; changing this order changes which scenes exist
@@ -108,6 +108,17 @@ namespace TalviNex
 
             // EndLoading 이후 타이틀 입력 등을 수용하는 시점에서 호출됩니다.
             OnLoadingAndFadeOutFinished?.Invoke();
+        }
+
+        private IEnumerator InvokeAllHandlers(Func<SavedDataSource, IEnumerator> handlers, SavedDataSource savedDataSource)
+        {
+            if (handlers == null)
+                yield break;
+
+            foreach (Func<SavedDataSource, IEnumerator> handler in handlers.GetInvocationList())
+            {
+                yield return handler(savedDataSource);
+            }
         }
 
         /// <summary>
