@@ -113,9 +113,8 @@ namespace TalviNex
 
         public static void SetResolution(Resolution newResolution)
         {
-            // Passes the bool Screen.fullScreen, which keeps the fullscreen on/off state but not
-            // the specific FullScreenMode.
-            Screen.SetResolution(newResolution.width, newResolution.height, Screen.fullScreen);
+            // Passes Screen.fullScreenMode, which keeps the specific FullScreenMode in use.
+            Screen.SetResolution(newResolution.width, newResolution.height, Screen.fullScreenMode);
             SetCurrentResolution(newResolution.width, newResolution.height);
             if (Cursor.lockState == CursorLockMode.Locked)
             {
