@@ -120,6 +120,7 @@ namespace TalviNex.UI.BrewingFlowUI.Views
         {
             foreach (var view in _brewingStepViews)
             {
+                view.gameObject.SetActive(false);
                 Destroy(view.gameObject);
             }
             _brewingStepViews.Clear();
