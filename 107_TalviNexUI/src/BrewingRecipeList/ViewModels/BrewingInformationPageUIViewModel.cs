@@ -151,7 +151,10 @@ namespace TalviNex.UI.BrewingRecipeList.ViewModels
         {
             // The selection stored by SetLastSelectedObject is handed back to the context so
             // reopening can restore it.
-            ContextData.LastSelectedObject = _lastSelectedObject;
+            if (ContextData != null)
+            {
+                ContextData.LastSelectedObject = _lastSelectedObject;
+            }
             _itemListContainerUIView.RemoveAllItem();
         }
 
