@@ -101,8 +101,11 @@ namespace TalviNex.UI.CollectiblesCraftingUI
 
             ItemDefinition itemDefinition = InventorySystemManager.GetItemDefinition(_uiData.PropSlotDatas[_lastGridIndex].GridBuildingAsset.ID);
 
-            // The TryGetRecipe result is not checked before recipe.Key is read.
-            ContentDatabaseHandler.GetTable<CollectiblesCraftingRecipeDataTableAsset>().TryGetRecipe(itemDefinition, out CollectiblesCraftingRecipeData recipe);
+            // A slot whose item has no recipe records nothing.
+            if (!ContentDatabaseHandler.GetTable<CollectiblesCraftingRecipeDataTableAsset>().TryGetRecipe(itemDefinition, out CollectiblesCraftingRecipeData recipe))
+            {
+                return;
+            }
             CollectiblesCraftingSystemManager.AddUpdatedRegisteredRecipe(recipe.Key);
         }
 
