@@ -76,8 +76,10 @@ namespace TalviNex
 
         public void MoveNavigationFocus(IUiIdentifier navigationalUiGroupUiIdentifier)
         {
-            // The old group always loses focus first, even when refocusing the same identifier.
-            if (TryGetNavigationalUI(_currentNavigationalUI, out var prevNavigationalUI))
+            // The old group loses focus first, unless the same identifier is being refocused.
+            if (TryGetNavigationalUI(_currentNavigationalUI, out var prevNavigationalUI) &&
+                !(navigationalUiGroupUiIdentifier != null &&
+                  _currentNavigationalUI.UiIdentifier.Equals(navigationalUiGroupUiIdentifier.UiIdentifier)))
             {
                 prevNavigationalUI.OnLooseNavigationFocus();
             }
