@@ -152,6 +152,7 @@ namespace TalviNex
             // Wraps the value into the range, e.g. min 1, exclusive max 6, value 5 +1 gives
             // (5+1-1)%5=0, then +1 = 1; value 1 -1 gives -1, which becomes 4, then +1 = 5.
             var valueRange = _excludedMax - _includeMin;
+            if (valueRange <= 0) return _quantity;
             var requestedValue = _quantity + delta - _includeMin;
             var wrappedValue = requestedValue % valueRange;
             // C# % keeps the sign of the dividend, so a negative remainder is shifted up by the
