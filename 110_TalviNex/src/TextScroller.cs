@@ -74,6 +74,8 @@ namespace TalviNex
 
         private void OnEnable()
         {
+            // Coroutines end when the object is disabled, so the old handle is stale here.
+            _movementCoroutine = null;
             Initialize();
         }
 
