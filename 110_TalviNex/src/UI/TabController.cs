@@ -146,12 +146,15 @@ namespace TalviNex.UI
                 return;
             }
 
-            if (temp >= 0)
+            if (temp >= 0 && temp < _tabViews.Count)
             {
                 _tabViews[temp].OnDeselect();
             }
             
-            _tabViews[_selectedTabIndex].OnSelect();
+            if (_selectedTabIndex >= 0)
+            {
+                _tabViews[_selectedTabIndex].OnSelect();
+            }
             // Listeners get (previous, new), and previous is -1 after a reset.
             _onTabChanged.Invoke(temp, _selectedTabIndex);
         }
