@@ -13,11 +13,20 @@ namespace TalviNex
 
         public bool IsOpened { get; private set; }
 
+        bool _initialized;
+
         void Start()
         {
             // The panel starts hidden to match IsOpened being false.
-            if (gameObject.activeSelf) gameObject.SetActive(false);
+            if (!IsOpened && gameObject.activeSelf) gameObject.SetActive(false);
+            EnsureInitialized();
+        }
+
+        private void EnsureInitialized()
+        {
+            if (_initialized) return;
             _offeringView.Initialize();
+            _initialized = true;
         }
 
         #region IUIController Methods
@@ -37,6 +46,7 @@ namespace TalviNex
             // The condition text shows only for deliveries that are not instant.
             _conditionText.gameObject.SetActive(deliveryUIData.IsInstantDelivery == false);
 
+            EnsureInitialized();
             _offeringView.SetUp(deliveryUIData, null, null);
             _rewardView.SetUp(deliveryUIData.Client, deliveryUIData.DeliveryData);
 
