@@ -34,6 +34,9 @@ namespace TalviNex
 
         private (IPooledGameObject, EncyclopediaPageType)? _previousPage;
 
+        // The old page held by the running flip until it goes back to the pool.
+        private (IPooledGameObject, EncyclopediaPageType)? _flippingPage;
+
         [SerializeField]
         private Animator _previousFlipPageAnimator;
 
@@ -50,6 +53,7 @@ namespace TalviNex
         private void OnDisable()
         {
             GameInputManager.PlayerInput.ActivateInput();
+            if (_flipAnimationCoroutine is not null) _inputActionMap?.Enable();
         }
 
         public void Bind(IEncyclopediaPage[] items)
@@ -89,9 +93,11 @@ namespace TalviNex
                 // at once without animating.
                 if (playFlipAnimation && _previousPage is not null && _flipAnimationCoroutine is null)
                 {
+                    _flippingPage = _previousPage;
                     _flipAnimationCoroutine = StartCoroutine(FlipAnimation(
                         Math.Sign(index - previousIndex), _previousPage.Value.Item1 as EncyclopediaPageView,
                         pageView, _previousPage.Value.Item2));
+                    if (_flippingPage is null) _flipAnimationCoroutine = null;
                 }
                 else if (_previousPage is not null)
                 {
@@ -147,6 +153,7 @@ namespace TalviNex
             if (canPlayAnimation) _inputActionMap.Enable();
 
             _flipAnimationCoroutine = null;
+            _flippingPage = null;
 
             GameInputManager.PlayerInput.ActivateInput();
         }
@@ -172,9 +179,12 @@ namespace TalviNex
                 StopCoroutine(_flipAnimationCoroutine);
                 _flipAnimationCoroutine = null;
 
-                if (_previousPage is not null)
+                _inputActionMap?.Enable();
+
+                if (_flippingPage is not null)
                 {
-                    _pageViewPool.Return(_previousPage.Value.Item2, _previousPage.Value.Item1);
+                    _pageViewPool.Return(_flippingPage.Value.Item2, _flippingPage.Value.Item1);
+                    _flippingPage = null;
                 }
             }
         }
