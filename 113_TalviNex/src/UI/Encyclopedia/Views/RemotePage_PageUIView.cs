@@ -121,11 +121,12 @@ namespace TalviNex.UI.Encyclopedia.Views
             if (transitionSkipped)
             {
                 _transitionView.Play(_closedAnimatorStateName);
+                GameInputManager.PlayerInput.actions.FindActionMap("UI.Encyclopedia").Enable();
             }
             else
             {
-                // The parent map comes back only after a played transition; a skipped one leaves
-                // it disabled here.
+                // The parent map comes back once hiding has finished, whether the transition
+                // played or was skipped.
                 GameInputManager.PlayerInput.actions.FindActionMap("UI.Encyclopedia").Enable();
             }
         }
