@@ -328,6 +328,8 @@ namespace TalviNex.UI.EntityIndication.ViewModels.Indicators
 
             Drawable = null;
             Undrawable = null;
+            IsTargeting = false;
+            IsUndrawableTargeting = false;
 
             if (_coolTimeBlinkCoroutine != null)
             {
