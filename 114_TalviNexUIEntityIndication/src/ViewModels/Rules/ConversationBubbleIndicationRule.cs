@@ -145,6 +145,11 @@ namespace TalviNex.UI.EntityIndication.ViewModels.Rules
             {
                 _rule?.QueueUpdateVisibility();
             }
+
+            private void OnBecameInvisible()
+            {
+                _rule?.QueueUpdateVisibility();
+            }
         }
     }
 }
