@@ -7,9 +7,10 @@ using UnityEngine.Serialization;
 namespace TalviNex.UI.EntityIndication.ViewModels.Rules
 {
     /// <summary>
-    /// Not marked Serializable unlike the other rules; the emoticon view model owns the timing,
+    /// Marked Serializable like the other rules; the emoticon view model owns the timing,
     /// this rule only mirrors its IsActivated.
     /// </summary>
+    [System.Serializable]
     public class NPCFriendshipEmoticonIndicationRule : EntityIndicationRule
     {
         [SerializeField]
