@@ -157,9 +157,9 @@ namespace TalviNex.GridBuildingSystem.UI
 
                 subs = subs.Prepend(new(string.Empty, totalIcon));
 
-                // Dictionary.Add throws on a duplicate key, so Initialize must run only once per
-                // instance, and main GUIDs must be unique and distinct from the empty string.
-                _subCategoryData.Add(main.Guid, subs.ToArray());
+                // Indexer assignment replaces an existing entry, so repeated Initialize calls rebuild
+                // the sub lists; main GUIDs must be unique and distinct from the empty string.
+                _subCategoryData[main.Guid] = subs.ToArray();
             }
 
             // Sized from the tab count after UpdateItems, which matches _mainCategoryData; kept
