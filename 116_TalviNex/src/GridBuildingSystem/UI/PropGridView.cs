@@ -146,7 +146,7 @@ namespace TalviNex.GridBuildingSystem.UI
 
 
                     index++;
-                    if ((currentIndex + 1) % startAxisCellCount == 0)
+                    if ((currentIndex + 1) % startAxisCellCount == 0 || index > DataCount - 1)
                     {
                         index = currentIndex;
                     }
