@@ -80,9 +80,9 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                     if (deliveryRewards.Length > slotIndex)
                     {
                         var reward = deliveryRewards[slotIndex];
-                        SetDeliveryQuestRewardData(_itemSlotUIViews[slotIndex], reward);
                         _itemSlotUIViews[slotIndex].SetState(ItemSlotUIViewState.Normal);
                         _itemSlotUIViews[slotIndex].IconOpacity = 1f;
+                        SetDeliveryQuestRewardData(_itemSlotUIViews[slotIndex], reward);
                     }
                     else
                     {
@@ -123,13 +123,18 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
             DeliveryData deliveryData = DeliveryQuestUtility.GetDeliveryData(_questInstance);
             string questGiverID = _questInstance.questGiverID.value;
             
-            // Only currency rewards are drawn; other reward kinds leave the slot's previous sprite
-            // and amount.
+            // Only currency rewards are drawn; other reward kinds, and rewards whose giver is not
+            // found, leave the slot empty.
             if (reward is IRewardCurrencyAmount currencyReward)
             {
                 // The giver is resolved from the quest giver ID, since the currency amount depends
                 // on the giver and the offerings.
-                DeliveryManager.TryGetDeliveryClient(questGiverID, out var giver);
+                if (!DeliveryManager.TryGetDeliveryClient(questGiverID, out var giver))
+                {
+                    itemSlot.SetState(ItemSlotUIViewState.Hidden);
+                    itemSlot.IconOpacity = 0f;
+                    return;
+                }
                 var currency = currencyReward.GetCurrencyAmount(giver.gameObject, deliveryData.OfferingList);
 
                 itemSlot.SetSprite(currency.Currency.Icon);
@@ -137,6 +142,9 @@ namespace TalviNex.UI.IndividualNPCQuest.ViewModels
                 
                 return;
             }
+
+            itemSlot.SetState(ItemSlotUIViewState.Hidden);
+            itemSlot.IconOpacity = 0f;
         }
         
         public void ShowOrHidePreviewContainer(bool isShowing)
