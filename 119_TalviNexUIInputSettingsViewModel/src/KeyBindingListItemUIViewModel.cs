@@ -225,10 +225,10 @@ namespace TalviNex.UI.InputSettings.ViewModels
             // example, "/Keyboard/space" with "/Keyboard" gives "space".
             string key = inputControl.path[(Keyboard.current.path.Length + 1)..];
 
-            // If no icon set exists for this control scheme, the sprite becomes null; if the set
-            // has no entry for this key, Find returns null and reading Icon throws.
+            // If no icon set exists for this control scheme, or the set has no entry for this
+            // key, the sprite becomes null.
             _keyIconView.sprite = KeyIconData.Instance.KeyDataList.Find(keyData => keyData.ControlScheme == controlScheme)
-                ?.KeyIconPairs.Find(keyIconPair => keyIconPair.Key == key).Icon;
+                ?.KeyIconPairs.Find(keyIconPair => keyIconPair.Key == key)?.Icon;
             
             _keyIconView.SetPixelNativeSize(16);
         }
