@@ -436,12 +436,13 @@ namespace TalviNex.UI.InputSettings.ViewModels
                         if (InputSettingsSetter.TryGetBindingGroupAndInfo(inputControlInfo.ID, out KeyBindingGroup group, out KeyBindingInfo info)) {
                             var conflictedInfo = group.KeyBindingInfos
                                 .Where(info => info.Type == KeyBindingInfo.InfoType.ReadOnly)
-								.FirstOrDefault(info => info.InputControlInfo.ID == conflictedID);
+								.FirstOrDefault(info => info.InputControlInfo && info.InputControlInfo.ID == conflictedID);
 
                             if (conflictedInfo == null)
                             {
                                 Debug.LogError($"[{nameof(KeyBindingListUIViewModel)}] 충돌된 ID({conflictedID})에" +
                                                $" 해당하는 정보를 찾을 수가 없습니다.", this);
+                                FinishRebinding();
                                 return;
                             }
 
@@ -455,9 +456,10 @@ namespace TalviNex.UI.InputSettings.ViewModels
                             else
                             {
                                 // This result allows only a single read-only conflict; with more,
-                                // it logs and returns without finalizing or finishing the rebind.
+                                // it logs, ends the rebind and returns without finalizing the draft.
                                 Debug.LogError($"[{nameof(KeyBindingListUIViewModel)}] 같은 그룹 내에 읽기 설정으로" +
                                                $" 충돌된 아이디가 1개가 아닙니다. ({overlapCount}개)", this);
+                                FinishRebinding();
                                 return;
                             }
                         }
@@ -495,6 +497,8 @@ namespace TalviNex.UI.InputSettings.ViewModels
             // 장치 정규화 (왼/오 Shift => Shift (시뮬레이션 통해 알아냄))
             static InputControl Normalize(InputControl inputControl)
             {
+                if (Keyboard.current == null)
+                    return inputControl;
                 if (inputControl == Keyboard.current.leftShiftKey || inputControl == Keyboard.current.rightShiftKey)
                     return Keyboard.current.shiftKey;
 
