@@ -37,7 +37,7 @@ namespace TalviNex
 				_tooltipMenu.Initialize(uiStack,
 				                        itemInfo =>
 				                        {
-					                        if (itemInfo.HasValue)
+					                        if (itemInfo.HasValue && _itemInfoUIView != null && _itemInfoUIBridge != null)
 					                        {
 						                        // The tooltip is closed before the details open, so
 						                        // the details replace it on the stack.
@@ -88,8 +88,11 @@ namespace TalviNex
 				{
 					_onSubmit?.Invoke(itemInfo);
 					// The tooltip needs its content set before it opens.
-					_tooltipMenu.ReSetup(itemInfo.Value, InventoryTooltipMenuItems.TooltipItems.None);
-					_tooltipMenu.Open();
+					if (_tooltipMenu != null)
+					{
+						_tooltipMenu.ReSetup(itemInfo.Value, InventoryTooltipMenuItems.TooltipItems.None);
+						_tooltipMenu.Open();
+					}
 				}
 				else
 				{
