@@ -323,7 +323,7 @@ namespace TalviNex
         private InventoryItemSlot GetItemSlot(int slotIndex)
         {
             // GetChild throws when the index is out of range, so callers check the index first.
-            return _itemSlotsParentPivot?.GetChild(slotIndex)?.GetComponent<InventoryItemSlot>();
+            return _itemSlotsParentPivot?.GetChild(Mathf.Max(0, slotIndex))?.GetComponent<InventoryItemSlot>();
         }
 
         private IEnumerable<InventoryItemSlot> GetItemSlotSequentially()
@@ -346,7 +346,7 @@ namespace TalviNex
         {
             var itemSlot = GetItemSlot(slotIndex);
 
-            if (itemSlot.GetComponent<UnityEngine.UI.Selectable>() != null)
+            if (itemSlot != null && itemSlot.GetComponent<UnityEngine.UI.Selectable>() != null)
             {
                 EventSystem.current.SetSelectedGameObject(itemSlot.gameObject);
                 NotifySelectionChanged(slotIndex);
@@ -481,8 +481,7 @@ namespace TalviNex
 
             _layoutNavigationAutoConfigure.AutoConfigure();
 
-            // The old index may now be a filler slot, which ForceSelect reaches without a null
-            // check.
+            // The old index may now be a filler slot, which ForceSelect skips.
             if (lastSelectionSiblingIndex >= 0)
             {
                 ForceSelect(lastSelectionSiblingIndex);
@@ -524,6 +523,8 @@ namespace TalviNex
 
                 RemoveItemSlot();
             }
+
+            _slotCount = Mathf.Min(_slotCount, _itemSlotsParentPivot.childCount - _removalObjects.Count);
 
             foreach (var removalObject in _removalObjects)
             {
