@@ -68,8 +68,8 @@ namespace TalviNex
         public void Initialize(bool overwrite)
         {
             if (_isInitialized && overwrite == false) return;
-            // Null entries in the list are skipped here, but GetTooltipMenuItem and
-            // SetCursorInvisible do not skip them.
+            // Null entries in the list are skipped here, in GetTooltipMenuItem and in
+            // SetCursorInvisible.
             for (int i = 0; i < _menuItems.Count; i++)
             {
                 _menuItems[i]?.Initialize(overwrite);
@@ -98,7 +98,7 @@ namespace TalviNex
         {
             foreach (var menuItem in _menuItems)
             {
-                menuItem.SetCursorVisibility(false);
+                menuItem?.SetCursorVisibility(false);
             }
         }
 
@@ -141,6 +141,7 @@ namespace TalviNex
         {
             for (int i = 0; i < _menuItems.Count; i++)
             {
+                if (_menuItems[i] == null) continue;
                 var menuItemType = (int)_menuItems[i].GetMenuItemType();
                 if (HasMenuItemFlag(tooltipMenuItem, (TooltipItems)menuItemType))
                 {
