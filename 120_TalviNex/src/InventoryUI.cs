@@ -154,13 +154,19 @@ namespace TalviNex
                 _isInitialized = false;
 
                 // 인벤토리 초기화
+                if (_inventory != inventory || !_matrixInventoryCollectionID.Equals(matrixInventoryCollectionID))
+                {
+                    _matrixInventoryMediation = null;
+                }
+
                 _inventory = inventory;
                 _matrixInventoryCollectionID = matrixInventoryCollectionID;
 
                 _inventoryItemSlotMenu.Initialize(predefinedRule, _uiStack, false, inventory.MaxItemAmount);
 
-                // Listeners are added on every run. Initializing again with overwrite true adds
-                // the submit and select handlers a second time.
+                // Listeners are added on every run. The submit handler is removed first so it stays
+                // single; initializing again with overwrite true adds the select handler a second time.
+                _inventoryItemSlotMenu.OnSpecificSlotSubmit.RemoveListener(OnSpecificSlotSubmitEvent);
                 _inventoryItemSlotMenu.OnSpecificSlotSubmit.AddListener(OnSpecificSlotSubmitEvent);
 
                 _inventoryItemSlotMenu.OnSpecificSlotSelect.AddListener(slot =>
