@@ -15,6 +15,7 @@ namespace TalviNex
 	{
 		IInventory           _inventory;
 		ItemCollectionID     _fixedItemCollectionID;
+		System.Action        _onItemCollectionUpdateHandler;
 
 		/// <summary>
 		/// The event registration needs the collection to exist already when this is constructed.
@@ -148,13 +149,14 @@ namespace TalviNex
 
 			if (register)
 			{
-				// The handler is a lambda, so the unregister call gets a new delegate instance
-				// rather than this one.
-				EventHandler.RegisterEvent(itemCollection, "ItemCollection_OnUpdate", () => { OnItemCollectionUpdate(itemCollection); });
+				// The handler is kept so the unregister call gets this same delegate instance.
+				_onItemCollectionUpdateHandler = () => { OnItemCollectionUpdate(itemCollection); };
+				EventHandler.RegisterEvent(itemCollection, "ItemCollection_OnUpdate", _onItemCollectionUpdateHandler);
 				return;
 			}
 
-			EventHandler.UnregisterEvent(itemCollection, "ItemCollection_OnUpdate", () => { OnItemCollectionUpdate(itemCollection); });
+			EventHandler.UnregisterEvent(itemCollection, "ItemCollection_OnUpdate", _onItemCollectionUpdateHandler);
+			_onItemCollectionUpdateHandler = null;
 		}
 
 		void OnItemCollectionUpdate(FixedSizeItemCollection itemCollection)
