@@ -59,7 +59,9 @@ namespace TalviNex
                 _tabViews[i].gameObject.SetActive(i < collectionCount);
             }
 
-            // Always marks the first tab selected, without resetting the current collection index.
+            // Always marks the first tab selected and resets the current collection index.
+            _tabViews[_currentItemCollectionIndex].Deselect();
+            _currentItemCollectionIndex = 0;
             _tabViews.First()?.Select();
         }
 
