@@ -221,6 +221,7 @@ namespace TalviNex.UI.MiniMap.ViewModels
                 }
             }
 
+            _markerGroupDictionary = null;
             _markerInfos.Clear();
             PauseController.Resume(PauseType.UI, _pauseResumeExecuteInfo);
             // The scene's entry is removed from the handler's updated list when the page closes.
@@ -316,9 +317,10 @@ namespace TalviNex.UI.MiniMap.ViewModels
 
         private void InstantiateMarker(IMarkable markable)
         {
-            // Null or inactive markables get no marker. The same handler also receives
+            // Null or inactive markables get no marker, and neither does any markable while no
+            // marker groups were built for this opening. The same handler also receives
             // OnMarkerRegistered while the page is open.
-            if (markable == null || !markable.IsActivated) return;
+            if (markable == null || !markable.IsActivated || _markerGroupDictionary == null) return;
 
             MinimapMarkerView markerView = Instantiate(_markerViewPrefabDictionary[markable.Category]).GetComponent<MinimapMarkerView>();
             markerView.Initialize(markable.IconData, _markerArea);
