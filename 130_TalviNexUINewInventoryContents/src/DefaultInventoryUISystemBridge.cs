@@ -379,11 +379,11 @@ namespace TalviNex.UI.NewInventory.Contents
                     // 이동을 실패하여 남은 아이템은 원래 위치로 이동합니다.
                     if (leftInfo.Amount != fromInfo.Amount)
                     {
-                        // movedAmount is the part the target slot accepted, for example 10 taken
-                        // with 3 left over gives 7, and that amount is then added back with no
-                        // slot index.
+                        // AddItem returns what the target slot accepted, so movedAmount is the part
+                        // left over, for example 10 taken with 7 accepted gives 3, and that amount
+                        // is then added back to the origin slot.
                         var movedAmount = fromInfo.Amount - leftInfo.Amount;
-                        itemSlotCollection.AddItem(new ItemInfo(movedAmount, fromInfo), null);
+                        itemSlotCollection.AddItem(new ItemInfo(movedAmount, fromInfo), dragFromIndex);
                     }
                 }
                 else if (dataSource is FixedSizeItemCollection fixedSizeItemCollection)
