@@ -86,10 +86,10 @@ namespace TalviNex
                 return;
             }
             
-            // _time is stepped by deltaTime divided by travelTime and capped at travelTime, then
+            // _time is stepped by deltaTime and capped at travelTime, then
             // the curve is sampled at _time / travelTime. For example, with a travel time of 2 and
-            // a frame of 0.5, _time goes up by 0.25 and the curve is sampled at 0.125.
-            _time = Mathf.Min(_time + (deltaTime * _travelTimeInverse), _travelTime);
+            // a frame of 0.5, _time goes up by 0.5 and the curve is sampled at 0.25.
+            _time = Mathf.Min(_time + deltaTime, _travelTime);
             _rectTransform.anchoredPosition = Vector2.Lerp(_startPoint, _endPoint, _curve.Evaluate(_time / _travelTime));
         }
 
