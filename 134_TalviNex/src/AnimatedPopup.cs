@@ -100,8 +100,15 @@ namespace TalviNex
             }
             else
             {
-                // Without an animator, base.Close is never called here, so the earlier selection
-                // and action map are not restored on this path.
+                // Without an animator, the completion runs right away, using the stored callback
+                // when one was set.
+                if (_closeAfterPlayAnimationCallback != null)
+                {
+                    _closeAfterPlayAnimationCallback();
+                    return;
+                }
+
+                base.Close();
                 Destroy(gameObject);
                 _onCompletelyClosed.Invoke();
             }
