@@ -132,6 +132,7 @@ namespace TalviNex.UI.Quest.Views
         {
             // 내용물이 확실히 보여지도록 Interactable을 True로.
             _canvasGroup.interactable = true;
+            _targetRectTransform.DOKill();
             SetVerticalLayoutGroupChildControlHeight(true);
         }
 
