@@ -227,15 +227,15 @@ namespace TalviNex
 
             // 슬롯의 개수는 변하지 않기 때문에 자릿수에 따른 인덱스는 계속해서 바뀌어야 한다.
             // 첫 번째 슬롯의 경우에는 새로운 데이터가 들어오면 가장 먼저 표시해야 하기 때문에 설정을 한 번 더 변경
-            if (beforeIndex == 0)
+            // The list keeps the same length: one more saved file replaces the removed slot, if
+            // any remain.
+            InstantiateSlots(1, _cancelCallback);
+
+            if (beforeIndex == 0 && _saveFileSlots.Count > 0)
             {
                 // If the removed slot was first, the new first slot takes over the latest marker.
                 _saveFileSlots[0].SetSlotAsLatest();
             }
-
-            // The list keeps the same length: one more saved file replaces the removed slot, if
-            // any remain.
-            InstantiateSlots(1, _cancelCallback);
             StartCoroutine(_preloadCallback(1));
         }
 
