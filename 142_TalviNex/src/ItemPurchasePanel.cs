@@ -79,9 +79,8 @@ namespace TalviNex
                     return FirstSelection;
                 }
 
-                // The stored index is a sibling index, so it must stay within the current slot
-                // count.
-                return existingItemSlots.ElementAt(_lastestSelectionIndex).GetComponent<Selectable>();
+                // The stored index is a slot index, kept within the current slot count.
+                return existingItemSlots.ElementAt(Mathf.Clamp(_lastestSelectionIndex, 0, existingItemSlots.Count() - 1)).GetComponent<Selectable>();
             }
         }
         public Selectable LastFocus
@@ -95,7 +94,7 @@ namespace TalviNex
                     return FirstSelection;
                 }
 
-                return existingItemSlots.ElementAt(_lastestFocusIndex).GetComponent<Selectable>();
+                return existingItemSlots.ElementAt(Mathf.Clamp(_lastestFocusIndex, 0, existingItemSlots.Count() - 1)).GetComponent<Selectable>();
             }
         }
 
@@ -309,8 +308,8 @@ namespace TalviNex
         #region 이벤트에서 호출되는 콜백 메쏘드
         void OnCertainSlotFocused(ItemSlot focusedSlot)
         {
-            // The sibling index is kept so focus can be restored after the list is rebuilt.
-            _lastestFocusIndex = focusedSlot.transform.GetSiblingIndex();
+            // The slot index is kept so focus can be restored after the list is rebuilt.
+            _lastestFocusIndex = GetExistingItemSlots().ToList().IndexOf(focusedSlot);
             RefreshItemInfoPanel(focusedSlot);
             MoveScrollToLastFocus();
 
@@ -331,7 +330,7 @@ namespace TalviNex
                 return;
             }
 
-            _lastestSelectionIndex = selectedSlot.transform.GetSiblingIndex();
+            _lastestSelectionIndex = GetExistingItemSlots().ToList().IndexOf(selectedSlot);
             OnSlotSelected.Invoke();
 
             //2차 문지방 : 배정된 아이템이 존재하는가?
