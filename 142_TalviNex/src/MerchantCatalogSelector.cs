@@ -37,7 +37,10 @@ namespace TalviNex
                 transform.GetComponentsInChildren<MerchantCatalogDefinitionBase>(_definitions);
                 foreach (var def in _definitions)
                     if (def.CanSell)
+                    {
                         yield return def;
+                        yield break;
+                    }
             }
             else
             {
