@@ -92,6 +92,7 @@ namespace TalviNex
             Debug.Log($"상황:{phrases}, 대사: {phraseContext}");
 
             _view.ShowDialogue();
+            _view.ShowText(phraseContext);
         }
     }
 }
