@@ -79,8 +79,8 @@ namespace TalviNex
                     var groupOfType = group.Where(tuple => tuple.Item3 == pickedType);
 
                     // Returns a reform source item when every candidate is one, or on a coin flip
-                    // of COLOR_PICK_PROBABILITY; if none is a source item this yields null.
-                    if (groupOfType.All(tuple => tuple.Item4) || UnityEngine.Random.value < COLOR_PICK_PROBABILITY)
+                    // of COLOR_PICK_PROBABILITY when at least one source item exists.
+                    if (groupOfType.All(tuple => tuple.Item4) || (groupOfType.Any(tuple => tuple.Item4) && UnityEngine.Random.value < COLOR_PICK_PROBABILITY))
                         return groupOfType.FirstOrDefault(tuple => tuple.Item4).item;
 
 
