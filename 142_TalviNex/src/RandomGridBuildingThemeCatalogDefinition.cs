@@ -201,9 +201,9 @@ namespace TalviNex
                     // A missing entry leaves the key null, which matches items that have no color
                     // variation key.
                     _selectedThemeColorVariationKeys.TryGetValue(group.Key, out var colorVariationKey);
-                    // Keeps one item per source key, the one with the chosen variant; if none
-                    // matches, FirstOrDefault returns a default tuple and .item is null.
-                    return group.GroupBy(tuple => tuple.key).Select(e => e.FirstOrDefault(tuple => tuple.colorVariationKey == colorVariationKey).item);
+                    // Keeps one item per source key, the one with the chosen variant, else the one
+                    // with the default color (no variation key); a group with neither is left out.
+                    return group.GroupBy(tuple => tuple.key).Select(e => e.FirstOrDefault(tuple => tuple.colorVariationKey == colorVariationKey).item ?? e.FirstOrDefault(tuple => tuple.colorVariationKey == null).item).Where(item => item != null);
                 })
                 // 마법풀 해금 레벨 조건 충족하나 검토
                 .Where(prop =>
