@@ -83,6 +83,12 @@ namespace TalviNex
                 .Select(x => (x.Key, x.Count()))
                 .ToDictionary(x => x.Key, x => x.Item2);
 
+            foreach (var rarity in rarityFrequencyDict.Keys)
+            {
+                if (table.TryGetThemeRarityRatio(rarity, out var rarityRatio))
+                    sum += rarityRatio;
+            }
+
             // Must stay consistent with GetThemeRarityRatio so the dictionary keys match the
             // lookups in the weight function.
             GridBuildingThemeRarity ToAvailableRarity(GridBuildingThemeRarity rarity)
@@ -114,6 +120,11 @@ namespace TalviNex
                 }
 
                 var themeInfo = table.GetThemeInfo(gridBuildingAsset.ThemeGuid);
+                if (themeInfo is null)
+                {
+                    return 0;
+                }
+
                 var themeRarityRatio = GetThemeRarityRatio(themeInfo);
                 var themeRarity = ToAvailableRarity(themeInfo.Rarity);
                 // Weight is the theme ratio divided by the sum, split across the number of pooled
