@@ -117,6 +117,7 @@ namespace TalviNex
             // Set before ShowText so that TypingAwaiter waits even if the start callback has not
             // fired yet.
             _isStartTyping = true;
+            _isCompleteTyping = false;
             _textAnimator.ShowText(text);
         }
 
