@@ -68,9 +68,10 @@ namespace TalviNex
             var actorId = outData.ActorId;
             var storeType = outData.StoreType;
 
-            // Fails softly when the player component is missing or the actor has no registered
-            // merchant; nothing is paused or changed in that case.
-            if (!_storePlayerObject || !_merchantDict.TryGetValue(actorId, out var merchantBuilder))
+            // Fails softly when the player component is missing, the actor has no registered
+            // merchant or the merchant has no currency; nothing is paused or changed in that case.
+            if (!_storePlayerObject || !_merchantDict.TryGetValue(actorId, out var merchantBuilder) ||
+                merchantBuilder.Currency == null)
             {
                 Debug.LogWarning($"[상점] 'actorId={actorId}'에게서 상점 기능을 이용할 수 없습니다.");
                 return;
