@@ -180,7 +180,7 @@ namespace TalviNex.Tests
             Assert.Contains("bite: True, rumble 0.3 0.6\nhooked: rumble 0 0", text);
             Assert.Contains("rumble at the catch 0.8 0.8, after 0 0\nOK on the result: fishing ended 1 time(s), fishing False", text);
             Assert.Contains("she falls asleep (fade-out) while fishing: fishing False", text);
-            Assert.Contains("asleep: bite False\nasleep, space: map UI.Fishing, fishing False", text);
+            Assert.Contains("asleep: bite False\nasleep, space: map Playing, fishing False", text);
         }
     
         [Fact]

@@ -204,6 +204,8 @@ namespace TalviNex
         /// </summary>
         private IEnumerator Coroutine_StopFishingFlow()
         {
+            _fishingFlow.StopAllCoroutines();
+            SwitchActionMapToPreviousActionMap();
             _onFishingCancel.Invoke();
             _onFishingEnd.Invoke();
             OnFishingCancel?.Invoke();

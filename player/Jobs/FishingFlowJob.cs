@@ -1,7 +1,7 @@
 // Job 19 (143): the fishing flow. The witch casts at the pond (input moves to "UI.Fishing"), the fish chosen by the
 // zone bites after a while; hooking it starts the button-mashing game, whose success plays the catch effect, records
 // the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails. Falling asleep while fishing
-// (the sleep's fade-out) cancels the fishing (the input map is left to the sleep): the fish bites no more and the hook
+// (the sleep's fade-out) cancels the fishing (input goes back to the previous map): the fish bites no more and the hook
 // key does nothing. The hook is the fishing input's submit key (space), escape cancels; with a gamepad the bite makes
 // it rumble until the hook, a cancel or a fail, and the catch rumbles strongly for half a second. The catch's result
 // popup stays until the player's OK; closing it ends the fishing (the UI hides, the effect stops looping).
