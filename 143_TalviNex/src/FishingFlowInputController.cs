@@ -57,6 +57,7 @@ namespace TalviNex
             {
                 // Ends running timed rumbles before the flow changes state.
                 StopAllCoroutines();
+                Gamepad.current?.SetMotorSpeeds(_isRumble ? _lowFrequency : 0, _isRumble ? _highFrequency : 0);
                 _fishingFlowController.TryCatch();
             }
         }
@@ -66,6 +67,7 @@ namespace TalviNex
             if (obj.performed && _fishingFlow.IsFishing)
             {
                 StopAllCoroutines();
+                Gamepad.current?.SetMotorSpeeds(_isRumble ? _lowFrequency : 0, _isRumble ? _highFrequency : 0);
                 _fishingFlowController.TryCancel();
             }
         }
