@@ -107,7 +107,7 @@ namespace TalviNex
                 case FishGrade.Two:
                     _bobEffect.Play("Level2");
                     yield return null;
-                    _bobEffect.WaitForCompletion("Level2");
+                    yield return _bobEffect.WaitForCompletion("Level2");
                     successAction?.Invoke();
                     yield return new WaitForSeconds(0.6f);
                     ShowItemImage(fish);
@@ -118,7 +118,7 @@ namespace TalviNex
                     _bobEffect.Play("Level3");
                     _ellieEffect.Play("Level3");
                     yield return null;
-                    _bobEffect.WaitForCompletion("Level3");
+                    yield return _bobEffect.WaitForCompletion("Level3");
                     successAction?.Invoke();
                     yield return new WaitForSeconds(0.6f);
                     ShowItemImage(fish);
