@@ -213,6 +213,8 @@ namespace TalviNex
                 }
             }
 
+            UIPosition = transform.position;
+
             if (Mathf.Abs(cameraSizeCenter.y - UIPosition.y) + offset > cameraHalfHeight)
             {
                 var value = Mathf.Abs(cameraSizeCenter.y - UIPosition.y) + offset - cameraHalfHeight;
