@@ -49,6 +49,7 @@ namespace TalviNex.UI.ToolSelector.ViewModels
             PlayerInputController.ToolControllerNavigatePerformed += PlayerInputController_ToolControllerNavigatePerformed;
 
             // Starts every enable from a hidden list so a previous open state does not carry over.
+            IsShowing = false;
             _toolSlotListView.Hide(true, true);
         }
 
