@@ -158,13 +158,13 @@ namespace TalviNex.UI.Core.UVMP.Components
 
         #region Run Logic
         /// <summary>
-        /// Wraps the index into the active item count. For example, with 5 active items -1 becomes
+        /// Wraps the index into the addressable item count. For example, with 5 items -1 becomes
         /// 4 and 5 becomes 0.
         /// </summary>
         public void SetIndex(int newIndex, bool withoutNotify = false)
         {
             this.EnsureFreeDestroyedObjects();
-            var activeItemCount = _items.Count(item => item.gameObject.activeSelf);
+            var activeItemCount = IgnoreDisabledObjectItem ? _items.Count : _items.Count(item => item.gameObject.activeSelf);
             newIndex = (int)Mathf.Repeat(newIndex, activeItemCount);
             // The event fires before the old item is blurred and before _index changes, so
             // listeners still read the previous Index.
