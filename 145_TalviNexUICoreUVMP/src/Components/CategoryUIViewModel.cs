@@ -86,7 +86,10 @@ namespace TalviNex.UI.Core.UVMP.Components
             while (_itemViews.Count > 0)
             {
                 if (Application.isPlaying)
+                {
+                    _itemViews[0].Item1.transform.SetParent(null, false);
                     UnityEngine.Object.Destroy(_itemViews[0].Item1.gameObject);
+                }
                 else
                     UnityEngine.Object.DestroyImmediate(_itemViews[0].Item1.gameObject);
                 
