@@ -93,8 +93,9 @@ namespace TalviNex.UI.Core.UVMP.Components.Context
             if (!sender || this._contextables.ContainsKey(sender)) return false;
             this._contextables[sender] = sender.gameObject;
 
-            // No null check on the current EventSystem here, unlike in Unregister.
-            if (EventSystem.current.currentSelectedGameObject == sender.gameObject) this.Select(sender);
+            // The current EventSystem may be missing here, as in Unregister.
+            var eventSystem = EventSystem.current;
+            if (eventSystem && eventSystem.currentSelectedGameObject == sender.gameObject) this.Select(sender);
 
             return true;
         }
