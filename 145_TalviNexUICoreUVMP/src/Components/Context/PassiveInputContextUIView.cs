@@ -323,21 +323,27 @@ namespace TalviNex.UI.Core.UVMP.Components.Context
 
         /// <summary>
         /// Counts subscriptions so RemoveInputEvent can tell when the last callback is gone. The
-        /// count is also reduced when the removed callback was never added.
+        /// count is only reduced when the removed callback was added before.
         /// </summary>
         public event UnityAction<PassiveInputProcessor> OnProcessed
         {
             add
             {
                 ++_eventReferenceCount;
+                (_addedCallbacks ??= new List<UnityAction<PassiveInputProcessor>>()).Add(value);
                 _onProcessed.AddListener(value);
             }
             remove
             {
-                --_eventReferenceCount;
+                if (_addedCallbacks != null && _addedCallbacks.Remove(value))
+                {
+                    --_eventReferenceCount;
+                }
                 _onProcessed.RemoveListener(value);
             }
         }
+
+        [NonSerialized] private List<UnityAction<PassiveInputProcessor>> _addedCallbacks;
 
         /// <summary>
         /// Serialized processors count as referenced even when no code has subscribed, since their
