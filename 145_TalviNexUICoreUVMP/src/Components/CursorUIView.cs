@@ -31,7 +31,7 @@ namespace TalviNex.UI.Core.UVMP.Components
                 }
 
                 // In automatic mode focus is sampled once from the current selection here; later
-                // select events are ignored unless HandleFocusManually is set.
+                // select events update it unless HandleFocusManually is set.
                 if (!_view.HandleFocusManually)
                 {
                     _view.HasFocus = EventSystem.current.currentSelectedGameObject == gameObject;
@@ -58,7 +58,7 @@ namespace TalviNex.UI.Core.UVMP.Components
                     return;
                 }
 
-                if (!_view.HandleFocusManually)
+                if (_view.HandleFocusManually)
                 {
                     return;
                 }
@@ -74,7 +74,7 @@ namespace TalviNex.UI.Core.UVMP.Components
                     return;
                 }
 
-                if (!_view.HandleFocusManually)
+                if (_view.HandleFocusManually)
                 {
                     return;
                 }
