@@ -41,8 +41,9 @@ namespace TalviNex.UI.Core.UVMP.Components
 			get => _sprites;
 			set
 			{
+				var items = new List<Sprite>(value);
 				_sprites.Clear();
-				_sprites.AddRange(value);
+				_sprites.AddRange(items);
 				UpdateSprite();
 			}
 		}
@@ -98,8 +99,9 @@ namespace TalviNex.UI.Core.UVMP.Components
 
 		public void SetSprites(IEnumerable<Sprite> sprites)
 		{
+			var items = new List<Sprite>(sprites);
 			_sprites.Clear();
-			_sprites.AddRange(sprites);
+			_sprites.AddRange(items);
 			UpdateSprite();
 		}
 	}
