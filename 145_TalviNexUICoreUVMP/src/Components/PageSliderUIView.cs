@@ -72,8 +72,14 @@ namespace TalviNex.UI.Core.UVMP.Components
 			// only on the transform whose children changed.
 			var onTransformChildrenChangedEventListener = _contentsParent.gameObject.AddComponent<OnTransformChildrenChangedEventListener>();
 			// Removing before adding keeps the handler registered only once.
-			onTransformChildrenChangedEventListener.OnChildrenChanged -= UpdateDotIndicator;
-			onTransformChildrenChangedEventListener.OnChildrenChanged += UpdateDotIndicator;
+			onTransformChildrenChangedEventListener.OnChildrenChanged -= OnContentsChildrenChanged;
+			onTransformChildrenChangedEventListener.OnChildrenChanged += OnContentsChildrenChanged;
+		}
+
+		private void OnContentsChildrenChanged()
+		{
+			UpdateDotIndicator();
+			SetIndex(_index);
 		}
 
 		private void Start()
@@ -105,9 +111,8 @@ namespace TalviNex.UI.Core.UVMP.Components
 
 			else
 			{
-				// With 5 pages, index 7 gives 2 and -1 gives -1 + 5 = 4. Zero pages would divide
-				// by zero.
-				_index %= MaxPageCount;
+				// With 5 pages, index 7 gives 2 and -1 gives -1 + 5 = 4. Zero pages gives 0.
+				_index = MaxPageCount > 0 ? _index % MaxPageCount : 0;
 
 				if (_index < 0)
 				{
