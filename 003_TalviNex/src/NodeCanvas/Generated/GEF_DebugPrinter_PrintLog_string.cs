@@ -33,7 +33,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception e)
             {
-                Debug.LogError($"[GEF : PrintLog($string)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
+                Debug.LogError($"[GEF : PrintLog($string)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
                 EndAction(false);
             }
         }

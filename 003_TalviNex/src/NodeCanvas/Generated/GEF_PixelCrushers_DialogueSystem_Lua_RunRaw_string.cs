@@ -42,7 +42,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // The log names the agent so the failing graph owner can be found. The stack trace
                 // is appended after a newline.
-                Debug.LogError("[GEF : RunRaw($string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : RunRaw($string)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

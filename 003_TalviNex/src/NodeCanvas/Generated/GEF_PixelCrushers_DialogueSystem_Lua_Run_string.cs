@@ -42,7 +42,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // Any exception becomes a logged error plus EndAction(false), so the graph can
                 // branch on failure instead of halting.
-                Debug.LogError("[GEF : Run($string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : Run($string)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

@@ -37,7 +37,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // The log carries the agent's name and the exception's stack trace, and the node
                 // then reports failure to the graph.
-                Debug.LogError("[GEF : Message($string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : Message($string)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

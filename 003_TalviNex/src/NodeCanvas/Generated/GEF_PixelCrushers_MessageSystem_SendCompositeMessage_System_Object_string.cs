@@ -45,7 +45,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // Failures are logged with the agent name, and the node ends with false rather
                 // than propagating the exception.
-                Debug.LogError("[GEF : SendCompositeMessage($global::System.Object, $string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : SendCompositeMessage($global::System.Object, $string)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

@@ -59,7 +59,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // Every exception is caught here, so none reaches the graph; the message and stack
                 // trace go into the console entry instead.
-                Debug.LogError($"[GEF : LoadSceneAsync($string)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
+                Debug.LogError($"[GEF : LoadSceneAsync($string)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
                 EndAction(false);
             }
         }
@@ -113,7 +113,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception ex)
             {
-                Debug.LogError($"[GEF : LoadSceneAsync($string, $LoadSceneMode)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
+                Debug.LogError($"[GEF : LoadSceneAsync($string, $LoadSceneMode)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
                 EndAction(false);
             }
         }
@@ -158,7 +158,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception ex)
             {
-                Debug.LogError($"[GEF : UnloadSceneAsync($string)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
+                Debug.LogError($"[GEF : UnloadSceneAsync($string)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
                 EndAction(false);
             }
         }
@@ -208,7 +208,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception ex)
             {
-                Debug.LogError($"[GEF : UnloadSceneAsync($string, $UnloadSceneOptions)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
+                Debug.LogError($"[GEF : UnloadSceneAsync($string, $UnloadSceneOptions)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
                 EndAction(false);
             }
         }

@@ -35,8 +35,8 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (Exception _e)
 			{
-				// The log still reads agent.name even though the call itself never uses the agent.
-				Debug.LogError($"[GEF : SetDropAllowed($bool)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {_e.Message}\n{_e.StackTrace}");
+				// The log reads agent.name only when an agent is bound, since the call never uses it.
+				Debug.LogError($"[GEF : SetDropAllowed($bool)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {_e.Message}\n{_e.StackTrace}");
 				EndAction(false);
 			}
 		}

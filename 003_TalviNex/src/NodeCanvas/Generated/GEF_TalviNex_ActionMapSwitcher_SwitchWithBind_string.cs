@@ -36,7 +36,7 @@ namespace TalviNex.NodeCanvas.Generated
             catch (Exception e)
             {
                 // An exception is logged with the agent name, and the node reports failure.
-                Debug.LogError("[GEF : SwitchWithBind($string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : SwitchWithBind($string)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

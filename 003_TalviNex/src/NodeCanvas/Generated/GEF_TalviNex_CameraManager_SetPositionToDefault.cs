@@ -26,9 +26,9 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (global::System.Exception ex)
 			{
-				// The log reads agent.name, so a graph with no agent bound would throw here inside
-				// the catch and the EndAction(false) below would not run.
-				global::UnityEngine.Debug.LogError("[GEF : SetPositionToDefault()] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				// The log reads agent.name only when an agent is bound, so with none the log line and
+				// the EndAction(false) below still run.
+				global::UnityEngine.Debug.LogError("[GEF : SetPositionToDefault()] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}

@@ -33,7 +33,7 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (global::System.Exception ex)
 			{
-				global::UnityEngine.Debug.LogError("[GEF : ClearAllEffectsInTransform($Transform)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				global::UnityEngine.Debug.LogError("[GEF : ClearAllEffectsInTransform($Transform)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}

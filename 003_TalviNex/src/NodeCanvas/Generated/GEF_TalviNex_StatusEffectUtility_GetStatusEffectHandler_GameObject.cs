@@ -42,9 +42,9 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (System.Exception e)
             {
-                // agent.name is read here even though this node has no typed agent, so the logging
-                // line itself can throw when no agent is bound.
-                UnityEngine.Debug.LogError("[GEF : " + "GetStatusEffectHandler($GameObject)" + "] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                // This node has no typed agent, so agent.name is read only when one is bound and the
+                // logging line itself cannot throw.
+                UnityEngine.Debug.LogError("[GEF : " + "GetStatusEffectHandler($GameObject)" + "] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

@@ -49,8 +49,8 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (System.Exception e)
             {
-                // As with any agentless node, agent.name here depends on an agent being bound.
-                UnityEngine.Debug.LogError("[GEF : " + "GetElapsedHour($GameDateTime, $GameDateTime)" + "] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                // As with any agentless node, agent.name is read here only when an agent is bound.
+                UnityEngine.Debug.LogError("[GEF : " + "GetElapsedHour($GameDateTime, $GameDateTime)" + "] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

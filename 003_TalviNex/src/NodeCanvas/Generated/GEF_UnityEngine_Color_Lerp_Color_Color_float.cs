@@ -58,9 +58,9 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (System.Exception e)
             {
-                // The message reads agent.name, so this log line needs an agent to be set when it
-                // runs.
-                UnityEngine.Debug.LogError($"[GEF : Lerp($Color, $Color, $float)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
+                // The message reads agent.name only when an agent is set, so this log line runs
+                // without one too.
+                UnityEngine.Debug.LogError($"[GEF : Lerp($Color, $Color, $float)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
                 EndAction(false);
             }
         }

@@ -41,7 +41,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // This catch logs only failures of the node itself, apart from the message it was
                 // asked to log.
-                UnityEngine.Debug.LogError($"[GEF : LogError($global::System.Object)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
+                UnityEngine.Debug.LogError($"[GEF : LogError($global::System.Object)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
                 EndAction(false);
             }
         }

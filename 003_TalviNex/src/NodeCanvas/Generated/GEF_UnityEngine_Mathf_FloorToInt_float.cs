@@ -46,7 +46,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (System.Exception e)
             {
-                UnityEngine.Debug.LogError($"[GEF : FloorToInt($float)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
+                UnityEngine.Debug.LogError($"[GEF : FloorToInt($float)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
                 EndAction(false);
             }
         }

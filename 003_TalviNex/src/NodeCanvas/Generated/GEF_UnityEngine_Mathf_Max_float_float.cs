@@ -54,7 +54,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // Failures are logged with the agent's name, and the node ends with failure
                 // without changing ReturnTarget.
-                UnityEngine.Debug.LogError($"[GEF : Max($float, $float)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
+                UnityEngine.Debug.LogError($"[GEF : Max($float, $float)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {e.Message}\n{e.StackTrace}");
                 EndAction(false);
             }
         }

@@ -55,7 +55,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception ex)
             {
-                Debug.LogError($"[GEF : Distance($Vector3, $Vector3)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
+                Debug.LogError($"[GEF : Distance($Vector3, $Vector3)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
                 EndAction(false);
             }
         }
@@ -112,7 +112,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception ex)
             {
-                Debug.LogError($"[GEF : Lerp($Vector3, $Vector3, $float)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
+                Debug.LogError($"[GEF : Lerp($Vector3, $Vector3, $float)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
                 EndAction(false);
             }
         }
@@ -155,7 +155,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception ex)
             {
-                Debug.LogError($"[GEF : Magnitude($Vector3)] {agent.name}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
+                Debug.LogError($"[GEF : Magnitude($Vector3)] {(agent != null ? agent.name : "null")}에서 오류가 발생했습니다. (자세히 보려면 클릭) : {ex.Message}\n{ex.StackTrace}");
                 EndAction(false);
             }
         }

@@ -49,7 +49,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // An exception from an argument's ToString is caught here, logged, and reported to
                 // the graph as failure.
-                Debug.LogError("[GEF : Concat($global::System.Object, $global::System.Object)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : Concat($global::System.Object, $global::System.Object)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

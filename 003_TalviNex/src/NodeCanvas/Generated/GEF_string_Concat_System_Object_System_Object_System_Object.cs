@@ -57,7 +57,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // Any exception during conversion or joining is logged with the agent name, and
                 // the node ends with failure.
-                Debug.LogError("[GEF : Concat($global::System.Object, $global::System.Object, $global::System.Object)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : Concat($global::System.Object, $global::System.Object, $global::System.Object)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

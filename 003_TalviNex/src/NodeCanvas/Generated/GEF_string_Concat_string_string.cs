@@ -49,7 +49,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // Any exception is logged with the agent name, and the node then ends with
                 // failure.
-                Debug.LogError("[GEF : Concat($string, $string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : Concat($string, $string)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

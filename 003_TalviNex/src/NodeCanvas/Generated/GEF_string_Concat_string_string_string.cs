@@ -54,7 +54,7 @@ namespace TalviNex.NodeCanvas.Generated
             {
                 // A failure is logged with the agent name and the stack trace, and the node
                 // reports false.
-                Debug.LogError("[GEF : Concat($string, $string, $string)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                Debug.LogError("[GEF : Concat($string, $string, $string)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 EndAction(false);
             }
         }

@@ -239,7 +239,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogError("[GEF : ActivatePlayerInput()] " + base.agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                UnityEngine.Debug.LogError("[GEF : ActivatePlayerInput()] " + (base.agent != null ? base.agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 base.EndAction(false);
             }
         }
@@ -267,7 +267,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogError("[GEF : DeactivatePlayerInput()] " + base.agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                UnityEngine.Debug.LogError("[GEF : DeactivatePlayerInput()] " + (base.agent != null ? base.agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 base.EndAction(false);
             }
         }
@@ -297,7 +297,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogError("[GEF : EnableAnyButtonPressEventForOnce()] " + base.agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                UnityEngine.Debug.LogError("[GEF : EnableAnyButtonPressEventForOnce()] " + (base.agent != null ? base.agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 base.EndAction(false);
             }
         }
@@ -328,7 +328,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogError("[GEF : SwitchCurrentActionMapToPreviousActionMap()] " + base.agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                UnityEngine.Debug.LogError("[GEF : SwitchCurrentActionMapToPreviousActionMap()] " + (base.agent != null ? base.agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 base.EndAction(false);
             }
         }
@@ -371,7 +371,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogError("[GEF : SwitchCurrentActionMapWithBinding($string, $bool)] " + base.agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                UnityEngine.Debug.LogError("[GEF : SwitchCurrentActionMapWithBinding($string, $bool)] " + (base.agent != null ? base.agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 base.EndAction(false);
             }
         }
@@ -416,7 +416,7 @@ namespace TalviNex.NodeCanvas.Generated
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogError("[GEF : Get($string)] " + base.agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
+                UnityEngine.Debug.LogError("[GEF : Get($string)] " + (base.agent != null ? base.agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + e.Message + "\n" + e.StackTrace);
                 base.EndAction(false);
             }
         }

@@ -25,7 +25,7 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (global::System.Exception ex)
 			{
-				global::UnityEngine.Debug.LogError("[GEF : DisableTutorialMode()] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				global::UnityEngine.Debug.LogError("[GEF : DisableTutorialMode()] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}
@@ -65,7 +65,7 @@ namespace TalviNex.NodeCanvas.Generated
 			}
 			catch (global::System.Exception ex)
 			{
-				global::UnityEngine.Debug.LogError("[GEF : EnableTutorialMode($ItemDefinition)] " + agent.name + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
+				global::UnityEngine.Debug.LogError("[GEF : EnableTutorialMode($ItemDefinition)] " + (agent != null ? agent.name : "null") + "에서 오류가 발생했습니다. (자세히 보려면 클릭) : " + ex.Message + "\n" + ex.StackTrace);
 				EndAction(false);
 			}
 		}
