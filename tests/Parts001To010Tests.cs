@@ -62,6 +62,23 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AFadeCutOffByHidingItsObjectLetsTheNextFadeRun()
+        {
+            SleepJob.Setup();
+            var go = new UnityEngine.GameObject("Fader");
+            var fade = UIJobs.Add<FadeInOutHelper>(go, "_startDelay", 0.1f, "_endDelay", 0.1f, "_waitTime", 0.2f);
+            var fadedOut = 0;
+            ((UnityEngine.Events.UnityEvent)Setup.Get(fade, "_onFadeOut")).AddListener(() => fadedOut++);
+            fade.Fade();
+            UnityEngine.PlayerLoopRunner.RunSeconds(0.05f);
+            go.SetActive(false);
+            go.SetActive(true);
+            fade.Fade();
+            UnityEngine.PlayerLoopRunner.RunSeconds(3f);
+            Assert.Equal(1, fadedOut);
+        }
+
+        [Fact]
         public void ZoneMusicFollowsTheLetterTimeUntilLuaHoldsItAndPrioritySoundsCutInOnlyOverLowerOnes()
         {
             var text = Run("audio");
@@ -72,6 +89,21 @@ namespace TalviNex.Tests
             Assert.Contains("Chime, Chime, Alarm, Chime by priority: playing Birds, Village_Day, Alarm\n", text);
             Assert.Contains("the shrine area's player plays: music Shrine, ambience Wind\nit stops them: music Village_Day, ambience Birds\n", text);
             Assert.Contains("cutscene at 1.0 s: Thunder on Player, pitch 1.5", text);
+        }
+
+        [Fact]
+        public void AnAreaAmbienceStoppedForARelayPlaysAgainWhenTheAreaAsksForItAgain()
+        {
+            AudioJob.Setup();
+            var area = new UnityEngine.GameObject("RelayArea").AddComponent<TalviNex.AudioControl.GlobalAudioPlayer>();
+            area.AmbienceSoundName = "Wind";
+            area.PlayZoneAmbienceSoundAfterStop = false;
+            area.PlayAmbienceSound();
+            UnityEngine.PlayerLoopRunner.RunSeconds(1);
+            area.StopAmbienceSound();
+            area.PlayAmbienceSound();
+            UnityEngine.PlayerLoopRunner.RunSeconds(1);
+            Assert.Equal("Wind", global::AudioController.GetCurrentAmbienceSound()?.audioID);
         }
 
         [Fact]

@@ -52,6 +52,19 @@ namespace TalviNex.Tests
             Assert.Contains("darkness gone: spawner prop False, flame under ManaFlame(Clone) (Grabbed), light 1.0 r 4/1, takeable True", text);
             Assert.Contains("a bottle dropped in the lake: floating True\nthe flame used up: spawner prop True, no flame", text);
         }
+
+        [Fact]
+        public void AFlameHiddenWhileItsLightFadesInCanBeTakenWhenShownAgain()
+        {
+            FlamePropsJob.Start();
+            UnityEngine.GameObject.Find("FlameSpawner").SendMessage("AnimationEvent_Spawn");
+            UnityEngine.PlayerLoopRunner.RunSeconds(0.25f);
+            var flame = UnityEngine.Object.FindObjectOfType<ManaFlameController>().gameObject;
+            flame.SetActive(false);
+            flame.SetActive(true);
+            UnityEngine.PlayerLoopRunner.RunSeconds(1);
+            Assert.True(flame.transform.Find("Handle").gameObject.activeSelf);
+        }
     
 
         [Fact]
