@@ -206,7 +206,7 @@ namespace TalviNex
                 };
             }
 
-            var ingredients = _uiData.RecipeData.Ingredients.Select(CreateItemUIModel);
+            var ingredients = _uiData.RecipeData.Ingredients?.Select(CreateItemUIModel) ?? Enumerable.Empty<NewDeliveryItemUIModel>();
             var currency = CreateItemUIModelByCurrency(_uiData.RecipeData.RequiredCurrency);
 
             // The query is lazy, so holdings are read when the list is enumerated rather than when
