@@ -178,6 +178,7 @@ namespace TalviNex.Tests
             Assert.Contains("on its circle: ToIsland travelled; stone at (12.00, 4.00, 0.00), Ellie at (12.00, 4.00, 0.00), open Right", text);
             Assert.Contains("on its circle again: ToShore travelled; stone at (0.00, 0.00, 0.00), Ellie at (0.00, 0.00, 0.00), open Left", text);
             Assert.Contains("re-entered: FloatingStone loaded lit;", text);
+            Assert.Contains("the ferry switch, loaded without a flame, takes one: True", text);
             Assert.Contains("flames in the ferry stone and its switch, Ellie on the switch: FerryStone lit; switch activated; FerryToSwitch travelled; ferry at (30.00, 0.00, 0.00)", text);
             Assert.Contains("cube slot opened, cube dropped in: slot open; cube snapped; slot activated; cube snapped True", text);
             Assert.Contains("an apple thrown on the ice: ; ice alpha 1\na heat potion thrown on the ice: ice melting; ice melted; ice alpha 0\nanother heat potion: \n", text);

@@ -210,6 +210,7 @@ namespace TalviNex.Player
             StepOff();
             BalloonJob.Reenter(Scene);
             output.WriteLine($"re-entered: {State()}");
+            output.WriteLine($"the ferry switch, loaded without a flame, takes one: {((GrabbableObjectSnapper)Setup.Get(GameObject.Find("FerrySwitch").GetComponent<FloatingStoneSwitch>(), "_grabbableObjectSnapper")).gameObject.activeSelf}");
             var slot = GameObject.Find("CubeSlot").GetComponent<StarSeaCaveCubeSlot>();
             slot.Open();
             PlayerLoopRunner.RunFrames(10);
