@@ -23,6 +23,8 @@ namespace TalviNex.Tests
             Assert.Contains("walked 3 up: Ellie (6.00, 3.00), Anna (6.00, 2.55), Bob (5.99, 2.13), Dog (6.00, 2.00), Cat (6.00, 1.00)", text);
             Assert.Contains("Cat: unfollow event\nAnna leaves the parade: Ellie <- Bob; Anna follows nobody: True", text);
             Assert.Contains("walked 3 right: Ellie (9.00, 3.00), Anna (6.00, 2.55), Bob (8.54, 3.00), Dog (8.00, 3.00), Cat (6.00, 1.00)", text);
+            // A destroyed follower leaves the line: the one behind it closes up.
+            Assert.Contains("Cat follows again, Dog is destroyed, walked 3 right: Ellie (12.00, 3.00), Cat (11.00, 3.00)", text);
         }
 
         [Fact]

@@ -69,6 +69,10 @@ namespace TalviNex.Player
             output.WriteLine($"Anna leaves the parade: {Chain()}; Anna follows nobody: {!Anna.GetComponent<ParadeNode>().HasFront}");
             Walk(new Vector3(0.05f, 0), 60);
             Print("walked 3 right");
+            Cat.GetComponent<ObjectFollowerInteractionHelper>().UnityEvent_OnInteract(Ellie, "Pet");
+            Object.Destroy(Dog);
+            Walk(new Vector3(0.05f, 0), 60);
+            output.WriteLine($"Cat follows again, Dog is destroyed, walked 3 right: Ellie ({Ellie.transform.position.x:0.00}, {Ellie.transform.position.y:0.00}), Cat ({Cat.transform.position.x:0.00}, {Cat.transform.position.y:0.00})");
             return 0;
         }
     }
