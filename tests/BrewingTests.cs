@@ -54,6 +54,14 @@ namespace TalviNex.Tests
             Assert.Equal((3, 3), (Count(BrewingJob.Herb), Count(BrewingJob.Mushroom)));
             Assert.True(Count(BrewingJob.HealPotion) >= 1);
             Assert.Contains("success HealPotionRecipe score 100 x1", BrewingJob.Events);
+            // Four asked for with three herbs held: the brewer refuses, so no success is rewarded.
+            BrewingJob.Events.Clear();
+            var potions = Count(BrewingJob.HealPotion);
+            BrewingFlowHandler.ForceSkipFlow = true;
+            Assert.True(BrewingJob.Brew(4, false, new StringReader("wait 3\nenter\nwait 3\n"), TextWriter.Null));
+            BrewingFlowHandler.ForceSkipFlow = false;
+            Assert.Equal((3, potions), (Count(BrewingJob.Herb), Count(BrewingJob.HealPotion)));
+            Assert.Empty(BrewingJob.Events);
         }
 
         [Fact]
