@@ -349,10 +349,10 @@ namespace TalviNex.UI.Reform
             }
             // Fills a fixed pool of 10 slots so no array is allocated on every cursor move.
             // Secondary textures past the tenth are not seen.
-            spriteSheet.GetSecondaryTextures(_secondaryTexturePool);
+            int secondaryTextureCount = spriteSheet.GetSecondaryTextures(_secondaryTexturePool);
             // FirstOrDefault returns a default struct when no "_MapTex" entry exists, so texture
             // is null in that case and the black fallback below applies.
-            Texture2D mapTexture = _secondaryTexturePool.FirstOrDefault((st) => st.name == "_MapTex").texture;
+            Texture2D mapTexture = _secondaryTexturePool.Take(secondaryTextureCount).FirstOrDefault((st) => st.name == "_MapTex").texture;
             if (!mapTexture) mapTexture = Texture2D.blackTexture;
             _resultPresenter.ResultIconOffset = _broomstickResultIconOffset;
             _resultPresenter.ResultTexture = spriteSheet.texture;
