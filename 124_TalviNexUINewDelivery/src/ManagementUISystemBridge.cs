@@ -218,10 +218,10 @@ namespace TalviNex.UI.NewDelivery
                 return;
             }
 
-            sprite.GetSecondaryTextures(_secondaryTexturePool);
+            var secondaryTextureCount = sprite.GetSecondaryTextures(_secondaryTexturePool);
             // SecondarySpriteTexture is a struct. If "_MapTex" is absent, FirstOrDefault returns a
             // default entry with a null texture, and the next check turns that into black.
-            var mapTexture = _secondaryTexturePool.FirstOrDefault(st => st.name == "_MapTex").texture;
+            var mapTexture = _secondaryTexturePool.Take(secondaryTextureCount).FirstOrDefault(st => st.name == "_MapTex").texture;
             if (!mapTexture)
             {
                 mapTexture = Texture2D.blackTexture;
