@@ -19,14 +19,14 @@ namespace TalviNex.Core.Delivery.Potion
 
         PotionDeliveryData IChoiceLogic.Choose(IReadOnlyList<PotionDeliveryData> dataPool)
         {
-            return dataPool.Where(x => x.LevelThemeType.HasFlag(_themes))
+            return dataPool.Where(x => _themes.HasFlag(x.LevelThemeType))
                 .ToWeightedSelector(
                     arg =>
                     {
                         // Splits a difficulty's weight among all entries of that difficulty, so
                         // each difficulty keeps its total chance regardless of how many entries it
                         // has.
-                        int sameDifficultyPotionCount = dataPool.Count(x => x.LevelThemeType.HasFlag(_themes) && x.Difficulty == arg.Difficulty);
+                        int sameDifficultyPotionCount = dataPool.Count(x => _themes.HasFlag(x.LevelThemeType) && x.Difficulty == arg.Difficulty);
 
                         // Example: a weight of 0.6 across 3 entries gives 0.2 each; a difficulty
                         // missing from the list gets weight 0.
