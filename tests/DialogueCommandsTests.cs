@@ -25,6 +25,7 @@ namespace TalviNex.Tests
                 "TeleportPlayer(Village, -4, 2): done; Ellie in Village at (-4, 2); scenes Untitled, Village",
                 "TeleportPlayerCharacter($Variable[\"Destination\"], ForestGate): done; Ellie in Forest at (10, -2); scenes Untitled, Forest; HUD shown True",
                 "TeleportPlayerCharacter(Forest, 6, 3, false): done; Ellie in Forest at (6, 3)",
+                "TeleportPlayerCharacter(Nowhere, 1, 1): done; Ellie in Forest at (6, 3)",
             }, DialogueCommandsJob.Moves());
         }
 

@@ -196,6 +196,7 @@ namespace TalviNex.Player
             Step("TeleportPlayer(Village, -4, 2)", () => $"{At("Ellie")}; {Scenes()}");
             Step("TeleportPlayerCharacter($Variable[\"Destination\"], ForestGate)", () => $"{At("Ellie")}; {Scenes()}; HUD shown {HUDVisibilityController.IsShowed(HUDType.Basic)}");
             Step("TeleportPlayerCharacter(Forest, 6, 3, false)", () => At("Ellie"));
+            Step("TeleportPlayerCharacter(Nowhere, 1, 1)", () => At("Ellie"));
             return Done(lines);
         }
 
