@@ -164,6 +164,8 @@ namespace TalviNex.Tests
                 "right twice, pick: panel closed; Anna says 'I know nothing about that.'",
                 "Anna says 'What do you want to know?': panel 'Contents' [Festival (keyword)], on Festival (keyword), dots Deselected Selected, arrows True/False",
                 "cancel: panel closed; conversation over",
+                "Anna says 'What do you want to know?': panel 'Contents' [Festival (keyword)], on Festival (keyword), dots Deselected Selected, arrows True/False",
+                "OldMap taken back, left: panel 'Keywords' [Moonstone (keyword)], on Moonstone (keyword), dots Selected Deselected, arrows False/True; Anna says 'What do you want to know?'",
             }, lines);
         }
 

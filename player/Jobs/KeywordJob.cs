@@ -146,6 +146,8 @@ namespace TalviNex.Player
             Ask("down, pick", () => { controller.MoveOneUnit(1); lines.Add($"down: {Shown()}"); controller.Select(); });
             Ask("right twice, pick", () => { controller.MoveCategory(1); controller.MoveCategory(1); lines.Add($"right twice: {Shown()}"); controller.Select(); });
             Ask("cancel", () => controller.Cancel());
+            DialogueCommandsJob.Say("", "RemoveKeyword('OldMap')");
+            Ask("OldMap taken back, left", () => controller.MoveCategory(-1));
             return lines;
         }
 
