@@ -79,6 +79,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AGateSequenceCutShortByDisablingTheGateShowsThePlayerLiftsThePauseAndFreesTheLock()
+        {
+            GatesJob.Setup(sequenced: true);
+            var gate = Object.FindObjectOfType<MonoGate>();
+            gate.Pass(GatesJob.Player);
+            gate.gameObject.SetActive(false);
+            Assert.Equal("in Village, player shown True, input paused False, game time paused False; lock held False",
+                $"{GatesJob.State()}; lock held {GateSequencer.RunningSequencer != null}");
+        }
+
+        [Fact]
         public void AttractionSpotsTakeTurnsPauseWhileFishingAreUsedUpByACatchAndAreSavedWithThePond()
         {
             Assert.Equal(new[] {
@@ -87,6 +98,13 @@ namespace TalviNex.Tests
                 "20 s fishing: no change",
                 "caught there: 105.5s none",
                 "121.6s pond left with Spot1 lit, new pond loaded: Spot1" }, Run("fishingspots").TrimEnd().Split('\n'));
+        }
+
+        [Fact]
+        public void ALoneAttractionSpotStaysLitForItsWholeTimeEachCycle()
+        {
+            FishingSpotsJob.Setup(11, spots: 1);
+            Assert.Equal(new[] { "19.5s Spot1", "25.1s none", "52.7s Spot1", "58.7s none" }, FishingSpotsJob.Watch(60));
         }
 
         [Fact]

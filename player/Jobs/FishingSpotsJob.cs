@@ -13,7 +13,7 @@ namespace TalviNex.Player
     {
         public static GameObject Pond;
 
-        public static GameObject MakePond()
+        public static GameObject MakePond(int spots = 3)
         {
             var pond = new GameObject("Pond");
             pond.SetActive(false);
@@ -23,7 +23,7 @@ namespace TalviNex.Player
             foreach (var (field, value) in new[] { ("_minInterval", 10f), ("_maxInterval", 30f), ("_minDuration", 5f), ("_maxDuration", 8f) }) Rows.Set(manager, field, value);
             Rows.Set(applier, "_savables", new Object[] { manager });
             Rows.Set(applier, "_loadTiming", AutoSaveApplier.LoadTiming.Awake);
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= spots; i++)
             {
                 var spot = new GameObject("Spot" + i, typeof(BoxCollider2D));
                 spot.transform.SetParent(pond.transform);
@@ -33,12 +33,12 @@ namespace TalviNex.Player
             return pond;
         }
 
-        public static void Setup(int seed)
+        public static void Setup(int seed, int spots = 3)
         {
             Boot.Start(null, null);
             Save.SaveFunction.ResetAllCaches();
             Random.InitState(seed);
-            Pond = MakePond();
+            Pond = MakePond(spots);
         }
 
         public static string Lit() => string.Join(",", Pond.GetComponentsInChildren<FishingAttractionSpot>().Select(s => s.name)) is var lit && lit.Length > 0 ? lit : "none";
