@@ -128,6 +128,22 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ASearchStartedByHandStartsAgainAfterTheSearcherIsDeactivatedAndReactivated()
+        {
+            TargetSearchJob.Setup();
+            var searcher = TargetSearchJob.Searcher;
+            Rows.Set(searcher, "_isStartSearchingOnEnable", false);
+            searcher.StopSearching();
+            searcher.StartSearching();
+            searcher.gameObject.SetActive(false);
+            searcher.gameObject.SetActive(true);
+            TargetSearchJob.Found.Clear();
+            searcher.StartSearching();
+            UnityEngine.PlayerLoopRunner.RunSeconds(0.5f);
+            Assert.Equal(new[] { "Slime (Small, Basic)", "Fox (Medium, Unique)" }, TargetSearchJob.Found);
+        }
+
+        [Fact]
         public void ItemNamesComeFromTheItemTableByAssetName()
         {
             var text = Run("itemnames");
