@@ -213,6 +213,23 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void AStorageLevelSetOrLoadedBeforeItsStartGetsThePagesOfThatLevelOnce()
+        {
+            StorageJob.Setup();
+            var shed = StorageJob.Unstarted("Shed");
+            StorageJob.Lua("SetStorageLevel(\"Shed\", 4)");
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal("24/8/0", StorageJob.Pages(shed));
+            shed.GetComponent<ItemStorageBoxSaver>().Save();
+            Object.DestroyImmediate(shed.gameObject);
+            shed = StorageJob.Unstarted("Shed");
+            shed.GetComponent<ItemStorageBoxSaver>().Load();
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal(4, shed.UnlockLevel);
+            Assert.Equal("24/8/0", StorageJob.Pages(shed));
+        }
+
+        [Fact]
         public void ALoadedStoragePutsItemsBackInTheSlotsTheyWereSavedIn()
         {
             StorageJob.Setup();

@@ -57,6 +57,14 @@ namespace TalviNex.Player
         // to the item's stack size) and its saver; 8 slots a level, 24 a page, levels 1 to 9 unless fields say otherwise.
         public static ItemStorageBox Box(string id, params object[] fields)
         {
+            var box = Unstarted(id, fields);
+            PlayerLoopRunner.RunFrames(1);
+            return box;
+        }
+
+        // The box awake but not yet started (its Start runs on the next frame).
+        public static ItemStorageBox Unstarted(string id, params object[] fields)
+        {
             var go = new GameObject(id);
             go.SetActive(false);
             UIJobs.Add<Inventory>(go, "m_ItemCollections", new List<ItemCollection> { new FixedSizeItemCollection { Name = "Page", Purpose = ItemCollectionPurpose.Main } });
@@ -67,7 +75,6 @@ namespace TalviNex.Player
             go.GetComponent<Inventory>().AddRestriction(new FixedSizeItemCollectionStackSizeRestriction());
             go.AddComponent<ItemStorageBoxSaver>();
             go.SetActive(true);
-            PlayerLoopRunner.RunFrames(1);
             return box;
         }
 
