@@ -233,6 +233,20 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ACrateThatTurnsInactiveWhileCarriedIsLetGoWhereItWasNotAtTheWorldOrigin()
+        {
+            GrabbingJob.Setup();
+            GrabbingJob.Do("grab Crate");
+            var crate = GrabbingJob.Things["Crate"];
+            var carried = crate.transform.position;
+            crate.gameObject.SetActive(false);
+            GrabbingJob.Do("wait 0.1");
+            Assert.Null(GrabbingJob.Ellie.GrabbingObject);
+            Assert.Equal((carried.x, carried.y), (crate.transform.position.x, crate.transform.position.y));
+            Assert.NotEqual(0f, carried.x);
+        }
+
+        [Fact]
         public void HerAnimationSetsWhereSheLooksAndTheCratesAnimatorFollowsTheGrab()
         {
             var lines = GrabbingJob.Animated();
