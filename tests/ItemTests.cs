@@ -52,6 +52,18 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void GivingAllItemsKeepsWithTheGiverWhatFitsAloneButNotBesideTheRest()
+        {
+            var bag = ItemsJob.Setup(1).MainItemCollection;
+            var chest = new GameObject("Chest").AddComponent<Inventory>();
+            InventoryUtility.AddItem(chest, ItemsJob.Info(ItemsJob.Apple, 5));
+            InventoryUtility.AddItem(chest, ItemsJob.Info(ItemsJob.Gem, 2));
+            Assert.False(InventoryUtility.GiveAllItems(chest.MainItemCollection, bag));
+            Assert.Equal(5, InventoryUtility.GetItemCount(null, ItemsJob.Apple) + InventoryUtility.GetItemCount(chest, ItemsJob.Apple));
+            Assert.Equal(2, InventoryUtility.GetItemCount(null, ItemsJob.Gem) + InventoryUtility.GetItemCount(chest, ItemsJob.Gem));
+        }
+
+        [Fact]
         public void MoneyOfTenThousandUnlocksBothGoldAchievementsAndWitchMoneyItsOwn()
         {
             ItemsJob.Setup();
