@@ -218,6 +218,15 @@ namespace TalviNex.Tests
             Assert.Contains("Npc Disable \"Bake a strawberry cake.\" new", Line(lines, "abandon"));
             Assert.Contains("[], HaveIndividualQuest(Anna) False", Line(lines, "succeed"));
         }
+
+        [Fact]
+        public void ARequestWhoseGroupTextHasNoTagsIsListedWithTheTypeOfItsGroup()
+        {
+            NpcQuestsJob.Setup();
+            PixelCrushers.QuestMachine.QuestMachine.GetQuestAsset("AnnaCake").group.value = "Anna's Requests";
+            NpcQuestsJob.Do("give");
+            Assert.Contains("AnnaCake \"A Cake for Anna\" Npc InProgress", NpcQuestsJob.State());
+        }
     
         [Fact]
         public void ACrateIsPutDownWhereEllieLooksAThrownBallStopsAtAWallAndTheIndicatorFollows()
