@@ -56,6 +56,7 @@ namespace TalviNex.Tests
                 "schedule started: baker interacting True, condition True, events [start with Mira]",
                 "31 s (game minutes) later: baker interacting False, condition False, events [finish]",
             }, InputControllersJob.RunMarker());
+            Assert.Equal("graph stopped: baker interacting False, condition False, events [finish]", InputControllersJob.RunMarker(true)[1]);
         }
     }
 }

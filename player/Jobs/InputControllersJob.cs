@@ -216,7 +216,7 @@ namespace TalviNex.Player
             return lines;
         }
 
-        public static List<string> RunMarker()
+        public static List<string> RunMarker(bool stopWhileWaiting = false)
         {
             Boot.Start(null, null);
             var events = new List<string>();
@@ -237,6 +237,12 @@ namespace TalviNex.Player
             }
             PlayerLoopRunner.RunFrames(1);
             Step("schedule started");
+            if (stopWhileWaiting)
+            {
+                owner.StopBehaviour();
+                Step("graph stopped");
+                return lines;
+            }
             PlayerLoopRunner.RunSeconds(31);
             Step("31 s (game minutes) later");
             return lines;
