@@ -23,6 +23,28 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ALoadRunsTheWorkOfEveryHandlerOfItsStartEvents()
+        {
+            TitleScene.Assets();
+            GlobalVariablesJob.Setup();
+            var path = SaveJob.SaveSession();
+            var ran = 0;
+            IEnumerator Mark(SavedDataSource source) { ran++; yield break; }
+            var loader = GameplayIngredients.Manager.Get<SavedGameLoader>();
+            loader.OnBeforeLoadingStart += Mark;
+            loader.OnBeforeLoadingStart += Mark;
+            loader.OnLoadingStart += Mark;
+            loader.OnLoadingStart += Mark;
+            var loaded = SaveJob.Load(path);
+            loader.OnBeforeLoadingStart -= Mark;
+            loader.OnBeforeLoadingStart -= Mark;
+            loader.OnLoadingStart -= Mark;
+            loader.OnLoadingStart -= Mark;
+            Assert.True(loaded);
+            Assert.Equal(4, ran);
+        }
+
+        [Fact]
         public void ASavedSessionOfAnOlderBuildLoadsBackWhatWasSavedThroughEveryMigrationStep()
         {
             var output = new StringWriter();
