@@ -132,10 +132,9 @@ namespace TalviNex.UI.Core.UVMP.Components.Prompt
                 var key  = path.Substring(length, path.Length - length);
 
                 icon.gameObject.SetActive(true);
-                // A missing scheme entry gives a null sprite, but a missing key makes Find return
-                // null and .Icon then throws.
+                // A missing scheme entry or a missing key gives a null sprite.
                 icon.sprite = KeyIconData.Instance.KeyDataList.Find(x => x.ControlScheme == controlScheme)?.KeyIconPairs
-                                         .Find(x => x.Key == key).Icon;
+                                         .Find(x => x.Key == key)?.Icon;
                 ImageHelper.SetPixelNativeSize(icon, 16f);
                 i++;
             }
@@ -169,7 +168,7 @@ namespace TalviNex.UI.Core.UVMP.Components.Prompt
 
                 icon.gameObject.SetActive(true);
                 icon.sprite = KeyIconData.Instance.KeyDataList.Find(x => x.ControlScheme == controlScheme)?.KeyIconPairs
-                                         .Find(x => x.Key == key).Icon;
+                                         .Find(x => x.Key == key)?.Icon;
                 ImageHelper.SetPixelNativeSize(icon, 16f);
             }
         }
