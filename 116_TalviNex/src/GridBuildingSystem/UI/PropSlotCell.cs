@@ -109,10 +109,9 @@ namespace TalviNex.GridBuildingSystem.UI
                 var itemDefinition = InventorySystemManager.GetItemDefinition(itemData.GridBuildingAsset.ID);
                 //レシピ取得してレジストリにあるか調べる
                 var r = ContentDatabaseHandler.GetTable<CollectiblesCraftingRecipeDataTableAsset>();
-                // The lookup result is not checked, so recipeData.Key is read even when no recipe
-                // was found.
-                r.TryGetRecipe(itemDefinition, out var recipeData);
-                var isNewBadgeActive = CollectiblesCraftingSystemManager.IsNewRegisteredRecipe(recipeData.Key);
+                // A prop whose item has no recipe shows no new badge.
+                var isNewBadgeActive = r.TryGetRecipe(itemDefinition, out var recipeData) &&
+                    CollectiblesCraftingSystemManager.IsNewRegisteredRecipe(recipeData.Key);
 
                 _unreadIndicatorView.gameObject.SetActive(isNewBadgeActive);
 
