@@ -90,8 +90,9 @@ namespace TalviNex
                     if (deliveryReward is IRewardCurrencyAmount rewardCurrencyAmount)
                     {
                         // The quest giver ID is used as the client key to resolve the GameObject
-                        // that currency rewards are computed against.
-                        DeliveryManager.TryGetDeliveryClient(quest.questGiverID.value, out var client);
+                        // that currency rewards are computed against; a giver not registered as a
+                        // client logs no currency reward.
+                        if (!DeliveryManager.TryGetDeliveryClient(quest.questGiverID.value, out var client)) continue;
                         var currencyAmount = rewardCurrencyAmount.GetCurrencyAmount(client.gameObject, potionDeliveryData.OfferingList);
                         rewards.Add(new Log_CandyDelivery.Reward(currencyAmount.Currency.name, currencyAmount.Amount));
                     }
