@@ -110,6 +110,8 @@ namespace TalviNex.Tests
             Assert.Contains("> ScreenMode Full screen How the game fills the screen | Scaling Stretch Keep 16:9 or fill the screen; screen 1280x720 ExclusiveFullScreen", lines[4]);
             Assert.Contains("> Scaling Keep 16:9 Keep 16:9 or fill the screen; screen 1280x720 ExclusiveFullScreen, brightness 0.25, stretch 0", lines[6]);
             Assert.StartsWith("left: > Resolution 1920 x 1080", lines[9]);
+            // A new resolution keeps the exclusive full screen mode picked before.
+            Assert.Contains("screen 1920x1080 ExclusiveFullScreen", lines[9]);
         }
 
         [Fact]
