@@ -144,5 +144,17 @@ namespace TalviNex.Tests
             Assert.StartsWith("OpenDeliveryViewer(AppleOrder): open True\nApples for the pie\n", text);
             Assert.Matches(" x5\n100 [^\n]+\nCloseDeliveryViewer: open False\n$", text);
         }
+
+        [Fact]
+        public void ADeliveryViewerOpenedAsTheSceneLoadsStaysShownAndClosesAndOpensAgain()
+        {
+            DeliveryJob.Viewers(() => DeliveryManager.OpenDeliveryViewer("AppleOrder"), "DeliveryViewer");
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            var viewer = UIManager.GetRootUI("DefaultUI").GetUIController<DeliveryViewerUI>();
+            Assert.True(viewer.IsOpened && viewer.gameObject.activeSelf);
+            DeliveryManager.CloseDeliveryViewer();
+            DeliveryManager.OpenDeliveryViewer("AppleOrder");
+            Assert.True(viewer.IsOpened && viewer.gameObject.activeSelf);
+        }
     }
 }

@@ -94,7 +94,10 @@ namespace TalviNex.Player
         }
 
         /// <summary>The order (titled) and client of <see cref="Setup"/>, and the default UI holding the delivery viewer under each page id.</summary>
-        public static DeliveryData Viewers(params string[] pages)
+        public static DeliveryData Viewers(params string[] pages) => Viewers(null, pages);
+
+        /// <summary>As above; <paramref name="atLoad"/> runs as the scene loads, before the viewer's first frame.</summary>
+        public static DeliveryData Viewers(System.Action atLoad, params string[] pages)
         {
             var data = Setup();
             Rows.Set(data, "DeliveryName", Text("Delivery.AppleOrder", "Apples for the pie"));
@@ -103,6 +106,7 @@ namespace TalviNex.Player
             root.SetActive(false);
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", System.Array.ConvertAll(pages, page => Rows.Make(Rows.Nested(typeof(RootUI), "UITemplate"), "Id", page, "Prefab", viewer)));
             root.SetActive(true);
+            atLoad?.Invoke();
             PlayerLoopRunner.RunFrames(1);
             return data;
         }
