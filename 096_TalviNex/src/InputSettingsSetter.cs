@@ -263,7 +263,7 @@ namespace TalviNex
                     // appears as a ReadOnly entry.
                     if (group.KeyBindingInfos
                         .Where(info => info.Type == KeyBindingInfo.InfoType.ReadOnly)
-                        .Any(info => info.InputControlInfo.ID == id))
+                        .Any(info => info.InputControlInfo && info.InputControlInfo.ID == id))
                     {
                         if (scanResult.HasReadOnlyConflict) // 읽기 전용 충돌이 있으면
                             unacceptableIDs.UnionWith(scanResult.ReadOnlyConflictIds); // 읽기 전용 충돌 바인딩을 합침 (중복 제외)
@@ -310,7 +310,7 @@ namespace TalviNex
 
                     if (group.KeyBindingInfos
                         .Where(info => info.Type == KeyBindingInfo.InfoType.ReadOnly)
-                        .Any(info => info.InputControlInfo.ID == id))
+                        .Any(info => info.InputControlInfo && info.InputControlInfo.ID == id))
                     {
                         if (scanResult.HasReadOnlyConflict)
                             roSet.UnionWith(scanResult.ReadOnlyConflictIds);
@@ -428,7 +428,7 @@ namespace TalviNex
             bool HasReadOnlyBindingFor(KeyBindingGroup bindingGroup, string candidateId)
             {
                 return bindingGroup.KeyBindingInfos.Any(info =>
-                    info.Type == KeyBindingInfo.InfoType.ReadOnly && info.InputControlInfo.ID == candidateId);
+                    info.Type == KeyBindingInfo.InfoType.ReadOnly && info.InputControlInfo && info.InputControlInfo.ID == candidateId);
             }
         }
         
