@@ -192,6 +192,20 @@ namespace TalviNex.Tests
         }
     
         [Fact]
+        public void BrewingResultWithoutAnAnimatorClosesAndGivesTheSelectionAndMapBack()
+        {
+            BrewingResultJob.Setup();
+            var prefab = Resources.Load<GameObject>("DefaultPopupPrefabs/BrewingSuccessPopup");
+            prefab.GetComponent<Animator>().runtimeAnimatorController = null;
+            var map = TalviNex.GameInputManager.PlayerInput.currentActionMap.name;
+            var text = BrewingResultJob.Show(TalviNex.UI.BrewingFlowUI.Views.BrewingSuccessPopup.Show(true, BrewingResultJob.Potion, 3, 2, 87, false,
+                prefab.GetComponent<TalviNex.UI.BrewingFlowUI.Views.BrewingSuccessPopup>()), () => "shown");
+            Assert.Equal("shown; closed, brewing goes on True", text);
+            Assert.Equal(map, TalviNex.GameInputManager.PlayerInput.currentActionMap.name);
+            Assert.Equal("BrewingPot", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name);
+        }
+
+        [Fact]
         public void FinishedDeliveryPaysAndClosesTheOrderOnlyAfterThePopupCloses()
         {
             var text = Run("deliverycomplete");

@@ -59,7 +59,7 @@ namespace TalviNex.Player
         }
 
         /// <summary>Runs the popup's coroutine until it shows, prints what it shows, submits, and says whether it ended.</summary>
-        static string Show(IEnumerator show, System.Func<string> describe)
+        public static string Show(IEnumerator show, System.Func<string> describe)
         {
             var host = new GameObject("Brewer").AddComponent<SelectableUiElement>();
             var done = false;
