@@ -72,6 +72,21 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void SideNotificationLineMovesInItsTravelTime()
+        {
+            var go = new UnityEngine.GameObject("Line", typeof(UnityEngine.RectTransform));
+            var line = go.AddComponent<TalviNex.TweenableUIElement>();
+            Rows.Set(line, "_rectTransform", go.GetComponent<UnityEngine.RectTransform>());
+            line.SetUp(2f, UnityEngine.AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            line.SetRoute(UnityEngine.Vector2.zero, new UnityEngine.Vector2(100f, 0f), true);
+            line.EnableTween(true);
+            UnityEngine.PlayerLoopRunner.RunSeconds(1f);
+            Assert.Equal(50f, line.RectTransfrom.anchoredPosition.x, 0.5f);
+            UnityEngine.PlayerLoopRunner.RunSeconds(1.2f);
+            Assert.Equal(100f, line.RectTransfrom.anchoredPosition.x, 0.5f);
+        }
+
+        [Fact]
         public void PopupHelpersOpenTheirPopupsAndRunTheirButtonEvents()
         {
             var text = Run("popuphelpers", "show text\nwait 1\ndump\nenter\nwait 1\nshow two\nwait 1\ndump\nrightArrow\nenter\nwait 1\n" +
