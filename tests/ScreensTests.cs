@@ -1,5 +1,10 @@
 // Issue 34: screens opened as the game opens them and worked with the player's keys (the store, ...).
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using TalviNex.Player;
 using Xunit;
 
@@ -40,6 +45,22 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void StoreOfAMerchantWithNoCurrencyStaysClosedAndTheNextStoreOpens()
+        {
+            // Anna's merchant row loses its currency: the store refuses softly, pausing nothing, and opens once it has one.
+            StoreJob.Setup();
+            var info = Core.ContentDatabase.ContentDatabaseHandler.QueryUniqueKeyTable<Core.ContentDatabase.MerchantInfo>(kvp => kvp.Item1 == "Anna").First();
+            var currency = info.Currency;
+            Rows.Set(info, "Currency", null);
+            StoreJob.Open("purchase");
+            Assert.EndsWith("store open False, dialogue paused False", StoreJob.State());
+            Rows.Set(info, "Currency", currency);
+            StoreJob.Open("purchase");
+            Assert.EndsWith("store open True, dialogue paused True", StoreJob.State());
+            StoreJob.Controller.Close();
+        }
+
+        [Fact]
         public void StoreSellsThroughTheNewInventoryPageWhenItsOptionIsOn()
         {
             var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\nenter\nwait 1\ndump\nenter\nwait 1\ndump\nescape\nwait 1\n", "newsales");
@@ -58,6 +79,24 @@ namespace TalviNex.Tests
             Assert.Contains("created: Weekly [Gem x2, Herb x4, Shell x3]; " + drawn, text);
             Assert.Contains("saved, destroyed: Weekly none; Brooms none; Recipes none; Furniture none; Themes none", text);
             Assert.Contains("loaded (priority -99): Weekly [Gem x2, Herb x4, Shell x3]; " + drawn + "; sells Brooms True, Recipes True, Furniture True, Themes True", text);
+        }
+
+        [Fact]
+        public void ThemeCatalogueThatPicksAColourKeepsTheThemesUncolouredGoods()
+        {
+            // A castle seat with no colour reform row beside the throne, whose gold the castle picks.
+            RandomStockJob.AddKinds();
+            var chair = Rows.Asset<GridBuildingSystem.PropData>("StockChair", "ID", "StockChair", "SubCategoryGUID", "seats", "ThemeGuid", "castle");
+            typeof(GridBuildingSystem.PropDatabase).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static, new[] { typeof(IEnumerable<GridBuildingSystem.GridBuildingAsset>) })
+                .Invoke(null, new object[] { GridBuildingSystem.PropDatabase.AllGridBuildingAssets.Cast<GridBuildingSystem.GridBuildingAsset>().Append(chair).ToArray() });
+            var item = ItemDefinition.Create("StockChair", InventorySystemManager.GetItemCategory(3370104515u), 7310u);
+            item.Attributes.SetAttribute(new Attribute<string>("PropID", "StockChair"));
+            InventorySystemManager.RegisterItemDefinition(item);
+            // Every good of the drawn themes (meadow and castle, seed 2), so none is left to the draw.
+            Rows.Set(RandomStockJob.Kinds[3], "ItemPickCountGlobalVariableID", 0);
+            UnityEngine.Random.InitState(2);
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Create);
+            Assert.EndsWith("Themes [StockBench x2, StockChair x2, StockLamp x2, StockStool x2, StockThroneGold x2]", RandomStockJob.KindsStock());
         }
 
         [Fact]
