@@ -218,6 +218,15 @@ namespace TalviNex.Tests
             Assert.Contains("Npc Disable \"Bake a strawberry cake.\" new", Line(lines, "abandon"));
             Assert.Contains("[], HaveIndividualQuest(Anna) False", Line(lines, "succeed"));
         }
+
+        [Fact]
+        public void ARequestWhoseGroupTextHasNoTagsIsListedWithTheTypeOfItsGroup()
+        {
+            NpcQuestsJob.Setup();
+            PixelCrushers.QuestMachine.QuestMachine.GetQuestAsset("AnnaCake").group.value = "Anna's Requests";
+            NpcQuestsJob.Do("give");
+            Assert.Contains("AnnaCake \"A Cake for Anna\" Npc InProgress", NpcQuestsJob.State());
+        }
     
         [Fact]
         public void ACrateIsPutDownWhereEllieLooksAThrownBallStopsAtAWallAndTheIndicatorFollows()
@@ -230,6 +239,20 @@ namespace TalviNex.Tests
             // The release indicator turned off while carrying removes its view; turned on again, it shows one.
             Assert.EndsWith("indicator views 0", Line(lines, "wait 0.1").TrimEnd());
             Assert.EndsWith("indicator views 1", Line(lines, "indicator on").TrimEnd());
+        }
+
+        [Fact]
+        public void ACrateThatTurnsInactiveWhileCarriedIsLetGoWhereItWasNotAtTheWorldOrigin()
+        {
+            GrabbingJob.Setup();
+            GrabbingJob.Do("grab Crate");
+            var crate = GrabbingJob.Things["Crate"];
+            var carried = crate.transform.position;
+            crate.gameObject.SetActive(false);
+            GrabbingJob.Do("wait 0.1");
+            Assert.Null(GrabbingJob.Ellie.GrabbingObject);
+            Assert.Equal((carried.x, carried.y), (crate.transform.position.x, crate.transform.position.y));
+            Assert.NotEqual(0f, carried.x);
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace TalviNex.Tests
             Assert.Contains("added 12 Apple: 12; Apple 12\n", text);
             Assert.Contains("Gem fits: 0; added 0; Gem 0\n", text);
             Assert.Contains("story item of 4 Gem when full: Gem 0, pickup kept True\n", text);
-            Assert.Contains("removed 5 Apple: Apple 7; story item of 4 Gem: Gem 3, pickup kept True\n", text);
+            Assert.Contains("removed 5 Apple: Apple 7; story item of 4 Gem: Gem 0, pickup kept True\n", text);
             Assert.Contains("money 4500, witch money 30, ritoring 0\n", text);
             Assert.Contains("2 Apple picked up: Apple 9, toast 'Apple x 2', 'Add_Apple' heard 1\n", text);
         }
@@ -49,6 +49,18 @@ namespace TalviNex.Tests
             InventoryUtility.AddItemWithFailsafe(null, ItemsJob.Info(ItemsJob.Apple, 10), failsafe);
             Assert.Equal(10, failsafe.Added);
             Assert.Equal(10, InventoryUtility.GetItemCount(null, ItemsJob.Apple));
+        }
+
+        [Fact]
+        public void GivingAllItemsKeepsWithTheGiverWhatFitsAloneButNotBesideTheRest()
+        {
+            var bag = ItemsJob.Setup(1).MainItemCollection;
+            var chest = new GameObject("Chest").AddComponent<Inventory>();
+            InventoryUtility.AddItem(chest, ItemsJob.Info(ItemsJob.Apple, 5));
+            InventoryUtility.AddItem(chest, ItemsJob.Info(ItemsJob.Gem, 2));
+            Assert.False(InventoryUtility.GiveAllItems(chest.MainItemCollection, bag));
+            Assert.Equal(5, InventoryUtility.GetItemCount(null, ItemsJob.Apple) + InventoryUtility.GetItemCount(chest, ItemsJob.Apple));
+            Assert.Equal(2, InventoryUtility.GetItemCount(null, ItemsJob.Gem) + InventoryUtility.GetItemCount(chest, ItemsJob.Gem));
         }
 
         [Fact]

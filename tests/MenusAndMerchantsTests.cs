@@ -180,7 +180,7 @@ namespace TalviNex.Tests
             Assert.Contains("bite: True, rumble 0.3 0.6\nhooked: rumble 0 0", text);
             Assert.Contains("rumble at the catch 0.8 0.8, after 0 0\nOK on the result: fishing ended 1 time(s), fishing False", text);
             Assert.Contains("she falls asleep (fade-out) while fishing: fishing False", text);
-            Assert.Contains("asleep: bite False\nasleep, space: map UI.Fishing, fishing False", text);
+            Assert.Contains("asleep: bite False\nasleep, space: map Playing, fishing False", text);
         }
     
         [Fact]
@@ -191,6 +191,20 @@ namespace TalviNex.Tests
             Assert.Contains("failure: Brewed automatically, left: Deficient, Disabled, hidden; closed, brewing goes on True", text);
         }
     
+        [Fact]
+        public void BrewingResultWithoutAnAnimatorClosesAndGivesTheSelectionAndMapBack()
+        {
+            BrewingResultJob.Setup();
+            var prefab = Resources.Load<GameObject>("DefaultPopupPrefabs/BrewingSuccessPopup");
+            prefab.GetComponent<Animator>().runtimeAnimatorController = null;
+            var map = TalviNex.GameInputManager.PlayerInput.currentActionMap.name;
+            var text = BrewingResultJob.Show(TalviNex.UI.BrewingFlowUI.Views.BrewingSuccessPopup.Show(true, BrewingResultJob.Potion, 3, 2, 87, false,
+                prefab.GetComponent<TalviNex.UI.BrewingFlowUI.Views.BrewingSuccessPopup>()), () => "shown");
+            Assert.Equal("shown; closed, brewing goes on True", text);
+            Assert.Equal(map, TalviNex.GameInputManager.PlayerInput.currentActionMap.name);
+            Assert.Equal("BrewingPot", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name);
+        }
+
         [Fact]
         public void FinishedDeliveryPaysAndClosesTheOrderOnlyAfterThePopupCloses()
         {

@@ -103,7 +103,7 @@ namespace TalviNex.Tests
                 "FadeOut(0.5): done; screen covered 0",
                 "after 0.6 s: screen covered 1",
                 "FadeIn(): done; after 0.6 s: screen covered 0",
-                "PlayFx(Sparkle): still running; effect Sparkle True",
+                "PlayFx(Sparkle): done; effect Sparkle True",
                 "StopFx(): done; effect Empty True",
             }, SequencerJobs.Presentation());
         }
@@ -164,6 +164,8 @@ namespace TalviNex.Tests
                 "right twice, pick: panel closed; Anna says 'I know nothing about that.'",
                 "Anna says 'What do you want to know?': panel 'Contents' [Festival (keyword)], on Festival (keyword), dots Deselected Selected, arrows True/False",
                 "cancel: panel closed; conversation over",
+                "Anna says 'What do you want to know?': panel 'Contents' [Festival (keyword)], on Festival (keyword), dots Deselected Selected, arrows True/False",
+                "OldMap taken back, left: panel 'Keywords' [Moonstone (keyword)], on Moonstone (keyword), dots Selected Deselected, arrows False/True; Anna says 'What do you want to know?'",
             }, lines);
         }
 

@@ -15,11 +15,33 @@ namespace TalviNex.Tests
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         [Fact]
-        public void ABlackboardKeepsItsDollarVariablesAndListsThroughASaveButNotItsStrings()
+        public void ABlackboardKeepsItsDollarVariablesListsAndStringsThroughASave()
         {
             var output = new StringWriter();
             Assert.Equal(0, Jobs.Run("blackboardsave", new string[0], new StringReader(""), output));
-            Assert.Contains("the save loaded (the level built anew): $Visits 3, $Buckets [True, False], $Name Old well, Mood 7", output.ToString());
+            Assert.Contains("the save loaded (the level built anew): $Visits 3, $Buckets [True, False], $Name Dry well, Mood 7", output.ToString());
+        }
+
+        [Fact]
+        public void ALoadRunsTheWorkOfEveryHandlerOfItsStartEvents()
+        {
+            TitleScene.Assets();
+            GlobalVariablesJob.Setup();
+            var path = SaveJob.SaveSession();
+            var ran = 0;
+            IEnumerator Mark(SavedDataSource source) { ran++; yield break; }
+            var loader = GameplayIngredients.Manager.Get<SavedGameLoader>();
+            loader.OnBeforeLoadingStart += Mark;
+            loader.OnBeforeLoadingStart += Mark;
+            loader.OnLoadingStart += Mark;
+            loader.OnLoadingStart += Mark;
+            var loaded = SaveJob.Load(path);
+            loader.OnBeforeLoadingStart -= Mark;
+            loader.OnBeforeLoadingStart -= Mark;
+            loader.OnLoadingStart -= Mark;
+            loader.OnLoadingStart -= Mark;
+            Assert.True(loaded);
+            Assert.Equal(4, ran);
         }
 
         [Fact]
@@ -88,6 +110,8 @@ namespace TalviNex.Tests
             Assert.Contains("> ScreenMode Full screen How the game fills the screen | Scaling Stretch Keep 16:9 or fill the screen; screen 1280x720 ExclusiveFullScreen", lines[4]);
             Assert.Contains("> Scaling Keep 16:9 Keep 16:9 or fill the screen; screen 1280x720 ExclusiveFullScreen, brightness 0.25, stretch 0", lines[6]);
             Assert.StartsWith("left: > Resolution 1920 x 1080", lines[9]);
+            // A new resolution keeps the exclusive full screen mode picked before.
+            Assert.Contains("screen 1920x1080 ExclusiveFullScreen", lines[9]);
         }
 
         [Fact]

@@ -1,5 +1,10 @@
 // Issue 34: screens opened as the game opens them and worked with the player's keys (the store, ...).
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Opsive.UltimateInventorySystem.Core;
+using Opsive.UltimateInventorySystem.Core.AttributeSystem;
 using TalviNex.Player;
 using Xunit;
 
@@ -40,6 +45,22 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void StoreOfAMerchantWithNoCurrencyStaysClosedAndTheNextStoreOpens()
+        {
+            // Anna's merchant row loses its currency: the store refuses softly, pausing nothing, and opens once it has one.
+            StoreJob.Setup();
+            var info = Core.ContentDatabase.ContentDatabaseHandler.QueryUniqueKeyTable<Core.ContentDatabase.MerchantInfo>(kvp => kvp.Item1 == "Anna").First();
+            var currency = info.Currency;
+            Rows.Set(info, "Currency", null);
+            StoreJob.Open("purchase");
+            Assert.EndsWith("store open False, dialogue paused False", StoreJob.State());
+            Rows.Set(info, "Currency", currency);
+            StoreJob.Open("purchase");
+            Assert.EndsWith("store open True, dialogue paused True", StoreJob.State());
+            StoreJob.Controller.Close();
+        }
+
+        [Fact]
         public void StoreSellsThroughTheNewInventoryPageWhenItsOptionIsOn()
         {
             var text = Run("store", "wait 1\nenter\nwait 1\nrightArrow\nrightArrow\nenter\nwait 1\ndump\nenter\nwait 1\ndump\nescape\nwait 1\n", "newsales");
@@ -61,6 +82,24 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void ThemeCatalogueThatPicksAColourKeepsTheThemesUncolouredGoods()
+        {
+            // A castle seat with no colour reform row beside the throne, whose gold the castle picks.
+            RandomStockJob.AddKinds();
+            var chair = Rows.Asset<GridBuildingSystem.PropData>("StockChair", "ID", "StockChair", "SubCategoryGUID", "seats", "ThemeGuid", "castle");
+            typeof(GridBuildingSystem.PropDatabase).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static, new[] { typeof(IEnumerable<GridBuildingSystem.GridBuildingAsset>) })
+                .Invoke(null, new object[] { GridBuildingSystem.PropDatabase.AllGridBuildingAssets.Cast<GridBuildingSystem.GridBuildingAsset>().Append(chair).ToArray() });
+            var item = ItemDefinition.Create("StockChair", InventorySystemManager.GetItemCategory(3370104515u), 7310u);
+            item.Attributes.SetAttribute(new Attribute<string>("PropID", "StockChair"));
+            InventorySystemManager.RegisterItemDefinition(item);
+            // Every good of the drawn themes (meadow and castle, seed 2), so none is left to the draw.
+            Rows.Set(RandomStockJob.Kinds[3], "ItemPickCountGlobalVariableID", 0);
+            UnityEngine.Random.InitState(2);
+            GameplayIngredients.Callable.Call(CatalogActionsJob.Create);
+            Assert.EndsWith("Themes [StockBench x2, StockChair x2, StockLamp x2, StockStool x2, StockThroneGold x2]", RandomStockJob.KindsStock());
+        }
+
+        [Fact]
         public void NotificationPresentersShowRewardZoneQuestHeaderAndTutorialAsTheGameSendsThem()
         {
             var text = Run("notifications", "dump\nwait 3\ndump\nwait 3\ndump\n", "presenters");
@@ -69,6 +108,21 @@ namespace TalviNex.Tests
             // 3 s on: the acceptance in the centre, the tutorial gone.
             Assert.Contains("+250\nThe lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
             Assert.EndsWith("The lost cat\nErrand\nErrand\nThe lost cat\nThe lost cat\nErrand\n", text);
+        }
+
+        [Fact]
+        public void SideNotificationLineMovesInItsTravelTime()
+        {
+            var go = new UnityEngine.GameObject("Line", typeof(UnityEngine.RectTransform));
+            var line = go.AddComponent<TalviNex.TweenableUIElement>();
+            Rows.Set(line, "_rectTransform", go.GetComponent<UnityEngine.RectTransform>());
+            line.SetUp(2f, UnityEngine.AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            line.SetRoute(UnityEngine.Vector2.zero, new UnityEngine.Vector2(100f, 0f), true);
+            line.EnableTween(true);
+            UnityEngine.PlayerLoopRunner.RunSeconds(1f);
+            Assert.Equal(50f, line.RectTransfrom.anchoredPosition.x, 0.5f);
+            UnityEngine.PlayerLoopRunner.RunSeconds(1.2f);
+            Assert.Equal(100f, line.RectTransfrom.anchoredPosition.x, 0.5f);
         }
 
         [Fact]
@@ -143,6 +197,18 @@ namespace TalviNex.Tests
             // Item and currency names come from the string tables, which other tests fill too.
             Assert.StartsWith("OpenDeliveryViewer(AppleOrder): open True\nApples for the pie\n", text);
             Assert.Matches(" x5\n100 [^\n]+\nCloseDeliveryViewer: open False\n$", text);
+        }
+
+        [Fact]
+        public void ADeliveryViewerOpenedAsTheSceneLoadsStaysShownAndClosesAndOpensAgain()
+        {
+            DeliveryJob.Viewers(() => DeliveryManager.OpenDeliveryViewer("AppleOrder"), "DeliveryViewer");
+            UnityEngine.PlayerLoopRunner.RunFrames(2);
+            var viewer = UIManager.GetRootUI("DefaultUI").GetUIController<DeliveryViewerUI>();
+            Assert.True(viewer.IsOpened && viewer.gameObject.activeSelf);
+            DeliveryManager.CloseDeliveryViewer();
+            DeliveryManager.OpenDeliveryViewer("AppleOrder");
+            Assert.True(viewer.IsOpened && viewer.gameObject.activeSelf);
         }
     }
 }
