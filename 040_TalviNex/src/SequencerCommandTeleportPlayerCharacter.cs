@@ -84,12 +84,8 @@ namespace TalviNex
                 {
                     HUDVisibilityController.Show(HUDType.All);
                 }
-                Stop();
             }
-            else
-            {
-                Stop();
-            }
+            Stop();
         }
     }
 

@@ -121,14 +121,11 @@ namespace TalviNex.UI.Encyclopedia.Views
             if (transitionSkipped)
             {
                 _transitionView.Play(_closedAnimatorStateName);
-                GameInputManager.PlayerInput.actions.FindActionMap("UI.Encyclopedia").Enable();
             }
-            else
-            {
-                // The parent map comes back once hiding has finished, whether the transition
-                // played or was skipped.
-                GameInputManager.PlayerInput.actions.FindActionMap("UI.Encyclopedia").Enable();
-            }
+
+            // The parent map comes back once hiding has finished, whether the transition
+            // played or was skipped.
+            GameInputManager.PlayerInput.actions.FindActionMap("UI.Encyclopedia").Enable();
         }
         
         protected override void OnCloseCompleted()
