@@ -18,7 +18,6 @@ namespace TalviNex
 
         private float _time;
         private float _travelTime = 1f;
-        private float _travelTimeInverse = 1f;
 
         private bool _enableTween = false;
 
@@ -49,8 +48,6 @@ namespace TalviNex
         public void SetUp(float travelTime, AnimationCurve curve)
         {
             _travelTime         = travelTime;
-            // A travel time of zero makes this infinite.
-            _travelTimeInverse  = 1f / travelTime;
             _curve              = curve;
         }
 
