@@ -130,17 +130,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             }
 
             _isPressed = false;
-            if (_hasPlayer)
-            {
-                _hasPlayer = false;
-                StarSeaCavePuzzlePauseManager.Resume(this);
-            }
-
-            foreach (var enteredCollider in _enteredColliders)
-            {
-                enteredCollider.enabled = true;
-            }
-            _enteredColliders.Clear();
+            ReleaseEnteredBodies();
             
             // Kill both tweens before restoring positions, or a running DOMoveY would pull them
             // away again on the next update.
@@ -401,6 +391,26 @@ namespace TalviNex.Puzzles.StarSeaCave
             RequestRelease();
         }
 
+        /// <summary>
+        /// Turns the entered bodies' colliders back on, stops tracking them and lifts the pause a
+        /// player on the pillar holds.
+        /// </summary>
+        private void ReleaseEnteredBodies()
+        {
+            foreach (var enteredCollider in _enteredColliders)
+            {
+                enteredCollider.enabled = true;
+                _alreadyEnteredObjects.Remove(enteredCollider.gameObject);
+            }
+            _enteredColliders.Clear();
+
+            if (_hasPlayer)
+            {
+                _hasPlayer = false;
+                StarSeaCavePuzzlePauseManager.Resume(this);
+            }
+        }
+
         private IEnumerator PressTransition(Collider2D other)
         {
             _onGoingDownStarted?.Invoke(this);
@@ -419,18 +429,7 @@ namespace TalviNex.Puzzles.StarSeaCave
             // From here on bodies may leave; tracking is cleared so they can re-enter later.
             _movingPlatformArea.RestrictEscape = false;
             
-            foreach (var enteredCollider in _enteredColliders)
-            {
-                enteredCollider.enabled = true;
-                _alreadyEnteredObjects.Remove(enteredCollider.gameObject);
-            }
-            _enteredColliders.Clear();
-
-            if (_hasPlayer)
-            {
-                _hasPlayer = false;
-                StarSeaCavePuzzlePauseManager.Resume(this);
-            }
+            ReleaseEnteredBodies();
 
             // Checked immediately in case every body detached during the descent.
             RequestRelease();
