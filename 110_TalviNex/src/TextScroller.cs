@@ -74,9 +74,17 @@ namespace TalviNex
 
         private void OnEnable()
         {
-            // Coroutines end when the object is disabled, so the old handle is stale here.
-            _movementCoroutine = null;
             Initialize();
+        }
+
+        private void OnDisable()
+        {
+            // Deactivating the object stops its coroutines, so the scroll's handle is cleared
+            // then; disabling only the component leaves the scroll running.
+            if (!gameObject.activeInHierarchy)
+            {
+                _movementCoroutine = null;
+            }
         }
 
         [Button]
