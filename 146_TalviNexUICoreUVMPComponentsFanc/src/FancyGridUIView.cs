@@ -21,7 +21,7 @@ namespace TalviNex.UI.Core.UVMP.Components.FancyScrollView
         /// scroll alignment offset.
         /// </summary>
         [field: SerializeField]
-        [field: FormerlySerializedAs("k<_maxVisibleRow>__BackingField")]
+        [field: FormerlySerializedAs("<_maxVisibleRow>k__BackingField")]
         [field: Label("항목 최대 표시 개수")]
         public int MaxVisibleRow { get; set; } = 5;
 
