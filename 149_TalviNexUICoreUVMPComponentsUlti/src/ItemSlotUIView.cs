@@ -389,7 +389,7 @@ namespace TalviNex.UI.Core.UVMP.Components.UltimateInventorySystem
             if (!string.IsNullOrEmpty(_amountTotalFormat))
             {
                 // For example, the format "{0}/{1}" with amount 3 and total 10 gives "3/10".
-                text = total != null ? string.Format(_amountTotalFormat, amount, total) : string.Format(_amountTotalFormat, amount);
+                text = string.Format(_amountTotalFormat, amount, total);
             }
             else
             {
