@@ -240,9 +240,9 @@ namespace TalviNex.UI.WishList.ViewModels
                     var playerItemAmount = InventoryUtility.PlayerInventory.GetItemAmount(itemDefinitionAmount.ItemDefinition);
                     foreach (var ingredientItem in craftingRecipe.Ingredients.ItemDefinitionAmounts)
                     {
-                        // Nothing limits this at zero, so owning more than is needed gives a
-                        // negative count.
-                        var count = ingredientItem.Amount * (data.OutputItemQuantity * itemDefinitionAmount.Amount - playerItemAmount);
+                        // The amount left to craft is limited at zero, so owning more than is
+                        // needed gives a count of zero.
+                        var count = ingredientItem.Amount * Mathf.Max(0, data.OutputItemQuantity * itemDefinitionAmount.Amount - playerItemAmount);
                         var exist = wishItemIngredientListContainerItemDataList
                             .Find(x => x.IngredientItemDefinition == ingredientItem.ItemDefinition);
 
