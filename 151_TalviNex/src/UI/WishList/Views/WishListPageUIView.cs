@@ -104,9 +104,9 @@ namespace TalviNex.UI.WishList.Views
                 
                 if (IsOpened)
                 {
-                    var rectTransform = transform as RectTransform;
+                    var rectTransform = _wishListBoxTransform;
                     rectTransform.DOKill();
-                    rectTransform.anchoredPosition = Vector2.zero;
+                    rectTransform.anchoredPosition = new Vector2(0f, rectTransform.anchoredPosition.y);
                     
                     _wishListCanvas.sortingOrder = 0;
                     
