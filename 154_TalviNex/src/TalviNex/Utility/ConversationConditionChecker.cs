@@ -80,7 +80,9 @@ namespace TalviNex.Utility
                 return null;
             }
 
-            var entries = links.Select(link => conversation.GetDialogueEntry(link));
+            // Links into another conversation are left out: their IDs would be looked up in this one.
+            var entries = inEntries.SelectMany(entry => entry.outgoingLinks).Where(link => link.destinationConversationID == conversation.id)
+                .Select(link => conversation.GetDialogueEntry(link.destinationDialogueID)).Where(entry => entry != null);
             if (!entries.Any())
             {
                 Debug.LogError($"[ConversationConditionChecker] {conversationTitle} 내부의 In Entry와 연결된 ID 목록과 실제 연결된 퀘스트가 같은 대화 안에 존재하지 않습니다.");
