@@ -73,25 +73,29 @@ namespace TalviNex.Utility
                 _lastY = currentY;
                 OnLookingRight.Invoke();
             }
-            else if (IsLeftUp(currentX, currentY) && !IsLeftUp(_lastX, _lastY))
+            else if (IsLeftUp(currentX, currentY) && !IsCardinal(currentX, currentY)
+                && (!IsLeftUp(_lastX, _lastY) || IsCardinal(_lastX, _lastY)))
             {
                 _lastX = currentX;
                 _lastY = currentY;
                 OnLookingLeftUp.Invoke();
             }
-            else if (IsLeftDown(currentX, currentY) && !IsLeftDown(_lastX, _lastY))
+            else if (IsLeftDown(currentX, currentY) && !IsCardinal(currentX, currentY)
+                && (!IsLeftDown(_lastX, _lastY) || IsCardinal(_lastX, _lastY)))
             {
                 _lastX = currentX;
                 _lastY = currentY;
                 OnLookingLeftDown.Invoke();
             }
-            else if (IsRightUp(currentX, currentY) && !IsRightUp(_lastX, _lastY))
+            else if (IsRightUp(currentX, currentY) && !IsCardinal(currentX, currentY)
+                && (!IsRightUp(_lastX, _lastY) || IsCardinal(_lastX, _lastY)))
             {
                 _lastX = currentX;
                 _lastY = currentY;
                 OnLookingRightUp.Invoke();
             }
-            else if (IsRightDown(currentX, currentY) && !IsRightDown(_lastX, _lastY))
+            else if (IsRightDown(currentX, currentY) && !IsCardinal(currentX, currentY)
+                && (!IsRightDown(_lastX, _lastY) || IsCardinal(_lastX, _lastY)))
             {
                 _lastX = currentX;
                 _lastY = currentY;
@@ -141,6 +145,11 @@ namespace TalviNex.Utility
         public static bool IsRightDown(float x, float y)
         {
             return x > 0 && y < 0;
+        }
+
+        private static bool IsCardinal(float x, float y)
+        {
+            return IsUp(x, y) || IsDown(x, y) || IsLeft(x, y) || IsRight(x, y);
         }
     }
 }
