@@ -32,15 +32,15 @@ namespace TalviNex.Utility
         {
             if (_animator == null)
             {
-                // Only logs; the FaceTransforms call below still runs and fails on a null
-                // animator.
+                // Only logs; the FaceTransforms call below is skipped until an animator is set.
                 Debug.LogError("Animator가 없음");
             }
 
             _lookX = Animator.StringToHash("Look X");
             _lookY = Animator.StringToHash("Look Y");
 
-            FaceTransforms();
+            if (_animator != null)
+                FaceTransforms();
         }
 
         private void Update()
