@@ -389,7 +389,11 @@ namespace TalviNex.Utility
             {
                 // GetRootGameObjects fills the buffer after clearing it, so one list is reused per
                 // scene.
-                SceneManager.GetSceneByName(scene).GetRootGameObjects(rootObjectsBuffer);
+                var loadedScene = SceneManager.GetSceneByName(scene);
+                if (loadedScene.isLoaded == false)
+                    continue;
+
+                loadedScene.GetRootGameObjects(rootObjectsBuffer);
                 foreach (var rootObject in rootObjectsBuffer)
                     RecursivelyFindGameObjectWithName(rootObject);
             }
