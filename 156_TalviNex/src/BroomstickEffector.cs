@@ -55,7 +55,7 @@ namespace TalviNex
 
                 // Stopping and then playing again restarts each system, clearing the particles
                 // left at the old position after a teleport.
-                particle.Stop();
+                particle.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
                 particle.Play();
             }
 
