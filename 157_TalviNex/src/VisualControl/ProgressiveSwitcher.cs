@@ -103,12 +103,16 @@ namespace TalviNex.VisualControl
         private void StartRoutine(bool turnOn, UnityEvent startEvent, UnityEvent endEvent, ref IEnumerator ienumerator,
             System.Func<bool, UnityEvent, UnityEvent, IEnumerator> Callback)
         {
-            // Stops only the same-direction fade; a running fade in the other direction keeps
-            // going, so TurnOn and TurnOff called together both write intensities each frame.
-            if(ienumerator != null)
+            // Stops any running fade in either direction before starting the new one.
+            if(_turnOnCoroutine != null)
             {
-                StopCoroutine(ienumerator);
-                ienumerator = null;
+                StopCoroutine(_turnOnCoroutine);
+                _turnOnCoroutine = null;
+            }
+            if(_turnOffCoroutine != null)
+            {
+                StopCoroutine(_turnOffCoroutine);
+                _turnOffCoroutine = null;
             }
 
             ienumerator = Callback(turnOn, startEvent, endEvent);
@@ -140,10 +144,9 @@ namespace TalviNex.VisualControl
             float time = turnOn ? _turnOnTime : _turnOffTime;
             float elapsedTime = 0.0f;
 
-            // The loop ends once elapsed time passes the duration, so the last frame may land just
-            // under 1, e.g. a 3s fade at 60 fps can stop near 0.995 and never set the exact
-            // target. A zero duration gives 0/0, which is NaN, on the first pass.
-            while(elapsedTime <= time)
+            // The loop ends once elapsed time reaches the duration; the exact target is then set
+            // after the loop. A zero duration skips the loop entirely.
+            while(elapsedTime < time)
             {
                 float ratio = elapsedTime / time;
                 Lerp(ratio, turnOn);
@@ -153,6 +156,7 @@ namespace TalviNex.VisualControl
                 yield return new WaitForEndOfFrame();
             }
 
+            Lerp(1.0f, turnOn);
             endEvent.Invoke();
         }
 
