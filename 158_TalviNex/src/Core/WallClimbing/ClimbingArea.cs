@@ -131,8 +131,8 @@ namespace TalviNex.Core.WallClimbing
 
                     // The bisector points into the shape at convex corners and out of it at
                     // concave ones. Probing 0.05 along it and flipping when the probe falls
-                    // outside keeps the shift consistent across both kinds of corner.
-                    if (!instancedCollider.OverlapPoint(worldPoint + worldShift))
+                    // inside keeps the shift pointing outward at both kinds of corner.
+                    if (instancedCollider.OverlapPoint(worldPoint + worldShift))
                         shift *= -1f;
 
                     var tilePosition = tempTilemap.WorldToCell(worldPoint + worldShift);
