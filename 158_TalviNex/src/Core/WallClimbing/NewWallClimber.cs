@@ -373,7 +373,6 @@ namespace TalviNex.Core.WallClimbing
             float cachedHeight = transform.position.z;
             var climbingTransform = _activeClimbingArea.transform;
 
-            _rigidbody.MovePosition(_previousWorldPosition);
             // deltaPosition is how far the point recorded last step has moved with the area's
             // transform. Adding it below carries the character along with a moving wall.
             Vector3 deltaPosition = climbingTransform.TransformPoint(_previousLocalPosition) - _previousWorldPosition;
