@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TalviNex.Core.CustomMessageHandler;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -8,11 +9,13 @@ namespace TalviNex
     {
         [field: SerializeField]
         public bool IsEnabled { get; set; } = true;
+
+        private readonly HashSet<GameObject> _groundedSwimmers = new HashSet<GameObject>();
         
         private void OnTriggerEnter2D(Collider2D col)
         {
-            // While disabled, both enter and exit are skipped, so an exit missed here can leave
-            // the swimmer force-grounded.
+            // While disabled, enter is skipped; exit still clears a swimmer that was grounded
+            // here while enabled.
             if (!IsEnabled)
             {
                 return;
@@ -29,11 +32,12 @@ namespace TalviNex
             {
                 handler.OnCheck(true);
             });
+            _groundedSwimmers.Add(col.gameObject);
         }
 
         private void OnTriggerExit2D(Collider2D col)
         {
-            if (!IsEnabled)
+            if (!IsEnabled && !_groundedSwimmers.Contains(col.gameObject))
             {
                 return;
             }
@@ -47,6 +51,7 @@ namespace TalviNex
             {
                 handler.OnCheck(false);
             });
+            _groundedSwimmers.Remove(col.gameObject);
         }
     }
 }
