@@ -173,7 +173,7 @@ namespace TalviNex.UI.Core.UVMP.Components.FancyScrollView
         /// </summary>
         protected override GameObject CellPrefab => (_itemPrefab) ? _itemPrefab.gameObject : null;
         [field: SerializeField, Label("항목 최대 표시 개수")]
-        [field: FormerlySerializedAs("k<_maxVisibleItemCount>__BackingField")]
+        [field: FormerlySerializedAs("<_maxVisibleItemCount>k__BackingField")]
         public int MaxVisibleItemCount { get; protected set; } = 5;
         [field: SerializeField, Label("빈 항목 표시하기")]
         public bool ShowEmptySlot { get; private set; } = true;
