@@ -204,9 +204,9 @@ namespace TalviNex.UI.WishList
 					x.IngredientItemDefinition == playerInventoryItem);
 				if (target != null)
 				{
-					// Subtraction can drive an amount to zero or below; such rows stay in the
-					// list.
-					target.IngredientItemAmount -= _playerInventoryItemDict[playerInventoryItem];
+					// Subtraction stops at zero, so holding more than is needed leaves a row of
+					// zero in the list.
+					target.IngredientItemAmount = Mathf.Max(0, target.IngredientItemAmount - _playerInventoryItemDict[playerInventoryItem]);
 				}
 			}
 			
