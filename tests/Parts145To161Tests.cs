@@ -64,6 +64,7 @@ namespace TalviNex.Tests
             Assert.Contains("sort sortThemAscendingMessage: Wheat 0/12, Egg 0/2, Salt 0/4, Sugar 0/1", text);
             Assert.Contains("Manufactured, cake x2 + cookie x1, 1 flour held (3 rows): Sugar 0/1, Flour 1/5, Egg 0/2", text);
             Assert.Contains("sort sortThemAscendingMessage: Flour 1/5, Egg 0/2, Sugar 0/1", text);
+            Assert.Contains("11 flour held: Sugar 0/1, Salt 0/0, Egg 0/2, Wheat 0/0", text);
         }
 
         [Fact]
@@ -90,6 +91,7 @@ namespace TalviNex.Tests
             Assert.Contains("opened: map UI.WishList, page Ingredient: Nettle 4, Moss 2\nsorted (sortThemAscendingMessage): Moss 2, Nettle 4", text);
             Assert.Contains("page OutputItem: TonicPotion_Name x2, DreamPotion_Name x1", text);
             Assert.Contains("closed: map Playing", text);
+            Assert.Contains("HUD hidden while opening: box x 0, key guide False", text);
         }
 
         [Fact]

@@ -100,11 +100,12 @@ namespace TalviNex.Player
             WishListItemData Wish(string name, int quantity, params (ItemDefinition, int)[] needs) => new WishListItemData
                 { OutputItemKey = name, OutputName = name, OutputItemQuantity = quantity, Type = WishListRegisterManager.WishListType.Potion, Original_IngredientDefinitionAmounts = Needs(needs) };
             var wishes = new WishListUIData(new[] { Wish("Cake", 2, (flour, 2), (egg, 1)), Wish("Cookie", 1, (flour, 1), (sugar, 1)) });
+            string Rows(GameObject list) => string.Join(", ", list.GetComponentsInChildren<WishItemIngredientListContainerItemUIViewModel>(true)
+                .Select(r => $"{r.Name.Replace("_Name", "")} {r.CurrentQuantity}/{r.TotalQuantity}"));
             foreach (var (component, list) in pages)
             {
                 var bridge = (IWishListUIBridge)component;
-                string Rows_() => string.Join(", ", list.GetComponentsInChildren<WishItemIngredientListContainerItemUIViewModel>(true)
-                    .Select(r => $"{r.Name.Replace("_Name", "")} {r.CurrentQuantity}/{r.TotalQuantity}"));
+                string Rows_() => Rows(list);
                 var count = (TMPro.TextMeshProUGUI)Player.Setup.Get(component, "_requiredIngredientQuantityTextView");
                 bridge.OnConnected(wishes);
                 bridge.UpdateContent(WishListIngredientViewType.Original);
@@ -116,6 +117,13 @@ namespace TalviNex.Player
                     output.WriteLine($"sort {message}: {Rows_()}");
                 }
             }
+            // More flour held than the wishes need: its materials are wanted no more, none below zero.
+            InventoryUtility.PlayerInventory.AddItem(flour, 10);
+            var materials = (IWishListUIBridge)pages[0].Item1;
+            materials.OnDisconnected();
+            materials.OnConnected(wishes);
+            materials.UpdateContent(WishListIngredientViewType.Original);
+            output.WriteLine($"11 flour held: {Rows(pages[0].Item2)}");
             return 0;
         }
     }

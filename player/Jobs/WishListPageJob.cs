@@ -72,6 +72,15 @@ namespace TalviNex.Player
             view.Close();
             PlayerLoopRunner.RunSeconds(0.5f);
             output.WriteLine($"closed: map {GameInputManager.PlayerInput.currentActionMap.name}");
+            // The HUD is hidden while the box is still sliding in: the box snaps back and its key guide stays off.
+            view.Open();
+            PlayerLoopRunner.RunSeconds(0.1f);
+            HUDVisibilityController.Hide(HUDType.HUD);
+            view.Hide(false);
+            PlayerLoopRunner.RunSeconds(0.5f);
+            var box = (RectTransform)Player.Setup.Get(view, "_wishListBoxTransform");
+            output.WriteLine($"HUD hidden while opening: box x {box.anchoredPosition.x}, key guide {((GameObject)Player.Setup.Get(view, "_keyGuideContainer")).activeSelf}");
+            HUDVisibilityController.Show(HUDType.HUD);
             return 0;
         }
     }
