@@ -1,5 +1,7 @@
 using System.IO;
+using PixelCrushers.DialogueSystem;
 using TalviNex.Player;
+using TalviNex.Utility;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -34,6 +36,22 @@ namespace TalviNex.Tests
             Assert.Contains("Bakery_Talk, bread ordered: True", text);
             Assert.Contains("Greeting (no In entry): False", text);
             Assert.Contains("Unknown conversation: False", text);
+        }
+
+        [Fact]
+        public void QuestBranchesLinkedIntoAnotherConversationAreLeftOut()
+        {
+            DevHelpersJob.Setup();
+            // The In entry leads to the chat here and to two entries of Greeting; Greeting's ID 3 is also the bread order's here.
+            var inEntry = DialogueManager.MasterDatabase.GetConversation("Bakery_Talk").GetDialogueEntry("In");
+            inEntry.outgoingLinks.RemoveAll(link => link.destinationDialogueID == 3);
+            foreach (var id in new[] { 3, 7 })
+            {
+                DialogueManager.MasterDatabase.GetConversation("Greeting").dialogueEntries.Add(new DialogueEntry(2, id, 0, 0, "Q_Wave") { Title = "Q_Wave" });
+                inEntry.outgoingLinks.Add(new Link(1, 1, 2, id));
+            }
+            DialogueLua.SetVariable("BreadOrder", true);
+            Assert.False(ConversationConditionChecker.CheckAnySuccessQuestConversationCondition("Bakery_Talk"));
         }
 
         [Fact]
