@@ -31,6 +31,7 @@ namespace TalviNex.Tests
             var text = Run("scenehelpers").Replace("\r", "");
             Assert.Contains("marker switched on: at (3.00, 2.00, 0.00); canvas: layer UI, order 12, override True", text);
             Assert.Contains("she looks right: torch at (0.50, 0.25, 0.00), turned 270; looking right\nshe looks down: torch at (0.00, -0.25, 0.00), turned 180; looking down", text);
+            Assert.Contains("a shade right of down: [], then down-right: [looking right-down]", text);
             Assert.Contains("she walks for 0.5 s: moving\nshe stands: stopped", text);
             Assert.Contains("a shake of 2 for 1 s, at 0.1/0.5/0.8/1.1 s: amplitude 2.00/0.95/0.17/0.00", text);
             Assert.Contains("waiting on the camera's blend, 0.5 s: \nthe blend ends: blend over after 0.5 s", text);

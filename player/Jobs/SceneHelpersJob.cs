@@ -1,7 +1,8 @@
 // Jobs 153/154: the scene helpers on a character and the screen. A marker set to (3, 2) when it is switched on; a canvas
 // taking its sorting layer and order (+2) from its sorting data at start; a torch held out in front of Ellie as she
-// turns; her direction events as she looks right, then down; a movement checker telling when she starts and stops
-// moving; a camera shake of force 2 for 1 s that decays to nothing; a wait for the camera brain's blend to end.
+// turns; her direction events as she looks right, then down, a shade right of down (still down), then down-right; a
+// movement checker telling when she starts and stops moving; a camera shake of force 2 for 1 s that decays to nothing;
+// a wait for the camera brain's blend to end.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +54,7 @@ namespace TalviNex.Player
                 directions.Animator = ellie.GetComponent<Animator>();
                 directions.OnLookingRight.AddListener(() => Log.Add("looking right"));
                 directions.OnLookingDown.AddListener(() => Log.Add("looking down"));
+                directions.OnLookingRightDown.AddListener(() => Log.Add("looking right-down"));
                 var checker = ellie.AddComponent<MovementChecker>();
                 checker.TransformToCheck = ellie.transform;
                 checker.OnMovement.AddListener(() => Log.Add("moving"));
@@ -72,6 +74,12 @@ namespace TalviNex.Player
             animator.SetFloat("Look Y", -1f);
             PlayerLoopRunner.RunFrames(2);
             output.WriteLine($"she looks down: torch at {torchAt.localPosition}, turned {torchAt.eulerAngles.z:0}; {Flush()}");
+            animator.SetFloat("Look X", 0.05f);
+            PlayerLoopRunner.RunFrames(2);
+            var shade = Flush();
+            animator.SetFloat("Look X", 1f);
+            PlayerLoopRunner.RunFrames(2);
+            output.WriteLine($"a shade right of down: [{shade}], then down-right: [{Flush()}]");
             for (int i = 0; i < 30; i++) { ellie.transform.position += new Vector3(0.05f, 0, 0); PlayerLoopRunner.Frame(); }
             output.WriteLine($"she walks for 0.5 s: {Flush()}");
             PlayerLoopRunner.RunSeconds(0.6f);
