@@ -1,5 +1,8 @@
 using System.IO;
 using TalviNex.Player;
+using TalviNex.Time;
+using TalviNex.VisualControl;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -23,6 +26,22 @@ namespace TalviNex.Tests
         public void LampEnabledAfterMidnightIsOnAtOnce()
         {
             LightsJob.Setup(2);
+            Assert.Equal(1.5f, LightsJob.Lamp.intensity);
+        }
+
+        [Fact]
+        public void LampFadesEndOnTheirExactTargetsAndANoTimeFadeAtOnce()
+        {
+            LightsJob.Setup(12);
+            TimeManager.SetCurrentHourAndMinute(18, 0);
+            PlayerLoopRunner.RunFrames(200);
+            Assert.Equal(1.5f, LightsJob.Lamp.intensity);
+            TimeManager.SetCurrentHourAndMinute(5, 0);
+            PlayerLoopRunner.RunFrames(200);
+            Assert.Equal(0f, LightsJob.Lamp.intensity);
+            Rows.Set(LightsJob.Lamp.GetComponentInParent<ProgressiveSwitcher>(), "_turnOnTime", 0f);
+            TimeManager.SetCurrentHourAndMinute(18, 0);
+            PlayerLoopRunner.RunFrames(2);
             Assert.Equal(1.5f, LightsJob.Lamp.intensity);
         }
     }
