@@ -24,6 +24,17 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void SwimmerLeavingShallowGroundSwitchedOffMeanwhileSwimsAgain()
+        {
+            SwimJob.Setup();
+            SwimJob.Touch(SwimJob.Water, true);
+            SwimJob.Touch(SwimJob.Ground, true);
+            SwimJob.Ground.GetComponent<SwimmingAreaGroundChecker>().IsEnabled = false;
+            SwimJob.Touch(SwimJob.Ground, false);
+            Assert.True(SwimJob.Swimmer.IsSwimming);
+        }
+
+        [Fact]
         public void CoroutineEventEndsWhenItsSlowestListenerHas()
         {
             var text = Run("coroutineevents");

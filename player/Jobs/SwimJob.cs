@@ -30,7 +30,7 @@ namespace TalviNex.Player
             Ground.AddComponent<SwimmingAreaGroundChecker>();
         }
 
-        static void Touch(GameObject area, bool enter) => area.SendMessage(enter ? "OnTriggerEnter2D" : "OnTriggerExit2D", Swimmer.GetComponent<Collider2D>());
+        public static void Touch(GameObject area, bool enter) => area.SendMessage(enter ? "OnTriggerEnter2D" : "OnTriggerExit2D", Swimmer.GetComponent<Collider2D>());
 
         public static int Run(string[] args, TextReader input, TextWriter output)
         {
