@@ -153,7 +153,8 @@ namespace TalviNex.Tests
         {
             var text = Run("wallclimb", "foo\nw");
             Assert.Contains("foo: refused, No input control '<Keyboard>/foo'", text);
-            Assert.Contains("onto the entrance holding w, 1 s: Climbing, at 0.00,1.34 z 2, foot 0.9 high\nholding s 1 s: Waiting, at 0.00,-1.54 z 0, foot 0.3 high\n", text);
+            Assert.Contains("onto the entrance holding w, 1 s: Climbing, at 0.00,1.34 z 2, foot 0.9 high\nlet go, 0.5 s: at 0.00,1.40, a physics step later at 0.00,1.40\n" +
+                "holding s 1 s: Waiting, at 0.00,-1.54 z 0, foot 0.3 high\n", text);
             Assert.Contains("a slip: Slipping, at 0.00,-0.03 z 1, foot 0.9 high; slips (Low)\n2 s later: Waiting, at 0.00,-0.15 z 0, foot 0.3 high; lands", text);
             Assert.Contains("the bubble sets her on the wall high up: Climbing, at 0.50,6.10 z 7, foot 0.9 high\n" +
                 "with sticky hands (StickyHands), 1 s after a slip: Climbing, at 0.50,6.10 z 7, foot 0.9 high\n3 s after a slip", text);

@@ -1,7 +1,7 @@
 // Job 31 (158): after a slip from high up, the falling-animation task times the landing and finish clips to the climber's landing duration.
 // Then the cliff itself: a climbing area (its tilemap of ground, entrance and wall tiles, each wall row one height higher) and
 // its entrance's trigger; Ellie walks onto the entrance holding the key each input line names (default "w"; each line climbs anew), starts climbing
-// (her foot shape switches to the climbing one, z takes the tile's height) and climbs on while the key is held; a slip message drops her from there, the
+// (her foot shape switches to the climbing one, z takes the tile's height) and climbs on while the key is held, staying put once it is let go; a slip message drops her from there, the
 // climber picks the fall's height level, slides her down and lands her on the entrance; holding s brings her down onto
 // the entrance (no landing); the bubble ride's StartClimb puts her on the wall higher up, where a slip leaves her
 // climbing while the sticky-hands effect is on her and, once it is released, is a longer fall; a wall that vanishes under her drops her at once.
@@ -140,6 +140,11 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(1f);
             InputSystem.ReleaseKey("<Keyboard>/" + key);
             lines.Add($"onto the entrance holding {key}, 1 s: {State()}");
+            PlayerLoopRunner.RunSeconds(0.5f);
+            var fixedTime = UnityEngine.Time.fixedTime;
+            var still = $"{ellie.position.x:0.00},{ellie.position.y:0.00}";
+            PlayerLoopRunner.RunUntil(() => UnityEngine.Time.fixedTime > fixedTime);
+            lines.Add($"let go, 0.5 s: at {still}, a physics step later at {ellie.position.x:0.00},{ellie.position.y:0.00}");
             InputSystem.PressKey("<Keyboard>/s");
             PlayerLoopRunner.RunSeconds(1f);
             InputSystem.ReleaseKey("<Keyboard>/s");
