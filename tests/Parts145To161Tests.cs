@@ -1,5 +1,7 @@
 using System.IO;
+using PixelCrushers.DialogueSystem;
 using TalviNex.Player;
+using TalviNex.Utility;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -37,6 +39,22 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void QuestBranchesLinkedIntoAnotherConversationAreLeftOut()
+        {
+            DevHelpersJob.Setup();
+            // The In entry leads to the chat here and to two entries of Greeting; Greeting's ID 3 is also the bread order's here.
+            var inEntry = DialogueManager.MasterDatabase.GetConversation("Bakery_Talk").GetDialogueEntry("In");
+            inEntry.outgoingLinks.RemoveAll(link => link.destinationDialogueID == 3);
+            foreach (var id in new[] { 3, 7 })
+            {
+                DialogueManager.MasterDatabase.GetConversation("Greeting").dialogueEntries.Add(new DialogueEntry(2, id, 0, 0, "Q_Wave") { Title = "Q_Wave" });
+                inEntry.outgoingLinks.Add(new Link(1, 1, 2, id));
+            }
+            DialogueLua.SetVariable("BreadOrder", true);
+            Assert.False(ConversationConditionChecker.CheckAnySuccessQuestConversationCondition("Bakery_Talk"));
+        }
+
+        [Fact]
         public void GridShowsStacksLocksTheRestAndTheCursorStopsAtItsEdges()
         {
             var text = Run("itemgrid");
@@ -64,6 +82,7 @@ namespace TalviNex.Tests
             Assert.Contains("sort sortThemAscendingMessage: Wheat 0/12, Egg 0/2, Salt 0/4, Sugar 0/1", text);
             Assert.Contains("Manufactured, cake x2 + cookie x1, 1 flour held (3 rows): Sugar 0/1, Flour 1/5, Egg 0/2", text);
             Assert.Contains("sort sortThemAscendingMessage: Flour 1/5, Egg 0/2, Sugar 0/1", text);
+            Assert.Contains("11 flour held: Sugar 0/1, Salt 0/0, Egg 0/2, Wheat 0/0", text);
         }
 
         [Fact]
@@ -90,6 +109,7 @@ namespace TalviNex.Tests
             Assert.Contains("opened: map UI.WishList, page Ingredient: Nettle 4, Moss 2\nsorted (sortThemAscendingMessage): Moss 2, Nettle 4", text);
             Assert.Contains("page OutputItem: TonicPotion_Name x2, DreamPotion_Name x1", text);
             Assert.Contains("closed: map Playing", text);
+            Assert.Contains("HUD hidden while opening: box x 0, key guide False", text);
         }
 
         [Fact]
