@@ -92,17 +92,8 @@ namespace TalviNex.Grabbing.NodeCanvas
 
         public void OnDestroy()
         {
-            // Unsubscribes from the trigger before clearing local events; the trigger may outlive
-            // this forwarder.
-            if (_trigger)
-            {
-                _trigger.Event_OnObjectEnter.RemoveListener(Forward_OnObjectEnter);
-                _trigger.Event_OnObjectExit.RemoveListener(Forward_OnObjectExit);
-
-                _trigger.Event_OnObjectLand.RemoveListener(Forward_OnObjectLand);
-                _trigger.Event_OnObjectRise.RemoveListener(Forward_OnObjectRise);
-            }
-
+            // OnDisable, which runs before OnDestroy, has already unsubscribed from the trigger; the
+            // trigger may outlive this forwarder.
             Event_OnObjectEnter?.RemoveAllListeners();
             Event_OnObjectExit?.RemoveAllListeners();
             Event_OnObjectLandBy?.RemoveAllListeners();
