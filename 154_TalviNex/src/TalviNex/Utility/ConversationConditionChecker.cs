@@ -73,7 +73,7 @@ namespace TalviNex.Utility
                 return null;
             }
 
-            var links = inEntries.SelectMany(entry => entry.outgoingLinks).Select(x => x.destinationDialogueID);
+            var links = inEntries.SelectMany(entry => entry.outgoingLinks);
             if (!links.Any())
             {
                 Debug.LogError($"[ConversationConditionChecker] {conversationTitle} 내부의 In Entry와 연결된 대화가 존재하지 않습니다.");
@@ -81,7 +81,7 @@ namespace TalviNex.Utility
             }
 
             // Links into another conversation are left out: their IDs would be looked up in this one.
-            var entries = inEntries.SelectMany(entry => entry.outgoingLinks).Where(link => link.destinationConversationID == conversation.id)
+            var entries = links.Where(link => link.destinationConversationID == conversation.id)
                 .Select(link => conversation.GetDialogueEntry(link.destinationDialogueID)).Where(entry => entry != null);
             if (!entries.Any())
             {
