@@ -1,4 +1,4 @@
-// Finds the game files that compile: compiles every part against the stubs, drops the files with errors (declaration
+// Finds the game files that compile: compiles every file of src/ against the stubs, drops the files with errors (declaration
 // and method-body errors alike) and repeats until the rest is clean; then writes OutOfBuild.props and
 // tools/out-of-build.txt. Repeats of a class that is built once are listed in tools/repeats.txt ("path  reason").
 // Usage (from the repository's root): dotnet run --project tools/Select [-- --errors]   (--errors: print every error of a full compile and stop)
@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 
@@ -16,8 +15,7 @@ var reasons = File.Exists(repeatsPath)
     ? File.ReadAllLines(repeatsPath).Where(l => l.Trim().Length > 0).Select(l => l.Split("  ", 2)).ToDictionary(p => p[0].Trim(), p => p[1].Trim())
     : new Dictionary<string, string>();
 var errorsOnly = args.Contains("--errors");
-var files = Directory.GetDirectories(root).Where(d => Regex.IsMatch(Path.GetFileName(d), @"^\d{3}_") && Directory.Exists(Path.Combine(d, "src")))
-    .SelectMany(d => Directory.GetFiles(Path.Combine(d, "src"), "*.cs", SearchOption.AllDirectories))
+var files = Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories)
     .Select(f => Path.GetRelativePath(root, f).Replace('\\', '/')).Where(f => errorsOnly || !reasons.ContainsKey(f)).OrderBy(f => f, StringComparer.Ordinal).ToList();
 var parse = new CSharpParseOptions(LanguageVersion.CSharp9);
 var trees = files.AsParallel().Select(f => CSharpSyntaxTree.ParseText(File.ReadAllText(Path.Combine(root, f)), parse, f)).ToList();
