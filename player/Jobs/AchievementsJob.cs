@@ -1,4 +1,4 @@
-// Job J14 (100): platform achievements granted retroactively. RetroactiveAchievementUnlocker (after the first scene)
+// Platform achievements granted retroactively. RetroactiveAchievementUnlocker (after the first scene)
 // hooks SavedGameLoader.OnLoadingFinished; loading a saved session runs every unlocker against the loaded game. The
 // loaded game: the gameplay scene holds the player with her money and her tools (hand, wand, mop, watering can; the
 // witch tools available as given); the dialogue entries already shown are set as the load starts (after the dialogue

@@ -1,4 +1,4 @@
-// Jobs 5-8 (051): a GameplayIngredients Callable chain at a shop door as a scene would wire it: a name check on the
+// A GameplayIngredients Callable chain at a shop door as a scene would wire it: a name check on the
 // instigator, Lua counting the visits, a user stat, an achievement unlocked on the second visit, the achievement
 // check lighting the sign, and a teleport of the visitor inside.
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 21 (145): the UVMP adjust counter (amount / stash / total) in its lump-sum and division forms, with the short-of-total colour.
+// The UVMP adjust counter (amount / stash / total) in its lump-sum and division forms, with the short-of-total colour.
 using System.IO;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Core.UVMP.Shared;

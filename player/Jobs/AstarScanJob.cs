@@ -1,7 +1,7 @@
-// Job 5, A* rescan (051): a scan action names the game levels whose A* graphs it rescans (each graph is named after
+// A* rescan: a scan action names the game levels whose A* graphs it rescans (each graph is named after
 // its level). Called before any pathfinder is active it waits two frames and tries again; a list with a level that has
 // no graph, an empty list and no list at all are refused with the game's own log lines. A rock (box collider) and a pond
-// (polygon collider) with the 071 Layered2DGraphUpdateObstacle mark their ground unwalkable at start and after each scan
+// (polygon collider) with the Layered2DGraphUpdateObstacle mark their ground unwalkable at start and after each scan
 // (the update's bounds raised by the obstacle's height; the pond's by its outline).
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job J8 (008): zone music and ambience by time of day. The controller plays the music and ambience the zone's audio
+// Zone music and ambience by time of day. The controller plays the music and ambience the zone's audio
 // profile gives the current letter time when the player enters the zone and on each clock tick; a Lua PlayMusic holds
 // the zone music off until StopMusic hands it back, as an event area's global audio player does with its music and
 // ambience. A priority player lets a sound cut in only over a lower priority. A cutscene's audio track plays its clip's

@@ -1,4 +1,4 @@
-// Job 14 (016): fly the hot-air balloon: mana flames snapped into its sockets (the first activates it, the third
+// Fly the hot-air balloon: mana flames snapped into its sockets (the first activates it, the third
 // inflates it) or a heat potion on the player give it power; at the manager's threshold the platform flies the path,
 // the balloons vanish and the bridge joints connect. Flame counts and completion are saved with the scene and loaded
 // when it is entered again.

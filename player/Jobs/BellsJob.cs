@@ -1,4 +1,4 @@
-// Job 11 (016), its bell half: two bell towers in the Star Sea Cave. A tower rings when it has its bell and its
+// The signal puzzle's bell half: two bell towers in the Star Sea Cave. A tower rings when it has its bell and its
 // button sends a signal: the first has no bell until one is put into its item receiver, the second has one from the
 // start. Each ring reaches the bell gate through the connector, which lights one indicator a ring; with every
 // indicator lit the gate unlocks and, when Ellie stands in its sensor (a ring while she is in asks again; she steps

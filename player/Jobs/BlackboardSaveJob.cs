@@ -1,4 +1,4 @@
-// Job J1 (077, with the save job): a graph's blackboard saved with the session. The blackboard saver writes the
+// A graph's blackboard saved with the session. The blackboard saver writes the
 // variables whose names start with "$" under its object's unique ID (a list of a supported element type as a list) and,
 // once a loaded game has built the level again, reads them back and tells the graph; other variables start as the level
 // has them.

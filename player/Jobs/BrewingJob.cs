@@ -1,4 +1,4 @@
-// Job 1 (018, 023, 033): brew a potion at the pot. BrewingFlowHandler.StartBrewing runs the flow: the camera and the
+// Brew a potion at the pot. BrewingFlowHandler.StartBrewing runs the flow: the camera and the
 // brewing page, then by hand the phases (the ingredient picker, where a wrong pick costs score; fire control, holding the
 // fire key so the cursor sits in the goal's section until the progress fills while the score falls off it) or the
 // auto-brew roll on the pot's durability; Brewer turns the ingredients into the potion (a failure destroys some of

@@ -1,4 +1,4 @@
-// Job J21 (107), the recipe pages: the pot opens the brewing page, whose recipe list shows the categories of the
+// The brewing recipe pages: the pot opens the brewing page, whose recipe list shows the categories of the
 // unlocked regions and the recipes of the selected one (a recipe not learnt yet as "?"; the Requests tab lists the one-off
 // request recipe learnt with 2 uses, of a region still locked, which "All" lists too); submitting a learnt recipe
 // opens its information page (ingredients held against those needed for the count, auto brewing from task tier 1),
@@ -6,7 +6,7 @@
 // closes the page and hands the recipe to the pot (IBrewingEvent), which brews it (the brewing job's pot).
 // `brewingpage tutorial`: the tutorial's Lua AddImportantRecipe names the glow potion, so the page the pot opens lists
 // that recipe alone (RemoveAllImportantRecipes afterwards); then keys, `wait` or `dump` from standard input.
-// `brewingpage repair` (124): the pot worn to 400 of 1000; on the open page the repair key (r) runs the page's OpenManagementUI,
+// `brewingpage repair`: the pot worn to 400 of 1000; on the open page the repair key (r) runs the page's OpenManagementUI,
 // which opens the default UI's NewDelivery page with the pot's repair data through BrewingPotManagementUISystemBridge
 // (whetstones, 30 each); keys from standard input (`hold enter 1.2` submits); closing it reopens the brewing page.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 9 (135): the brewing result popups. Success shows the potion with the bonus, the score and whether it was brewed
+// The brewing result popups. Success shows the potion with the bonus, the score and whether it was brewed
 // by hand or automatically; failure shows the ingredients put in and what is left of each (used up, part left, none
 // left); each waits until the player closes it.
 using System.Collections;

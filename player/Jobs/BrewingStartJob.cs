@@ -1,4 +1,4 @@
-// Job J21, its last step (107): the brewing confirm popup the recipe information page shows before brewing starts.
+// The brewing page's last step: the brewing confirm popup the recipe information page shows before brewing starts.
 // It names the kind (auto or manual brewing, in that kind's colour) and the quantity and shows the failure warning
 // when failure is possible; submitting the left button closes it and then starts the brew, any other button only
 // closes it. (The recipe list and information pages around it are page UI not built here.)

@@ -1,4 +1,4 @@
-// Job 27 (156): ride a broomstick with its own stat profile: take off, boost (double wear), brake, break down, repair.
+// Ride a broomstick with its own stat profile: take off, boost (double wear), brake, break down, repair.
 using System.IO;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;

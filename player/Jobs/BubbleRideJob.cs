@@ -1,4 +1,4 @@
-// Job 13 (016), the bubble ride: two magic circles lit by mana flames; Ellie steps on the west one and a bubble rises
+// The bubble ride: two magic circles lit by mana flames; Ellie steps on the west one and a bubble rises
 // from it; she steps into the bubble, which carries her (the game paused meanwhile) along the circle's route to the
 // east circle and pops there. A bubble nobody boards pops after its timeout (one standing on the circle gets the next). The special circle (always lit) at the
 // shrine's edge sends its bubble up its route, and its gate takes her into the next scene (the bubble, gone with the

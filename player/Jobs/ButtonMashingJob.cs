@@ -1,4 +1,4 @@
-// Job 32 (074 part): the button-mashing minigame. Two actions (a, d) pressed in turn fill a gauge that drains each
+// The button-mashing minigame. Two actions (a, d) pressed in turn fill a gauge that drains each
 // second; full is success, empty is failure. Input lines are keys (default: a a d d a d), "wait <s>" waits. Its UI
 // shows the gauge while mashing, filled to the value, and hides it at the end.
 using System.IO;

@@ -1,8 +1,8 @@
-// Job J9 (010): the camera rig. CameraManager comes from its Resources prefab, keeps the UI camera's viewport equal to the
+// The camera rig. CameraManager comes from its Resources prefab, keeps the UI camera's viewport equal to the
 // main camera's and reports each resolution change; when the player enters a level the follow camera cuts to the player
 // (look-ahead zeroed, then eased back); a virtual-camera sequence plays its step cameras in turn with begin, end and
 // cancel events. In the level a name tag (4 x 1) set over the player at (12, 4.8), beyond the view's right and top
-// edges, is kept inside the follow camera's view with its 0.5 margin (110 UIPositionAdjuster): the job prints where.
+// edges, is kept inside the follow camera's view with its 0.5 margin (UIPositionAdjuster): the job prints where.
 using System.Collections.Generic;
 using System.IO;
 using Cinemachine;

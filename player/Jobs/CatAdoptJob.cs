@@ -1,4 +1,4 @@
-// J12 (011): adopting a befriended cat: the dialogue's check and adoption (token used up, friendship up), the cat's
+// Adopting a befriended cat: the dialogue's check and adoption (token used up, friendship up), the cat's
 // daily schedule rolled each night (one scene per letter time), the unhappiness score over nights without care and its
 // signals (the icon over the cat), the cat spawned in its scene of the hour with the one-off event (waiting for the
 // player) on the first visit of the day, then giving the cat up; the schedule and the score saved and loaded.

@@ -1,4 +1,4 @@
-// Job 25: cat behaviour data: the weighted next action and animation, the transition path between actions, the cats
+// Cat behaviour data: the weighted next action and animation, the transition path between actions, the cats
 // of the unlocked village zones (read from global variables).
 using System.IO;
 using System.Linq;

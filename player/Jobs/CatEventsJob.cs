@@ -1,4 +1,4 @@
-// J12 (011): the adopted cat's one-off daily events in its scene of the day (the living room by day), in the order the
+// The adopted cat's one-off daily events in its scene of the day (the living room by day), in the order the
 // scene holds them: fetch an item (friendship 3 and a max-level cat: the cat goes to its spot and drops a random item),
 // sleep on a placed bed (a prop of the bed subcategory in the room), wait for the player (always). The first visit picks
 // the first event whose condition holds; each sleep in the scene clears the played flags and picks again, and the cat

@@ -1,4 +1,4 @@
-// J27 (078): the cat tasks under graph owners. A director's graph reads the adopted cat's ID and give-up count and
+// The cat tasks under graph owners. A director's graph reads the adopted cat's ID and give-up count and
 // dresses a dummy cat in the adopted cat's data; the cat's own graph picks its next action from the weight table, plays
 // the transition animations from its previous action to the picked one, meows, stops, and hisses when fleeing (only
 // once its cooldown is over); the unhappy-signal check picks the conversation for the cat's stage until the player has

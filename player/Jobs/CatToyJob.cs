@@ -1,4 +1,4 @@
-// Job J18 (105): the cat-toy mini-game. The toy makes a noise to call cats; the cats that hear it answer (their graph's
+// The cat-toy mini-game. The toy makes a noise to call cats; the cats that hear it answer (their graph's
 // part: they register with CatToyEventManager); the nearest one's FSM gets "TryStartPlaying", claims the toy and the game
 // runs to success, and releasing the toy lets it call again.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 7, store catalogue actions (051 with 142): on the store of the store-actions job, a dynamic-catalogue action creates
+// Store catalogue actions: on the store of the store-actions job, a dynamic-catalogue action creates
 // Anna's dynamic catalogues (her weekly one, the random-stock job's, drawing its whole pool) through the store UI and
 // another destroys them; the obsolete sale-constraint action (still a callable) limits what she buys from the player to
 // the given item categories (their subcategories included), and with no categories lifts the limit.

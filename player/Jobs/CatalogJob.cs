@@ -1,9 +1,9 @@
-// Job 9 (116, 117): the decorating catalogue over the grid-build room. Opening it with the player's prop inventory and
+// The decorating catalogue over the grid-build room. Opening it with the player's prop inventory and
 // the room connects the catalogue bridge: the props of the themes present (all themes while no filter is checked) in the
 // chosen main and sub category, sorted by category and padded with blank slots to whole rows; submitting a prop hands
 // it to the grid cursor, submitting a floor material lays it. `catalog keys`: the player's keys move over the open page's
 // slots; the name indicator shows the selected prop's name over its slot and hides over an empty one. The catalogue's
-// held-key handler (110 ContinuousMoveInputHandler, on the catalogue's main-category action: q/e) raises the category
+// held-key handler (ContinuousMoveInputHandler, on the catalogue's main-category action: q/e) raises the category
 // controller's MoveMainCategory at once, again after 0.5 s and then every 0.1 s while held ("hold e", "let e"); the job
 // prints each move with its time, the main tab it selected and the slots shown.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J11 (011): the village cats: each unlocked zone rolls an active and a hiding cat, a bowl with food some cat loves or
+// The village cats: each unlocked zone rolls an active and a hiding cat, a bowl with food some cat loves or
 // likes brings that cat (it eats: friendship action, preferred food recorded), the garden gets a befriended cat; food fed
 // through Lua; the cat data and the spawns saved and loaded; in the village scene the cats sit at their zone's spots and
 // the hiding ones leave a trace until the player looks, the garden's cat sits at the garden's spot; zone B's bowl shows the cat that ate once, then opens its page,

@@ -1,4 +1,4 @@
-// Job 2 (135): pick a story chapter. Selecting a chapter shows its title and summary; submitting one without a save
+// Pick a story chapter. Selecting a chapter shows its title and summary; submitting one without a save
 // file leaves the popup open; submitting one with a save closes the popup and loads that save (the game's clock
 // comes back to the chapter's time).
 using System;

@@ -1,4 +1,4 @@
-// J19 (013, 084): the cheat console: the developer opens the Quantum Console replacement (Unity time stops, the
+// The cheat console: the developer opens the Quantum Console replacement (Unity time stops, the
 // player's input is off, game time is left to PauseGameTimeToggle), types commands by name — items given (queued until
 // the console closes) and removed, money through the dialogue's Lua functions, the forced recipe unlock, the dialogue
 // skip flag — and closes it (the time scale set meanwhile then applies); a command is found by its command name only
@@ -47,7 +47,7 @@ namespace TalviNex.Player
             Bag.gameObject.tag = "Player";
             new GameObject("Dialogue").transform.SetParent(Bag.transform);
             Bag.transform.GetChild(0).gameObject.AddComponent<DialogueInputController>();
-            // The dialogue manager, as the dialogue jobs make it: the Dialogue System's controller and the Lua functions (043), the
+            // The dialogue manager, as the dialogue jobs make it: the Dialogue System's controller and the game's Lua functions, the
             // money ones among them, over a database with a conversation of the scene's own (loaded first: a reset clears Lua's
             // functions), and no default database that an earlier scene left (a later scene's reset would bring this one back).
             var database = ScriptableObject.CreateInstance<DialogueDatabase>();

@@ -1,4 +1,4 @@
-// Job 7, notifications cleared (051 with 133): three system messages queue on the notification hub; after the first
+// Notifications cleared: three system messages queue on the notification hub; after the first
 // shows, a callable chain's clear-all action verifies every path, so the queued two are dropped and only the first is
 // ever shown.
 using System.IO;

@@ -1,6 +1,6 @@
-// The game clock (104 LetterTime, the clock in 000): the TimeIncreaser made at boot runs a game minute a real second
-// (pausing it is the pause job's), and the letter-time slot follows the clock. J17's quill cooldown (105) reads it: a
-// creature drawn is not drawable again for 5 game hours, and the cooldowns are saved as System_QuillCoolTime.
+// The game clock (LetterTime, TimeManager): the TimeIncreaser made at boot runs a game minute a real second (pausing it
+// is the pause job's), and the letter-time slot follows the clock. The quill job's cooldown reads it: a creature drawn
+// is not drawable again for 5 game hours, and the cooldowns are saved as System_QuillCoolTime.
 using System.IO;
 using TalviNex.Time;
 using UnityEngine;

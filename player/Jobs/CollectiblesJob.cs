@@ -1,4 +1,4 @@
-// Job 2 (019): collectibles crafting. A recipe item registers its recipe (and is used up), a craft spends the
+// Collectibles crafting. A recipe item registers its recipe (and is used up), a craft spends the
 // ingredients and the currency for one output item and counts up, the Lua methods read the registrations (and, from a
 // conversation line, which kinds of crafting the story opened), and the saver keeps the counts. The workstation's effect player (CraftingEffectSequencePlayer) gives the crafting system its
 // effect; after a craft the crafting page waits on it: the workstation's interactable is hidden and the other input

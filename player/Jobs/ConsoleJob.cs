@@ -1,4 +1,4 @@
-// J8 (084): the console extension: opening the debug console disables the scene's EventSystem for the console's own,
+// The console extension: opening the debug console disables the scene's EventSystem for the console's own,
 // pauses Unity time, turns the player's input off and shows the cursor; closing restores all of it and then runs the
 // actions reserved while it was open (an action reserving another runs in the same close).
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J29 (078): the consolidated info screen opened and closed from a graph. OpenConsolidateUI makes an unlocked page the
+// The consolidated info screen opened and closed from a graph. OpenConsolidateUI makes an unlocked page the
 // current one and hands the input over from the HUD's hub to the consolidated screen; a locked page stays shut (the
 // current page kept); CloseConsolidateUI closes the hub on the HUD root and hands the input back.
 using System.Collections.Generic;

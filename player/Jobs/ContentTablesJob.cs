@@ -1,4 +1,4 @@
-// Job 23: the content database loaded from Resources; tables looked up by type and asset name, keyed rows queried.
+// The content database loaded from Resources; tables looked up by type and asset name, keyed rows queried.
 using System.IO;
 using System.Linq;
 using TalviNex.Core.ContentDatabase;

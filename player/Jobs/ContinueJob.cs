@@ -1,4 +1,4 @@
-// Job 34 (023): the title's continue check (ContinueGameChecker) on a fresh data folder: no save, then a save made by
+// The title's continue check (ContinueGameChecker) on a fresh data folder: no save, then a save made by
 // this build, then one made by an older build (expired: the check finds it, but a request to continue shows the
 // checker's expired-save popup instead of proceeding).
 using System;

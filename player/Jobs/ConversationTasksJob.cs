@@ -1,4 +1,4 @@
-// J30 (078) conversation tasks: a villager's graph starts its greeting with a tag (the graph's conversation tag set while
+// Conversation tasks: a villager's graph starts its greeting with a tag (the graph's conversation tag set while
 // it runs) and waits until the conversation ends; the player reads the lines and continues; a conversation started
 // without waiting lets the graph on at once.
 using System.IO;

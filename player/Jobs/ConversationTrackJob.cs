@@ -1,4 +1,4 @@
-// Job 7 (042), its timeline half: a cutscene's conversation track. When the timeline reaches a conversation clip the
+// A cutscene's conversation track. When the timeline reaches a conversation clip the
 // clip starts its conversation once, holds the whole timeline at the clip's end and lets it play on only when the
 // conversation has ended.
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 24 (152): an awaitable coroutine event; Invoke runs every listener together and ends when the slowest has.
+// An awaitable coroutine event; Invoke runs every listener together and ends when the slowest has.
 using System.Collections;
 using System.IO;
 using TalviNex.Utilities.CoroutineEvent;

@@ -1,4 +1,4 @@
-// Job J22 (108), the catalogue: the furniture catalogue page (116) opened with crafting data, as the dialogue's
+// The crafting catalogue: the furniture catalogue page opened with crafting data, as the dialogue's
 // OpenCollectiblesCraftingUI command opens it; the catalogue bridge lists the registered prop recipes of the selected
 // category and themes, each with whether its ingredients and money suffice, padded to the 4x3 page; the slot bridge
 // submits a recipe (refused with a notice while furniture crafting is locked, else the catalogue closes and the

@@ -1,4 +1,4 @@
-// Job J22 (108): craft furniture from collectibles on the ingredient delivery page. The page (NewDelivery) connects the
+// Craft furniture from collectibles on the ingredient delivery page. The page (NewDelivery) connects the
 // collectibles bridge for the recipe's data: the ingredient rows against what the player holds, the result shown with
 // its theme and size; submit crafts (or refuses with the missing-ingredient notice), hides the page and shows the
 // result popup, whose close reports success to the caller and closes the page.

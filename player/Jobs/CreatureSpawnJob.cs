@@ -1,4 +1,4 @@
-// Job (076): a meadow's slime spawner with the creature spawn process. While the slime's encyclopedia page is locked it
+// A meadow's slime spawner with the creature spawn process. While the slime's encyclopedia page is locked it
 // spawns only plain slimes; once unlocked a spawn is a golden slime 30% of the time, and from the page's task tier 2 on
 // 90%. Each round spawns 20 times (each spawn vanishes before the next) and prints how many were golden. Then sparkles
 // come from the lazy pool (PooledSpawner): a returned sparkle is reused by the next spawn, and leaving the level clears

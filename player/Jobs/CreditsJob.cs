@@ -1,4 +1,4 @@
-// Job 3 (111): roll the credits page (header, a role with its names), close it with its fade, then return to the title scene.
+// Roll the credits page (header, a role with its names), close it with its fade, then return to the title scene.
 using System.IO;
 using TalviNex.UI.Core.UVMP.Components;
 using TalviNex.UI.Credits;

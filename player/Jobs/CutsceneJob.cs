@@ -1,4 +1,4 @@
-// J10 (014): timeline cutscene helpers: the track binder binds scene objects found by name to the timeline's tracks
+// Timeline cutscene helpers: the track binder binds scene objects found by name to the timeline's tracks
 // (group tracks walked into), the clip binder hands the named virtual cameras to the camera track's shots in timeline
 // order, and the fixed updater steps the director once per physics step while the character walks its waypoints
 // (Look X/Y set) and a sprite's radial fill follows its clip.

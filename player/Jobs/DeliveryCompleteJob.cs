@@ -1,4 +1,4 @@
-// Job 4 (135): confirm a finished delivery. The popup names the client and lists the rewards; only once it has
+// Confirm a finished delivery. The popup names the client and lists the rewards; only once it has
 // completely closed are the rewards paid and the order (its stash) closed, then the caller's callback runs.
 using System.IO;
 using Opsive.UltimateInventorySystem.Core;

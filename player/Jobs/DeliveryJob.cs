@@ -1,10 +1,10 @@
-// Job 5 (041): fulfil a delivery request. The client Mira registers with the delivery manager by her key; an order kept
+// Fulfil a delivery request. The client Mira registers with the delivery manager by her key; an order kept
 // at the client gets a stash collection, the player's hand-ins leave the bag and build up in the stash, completion pays
 // the reward (money) and empties the stash; an instant order takes the items without keeping them.
-// `delivery viewer`: DeliveryManager.OpenDeliveryViewer(AppleOrder) opens the default UI's 'DeliveryViewer' (112
-// DeliveryViewerUI: the order's title, what it asks for and what it pays, its condition hidden as the viewer's data is
+// `delivery viewer`: DeliveryManager.OpenDeliveryViewer(AppleOrder) opens the default UI's 'DeliveryViewer'
+// (DeliveryViewerUI: the order's title, what it asks for and what it pays, its condition hidden as the viewer's data is
 // instant); then keys, `wait` or `dump` from standard input; CloseDeliveryViewer closes it.
-// `delivery slots`: the order's hand-in panel as the legacy slot prefab (110) holds it: a list in a scroll view two rows
+// `delivery slots`: the order's hand-in panel as the legacy slot prefab holds it: a list in a scroll view two rows
 // high, one row a SlotWithQuantitySelector each for the order's apples, apples by weight (the bag's count shown), its money
 // reward and a witch-money fee (CurrencySlotView picks the name and icon by the currency), each row's quantity picker
 // ranging to its amount (the page's SetUp and SetRange, which no page's code calls, are made here). The selectable row

@@ -1,4 +1,4 @@
-// Job 30 (072 part): lists inside localized text. A request line "Bring {items} to the shop." whose local variable
+// Lists inside localized text. A request line "Bring {items} to the shop." whose local variable
 // joins the localized names of the wanted items with its separator; a delivery's note listing what it wants and what it
 // pays, each entry through its template (a reward in another currency than money is named as witch coins).
 using System.IO;

@@ -1,9 +1,9 @@
-// Issue 19 job 4 (041, 112, 127, 128): hand in items for an order on the delivery page. DeliveryClient.OpenDeliveryUI
+// Hand in items for an order on the delivery page. DeliveryClient.OpenDeliveryUI
 // opens the default UI's 'NewDelivery' page with the delivery bridge: a kept (stashed) order caps each row at what the
 // stash still lacks, down/up move between the rows, a held submit moves the chosen items from the bag into the
 // client's stash for that order, auto-fill tops every row up, and the hand-in that completes the order closes the page
 // reporting true; an instant order must be covered in one go (else a system message and nothing taken) and keeps
-// nothing. Then a delivery quest carrying the order (041's potion-delivery data container) is completed from dialogue: a conversation line's
+// nothing. Then a delivery quest carrying the order (the potion-delivery data container) is completed from dialogue: a conversation line's
 // OpenDeliveryUIWithQuest opens the page, and the hand-in that covers it marks the quest successful and counts the stat.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 25 (154): developer and debug helpers. A beta build is told by its version (051 CheckBetaVersionLogic calls its
+// Developer and debug helpers. A beta build is told by its version (CheckBetaVersionLogic calls its
 // OnBeta chain only then); the conversation checker tells whether any quest branch behind a conversation's "In" entry
 // may start, re-reading the Lua conditions on each check (the same check ConversationCheckDebugger's inspector button runs).
 // FPSDisplay draws with IMGUI, which the stand-in does not run, so it is not shown here.

@@ -1,4 +1,4 @@
-// J22 (013, 003): the developer hotkeys, all dead while CheatController.Enable is off: F3 cycles the debug text
+// The developer hotkeys, all dead while CheatController.Enable is off: F3 cycles the debug text
 // (clocks and the player's depth, then the pause stacks, action maps and HUD counts), holding V multiplies the speed
 // group by the cheat's speed, F5 jumps the clock to the forced-sleep time, F10 shows and hides the pause/resume call log,
 // F2 opens the encyclopedia drawer (its IMGUI buttons are not drawn here) and shows the cursor.

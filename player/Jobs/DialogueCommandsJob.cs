@@ -1,4 +1,4 @@
-// Jobs (040, 043): dialogue commands run as the game's dialogue runs them: each step is a line of a conversation started
+// Dialogue commands run as the game's dialogue runs them: each step is a line of a conversation started
 // on the dialogue manager (which holds the game's Lua functions), its sequence and Lua script played, and the job prints
 // what the commands left in the scene once the line ended (the bubble job shows the dialogue screen's own parts).
 // sequencer-moves: an NPC and the player moved into the forest scene onto markers (MoveScene, PlayerMoveScene,
@@ -48,7 +48,7 @@
 // line; the brooch picked opens its trade, where the player's pebbles (a point each, 5 a brooch) are traded for a brooch
 // (the rest of the score kept); leaving the trade brings the catalogue back, and the player's cancel ends the line and
 // gives the pause back.
-// bubble (042): the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
+// bubble: the dialogue screen's text animator database is set up as it wakes; a speech bubble's typewriter shows
 // a line, and once it is shown the bubble sizer picks the small bubble for up to two lines, the medium one for more,
 // hides the text for the rest of the frame and fits the frame to the bubble.
 // sequencer-management: with a worn broomstick equipped, OpenManagementUI() opens its repair page (the broomstick's

@@ -1,4 +1,4 @@
-// Job 27 (068 part): display tables. A gallery table that shows paintings and dolls opens on the inventory page under its
+// Display tables. A gallery table that shows paintings and dolls opens on the inventory page under its
 // title, with plants refused; each item placed puts a copy of its display prefab on the slot it lies in, taking one out
 // clears that slot; the item filter runs the events of the category placed. The gallery keeper's line asks (Lua
 // OpenDisplayTableUI) for the table to open once the player has read on to the conversation's end.
@@ -48,7 +48,7 @@ namespace TalviNex.Player
             return table;
         }
 
-        // The keeper's conversation (added to the loaded ones; its ID is the part's): its first line runs
+        // The keeper's conversation (added to the loaded ones): its first line runs
         // OpenDisplayTableUI("Gallery"), its second line nothing.
         public static DialogueSystemController Keeper()
         {

@@ -1,4 +1,4 @@
-// Job 24 (066 part): a dropper in the world (an apple tree) drops items. Each drop's landing is simulated first and a new
+// A dropper in the world (an apple tree) drops items. Each drop's landing is simulated first and a new
 // spot drawn while it would land in a blocked place (a pond, layer 9); the item then falls as a preview and is placed on
 // the pixel grid, at the tree's height level, raising the drop-complete event; the player picks the apples up. A gem
 // chest the player opens pops its gem up and towards the player, where it lands.

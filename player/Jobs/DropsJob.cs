@@ -1,4 +1,4 @@
-// Job 24 (066 part): items dropped into the world and picked up. A pickup that does not all fit in the bag adds
+// Items dropped into the world and picked up. A pickup that does not all fit in the bag adds
 // what fits and drops the rest at the player's feet as a new drop; one that fits is taken whole.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 33 (046): durability consumed and recovered (clamped to 0..max; running out latches "exhausted", sends
+// Durability consumed and recovered (clamped to 0..max; running out latches "exhausted", sends
 // "OnBroomstickDurabilityExhausted" once and ignores wear until a recovery), saved under its keys and the object's unique
 // ID, and loaded back into the same object of the next session.
 using System.Collections.Generic;

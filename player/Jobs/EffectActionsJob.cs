@@ -1,4 +1,4 @@
-// Job 6 (051): status-effect actions and events wired as a scene would wire them around a warm spring. A potion-effect
+// Status-effect actions and events wired as a scene would wire them around a warm spring. A potion-effect
 // event "Warmth" checks whether the player is stunned: if so it releases the stun, else it gives a 20 s haste. The
 // player's handler raises an event when haste starts (potions then restricted to the haste potion) and when it ends
 // (restriction reset); a timer action shortens the haste, and a release-all action clears everything.

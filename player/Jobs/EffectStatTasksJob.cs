@@ -1,4 +1,4 @@
-// J14/J15 with the 078 tasks: a graph applies status effects to the player (by its handler with a usage count, by its
+// Status-effect and stat tasks: a graph applies status effects to the player (by its handler with a usage count, by its
 // object with a duration), checks and reads them (stun's animation state, usage left), sees the stun run out; a second
 // graph reads and adjusts the platform stats and unlocks an achievement, a condition waiting for it.
 using System.IO;

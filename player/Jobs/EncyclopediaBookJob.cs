@@ -1,23 +1,23 @@
-// Job 6 (113): browse the encyclopedia book. Opening it binds the pages of the first category, the creatures of locked
+// Browse the encyclopedia book. Opening it binds the pages of the first category, the creatures of locked
 // themes left out (the rainbow forest unlocks by a global variable);
 // the move input turns the pages and steps through the tabs Creature, Consumable, Candy and Potion (the recipe tab, last,
 // only once a recipe was used; the content holds its categories in the same order); a recipe
 // page's EncyclopediaRecipeView lists the raw ingredients of its brewing recipe's juices, powders and jellies (the speed
 // potion's berry juice: two berries).
-// With input lines, the book opens on the Slime (its task's tier stamp and gauge on the page, 113 EncyclopediaTaskUI and
+// With input lines, the book opens on the Slime (its task's tier stamp and gauge on the page, EncyclopediaTaskUI and
 // EncyclopediaTaskView) and takes the player's keys: left/right/up/down reach the book through the selected tab's move
 // trigger; "catch <n>" scores the Slime task, "open <page>" opens the book at a page as a cutscene does
 // (PseudoEncyclopediaUIController), "close", "wait s", "dump" (the book's texts). The developer build's encyclopedia
-// drawer (013 EncyclopediaDebugDrawer) lies beside it: "cheats" turns the developer cheats on, "f2" shows the drawer,
+// drawer (EncyclopediaDebugDrawer) lies beside it: "cheats" turns the developer cheats on, "f2" shows the drawer,
 // "click <button>" clicks its IMGUI button of that text (the tab name, "<", ">", "Rank up", "Unlock", and "+", "-" for a
 // consumable's use count); after these the job prints the drawer's focused page as the encyclopedia holds it, and the
 // book's refreshed page. The tab button steps Creature, Potion, Candy (the rainbow forest's candy), Consumable.
 // `encyclopediabook remote`: the book as a page of the default UI with its encyclopedia input controller (the
 // inputcontrollers job's setup), a second Green Forest creature (Mushroom) and the Rainbow Forest theme (the bat's). Keys from
 // standard input: r opens the remote page (the bound "UI.Encyclopedia/Open RemotePage"), whose list view model lists the
-// current page's category in its theme (113 RemotePageUIModel) into 113 RemotePageListItemUIViewModel cells (name, rank or
+// current page's category in its theme (RemotePageUIModel) into RemotePageListItemUIViewModel cells (name, rank or
 // "undiscovered", "new"); up/down move through it, left/right step the theme, f puts the selected unlocked entry's recipe on
-// the wish list or takes it off (151 RemotePagePotionRecipeRegistry, through the cell's input context; not in the creature
+// the wish list or takes it off (RemotePagePotionRecipeRegistry, through the cell's input context; not in the creature
 // category, which the book lets on no wish list), esc closes it; the
 // arrows turn the book's pages and categories while it is closed; "wait s", "dump". Each line prints the book's category and
 // page, the remote page's list (">" the selected cell) and the wish list.
@@ -246,7 +246,7 @@ namespace TalviNex.Player
             var wishes = GameplayIngredients.Manager.Get<WishListRegisterManager>();
             var page = Book.GetComponentInChildren<RemotePage_PageUIView>(true);
             var list = page.GetComponentInChildren<RemotePageListUIViewModel>(true);
-            // The cells' wish-list key is live where the book shows its wish-list prompt (113 EncyclopediaUI.CanRegisterCategory:
+            // The cells' wish-list key is live where the book shows its wish-list prompt (EncyclopediaUI.CanRegisterCategory:
             // not for the creatures): the page's opening enables its map, and the key goes off again in a category without it.
             var prompt = ((Component)Player.Setup.Get(Book, "_registerWishListPromptView")).gameObject;
             page.OnOpenEvent += _ => { if (!prompt.activeSelf) GameInputManager.PlayerInput.actions["Register WishList"].Disable(); };

@@ -1,8 +1,8 @@
-// Job 8 (047): fill the encyclopedia. A creature page is unlocked and counted up, its task scored through the tiers to S
+// Fill the encyclopedia. A creature page is unlocked and counted up, its task scored through the tiers to S
 // (rank-ups, the first S rank, the S-rank achievement), the Green Forest theme's creature rewards are reached and
 // claimed through their Lua commands, recipes are unlocked from Lua (a consumable with its use count), and the pages'
 // state is saved and loaded back.
-// `encyclopedia srank` (113): the Slime page reaches the first S rank and the session is saved, then loaded through
+// `encyclopedia srank`: the Slime page reaches the first S rank and the session is saved, then loaded through
 // SavedGameLoader; the tutorial level's SRankTutorialPlayChecker (the S rank tutorial not played yet) sends the rank-up
 // notice to the large centre, marks the page's tier-up animation and makes it the latest page; then keys or `dump`.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 1, the environment effects (048): each controller drives the renderers under it whose shader it knows, through
+// The environment effects: each controller drives the renderers under it whose shader it knows, through
 // their material property blocks: the witch station portal's background picked by name from a graph (an unknown name
 // falls back to the first), a dedicated light with its time-of-day gradient, the star whale's colours, the see-through
 // hole over a tilemap (which it switches to per-tile rendering while playing) following its object, a star fog's

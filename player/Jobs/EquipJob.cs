@@ -1,4 +1,4 @@
-// Job 23 (066 part): equipment. The player's equipment (inventory ID 2) has a broomstick slot and a bait slot; items
+// Equipment. The player's equipment (inventory ID 2) has a broomstick slot and a bait slot; items
 // equipped move from the bag into their slot, a second broomstick swaps with the first, unequipping returns it; the
 // Unequip item action takes the bait back into the bag when there is room.
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 10 (026, 027, 016's stuck zone): escape when stuck. After a level entry the escape manager knows the last gate's
+// Escape when stuck. After a level entry the escape manager knows the last gate's
 // exit; each escape (from the menu's popup caller, confirmed in its popup, which closes the menu) writes an unstuck log,
 // fades and teleports there, spends a use kept in a global variable and restarts the cooldown; with no uses left it jumps
 // the clock to the forced-sleep time instead, and the end of a sleep's fade-in refills the uses. A stuck zone offers a

@@ -1,4 +1,4 @@
-// Job (040): portrait faces set from a conversation. Anna talks with Ellie in the standard dialogue UI: panel 0 is the
+// Portrait faces set from a conversation. Anna talks with Ellie in the standard dialogue UI: panel 0 is the
 // player's (a PlayerFaceController with face and hat images), panel 1 the others' (a FaceController). Anna's first line
 // runs SetFace(Anna, Smile), Ellie's reply SetPlayerFace(Sad, Straw), Anna's last line SetFace(Anna, Angry), a face Anna
 // has none of (the portrait stays, the face controller warns). The player picks Ellie's reply and continues after each

@@ -1,4 +1,4 @@
-// Job 28 (078 part): the player's fatigue under an FSM owner: spending it while there is enough, a spend beyond what is
+// The player's fatigue under an FSM owner: spending it while there is enough, a spend beyond what is
 // left refused, the invincible flag set and checked, after which spending leaves it as it is.
 using System.IO;
 using NodeCanvas.StateMachines;

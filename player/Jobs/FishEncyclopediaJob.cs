@@ -1,4 +1,4 @@
-// Job 7 (115): browse the fishing encyclopedia. The fish list area lists the recorded fish of the unlocked themes (the
+// Browse the fishing encyclopedia. The fish list area lists the recorded fish of the unlocked themes (the
 // "all" category first, locked themes left out of the categories and the lists; a fish of the table never caught is
 // listed with no record), one frame after opening; the theme key steps through the categories, and the detail header
 // shows the selected fish (a fish never caught shows "???"). Locked themes keep their fish out of the "all" list too.

@@ -1,4 +1,4 @@
-// Job 19 (143): the fishing flow. The witch casts at the pond (input moves to "UI.Fishing"), the fish chosen by the
+// The fishing flow. The witch casts at the pond (input moves to "UI.Fishing"), the fish chosen by the
 // zone bites after a while; hooking it starts the button-mashing game, whose success plays the catch effect, records
 // the fish and puts it in her bag; a hook before the bite, or casting on dry land, fails. Falling asleep while fishing
 // (the sleep's fade-out) cancels the fishing (input goes back to the previous map): the fish bites no more and the hook

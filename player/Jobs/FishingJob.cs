@@ -1,4 +1,4 @@
-// Job 4 (050): fish at a fishing zone (day/night pools, a bait's probability table), record the catches, claim the
+// Fish at a fishing zone (day/night pools, a bait's probability table), record the catches, claim the
 // encyclopedia rewards through their Lua functions, and save/load the records.
 using System.Collections;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 4, attraction spots (050): a pond's manager lights one of its spots at random intervals (10-30 s) for a while
+// Fishing attraction spots: a pond's manager lights one of its spots at random intervals (10-30 s) for a while
 // (5-8 s), never the same spot twice in a row; fishing pauses the timer, and fishing at the lit spot uses it up. The pond
 // saves its timer and lit spot when it goes away (AutoSaveApplier) and a new pond loads them.
 using System.Collections.Generic;

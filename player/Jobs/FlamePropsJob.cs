@@ -1,4 +1,4 @@
-// Job 13 (016), mana flame props: a flame spawner shows its prop and, on its clip's spawn event, puts a mana flame out
+// Mana flame props: a flame spawner shows its prop and, on its clip's spawn event, puts a mana flame out
 // whose light fades in over 0.5 s before the flame can be taken; Ellie takes it (the spawner's circle goes out), its
 // light reaching a witch sign turns the sign's interaction off until it leaves, and a darkness on the flame shrinks its
 // light and stops its interaction until released. A bottle dropped in the lake floats. When the flame is used up the

@@ -1,4 +1,4 @@
-// Job 12 (016): Star Sea Cave terrain. A floating stone lit by a mana flame carries the player: stepping on its magic
+// Star Sea Cave terrain. A floating stone lit by a mana flame carries the player: stepping on its magic
 // circle activates it and the stone travels its next path (there, then back), carrying whoever stands on it; its
 // entrances open to the side the path names. A cube dropped into an open cube slot activates both. The stone's flame is
 // saved with the scene. A heat potion landing in the icy road's sensor melts the ice, once.

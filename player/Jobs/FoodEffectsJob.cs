@@ -1,4 +1,4 @@
-// Job J15 (102, 078): the food and potion effects no other job applies, on the player's handler: a recovery boost
+// The food and potion effects no other job applies, on the player's handler: a recovery boost
 // (200 %) doubles the fatigue recovered; a max-fatigue food raises the day's maximum by 30 at once and ends; a luminous
 // potion lights an illuminant on the player (radius 3, yellow) that fades when it is released; the gathering graph's
 // task reads a drop-rate effect's probability (and -1 from another effect); the force-sleep shield and the Ritoring

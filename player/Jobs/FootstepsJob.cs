@@ -1,4 +1,4 @@
-// Job (103): Ellie's steps on the terrain map (the terrain job's grass on x 0-2, stone on x 2-4). Her sprite's walking
+// Ellie's steps on the terrain map (the terrain job's grass on x 0-2, stone on x 2-4). Her sprite's walking
 // clip calls its CharacterFootstepSoundPlayer twice a cycle (animation events), which plays her footstep sound where
 // she is (the default grass step; a named sound once set; the default again for an empty name); her wall-slide dust
 // (SampleWallSlidingParticleTerrainColoring) takes the colour paired with the terrain under her (white for a terrain

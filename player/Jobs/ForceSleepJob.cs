@@ -1,4 +1,4 @@
-// Job J7 (007), forced sleep: staying up past the forced-sleep hour puts Ellie to sleep where she stands. Time stops
+// Forced sleep: staying up past the forced-sleep hour puts Ellie to sleep where she stands. Time stops
 // while a copy of her falls asleep in front of the darkening screen (the screen's UI closed, the HUD hidden,
 // notifications dropped); once it is dark she is taken to the witch house, wakes at its awake position, and the
 // ForceSleep variable says it was a forced sleep. She is up with the note page open and three messages queued: only the

@@ -1,4 +1,4 @@
-// Job 21 (025): item names and descriptions from the string formatter assets an item names in its "CustomName" /
+// Item names and descriptions from the string formatter assets an item names in its "CustomName" /
 // "CustomDescription" attributes: a fixed localized text, a random box named from its pool ID (a segment looked up in
 // the table its alias names), a collectibles recipe named after the item it crafts, and a furniture prop named from its
 // theme and sub category (the theme's override of the template first), its fish and its colour-reform mark.

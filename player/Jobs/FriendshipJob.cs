@@ -1,4 +1,4 @@
-// Job 3 (020, 028): friendship with villagers and cats from their tables: actions with daily allowances, level-ups
+// Friendship with villagers and cats from their tables: actions with daily allowances, level-ups
 // (dialogue's FriendshipLevelUp command), achievements, and the saved data; today's chit-chat of each villager (picked
 // by the chit-chat selector) kept by its saver, and picked anew when the save holds none; the emoticon above a villager
 // for the points an action on her gave (the emoticon table's grade; none for an action on someone else), for 2.5 s.

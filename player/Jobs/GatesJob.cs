@@ -1,4 +1,4 @@
-// Job 33 (052, 053): travel through gates between two scenes: the gate names itself after its scenes, the level
+// Travel through gates between two scenes: the gate names itself after its scenes, the level
 // transistor loads the other scene and puts the player at the gate's exit; unlock and use counts are saved, the last
 // exit kept. 'gatesequence': the gate plays its entry sequence first (a NodeCanvas graph on a child; input and game time
 // paused, the player hidden), then the transition shows the player in the other scene.

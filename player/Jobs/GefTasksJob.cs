@@ -1,4 +1,4 @@
-// Jobs 23-25 (003 NodeCanvas/Generated): the generated "GEF" tasks, each run as the one state of an FSM on its agent: the
+// The generated "GEF" tasks (TalviNex.NodeCanvas.Generated), each run as the one state of an FSM on its agent: the
 // task calls its target, writes the return value to the blackboard and ends with success, or failure on an exception;
 // GiveItem adds to the player inventory and drops what does not fit.
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 9 and 10 (054, 055): typed global variables seeded from their metadata, set and checked through the NodeCanvas
+// Typed global variables seeded from their metadata, set and checked through the NodeCanvas
 // tasks, saved, and validated on load against metadata that changed meanwhile.
 using System.Collections;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 12 (056): the grabbing commands dialogue Lua runs: GrabObject hands a scene object to a grabber (here without
+// The grabbing commands dialogue Lua runs: GrabObject hands a scene object to a grabber (here without
 // letting go: AllowRelease off), CompareGrabbingName / GrabbingNameContains ask what is carried, ReleaseObject lets it go
 // (destroying copies made from Resources by GrabObjectInResource), HoldObject is the obsolete form of the latter.
 // Input lines: Lua code, "release" (the player's own release).

@@ -1,4 +1,4 @@
-// Jobs 11 and 12 (056): snapping and the grabbing NodeCanvas tasks. Beside Ellie stands a pedestal that takes only the
+// Snapping and the grabbing NodeCanvas tasks. Beside Ellie stands a pedestal that takes only the
 // crate (a snapper with a name condition, its events forwarded for graphs) on a trigger zone (objects landing there
 // forwarded too; the stand-in raises no trigger contacts, so none is reported entering). Ellie's graph runs the player's grab control (the release key held shows the indicator and lets go on
 // release, the cancel key takes it back), the task that allows or forbids release, and the temporary key guide task

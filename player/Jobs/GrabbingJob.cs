@@ -1,4 +1,4 @@
-// Job 11 (056): grab, carry, put down and throw objects. Ellie interacts with a crate (put down where she looks, clear
+// Grab, carry, put down and throw objects. Ellie interacts with a crate (put down where she looks, clear
 // of her body) and a ball (thrown: it flies through fixed steps and stops at a wall put in its path); the release indicator
 // shows while she carries something. Input lines: "grab <object>" (the interaction), "look <x> <y>", "release",
 // "wait <seconds>", "wall <x>" (moves the wall), "indicator off"/"indicator on". First, with the animators as the prefabs

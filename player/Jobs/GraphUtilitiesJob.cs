@@ -1,4 +1,4 @@
-// J31 (078) generic graph utilities: a festival director's graph picks two of four lanterns, never the two it picked the
+// Generic graph utilities: a festival director's graph picks two of four lanterns, never the two it picked the
 // time before, lights the picked ones (ControlActiveState), tells the village through the messenger who lit them, finds
 // the stage in the plaza's scene.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 31 (078 part): graph and blackboard utilities: a lamp's FSM sets a variable of its owner's graph by name, then
+// Graph and blackboard utilities: a lamp's FSM sets a variable of its owner's graph by name, then
 // splits the colour into its channels and builds it again with another alpha.
 using System.IO;
 using NodeCanvas.Framework.Internal;

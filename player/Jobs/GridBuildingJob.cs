@@ -1,4 +1,4 @@
-// Job 13 (057, 063): decorate the house in grid build mode. A room whose region map allows rug and ground props on the
+// Decorate the house in grid build mode. A room whose region map allows rug and ground props on the
 // floor and wall props on the wall above; the cursor is driven by the build-mode keys (arrows move, enter picks/places,
 // r rotates, esc undoes or leaves, x returns the held prop to the catalogue); "select <prop>" takes a prop from the
 // player's prop inventory as the catalogue does, "floor"/"wallpaper <material>" lay a material from it; "save"/"load"

@@ -1,4 +1,4 @@
-// Job 15 (016), objects on hooks: a lantern dropped onto a hook's snap area hangs from the hook's end; what Ellie
+// Objects on hooks: a lantern dropped onto a hook's snap area hangs from the hook's end; what Ellie
 // carries and what hangs where are saved with the scene and restored on re-entry; lifting the lantern off frees it.
 // A puzzle box hands its items to the scene's graph when it closes, empty again when it opens; items sent to it land in
 // it. A graph task toggles a prop's hang point and keeps its old state.

@@ -1,4 +1,4 @@
-// Job 15 (016): hang on a weight-based anchor. Interacting with the anchor makes the player jump onto it; the anchor
+// Hang on a weight-based anchor. Interacting with the anchor makes the player jump onto it; the anchor
 // sinks to the pulling point of the player's weight (heavy, or light under the diet potion) and reports it; the action
 // key drops the player to the landing point and the empty anchor rises back. On the Rainbow Forest weight prop the
 // player (or a weight object snapped to it) hangs from its point and tells the prop's graph its weight by signal.

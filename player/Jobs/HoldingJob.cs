@@ -1,4 +1,4 @@
-// Job 14 (058, 064): hold a button to progress a staged action. A cauldron's stir takes three stages of 1, 1 and 2
+// Hold a button to progress a staged action. A cauldron's stir takes three stages of 1, 1 and 2
 // seconds; holding "h" presses the hold and letting go releases it (as the player's graph does), so progress falls back
 // to the last finished stage; its radial gauge and the stir animation follow. A confirm prompt fills its UI gauge while
 // "enter" is held (a 1-second hold action). Input lines: "hold <key>", "let <key>", "wait <seconds>".

@@ -1,4 +1,4 @@
-// Job J23 (109): the consolidated info hub on the HUD. Its dot lights when one of the watched events (encyclopedia,
+// The consolidated info hub on the HUD. Its dot lights when one of the watched events (encyclopedia,
 // keywords, fishing, cats, friendship, presents, quest messages...) leaves unseen content in a hub page: here a fish
 // caught gives the notebook's fishing page news, then a quest message arrives. Opening the hub slides its icons in
 // (the notebook's icon usable and dotted, the quest journal's locked: no such page is loaded) and switches to the

@@ -1,4 +1,4 @@
-// Job 16 (061): the HUD's date and 12-hour clock, the tool in hand (its icon swapped out and in by the icon animator,
+// The HUD's date and 12-hour clock, the tool in hand (its icon swapped out and in by the icon animator,
 // the arrow of the turn's direction, a failed turn when the tool cannot change) and the bag icon that shows how full the
 // player's bag is (four steps). Input lines: "time <month> <day> <hour> <minute>" sets the game clock, "add <n>" puts n
 // gems in the bag, "drop <n>" takes n out, "next"/"previous" turn the tool wheel.

@@ -1,4 +1,4 @@
-// J29 (078) HUD, vehicle and tool tasks: two graphs (a cutscene and a dialogue) hide the quest and tool HUD; the HUD
+// HUD, vehicle and tool tasks: two graphs (a cutscene and a dialogue) hide the quest and tool HUD; the HUD
 // shows again only once both have shown it (the basic HUD untouched); a graph bans mounting the broomstick and lifts the
 // ban; a condition lets the graph on only while the tool in hand is one of its list.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 12 (016), the icy road: Ellie walks onto the ice holding a direction key and slides on (the cave's puzzle pause
+// The icy road: Ellie walks onto the ice holding a direction key and slides on (the cave's puzzle pause
 // holds her hands' release and the player's input) until the spot one step ahead meets a wall; then the next key
 // sends her sliding again, and leaving the ice ends the slide. A ball on the ice, thrown by her, lands and slides the
 // way it flew until it touches a wall. Falling asleep (the sleep's fade-out) ends a slide and makes her let go of what

@@ -1,4 +1,4 @@
-// Job 8 (114): indicators above an entity. A group holds a holding-gauge indicator (shown while the entity's Holdable
+// Indicators above an entity. A group holds a holding-gauge indicator (shown while the entity's Holdable
 // is held) over a talk bubble that times out; the group shows the qualified one of highest priority, none while paused.
 // With input lines, the field instead: the grabbing job's Ellie, crate and ball, with a group over Ellie (StatusEffect:
 // an icon a status effect, by time left), the ball (PlayerGrab: hidden while thrown), Anna (Interact: "[talk]" while

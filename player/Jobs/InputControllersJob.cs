@@ -1,10 +1,10 @@
-// Job 19 (063, 065): the per-screen input controllers that the inputrouting job does not run. The vehicle input controller
+// The per-screen input controllers that the inputrouting job does not run. The vehicle input controller
 // mounts the equipped broomstick with the ride key only while the HUD's submit prompt shows, reports the start of the
 // movement input once, and gets off with the get-off key only when the broom is slow enough; none of it while input is
 // paused; the broom's effects follow the flight (move, boost) once its animation unblocks them, and the vehicle HUD shows
 // the equipped broom's durability gauge (its colour by quarter) and the can't-mount icon while riding. The encyclopedia input controller, bound while the book is open, toggles the recipe output with t unless the
 // press only skips the book's playing animation, and opens the remote page with r where the category has one. An NPC's
-// interaction marker (065) is taken by a villager's schedule action for its 30 game minutes, and the interacting-for-NPC
+// interaction marker is taken by a villager's schedule action for its 30 game minutes, and the interacting-for-NPC
 // condition reads it. (The manufacture input controller's start and cancel keys run in the manufactureui job.)
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 19 (063): the player's input routed to gameplay and UI by PlayerInputController: WASD moves (the movement amount
+// The player's input routed to gameplay and UI by PlayerInputController: WASD moves (the movement amount
 // the character reads), shift walks, space presses and releases the tool in hand, q/e turn the tool wheel, j opens the
 // quest view (a UI-open notification) and, in the quest view's map, closes it again; esc is the cancel and opens the game
 // menu (MenuInputController). While input is paused ("pause"/"resume") none of it reaches the game. Input lines: keys, "hold <key>"/"let <key>", "pause", "resume".

@@ -1,4 +1,4 @@
-// Job 11 (119): rebind keyboard keys on the input settings page. Opening the page on the keyboard lists the key binding
+// Rebind keyboard keys on the input settings page. Opening the page on the keyboard lists the key binding
 // groups and the entries of the first; submitting an entry listens for a key, and the key pressed becomes the draft for
 // that entry (a key outside the allowed controls cancels the listening); the cancel key then asks to save, and saving
 // applies the draft and closes the page.

@@ -1,4 +1,4 @@
-// J29 (078) input tasks on the player's input routing: a graph reads the movement amount while D is held and waits for
+// Input tasks on the player's input routing: a graph reads the movement amount while D is held and waits for
 // the stick to rest; blocking leaves only the excepted action working (BlockInputAction: the tool's Action;
 // UnblockAndBlockInputAction: Movement), UnblockInputAction frees them all; a condition waits for the Playing map while
 // the quest view's map is current.

@@ -1,4 +1,4 @@
-// Job 21 (065): find and interact with nearby things. The player carries two search areas: talking (priority 0, finds
+// Find and interact with nearby things. The player carries two search areas: talking (priority 0, finds
 // dialogue targets) and the hand (priority 1, finds default ones); a continuous searcher targets the nearest thing each
 // area's filter takes, and the hand gives way while there is someone to talk to. Input lines: "goto x y" walks the
 // player there, "interact" presses the action on the talking target, or else on the hand's; "once" swaps the continuous

@@ -1,4 +1,4 @@
-// Issue 19 job 17 (129-131): the new inventory page. Opened with no data from the default UI, the page takes the
+// The new inventory page. Opened with no data from the default UI, the page takes the
 // default options (the player's bag, equipment and purse) and the default bridge sets the "default" layout: a tap on a
 // bag slot opens the context menu of the item's actions (eat, equip or use, drop, cancel), drop asks for a number
 // first; a held submit starts dragging a stack and a tap drops it on another slot (swapping or merging); the sort key
@@ -59,7 +59,7 @@ namespace TalviNex.Player
         }
 
         /// <summary>The equipment job's player (a bag of <paramref name="stacks"/> stacks, a broomstick and a bait slot),
-        /// breads to eat, pebbles to drop, herbs, and the default UI holding the inventory page with every bridge of 130 (and the given pages).</summary>
+        /// breads to eat, pebbles to drop, herbs, and the default UI holding the inventory page with all its bridges (and the given pages).</summary>
         public static void Setup(int stacks = 6, params (string id, GameObject prefab)[] pages)
         {
             Equipment = EquipJob.Setup(stacks);

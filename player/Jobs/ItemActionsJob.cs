@@ -1,4 +1,4 @@
-// Job 26 (067 part): item actions. A cookie's "UseAction" attribute holds an action set whose Lua action counts the
+// Item actions. A cookie's "UseAction" attribute holds an action set whose Lua action counts the
 // cookies eaten in a dialogue variable and takes the one eaten from its stack; the Use action invokes it.
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
-// Job 32 (045, 120): drop items from the legacy inventory window. Opening a slot's tooltip runs the drop entry's checks
-// (120 DropToolTipMenuItem: the item's "Droppable" attribute first, then dropping allowed, set from Lua); a refused drop
+// Drop items from the legacy inventory window. Opening a slot's tooltip runs the drop entry's checks
+// (DropToolTipMenuItem: the item's "Droppable" attribute first, then dropping allowed, set from Lua); a refused drop
 // entry shows its localized refusal as a system message; else a stack of more than one opens the amount counter, whose
 // drop sends the global "DropItem" event: the drop action set takes the amount out of the bag and leaves it at the
 // player's feet, and raises the invoker's drop event.

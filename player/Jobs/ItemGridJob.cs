@@ -1,8 +1,8 @@
-// Job 22 (146-149): the inventory grid. A FancyGridUIView of 3 columns and 2 visible rows, its cells made from a slot
+// The inventory grid. A FancyGridUIView of 3 columns and 2 visible rows, its cells made from a slot
 // prefab, shows a bag's stacks through InventoryGridUIViewModel (slots past the stacks are locked, the slot count padded
 // to whole rows); the cursor moves by the EventSystem's move events and stops or wraps at the edges; the item-detail view
 // shows the selected item's name, stamina and repair values; a fish's size is ranked from its z-score. The detail's name
-// sits in a name box 80 wide under its marquee (110 TextScroller): the job prints the name's offset, centred when it
+// sits in a name box 80 wide under its marquee (TextScroller): the job prints the name's offset, centred when it
 // fits, and over the seconds after a longer name is shown (2 s still, sliding by what overflows at 16 px/s, 2 s still,
 // again from the start).
 using System.Collections.Generic;

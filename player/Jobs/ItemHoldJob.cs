@@ -1,4 +1,4 @@
-// Job 15, the held item (059 HoldingItemInputController, as the potion selector and the player's graph use it): a
+// The held item (HoldingItemInputController, as the potion selector and the player's graph use it): a
 // potion taken in hand shows over the player with its throw/drink hints and the item-hold controls take over; used, a
 // throwable potion is thrown (one used up, the bottle bursting at the target), and the hand is empty and the walking
 // controls back. Input lines: "hold", "use", "cancel", "wait <seconds>".

@@ -1,4 +1,4 @@
-// Job 21 (037 part): item names and descriptions read from the Item string table by the item's asset name.
+// Item names and descriptions read from the Item string table by the item's asset name.
 using System.IO;
 using Opsive.UltimateInventorySystem.Core;
 using TalviNex.Core.ContentDatabase;

@@ -1,4 +1,4 @@
-// Job J3 (001 part): the item pooling rules on furniture items: each keeps the items whose prop (found by the item's
+// The item pooling rules on furniture items: each keeps the items whose prop (found by the item's
 // PropID) has the theme, theme rarity, main category or sub category it names; an item with no known prop is dropped.
 // The colour-reform rule keeps furniture that is no colour variant of another (the shell is the chair's red variant).
 using System.IO;

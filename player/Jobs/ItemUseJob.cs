@@ -1,4 +1,4 @@
-// Job 26 (067 part): item actions that open things and add props. A furniture box opened from the bag takes one box,
+// Item actions that open things and add props. A furniture box opened from the bag takes one box,
 // shows the prize it rolled from its pool in the random-box popup and, once the popup has closed, puts the prize in the
 // bag; with no free slot the box stays shut. A chair kit adds its prop to the player's furniture and is used up. A tonic
 // raises the fatigue status level: the limit grows by a level's worth and the maximum and current fatigue with it.

@@ -1,4 +1,4 @@
-// Job 22 (066 part): items and currency added, removed and counted through InventoryUtility, with the stack-size
+// Items and currency added, removed and counted through InventoryUtility, with the stack-size
 // restriction of a fixed-size bag and the overflow failsafes (story item kept, dropped item split).
 using System.IO;
 using Opsive.UltimateInventorySystem.Core;

@@ -1,4 +1,4 @@
-// Job 16 (017, 016 Common): jump pads and teleport gates. A pad sends the jumper its jump (to the pad's destination
+// Jump pads and teleport gates. A pad sends the jumper its jump (to the pad's destination
 // when the condition holds, else a hop in place) and unlocks when the jumper lands; a teleport gate entered by the
 // player pauses input, moves the player to its destination and lets the destination gate be entered again after.
 using System.Collections.Generic;

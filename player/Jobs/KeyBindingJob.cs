@@ -1,4 +1,4 @@
-// Job (039): the key binding and input preset tables the input-rebinding screen reads: groups, entries with their
+// The key binding and input preset tables the input-rebinding screen reads: groups, entries with their
 // control and actions, and the presets' override paths.
 using System.IO;
 using System.Linq;

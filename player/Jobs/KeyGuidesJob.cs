@@ -1,4 +1,4 @@
-// Job 20 (064): key guides for the active input device. The action key's guide shows the icon of the key bound on the
+// Key guides for the active input device. The action key's guide shows the icon of the key bound on the
 // device the player last used (space on the keyboard, the south button on a gamepad); a device handler raises its
 // keyboard/gamepad/DualShock event and the input type is logged once per device; of the key-guide groups shown, only the
 // topmost is visible. The movement guide (a group of keys, a stick) shows the icon drawn for the device kind, and a

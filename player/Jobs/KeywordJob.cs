@@ -1,4 +1,4 @@
-// Job 7 (042): collect keywords and ask NPCs about them. A keyword given from dialogue through its popup is acquired once
+// Collect keywords and ask NPCs about them. A keyword given from dialogue through its popup is acquired once
 // the popup is confirmed (Lua Keyword[name].Acquired, acquisition date); the keyword list shows the acquired ones of a
 // category; a conversation line's Lua gives keywords (GiveKeyword, once each) and takes one back (RemoveKeyword); asking
 // a related NPC records the contact (others are not recorded); the metadata is saved and loaded back. Then the dialogue

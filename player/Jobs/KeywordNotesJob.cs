@@ -1,4 +1,4 @@
-// Job 11, the keyword notes (137): the journal (QuestPageUIViewModel) opened on its keyword page lists the acquired
+// The keyword notes: the journal (QuestPageUIViewModel) opened on its keyword page lists the acquired
 // general keywords, oldest first (newest first after the sort toggle), new ones marked; the selected one fills the
 // information panel, and the cursor leaving a keyword marks it read. With no keyword acquired the "no keyword" mark
 // shows instead of the list.

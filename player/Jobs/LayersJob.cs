@@ -1,4 +1,4 @@
-// Job 29 (071 part): building floors of the 2.5D world. A house with one inner floor and two outer floors (walls,
+// Building floors of the 2.5D world. A house with one inner floor and two outer floors (walls,
 // roof): the player walking through the door trigger sees the inside, through the roof-stair trigger the outside.
 // Then the house's ground tilemap: the layered rule tile (floor sprite, grid collider) set on the ground floor (z 0) and
 // the upper floor (z 1), the package's rule tile on the path; each cell's sprite, collider type and tile flags as the

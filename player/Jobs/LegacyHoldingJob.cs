@@ -1,4 +1,4 @@
-// Job 15 (059, 060; obsolete in the code): the held item over the player. The item's icon bubble is spawned over the
+// The held item over the player (obsolete in the code). The item's icon bubble is spawned over the
 // player and turns with the player's look, the hint UI shows whether the item can be thrown or drunk; the legacy holder
 // takes a prefab by its Resources name (ObjectHoldUtility, as the Lua HoldObject did) and releases it. Input lines:
 // "hold <item> <throwable> <drinkable>", "look <x> <y>", "drop" (the item UI), "take <prefab>", "release".

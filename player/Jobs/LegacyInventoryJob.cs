@@ -1,4 +1,4 @@
-// Job 12 (120): the legacy inventory window (obsolete, yet it opens and works). The controller finds the player's bag,
+// The legacy inventory window (obsolete, yet it opens and works). The controller finds the player's bag,
 // the window mirrors it slot by slot; a slot's submit opens the tooltip menu (the entries a caller locked stay hidden),
 // its information entry shows the item's details and cancel backs out; the slot-arrange mode swaps two slots; as a
 // picker it draws the items the caller's filter refuses disabled, reports a refused pick, and hands a good pick back

@@ -1,4 +1,4 @@
-// Job 5 (051): level and scene actions wired as a scene would wire them. The witch house door teleports Ellie into the
+// Level and scene actions wired as a scene would wire them. The witch house door teleports Ellie into the
 // WitchHouse level at its Entrance, then loads the attic scene additively and pauses input. The house's level event
 // blocks every action but "Pause" when Ellie has entered and unblocks them when she leaves; a force-resume lifts the
 // pause; a teleport by position takes her back out; a prop is made or found in the house for a cinematic; and the last

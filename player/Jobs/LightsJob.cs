@@ -1,4 +1,4 @@
-// Job 3 (049, with 157's ProgressiveSwitcher): a street lamp switched by the time of day (on from 18:00, off at 05:00;
+// Lights (with ProgressiveSwitcher): a street lamp switched by the time of day (on from 18:00, off at 05:00;
 // fading at the switch times, at once otherwise) and a candle flickering at random.
 using System.IO;
 using TalviNex.Time;

@@ -1,4 +1,4 @@
-// Job J2 (004): choose the game language. At start the saved choice ("SelectedLanguageCode") picks the locale, else the
+// Choose the game language. At start the saved choice ("SelectedLanguageCode") picks the locale, else the
 // system language; SetLocale switches the localized text and the dialogue language together (an unknown code falls
 // back to the project locale), and a text with per-locale settings restyles itself on each switch, its font and font
 // material swapped per locale.

@@ -1,4 +1,4 @@
-// Job 9 (024): analytics logs. LogManager sorts each written log into the in-game (per save file) or global storage;
+// Analytics logs. LogManager sorts each written log into the in-game (per save file) or global storage;
 // saving writes every log Base64-encoded as a JSON line into a file per schema and into the storage's pending file
 // (Logs/<player8>/IG/<save8>, Logs/<player8>/GL); the outbox maker then moves (in-game) or appends (global) the pending
 // files into outbox files for upload.

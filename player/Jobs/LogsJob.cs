@@ -1,4 +1,4 @@
-// J18 (015, 024): the analytics schemas: one event of every Log_* schema built with sample values (as its callers build
+// The analytics schemas: one event of every Log_* schema built with sample values (as its callers build
 // them) and written through the log manager, which prints each as a JSON line and, on a save, files them per schema
 // under the save's log folder.
 using System;

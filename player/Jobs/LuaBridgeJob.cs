@@ -1,4 +1,4 @@
-// Job 30 (043, 045): the dialogue's Lua bridge. CustomDialogueLuaFunctions registers every [LuaMethod] of the game with
+// The dialogue's Lua bridge. CustomDialogueLuaFunctions registers every [LuaMethod] of the game with
 // the Dialogue System's Lua as it wakes, then dialogue-side Lua calls the *LuaFunctions: stats and achievements, the equipped vehicle,
 // the last delivery's result, dropping allowed (a quest's notice board check is registered too; job noticeboard calls it).
 using System.Collections.Generic;

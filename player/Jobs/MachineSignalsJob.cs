@@ -1,4 +1,4 @@
-// Job (073): the workbench machines' animation signals. The juicer and the kneader are props of the house, placed by its
+// The workbench machines' animation signals. The juicer and the kneader are props of the house, placed by its
 // grid space (the juicer's craft is logged under its prop's ID). The juicer's animated child plays its 2 s working clip, whose
 // events (through JuicerAnimationSignalForwarder) speed the clip up to the juicer's working speed (3) while it pulls
 // and back to 1 after; the kneader's working clip fires its gas flush (KneaderAnimationSignalForwarder), which sets the

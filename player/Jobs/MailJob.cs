@@ -1,4 +1,4 @@
-// Job 4 (031): mail. Each sleep's fade-in sends the catalog mails whose Lua condition holds and, past a 3-day cooldown
+// Mail. Each sleep's fade-in sends the catalog mails whose Lua condition holds and, past a 3-day cooldown
 // and a dice roll, one friendship letter from a villager at level 2+; SendMail sends one by ID. Mails are read,
 // received into the inventory, removed (their asset released), shown on the world mailbox and saved per unique ID.
 using System;

@@ -1,4 +1,4 @@
-// Issue 19 job 14 (031, 123): read mail and claim attachments on the mailbox page. The world mailbox opens the default
+// Read mail and claim attachments on the mailbox page. The world mailbox opens the default
 // UI's 'MailBoxUI' page (input map UI.MailBox, game paused): the list shows the category's mails, today's first and
 // newest first; submitting a row marks it read and opens it; the first receive press unfolds the attachments, the
 // second moves them into the bag, and a box mail whose attachments are taken leaves the mailbox and closes, running

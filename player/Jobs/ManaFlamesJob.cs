@@ -1,4 +1,4 @@
-// Job 13 (016): mana flames: snapped into both torches they reveal the wall writing and the interactable behind the
+// Mana flames: snapped into both torches they reveal the wall writing and the interactable behind the
 // barrier; snapped into paired magic circles they light the circles, and once every circle of the puzzle is lit its
 // cables get the signal and the gates open under the puzzle camera. Lit torches, circles and solved puzzles are saved
 // with the scene and restored on re-entry without replaying.

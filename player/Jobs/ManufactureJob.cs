@@ -1,4 +1,4 @@
-// Job 31 (073): workbench machines, props of the house placed by its grid space (057), each with the stats of its
+// Workbench machines, props of the house placed by its grid space (GridSpace), each with the stats of its
 // prop's workbench table row. A kneader and an incubator take the recipe chosen through their recipe event (other
 // machines' requests ignored) and craft from the player's inventory; the kneader runs real time scaled by its working speed,
 // the incubator repeats on game time (collected batch by batch, saved and loaded); the results go to the player.

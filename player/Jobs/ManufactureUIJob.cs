@@ -1,4 +1,4 @@
-// Issue 19 job 15 (063, 073, 125): make items at a workstation through the manufacture UI. Interacting with an idle
+// Make items at a workstation through the manufacture UI. Interacting with an idle
 // kneader opens the default UI's 'Kneader' page (game time paused, HUD hidden, the UI.Manufacture map): the recipe list
 // shows the kneader's recipes of unlocked themes (a recipe of a locked theme is left out, a recipe not learnt yet shows
 // as '?'); submitting a learnt recipe opens its detail (ingredient held / needed), left/right choose the quantity up to

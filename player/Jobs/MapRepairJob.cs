@@ -1,4 +1,4 @@
-// Job 26 (067 part): the map and repair item actions, used on the player with the game's inventory page open. The map
+// The map and repair item actions, used on the player with the game's inventory page open. The map
 // shows the map popup over the page (its action cancels only the legacy inventory window) and is kept. A repair kit
 // mends the broomstick the player has equipped (its vehicle made under the player, hidden until mounted) by the kit's
 // repair durability, up to the broom's maximum, plays the kit's effect on the player and is used up one at a time;

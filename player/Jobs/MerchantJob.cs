@@ -1,4 +1,4 @@
-// Jobs 15-17 (142): trade with a merchant (Anna, paid in WitchMoney). Her catalogue definition fills her "Daily"
+// Trade with a merchant (Anna, paid in WitchMoney). Her catalogue definition fills her "Daily"
 // collection to the catalogue amounts (restock), purchases and sales run through the store's transactions, which move
 // items and currency and refuse an empty stock, a short purse or a sale past her purchase limit; the limit level comes
 // (set here as the Lua command would).

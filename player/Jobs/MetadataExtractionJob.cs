@@ -1,4 +1,4 @@
-// Job 13, the metadata extraction (135 MetadataExtractionPopup, shown by 090 SaveSystemSetup): the save browser finds
+// The metadata extraction (MetadataExtractionPopup, shown by SaveSystemSetup): the save browser finds
 // saves without their metadata (made by an older build); the extraction popup waits for the player's confirm, then
 // shows its gauge while each save's metadata is written, shows completion and closes; the list is then read with the
 // metadata of every save.

@@ -1,4 +1,4 @@
-// Job J3 (092, 075): a save of an older build is brought to the newest on load. SavedGameLoader hands the save to
+// A save of an older build is brought to the newest on load. SavedGameLoader hands the save to
 // SaveMigration, which runs every version script newer than the save in order (here 4.23.0.0's crafting-desk state, set
 // to 2 once Diane's first talk has run) and writes the migrated dialogue data back; the job prints the save's keys each
 // step changed. Each save holds what every save of the game holds (Ellie's inventories with her broom in the vehicle

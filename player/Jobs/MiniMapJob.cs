@@ -1,4 +1,4 @@
-// Job 3 (135): view the area map. The map popup (its opener is not in the tree, so the job shows it as that opener
+// View the area map. The map popup (its opener is not in the tree, so the job shows it as that opener
 // would: scene name, tilemap, player, markables) gives the zone's name, the scene's map sprite cut to its border,
 // markers at their tile positions grouped by category, the map moved so the player is at the centre; it pauses the
 // game and hides the HUD; the gate toggle swaps gate icons for their destinations; closing resumes, shows the HUD

@@ -1,4 +1,4 @@
-// Issue 19 job 16 (126): the area map page. Its opener is not in the tree, so the job opens the default UI's 'MiniMap'
+// The area map page. Its opener is not in the tree, so the job opens the default UI's 'MiniMap'
 // page as the opener would (scene name, tilemap, player, the registered markables): an unlocked map shows the zone's
 // name, the map sprite, markers grouped by category at their tile positions and the map moved so the player is in the
 // middle, and pauses the UI; the stick pans the map; a marker registered while the page is open appears, one

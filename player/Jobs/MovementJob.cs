@@ -1,4 +1,4 @@
-// Job 25 (078 part): a creature's movement under an FSM owner: a path to a point over the A* stand-in, followed waypoint by
+// A creature's movement under an FSM owner: a path to a point over the A* stand-in, followed waypoint by
 // waypoint in physics steps, then a straight move back to a goal position; a restarted move runs one mover.
 using System.IO;
 using NodeCanvas.StateMachines;

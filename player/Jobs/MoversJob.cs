@@ -1,4 +1,4 @@
-// Job 19 (032): movers. The fixed-update mover moves its body each physics step and slides along a blocker whose tag it
+// Movers. The fixed-update mover moves its body each physics step and slides along a blocker whose tag it
 // is told to avoid; the DOTween path mover plays its path from where the object stands; the weave-around mover picks
 // detour nodes in range and ahead on its path, not revisiting the last ones it took.
 using System.Collections.Generic;

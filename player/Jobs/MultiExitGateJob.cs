@@ -1,4 +1,4 @@
-// Job 33, a gate with several exits (052 with 078's SetMonoGateExit): the village station's gate leads to the first of
+// A gate with several exits (with the SetMonoGateExit task): the village station's gate leads to the first of
 // its exits (the forest) until a graph picks another by its key (the cave); a graph with no key leaves the choice. The
 // gate keeps its hand-set name, so each destination holds the same "Village_Station_Exit".
 using System.IO;

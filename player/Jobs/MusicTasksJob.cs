@@ -1,4 +1,4 @@
-// J30 (078) music and dialogue-variable tasks: in the village by day (its zone music playing), a graph plays an event's
+// Music and dialogue-variable tasks: in the village by day (its zone music playing), a graph plays an event's
 // music over the zone's, pauses and resumes it, stops it handing back to the zone's music, then stops without handing
 // back (the zone's music returns with the next clock tick); a condition compares a dialogue variable and keeps its value.
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 28 (157): a night flower draws its bloom time for the day, blooms with a light fade when the clock reaches it, and stays open until 2 o'clock.
+// A night flower draws its bloom time for the day, blooms with a light fade when the clock reaches it, and stays open until 2 o'clock.
 // Its saver keeps the bloom (a new session's flower loads it back); a zone's light controller turns its lamps on and off.
 using System.IO;
 using TalviNex.Time;

@@ -1,4 +1,4 @@
-// Job 26 (078 part): creature perception: a fox's FSM makes a footstep noise each second through the NoiseManager; the
+// Creature perception: a fox's FSM makes a footstep noise each second through the NoiseManager; the
 // listeners in hearing range hear it (power falling off with distance) and their FSMs turn towards it.
 using System.IO;
 using NodeCanvas.StateMachines;

@@ -1,4 +1,4 @@
-// Job J10 (080, 081): the villager notebook. The note event handler marks what is new in a villager's note: a
+// The villager notebook. The note event handler marks what is new in a villager's note: a
 // friendship level-up, a present of hers unlocked (loved or liked ones only, shown ones only, each once; a unique fish
 // as the fish it is a variant of), and a quest of her notes completed (its name, personality and memo); each new entry
 // sends a note notification.

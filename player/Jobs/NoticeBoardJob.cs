@@ -1,4 +1,4 @@
-// Job 6 (034-036): the notice board. PostManager loads the posts (Resources/Post); the board's data manager draws up to
+// The notice board. PostManager loads the posts (Resources/Post); the board's data manager draws up to
 // its level's count on each sleep (preferential posts first, six random slots), drops quest posts whose Lua offer
 // conditions fail, removes an accepted post, and its saver keeps posts, slots and level; the board's sprite follows the count.
 using System.Collections;

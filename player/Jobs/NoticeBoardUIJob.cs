@@ -1,4 +1,4 @@
-// Issue 19 job 21 (035, 132): accept a quest from the notice board. The board in the world opens the default UI's
+// Accept a quest from the notice board. The board in the world opens the default UI's
 // 'NoticeBoard' page with a snapshot of the posts: each post is pinned to its slot, selecting one shows its author,
 // title or quest title and, for a quest, the reward icons from the quest table; accepting a quest post runs the Lua
 // GiveQuest(giver, quest), empties the slot and takes the post off the board's data. A reopening without a refill

@@ -1,4 +1,4 @@
-// Issue 19 job 22 (133): on-screen notifications. Boot instantiates the "Notification" prefab (NotificationCenter's
+// On-screen notifications. Boot instantiates the "Notification" prefab (NotificationCenter's
 // BeforeSceneLoad hook), whose Awake gives each path one GameNotification with a channel per priority; Notify puts a
 // message in its path's channel, the system presenter shows one line at a time, most urgent first, each line fading
 // in, holding and fading out; a path that does not take the message's type refuses it, Verify clears a path.

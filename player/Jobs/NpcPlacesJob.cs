@@ -1,4 +1,4 @@
-// J13 (012): where a scheduled villager is while the player is elsewhere: each game minute the estimate moves its last
+// Where a scheduled villager is while the player is elsewhere: each game minute the estimate moves its last
 // position toward the schedule's goal (through the gate to the next scene), and when the scene it is in is loaded the
 // villager is spawned there, on its path; the chosen schedules are saved, and a villager removed from its scene hands its
 // place back to its selector.

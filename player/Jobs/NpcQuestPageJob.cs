@@ -1,11 +1,11 @@
-// Job 10 (118): an NPC's personal quest page, opened from dialogue. The sequencer command OpenIndividualQuestUI(Anna)
+// An NPC's personal quest page, opened from dialogue. The sequencer command OpenIndividualQuestUI(Anna)
 // opens the DefaultUI page with Anna's quests (each row its title and state) and her delivery requests behind one
 // button per theme; the dialogue waits, paused, while the page is open, and closing it resumes the dialogue and hands
 // back the player's input map. `npcquestpage keys`: Anna's conversation "Anna/Cake" is running when the page opens; the
 // player's keys (or `wait`, `dump`) then work the page: submitting her quest's row jumps the conversation to the quest's
 // entry (#12), esc (the page's cancel) closes the page and the dialogue goes on; then the dialogue's Lua
 // MarKDeliveryQuestDataAsInitialized(Anna) marks her requests set up.
-// `npcquestpage diane`: Diane's generated potion deliveries (041), one accepted, her green forest quota 2; her page shows
+// `npcquestpage diane`: Diane's generated potion deliveries, one accepted, her green forest quota 2; her page shows
 // the theme button with one progress mark per quota slot, the accepted one's marked in progress; then the player's keys:
 // enter on the theme button opens the theme's requests below it (again closes them).
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 18 (062): quests given to individual NPCs. Anna's cake request, once given to the player, runs its start node's
+// Quests given to individual NPCs. Anna's cake request, once given to the player, runs its start node's
 // quest actions: it is handed to Anna and linked to the conversation entry where she talks about it. The NPC page's
 // quest data (type from the quest group's text table, state, summary from the active node's text, new/read) and the
 // Lua check HaveIndividualQuest follow the quest; a state change marks a read request new again, a finished one leaves

@@ -1,4 +1,4 @@
-// Job 17 (023): parades and object following. Villagers join the player's parade (linked at Start by name, or on
+// Parades and object following. Villagers join the player's parade (linked at Start by name, or on
 // interaction at the chain's tail) and walk after the node in front; followers trail the leader's recorded path.
 using System.IO;
 using System.Linq;

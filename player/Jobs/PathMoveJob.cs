@@ -1,4 +1,4 @@
-// J14 (012): the movement primitives: the A* movement input searches a path to a target and gives, each step, the
+// The movement primitives: the A* movement input searches a path to a target and gives, each step, the
 // direction to its next waypoint; the move command steps the character along it (speed clamped, one step capped); at the
 // end of the path the interact command interacts with what the character's interactor targets.
 using System.IO;

@@ -1,4 +1,4 @@
-// J25 (078) path tasks: a fox startled at its side makes a flee path away from the noise (1 to 2 units), measures it and
+// Path tasks: a fox startled at its side makes a flee path away from the noise (1 to 2 units), measures it and
 // checks it against the straight distance (CheckAvailablePath: the detour the cat toy accepts shrinks with distance);
 // a condition waits until the fox, carried along, is at the path's end.
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 29 (078 part): pause control from graphs: a door's FSM pauses input and game time (the clock stops), another resumes
+// Pause control from graphs: a door's FSM pauses input and game time (the clock stops), another resumes
 // game time only, then input.
 using System.IO;
 using TalviNex.NodeCanvas;

@@ -1,4 +1,4 @@
-// Issue 19 job 20 (040, 130): pick one item of the bag for a caller. The dialogue's OpenReformUI() command hides the
+// Pick one item of the bag for a caller. The dialogue's OpenReformUI() command hides the
 // dialogue panel and opens the inventory page with submit options that take only reformable items: a tap on another
 // item does nothing, a tap on the chair hands it to the caller, which opens the reform page (the delivery page) with it
 // in the bag's place; cancel closes the bag, and the command ends, continuing the dialogue with its panel shown.

@@ -1,4 +1,4 @@
-// Job 27 (070 with 057): a storage chest placed as a furniture prop in grid build mode. The chest's box is dynamic: it
+// A storage chest placed as a furniture prop in grid build mode. The chest's box is dynamic: it
 // is saved under its prop instance, so its level (set from Lua) and contents go with it when it is picked up and placed
 // elsewhere and come back when the room is saved and loaded; a chest with something in it cannot go back into the
 // furniture catalogue, an empty one can.

@@ -1,4 +1,4 @@
-// Job 20 (005): board a platform in the water. Swimming Ellie interacts with the platform's interactable: she is set on
+// Board a platform in the water. Swimming Ellie interacts with the platform's interactable: she is set on
 // its landing point facing up, stands (no longer swimming) and the platform lets her through; the platform's graph
 // then asks for its area event (while she is on it) and its idle event (while she is not); the graph's ExitPlatformArea
 // task puts her back in the water, the platform solid again.

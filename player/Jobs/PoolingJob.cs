@@ -1,4 +1,4 @@
-// Job 28 (069 part): the item pooling module draws item definitions through its rule set, each rule filtering what
+// The item pooling module draws item definitions through its rule set, each rule filtering what
 // the one before it left (starting from every registered definition).
 using System.IO;
 using System.Linq;

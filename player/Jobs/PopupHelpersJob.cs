@@ -1,4 +1,4 @@
-// Job popuphelpers (135): the popup helpers that a scene's events call, and the popups they open. Each line
+// The popup helpers that a scene's events call, and the popups they open. Each line
 // `show text|two|tips|keyword` runs that helper's Show as its event would: the text-only helper opens the default
 // TextOnlyPopup with its message, the two-button helper the default TwoButtonPopup with its question, the static helper
 // its PageSliderPopup (three tip pages: left/right turn the page, enter closes it only on the last page), the keyword

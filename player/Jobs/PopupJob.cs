@@ -1,7 +1,7 @@
-// Job 2 (134 with 135's one-button popup): a modal popup shown by PopupFactory under the popup canvas takes the
+// A modal popup (here the one-button popup) shown by PopupFactory under the popup canvas takes the
 // selection and the "UI" map, hides the rest behind its background, and on submit plays its hide animation, runs the
 // callback and gives selection and map back. The popup canvas (sorting order 100) is marked as the root canvas; its
-// dimmer's nested canvas orders itself behind it on Awake (110 CanvasOrderInheritor, -1), and the popup's window canvas
+// dimmer's nested canvas orders itself behind it on Awake (CanvasOrderInheritor, -1), and the popup's window canvas
 // finds the root above it when enabled (+1; a prefab cannot name the scene's canvas): the job prints the three orders.
 using System.IO;
 using TMPro;

@@ -1,4 +1,4 @@
-// Jobs 1 and 5 (135): the time picker (hour and minute cursors wrapping at the bounds), the two-button confirm popup (a button's callback at the hide's start, or after the popup has
+// The time picker (hour and minute cursors wrapping at the bounds), the two-button confirm popup (a button's callback at the hide's start, or after the popup has
 // completely closed with the complete-close callback), and the emergency-escape confirmation (its reason text, Yes
 // reachable or not, the cooldown counting down while it is open, Yes running the escape once closed).
 using System.Collections.Generic;

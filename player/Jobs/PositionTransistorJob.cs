@@ -1,4 +1,4 @@
-// J5 (083): PositionTransistor moves an object to a marker or a point as one coroutine on its manager: the environment
+// PositionTransistor moves an object to a marker or a point as one coroutine on its manager: the environment
 // (game time) stays paused for the move and the second after it (and the fade, when asked), then resumes and the
 // caller's callback runs.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 5, generated part (041): potion-delivery quests. A giver's generator makes one quest per slot of its group, each
+// Generated potion-delivery quests. A giver's generator makes one quest per slot of its group, each
 // with delivery data of the group's theme and difficulty and a request list drawn from the potions that meet the data's
 // conditions; once the player accepts as many as the group allows, the group's other quests are withheld (Disabled),
 // and taking the quest back offers them again.

@@ -1,4 +1,4 @@
-// Job 10 (136): quick-use a potion from the potion selector. The open input (the player's "Open PotionSelector"
+// Quick-use a potion from the potion selector. The open input (the player's "Open PotionSelector"
 // action, R here, heard by PlayerInputController while the quick slot is usable) opens the selector on the first theme usable here; its slots show the theme's potions
 // (the encyclopedia's locked ones as "???", counts with child variants, none in the bag or not allowed here disabled);
 // up/down switch between unlocked themes, left/right move the cursor; submit equips the potion in the quick slot,

@@ -1,4 +1,4 @@
-// Job 25 (066 part): potions drunk (one taken from the stack it lies in) and thrown (the bottle flies from the
+// Potions drunk (one taken from the stack it lies in) and thrown (the bottle flies from the
 // thrower's start to its target at the throw speed, then bursts into the potion's product there). The potion's effect set
 // stuns who drinks it, and a slime the burst reaches (the player is spared). While aiming, the trajectory line runs from
 // the hand to the target, or to the first wall in the way, with the target marker at its end.

@@ -1,4 +1,4 @@
-// Job 30 (078 part): presentation from graphs: a ghost's FSM fades its sprite out over a second with DOTween and waits for
+// Presentation from graphs: a ghost's FSM fades its sprite out over a second with DOTween and waits for
 // the tween before it goes on; the next states write an animator's look direction and move its playing state to the
 // second layer, which takes the whole weight.
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 31 (021): gift preferences: a character's present data is the table's general categories and items with that
+// Gift preferences: a character's present data is the table's general categories and items with that
 // character's own entries laid over them (same category or item replaced, others appended); others get the general ones.
 using System.IO;
 using System.Linq;

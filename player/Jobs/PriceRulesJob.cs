@@ -1,4 +1,4 @@
-// Job 20 (023 part): the item price rules a merchant's price table checks in order (a temporary tool sells for
+// The item price rules a merchant's price table checks in order (a temporary tool sells for
 // nothing; a fish by its grade, its golden variant twice that; a fishing-port prop (nothing for one the prop database
 // lacks) and a collectibles recipe from their intrinsic value; a broomstick from its listed price or else the broomstick
 // table (grade, type, recolour, theme offset); a potion's sale from its intrinsic value and its research tier's factor;

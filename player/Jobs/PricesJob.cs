@@ -1,4 +1,4 @@
-// Job 20 (037 part): item prices, per-merchant sell multipliers and trading scores from their tables.
+// Item prices, per-merchant sell multipliers and trading scores from their tables.
 using System.IO;
 using Opsive.UltimateInventorySystem.Core;
 using Opsive.UltimateInventorySystem.Core.AttributeSystem;

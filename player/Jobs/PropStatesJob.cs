@@ -1,4 +1,4 @@
-// Job (057): a functional prop's states. A placed lamp (PropObject using prop state, animator sync and interaction with
+// A functional prop's states. A placed lamp (PropObject using prop state, animator sync and interaction with
 // automatic state change) has three states: off, dim, bright. Each interaction the player makes moves it to the next
 // state (PropInteractableHelper), wrapping back to the first; the animator's State follows each change
 // (PropAnimatorAutoTransition) and the state's own event (FunctionalPropStateHandler) lights the lamp's glow a frame

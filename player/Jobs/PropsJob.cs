@@ -1,4 +1,4 @@
-// Job 24 (furniture catalogue): grid-building assets loaded by PropDatabase at boot from the Addressables label, looked up
+// The furniture catalogue's grid-building assets loaded by PropDatabase at boot from the Addressables label, looked up
 // by id or by an item's PropID; their category, theme rarity, rotations and sprites (loaded by address, cached, released).
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 17 (142): cap how much a merchant buys. Anna's purchase limit level comes from the dialogue's Lua
+// Cap how much a merchant buys. Anna's purchase limit level comes from the dialogue's Lua
 // (SetPurchaseLimitLevel, AddPurchaseLimitLevel, ResetPurchaseLimit, found through the store UI controller by her actor
 // name); at level 1 her remaining WitchMoney cap refuses a sale past it, and the sales menu's indicator shows what is
 // left whenever a sales slot takes the focus; her limit saver keeps the level and the remaining cap under her

@@ -1,12 +1,12 @@
-// Job 17 (061): the quest HUD's tracking limit. The quest HUD is a template of the HUD root; the quest machine's
+// The quest HUD's tracking limit. The quest HUD is a template of the HUD root; the quest machine's
 // configuration gets it from its injector (QuestMachineConfigurationQuestHUDInjector). The player's journal takes quests; the HUD counts the active quests
 // tracked on it and, over its limit of three, takes the newest accepted or toggled quest off the HUD again (with the
 // system message); switching tracking off is never checked. The HUD shows a block per tracked quest, with its category
 // (main quests before side ones under the category order), newest first; the sort key cycles the order (oldest first,
 // category order, category order reversed, newest first again) with a toast. The journal repaints its HUD after each
 // change. A conversation line's Lua NotifyQuestHeaderMessage shows a quest's header (category and title) through the
-// notification hub. The moss errand's block shows its HUD body text from the quest table (086
-// LocalizedBodyTextQuestContent) and its order's offerings and reward (086 DeliveryDataTextQuestContent). Input lines:
+// notification hub. The moss errand's block shows its HUD body text from the quest table
+// (LocalizedBodyTextQuestContent) and its order's offerings and reward (DeliveryDataTextQuestContent). Input lines:
 // "accept <quest>", "track <quest>", "untrack <quest>", "finish <quest>", "sort", "header <quest>".
 // `questhud submit`: the quest view opens the HUD on its newest block; the player's keys (down, enter) submit a block,
 // which turns the default UI's journal (QuestPageUIViewModel) to the quest's category page (Main here; the journal holds

@@ -1,4 +1,4 @@
-// Job 11, the quest journal (137): the chapter list (MainQuestListContainerUIViewModel) shows each chapter as an
+// The quest journal: the chapter list (MainQuestListContainerUIViewModel) shows each chapter as an
 // accordion with its quests numbered "chapter-n." (content quests unnumbered, an empty content chapter with its empty
 // label), a new mark while a quest's news is unread and the unread dot for quests with unread steps; the detail page
 // (QuestDetailPageUIViewModel) shows a quest's title, synopsis and reward icons from the quest table (hidden until the

@@ -1,7 +1,7 @@
-// J11 (085, 087): the quest information lookup by quest ID (assets without a quest or repeating a key left out); a quest's read state and its state messages: a listener raises its events on the quest becoming
+// The quest information lookup by quest ID (assets without a quest or repeating a key left out); a quest's read state and its state messages: a listener raises its events on the quest becoming
 // active or successful and on a step node (not the Success node) becoming active; the quest's metadata is new until
 // read, a node turned true is unread until the quest is read, and the flags are saved as System_QuestMetaData. The scene's
-// quest logger (041 QuestStateLogger) on the listener's quest events logs the quest's state and its group's type.
+// quest logger (QuestStateLogger) on the listener's quest events logs the quest's state and its group's type.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

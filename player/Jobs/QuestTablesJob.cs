@@ -1,4 +1,4 @@
-// Job 23, part 022: the quest-journal and NPC-note tables: a quest's synopsis, reward icons and nodes; the main
+// The quest-journal and NPC-note tables: a quest's synopsis, reward icons and nodes; the main
 // quest chapters fetching runtime copies of their quests; an NPC's note found by its ID or by any quest in its notes,
 // its Lua unlock condition, note unlock flag and chitchat unread a whole game day after it was read; a quest's unlock
 // conditions.

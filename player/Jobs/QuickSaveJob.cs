@@ -1,4 +1,4 @@
-// J21 (013): the debug save keys: with the cheats enabled, F5 quick-saves the session (a "QuickSave_" file) and F9
+// The debug save keys: with the cheats enabled, F5 quick-saves the session (a "QuickSave_" file) and F9
 // loads the newest quick save back; with the cheats off both keys do nothing. F4 (the save list) is compiled out here.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 16's quick slot (061): the HUD's quick slot shows the item the player's quick slot controller has selected (its
+// The HUD's quick slot shows the item the player's quick slot controller has selected (its
 // icon, its name and, for a stack of two or more, its count), nudges the arrow of the turn's direction, and tells of a
 // turn that could not change the item. Input lines: "next", "previous", "use", "remove <potion> <n>".
 using System.Collections.Generic;

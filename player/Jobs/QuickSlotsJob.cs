@@ -1,4 +1,4 @@
-// J12 (088): the quick slots over the bag's potions: stacks of one definition merge into one slot, next/previous wrap
+// The quick slots over the bag's potions: stacks of one definition merge into one slot, next/previous wrap
 // around the filled slots, use hands on the selected item, equip jumps to an item, and a shrinking list keeps the
 // selection on a filled slot.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job J17 (105): sketch a creature with the quill, in the order the player's quill graph calls the controller (its GEF
+// Sketch a creature with the quill, in the order the player's quill graph calls the controller (its GEF
 // tasks): prepare on the targeted drawable, check the cooldown, start, draw until complete, complete, finish. Completing
 // unlocks the creature in the encyclopedia (the drawable's complete action), or counts it up once it is there; a basic creature is
 // not drawable again for 5 game hours (the clock job shows the cooldown itself). Then with the butterfly's and the quill's

@@ -1,4 +1,4 @@
-// Job 7 (135): open a random item box. The popup pauses the game and plays the reveal (the name stays "???" until the
+// Open a random item box. The popup pauses the game and plays the reveal (the name stays "???" until the
 // preview has shown); a close before the reveal ends is ignored; once the popup has closed the item goes into the
 // player's bag and the pause is lifted.
 using System.IO;

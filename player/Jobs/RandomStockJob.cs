@@ -1,4 +1,4 @@
-// Job 16, random stock (142): Anna's weekly catalogue draws two distinct goods from its pool of three when her dynamic
+// Random stock: Anna's weekly catalogue draws two distinct goods from its pool of three when her dynamic
 // catalogues are created (StoreMerchantObject.CreateDynamicCatalog) and fills her "Weekly" collection with them; a
 // second creation keeps the session; the session is saved under Anna_Store_Weekly, and after the catalogues are
 // destroyed, loading it back lists the same goods again. (The merchant is the merchant job's.)

@@ -1,4 +1,4 @@
-// Job (096): rebinding keys through InputSettingsSetter on the title's key binding table: a draft is checked for
+// Rebinding keys through InputSettingsSetter on the title's key binding table: a draft is checked for
 // conflicts (a key taken from another entry leaves that entry waiting for a new key), applied to the input actions,
 // saved, and loaded again at the next start. Then, on a table with a common group (menu keys), a field group and a
 // broom group whose mount key the field group shows read-only: a preset is chosen (the index wraps), a common key

@@ -1,4 +1,4 @@
-// J13 (089): recipe unlocks per item: the recipe table is built for every item ID and recipe, an item the player gets
+// Recipe unlocks per item: the recipe table is built for every item ID and recipe, an item the player gets
 // unlocks its recipes (for that item only), and the states are saved as Player_Recipe_State and loaded back.
 using System.Collections;
 using System.IO;

@@ -1,4 +1,4 @@
-// J26 (078) creature perception: a slime's graph waits until it has recognized the player (its awareness building by the
+// Creature perception: a slime's graph waits until it has recognized the player (its awareness building by the
 // player's exposure while in range), breaks the awareness into its parts, and a lure of lower exposure is only noticed;
 // out of range the awareness fades. A trap's collider lists the creatures of the asked kinds inside it.
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
-// Job 12 (138's reform system, ReformSystem): reform an item of the bag. A chair listed in the colour reform table with
+// Reform an item of the bag through the reform system (ReformSystem). A chair listed in the colour reform table with
 // its red and blue variants can be recoloured (not given a broomstick type); a variant costs its amount of the colour
 // reform's ingredient (dye), refused while the bag lacks it or for a key that is not one of the chair's variants; the
 // reformed chair takes the old one's place and can go back to its source. In the tutorial only the tutorial item is
-// reformable, for free. The reform page (138 ReformUISystemBridge on the NewDelivery page, opened by ReformSystem.OpenReformUI
+// reformable, for free. The reform page (ReformUISystemBridge on the NewDelivery page, opened by ReformSystem.OpenReformUI
 // once the chair is picked in the bag): the picker lists the source and its colours, the cursor shows each variant's name,
 // theme and size with its dye cost; submitting the current variant or without enough dye is refused with a notice, a
 // paid reform plays the workshop's reform effect (the workstation hidden and the page's input blocked until it ends), closes the page and leaves the reformed chair in the bag. An oak broom's page offers
@@ -179,7 +179,7 @@ namespace TalviNex.Player
             var template = Rows.Nested(typeof(RootUI), "UITemplate");
             UIJobs.Add<RootUI>(root, "_id", "DefaultUI", "_uiTemplates", new[] { Rows.Make(template, "Id", "NewDelivery", "Prefab", delivery), Rows.Make(template, "Id", "NewInventory", "Prefab", bag) });
             root.SetActive(true);
-            // The workshop's effect player gives the reform system its effects (023 CraftingEffectSequencePlayer): the
+            // The workshop's effect player gives the reform system its effects (CraftingEffectSequencePlayer): the
             // workstation hides and the other input is blocked while "Reform" (or "ChangeType") and its "_End" play.
             var accelerate = asset.FindActionMap("UI.NewDelivery").AddAction("Accelerate", InputActionType.Button, "<Keyboard>/space");
             var station = new GameObject("Workstation");

@@ -1,4 +1,4 @@
-// Job 22: reform (recolour/retype) tables: the settings per reform type, source and variant rows, variations.
+// Reform (recolour/retype) tables: the settings per reform type, source and variant rows, variations.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;

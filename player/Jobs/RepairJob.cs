@@ -1,4 +1,4 @@
-// Issue 19 job 5 (002, 040, 124, 127, 128): repair a brewing pot with materials. The dialogue's ManagementWithBBVariables
+// Repair a brewing pot with materials. The dialogue's ManagementWithBBVariables
 // command hands the pot's blackboard variables to ManagementManager.OpenManagementUI, which opens the
 // 'NewDelivery' page of the default UI with the pot's management data; the repair bridge lists the offered materials
 // (owned first), left/right change a row's amount up to what the pot still lacks, auto-fill picks the closest set and

@@ -1,4 +1,4 @@
-// Job J4 (076): a spawner at spots. Each try picks a free spot and spawns there while the spawner's slots allow; a
+// A spawner at spots. Each try picks a free spot and spawns there while the spawner's slots allow; a
 // vanished spawn frees its spot and its slot comes back only once the respawn cooldown has passed.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job (057): the decorating room's expansion. The grid-building room (3 region cells wide, 3 high) gets its
+// The decorating room's expansion. The grid-building room (3 region cells wide, 3 high) gets its
 // GridSpaceExpander: the room's right edge, left edge and height follow their expansion levels (global variables $0203,
 // $0204, $0205; right 2 then 3 region cells, left 0, height 3), and the border's corners are placed at the room's
 // bounds. Prints the room's bounds (in grid cells) and two corners at right level 0 and 1.

@@ -1,4 +1,4 @@
-// Job 13 (139, 140): the save browser and the save progress panel. Each save opens "SaveProgress" on the default root
+// The save browser and the save progress panel. Each save opens "SaveProgress" on the default root
 // (the icon shows, the game pauses) and closes it when done; the loader then reads the saves newest first, the first
 // batch before its callback and the next batch in the background, behind a loading panel.
 using System;

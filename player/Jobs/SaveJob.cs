@@ -1,6 +1,6 @@
-// Jobs (091, 092, 095): J1 saves the current session through CurrentGameSessionSaver (the savers by priority, then the
-// save file) and J2 loads it back through SavedGameLoader, whose SaveMigration first brings a save of an older build to
-// the newest (J3), printing what each migration step changed. The session holds the game time and the global variables
+// The current session is saved through CurrentGameSessionSaver (the savers by priority, then the save file) and
+// loaded back through SavedGameLoader, whose SaveMigration first brings a save of an older build to the newest,
+// printing what each migration step changed. The session holds the game time and the global variables
 // set before the save, and the quest, dialogue and inventory records every save of the game holds (the migration job's);
 // the time and variables are moved on after it, and the load brings back what was saved. A load that does not finish
 // (a migration step stopped) is printed as such.

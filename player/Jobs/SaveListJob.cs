@@ -1,4 +1,4 @@
-// Job J6 (006): pick a save file from the list and load it. Opening the list switches input to the UI map and makes one
+// Pick a save file from the list and load it. Opening the list switches input to the UI map and makes one
 // slot per save file, labelled with its file name, the first selected; moving down selects the next; submitting a slot
 // closes the list (its cancel event) and loads that file; cancelling closes the list and gives input back.
 using System.IO;

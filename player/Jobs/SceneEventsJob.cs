@@ -1,4 +1,4 @@
-// Job 16 (003): the level designers' scene-event helpers: a dialogue trigger on the hour tick, a tag-masked 2D trigger
+// The level designers' scene-event helpers: a dialogue trigger on the hour tick, a tag-masked 2D trigger
 // area, the fade-out/fade-in helper with its events, the rainbow sprite colour and objects riding on particles.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 153/154: the scene helpers on a character and the screen. A marker set to (3, 2) when it is switched on; a canvas
+// The scene helpers on a character and the screen. A marker set to (3, 2) when it is switched on; a canvas
 // taking its sorting layer and order (+2) from its sorting data at start; a torch held out in front of Ellie as she
 // turns; her direction events as she looks right, then down, a shade right of down (still down), then down-right; a
 // movement checker telling when she starts and stops moving; a camera shake of force 2 for 1 s that decays to nothing;

@@ -1,4 +1,4 @@
-// J25 (078) routes between scenes over the scenes' info: from the shop a graph finds the scenes to pass to reach the
+// Routes between scenes over the scenes' info: from the shop a graph finds the scenes to pass to reach the
 // forest and whether travel there is possible (not to its own level: the village's lights scene is the village; not to
 // an island no gate reaches), and in the village the forest gate nearest to the walker.
 using System.Collections.Generic;

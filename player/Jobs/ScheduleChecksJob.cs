@@ -1,4 +1,4 @@
-// J24 (078) schedule and time checks: over the baker's schedule selector (day: the shop's counter, night: home), a graph
+// Schedule and time checks: over the baker's schedule selector (day: the shop's counter, night: home), a graph
 // finds which villagers follow a given schedule now and which are estimated in a scene, gets the schedule of a letter
 // time, and the clock conditions (letter time, between letter times, between hours; both wrap past midnight).
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 24 (078 part): an NPC's schedule under an FSM owner: ScheduleAction plays its animation and waits out its game
+// An NPC's schedule under an FSM owner: ScheduleAction plays its animation and waits out its game
 // minutes on the running clock, the elapsed-minutes check passes, then a game time is made and the clock is set to it.
 using System.IO;
 using NodeCanvas.Framework;

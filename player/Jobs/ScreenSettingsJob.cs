@@ -1,4 +1,4 @@
-// Job (096): screen settings changed through ScreenSetter, kept by SettingsManager.Save (ScreenSettingsSaver's
+// Screen settings changed through ScreenSetter, kept by SettingsManager.Save (ScreenSettingsSaver's
 // PlayerPrefs) and applied again at the next start; a resolution the screen does not offer falls back to the largest;
 // the gamma set reaches the global volume's lift-gamma-gain through GammaApplier. Then the screen settings panel (rows
 // Resolution, ScreenMode, Scaling; SettingsInputController) opens and the player's keys from stdin work it: up/down

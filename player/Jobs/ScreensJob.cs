@@ -1,4 +1,4 @@
-// Job 1 (110): open and close UI screens. A RootUI registers with UIManager and instantiates its templates; the save hook
+// Open and close UI screens. A RootUI registers with UIManager and instantiates its templates; the save hook
 // opens "DefaultUI/SaveProgress" around a session save; panels push and pop the navigation stack, which moves the
 // EventSystem's selection.
 using System.IO;

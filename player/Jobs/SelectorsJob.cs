@@ -1,4 +1,4 @@
-// Job 26 (155): position selectors: the nearest of a set of points (2D or 3D distance), a transform's position, and a random pick among selectors (flattened to 2D or not).
+// Position selectors: the nearest of a set of points (2D or 3D distance), a transform's position, and a random pick among selectors (flattened to 2D or not).
 using System.IO;
 using TalviNex.Utility.Selector;
 using UnityEngine;

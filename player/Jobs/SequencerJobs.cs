@@ -1,4 +1,4 @@
-// Jobs 26-29 (040): dialogue sequencer commands run by name through the Dialogue System replacement's sequencer; each
+// Dialogue sequencer commands run by name through the Dialogue System replacement's sequencer; each
 // sequence counts as finished once every command in it called Stop().
 using System.Collections.Generic;
 using System.IO;
@@ -60,7 +60,7 @@ namespace TalviNex.Player
             return lines;
         }
 
-        // Job 28: the clock set and moved from dialogue; the zone's light follows at once.
+        // The clock set and moved from dialogue; the zone's light follows at once.
         public static List<string> Time()
         {
             foreach (var which in new[] { "Previous", "Next", "Current" })
@@ -82,7 +82,7 @@ namespace TalviNex.Player
         }
 
         public static int Time(string[] args, TextReader input, TextWriter output) { Lines(output, Time()); return 0; }
-            // Job 27: HUD parts hidden and shown (hides are counted), input and game time paused and resumed, the dialogue panel,
+        // HUD parts hidden and shown (hides are counted), input and game time paused and resumed, the dialogue panel,
         // screen fades, the player's effect animator.
         public static List<string> Presentation()
         {
@@ -125,7 +125,7 @@ namespace TalviNex.Player
         }
 
         public static int Presentation(string[] args, TextReader input, TextWriter output) { Lines(output, Presentation()); return 0; }
-            // Job 29: an item given through the item popup (added once the popup is confirmed), items removed, fatigue recovered,
+        // An item given through the item popup (added once the popup is confirmed), items removed, fatigue recovered,
         // a PlayerPrefs key set, the broomstick unequipped when none is equipped, an unknown item refused; gems given beyond
         // the bag's room, the popup's mail sign shown and what did not fit mailed.
         public static List<string> Items()
@@ -179,7 +179,7 @@ namespace TalviNex.Player
         }
 
         public static int Items(string[] args, TextReader input, TextWriter output) { Lines(output, Items()); return 0; }
-            // Job 26: objects placed by position or marker, the player moved, a scene loaded and unloaded beside the village, an
+        // Objects placed by position or marker, the player moved, a scene loaded and unloaded beside the village, an
         // NPC and the player moved into the forest scene.
         public static List<string> Scenes()
         {

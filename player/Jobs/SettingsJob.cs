@@ -1,4 +1,4 @@
-// Job 14 (141): the settings menu, as the title and the game open it (one builder: Build). Opening hides the HUD's texts
+// The settings menu, as the title and the game open it (one builder: Build). Opening hides the HUD's texts
 // and selects the Sound tab's first row; the player's keys from stdin work it (dump prints the screen): left/right on a
 // row switch tabs (wrapping); enter on a slider or choice row targets it, then left/right change its value (music: the
 // music volume; effects: ambience and effects; screen mode: the window mode; monitor: the display, its resolution set

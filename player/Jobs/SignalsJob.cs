@@ -1,4 +1,4 @@
-// Job 11 (016): the Star Sea Cave signal puzzle. A button lit by a mana flame sinks under the weight standing on it
+// The Star Sea Cave signal puzzle. A button lit by a mana flame sinks under the weight standing on it
 // (a bulk-up potion makes the player count twice) and, pressed to its threshold, sends its coloured signal down its
 // cable; the hub lights when both cables carry a signal, the gate behind it opens, and the puzzle manager, its gates
 // all open, clears the buttons, cables and the balance weight away; the hall's barrier wall fades out over 3 s, blocking until it is gone.

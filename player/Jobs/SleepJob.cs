@@ -1,4 +1,4 @@
-// Job J7 (007): sleep, dream and wake up. A bed's graph calls SleepProcessor.Sleep: pauses and UI are reset, the screen
+// Sleep, dream and wake up. A bed's graph calls SleepProcessor.Sleep: pauses and UI are reset, the screen
 // fades out, the clock moves on by the data's time, the sleep is logged and the ForceSleep variable written, the game is
 // saved while asleep (the sleep flag set, then cleared), and after the fade-in "OnSleeping" and "OnAwake" go out. A save
 // made while asleep wakes the player when it is loaded; forced sleep moves the clock to 2 a.m. Last the bed's popup
@@ -69,7 +69,7 @@ namespace TalviNex.Player
             PlayerLoopRunner.Frame();
         }
 
-        /// <summary>The bed (003 SleepHelper): its popup names the wake-up time (today's or tomorrow's); yes runs the bed's fade,
+        /// <summary>The bed (SleepHelper): its popup names the wake-up time (today's or tomorrow's); yes runs the bed's fade,
         /// whose fade-out (as the bed's prefab wires it) sleeps: the clock to the wake-up time, fatigue full, and after the wake-up
         /// event the player by the bed.</summary>
         public static List<string> Bed(GameDateTime now, bool yes)

@@ -1,4 +1,4 @@
-// J4 with the 078 spot tasks: a graph on the meadow's spot selector takes a free spot (GetSelectableSpot, OccupySpot), so
+// Spot tasks: a graph on the meadow's spot selector takes a free spot (GetSelectableSpot, OccupySpot), so
 // the spawner's two spawns go to the other spots; the spawner's success hands its results to a graph that breaks them
 // into the spawned objects; freeing the graph's spot (ReleaseSpot), moving a spawn there (ChangeSpawnedSpot) and a
 // spawn freeing its own spot (ReleaseSpot with ReleaseThisSpawnedSpot).

@@ -1,4 +1,4 @@
-// Job (097): the counted spawner creates its prefab until MaxNumber live spawns, cancels beyond that, and counts down
+// The counted spawner creates its prefab until MaxNumber live spawns, cancels beyond that, and counts down
 // when a spawned object disappears.
 using System.Collections.Generic;
 using System.IO;

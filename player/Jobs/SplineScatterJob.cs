@@ -1,4 +1,4 @@
-// Job 1, a particle system scattered along splines (048 ParticleSystemSplineShapeGenerator): each spline of the container
+// A particle system scattered along splines (ParticleSystemSplineShapeGenerator): each spline of the container
 // becomes a strip of quads, 3 rows a unit, as wide as the maximum width in its middle and pointed at both ends; a branch
 // whose first knot is linked to the middle knot of the stream starts at full width. The emitter takes the strip as its
 // edge mesh, and the strip is rebuilt when a spline changes; with no spline long enough the shape is off.

@@ -1,4 +1,4 @@
-// Job (098): a SpriteMaskArea sets its mask on the sprites of a body (its SpriteMaskApplicator) that enters it, and
+// A SpriteMaskArea sets its mask on the sprites of a body (its SpriteMaskApplicator) that enters it, and
 // clears it when the body leaves; colliders that are triggers or not the body's own are ignored. The physics engine's
 // part (telling the area what entered it) is done here, as Unity's would.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 29 (071 part): height layers of the 2.5D world. Stairs from level 0 to level 1 (a trigger collider on each level):
+// Height layers of the 2.5D world. Stairs from level 0 to level 1 (a trigger collider on each level):
 // the player walking up through them is put on level 1, one who turns back stays on level 0, walking down from level 1
 // puts them back on 0; walls on another level are ignored for the player's collider. A surface trigger moves the
 // player's sorting group to its height while the player stands on it.

@@ -1,4 +1,4 @@
-// Job 15 (003): the stamina gauge on the HUD follows the player's main stamina: it is sized by the maximum, shows and
+// The stamina gauge on the HUD follows the player's main stamina: it is sized by the maximum, shows and
 // drains when stamina is spent, blinks while exhausted, shows the lock frame while invincible and fades out.
 using System.IO;
 using TalviNex.Utility;

@@ -1,4 +1,4 @@
-// Job (099): StaticVariable hands out the settings asset's values (notification texts, coin icons) and reads and writes
+// StaticVariable hands out the settings asset's values (notification texts, coin icons) and reads and writes
 // the global variables the asset names (the first S rank's ID, whether its tutorial ran).
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job J15 (101, 102): status effects on the player (found by name under Resources/StatusEffects): a food effect that
+// Status effects on the player (found by name under Resources/StatusEffects): a food effect that
 // halves fatigue spent, a stamina effect on what is spent and the extra maximum, a move-speed and a stun effect; one runs
 // out by game time, the rest are saved as System_StatusEffect (the food's giver item with them) and loaded back.
 using System.Collections;

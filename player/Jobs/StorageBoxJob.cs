@@ -1,4 +1,4 @@
-// Job 13 (121, 122): the legacy item storage box. The controller opens the two panes (the player's bag, the box's
+// The legacy item storage box. The controller opens the two panes (the player's bag, the box's
 // tabs) with the player's and the box's inventories; a bag slot's submit opens the tooltip menu, whose "insert all",
 // "insert one" and "insert N" entries move items into the selected storage tab (the box's add counts as putting in);
 // the tab keys page the box, the focus key switches panes, and closing reports to the caller. The display table is the

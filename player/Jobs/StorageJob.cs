@@ -1,4 +1,4 @@
-// Job 27 (070 part): storage boxes. A shed box unlocks slot pages by level (set from Lua), opens on the inventory page
+// Storage boxes. A shed box unlocks slot pages by level (set from Lua), opens on the inventory page
 // from its caller under a popup pause with only storable, unlisted items available, takes the overflow of a gift that
 // does not fit in the bag, is saved under its storage ID and loaded back into a new box; the static storages' contents
 // are mailed to the player in one mail and the boxes emptied.

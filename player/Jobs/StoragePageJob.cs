@@ -1,4 +1,4 @@
-// Issue 19 job 18 (070, 130): move items between the player and a storage box on the inventory page. The box's caller
+// Move items between the player and a storage box on the inventory page. The box's caller
 // opens the page with the storage options (game paused for the popup and the UI): a tap on a storable bag stack offers
 // "move all" and an amount, an item the box refuses gives a notice; the trading key switches to the box, where a tap
 // takes items out; the batch move key sends the stacks matching the other side's items across, the move-all key empties

@@ -1,4 +1,4 @@
-// Job 7, store hooks (051 with 142): the store UI controller on the default root UI finds Anna's merchant object through
+// Store hooks: the store UI controller on the default root UI finds Anna's merchant object through
 // her story data ("StoryData_Anna") and the player's through the Player tag; the refresh-catalogue action (one merchant
 // by actor name) and the refresh-store action (every merchant) restock her goods when her restock condition holds; the
 // dialogue's Lua GetAllItemCountByMerchant counts her goods and RefreshCatalogStock restocks her "Goods" selector.

@@ -1,4 +1,4 @@
-// Job store (142): buy or sell through the store's own screen. The dialogue's OpenStore sequencer command opens the
+// Buy or sell through the store's own screen. The dialogue's OpenStore sequencer command opens the
 // store UI controller on the default root UI for Anna (argument: purchase, the default, or sales): the store pauses the
 // dialogue, the chosen panel lists her catalogue (purchase: one slot an offer with name, stock and price) or the
 // player's bag (sales), her phrases come up in the store's dialogue box and the currency tab shows the purse. The

@@ -1,4 +1,4 @@
-// Job 7 (051): story hooks wired as callables around a festival. A dialogue-variable watch ("FestivalStarted", checked
+// Story hooks wired as callables around a festival. A dialogue-variable watch ("FestivalStarted", checked
 // every half second, acting on changes only) brings Anna out, starts her greeting conversation, counts a talk towards
 // her friendship and the festival hours stat, and on a beta build levels Bob up too; when the variable turns false Anna
 // goes away. A level-up wants more points than a talk gives; a gift and a level-up then raise Anna a level.

@@ -1,4 +1,4 @@
-// J20 (013): jumping the storyline from the cheat console: "start" resets the clock to the new game's and loads the
+// Jumping the storyline from the cheat console: "start" resets the clock to the new game's and loads the
 // prologue scene beside the open ones; "from the middle" pauses timelines, teleports the player to the village's
 // forest, closes the bed, and clears the prologue (part 15): its quests given as succeeded with all their nodes,
 // the prologue's scene objects switched off or on, and the story's Lua variables set.

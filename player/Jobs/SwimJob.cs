@@ -1,4 +1,4 @@
-// Job 32 (161): a swimmer (tag "Swimmer") enters a water area and a shallow-ground patch, and sprints for a one-shot dash.
+// A swimmer (tag "Swimmer") enters a water area and a shallow-ground patch, and sprints for a one-shot dash.
 // A reef's trigger event tells its diving checker to forbid diving (no dive guide); the deep water's allows it again.
 using System.IO;
 using UnityEngine;

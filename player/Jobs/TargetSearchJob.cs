@@ -1,4 +1,4 @@
-// Job 19 (038 part): a searcher scanning its view cone and surround circle for targets in line of sight; the targets'
+// A searcher scanning its view cone and surround circle for targets in line of sight; the targets'
 // creature kinds (size, rarity).
 using System.Collections.Generic;
 using System.IO;

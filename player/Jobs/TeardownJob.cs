@@ -1,4 +1,4 @@
-// Job 35 (023): the session-teardown actions: the one that drops the in-game logs not saved yet (ResetInGameLogsAction),
+// The session-teardown actions: the one that drops the in-game logs not saved yet (ResetInGameLogsAction),
 // seen through the in-game log files that the next save writes, the one that lets go of the props' and cats' loaded
 // addressables (ReleaseAllAddressableLoadersAction), seen through the prop sprite loader's handles, and the one that
 // stops the HUD's quest listeners (FinalizeQuestMessageListenerUIAction): the quest HUD (in the scene, no HUD root)

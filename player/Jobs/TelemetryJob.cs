@@ -1,4 +1,4 @@
-// Job J9 (082): telemetry. Buffered JSON log lines go out through the PlayFab stand-in as custom events, chunked, each
+// Telemetry. Buffered JSON log lines go out through the PlayFab stand-in as custom events, chunked, each
 // named after its schema, followed by a delivery report counting the chunks and the events sent and accepted.
 using System.IO;
 using System.Linq;

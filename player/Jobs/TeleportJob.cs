@@ -1,4 +1,4 @@
-// Job (093): Teleporter moves an object to a marker or a position, within its scene or into another loaded scene
+// Teleporter moves an object to a marker or a position, within its scene or into another loaded scene
 // (under that scene's Environment; the player, Ellie, stays at the scene's root), as TeleportData asks; with
 // UseRigidbody the body keeps its depth (z). The object is a villager, Mira, as the game's character prefabs hold her (with
 // her effects, which restart once a teleport completes).

@@ -1,4 +1,4 @@
-// J5 with the 078 teleport tasks: a graph on the villager Mira moves her to a marker (TeleportToPosition, waiting for
+// Teleport tasks: a graph on the villager Mira moves her to a marker (TeleportToPosition, waiting for
 // the transition), to a place of the scene's teleport catalog, fails on a name the catalog lacks (she stays), and moves
 // her into the forest scene to its gate (Teleport with a scene name goes through the level transition).
 using System.IO;

@@ -1,4 +1,4 @@
-// Job J16 (103): terrain detection and terrain features. The terrain settings (Resources) name grass and stone, each with
+// Terrain detection and terrain features. The terrain settings (Resources) name grass and stone, each with
 // its footstep sounds; a baked tilemap (TerrainMetadata) holds the tiles; the player's feature handler switches features
 // as she walks, a local zone adds its own grass sound, and a scanner looks for stone around a point. Then her sprite's
 // walk clip plays her footstep sound, and the wall-slide dust takes the colour of the terrain under her.

@@ -1,4 +1,4 @@
-// Job 8 (029 part): level themes and their progress rewards. Each theme asset lists rewards by category and percentage;
+// Level themes and their progress rewards. Each theme asset lists rewards by category and percentage;
 // a candy sells for its theme's candy multiplier (never under 1) once the theme's "<theme>-candy-60" reward is reached
 // through the candy pages' task ranks, and the reward's received state is a bool variable the Lua commands set.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 20 (144): the tool wheel. Tab opens it (the "UI.ToolSelector" map), a digit picks a tool directly (equipping it
+// The tool wheel. Tab opens it (the "UI.ToolSelector" map), a digit picks a tool directly (equipping it
 // and closing an open wheel), an unavailable tool equips nothing, enter equips the slot the wheel has selected (the arrows move
 // the selection).
 using System.IO;

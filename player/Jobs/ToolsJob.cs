@@ -1,4 +1,4 @@
-// Job J19 (105): the player's tool models and skin visuals. The tool controller cycles through the available tools
+// The player's tool models and skin visuals. The tool controller cycles through the available tools
 // (Tool: press/use events; no change while one is in use); the skin swapper puts the equipped skin's "SkinSheet" sprite
 // pairs on the animator's sprite sheet swapper, and takes them off when the skin is unequipped.
 using System.Collections.Generic;

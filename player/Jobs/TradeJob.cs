@@ -1,4 +1,4 @@
-// Issue 19 job 19 (037, 040, 130): trade items to an NPC for an offering. The dialogue's StartItemTrading(Mira, Amulet)
+// Trade items to an NPC for an offering. The dialogue's StartItemTrading(Mira, Amulet)
 // finds Mira's offers in the item trading table and opens the inventory page with the trade options: stacks moved from
 // the bag to the offered list (all, or an amount) score by the offer's rules (herbs by their value, other materials one
 // point each) against the amulet's price; a held submit trades: the offered items leave the bag, an amulet comes in per

@@ -1,4 +1,4 @@
-// Job 18 (142): pick from a trading catalogue. Nell trades items for items; her trading table offers a brooch, a ring
+// Pick from a trading catalogue. Nell trades items for items; her trading table offers a brooch, a ring
 // and a crown (the crown only once the dialogue's Lua allows it), each for materials, priced by the intrinsic value table. ItemTradingMerchantObject.OpenTradingCatalog opens the
 // inventory page with the catalogue options: the bridge lays the offers into the bag grid (one slot an offer, the
 // player's own items not shown), shows the selected offer's details and Nell's catalogue phrase, hides the HUD and

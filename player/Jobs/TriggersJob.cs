@@ -1,4 +1,4 @@
-// Job 8 (051): scene triggers and object utilities wired as callables. Under the trees a collision check (Player tag)
+// Scene triggers and object utilities wired as callables. Under the trees a collision check (Player tag)
 // fades the tagged foliage and raises the visitor's sorting group on entry, and fades the whole canopy back and lowers it
 // on exit; a game-time tick and a placed lamp switch the zone's audio set; a cutscene's end selects its button; an
 // animation event finds Ellie by tag and name and sends the bell message that ChangeMessageWithArgument named.

@@ -1,4 +1,4 @@
-// J30 (078) tween tasks: a lantern's graph moves it over two seconds without waiting (the graph goes on to tint it and
+// Tween tasks: a lantern's graph moves it over two seconds without waiting (the graph goes on to tint it and
 // waits for the tint), and a second graph kills the move halfway, leaving the lantern where the move had brought it.
 using System.IO;
 using DG.Tweening;

@@ -1,4 +1,4 @@
-// Shared setup of the UI jobs (110-122): components added with their serialized fields set (before the object is
+// Shared setup of the UI jobs: components added with their serialized fields set (before the object is
 // activated, as a scene loads them), child objects, and the input maps the pages switch between.
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -1,7 +1,7 @@
-// Jobs 1 and 2 (048): the entity/environment effects' buffers on the main camera of the camera rig (a buffer camera and
+// The entity/environment effects' buffers on the main camera of the camera rig (a buffer camera and
 // render texture per enabled effect, sized from the screen within the settings' bounds, global shader values, the
 // previous-frame quad of a trailing effect), an entity's, a pond's and a mist's (fog volume) material property blocks, a zone visual's water
-// colour. Job 2 ('vfxbuffer'): the buffer viewer driven by its console commands (vfxbuffer-show/-alpha/-hide).
+// colour. The 'vfxbuffer' job: the buffer viewer driven by its console commands (vfxbuffer-show/-alpha/-hide).
 using System.IO;
 using System.Linq;
 using System.Reflection;

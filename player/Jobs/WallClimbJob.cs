@@ -1,4 +1,4 @@
-// Job 31 (158): after a slip from high up, the falling-animation task times the landing and finish clips to the climber's landing duration.
+// After a slip from high up, the falling-animation task times the landing and finish clips to the climber's landing duration.
 // Then the cliff itself: a climbing area (its tilemap of ground, entrance and wall tiles, each wall row one height higher) and
 // its entrance's trigger; Ellie walks onto the entrance holding the key each input line names (default "w"; each line climbs anew), starts climbing
 // (her foot shape switches to the climbing one, z takes the tile's height) and climbs on while the key is held, staying put once it is let go; a slip message drops her from there, the

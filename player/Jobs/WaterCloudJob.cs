@@ -1,4 +1,4 @@
-// Job J5 (005): a water-cloud platform's states. Boarding sinks it (after the stepping time the water depth deepens
+// A water-cloud platform's states. Boarding sinks it (after the stepping time the water depth deepens
 // until it counts as sunk), leaving lets it rise (back to roaming once the depth nears the surface), and a push while the
 // player stands on an idle cloud is noticed by the physics step and settles back to idle.
 using System.Collections.Generic;

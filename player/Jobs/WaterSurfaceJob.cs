@@ -1,4 +1,4 @@
-// Job 1, the obsolete water-surface effects (048 EntityPrefabEffector and EntityPrefabEffectSetter): Ellie's effector
+// The obsolete water-surface effects (EntityPrefabEffector and EntityPrefabEffectSetter): Ellie's effector
 // shows the common ripples on the water; a flower patch's setter switches them to the flower ones while the player's
 // body is in it (a cat's is ignored). After a teleport her trail particles stop and start again the next frame, the
 // ones on the exclude list running on.

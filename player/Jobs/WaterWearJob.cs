@@ -1,4 +1,4 @@
-// Job J5 (005), its wear-out half: the lake's water clouds are kept per section by the section manager (spawned one a
+// Water clouds wearing out: the lake's water clouds are kept per section by the section manager (spawned one a
 // frame at spots far enough from the player, the emptiest section first). A cloud knocked by something other than the
 // player wears down a step a knock; worn through it tears, fades, and its section drops it, so the manager spawns a
 // new one to keep the lake's count.

@@ -1,4 +1,4 @@
-// Job 23, the wish list's ingredient pages (151 IngredientPresentBridge, ManufacturedItemPresentBridge): the wished
+// The wish list's ingredient pages (IngredientPresentBridge, ManufacturedItemPresentBridge): the wished
 // outputs' direct ingredients summed by wanted quantity (the crafted-items page), or with crafted ingredients expanded
 // into their materials and materials already held as crafted items taken off (the materials page); each sorted by name
 // or by level theme (an item's LevelTheme attribute, else its own crafting recipe's theme).

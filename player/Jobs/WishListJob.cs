@@ -1,4 +1,4 @@
-// Job 23 (151): a recipe goes on the wish list; its marker shows it; brewing results set the wanted amount or take it off.
+// A recipe goes on the wish list; its marker shows it; brewing results set the wanted amount or take it off.
 using System.IO;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Job 23, the wish list's output page (151 OutputItemPresentBridge): the registered recipes' outputs listed in a row
+// The wish list's output page (OutputItemPresentBridge): the registered recipes' outputs listed in a row
 // per entry with the count out of 20, in the page's sort cycle (by wish-list type first, then by registration).
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 23, the wish list page (151 WishListUIPageViewModel over WishListUIBridgeManager): opening it reads the wish
+// The wish list page (WishListUIPageViewModel over WishListUIBridgeManager): opening it reads the wish
 // list's entries against the recipe tables (an entry whose recipe is gone from the tables is left out), connects the
 // current page's bridge (materials, crafted items, outputs), and the sort key cycles that page's order with a toast.
 using System.IO;

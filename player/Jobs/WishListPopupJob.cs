@@ -1,7 +1,7 @@
-// Job 9, the wish-list half (135 ApplyBrewingResultToWishListPopup through 151's handler): a brewed potion that is on the
-// wish list pauses the game and shows how many are wanted and how many are still wanted after this one (or that the
-// wish is complete); the popup's apply event (wired to the handler, as the brewing UI wires it) sets the wanted amount
-// or takes the entry off; closing the popup reports the potion and resumes the game.
+// The brewing result's wish-list half (ApplyBrewingResultToWishListPopup through the wish list's handler): a brewed
+// potion that is on the wish list pauses the game and shows how many are wanted and how many are still wanted after
+// this one (or that the wish is complete); the popup's apply event (wired to the handler, as the brewing UI wires it)
+// sets the wanted amount or takes the entry off; closing the popup reports the potion and resumes the game.
 using System.IO;
 using System.Linq;
 using GameplayIngredients;

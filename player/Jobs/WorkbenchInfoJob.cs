@@ -1,4 +1,4 @@
-// Job 22, the workbench item's detail (150 WorkbenchItemInfoUIView beside 149 ItemInfoUIView): showing an item opens
+// The workbench item's detail (WorkbenchItemInfoUIView beside ItemInfoUIView): showing an item opens
 // the additional views that accept its category; a workbench item shows its prop's theme and category and its level and
 // trait options from the workbench table, and the view hides again for an item of another category.
 using System.IO;

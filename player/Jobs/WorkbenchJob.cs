@@ -1,4 +1,4 @@
-// Job 24 (its data part): workbench specs per prop (stats, traits, accelerator) and the weighted furniture random box.
+// Workbench specs per prop (stats, traits, accelerator) and the weighted furniture random box.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core;

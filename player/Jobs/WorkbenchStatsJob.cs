@@ -1,7 +1,7 @@
-// Job 33 (159 WorkbenchProp, joined to 073's machines): a machine inside a prop waits for the prop's place event, then
+// WorkbenchProp joined to the manufacture machines: a machine inside a prop waits for the prop's place event, then
 // takes its stats from the workbench table row of the prop's ID; a row of another machine's type, a prop with no row, or
 // a machine in no prop keeps the values set on the component. The props are placed in the grid building job's room by
-// 057 GridSpace.Place, which makes each prop from its prefab, gives it its IDs and raises its place event.
+// GridSpace.Place, which makes each prop from its prefab, gives it its IDs and raises its place event.
 using System.Collections.Generic;
 using System.IO;
 using TalviNex.Core.ContentDatabase.Workbench;

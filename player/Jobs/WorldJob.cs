@@ -1,4 +1,4 @@
-// Job 18 (023): ambient world reactions. A tear of the dragon lights up as the player comes near and flashes when
+// Ambient world reactions. A tear of the dragon lights up as the player comes near and flashes when
 // targeted; a villager's animator follows its movement; moved objects go back to their initial positions; footsteps
 // sound after the terrain under the walker (the terrain's noise feature, from the terrain settings and the baked map)
 // and sand raises its dust effect only while the walker is on it (the terrain's VFX feature); a fishing port shows the

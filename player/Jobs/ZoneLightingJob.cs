@@ -1,4 +1,4 @@
-// Job 29 (157): the player enters a zone; the global light follows its weather's letter-time presets through the day;
+// The player enters a zone; the global light follows its weather's letter-time presets through the day;
 // the scene's VisualChecker previews the zone at 09:00 at once (clock and light).
 using System.IO;
 using TalviNex.Time;

@@ -1,4 +1,4 @@
-// Job 30 (160, read by 040, 135, 126): the zone entry set from Resources gives each scene its localised title, shown by
+// The zone entry set from Resources gives each scene its localised title, shown by
 // its readers: the dialogue's ShowZoneEnterText command (the large centre notice), the map popup and the map page (the
 // cave's map unlocked; a scene with no entry has no title, and one with no map data shows the page's notice).
 using System.IO;
