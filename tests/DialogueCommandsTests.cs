@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    // 040: the game's sequencer commands, each run as a conversation line's sequence on the dialogue manager.
+    // The game's sequencer commands, each run as a conversation line's sequence on the dialogue manager.
     public class DialogueSequencerCommandsTests
     {
         public DialogueSequencerCommandsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
@@ -176,7 +176,7 @@ namespace TalviNex.Tests
         }
     }
 
-    // 043 and their data: the game's Lua functions, each run from a conversation line's script on the dialogue manager.
+    // The game's Lua functions and their data, each run from a conversation line's script on the dialogue manager.
     public class DialogueLuaFunctionsTests
     {
         public DialogueLuaFunctionsTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    // Issue 12, job 19: the per-screen input controllers (063) that the inputrouting job leaves out.
+    // The per-screen input controllers that the inputrouting job leaves out.
     public class InputControllersTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    // Issue 19, jobs 15-20: the new inventory page (129-131) with its bridges (130), the manufacture pages (125), the map page (126).
+    // The new inventory page with its bridges, the manufacture pages, the map page.
     public class InventoryPageTests
     {
         public InventoryPageTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",

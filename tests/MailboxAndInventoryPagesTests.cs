@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    // Issue 19: parts 123-134 (mailbox, delivery, manufacture and inventory pages, notice board, notifications).
+    // The mailbox, delivery, manufacture and inventory pages, the notice board, notifications.
     public class MailboxAndInventoryPagesTests
     {
         public MailboxAndInventoryPagesTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",

@@ -1,4 +1,4 @@
-// Parts 135-144: popups, settings, save browser, merchants, fishing flow, tool wheel.
+// Popups, settings, save browser, merchants, fishing flow, tool wheel.
 using System.IO;
 using System.Linq;
 using Opsive.UltimateInventorySystem.Core.InventoryCollections;

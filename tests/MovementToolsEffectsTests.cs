@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    // Issue 33's movement, tools and effects parts (056-161), run through their jobs.
+    // The game's movement, tools and effects, run through their jobs.
     public class MovementToolsEffectsTests
     {
         static string Run(string job, string input = "")

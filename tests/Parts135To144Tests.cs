@@ -1,4 +1,4 @@
-// Parts 135-144 (third session): area map, potion selector, quest journal, trading catalogue.
+// Area map, potion selector, quest journal, trading catalogue.
 using System.IO;
 using System.Linq;
 using TalviNex.Player;

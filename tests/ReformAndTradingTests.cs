@@ -1,4 +1,4 @@
-// Parts 135-144 (fourth session): the reform page, the trading catalogue, the quest journal.
+// The reform page, the trading catalogue, the quest journal.
 using System.IO;
 using TalviNex.Player;
 using Xunit;

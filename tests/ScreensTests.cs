@@ -1,4 +1,4 @@
-// Issue 34: screens opened as the game opens them and worked with the player's keys (the store, ...).
+// Screens opened as the game opens them and worked with the player's keys (the store, ...).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    /// <summary>The UI framework's prefab parts (110) on the pages nearest them, one case a part.</summary>
+    /// <summary>The UI framework's prefab parts on the pages nearest them, one case a part.</summary>
     public class UIPartsTests
     {
         static string Run(string job, string input, params string[] args)
