@@ -37,7 +37,7 @@ namespace UnityEngine
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string temporaryCachePath { get { var p = Path.Combine(Path.GetTempPath(), "TalviNexCache"); Directory.CreateDirectory(p); return p; } }
         public static string consoleLogPath => "";
-        // PlayerSettings.bundleVersion is not in the repository: env TALVINEX_VERSION, else the newest save migration's version in the code (075 _4_29_0_0).
+        // PlayerSettings.bundleVersion is not in the repository: env TALVINEX_VERSION, else the newest save migration's version in the code (_4_29_0_0).
         public static string version { get; set; } = Environment.GetEnvironmentVariable("TALVINEX_VERSION") is { Length: > 0 } v ? v : "4.29.0.0";
         public static string unityVersion => "2022.3.0f1";
         public static string productName { get; set; } = "TalviNex";

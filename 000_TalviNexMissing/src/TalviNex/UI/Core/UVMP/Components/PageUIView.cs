@@ -5,7 +5,7 @@ namespace TalviNex.UI.Core.UVMP.Components
 {
     /// <summary>
     /// A page of the UI. Open activates it and plays its show transition, Close plays its hide
-    /// transition (the page's object stays active: its owner decides that, as 113 EncyclopediaUI does
+    /// transition (the page's object stays active: its owner decides that, as EncyclopediaUI does
     /// for the remote page); each step calls its hook for subclasses and raises its event for the
     /// page's view model.
     /// </summary>
