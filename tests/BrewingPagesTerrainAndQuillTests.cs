@@ -7,9 +7,9 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts100To109Tests
+    public class BrewingPagesTerrainAndQuillTests
     {
-        public Parts100To109Tests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+        public BrewingPagesTerrainAndQuillTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         static string Run(string job)

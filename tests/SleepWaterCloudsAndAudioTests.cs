@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts001To010Tests
+    public class SleepWaterCloudsAndAudioTests
     {
         static string Run(string job, params string[] args)
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Part078TasksTests
+    public class GraphTasksTests
     {
         static string Run(string job, params string[] args)
         {

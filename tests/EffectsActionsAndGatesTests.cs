@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts048To055Tests
+    public class EffectsActionsAndGatesTests
     {
         static string Run(string job)
         {

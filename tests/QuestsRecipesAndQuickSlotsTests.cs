@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Issue14JobsTests
+    public class QuestsRecipesAndQuickSlotsTests
     {
         static string Job(string name, string input = "")
         {

@@ -11,9 +11,9 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts024To036Tests
+    public class MailNoticeBoardAndEscapeTests
     {
-        public Parts024To036Tests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+        public MailNoticeBoardAndEscapeTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         [Fact]

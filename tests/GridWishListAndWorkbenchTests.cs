@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts145To161Tests
+    public class GridWishListAndWorkbenchTests
     {
         static string Run(string job, params string[] args)
         {

@@ -5,9 +5,9 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts040To047Tests
+    public class DialogueDeliveriesAndEncyclopediaTests
     {
-        public Parts040To047Tests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+        public DialogueDeliveriesAndEncyclopediaTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
             Path.Combine(Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts076To090Tests
+    public class TelemetryAndSpawnerTests
     {
         static string Run(string job, params string[] args)
         {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Part003Tests
+    public class StaminaSceneEventsAndGefTasksTests
     {
         static string Run(string job)
         {

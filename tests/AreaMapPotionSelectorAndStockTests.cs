@@ -7,9 +7,9 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts135To144Tests
+    public class AreaMapPotionSelectorAndStockTests
     {
-        public Parts135To144Tests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+        public AreaMapPotionSelectorAndStockTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
             System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         static string Run(string job)

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts066To074Tests
+    public class StorageDisplayTablesAndDropsTests
     {
         static string Run(string job)
         {
