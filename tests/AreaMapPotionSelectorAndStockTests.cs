@@ -1,4 +1,4 @@
-// Parts 135-144 (third session): area map, potion selector, quest journal, trading catalogue.
+// Area map, potion selector, quest journal, trading catalogue.
 using System.IO;
 using System.Linq;
 using TalviNex.Player;
@@ -7,9 +7,9 @@ using Xunit;
 
 namespace TalviNex.Tests
 {
-    public class Parts135To144Tests
+    public class AreaMapPotionSelectorAndStockTests
     {
-        public Parts135To144Tests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
+        public AreaMapPotionSelectorAndStockTests() => System.Environment.SetEnvironmentVariable("TALVINEX_DATA",
             System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TalviNexTests", System.Guid.NewGuid().ToString("N")));
 
         static string Run(string job)
