@@ -421,9 +421,9 @@ namespace TalviNex.NewBrewing
 
         private int GetCurrentFireLevel(float angle)
         {
-            static float InverseLerp(float e, float b, float value)
+            static float InverseLerp(float a, float b, float value)
             {
-                return e == b ? 0 : (value - e) / (b - e);
+                return a == b ? 0 : (value - a) / (b - a);
             }
 
             // Maps the angle onto 0..1 with 50 degrees giving 0 and -50 giving 1, then onto 5
