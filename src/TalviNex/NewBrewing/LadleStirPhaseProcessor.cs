@@ -119,7 +119,7 @@ namespace TalviNex.NewBrewing
         {
             #region Stirring
             // Get ladle control sign value
-            var ladleSign = (int)System.Math.Sign(System.Math.Round(FlowHandler.Ladle_InputAction.ReadValue<float>()));
+            var ladleSign = System.Math.Sign(System.Math.Round(FlowHandler.Ladle_InputAction.ReadValue<float>()));
 
             // Determine target value
             _targetStirringSpeed = ControlMode switch
