@@ -58,8 +58,7 @@ namespace TalviNex.GridBuildingSystem
             {
                 return false;
             }
-            var canAdd = !HasChild;
-            return canAdd;
+            return !HasChild;
         }
         public IPropScheme AddChild(Tilemap tilemap, string childPropID, PropRotation rotation, string instanceID)
         {

@@ -24,8 +24,7 @@ namespace TalviNex.NodeCanvas {
 
         protected override string info {
             get {
-                string message = (!string.IsNullOrEmpty(Title)) ? "대화 실행: " + Title + ((ConversationEntryID >= 0) ? string.Format(" / {0}", ConversationEntryID) : "") : "시작할 대화 선택 안됨";
-                return message;
+                return (!string.IsNullOrEmpty(Title)) ? "대화 실행: " + Title + ((ConversationEntryID >= 0) ? string.Format(" / {0}", ConversationEntryID) : "") : "시작할 대화 선택 안됨";
             }
         }
 

@@ -58,8 +58,7 @@ namespace TalviNex.VisualControl
             // 다음 LetterTime StartingTime 과 현재 LetterTime StartingTime 시간 차이(nextMinute)
             float nextMinute = (float)nextLetterTime.StartingTime.GetAbsoluteDifference(currentLetterTime.StartingTime).TotalMinutes; 
 
-            var ratio = currentMinute / nextMinute;
-            return ratio;
+            return currentMinute / nextMinute;
         }
         
         // 에디터에서 값이 변경되거나 에셋이 로드될 때 호출되는 메서드

@@ -33,8 +33,7 @@ namespace TalviNex.Utility.Selector
         /// </summary>
         public override T Select()
         {
-            T result = SelectNearst(_targets, _measureDistanceFrom.position, _isUsing2D);
-            return result;
+            return SelectNearst(_targets, _measureDistanceFrom.position, _isUsing2D);
         }
     }
 }
