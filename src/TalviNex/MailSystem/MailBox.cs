@@ -153,12 +153,12 @@ namespace TalviNex.MailSystem
       {
         if (renderer.sprite)
         {
-          int count1 = sprite.GetPhysicsShapeCount();
+          int shapeCount = sprite.GetPhysicsShapeCount();
 
-          BodyCollider.enabled = count1 > 0;
-          BodyCollider.pathCount = count1;
+          BodyCollider.enabled = shapeCount > 0;
+          BodyCollider.pathCount = shapeCount;
 
-          for (int i = 0; i < count1; i++)
+          for (int i = 0; i < shapeCount; i++)
           {
             sprite.GetPhysicsShape(i, _bodyColliderPointsCache);
             BodyCollider.SetPath(i, _bodyColliderPointsCache);
