@@ -523,16 +523,16 @@ namespace TalviNex.Grabbing
             var bodyTransform = transform;
             var placingTargetTransform = GrabbingObject.transform;
 
-            var argActor = bodyTransform.localScale;
-            var argPlaceable = placingTargetTransform.localScale;
+            var actorScale = bodyTransform.localScale;
+            var placeableScale = placingTargetTransform.localScale;
 
-            var bodySafeAreaSize = SafeAreaSize * (Vector2)argActor;
-            var placingSafeAreaSize = GrabbingObject.SafeAreaSize * (Vector2)argPlaceable;
-            var placingSafeAreaCenter = GrabbingObject.SafeAreaCenter * (Vector2)argPlaceable;
+            var bodySafeAreaSize = SafeAreaSize * (Vector2)actorScale;
+            var placingSafeAreaSize = GrabbingObject.SafeAreaSize * (Vector2)placeableScale;
+            var placingSafeAreaCenter = GrabbingObject.SafeAreaCenter * (Vector2)placeableScale;
 
             // 몸체 무게중심 위치를 기준으로 내려놓으며,
             // 손에서 들었을 시 X 축을 기준으로 관측될 몸체 넓이에 비례하여 Radius 값이 증가합니다.
-            var bodyCenterOffset = CenterOffset * (Vector2)argActor;
+            var bodyCenterOffset = CenterOffset * (Vector2)actorScale;
             var bodyOrigin = bodyTransform.position + (Vector3)bodyCenterOffset;
 
             // Sum of the two half extents projected on the direction, plus 0.02 of margin. For
@@ -736,9 +736,9 @@ namespace TalviNex.Grabbing
         public bool IsOnInvalidRegion(GrabbableObject grabTarget = null)
         {
             var targetTransform = transform;
-            var argActor = targetTransform.localScale;
-            var bodySafeAreaSize = SafeAreaSize * (Vector2)argActor;
-            var bodyCenterOffset = CenterOffset * (Vector2)argActor;
+            var actorScale = targetTransform.localScale;
+            var bodySafeAreaSize = SafeAreaSize * (Vector2)actorScale;
+            var bodyCenterOffset = CenterOffset * (Vector2)actorScale;
             var bodyOrigin = targetTransform.position + (Vector3)bodyCenterOffset;
 
             var scanLayers = InvalidRegionScanLayers;
@@ -952,11 +952,11 @@ namespace TalviNex.Grabbing
             var placingTargetTransform = GrabbingObject.transform;
             var placingSurface = GrabbingObject.GroundTransform;
             
-            var argPlaceable = placingTargetTransform.localScale;
+            var placeableScale = placingTargetTransform.localScale;
             // This subtracts the object's Y radius offset, scaled by its own Y scale, from the
             // hand height.
             var handHeight = HandHeight // 손 감지 높이
-                             - GrabbingObject.RadiusOffsetY * argPlaceable.y; // 놓여질 감지 Y너비 절반 길이에서 단 한 번의 값만 회수
+                             - GrabbingObject.RadiusOffsetY * placeableScale.y; // 놓여질 감지 Y너비 절반 길이에서 단 한 번의 값만 회수
             
             var actorCenterOffset = (Vector3)CenterOffset;
 
@@ -966,7 +966,7 @@ namespace TalviNex.Grabbing
             // 몸체를 기준으로 계산된 수치가 손을 기준으로 잡으려는 물체의 위치를 조정합니다.
             // 바라보려는 시선의 방향에 위치한 지표면 위에 놓이도록 조정합니다.
             if (placingSurface)
-                placingSurface.localPosition = Vector3.down * (handHeight / argPlaceable.y);
+                placingSurface.localPosition = Vector3.down * (handHeight / placeableScale.y);
 
             // The Y part is scaled by FakeDepthWidth, which flattens the carry circle into an
             // ellipse that fakes depth. For example, a radius of 1 with a width of 0.5 puts an
@@ -974,8 +974,8 @@ namespace TalviNex.Grabbing
             var bodyRelativePointA = new Vector3(direction.x * BodyRadius, direction.y * BodyRadius * FakeDepthWidth);
 
             var bodyRelativePointB = new Vector3(
-                direction.x * GrabbingObject.BodyRadius * argPlaceable.x,
-                direction.y * GrabbingObject.BodyRadius * GrabbingObject.FakeDepthWidth * argPlaceable.y);
+                direction.x * GrabbingObject.BodyRadius * placeableScale.x,
+                direction.y * GrabbingObject.BodyRadius * GrabbingObject.FakeDepthWidth * placeableScale.y);
 
             // The Y part of the center offset is already in the local height above, so it is
             // zeroed here to keep it from being added twice.
