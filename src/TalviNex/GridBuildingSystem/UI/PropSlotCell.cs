@@ -108,9 +108,9 @@ namespace TalviNex.GridBuildingSystem.UI
             {
                 var itemDefinition = InventorySystemManager.GetItemDefinition(itemData.GridBuildingAsset.ID);
                 //レシピ取得してレジストリにあるか調べる
-                var r = ContentDatabaseHandler.GetTable<CollectiblesCraftingRecipeDataTableAsset>();
+                var recipeTable = ContentDatabaseHandler.GetTable<CollectiblesCraftingRecipeDataTableAsset>();
                 // A prop whose item has no recipe shows no new badge.
-                var isNewBadgeActive = r.TryGetRecipe(itemDefinition, out var recipeData) &&
+                var isNewBadgeActive = recipeTable.TryGetRecipe(itemDefinition, out var recipeData) &&
                     CollectiblesCraftingSystemManager.IsNewRegisteredRecipe(recipeData.Key);
 
                 _unreadIndicatorView.gameObject.SetActive(isNewBadgeActive);
