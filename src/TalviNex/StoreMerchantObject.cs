@@ -64,8 +64,8 @@ namespace TalviNex
         {
             get
             {
-                var temp = ContentDatabaseHandler.QueryUniqueKeyTable<MerchantInfo>(x => x.Item1 == _dialogueActor.actor).FirstOrDefault();
-                var currency = temp?.Currency;
+                var merchantInfo = ContentDatabaseHandler.QueryUniqueKeyTable<MerchantInfo>(x => x.Item1 == _dialogueActor.actor).FirstOrDefault();
+                var currency = merchantInfo?.Currency;
                 return currency != null ? currency : null;
             }
         }
@@ -118,13 +118,13 @@ namespace TalviNex
             {
                 var child = transform.GetChild(i);
                 var selector = child.GetComponent<MerchantCatalogSelector>();
-                foreach (var cataigory in selector.GetSellableCatalogs())
+                foreach (var catalogDefinition in selector.GetSellableCatalogs())
                 {
                     if (refreshStock)
                     {
-                        (cataigory as MerchantCatalogDefinition)?.Restock();
+                        (catalogDefinition as MerchantCatalogDefinition)?.Restock();
                     }
-                    _merchantItemCatalog.AddCatalog(cataigory.GetCatalog());
+                    _merchantItemCatalog.AddCatalog(catalogDefinition.GetCatalog());
                 }
                     
             }
@@ -138,9 +138,9 @@ namespace TalviNex
         {
             var child = transform.Find(selectorName);
             var selector = child.GetComponent<MerchantCatalogSelector>();
-            foreach (var cataigory in selector.GetSellableCatalogs())
+            foreach (var catalogDefinition in selector.GetSellableCatalogs())
             {
-                (cataigory as MerchantCatalogDefinition)?.Restock();
+                (catalogDefinition as MerchantCatalogDefinition)?.Restock();
             }
         }
 
@@ -174,24 +174,24 @@ namespace TalviNex
 
             // Duplicates are judged by stackable equivalence rather than by reference. The first
             // occurrence is kept, and each later one logs a warning.
-            var temp = new HashSet<Item>(new IsItemStackableEquivalent());
-            foreach (var base1 in catalogDefinitionBases)
+            var seenItems = new HashSet<Item>(new IsItemStackableEquivalent());
+            foreach (var catalogDefinitionBase in catalogDefinitionBases)
             {
-                foreach (var orderInfo in base1.GetCatalog().ItemInfos)
+                foreach (var orderInfo in catalogDefinitionBase.GetCatalog().ItemInfos)
                 {
 
-                    if (temp.Contains(orderInfo.Item))
+                    if (seenItems.Contains(orderInfo.Item))
                     {
-                        Debug.LogWarning($"{base1.name}에 포함된 {orderInfo.Item.name}이 다른 아이템 판매 목록과 겹쳤습니다. 아이템 판매 목록을 확인하여 중복을 제거해주세요.",
-                            base1);
+                        Debug.LogWarning($"{catalogDefinitionBase.name}에 포함된 {orderInfo.Item.name}이 다른 아이템 판매 목록과 겹쳤습니다. 아이템 판매 목록을 확인하여 중복을 제거해주세요.",
+                            catalogDefinitionBase);
                     }
                     else
                     {
-                        temp.Add(orderInfo.Item);
+                        seenItems.Add(orderInfo.Item);
                     }
                 }
             }
-            temp.Clear();
+            seenItems.Clear();
         }
         /// <summary>
         /// Replaces the allowed categories and hands a fresh predicate to the merchant. Initialize
