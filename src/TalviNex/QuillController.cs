@@ -83,10 +83,10 @@ namespace TalviNex
         /// </summary>
         public void CheckOutOfBounds(Interactable previousTarget, Interactable newTarget, Collider2D[] searchedColliders)
         {
-            var condition1 = newTarget == null;
-            var condition2 = previousTarget && System.Array.Exists(searchedColliders, x => x == previousTarget.Collider);
+            var hasLostTarget = newTarget == null;
+            var isPreviousTargetSearched = previousTarget && System.Array.Exists(searchedColliders, x => x == previousTarget.Collider);
 
-            if (condition1 || condition2)
+            if (hasLostTarget || isPreviousTargetSearched)
             {
                 RequestCancel();
             }
