@@ -12,7 +12,7 @@ namespace TalviNex
             // The name is forwarded to HideCustomCutscene before the panel is deactivated.
             var cutsceneName = GetParameterAs<string>(0, "");
             // The subject name contains a space and must match the scene object exactly.
-            Component cutscenePanel = (Component)GetSubject("CustomCutscene Panel");
+            Component cutscenePanel = GetSubject("CustomCutscene Panel");
             cutscenePanel.SendMessage("HideCustomCutscene", cutsceneName);
             cutscenePanel.gameObject.SetActive(false);
             Stop();

@@ -11,7 +11,7 @@ namespace TalviNex
         {
             // The panel is told to hide first, then deactivated, so its handler runs while the
             // object is still active.
-            Component cutscenePanel = (Component)GetSubject("CutscenePanel");
+            Component cutscenePanel = GetSubject("CutscenePanel");
             cutscenePanel.SendMessage("HideCutscene");
             cutscenePanel.gameObject.SetActive(false);
             Stop();

@@ -11,7 +11,7 @@ namespace TalviNex
         {
             // Plays the named state on the PlayerFx Animator.
             var animationName = GetParameterAs<string>(0, "");
-            Component playerfx = (Component)GetSubject("PlayerFx");
+            Component playerfx = GetSubject("PlayerFx");
             // The command finishes right after starting the animation.
             playerfx.GetComponent<Animator>().Play(animationName);
             Stop();

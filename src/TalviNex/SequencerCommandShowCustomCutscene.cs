@@ -11,7 +11,7 @@ namespace TalviNex
         {
             var cutsceneName = GetParameterAs<string>(0, "");
             // The subject name contains a space and must match the scene object exactly.
-            Component cutscenePanel = (Component)GetSubject("CustomCutscene Panel");
+            Component cutscenePanel = GetSubject("CustomCutscene Panel");
             // Activated first so the ShowCustomCutscene message reaches an active object.
             cutscenePanel.gameObject.SetActive(true);
             cutscenePanel.SendMessage("ShowCustomCutscene", cutsceneName);

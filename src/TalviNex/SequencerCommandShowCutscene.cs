@@ -10,7 +10,7 @@ namespace TalviNex
         public void Awake()
         {
             var cutsceneName = GetParameterAs<string>(0, "");
-            Component cutscenePanel = (Component)GetSubject("CutscenePanel");
+            Component cutscenePanel = GetSubject("CutscenePanel");
             // The panel is activated before the message is sent, so its ShowCutscene handler can
             // run.
             cutscenePanel.gameObject.SetActive(true);
