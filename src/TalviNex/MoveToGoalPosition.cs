@@ -138,7 +138,7 @@ namespace TalviNex
         {
             // Squared distances avoid a square root; a ReachDistance of 0.25 compares against
             // 0.0625.
-            float sqrDistance = ((Vector2)agent.position - (Vector2)GoalPosition.value).sqrMagnitude;
+            float sqrDistance = (agent.position - (Vector2)GoalPosition.value).sqrMagnitude;
             float reachedSqrDistance = ReachDistance.value * ReachDistance.value;
 
             return sqrDistance <= reachedSqrDistance;

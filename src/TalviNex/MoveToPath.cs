@@ -202,7 +202,7 @@ namespace TalviNex
 
         private bool IsReached(Vector2 goalPosition)
         {
-            float sqrDistance = ((Vector2)agent.position - goalPosition).sqrMagnitude;
+            float sqrDistance = (agent.position - goalPosition).sqrMagnitude;
             float reachedSqrDistance = ReachDistance.value * ReachDistance.value;
 
             return sqrDistance <= reachedSqrDistance;
