@@ -94,8 +94,7 @@ namespace TalviNex
 			var itemCollection = GetFixedSizeItemCollection();
 			var itemStack = itemCollection.GetAllItemStacks()[index];
 
-			var remaining = itemCollection.RemoveItem(itemStack.Item, amount).Amount;
-			return remaining;
+			return itemCollection.RemoveItem(itemStack.Item, amount).Amount;
 		}
 
 		public bool Exchange(MatrixCoordinate from, MatrixCoordinate to)

@@ -93,8 +93,7 @@ namespace TalviNex
         {
             // For example, from (0,0,0) toward (10,0,0) with distance 3 the result is (3,0,0). If
             // the start equals the end, the direction is zero and the start is returned.
-            var interpolatedPosition = (endPosition - startPosition).normalized * distance + startPosition;
-            return interpolatedPosition;
+            return (endPosition - startPosition).normalized * distance + startPosition;
         }
 
         /// <summary>

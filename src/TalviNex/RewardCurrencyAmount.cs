@@ -48,8 +48,7 @@ namespace TalviNex
 
                 // Resolved on each access from the "Common" table, so the result follows the
                 // current locale.
-                var result = LocalizationSettings.StringDatabase.GetLocalizedString(_currencyTableReference, entry);
-                return result;
+                return LocalizationSettings.StringDatabase.GetLocalizedString(_currencyTableReference, entry);
             }
         }
     }

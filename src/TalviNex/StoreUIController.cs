@@ -395,8 +395,7 @@ namespace TalviNex
             if (storyDataObject == null)
                 return null;
 
-            var storeMerchantObject = storyDataObject.GetComponentInChildren<StoreMerchantObject>();
-            return storeMerchantObject;
+            return storyDataObject.GetComponentInChildren<StoreMerchantObject>();
         }
     }
 }
