@@ -139,16 +139,16 @@ namespace TalviNex.UI
         /// <param name="force"> 이미 선택된 Tab이어도 강제로 변경 </param>
         public void SetTabIndex(int index, bool force = false)
         {
-            var temp = _selectedTabIndex;
+            var previousIndex = _selectedTabIndex;
             _selectedTabIndex = GetIndexAdjust(index, _wrap);
-            if (!force && temp == _selectedTabIndex)
+            if (!force && previousIndex == _selectedTabIndex)
             {
                 return;
             }
 
-            if (temp >= 0 && temp < _tabViews.Count)
+            if (previousIndex >= 0 && previousIndex < _tabViews.Count)
             {
-                _tabViews[temp].OnDeselect();
+                _tabViews[previousIndex].OnDeselect();
             }
             
             if (_selectedTabIndex >= 0)
@@ -156,7 +156,7 @@ namespace TalviNex.UI
                 _tabViews[_selectedTabIndex].OnSelect();
             }
             // Listeners get (previous, new), and previous is -1 after a reset.
-            _onTabChanged.Invoke(temp, _selectedTabIndex);
+            _onTabChanged.Invoke(previousIndex, _selectedTabIndex);
         }
 
         private int GetIndexAdjust(int index, bool wrap)

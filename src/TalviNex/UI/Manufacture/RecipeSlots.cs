@@ -61,9 +61,9 @@ namespace TalviNex.UI.Manufacture
         {
             foreach (var recipeSlot in _slots)
             {
-                if (_cachedSubmitEvents.TryGetValue(recipeSlot, out var action) && action != null)
+                if (_cachedSubmitEvents.TryGetValue(recipeSlot, out var submitAction) && submitAction != null)
                 {
-                    recipeSlot.Selectable.SubmitEvent.RemoveListener(action);
+                    recipeSlot.Selectable.SubmitEvent.RemoveListener(submitAction);
                 }
 
                 // The lambda captures the slot itself, not a loop index, so it stays valid after
@@ -71,9 +71,9 @@ namespace TalviNex.UI.Manufacture
                 _cachedSubmitEvents[recipeSlot] = () => OnSpecificSlotSubmit.Invoke(recipeSlot);
                 recipeSlot.Selectable.SubmitEvent.AddListener(_cachedSubmitEvents[recipeSlot]);
 
-                if (_cachedSelectEvents.TryGetValue(recipeSlot, out var action2) && action2 != null)
+                if (_cachedSelectEvents.TryGetValue(recipeSlot, out var selectAction) && selectAction != null)
                 {
-                    recipeSlot.Selectable.SelectEvent.RemoveListener(action2);
+                    recipeSlot.Selectable.SelectEvent.RemoveListener(selectAction);
                 }
 
                 _cachedSelectEvents[recipeSlot] = () =>
@@ -83,9 +83,9 @@ namespace TalviNex.UI.Manufacture
                 };
                 recipeSlot.Selectable.SelectEvent.AddListener(_cachedSelectEvents[recipeSlot]);
 
-                if (_cachedDeselectEvents.TryGetValue(recipeSlot, out var action3) && action3 != null)
+                if (_cachedDeselectEvents.TryGetValue(recipeSlot, out var deselectAction) && deselectAction != null)
                 {
-                    recipeSlot.Selectable.DeSelectEvent.RemoveListener(action3);
+                    recipeSlot.Selectable.DeSelectEvent.RemoveListener(deselectAction);
                 }
 
                 _cachedDeselectEvents[recipeSlot] = () => OnSpecificSlotDeSelect.Invoke(recipeSlot);

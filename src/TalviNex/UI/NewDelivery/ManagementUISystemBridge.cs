@@ -416,36 +416,36 @@ namespace TalviNex.UI.NewDelivery
                 // 최대로 소비했을 때 목표와 일치할 경우를 우선하나, 아이템의 가중치 관계로(반드시 정수인 갯수 단위로 소비해야함) 별도의 선택이 필요한 경우가 존재
                 if (result == null)
                 {
-                    var maxAmount2 = Mathf.FloorToInt(remainValue / model.EvaluatedWeight);
-                    maxAmount2 = Mathf.Min(maxAmount2, model.InventoryAmount);
-                    if (maxAmount2 != 0 && Mathf.Approximately(model.EvaluatedWeight * maxAmount2, remainValue))
+                    var soloAmount = Mathf.FloorToInt(remainValue / model.EvaluatedWeight);
+                    soloAmount = Mathf.Min(soloAmount, model.InventoryAmount);
+                    if (soloAmount != 0 && Mathf.Approximately(model.EvaluatedWeight * soloAmount, remainValue))
                     {
                         var resultChoices = new List<(ManagementItemUIModel, int amount)>();
-                        resultChoices.Add((model, maxAmount2));
+                        resultChoices.Add((model, soloAmount));
                         result = resultChoices;
                     }
                 }
 
                 // Tries one more item than fits, so a combination just past the goal can beat one
                 // that stops short of it.
-                var maxAmount3 = Mathf.FloorToInt((remainValue - sumOfCandidateChoices) / model.EvaluatedWeight) + 1;
-                maxAmount3 = Mathf.Min(maxAmount3, model.InventoryAmount);
+                var plusOneAmount = Mathf.FloorToInt((remainValue - sumOfCandidateChoices) / model.EvaluatedWeight) + 1;
+                plusOneAmount = Mathf.Min(plusOneAmount, model.InventoryAmount);
 
-                var weight3 = model.EvaluatedWeight * maxAmount3;
-                var sumOfPlusOne = sumOfCandidateChoices + weight3;
+                var plusOneWeight = model.EvaluatedWeight * plusOneAmount;
+                var sumOfPlusOne = sumOfCandidateChoices + plusOneWeight;
 
                 // 비어 있거나 우위 선택
                 if (sumOfChoices == 0 || Mathf.Abs(remainValue - sumOfPlusOne) < Mathf.Abs(remainValue - sumOfChoices))
                 {
                     var resultChoices = new List<(ManagementItemUIModel, int amount)>(candidateChoices);
-                    resultChoices.Add((model, maxAmount3));
+                    resultChoices.Add((model, plusOneAmount));
                     choices = resultChoices;
 
                     // The prefix that later items build on keeps the extra item only if the total
                     // is still within the goal. If it overshoots, the extra item is dropped again.
-                    var weightDelta = sumOfCandidateChoices + weight3 <= remainValue
-                        ? maxAmount3                    // 조합한 값이 필요한 껏보다 작을 때 갯수 시도
-                        : maxAmount3 - 1;               // 조합한 값이 필요한 것보다 클 때 단축 시도  
+                    var weightDelta = sumOfCandidateChoices + plusOneWeight <= remainValue
+                        ? plusOneAmount                 // 조합한 값이 필요한 껏보다 작을 때 갯수 시도
+                        : plusOneAmount - 1;            // 조합한 값이 필요한 것보다 클 때 단축 시도  
                     candidateChoices.Add((model, weightDelta));
                 }
 
