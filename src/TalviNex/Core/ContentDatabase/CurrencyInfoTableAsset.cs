@@ -45,8 +45,7 @@ namespace TalviNex.Core.ContentDatabase
         public CurrencyInfo GetCurrencyInfo(Currency currency)
         {
             var currencyAlias = GetCurrencyAlias(currency);
-            var currencyInfo = GetCurrencyInfo(currencyAlias);
-            return currencyInfo;
+            return GetCurrencyInfo(currencyAlias);
         }
 
         /// <summary>

@@ -35,8 +35,7 @@ namespace TalviNex.Core.ContentDatabase
             get
             {
                 // Looks the table up on every access; the result is not cached.
-                var tableFile = ContentDatabaseHandler.GetTable<ShopSellMultiplierTableAsset>(nameof(ShopSellMultiplierTableAsset));
-                return tableFile;
+                return ContentDatabaseHandler.GetTable<ShopSellMultiplierTableAsset>(nameof(ShopSellMultiplierTableAsset));
             }
         }
         

@@ -454,8 +454,7 @@ namespace TalviNex.UI.NewDelivery
 
             }
 
-            var r = result ?? choices;
-            return r;
+            return result ?? choices;
         }
         /// <summary>
         /// Example: 3 items of weight 2.5 plus 1 item of weight 4 gives 11.5.

@@ -61,8 +61,7 @@ namespace TalviNex.UI.Core.UVMP.Components.Fishing
 			// Min-max scale maps SizeRange.x to 0 and SizeRange.y to 1, then centres on 0.5 and
 			// divides by 0.21. Example: range 10..30, size 25 gives 0.75, so (0.75-0.5)/0.21 ≈
 			// 1.19. Equal range ends divide by zero.
-			var zScore = (minMaxValue - 0.5f) / 0.21f;
-			return zScore;
+			return (minMaxValue - 0.5f) / 0.21f;
 		}
 	}
 }
