@@ -175,7 +175,7 @@ namespace TalviNex.UI
 
         private bool Editor_PrefabValidate(GameObject prefab)
         {
-            if (!(bool) prefab)
+            if (!prefab)
             {
                 return true;
             }
