@@ -210,7 +210,7 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunSeconds(0.2f);
         }
 
-        public static string Offers() => string.Join(", ", ((NewDeliveryPageUIViewModel)Page.GetComponent<NewDeliveryPageUIViewModel>()).InputFormPresenter.ListPresenter.ItemModelList
+        public static string Offers() => string.Join(", ", Page.GetComponent<NewDeliveryPageUIViewModel>().InputFormPresenter.ListPresenter.ItemModelList
             .Select(r => $"{r.Text} {r.InputAmount}/{r.InventoryAmount}"));
 
         public static string Preview() => string.Join(" | ", Page.GetComponentInChildren<AdditionalRepairInfoUIView>(true).GetComponentsInChildren<TMPro.TMP_Text>(true)

@@ -57,7 +57,7 @@ namespace UnityEngine.AddressableAssets
             var hit = Find(key, typeof(TObject)).FirstOrDefault();
             return hit.e == null ? Done<TObject>(null, new InvalidKeyException(KeyOf(key), typeof(TObject))) : Done<TObject>(hit.asset, null);
         }
-        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(IResourceLocation location) => LoadAssetAsync<TObject>((object)location.PrimaryKey);
+        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(IResourceLocation location) => LoadAssetAsync<TObject>(location.PrimaryKey);
         public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback) => LoadAssetsAsync(new[] { key }, callback, MergeMode.Union);
         public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback, bool releaseDependenciesOnFailure) => LoadAssetsAsync(key, callback);
         public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(IEnumerable keys, Action<TObject> callback, MergeMode mode, bool releaseDependenciesOnFailure = true)
