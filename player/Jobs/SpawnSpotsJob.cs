@@ -52,7 +52,7 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(1);
             output.WriteLine($"graph released {taken.name}: {Taken()}");
             var first = Spawned()[0];
-            var mover = Start(RespawnJob.Spawner.gameObject, new object[] { "Spawn", first, "Destination", taken },
+            Start(RespawnJob.Spawner.gameObject, new object[] { "Spawn", first, "Destination", taken },
                 new ChangeSpawnedSpot { SpawnedObject = Var<NewSpawnedObject>("Spawn"), DestinationSpot = Var<SelectableSpot>("Destination") });
             PlayerLoopRunner.RunFrames(1);
             output.WriteLine($"spawn moved to {taken.name}: {Where()}; {Taken()}");
