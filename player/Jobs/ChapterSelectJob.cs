@@ -33,8 +33,7 @@ namespace TalviNex.Player
             TitleScene.Assets();
             Boot.Start(null, null);
             TimeManager.SetCurrentTime(time);
-            var path = SaveJob.SaveSession();
-            return path;
+            return SaveJob.SaveSession();
         }
 
         public static void Setup()
