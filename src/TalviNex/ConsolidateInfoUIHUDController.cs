@@ -265,7 +265,7 @@ namespace TalviNex
             ActiveIndicatorUIView();
         }
 
-        private void ActiveIndicatorUIView(string obj1, int obj2)
+        private void ActiveIndicatorUIView(string characterID, int level)
         {
             ActiveIndicatorUIView();
         }

@@ -39,9 +39,9 @@ namespace TalviNex
         {
             void SetStampPositionAndRotationRandom(Transform stampTransform)
             {
-                float offset = UnityEngine.Random.Range(-10, 10f);
-                float offset2 = UnityEngine.Random.Range(-10, 10f);
-                stampTransform.localPosition = new Vector3(offset, offset2);
+                float offsetX = UnityEngine.Random.Range(-10, 10f);
+                float offsetY = UnityEngine.Random.Range(-10, 10f);
+                stampTransform.localPosition = new Vector3(offsetX, offsetY);
 
                 float rotateZ = UnityEngine.Random.Range(-20f, 20f);
                 stampTransform.localRotation = Quaternion.Euler(0, 0, rotateZ);

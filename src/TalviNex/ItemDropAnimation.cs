@@ -108,13 +108,13 @@ namespace TalviNex
                 // counts its edges, then switched back so the collider is left as it was.
                 if (collider is CompositeCollider2D composite)
                 {
-                    var b = composite.geometryType == CompositeCollider2D.GeometryType.Outlines;
-                    if (b)
+                    var isOutlines = composite.geometryType == CompositeCollider2D.GeometryType.Outlines;
+                    if (isOutlines)
                     {
                         composite.geometryType = CompositeCollider2D.GeometryType.Polygons;
                     }
                     var result = composite.OverlapPoint(position);
-                    if (b)
+                    if (isOutlines)
                     {
                         composite.geometryType = CompositeCollider2D.GeometryType.Outlines;
                     }

@@ -80,8 +80,8 @@ namespace TalviNex
                     }
 
                     // The item is spawned at the dropper, then moved to the snapped spot.
-                    var obj = ItemObjectFactory.CreateItemObject(itemDefinition, _itemAmount, transform.position, Vector3.zero, null, _dropItemPrefab, null);
-                    obj.transform.position = finalPosition;
+                    var dropItem = ItemObjectFactory.CreateItemObject(itemDefinition, _itemAmount, transform.position, Vector3.zero, null, _dropItemPrefab, null);
+                    dropItem.transform.position = finalPosition;
                     // Fires once for every item dropped, so Drop(3) fires it three times.
                     _onDropComplete.Invoke();
                 });

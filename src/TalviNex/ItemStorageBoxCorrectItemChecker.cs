@@ -50,14 +50,14 @@ namespace TalviNex
 
         public void ReturnItem()
         {
-            var inventoryTransferController = InventorySystemManager.GetInventoryIdentifier(1).Inventory.MainItemCollection;
-            var inventoryTransferController2 = _itemStorageBox.Inventory.MainItemCollection;
+            var playerItemCollection = InventorySystemManager.GetInventoryIdentifier(1).Inventory.MainItemCollection;
+            var storageBoxItemCollection = _itemStorageBox.Inventory.MainItemCollection;
             // Moves everything from the box into inventory ID 1, including items that do not match
             // the requirement.
             InventoryUtility.GiveAllItems
             (
-                inventoryTransferController2,
-                inventoryTransferController,
+                storageBoxItemCollection,
+                playerItemCollection,
                 InventoryUtility.NotificationType.Default
             );
         }
