@@ -36,8 +36,7 @@ namespace TalviNex
 
         private int GetEncyclopediaTier(GameObject targetObject)
         {
-            var playerKnownInformation = Encyclopedia.GetTaskTier(targetObject.GetComponent<Creature.EntityKindIdentifier>().ID);
-            return playerKnownInformation;
+            return Encyclopedia.GetTaskTier(targetObject.GetComponent<Creature.EntityKindIdentifier>().ID);
         }
 
         private bool CheckIfUnlocked(GameObject targetObject)

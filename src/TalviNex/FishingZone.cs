@@ -71,8 +71,7 @@ namespace TalviNex
             var validSelection = selectedFishPool.GetAllFishPoolElements().Where(CheckFishAppearanceTime);
 
             // A null table here means FishSelectionLogic uses its built-in default.
-            var fish = FishSelectionLogic.GetRandomFish(validSelection, probTable);
-            return fish;
+            return FishSelectionLogic.GetRandomFish(validSelection, probTable);
         }
 
         private (FishPoolAsset selectedFishPool, IFishingProbabilityTable probTable) SelectFishPool()
