@@ -64,7 +64,7 @@ namespace TalviNex
                     (VisibleDuration > 0 ? VisibleDuration : (float) playable.GetDuration()) /
                     Mathf.Max(0.0001f, Speed);
                 // Clamped at zero, so a fade-out longer than the clip starts at once.
-                _startFadeOutTime = Math.Max(0d, (double) (duration - FadeOutTime));
+                _startFadeOutTime = Math.Max(0d, duration - FadeOutTime);
             }
 
             // Cleanup existing audio object
