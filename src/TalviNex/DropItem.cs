@@ -56,7 +56,7 @@ namespace TalviNex
             {
                 // The player always receives into the inventory registered under identifier 1, not
                 // into one found on the interactor.
-                playerInventory = InventorySystemManager.GetInventoryIdentifier(1).Inventory;
+                playerInventory = InventorySystemManager.GetInventoryIdentifier(InventoryUtility.INVENTORY_ID_PLAYER).Inventory;
             }
             else
             {

@@ -187,7 +187,7 @@ namespace TalviNex
             if (!TryGetItemDefinition(propID, out ItemDefinition itemDefinition)) return;
 
             // Items go to the inventory with identifier 1.
-            Inventory inventory = InventorySystemManager.GetInventoryIdentifier(1).Inventory;
+            Inventory inventory = InventorySystemManager.GetInventoryIdentifier(InventoryUtility.INVENTORY_ID_PLAYER).Inventory;
             ItemInfo itemInfo = new ItemInfo(itemDefinition, amount);
             
             // Space is checked before removing props, so a full inventory never loses props.

@@ -50,7 +50,7 @@ namespace TalviNex
 
         public void ReturnItem()
         {
-            var playerItemCollection = InventorySystemManager.GetInventoryIdentifier(1).Inventory.MainItemCollection;
+            var playerItemCollection = InventorySystemManager.GetInventoryIdentifier(InventoryUtility.INVENTORY_ID_PLAYER).Inventory.MainItemCollection;
             var storageBoxItemCollection = _itemStorageBox.Inventory.MainItemCollection;
             // Moves everything from the box into inventory ID 1, including items that do not match
             // the requirement.
