@@ -223,8 +223,8 @@ public class QuickSaver : MonoBehaviour {
     {
         // Created at startup without a scene, and hidden from the hierarchy so it does not clutter
         // scene views.
-        var go = new GameObject("QuickSaver").AddComponent<QuickSaver>();
-        go.gameObject.hideFlags = HideFlags.HideInHierarchy;
+        var quickSaver = new GameObject("QuickSaver").AddComponent<QuickSaver>();
+        quickSaver.gameObject.hideFlags = HideFlags.HideInHierarchy;
     }
 
     private void Awake()
