@@ -91,8 +91,7 @@ namespace TalviNex
                 Vector2 center = transform.position;
                 if (!_mainCamera.Intersects(center, radiusSelector.Radius))
                 {
-                    Vector3 newSelectedPosition = radiusSelector.Select();
-                    return newSelectedPosition;
+                    return radiusSelector.Select();
                 }    
             }
             else
