@@ -20,7 +20,7 @@ namespace TalviNex
         {
             // The key is the potion recipe asset's name, so it must match the key other recipe
             // registries produce for the same potion.
-            return ((RecipeInfo)_consumableRecipePageView.RecipeInfo).PotionRecipe.name;
+            return _consumableRecipePageView.RecipeInfo.PotionRecipe.name;
         }
     }
 }

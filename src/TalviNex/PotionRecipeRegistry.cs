@@ -47,7 +47,7 @@ namespace TalviNex
         {
             // The unlock check uses the encyclopedia entry's unlock level rather than the recipe
             // name.
-            if (Encyclopedia.IsUnlocked(Encyclopedia.GetData(((EncyclopediaInfo)_recipePageView.RecipeInfo).DataIdentifier, true).UnlockLevel))
+            if (Encyclopedia.IsUnlocked(Encyclopedia.GetData(_recipePageView.RecipeInfo.DataIdentifier, true).UnlockLevel))
             {
                 Register();
             }

@@ -18,7 +18,7 @@ namespace TalviNex
             _configuration = GetComponent<QuestMachineConfiguration>();
             // Awake runs before any Start, so the HUD is assigned here before Quest Machine needs
             // it; this assumes the "HUD" root UI already exists and holds a QuestHUDController.
-            _configuration.questHUD = (IQuestHUD)UIManager.GetRootUI("HUD").GetUIController<QuestHUDController>();
+            _configuration.questHUD = UIManager.GetRootUI("HUD").GetUIController<QuestHUDController>();
         }
     }
 }

@@ -26,7 +26,7 @@ namespace TalviNex
 
                 // The second value holds the new state, so this cast expects an array of at least
                 // two items.
-                var questState = (QuestState)((object[])messageArgs.values)[1];
+                var questState = (QuestState)messageArgs.values[1];
                 if (questState == QuestState.Active)
                 {
                     _onQuestStateActive.Invoke(quest);
@@ -39,8 +39,8 @@ namespace TalviNex
             // 퀘스트 노드
             else
             {
-                var name = ((StringField)((object[])messageArgs.values)[0])?.value;
-                var questNodeState = (QuestNodeState)((object[])messageArgs.values)[1];
+                var name = ((StringField)messageArgs.values[0])?.value;
+                var questNodeState = (QuestNodeState)messageArgs.values[1];
                 if (questNodeState == QuestNodeState.Active)
                 {
                     // A node named Success becoming active raises no step event.

@@ -32,7 +32,7 @@ namespace TalviNex.GridBuildingSystem
         }
         public void SetUp(PropData propData, Vector2Int position, PropRotation rotation)
         {
-            PropID = ((GridBuildingAsset)propData).ID;
+            PropID = propData.ID;
             TileData = propData.GetTileData(rotation);
             Position = position;
         }

@@ -25,7 +25,7 @@ namespace TalviNex.NodeCanvas
                     foreach (AnimatorPlayerWithStateName animatorPlayer in AnimatorPlayers)
                     {
                         if (animatorPlayer == null || animatorPlayer.Animator == null ||
-                            (animatorPlayer as AnimatorPlayerWithStateName).StateName == null)
+                            animatorPlayer.StateName == null)
                             continue;
 
                         string animationName = animatorPlayer.StateName.value ?? animatorPlayer.StateName.name;

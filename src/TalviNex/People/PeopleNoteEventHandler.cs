@@ -128,7 +128,7 @@ namespace TalviNex.People
             if (messageArgs.sender is not PixelCrushers.QuestMachine.Quest quest) return;
             // values is read as an object array whose second element is the new quest state, so
             // only a transition to Successful updates the notebook.
-            if ((QuestState)((object[])messageArgs.values)[1] != QuestState.Successful) return;
+            if ((QuestState)messageArgs.values[1] != QuestState.Successful) return;
             UpdateMetadata(quest);
         }
 
