@@ -34,7 +34,7 @@ namespace TalviNex.Tests
             Assert.Contains("a second later: look-ahead time 0.5, smoothing 10\n", text);
             Assert.Contains("sequence begins; step Bridge begins (priority 20); step Bridge ends; step Tower begins (priority 20); step Tower ends; sequence ends\n", text);
             Assert.Contains("cancelled in the first step: sequence begins; step Bridge begins (priority 20); sequence cancelled; cameras still active \n", text);
-            Assert.Contains("cancelled during the warm-up: events 0, blends forced to cuts False", text);
+            Assert.Contains("cancelled during the warm-up: events 0, blends forced to cuts False, cameras still active \n", text);
         }
 
         [Fact]

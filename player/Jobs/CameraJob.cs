@@ -119,7 +119,7 @@ namespace TalviNex.Player
             Sequence.PlaySequence(new Vector2(3, 4));
             PlayerLoopRunner.RunFrames(1);
             Sequence.CancelSequenceManually();
-            output.WriteLine($"cancelled during the warm-up: events {Events.Count}, blends forced to cuts {CinemachineCore.GetBlendOverride != null}");
+            output.WriteLine($"cancelled during the warm-up: events {Events.Count}, blends forced to cuts {CinemachineCore.GetBlendOverride != null}, cameras still active {ActiveCameras()}");
             return 0;
         }
 

@@ -129,10 +129,11 @@ namespace TalviNex.Cinemachine.VirtualCamera
                 _waitForSequenceToEndCoroutine = null;
                 // A run stopped during the warm-up never reaches the line that lifts the forced cuts.
                 CinemachineCore.GetBlendOverride = null;
+                DisableAllCameras();
             }
 
             // Cancel is raised only after begin was raised; a cancel during the position warm-up
-            // stops silently and leaves the hold camera active.
+            // stops silently.
             if (_isPlaying)
             {
                 DisableAllCameras();
