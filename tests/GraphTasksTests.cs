@@ -200,6 +200,16 @@ namespace TalviNex.Tests
             Assert.Contains("from Shop: route to Forest Shop > Village > Forest, to Island -; travel possible to Forest yes, Island no, Shop no", text);
             Assert.Contains("in VillageLights at (-2.00, 8.00, 0.00): same region as Village yes, travel possible to Village no; nearest gate to Forest Forest at (0.00, 10.00, 0.00); route to Shop Village > Shop", text);
         }
+
+        [Fact]
+        public void BreakingAPositionWritesItsSceneAndPositionToTheGraphsVariables()
+        {
+            SceneRoutesJob.Setup();
+            var owner = Graphs.Start(SceneRoutesJob.Walker, new object[] { "Data", new PositionData { SceneName = "Forest", Position = new UnityEngine.Vector3(3, 4, 0) }, "Scene", "", "At", UnityEngine.Vector3.zero },
+                new BreakPositionData { PositionData = Graphs.Var<PositionData>("Data"), SceneName = Graphs.Var<string>("Scene"), Position = new() { name = "At" } });
+            Assert.Equal("Forest", owner.Get<string>("Scene"));
+            Assert.Equal(new UnityEngine.Vector3(3, 4, 0), owner.Get<UnityEngine.Vector3>("At"));
+        }
     
 
         [Fact]

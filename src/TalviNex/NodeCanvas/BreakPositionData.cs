@@ -1,4 +1,3 @@
-using System.Numerics;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 
@@ -10,15 +9,13 @@ namespace TalviNex.NodeCanvas
 	{
 		public BBParameter<PositionData> PositionData;
 		public BBParameter<string> SceneName;
-		public BBParameter<Vector3> Position;
+		public BBParameter<UnityEngine.Vector3> Position;
 		
 		protected override void OnExecute()
 		{
-			// Converts Unity's Vector3 to System.Numerics.Vector3, which is the type the output
-			// parameter uses.
 			UnityEngine.Vector3 position = this.PositionData.value.Position;
 			SceneName.SetValue(this.PositionData.value.SceneName);
-			Position.SetValue(new Vector3(position.x, position.y, position.z));
+			Position.SetValue(position);
 			EndAction(true);
 		}
 	}
