@@ -210,6 +210,22 @@ namespace TalviNex.Tests
             Assert.False(File.Exists(Path.Combine(folder, "Outbox_Global.jsonl")));
         }
         [Fact]
+        public void AnInGamePendingFileIsAddedToItsSaveFilesOutboxNotSentYet()
+        {
+            Boot.Start(null, null);
+            LogManager.Clear<InGameLogStorage>();
+            var outbox = Path.Combine(LogManager.InGameLogPendingPath, $"Outbox_{LogUploadJob.SaveFileID[..8]}.jsonl");
+            if (File.Exists(outbox)) File.Delete(outbox);
+            foreach (var place in new[] { "Village", "Forest" })
+            {
+                LogManager.Write(new Log_UnstuckTeleport(place, new LogSchema.Vector3()));
+                LogManager.SaveInGameLogs(LogUploadJob.SaveFileID);
+                var task = OutboxMaker.MakeInGameLogOutboxesAsync();
+                PlayerLoopRunner.RunUntil(() => task.IsCompleted, 600);
+            }
+            Assert.Equal(2, File.ReadAllLines(outbox).Length);
+        }
+        [Fact]
         public void TheEscapePopupLocksYesDuringTheCooldownAndUnlocksItWhenTheCooldownEnds()
         {
             EscapeJob.Setup();

@@ -1,7 +1,7 @@
 // Analytics logs. LogManager sorts each written log into the in-game (per save file) or global storage;
 // saving writes every log Base64-encoded as a JSON line into a file per schema and into the storage's pending file
-// (Logs/<player8>/IG/<save8>, Logs/<player8>/GL); the outbox maker then moves (in-game) or appends (global) the pending
-// files into outbox files for upload.
+// (Logs/<player8>/IG/<save8>, Logs/<player8>/GL); the outbox maker then moves (in-game, appending to an outbox of the
+// same save not sent yet) or appends (global) the pending files into outbox files for upload.
 using System;
 using System.Collections.Generic;
 using System.IO;

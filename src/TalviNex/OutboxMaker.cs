@@ -102,15 +102,19 @@ namespace TalviNex
                 return;
 
             string outboxPath = GetOutboxFilePath(pendingFilePath);
+
+            // An outbox of the same save file not sent yet keeps its logs: the pending file is
+            // appended to it instead.
+            if (File.Exists(outboxPath))
+            {
+                await AppendPendingFileToOutboxFileAsync(pendingFilePath);
+                return;
+            }
             
             try
             {
                 await System.Threading.Tasks.Task.Run(() =>
                 {
-                    // 같은 원본 경로의 출력 파일이 이미 존재하면, 충돌 방지를 위해 기존 파일 제거
-                    if (File.Exists(outboxPath))
-                        File.Delete(outboxPath);
-
                     File.Move(pendingFilePath, outboxPath);
                 });
             }
