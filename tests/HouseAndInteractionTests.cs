@@ -84,6 +84,17 @@ namespace TalviNex.Tests
             Assert.Equal((2, 1), (table.TotalAmount, table.AmountOfUses));
         }
 
+        [Fact]
+        public void AMigrationRenamingAPropToItsOwnIDKeepsItInTheInventory()
+        {
+            GridBuildingJob.Setup();
+            var inventory = GridBuildingJob.Inventory;
+            inventory.Add("Table");
+            inventory.OnBeforeSerialize();
+            using (var context = new PropDataInventoryMigrationContext(inventory)) context.ReplaceID("Table", "Table");
+            Assert.NotNull(inventory.GetItem("Table"));
+        }
+
         static void Run(System.Collections.IEnumerator routine) { while (routine.MoveNext()) { } }
 
         [Fact]

@@ -28,8 +28,8 @@ namespace TalviNex.GridBuildingSystem
 
             // If the target ID already exists, that entry is overwritten by the moved one.
             item._id = to;
-            dict[to] = item;
             dict.Remove(from);
+            dict[to] = item;
         }
 
         public void AddAmount(string gridBuildingAssetID, int amount)
