@@ -1,6 +1,11 @@
 using System.IO;
 using System.Linq;
+using PixelCrushers;
+using PixelCrushers.QuestMachine;
+using TalviNex.Core.ContentDatabase;
+using TalviNex.Friendship;
 using TalviNex.Player;
+using UnityEngine;
 using Xunit;
 
 namespace TalviNex.Tests
@@ -26,6 +31,32 @@ namespace TalviNex.Tests
                 lines.SkipWhile(l => !l.StartsWith("save of 4.20.0.0, Diane's first talk run")).Skip(1).TakeWhile(l => l.StartsWith("migration to ")).Select(l => l.Split(' ', ':')[2]));
             Assert.Contains("migration to 4.17.0.0: Player_Inventory", lines);
             Assert.Equal(2, lines.Count(l => l == "migration to 4.23.0.0: Player_Dialogue"));
+        }
+
+        [Fact]
+        public void AListedQuestFinishedBeforeItsFriendshipActionCountedGivesThePointsToAnActorWithNoSavedEntry()
+        {
+            var loaded = MigrationJob.SaveAndLoad("4.16.0.0", "d", dialogue =>
+            {
+                // Anna, and a talk action worth 4 points, allowed twice a day.
+                var database = Resources.Load<ContentDatabaseAsset>(ContentDatabaseAsset.ASSET_PATH);
+                Rows.Set(database, "Tables", FriendshipJob.Tables().Concat(database.Tables).ToArray());
+                Rows.Set(typeof(ContentDatabaseHandler), "_cachedTables", new System.Collections.Generic.Dictionary<int, ContentTableBase>());
+                MigrationJob.OldSession(dialogue);
+                var quest = Resources.LoadAll<QuestDatabase>("QuestDatabases").SelectMany(d => d.questAssets).Single(q => q.id.value == "무대 밑 배우");
+                quest.SetState(QuestState.Successful);
+                var action = ScriptableObject.CreateInstance<LuaQuestAction>();
+                action.luaCode = "PerformFriendshipAction(\"Anna\", \"Talk\")";
+                quest.stateInfoList[(int)QuestState.Successful].actionList.Add(action);
+                var journal = SaveSystem.Deserialize<QuestListContainer.SaveData>(dialogue.GetData("Player"));
+                journal.staticQuestData[journal.staticQuestIds.IndexOf(quest.id.value)].bytes = QuestStateSerializer.Serialize(quest);
+                dialogue.SetData("Player", 0, SaveSystem.Serialize(journal));
+            });
+            MigrationJob.Forget();
+            Assert.NotEqual(MigrationJob.NotFinished, loaded);
+            Assert.Equal(4, FriendshipHandler.GetAllCharacterData().Single(c => c.Item1 == "Anna").Item2.Point);
+            // The day's end clears every character's used allowances, Anna's loaded ones too.
+            FriendshipHandler.ResetAllFriendshipActionPerformAllowances();
         }
 
         [Fact]

@@ -121,10 +121,10 @@ namespace TalviNex.SaveMigrations
                             continue;
                         }
 
-                        // An actor with no saved entry gets a fresh record, which is appended only
-                        // after a matching action adds points to it.
+                        // An actor with no saved entry gets a fresh record under its ID, which is
+                        // appended only after a matching action adds points to it.
                         var friendshipData = Array.Find(friendshipDatas, data => data.CheckID(actor)) ??
-                            new FriendshipDataContainerSaver.SaveData();
+                            new FriendshipDataContainerSaver.SaveData { _id = actor, _allowances = new List<FriendshipData.FriendshipActionAllowance>() };
 
                         // An action name not found in the friendship action table adds nothing and
                         // leaves the save unchanged for that action.
