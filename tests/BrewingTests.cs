@@ -13,6 +13,8 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using Xunit;
+using CursorState = TalviNex.UI.Core.UVMP.Shared.CursorState;
+using IngredientState = TalviNex.UI.BrewingFlowUI.ViewModels.BrewingFlowPageUIViewModel.IngredientState;
 
 namespace TalviNex.Tests
 {
@@ -78,6 +80,29 @@ namespace TalviNex.Tests
             Assert.Equal(1, Count(BrewingJob.Slime));
             Assert.True(Count(BrewingJob.Herb) + Count(BrewingJob.Mushroom) < 8);
             Assert.Empty(BrewingJob.Events);
+        }
+
+        // The picker's focused slot shows the ingredient state: selected while it is applied, rejected once refused, default after.
+        [Fact]
+        public void TheFocusedIngredientSlotShowsTheCursorOfTheIngredientState()
+        {
+            BrewingJob.Setup();
+            var picker = (UI.Core.UVMP.Components.UltimateInventorySystem.InventoryUIViewModel)Setup.Get(BrewingJob.PageViewModel, "_inventoryViewModel");
+            // Room in the picker's grid for its cells.
+            var scroller = picker.GetComponentInChildren<FancyScrollView.Scroller>(true);
+            var viewport = (RectTransform)Setup.Obj("Viewport", scroller.transform).AddComponent<RectTransform>().transform;
+            viewport.sizeDelta = new Vector2(400f, 400f);
+            Rows.Set(scroller, "viewport", viewport);
+            BrewingJob.Brew(1, false, new StringReader("wait 3\n"), TextWriter.Null);
+            picker.SelectedIndex = 0;
+            CursorState Cursor(IngredientState state)
+            {
+                BrewingJob.PageViewModel.CurrentIngredientState = state;
+                return picker.GetComponentsInChildren<UI.Core.UVMP.Components.UltimateInventorySystem.InventoryGridItemUIViewModel>().Single(slot => slot.Index == 0).CursorState;
+            }
+            Assert.Equal(CursorState.Selected, Cursor(IngredientState.Applying));
+            Assert.Equal(CursorState.Rejected, Cursor(IngredientState.Rejected));
+            Assert.Equal(CursorState.Default, Cursor(IngredientState.Nothing));
         }
 
         [Fact]

@@ -119,12 +119,12 @@ namespace TalviNex.UI.BrewingFlowUI.ViewModels
             {
                 presenter.HasFocus = true;
 
-                // Applying shows the rejected cursor and Rejected shows the default one. Nothing
-                // leaves the cursor untouched.
+                // Applying shows the selected cursor and Rejected the rejected one. Nothing leaves
+                // the cursor the refresh cleared it to.
                 switch (_currentIngredientState)
                 {
-                    case IngredientState.Applying: presenter.CursorState = CursorState.Rejected; break;
-                    case IngredientState.Rejected: presenter.CursorState = CursorState.Default; break;
+                    case IngredientState.Applying: presenter.CursorState = CursorState.Selected; break;
+                    case IngredientState.Rejected: presenter.CursorState = CursorState.Rejected; break;
                 }
             }
         }
