@@ -105,6 +105,21 @@ namespace TalviNex.Tests
             Assert.Contains("down (the recipe tab is hidden until a recipe is used): category 0 page 1: Bat_Name", text);
         }
 
+        // A page the content holds before the encyclopedia has stored its data (it reloads the content at the next scene load).
+        [Fact]
+        public void EncyclopediaBookOpensWhileACategoryHoldsAnEntryWithNoDataYet()
+        {
+            EncyclopediaBookJob.Setup();
+            var contents = Encyclopedia.ContentData.Contents;
+            contents[0].Pages = contents[0].Pages.Append(Rows.Asset<CreatureInfo>("Mushroom", "ID", "Mushroom",
+                "_taskContainer", new TaskContainer<EncyclopediaTask>())).ToArray();
+            Encyclopedia.UnlockOrCountUp("Slime");
+            ((IUIController)EncyclopediaBookJob.Book).Open(null);
+            Assert.True(EncyclopediaBookJob.Book.IsOpened);
+            Assert.Equal((0, 0), (EncyclopediaBookJob.Book.CurrentCategoryIndex, EncyclopediaBookJob.Book.CurrentPageIndex));
+            ((IUIController)EncyclopediaBookJob.Book).Close();
+        }
+
         [Fact]
         public void EncyclopediaBookTakesKeysAndStampsTheTaskTierAsItRanksUp()
         {

@@ -463,7 +463,7 @@ namespace TalviNex
                     var encyclopediaData = Encyclopedia.GetData(data.DataIdentifier);
                     // A UseCount of -1 is treated like a used entry; only a count of 0 hides the
                     // badge.
-                    if (encyclopediaData.UseCount == -1 || encyclopediaData.UseCount > 0)
+                    if (encyclopediaData?.UseCount == -1 || encyclopediaData?.UseCount > 0)
                         return encyclopediaData?.UnlockLevel == Encyclopedia.UnlockLevel.Unlock;
                 }
                 return false;
@@ -474,7 +474,7 @@ namespace TalviNex
                 if (obj is EncyclopediaInfo data)
                 {
                     var encyclopediaData = Encyclopedia.GetData(data.DataIdentifier);
-                    if (encyclopediaData.UseCount == -1 || encyclopediaData.UseCount > 0)
+                    if (encyclopediaData?.UseCount == -1 || encyclopediaData?.UseCount > 0)
                         return encyclopediaData?.IsUpdated ?? false;
                 }
                 return false;
