@@ -31,7 +31,7 @@ namespace TalviNex.Tests
         public void IndicatorGroupShowsTheQualifiedIndicatorOfHighestPriority()
         {
             var text = Run("indicators");
-            Assert.Contains("start: none\nrefreshed: [talk bubble]\nafter 2 s: none\nholding: [hold gauge]\n", text);
+            Assert.Contains("start: [talk bubble]\nrefreshed: [talk bubble]\nafter 2 s: none\nholding: [hold gauge]\n", text);
             Assert.Contains("input paused: none\nresumed: [hold gauge]\nhold completed: [talk bubble]\nafter 2 s: none", text);
         }
 
@@ -42,17 +42,17 @@ namespace TalviNex.Tests
             var lines = "walk 5 0\nwalk 0 0\nwalk -5 0\nwalk 0 0\napply Stun\nwait 2.5\nlua Variable[\"BreadOrder\"]=true\ntime 9 30\nwalk 5 0\ndig\nstop\neffect on\nrefresh\ngrab Ball\nlook -1 0\nrelease\nwait 1.5\n";
             Assert.Equal(0, Jobs.Run("indicators", new string[0], new StringReader(lines), output));
             var text = output.ToString();
-            Assert.Contains("start: Ellie -, Ball -, Anna -, Butterfly -, Rock -, Pot -; status icons 0", text);
-            Assert.Contains("walk 5 0: Ellie -, Ball -, Anna [talk],", text);
-            Assert.Contains("walk 0 0: Ellie -, Ball -, Anna -,", text);
-            Assert.Contains("walk -5 0: Ellie -, Ball -, Anna -, Butterfly [quill], Rock -", text);
-            Assert.Contains("apply Stun: Ellie [status], Ball -, Anna -, Butterfly -, Rock -, Pot -; status icons 1", text);
-            Assert.Contains("wait 2.5: Ellie -, Ball -, Anna -, Butterfly -, Rock -, Pot -; status icons 0", text);
-            Assert.Contains("time 9 30: Ellie -, Ball -, Anna [quest !],", text);
-            Assert.Contains("walk 5 0: Ellie -, Ball -, Anna [talk],", text);
-            Assert.Contains("dig: Ellie -, Ball -, Anna [talk], Butterfly -, Rock [timing ring],", text);
-            Assert.Contains("stop: Ellie -, Ball -, Anna [talk], Butterfly -, Rock -, Pot -", text);
-            Assert.Contains("effect on: Ellie -, Ball -, Anna [talk], Butterfly -, Rock -, Pot [sparkle]", text);
+            Assert.Contains("start: Ellie -, Ball [grab], Anna -, Butterfly -, Rock -, Pot -; status icons 0", text);
+            Assert.Contains("walk 5 0: Ellie -, Ball [grab], Anna [talk],", text);
+            Assert.Contains("walk 0 0: Ellie -, Ball [grab], Anna -,", text);
+            Assert.Contains("walk -5 0: Ellie -, Ball [grab], Anna -, Butterfly [quill], Rock -", text);
+            Assert.Contains("apply Stun: Ellie [status], Ball [grab], Anna -, Butterfly -, Rock -, Pot -; status icons 1", text);
+            Assert.Contains("wait 2.5: Ellie -, Ball [grab], Anna -, Butterfly -, Rock -, Pot -; status icons 0", text);
+            Assert.Contains("time 9 30: Ellie -, Ball [grab], Anna [quest !],", text);
+            Assert.Contains("walk 5 0: Ellie -, Ball [grab], Anna [talk],", text);
+            Assert.Contains("dig: Ellie -, Ball [grab], Anna [talk], Butterfly -, Rock [timing ring],", text);
+            Assert.Contains("stop: Ellie -, Ball [grab], Anna [talk], Butterfly -, Rock -, Pot -", text);
+            Assert.Contains("effect on: Ellie -, Ball [grab], Anna [talk], Butterfly -, Rock -, Pot [sparkle]", text);
             Assert.Contains("refresh: Ellie -, Ball [grab],", text);
             Assert.Contains("release: Ellie -, Ball -,", text);
             Assert.Contains("wait 1.5: Ellie -, Ball [grab],", text);

@@ -77,6 +77,11 @@ namespace TalviNex.UI.EntityIndication.ViewModels
             }
 
             HideAll();
+
+            // Indicators enabled before this Awake skipped their enable step; it runs now.
+            foreach (EntityIndicatorUIViewModel indicator in Indicators)
+                if (indicator && indicator.isActiveAndEnabled)
+                    indicator.OnEnableInternal();
         }
 
         /// <summary>

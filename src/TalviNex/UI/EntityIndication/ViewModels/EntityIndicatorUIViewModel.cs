@@ -87,10 +87,10 @@ namespace TalviNex.UI.EntityIndication.ViewModels
             OnDisableInternal();
         }
 
-        private void OnEnableInternal()
+        internal void OnEnableInternal()
         {
-            // Before the group's Awake runs, enabling only skips the rule callbacks; the group's
-            // later refresh covers it.
+            // Before the group's Awake runs, enabling skips this step; the group's Awake runs it
+            // for the indicators already enabled.
             if (!GroupViewModel)
                 return;
 
