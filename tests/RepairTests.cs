@@ -43,6 +43,17 @@ namespace TalviNex.Tests
             Assert.Equal(new[] { "value 20", "log BrewingPot BrewingPot_Basement +3" }, RepairJob.Events);
         }
 
+        // The preview floors the sum, not the current value first: 3.7 and a twig's 2.5 give 6, 3 more than the 3 shown now.
+        [Fact]
+        public void PreviewOfAFractionalDurabilityFloorsTheSum()
+        {
+            RepairJob.Setup(current: 3.7f, efficiency: 1.25f);
+            RepairJob.Open();
+            RepairJob.Press("rightArrow");
+            Assert.Equal("Twig 1/5, Lamp oil 0/2, Whetstone 0/0", RepairJob.Offers());
+            Assert.Equal("Basement pot | 6 / 20 | + 3", RepairJob.Preview());
+        }
+
         // With no exact combination (oil 7.5, twig 3 at efficiency 1.5 for 14 missing) auto-fill takes the closest one.
         [Fact]
         public void AutoFillWithoutAnExactMatchTakesTheClosestSetScaledByEfficiency()

@@ -31,10 +31,10 @@ namespace TalviNex.UI.NewDelivery.Views
 			this._gaugeView.PrimaryAmount = Mathf.Clamp01(current / max);
 			this._gaugeView.SecondaryAmount = Mathf.Clamp01((current + adjusted) / max);
 
-			current = Mathf.FloorToInt(current);
 			// Text uses floored whole numbers: current 3.7, adjusted 2.5, max 10 gives "6 / 10"
 			// and "+ 3".
 			var newValue = Mathf.Clamp(Mathf.Floor(current + adjusted), 0, max);
+			current = Mathf.FloorToInt(current);
 			var adjustedValue = Mathf.FloorToInt(newValue - current);
 
 			this._gaugeView.OverlayText = $"{newValue} / {max}";
