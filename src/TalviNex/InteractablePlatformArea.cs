@@ -116,8 +116,6 @@ namespace TalviNex
                     _swimmer = interactorTransform.GetComponentInChildren<Swimmer>();
                     _swimmer.SetGroundState(true);
                     interactorTransform.position = raycast.point;
-                    // The flag is only set on this raycast path, so with _useTargetPoint the area
-                    // and idle events behave as though the character has not entered.
                     _interactorOnPlatformArea = true;
                     _onEnterAreaEvent.Invoke();
                 }
