@@ -110,10 +110,17 @@ namespace TalviNex.Tests
         {
             var lines = RunJob("interaction");
             Assert.Contains("Chest: interaction by Hand (Hand)", Line(lines, "interact:"));
-            Assert.Equal("goto -3 0: talk nothing, hand Barrel; Chest untargeted; Barrel targeted by Hand", Line(lines, "goto -3 0").TrimEnd());
+            Assert.Equal("goto -3 0: talk nothing, hand Barrel; Chest out of bounds; Chest untargeted; Barrel targeted by Hand", Line(lines, "goto -3 0").TrimEnd());
             Assert.Contains("talk Villager, hand nothing; Villager targeted by Talk; Barrel untargeted", Line(lines, "goto 2.5 0"));
             Assert.Contains("Villager out of bounds; Villager untargeted", Line(lines, "goto 9 0"));
             Assert.DoesNotContain("Rock", string.Join("\n", lines));
+        }
+
+        [Fact]
+        public void AThingStillInReachIsNotOutOfBoundsWhenANearerOneIsTargeted()
+        {
+            // At -0.6 the barrel is nearer, but the chest is still inside the hand's area.
+            Assert.Equal("goto -0.6 0: talk nothing, hand Barrel; Chest untargeted; Barrel targeted by Hand", Line(RunJob("interaction", "goto -0.6 0"), "goto -0.6 0").TrimEnd());
         }
 
         [Fact]

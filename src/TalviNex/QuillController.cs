@@ -79,14 +79,14 @@ namespace TalviNex
 
         /// <summary>
         /// Cancels when the interactor has lost its target, or when the previous target's collider
-        /// is one of the searched colliders.
+        /// is not one of the searched colliders (it has left the search area).
         /// </summary>
         public void CheckOutOfBounds(Interactable previousTarget, Interactable newTarget, Collider2D[] searchedColliders)
         {
             var hasLostTarget = newTarget == null;
             var isPreviousTargetSearched = previousTarget && System.Array.Exists(searchedColliders, x => x == previousTarget.Collider);
 
-            if (hasLostTarget || isPreviousTargetSearched)
+            if (hasLostTarget || !isPreviousTargetSearched)
             {
                 RequestCancel();
             }

@@ -89,8 +89,9 @@ namespace TalviNex.Interaction
             // The this check guards against a destroyed object. The target counts as searched when
             // its collider is in the array; Search clears the shared buffer past the last hit.
             bool isCurrentTargetSearched = (this) && Array.Exists(searchedColliders, x => x == Collider); // 자신을 감쌀 team & layer 에 의해 찾아졌는지 판정.
-            // Non-short-circuit OR; both flags are already computed.
-            if (isNewTargetNull | isCurrentTargetSearched)
+            // Out of bounds when no target is left or this one was not searched again. Non-short-circuit
+            // OR; both flags are already computed.
+            if (isNewTargetNull | !isCurrentTargetSearched)
             {
                 OnOutOfBounds.Invoke();
             }
