@@ -67,6 +67,29 @@ namespace TalviNex.Tests
             Assert.Contains("scan for stone at x 1.6 (adjusting True): True", text);
         }
 
+        sealed class CountedFeature : ITerrainFeature
+        {
+            public static readonly System.Collections.Generic.List<string> Calls = new System.Collections.Generic.List<string>();
+            public ITerrainFeature Create(TerrainFeatureHandler owner, TerrainData targetTerrain) => new CountedFeature();
+            public void OnEnable() => Calls.Add("enable");
+            public void OnDisable() => Calls.Add("disable");
+            public void Update() { }
+            public void OnDestroy() => Calls.Add("destroy");
+        }
+
+        [Fact]
+        public void AHandlerStartingOnATerrainEnablesItsFeaturesOnce()
+        {
+            TerrainJob.Setup();
+            Player.Rows.Set(TerrainSettings.GetTerrain(TerrainJob.Grass.TerrainGUID), "Features", new ITerrainFeature[] { new CountedFeature() });
+            CountedFeature.Calls.Clear();
+            var fox = new GameObject("Fox");
+            fox.transform.position = new Vector3(1, 0.2f);
+            fox.AddComponent<TerrainFeatureHandler>();
+            Assert.Equal("enable", CountedFeature.Calls[^1]);
+            Assert.Single(CountedFeature.Calls, "enable");
+        }
+
         [Fact]
         public void ATerrainMapFoundAtBootIsForgottenOnceItIsDisabled()
         {
@@ -120,6 +143,19 @@ namespace TalviNex.Tests
             Assert.Contains("09:00 Butterfly drawn in 2.0 s: unlocked True []; Butterfly drawable again in 300 min", text);
             Assert.Contains("12:00 Butterfly not drawable: Butterfly drawable again in 122 min", text);
             Assert.Contains("14:30 Butterfly drawn in 2.0 s: unlocked True [already in the encyclopedia]; Butterfly drawable again in 300 min", text);
+        }
+
+        [Fact]
+        public void TheQuillCancelsWhenItsCreatureLeavesTheSearchNotWhenANearerOneIsTargeted()
+        {
+            QuillJob.Setup();
+            var cancels = 0;
+            QuillJob.Quill.OnCancelRequested += () => cancels++;
+            var moth = new GameObject("Moth", typeof(BoxCollider2D)).AddComponent<Interaction.Interactable>();
+            QuillJob.Quill.CheckOutOfBounds(QuillJob.Butterfly, moth, new Collider2D[] { moth.Collider, QuillJob.Butterfly.Collider });
+            Assert.Equal(0, cancels);
+            QuillJob.Quill.CheckOutOfBounds(QuillJob.Butterfly, moth, new Collider2D[] { moth.Collider, null });
+            Assert.Equal(1, cancels);
         }
     
         [Fact]

@@ -34,6 +34,8 @@ namespace TalviNex.Terrain
         /// </summary>
         private List<ITerrainFeature> _currentTerrainFeatures = new List<ITerrainFeature>();
         private Vector3 _currentWorldPosition;
+        // Set between the handler's own OnEnable and OnDisable.
+        private bool _isEnabled = false;
 
         [SerializeField]
         private string _currentTerrainGUID = null;
@@ -108,10 +110,12 @@ namespace TalviNex.Terrain
 
         protected virtual void OnEnable()
         {
+            _isEnabled = true;
             BroadcastToCurrentFeatures(feature => feature.OnEnable());
         }
         protected virtual void OnDisable()
         {
+            _isEnabled = false;
             BroadcastToCurrentFeatures(feature => feature.OnDisable());
         }
 
@@ -229,9 +233,9 @@ namespace TalviNex.Terrain
                 }
             }
 
-            // Features are not enabled on an inactive object; the OnEnable hook turns them on when
-            // it becomes active.
-            if (gameObject.activeInHierarchy)
+            // Features are not enabled before the handler's own OnEnable (in Awake, or while it is
+            // inactive or disabled); the OnEnable hook turns them on.
+            if (_isEnabled)
             {
                 BroadcastToCurrentFeatures(feature => feature.OnEnable());
             }
