@@ -38,6 +38,7 @@ namespace TalviNex.Player
             panel.transform.SetParent(dialogue.transform);
             controller.dialogueUIComponent = panel.AddComponent<StandardDialogueUI>();
             dialogue.SetActive(true);
+            DialogueManager.databaseManager.defaultDatabase = null;
             DialogueManager.ResetDatabase();
             DialogueManager.AddDatabase(database);
             Baker = new GameObject("Baker");

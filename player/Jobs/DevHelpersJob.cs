@@ -40,6 +40,7 @@ namespace TalviNex.Player
             var greeting = new Conversation(2, "Greeting");
             greeting.dialogueEntries.Add(Entry(0, "START", "true"));
             database.conversations.Add(greeting);
+            DialogueManager.databaseManager.defaultDatabase = null;
             DialogueManager.ResetDatabase();
             DialogueManager.AddDatabase(database);
             DialogueLua.SetVariable("BreadOrder", false);

@@ -60,6 +60,7 @@ namespace TalviNex.Player
             UIJobs.Add<FaceController>(npcPanel, "_faceImage", AnnaFace);
             ui.conversationUIElements.subtitlePanels = new[] { playerPanel.AddComponent<StandardUISubtitlePanel>(), npcPanel.AddComponent<StandardUISubtitlePanel>() };
             dialogue.SetActive(true);
+            DialogueManager.databaseManager.defaultDatabase = null;
             DialogueManager.ResetDatabase();
             DialogueManager.AddDatabase(database);
 
