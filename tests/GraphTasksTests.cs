@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using NodeCanvas.Framework;
 using TalviNex.NodeCanvas;
 using TalviNex.Player;
 using Xunit;
@@ -267,6 +268,19 @@ namespace TalviNex.Tests
             Assert.Contains("continue 2: graph waits, tag 'Morning', conversation active", text);
             Assert.Contains("continue 3: graph done, tag '', conversation over", text);
             Assert.Contains("not waiting: graph done, conversation active", text);
+        }
+
+        [Fact]
+        public void AnUnsetConversationTagLeavesTheTagCheckToTheActiveState()
+        {
+            ConversationTasksJob.Setup();
+            new UnityEngine.GameObject("Dialogue Manager").AddComponent<CustomDialogueLuaFunctions>();
+            var fsm = Graphs.Fsm((ActionTask)null);
+            fsm.GetStateWithName("Idle").tag = "Morning";
+            var owner = Graphs.Start(new UnityEngine.GameObject("StoryData_Baker"), new object[0], fsm);
+            owner.gameObject.AddComponent<DialogueActorGraphOwnerBridge>();
+            owner.blackboard.AddVariable("_currentConversationTag", typeof(string));
+            Assert.True(PixelCrushers.DialogueSystem.Lua.IsTrue("IsStateContainsTag('Baker', 'Morning')"));
         }
     
 

@@ -72,7 +72,7 @@ namespace TalviNex
                 // A tag stored in the graph's "_currentConversationTag" variable wins over the
                 // active state's tags.
                 if (fsmOwner.TryGetVariableValue<string>("_currentConversationTag", out var currentTag) &&
-                    currentTag.Equals(tag))
+                    currentTag != null && currentTag.Equals(tag))
                 {
 
                     return true;
