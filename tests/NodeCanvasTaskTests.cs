@@ -47,6 +47,16 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void APathClearedMidMoveEndsTheMoveWhereItIs()
+        {
+            MovementJob.Setup(new Vector3(1, 0));
+            PlayerLoopRunner.RunSeconds(0.5f);
+            MovementJob.Owner.blackboard.SetVariableValue("Path", null);
+            PlayerLoopRunner.RunFrames(3);
+            Assert.Equal("MoveToGoalPosition", MovementJob.Owner.currentRootStateName);
+        }
+
+        [Fact]
         public void NoiseIsHeardWithinRangeWithPowerFallingOffWithDistance()
         {
             var text = Run("noise");

@@ -116,10 +116,10 @@ namespace TalviNex
                 yield return _waitForFixedUpdate;
             }
 
-            if (_isReachEndOfPathEventInvoked)
+            if (_isReachEndOfPathEventInvoked && Path.value != null)
             {
                 // On completion the agent is placed exactly on the last path point, keeping its
-                // own z so sorting depth does not change.
+                // own z so sorting depth does not change; a cleared path leaves it where it is.
                 Vector3 goalPosition = Path.value.vectorPath.Last();
                 goalPosition.z = agent.transform.position.z;
 
