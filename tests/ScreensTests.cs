@@ -136,6 +136,14 @@ namespace TalviNex.Tests
         }
 
         [Fact]
+        public void TipsDotsPlacedInThePrefabMarkTheOpenPage()
+        {
+            Run("popuphelpers", "show tips\nwait 1\nrightArrow\n");
+            var dots = UnityEngine.Object.FindObjectOfType<TalviNex.UI.Core.UVMP.Components.DotIndicatorUIView>().GetComponentsInChildren<UnityEngine.UI.Image>();
+            Assert.Equal("Dot Selected Dot", string.Join(" ", dots.Select(d => d.sprite?.name)));
+        }
+
+        [Fact]
         public void MapPopupShowsNormalObstacleAndQuestMarkersInTheirGroupsPansOnTheArrowsAndClosesOnCancel()
         {
             var text = Run("minimap", "dump\nright\nright\nup\n", "markers");

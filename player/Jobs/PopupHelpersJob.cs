@@ -1,7 +1,7 @@
 // The popup helpers that a scene's events call, and the popups they open. Each line
 // `show text|two|tips|keyword` runs that helper's Show as its event would: the text-only helper opens the default
 // TextOnlyPopup with its message, the two-button helper the default TwoButtonPopup with its question, the static helper
-// its PageSliderPopup (three tip pages: left/right turn the page, enter closes it only on the last page), the keyword
+// its PageSliderPopup (three tip pages and their three dots: left/right turn the page, enter closes it only on the last page), the keyword
 // helper the default KeywordPopup with the keyword's name; the other lines are the player's keys, `wait` or `dump`.
 // The job prints each button callback that a helper's event ran.
 using System.Collections.Generic;
@@ -58,8 +58,14 @@ namespace TalviNex.Player
                 var contents = UIJobs.Child(slider, "Contents");
                 foreach (var page in new[] { "Tip 1: brew at the pot", "Tip 2: sell at the store", "Tip 3: sleep to save" })
                     UIJobs.Child(contents, page).AddComponent<TextMeshProUGUI>().text = page;
+                // The page dots: the hidden template and one dot a page, placed in the prefab.
+                var dots = UIJobs.Child(slider, "Dots");
+                foreach (var dot in new[] { "Template", "Dot1", "Dot2", "Dot3" })
+                    Player.Setup.Add<UnityEngine.UI.Image>(dots.transform, dot);
+                Sprite Sprite(string name) { var sprite = UnityEngine.Sprite.Create(Texture2D.whiteTexture, new Rect(0, 0, 16, 16), Vector2.zero); sprite.name = name; return sprite; }
                 var view = UIJobs.Add<PageSliderUIView>(slider, "_contentsParent", contents.transform,
-                    "_leftArrowImageView", Player.Setup.Add<UnityEngine.UI.Image>(slider.transform, "Left"), "_rightArrowImageView", Player.Setup.Add<UnityEngine.UI.Image>(slider.transform, "Right"));
+                    "_leftArrowImageView", Player.Setup.Add<UnityEngine.UI.Image>(slider.transform, "Left"), "_rightArrowImageView", Player.Setup.Add<UnityEngine.UI.Image>(slider.transform, "Right"),
+                    "_dotIndicatorUIView", UIJobs.Add<DotIndicatorUIView>(dots, "_dotTemplate", dots.transform.GetChild(0).gameObject, "_selectedDotSprite", Sprite("Selected"), "_deselectedDotSprite", Sprite("Dot")));
                 var guide = UIJobs.Child(go, "CloseGuide");
                 guide.AddComponent<TextMeshProUGUI>().text = "[Enter] Close";
                 var popup = UIJobs.Add<PageSliderPopup>(go, "_id", "TipsPopup", "_windowAnimator", animator, "_button", ok, "_firstSelection", ok, "_view", view, "_keyGuideObject", guide);

@@ -33,8 +33,9 @@ namespace TalviNex.UI.Core.UVMP.Components
                 else
                     Destroy(transform.GetChild(transform.childCount - 1 - i).gameObject);
             }
-            // An unchanged count keeps the cached dot list and the current sprites.
-            if (diff == 0)
+            // An unchanged count keeps the cached dot list and the current sprites, once that list
+            // holds the dots (those placed in the prefab are collected on the first call).
+            if (diff == 0 && _dots.Count == count)
                 return;
             // Inactive children are not collected, so the hidden template never enters _dots.
             transform.GetComponentsInChildren(_dots);
