@@ -161,7 +161,7 @@ namespace TalviNex.UI.WishList.ViewModels
 
         /// <summary>
         /// Expands each direct ingredient one level: an ingredient with its own crafting recipe is
-        /// replaced by that recipe's ingredients, and others are kept as they are. Duplicates are
+        /// replaced by that recipe's ingredients times the amount needed, and others are kept as they are. Duplicates are
         /// not merged, so two crafted ingredients sharing a part list it twice.
         /// </summary>
         private static WishListItemData GetWishListData(WishListRegisterManager.WishListData wishListData)
@@ -181,7 +181,8 @@ namespace TalviNex.UI.WishList.ViewModels
                 if (recipe != null)
                 {
                     var ingredientDefinitionAmounts = recipe.Ingredients.ItemDefinitionAmounts;
-                    definitionAmountList.AddRange(ingredientDefinitionAmounts);
+                    definitionAmountList.AddRange(ingredientDefinitionAmounts.Select(x =>
+                        new ItemDefinitionAmount(x.ItemDefinition, x.Amount * definitionAmount.Amount)));
                 }
                 else
                 {
