@@ -133,6 +133,13 @@ namespace TalviNex.Tests
             MailBoxData.SendMail("Welcome");
             PlayerLoopRunner.RunFrames(2);
             Assert.True(MailBoxData.TryGetMailAssetByCatalogID("Welcome", out _));
+            // Disabled and enabled again, the mail system still has the asset of the mail it keeps.
+            MailJob.MailObject.SetActive(false);
+            MailJob.MailObject.SetActive(true);
+            Assert.True(MailBoxData.TryGetMailAssetByCatalogID("Welcome", out _));
+            MailBoxData.SendMail("Welcome");
+            PlayerLoopRunner.RunFrames(2);
+            Assert.True(MailBoxData.TryGetMailAssetByCatalogID("Welcome", out _));
         }
 
         [Fact]

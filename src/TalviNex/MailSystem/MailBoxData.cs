@@ -76,14 +76,17 @@ namespace TalviNex.MailSystem
                 Instance = null;
             }
 
-            // Handles are disposed but not removed, so the dictionary still holds disposed
-            // contexts until the component is enabled again.
+            SleepCoroutineEvent.Coroutine_OnBeginFadeIn -= RefreshMailList;
+        }
+
+        private void OnDestroy()
+        {
+            // Handles are kept while the component is only disabled, so the mails keep their assets
+            // when it is enabled again.
             foreach (var operationHandlePair in _operationHandleDictionary)
             {
                 operationHandlePair.Value.Dispose();
             }
-
-            SleepCoroutineEvent.Coroutine_OnBeginFadeIn -= RefreshMailList;
         }
 
         public bool TryGetMailResourceFromID(string id, out MailAsset result)
