@@ -137,5 +137,28 @@ namespace TalviNex.Tests
             Assert.Equal("Parcel [ContainsItem, ReceivedToday], Festival [Seen], Welcome [ContainsItem]", Category(TalviNex.UI.MailBox.MailListCategoryType.All));
             MailPageJob.Teardown();
         }
+
+        // With the list kept open, a claimed migration box leaves the list at its next rebind, and the normal mail at
+        // the same index stays.
+        [Fact]
+        public void AClaimedMigrationBoxLeavesTheKeptListAndTheNormalMailOfItsIndexStays()
+        {
+            MailPageJob.Setup();
+            var parcel = UnityEngine.AddressableAssets.Addressables.LoadAssetAsync<MailSystem.MailAsset>("Mails/Parcel.asset").WaitForCompletion();
+            ((System.Collections.Generic.List<MailSystem.Mail>)Setup.Get(MailSystem.MailBoxData.Instance, "_migrationMails")).Add(new MailSystem.Mail("Parcel", parcel));
+            MailSystem.MailBoxData.TryMarkAsCheckedMailAtIndex(0, true);
+            Rows.Set(MailPageJob.Page, "_maintainListForFollowContext", true);
+            MailPageJob.Open();
+            for (var i = 0; i < 3; i++) MailPageJob.Move(UnityEngine.EventSystems.MoveDirection.Down);
+            MailPageJob.Submit();
+            foreach (var key in new[] { "space", "space", "backspace", "backspace" }) MailPageJob.Press(key);
+            var list = MailPageJob.Page.GetComponentInChildren<TalviNex.UI.MailBox.ViewModels.MailListUIViewModel>(true).gameObject;
+            list.SetActive(false);
+            list.SetActive(true);
+            Rows.Set(MailPageJob.Page, "_maintainListForFollowContext", false);
+            TalviNex.UI.MailBox.Views.MailBoxPageUIView.MaintainListForFollowContext = false;
+            Assert.Equal("Festival [ReceivedToday], Parcel [ContainsItem], Welcome [ContainsItem]", MailPageJob.RowsText());
+            MailPageJob.Teardown();
+        }
     }
 }

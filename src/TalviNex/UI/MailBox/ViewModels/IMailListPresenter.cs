@@ -10,6 +10,7 @@ namespace TalviNex.UI.MailBox.ViewModels
         /// Discard at next refresh
         /// </summary>
         /// <param name="dataIndex"></param>
-        void QueueDiscardMail(int dataIndex);
+        /// <param name="isMigration"></param>
+        void QueueDiscardMail(int dataIndex, bool isMigration);
     }
 }

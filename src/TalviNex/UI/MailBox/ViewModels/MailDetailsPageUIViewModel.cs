@@ -333,7 +333,7 @@ namespace TalviNex.UI.MailBox.ViewModels
 							if (MailBoxPageUIView.MaintainListForFollowContext)
 							{
 								_discardBoxWarningView.SetActive(true);
-								_mailListViewModel.QueueDiscardMail(DataIndex);
+								_mailListViewModel.QueueDiscardMail(DataIndex, IsMigration);
 							}
 							else
 							{

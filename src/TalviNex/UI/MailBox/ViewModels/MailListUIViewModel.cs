@@ -83,11 +83,9 @@ namespace TalviNex.UI.MailBox.ViewModels
             UnloadMailList();
         }
 
-        public void QueueDiscardMail(int dataIndex)
+        public void QueueDiscardMail(int dataIndex, bool isMigration)
         {
-            // Matching by DataIndex alone means a normal and a migration mail with the same index
-            // cannot be told apart; the first match in list order is marked.
-            MailModelPointer _modelPendingForDeletion = _modelList.FirstOrDefault(model => model.DataIndex == dataIndex);
+            MailModelPointer _modelPendingForDeletion = _modelList.FirstOrDefault(model => model.DataIndex == dataIndex && model.IsMigration == isMigration);
             if (_modelPendingForDeletion != null)
             {
                 _modelPendingForDeletion.IsDiscarded = true;
