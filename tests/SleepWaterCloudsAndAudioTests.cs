@@ -35,6 +35,7 @@ namespace TalviNex.Tests
             Assert.Contains("sequence begins; step Bridge begins (priority 20); step Bridge ends; step Tower begins (priority 20); step Tower ends; sequence ends\n", text);
             Assert.Contains("cancelled in the first step: sequence begins; step Bridge begins (priority 20); sequence cancelled; cameras still active \n", text);
             Assert.Contains("cancelled during the warm-up: events 0, blends forced to cuts False, cameras still active \n", text);
+            Assert.Contains("played again while running: sequence begins; step Bridge begins (priority 20); step Bridge ends; step Tower begins (priority 20); sequence cancelled; sequence begins; step Bridge begins (priority 20); step Bridge ends; step Tower begins (priority 20); step Tower ends; sequence ends\n", text);
         }
 
         [Fact]

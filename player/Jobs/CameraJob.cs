@@ -1,8 +1,9 @@
 // The camera rig. CameraManager comes from its Resources prefab, keeps the UI camera's viewport equal to the
 // main camera's and reports each resolution change; when the player enters a level the follow camera cuts to the player
 // (look-ahead zeroed, then eased back); a virtual-camera sequence plays its step cameras in turn with begin, end and
-// cancel events. In the level a name tag (4 x 1) set over the player at (12, 4.8), beyond the view's right and top
-// edges, is kept inside the follow camera's view with its 0.5 margin (UIPositionAdjuster): the job prints where.
+// cancel events, and playing it again cancels the run in progress. In the level a name tag (4 x 1) set over the player
+// at (12, 4.8), beyond the view's right and top edges, is kept inside the follow camera's view with its 0.5 margin
+// (UIPositionAdjuster): the job prints where.
 using System.Collections.Generic;
 using System.IO;
 using Cinemachine;
@@ -120,6 +121,11 @@ namespace TalviNex.Player
             PlayerLoopRunner.RunFrames(1);
             Sequence.CancelSequenceManually();
             output.WriteLine($"cancelled during the warm-up: events {Events.Count}, blends forced to cuts {CinemachineCore.GetBlendOverride != null}, cameras still active {ActiveCameras()}");
+            Sequence.PlaySequence();
+            PlayerLoopRunner.RunFrames(2);
+            Sequence.PlaySequence();
+            PlayerLoopRunner.RunFrames(10);
+            output.WriteLine($"played again while running: {string.Join("; ", Events)}");
             return 0;
         }
 

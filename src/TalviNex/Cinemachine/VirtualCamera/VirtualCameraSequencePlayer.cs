@@ -98,13 +98,14 @@ namespace TalviNex.Cinemachine.VirtualCamera
 
         public void PlaySequence()
         {
-           // A second call overwrites the handle without stopping the earlier coroutine, so
-           // cancelling then stops only the newest run.
+           // A second call cancels the earlier run first, so only one coroutine drives the cameras.
+           CancelSequenceInternal();
            _waitForSequenceToEndCoroutine = StartCoroutine(BlendSequenceCoroutine());
         }
 
         public void PlaySequence(Vector2 position)
         {
+            CancelSequenceInternal();
             _waitForSequenceToEndCoroutine = StartCoroutine(BlendSequenceFromPositionCoroutine(position));
         }
 
