@@ -63,6 +63,7 @@ namespace TalviNex.Tests
             Assert.Contains("x 6 (no terrain), speed 1.5: []", text);
             Assert.Contains("wet meadow on: x 1 (Grass), speed 1.5: [Step_Grass, Step_Wet]", text);
             Assert.Contains("wet meadow off: x 1.5 (Grass), speed 1.5: [Step_Grass]", text);
+            Assert.Contains("at depth z 3, off the map's layer: x 3 (Stone), speed 1.5: [Step_Stone]", text);
             Assert.Contains("scan for stone at x 1.6 (adjusting False): False", text);
             Assert.Contains("scan for stone at x 1.6 (adjusting True): True", text);
         }

@@ -37,9 +37,9 @@ namespace TalviNex.Player
             Ellie = new GameObject("Ellie", typeof(EntityTerrainFeatureHandler)).GetComponent<EntityTerrainFeatureHandler>();
         }
 
-        public static string Walk(float x, float speed)
+        public static string Walk(float x, float speed, float z = 0)
         {
-            Ellie.transform.position = new Vector3(x, 0.2f, 0);
+            Ellie.transform.position = new Vector3(x, 0.2f, z);
             PlayerLoopRunner.Frame();
             foreach (var old in Object.FindObjectsOfType<AudioObject>()) Object.DestroyImmediate(old.gameObject);
             Ellie.EmitFootstepEffect(speed);
@@ -103,6 +103,7 @@ namespace TalviNex.Player
             output.WriteLine("wet meadow on: " + Walk(1, 1.5f));
             zone.SetActive(false);
             output.WriteLine("wet meadow off: " + Walk(1.5f, 1.5f));
+            output.WriteLine("at depth z 3, off the map's layer: " + Walk(3, 1.5f, 3));
             foreach (var adjust in new[] { false, true })
                 output.WriteLine($"scan for stone at x 1.6 (adjusting {adjust}): {Scanner(adjust).Scan(new Vector3(1.6f, 0.2f))}");
             Map.gameObject.SetActive(false);

@@ -186,7 +186,8 @@ namespace TalviNex.Terrain
             if (!BakedTilemap) return false;
 
             Vector3Int cellPosition = BakedTilemap.WorldToCell(worldPosition);
-            if (!BakedTilemap.cellBounds.Contains(cellPosition)) return false;
+            // Only x and y are held to the bounds, so a z off the tilemap's layers still reaches the retry.
+            if (!BakedTilemap.cellBounds.Contains(new Vector3Int(cellPosition.x, cellPosition.y, BakedTilemap.cellBounds.zMin))) return false;
 
             // Retries on layer z=0 when the cell at the position's own z is empty.
             if (!BakedTilemap.HasTile(cellPosition))
